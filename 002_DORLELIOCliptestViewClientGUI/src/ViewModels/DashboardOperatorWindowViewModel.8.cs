@@ -1,0 +1,4 @@
+namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels;
+public partial class DashboardOperatorWindowViewModel : Operators.OperatorWindowViewModelBase
+{
+}

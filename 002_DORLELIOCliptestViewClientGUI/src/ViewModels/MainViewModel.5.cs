@@ -1,0 +1,184 @@
+using System;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Windows;
+using System.Windows.Controls;
+using DORLELIO.Cliptest.ViewClient.GUI.Enums;
+using DORLELIO.Cliptest.ViewClient.GUI.Events;
+using DORLELIO.Cliptest.ViewClient.GUI.Properties;
+using DORLELIO.Cliptest.Base;
+using DORLELIO.Cliptest.Base.Communication.Pipe;
+using DORLELIO.Cliptest.Base.DataTypes;
+using DORLELIO.Cliptest.Base.DataTypes.Enums;
+using DORLELIO.Cliptest.Base.DataTypes.Messages;
+using DORLELIO.Cliptest.Base.Events;
+using DORLELIO.Cliptest.Base.GUI.Dialogs;
+using DORLELIO.Cliptest.Base.GUI.Enums;
+using DORLELIO.Cliptest.Base.GUI.Helper;
+using DORLELIO.Cliptest.Base.GUI.MvvmLib.DataTypes;
+using DORLELIO.Cliptest.Base.GUI.ViewModels;
+using DORLELIO.Cliptest.Base.GUI.ViewModels.Test;
+using DORLELIO.Cliptest.Base.GUI.Views.Dialogs;
+using DORLELIO.Cliptest.Base.Misc;
+using DORLELIO.Library.WPF.Localization;
+
+namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
+{
+    public partial class MainViewModel : PageViewModelBase
+    {
+        private void ClientSettings_CriticalEventReceived(UserInteractionMessage message)
+        {
+            try
+            {
+                if (message == null) return;
+                DialogManager.DialogInCreation = true;
+                switch (message.Action)
+                {
+                    case RequestActions.ShowCriticalEvent:
+                        CriticalEventsMessage criticalEventMessage = message.Data.Deserialize<CriticalEventsMessage>();
+                        UserInteractionViewModel userInteractionModel = new UserInteractionViewModel(ClientSettings.OperatorsSettings.Operators, criticalEventMessage?.CriticalEvents, ClientSettings);
+                        DialogManager.ShowDialog(userInteractionModel, HMIOECKFEGDDNBAPEOGKOBCJBDFLNAGKBPMG.Windows, ImplementUserComment, ImplementUserComment, DialogSize.Auto);
+                        CurrentTest.Pause();
+                        break;
+                    case RequestActions.ConfirmPrinting:
+                        ConfirmPrintingMessage confirmPrintingMessage = message.Data.Deserialize<ConfirmPrintingMessage>();
+
+                        ConfirmPrintingViewModel confirmPrintingViewModel = new ConfirmPrintingViewModel(confirmPrintingMessage.ConfirmValue,
+                            confirmPrintingMessage.PrintoutId,
+                            confirmPrintingMessage.AuthorizedReprintOnly,
+                            confirmPrintingMessage.CancelEnabled,
+                            LoggedInUser?.Group,
+                            ClientSettings)
+                        { Title = Resources.Headline_Printing };
+                        DialogManager.ShowDialog(confirmPrintingViewModel, HMIOECKFEGDDNBAPEOGKOBCJBDFLNAGKBPMG.Windows, ConfirmPrintingDialogClosed, ConfirmPrintingDialogClosed, DialogSize.Auto);
+                        break;
+                    case RequestActions.ShowDialog:
+                    case RequestActions.ShowPassword:
+                    case RequestActions.ShowMultilineDialog:
+
+                        DialogMessage inputDialog = message.Data.Deserialize<DialogMessage>();
+                        InputDialogViewModel inputDialogViewModel = new InputDialogViewModel(inputDialog.Question,
+                            inputDialog.IsPassword,
+                            message.Action,
+                            ClientSettings.Scanners.Elements.FirstOrDefault(x => x.ConnectedDeviceType == ScanConnectedDevices.Scanner)?.EscapeSequence);
+                        DialogManager.ShowDialog(inputDialogViewModel, HMIOECKFEGDDNBAPEOGKOBCJBDFLNAGKBPMG.Windows, InputDialogClosed, InputDialogClosed, DialogSize.Auto);
+                        break;
+                    case RequestActions.ShowDialogContinueStation:
+                    case RequestActions.ShowRetestDialog:
+                    case RequestActions.ShowConfirmDialog:
+                        DialogMessage confirmMessage = message.Data.Deserialize<DialogMessage>();
+                        ConfirmDialogViewModel confirmDialog = new ConfirmDialogViewModel(confirmMessage.Question, confirmMessage.CancelationEnabled, LoginDialogSources.RequestOperator, message.Action) { Title = confirmMessage.Title };
+                        DialogManager.ShowDialog(confirmDialog, HMIOECKFEGDDNBAPEOGKOBCJBDFLNAGKBPMG.Windows, ConfirmDialogClosed, ConfirmDialogClosed, DialogSize.Auto);
+                        break;
+                    default:
+                        DialogManager.DialogInCreation = false;
+                        break;
+                }
+            }
+            catch (Exception ex)
+            {
+                Logger.Log(LogLevels.FATAL, ex);
+                DialogManager.DialogInCreation = false;
+            }
+        }
+
+        private void Initialize()
+        {
+            ClientSettings = new SettingsViewModel(HMIOECKFEGDDNBAPEOGKOBCJBDFLNAGKBPMG);
+
+            ClientSettings.RequestShowOperatorViews += ClientSettings_RequestShowOperatorViews;
+            ClientSettings.ScanReceived += ClientSettings_HardwareScanReceived;
+            SettingsViewModel.SettingsPropertyChanged += ClientSettings_HardwarePropertyChanged;
+            SettingsViewModel.SettingsLoaded += OnSettingsLoaded;
+            ClientSettings.General.LocalSettings.ServiceUriChanged += OnServiceUriChanged;
+
+            ViewName = Resources.ApplicationName;
+        }
+
+        private void SetCommands()
+        {
+            AbortCurrentTestCommand = new RelayCommand(AbortCurrentTest, CanAbortCurrentTest);
+            ShowSettingsViewCommand = new RelayCommand(ShowSettingsView, CanShowSettingsView);
+            ShowOperatorViewCommand = new RelayCommand(ShowOperatorView_ExecuteHandler);
+            ShowOverviewViewCommand = new RelayCommand(ShowOverviewView, CanShowOverviewView);
+            ShowDebugModeViewCommand = new RelayCommand(ShowDebugModeView, CanShowDebugModeView);
+            ShowAboutViewCommand = new RelayCommand(ShowAboutView, CanShowAboutView);
+            ExitCommand = new RelayCommand(Exit_ExecuteHandler, Exit_PredicateHandler);
+            AltF4Command = new RelayCommand(AltF4);
+            LoginCommand = new RelayCommand(Login, CanLogin);
+            LogoutCommand = new RelayCommand(Logout, CanLogout);
+            F12Command = new RelayCommand(ShowTestWindowHandler, CanShowTestWindowHandler);
+
+        }
+
+        public static Style GetAlertStyle(AlertStyleViewModel style)
+        {
+            Style newStyle = new Style(typeof(TextBlock), (Style)System.Windows.Application.Current.TryFindResource(typeof(TextBlock)));
+            newStyle.Setters.Add(new Setter(Control.BackgroundProperty, new System.Windows.Media.SolidColorBrush(style.Background)));
+            newStyle.Setters.Add(new Setter(Control.ForegroundProperty, new System.Windows.Media.SolidColorBrush(style.Foreground)));
+            newStyle.Setters.Add(new Setter(FrameworkElement.HeightProperty, (double)style.Height));
+            newStyle.Setters.Add(new Setter(Control.FontSizeProperty, style.FontSize));
+            newStyle.Setters.Add(new Setter(FrameworkElement.WidthProperty, (double)style.Width));
+            return newStyle;
+        }
+
+        public void ShowError(string header, string content)
+        {
+            System.Windows.Application.Current.Dispatcher.Invoke(() =>
+            {
+                HMIOECKFEGDDNBAPEOGKOBCJBDFLNAGKBPMG.ShowUnhandledErrors = true;
+                HMIOECKFEGDDNBAPEOGKOBCJBDFLNAGKBPMG.UnhandledErrorHeader = header;
+                HMIOECKFEGDDNBAPEOGKOBCJBDFLNAGKBPMG.UnhandledErrorContent = content;
+            });
+        }
+
+        #region EventHandler
+
+        public void Closing()
+        {
+            if (ClientSettings == null) return;
+            try
+            {
+                HMIOECKFEGDDNBAPEOGKOBCJBDFLNAGKBPMG.CloseOperatorWindows();
+                ClientSettings.General.UpdateWindowState();
+            }
+            catch (Exception ex)
+            {
+                Logger.Log(LogLevels.FATAL, ex);
+            }
+        }
+
+        public async void StartLoginProcess(OperatorGroups minimumGroupLevel, LoginDialogSources source)
+        {
+            LoginDialogViewModel loginDialog = new LoginDialogViewModel(minimumGroupLevel, source);
+            LoginDialogView loginDialogView = new LoginDialogView();
+            loginDialog.OnLoginRequestAsync = (args) => OnLoginRequested(loginDialog);
+            await DialogManager.CreateDialogAsync(loginDialog, loginDialogView, HMIOECKFEGDDNBAPEOGKOBCJBDFLNAGKBPMG.Windows);
+        }
+
+        private void OnLoginRequested(LoginDialogViewModel loginDialog)
+        {
+            OperatorSettingViewModel testOperator = ClientSettings.OperatorsSettings.Operators.FirstOrDefault(x => x.Username == loginDialog.UsernameInput);
+            if (testOperator == null)
+            {
+                FailedLogin(loginDialog.Source);
+                OnLoginSettingsUpdate(loginDialog.Source);
+                return;
+            }
+            if (testOperator.Group < loginDialog.MinimumGroupLevel)
+            {
+                ShowInsufficientPermissions(loginDialog.Source);
+                OnLoginSettingsUpdate(loginDialog.Source);
+                return;
+            }
+            if (!testOperator.Password.Equals(loginDialog.PasswordInput))
+            {
+                FailedLogin(loginDialog.Source);
+                OnLoginSettingsUpdate(loginDialog.Source);
+                return;
+            }
+            OnLoginSettingsUpdate(new AuthenticationEventArgs(testOperator.Username, testOperator.Group, loginDialog.Source, false));
+        }
+        #endregion
+    }
+}

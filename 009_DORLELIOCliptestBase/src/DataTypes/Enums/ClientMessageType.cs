@@ -1,0 +1,12 @@
+namespace DORLELIO.Cliptest.Base.DataTypes.Enums;
+
+/// <summary>
+/// Implicit values from zero; inserting a member shifts every later number.
+/// </summary>
+public enum ClientMessageType : int
+{
+	Simulation,
+	Timeout,
+	OperatorLogin,
+	OperatorLogout
+}

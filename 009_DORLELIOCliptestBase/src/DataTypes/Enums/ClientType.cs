@@ -1,0 +1,12 @@
+namespace DORLELIO.Cliptest.Base.DataTypes.Enums;
+
+/// <summary>
+/// ViewClient is zero, so an unset value reads as ViewClient.
+/// </summary>
+public enum ClientType : int
+{
+    ViewClient,
+    ServiceConfigurator,
+    MasterDataManager 
+
+}

@@ -1,0 +1,10 @@
+namespace DORLELIO.Cliptest.Base.DataTypes.Enums;
+/// <summary>
+/// Disconnected is zero, so a new or unset value reads as Disconnected.
+/// </summary>
+public enum ConnectionState : int
+{
+	Disconnected,
+	Connecting,
+	Connected,
+}

@@ -1,0 +1,10 @@
+namespace DORLELIO.Cliptest.Base.DataTypes.Enums;
+/// <summary>
+/// Implicit values from zero; Session is the default member.
+/// </summary>
+public enum CounterType : int
+{
+    Session,
+    User,
+    Client,
+}

@@ -1,0 +1,14 @@
+namespace DORLELIO.Cliptest.Base.DataTypes.Enums;
+
+/// <summary>
+/// None is zero and therefore the default member.
+/// </summary>
+public enum ImageLayoutContentType
+{
+    None,
+    Led,
+    Description,
+    Group,
+    Name
+
+}

@@ -1,0 +1,17 @@
+using System.ComponentModel;
+
+namespace DORLELIO.Cliptest.Base.DataTypes.Enums;
+/// <summary>
+/// Descriptions match the member names. ApplicationExit is zero and the default, and Other, the
+/// last member, is 6.
+/// </summary>
+public enum LoginDialogSources
+{
+	[Description("ApplicationExit")] ApplicationExit,
+	[Description("ShowSettings")] ShowSettings,
+	[Description("ShowDebugMode")] ShowDebugMode,
+	[Description("OperatorLogin")] OperatorLogin,
+	[Description("AbortTest")] AbortTest,
+	[Description("OperatorLogout")] OperatorLogout,
+	[Description("Other")] Other,
+}

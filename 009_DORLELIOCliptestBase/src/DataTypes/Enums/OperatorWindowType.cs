@@ -1,0 +1,13 @@
+namespace DORLELIO.Cliptest.Base.DataTypes.Enums;
+
+/// <summary>
+/// None is 1, not 0. All combines HeaderWithLayout 2 and Dashboard 4 into 6.
+/// </summary>
+[Flags]
+public enum OperatorWindowType : int
+{
+	None = 1 << 0,
+	HeaderWithLayout = 1 << 1,
+	Dashboard = 1 << 2,
+	All = HeaderWithLayout | Dashboard
+}

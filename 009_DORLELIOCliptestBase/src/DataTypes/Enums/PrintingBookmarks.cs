@@ -1,0 +1,112 @@
+namespace DORLELIO.Cliptest.Base.DataTypes.Enums;
+/// <summary>
+/// Values are implicit and continue across the heading comments, which group members but reset
+/// nothing. Order is 0 and Board is 3, so inserting a member in any group renumbers every later
+/// bookmark.
+/// </summary>
+public enum PrintingBookmarks : int
+{
+    // Header
+	Order,
+	OrderRaw,
+	OrderType,
+	Board,
+	BoardRaw,
+	Steering,
+	Workplace,
+	ANLIE,
+	ProcessState,
+	TestType,
+	Result,
+	ResultBinary,
+	ID,
+	_NOW_,
+    VariantComment,
+	VariantParameter,
+	Operator,
+    TableName,
+
+	// Critical Event
+	CriticalEventClipAddress,
+	CriticalEventClipLED,
+	CriticalEventClipDescription,
+	CriticalEventClipX,
+	CriticalEventClipY,
+	CriticalEventMessage,
+	CriticalEventComment,
+	CriticalEventIsAcknowledged,
+	CriticalEventOperator,
+	CriticalEventTimestamp,
+	CriticalEventAckTimestamp,
+    CriticalEventTrigger,
+
+	// Clip
+	ClipLED,
+	ClipState,
+	ClipX,
+	ClipY,
+	ClipAddress,
+	ClipPressCount,
+	ClipPressTime,
+	ClipReleaseTime,
+	ClipDescription,
+    ClipName,
+	ClipGroup,
+
+	// Scan
+	Scan,
+	Scan1,
+	Scan1Raw,
+	Scan2,
+	Scan2Raw,
+	Scan3,
+	Scan3Raw,
+	Scan4,
+	Scan4Raw,
+	Scan5,
+	Scan5Raw,
+	CustomScan,
+
+	// CurrentTime
+	CtYear,
+	CtMonth,
+	CtDay,
+	CtHour,
+	CtMinute,
+	CtSecond,
+	CtShortYear,
+
+	// Time of Test
+	StartTime,
+	FinishTime,
+
+	// Clipcount
+	ClipCountAll,
+	ClipCountNio,
+	ClipCountIo,
+	TestAsXml,
+	Login,
+	LoginRaw,
+	ElapsedTime,
+	RemainingTime,
+	Canceled,
+	CanceledBinary,
+	Skipped,
+	SkippedBinary,
+	Note,
+	Note1,
+	Note2,
+	Note3,
+	Note4,
+	Note5,
+	Data,
+	VariantParameter1,
+	VariantParameter2,
+	VariantParameter3,
+	VariantParameter4,
+	VariantParameter5,
+	ScanData,
+	ScanDataRaw,
+	ScanPrefix,
+	ScanWorkplace
+}

@@ -1,0 +1,19 @@
+using System.ComponentModel;
+
+
+namespace DORLELIO.Cliptest.Base.DataTypes.Enums;
+
+/// <summary>
+/// Unknown is 0 and therefore the default value.
+/// </summary>
+public enum TestType
+{
+    [Description("Unknown")]
+    Unknown,
+
+    [Description("ClipTest")]
+    ClipTest,
+
+    [Description("EmptyTest")]
+    EmptyTest,
+}

@@ -1,0 +1,331 @@
+#region using directives
+
+#region System
+using System;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using System.Windows.Media;
+#endregion
+
+#region Others
+using DORLELIO.Cliptest.Base.DataTypes;
+using DORLELIO.Cliptest.Base.DataTypes.Enums;
+using DORLELIO.Cliptest.Base.GUI.ViewModels;
+using DORLELIO.Library.FontAwesome.WPF;
+using Telerik.Windows.Controls;
+#endregion
+
+using DORLELIO.Cliptest.Base.GUI.DataTypes;
+using DORLELIO.Cliptest.Base.GUI.ViewModels;
+using DORLELIO.Cliptest.Base.GUI.MvvmLib.DataTypes; 
+#endregion
+
+namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
+{
+    public partial class ClipPositioningViewModel : PageViewModelBase
+    {
+        #region Properties
+        #region Common
+        private void AlignClips()
+        {
+            double cx = 0;
+            double dx = 0;
+            double cy = 0;
+            int i;
+            // A zero size would make the divisions below meaningless, so nothing is laid out.
+            if (JLHJACGPDDDCDIENBIDMCEFPIJCKNGNLCLBN == 0)
+            {
+                return;
+            }
+            if (OIPCGJFFFDMGCEJEHBDBELOAAMMMFKIOKDEP == 0)
+            {
+                return;
+            }
+
+            var visibleClipsCount = AvailableClips.Where(c => c.IsVisible).Count();
+            // Per-page count from the free width after margins, one clip each of Diameter plus a
+            // 5-unit gap. For example, a width of 1000 and Diameter 40 give (1000 - 260) / 45 =
+            // 16.44, truncated to 16.
+            KDMPAENIPAJBDBDBJPJGGAFPOINAPHJNOFDJ = (int)((OIPCGJFFFDMGCEJEHBDBELOAAMMMFKIOKDEP - (220 + Diameter)) / (Diameter + 5));
+            // Truncation can give 0 on a narrow area, so the count is kept at least 1; it is also
+            // used as a divisor and as a page stride.
+            if (KDMPAENIPAJBDBDBJPJGGAFPOINAPHJNOFDJ == 0)
+            {
+                KDMPAENIPAJBDBDBJPJGGAFPOINAPHJNOFDJ = 1;
+            }
+            cx = 110 + Diameter / 2;
+            // Spreads the clips evenly over the width left after 220 units of margin. With width
+            // 1000 and 16 per page, the step is 780 / 16 = 48.75, starting at cx = 110 + 20 = 130.
+            dx = (1d - 220d / OIPCGJFFFDMGCEJEHBDBELOAAMMMFKIOKDEP) / KDMPAENIPAJBDBDBJPJGGAFPOINAPHJNOFDJ * OIPCGJFFFDMGCEJEHBDBELOAAMMMFKIOKDEP;
+
+            // The strip sits above the area, so every strip clip has a negative Top. A negative
+            // Top is how unplaced clips are recognised everywhere else.
+            cy = -PositioningAreHeight / 2;
+            i = 0;
+
+            // Steps back one page when the current page starts exactly past the last clip. For
+            // example, 32 visible clips at 16 per page leave page 2 empty, so it becomes page 1.
+            // This only happens when the count is an exact multiple.
+            if (HDLKMPGIJDPFNCEPCGCBKGMCMKNPGGMADGFM > 0
+                && visibleClipsCount / KDMPAENIPAJBDBDBJPJGGAFPOINAPHJNOFDJ == HDLKMPGIJDPFNCEPCGCBKGMCMKNPGGMADGFM
+                && visibleClipsCount % KDMPAENIPAJBDBDBJPJGGAFPOINAPHJNOFDJ == 0)
+            {
+                HDLKMPGIJDPFNCEPCGCBKGMCMKNPGGMADGFM--;
+            }
+
+            // Only clips with a negative Top take part. All are hidden first, and only the slice
+            // for the current page is shown again.
+            foreach (var clip in AvailableClips.Where(c => c.Top < 0))
+            {
+                clip.IsVisible = false;
+                clip.LeftIsAbsolute = false;
+                clip.TopIsAbsolute = false;
+
+                // Index range for the current page, e.g. page 1 at 16 per page shows indices 16 to
+                // 31.
+                if (i >= KDMPAENIPAJBDBDBJPJGGAFPOINAPHJNOFDJ * HDLKMPGIJDPFNCEPCGCBKGMCMKNPGGMADGFM
+                    && i < KDMPAENIPAJBDBDBJPJGGAFPOINAPHJNOFDJ * (HDLKMPGIJDPFNCEPCGCBKGMCMKNPGGMADGFM + 1))
+                {
+                    clip.IsVisible = true;
+                    clip.Left = cx;
+                    clip.LeftIsAbsolute = true;
+                    cx += dx;
+                    clip.TopIsAbsolute = true;
+                    clip.Top = cy;
+                }
+                i++;
+            }
+        }
+
+        #endregion
+
+        #endregion
+
+        #region Methods
+
+        #region Initialization / Resource management
+
+        #endregion
+
+        #region Event trigger methods
+
+        private void LoadClipPositioning()
+        {
+            foreach (var clip in AvailableClips)
+            {
+                // A Top of -1 marks every clip as unplaced, so AlignClips puts all of them into
+                // the strip with the default icon.
+                clip.Top = -1;
+                clip.IconNumber = 0xF111;
+                clip.IconStyle = FontAwesomeStyle.Solid;
+            }
+            AlignClips();
+            ClipPositioningDataChanged = true;
+        }
+
+        private void ResetCaptionText()
+        {
+            AvailableClips.Clear();
+            BoardImage = null;
+            ZoomControlIsVisible = false;
+            ZoomIsEnabled = false;
+            ImageId = Guid.Empty;
+        }
+
+        public void MouseLeftButtonDown_Handler(UIElement source, double x, double y)
+        {
+            // Zero scale values would divide by zero when the position is converted back in
+            // MouseMove_Handler.
+            if (MLKGAPAKMAICKINFKFBDGPJGAJDCCEFJCGAP == 0)
+            {
+                return;
+            }
+            if (JPOFCNINDAAHJLDNAOPKNFIFBLLFBDGCHCHL == 0)
+            {
+                return;
+            }
+
+            var presenter = source.GetVisualParent<ContentPresenter>();
+            if (presenter != null)
+            {
+                IDOPDJCHEJNIPMOHCKCFHOGODMALHJMOMOOC = presenter.Content as PositioningClipViewModel;
+            }
+            if (IDOPDJCHEJNIPMOHCKCFHOGODMALHJMOMOOC == null)
+            {
+                return;
+            }
+
+            IDOPDJCHEJNIPMOHCKCFHOGODMALHJMOMOOC.IsSelected = true;
+            // The chosen icon is applied only when a clip is taken from the strip, never when
+            // moving one already placed.
+            if (IDOPDJCHEJNIPMOHCKCFHOGODMALHJMOMOOC.Top < 0 && ApplyStyleOnQuickPositioning)
+            {
+                IDOPDJCHEJNIPMOHCKCFHOGODMALHJMOMOOC.IconNumber = SelectedIcon.Number;
+                IDOPDJCHEJNIPMOHCKCFHOGODMALHJMOMOOC.IconStyle = SelectedIconStyle;
+            }
+
+            Mouse.Capture(source);
+            NKGOEEPKJEOBLGAAFCIJOONJEAEDNJFBACEA = true;
+
+            // Turns the clip position into an absolute start value. A relative Left is scaled and
+            // offset by half the difference between the two widths, e.g. 0.5 * 600 + (1000 - 600)
+            // / 2 = 500. The flag is cleared because moves write relative values.
+            if (IDOPDJCHEJNIPMOHCKCFHOGODMALHJMOMOOC.LeftIsAbsolute)
+            {
+                ABJNJLBAHGIDCAGMNILADIHEJALMFGAJBDIP = IDOPDJCHEJNIPMOHCKCFHOGODMALHJMOMOOC.Left;
+                IDOPDJCHEJNIPMOHCKCFHOGODMALHJMOMOOC.LeftIsAbsolute = false;
+            }
+            else
+            {
+                ABJNJLBAHGIDCAGMNILADIHEJALMFGAJBDIP = IDOPDJCHEJNIPMOHCKCFHOGODMALHJMOMOOC.Left * JPOFCNINDAAHJLDNAOPKNFIFBLLFBDGCHCHL
+                    + (OIPCGJFFFDMGCEJEHBDBELOAAMMMFKIOKDEP - JPOFCNINDAAHJLDNAOPKNFIFBLLFBDGCHCHL) / 2;
+            }
+            // The last pointer position; each move adds only the delta since this point.
+            KGNIIDPACCHCHKCCMGNCPFOGIOBHLILCPAHM = x;
+
+            if (IDOPDJCHEJNIPMOHCKCFHOGODMALHJMOMOOC.TopIsAbsolute)
+            {
+                NPILEPHFGFCGKHKIIJKBOHEIDIEEOGGMHCPE = IDOPDJCHEJNIPMOHCKCFHOGODMALHJMOMOOC.Top;
+                IDOPDJCHEJNIPMOHCKCFHOGODMALHJMOMOOC.TopIsAbsolute = false;
+            }
+            else
+            {
+                NPILEPHFGFCGKHKIIJKBOHEIDIEEOGGMHCPE = IDOPDJCHEJNIPMOHCKCFHOGODMALHJMOMOOC.Top * MLKGAPAKMAICKINFKFBDGPJGAJDCCEFJCGAP
+                    + (JLHJACGPDDDCDIENBIDMCEFPIJCKNGNLCLBN - MLKGAPAKMAICKINFKFBDGPJGAJDCCEFJCGAP) / 2;
+            }
+            PININODGMPFKOGAMPKBJCGJHAEOJEABEMBEP = y;
+
+            ClipPositioningDataChanged = true;
+        }
+
+        public void MouseMove_Handler(UIElement source, double x, double y)
+        {
+            if (!NKGOEEPKJEOBLGAAFCIJOONJEAEDNJFBACEA)
+            {
+                return;
+            }
+            if (IDOPDJCHEJNIPMOHCKCFHOGODMALHJMOMOOC == null)
+            {
+                return;
+            }
+
+            var presenter = source.GetVisualParent<ContentPresenter>();
+            if (presenter != null)
+            {
+                presenter.Cursor = Cursors.ScrollAll;
+            }
+
+            ABJNJLBAHGIDCAGMNILADIHEJALMFGAJBDIP += x - KGNIIDPACCHCHKCCMGNCPFOGIOBHLILCPAHM;
+            // Inverse of the conversion on button down, so Left stays relative, e.g. (500 - 200) /
+            // 600 = 0.5.
+            IDOPDJCHEJNIPMOHCKCFHOGODMALHJMOMOOC.Left = (ABJNJLBAHGIDCAGMNILADIHEJALMFGAJBDIP
+                - (OIPCGJFFFDMGCEJEHBDBELOAAMMMFKIOKDEP - JPOFCNINDAAHJLDNAOPKNFIFBLLFBDGCHCHL) / 2) / JPOFCNINDAAHJLDNAOPKNFIFBLLFBDGCHCHL;
+            IDOPDJCHEJNIPMOHCKCFHOGODMALHJMOMOOC.LeftIsAbsolute = false;
+            KGNIIDPACCHCHKCCMGNCPFOGIOBHLILCPAHM = x;
+
+            NPILEPHFGFCGKHKIIJKBOHEIDIEEOGGMHCPE += y - PININODGMPFKOGAMPKBJCGJHAEOJEABEMBEP;
+            IDOPDJCHEJNIPMOHCKCFHOGODMALHJMOMOOC.Top = (NPILEPHFGFCGKHKIIJKBOHEIDIEEOGGMHCPE
+                - (JLHJACGPDDDCDIENBIDMCEFPIJCKNGNLCLBN - MLKGAPAKMAICKINFKFBDGPJGAJDCCEFJCGAP) / 2) / MLKGAPAKMAICKINFKFBDGPJGAJDCCEFJCGAP;
+            IDOPDJCHEJNIPMOHCKCFHOGODMALHJMOMOOC.TopIsAbsolute = false;
+            PININODGMPFKOGAMPKBJCGJHAEOJEABEMBEP = y;
+
+            ClipPositioningDataChanged = true;
+        }
+
+        public void MouseLeftButtonUp_Handler(UIElement source)
+        {
+            if (IDOPDJCHEJNIPMOHCKCFHOGODMALHJMOMOOC != null)
+            {
+                IDOPDJCHEJNIPMOHCKCFHOGODMALHJMOMOOC.IsSelected = false;
+                // A clip released above the area stays unplaced. It is hidden so that AlignClips
+                // places it back into the strip slot order.
+                if (IDOPDJCHEJNIPMOHCKCFHOGODMALHJMOMOOC.Top < 0)
+                {
+                    IDOPDJCHEJNIPMOHCKCFHOGODMALHJMOMOOC.IsVisible = false;
+                    AlignClips();
+                }
+            }
+
+            var presenter = source.GetVisualParent<ContentPresenter>();
+            if (presenter != null)
+            {
+                presenter.Cursor = Cursors.Arrow;
+            }
+            // Realigns after every drop, because placing a clip removes it from the strip and
+            // shifts the later ones.
+            AlignClips();
+
+            // Releases the capture taken on button down so other elements get mouse input again.
+            Mouse.Capture(null);
+            NKGOEEPKJEOBLGAAFCIJOONJEAEDNJFBACEA = false;
+            IDOPDJCHEJNIPMOHCKCFHOGODMALHJMOMOOC = null;
+            ClipPositioningDataChanged = true;
+        }
+
+        public void MouseEnter_Handler(UIElement source)
+        {
+            if (MLKGAPAKMAICKINFKFBDGPJGAJDCCEFJCGAP == 0)
+            {
+                return;
+            }
+            if (JPOFCNINDAAHJLDNAOPKNFIFBLLFBDGCHCHL == 0)
+            {
+                return;
+            }
+
+            var presenter = source.GetVisualParent<ContentPresenter>();
+            if (presenter != null)
+            {
+                presenter.Cursor = Cursors.Hand;
+            }
+        }
+
+        public void MouseLeave_Handler(UIElement source)
+        {
+            var presenter = source.GetVisualParent<ContentPresenter>();
+            if (presenter != null)
+            {
+                presenter.Cursor = Cursors.Arrow;
+            }
+        }
+        #endregion
+
+        #region Private methods
+        /// <summary>
+        /// 檢查圖檔尺寸、大小、檔案是否毀損
+        /// </summary>
+        /// <param name="filename">圖檔檔名</param>
+        /// <returns>圖檔檢查結果</returns>
+        private CheckImageFileResults CheckImageFile(string filename)
+        {
+            var info = new FileInfo(filename);
+            // Integer division drops the remainder, so only files of 9 MiB and more are rejected.
+            // An 8.9 MiB file passes.
+            if (info.Length / 1024 / 1024 > 8) // 8M
+            {
+                return CheckImageFileResults.FileSizeExceeded;
+            }
+            // Any failure while loading the image or creating a drawing surface on it is reported
+            // as a damaged file.
+            try
+            {
+                var img = System.Drawing.Image.FromFile(filename);
+                System.Drawing.Graphics graph = System.Drawing.Graphics.FromImage(img);
+                var formate = img.RawFormat;
+            }
+            catch (Exception)
+            {
+                return CheckImageFileResults.FileDamaged;
+            }
+            return CheckImageFileResults.Correct;
+        }
+
+        #endregion
+
+        #endregion
+    }
+}

@@ -1,0 +1,30 @@
+using System.ComponentModel;
+
+namespace DORLELIO.Cliptest.Service.Backend.Csv
+{
+    /// <summary>
+    /// Each value is the write interval in seconds, for example Minutes15 is 15 * 60 = 900.
+    /// </summary>
+    public enum WriteCycle
+    {
+        /// <summary>
+        /// Zero turns writing off rather than meaning a zero-length interval.
+        /// </summary>
+        [Description("Disabled")]
+        Disabled = 0,
+        [Description("every 30 seconds")]
+        Seconds30 = 30,
+        [Description("every minute")]
+        Minutes1 = 1 * 60,
+        [Description("every 2 minutes")]
+        Minutes2 = 2 * 60,
+        [Description("every 5 minutes")]
+        Minutes5 = 5 * 60,
+        [Description("every 15 minutes")]
+        Minutes15 = 15 * 60,
+        [Description("hourly")]
+        Hours1 = 1 * 60 * 60,
+        [Description("daily")]
+        Days1 = 1 * 60 * 60 * 24
+    }
+}

@@ -1,0 +1,9 @@
+namespace DORLELIO.Cliptest.Service.Runtime.FeatureProvider.Configuration
+{
+    /// <summary>
+    /// Interaktionslogik für ScanReceivedConfigurationView.xaml
+    /// </summary>
+    public class ScanReceivedConfigurationView : System.Windows.Controls.UserControl
+    {
+    }
+}

@@ -1,0 +1,87 @@
+using System;
+using System.Linq;
+using System.Linq.Expressions;
+using System.Runtime.CompilerServices;
+using DORLELIO.Cliptest.Base.DataTypes.Enums;
+using DORLELIO.Cliptest.Base.DataTypes.Interfaces;
+using DORLELIO.Cliptest.Base.Misc;
+using DORLELIO.Cliptest.Eventing;
+using DORLELIO.Cliptest.Service.Runtime.FeatureProvider.Configuration.ProviderConfiguration;
+using DORLELIO.Library.Settings;
+
+namespace DORLELIO.Cliptest.Service.Runtime.FeatureProvider.Events;
+
+/// <summary>
+/// Raised for each HTTP message handed to MessageReceived. Its only setting is a default entry
+/// keyed by Id.
+/// </summary>
+public class EventHttpMessageReceived : EventBase
+{
+	private const string EventName = "Http Message Received";
+
+	public override bool AllowDuplication
+	{
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		get
+		{
+			return false;
+		}
+	}
+
+	public override string Description
+	{
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		get
+		{
+			return "Http-Nachricht empfangen";
+		}
+	}
+
+	public override EventActionTypes EventDataType
+	{
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		get
+		{
+			return EventActionTypes.HttpMessage;
+		}
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public EventHttpMessageReceived(Guid instanceId, string instanceName, string providerName, Guid id, string name)
+		: base(instanceId, instanceName, providerName, id, name)
+	{
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public void MessageReceived(System.Xml.Linq.XElement message)
+	{
+		// The XML message is passed on unchanged as the event payload.
+		OnOccurred(new FeatureProviderEventArgs(message));
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public override void SaveSettings(SettingsBase configuration)
+	{
+		// Any other settings type is logged and ignored, so nothing is saved.
+		ProviderConfiguration providerConfiguration = configuration as ProviderConfiguration;
+		if (providerConfiguration == null)
+		{
+			Logger.Log(LogLevels.Debug, "Provider configuration is not correctly loaded.", LogDestination.BufferViaFile);
+			return;
+		}
+		// Removing the first entry with this Id before adding one means repeated saves never grow
+		// the list.
+		DefaultConfiguration defaultConfiguration = providerConfiguration.DefaultConfigurations.FirstOrDefault(IsOwnConfiguration);
+		if (defaultConfiguration != null)
+		{
+			providerConfiguration.DefaultConfigurations.Remove(defaultConfiguration);
+		}
+		providerConfiguration.DefaultConfigurations.Add(new DefaultConfiguration(base.Id, base.Name, "Http-Nachricht empfangen"));
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	private bool IsOwnConfiguration(DefaultConfiguration b)
+	{
+		return b.Id == base.Id;
+	}
+}

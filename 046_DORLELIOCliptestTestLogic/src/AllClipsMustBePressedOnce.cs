@@ -1,0 +1,167 @@
+using System.ComponentModel.Composition;
+using DORLELIO.Cliptest.Base.DataTypes;
+using DORLELIO.Cliptest.Base.DataTypes.Enums;
+using DORLELIO.Cliptest.Base.Interfaces;
+
+namespace DORLELIO.Cliptest.TestLogic
+{
+    /// <summary>
+    /// All clips must be pressed once
+    /// </summary>
+    [Export(typeof(ITestMode))]
+    public class AllClipsMustBePressedOnce : ITestMode
+    {
+        /// <summary>
+        /// Test method name
+        /// </summary>
+        public string Name
+        {
+            get { return "Clips Pressed Once"; }
+        }
+
+        /// <summary>
+        /// Test method description
+        /// </summary>
+        public string Description
+        {
+            get { return "Clips are good if pressed once or until end of test"; }
+        }
+
+        /// <summary>
+        /// Is clip status history needed for this test mode?
+        /// </summary>
+        public bool ClipStatusHistoryNeeded
+        {
+            get { return false; }
+        }
+
+        /// <summary>
+        /// Calculates the next test state based on the current state and clip state
+        /// </summary>
+        /// <param name="state">Clip state</param>
+        /// <param name="clip">Clip</param>
+        /// <param name="testType">Test type</param>
+        /// <returns>Next test state</returns>
+        public ClipTestState GetNextState(ClipState state, Clip clip, TestType testType)
+        {
+            // default, no change
+            ClipTestState ret = clip.TestState;
+
+            // Out test flips the meaning of each clip: a non-reference clip swaps
+            // ClipPressedInTest and NotTested by signal, and a reference clip does the opposite
+            // swap.
+            if (testType == TestType.OutTest)
+            {
+                // "should not be pressed", action to be done at out test start (no reference clip = good clip)
+                // from "A" to "F", means must be pressed
+                if (!clip.IsReferenceClip)
+                {
+                    // A non-reference clip that reads pressed while counted as pressed drops back
+                    // to NotTested, so it must be seen released to count again.
+                    if (state == ClipState.Pressed && clip.TestState == ClipTestState.ClipPressedInTest)
+                    {
+                        ret = ClipTestState.NotTested;
+                    }
+                    else if (state == ClipState.UnPressed && clip.TestState == ClipTestState.NotTested)
+                    {
+                        ret = ClipTestState.ClipPressedInTest;
+                    }
+                }
+                // "should be pressed", action to be done at out test start (reference clip, cuckoo test)
+                // from "E" to "B", means must be pressed
+                else
+                {
+                    // For a reference clip the rule is the mirror image: a released signal undoes
+                    // ClipPressedInTest and a pressed signal sets it.
+                    if (state == ClipState.UnPressed && clip.TestState == ClipTestState.ClipPressedInTest)
+                    {
+                        ret = ClipTestState.NotTested;
+                    }
+                    else if (state == ClipState.Pressed && clip.TestState == ClipTestState.NotTested)
+                    {
+                        ret = ClipTestState.ClipPressedInTest;
+                    }
+                }
+            }
+            else if (testType == TestType.InTest)
+            {
+                // in test
+                if (state == ClipState.UnPressed)
+                {
+                    // earlier pressed clip is not pressed anymore, means must be pressed
+                    if (clip.TestState == ClipTestState.ClipPressedInTest)
+                    {
+                        ret = ClipTestState.NotTested;
+                    }
+                }
+                else if (state == ClipState.Pressed)
+                {
+                    // in test, clip should be pressed
+                    if (clip.TestState == ClipTestState.NotTested && clip.ForceTest)
+                    {
+                        // must be pressed and has not been yet tested
+                        ret = ClipTestState.ClipPressedInTest;
+                    }
+                }
+            }
+           
+            // not pressed clip is pressed, the clip has been tested
+            if (clip.TestState == ClipTestState.ClipNotPressedInTest || clip.TestState == ClipTestState.ClipPressedInTestNotTested)
+            {
+                if (state == ClipState.Pressed)
+                {
+                    ret = ClipTestState.Tested;
+                }
+            }
+
+            // tested clip is raised, the clip is not pressed anymore
+            if (clip.TestState == ClipTestState.Tested || clip.TestState == ClipTestState.ClipPressedInTestNotTested)
+            {
+                if (state == ClipState.UnPressed)
+                {
+                    ret = ClipTestState.ClipNotPressedInTest;
+                }
+            }
+
+            return ret;
+        }
+
+        /// <summary>
+        /// Calculates the initial clip state before test
+        /// </summary>
+        /// <param name="clip">Clip</param>
+        /// <param name="latencyPeriod">Latency period</param>
+        /// <returns>Initial state</returns>
+        public ClipTestState GetInitialState(Clip clip, int latencyPeriod)
+        {
+            // default, no change
+            ClipTestState ret = clip.TestState;
+
+            // everytime a new test is started, the clip test state is recalculated
+            switch (clip.TestState)
+            {
+                // NotTested is grouped with the pressed states, so a clip never seen pressed in
+                // the last test still starts the next one as ClipPressedInTest.
+                case ClipTestState.NotTested:
+                case ClipTestState.Tested:
+                case ClipTestState.ClipPressedInTestNotTested:
+                    ret = ClipTestState.ClipPressedInTest;
+                    break;
+
+                // Only a clip that ended released starts over as NotTested.
+                case ClipTestState.ClipNotPressedInTest:
+                    ret = ClipTestState.NotTested;
+                    break;
+
+                // OutOfGauge and any other state are kept unchanged across test starts.
+                case ClipTestState.OutOfGauge:
+                    break;
+
+                default:
+                    break;
+            }
+
+            return ret;
+        }
+    }
+}

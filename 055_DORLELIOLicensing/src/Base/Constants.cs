@@ -1,0 +1,13 @@
+namespace DORLELIO.Licensing.Base
+{
+    /// <summary>
+    /// Const values compile into calling assemblies, so rebuild callers after changing any.
+    /// </summary>
+    public class Constants
+    {
+        public const string LicenseFileName = "dorlelio.lic";
+        public const string AboutFileName = "about.txt";
+        public const string UpgradeToolFileName = "DORLELIO.Licensing.UpgradeTool.exe";
+        public const string UpgradeToolFolderName = "UpgradeTool";
+    }
+}

@@ -1,0 +1,21 @@
+using System.Runtime.CompilerServices;
+using System.Windows;
+using System.Windows.Controls;
+using DORLELIO.Licensing.UI.ViewModels;
+
+namespace DORLELIO.Licensing.UI.Views;
+
+/// <summary>
+/// LicenseFileImportView
+/// </summary>
+public partial class LicenseFileImportView : UserControl
+{
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	private void LicenseFileImportView_Loaded(object sender, RoutedEventArgs e)
+	{
+		// Detach first so a later Loaded, after the view is re-shown, does not reload the help
+		// document.
+		base.Loaded -= LicenseFileImportView_Loaded;
+		LicensingStepViewModelBase.LoadDocument(RichTextBoxOutput, Properties.Resources.RtfLicenseFileImport);
+	}
+}

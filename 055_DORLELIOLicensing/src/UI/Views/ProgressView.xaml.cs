@@ -1,0 +1,5 @@
+namespace DORLELIO.Licensing.UI.Views;
+
+public partial class ProgressView : System.Windows.Controls.UserControl
+{
+}
