@@ -78,19 +78,19 @@ namespace DORLELIO.Library.DeviceCommunication.Ret
 
 		#endregion InputChanged
 
-		public Communicator(string host, int port, IEnumerable<uint> canDeviceSerialNumbers)
+		public Communicator(string host, int port, IEnumerable<uint> canDeviceSerialNumbers, int localPort = 0)
 		{
 			// Each instance forwards every message raised by Logger, so two communicators both
 			// relay the same message. Dispose removes this handler again.
 			Logger.LogMessageAdded += Logger_LogMessageAdded;
 
 			// The local side binds to any interface, and the same port number is used locally and
-			// remotely. IPAddress.Parse throws FormatException from the constructor for an invalid
+			// remotely unless a localPort is given. IPAddress.Parse throws FormatException from the constructor for an invalid
 			// host.
 			var pCanConfiguration = new PCanTcpTransportProviderBackendConfiguration(IPAddress.Any,
 				IPAddress.Parse(host),
 				port,
-				port);
+				localPort == 0 ? port : localPort);
 
 			var nodes = new List<Node.Node>();
 

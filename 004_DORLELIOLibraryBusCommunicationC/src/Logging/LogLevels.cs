@@ -33,6 +33,10 @@ namespace DORLELIO.Library.BusCommunication.CAN.Logging
         /// Lowest in order is Trace; Off sits above Fatal.
         /// </summary>
         [Description("Off")]
-        Off
+        Off,
+
+        Information = Info,
+        Warning = Warn,
+        Exception = Error
     }
 }

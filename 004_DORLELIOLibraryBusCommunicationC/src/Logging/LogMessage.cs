@@ -50,7 +50,7 @@ namespace DORLELIO.Library.BusCommunication.CAN.Logging
         {
             this.Timestamp = DateTime.TryParse(timestamp, out DateTime result) == true ? result : DateTime.UtcNow;
             // Parsing is by enum member name and is case-sensitive, so "Info" parses but
-            // "Information" falls back to Fatal.
+            // "information" falls back to Fatal.
             this.LogLevel = Enum.TryParse(logLevel, out LogLevels level) == true ? level : LogLevels.Fatal;
             this.Message = message;
             this.Exception = exception;

@@ -9,6 +9,7 @@ namespace DORLELIO.Library.DeviceCommunication.Ret.Enums
         Low = 0,
         High = 1 ,
         HighZ = 2,
-        DontCare = 3
+        DontCare = 3,
+        Hiz = HighZ
     }
 }
