@@ -205,6 +205,18 @@ namespace DORLELIO.Library.Settings
         {
             DefaultValue = TypeDescriptor.GetConverter(typeof(DateTime)).ConvertToInvariantString(new DateTime(year, month, day, hour, minute, second));
         }
+
+        /// <summary>
+        /// Initializes an instance of <see cref="SettingAttribute"/> with an enum default, or with the argument names
+        /// other callers use (value/defaultValue/DefaultValue, isEncrypted, isPassword: stored encrypted).
+        /// </summary>
+        public SettingAttribute(object? value = null, bool isEncrypted = false, bool isPassword = false, bool mandatory = false, bool markForConfiguration = false, object? defaultValue = null, object? DefaultValue = null)
+            : this(typeof(object), isEncrypted || isPassword, null)
+        {
+            object? v = value ?? defaultValue ?? DefaultValue;
+            Type = v?.GetType() ?? typeof(object);
+            this.DefaultValue = v == null ? null : TypeDescriptor.GetConverter(v.GetType()).ConvertToInvariantString(v);
+        }
         #endregion Ctor
     }
 }
