@@ -40,7 +40,7 @@ namespace LORLEDOR.Db
                 try
                 {
                     string sSettings = "Connections.sxml";
-                    string sFile = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\" + sSettings;
+                    string sFile = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + System.IO.Path.DirectorySeparatorChar + sSettings;
 
                     XmlDocument xmlDoc = XMLCrypt.Decrypt(new System.IO.FileStream(sFile, System.IO.FileMode.Open, System.IO.FileAccess.Read), "XMLCRYPT_KEY_PLACEHOLDER");
 

@@ -101,6 +101,14 @@ namespace LORLEDOR.Db
         private string XMLDbConnectionFile { get; set; } = "Connections.sxml";
 
         /// <summary>
+        /// On .NET the providers are not listed in machine.config: they are registered here.
+        /// </summary>
+        static Connection()
+        {
+            DbProviderFactories.RegisterFactory("Oracle.ManagedDataAccess.Client", Oracle.ManagedDataAccess.Client.OracleClientFactory.Instance);
+            DbProviderFactories.RegisterFactory("System.Data.SqlClient", System.Data.SqlClient.SqlClientFactory.Instance);
+        }
+        /// <summary>
         /// 
         /// </summary>
         /// <param name="dbType"></param>
@@ -131,7 +139,7 @@ namespace LORLEDOR.Db
             try
             {
                 XMLDbConnections.Clear();
-                string sFile = (XMLConnectionFilePath != "" ? XMLConnectionFilePath : System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location)) + "\\" + XMLDbConnectionFile;
+                string sFile = (XMLConnectionFilePath != "" ? XMLConnectionFilePath : System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location)) + System.IO.Path.DirectorySeparatorChar + XMLDbConnectionFile;
 
                 System.Xml.XmlDocument xmlDoc = XMLCrypt.Decrypt(new System.IO.FileStream(sFile, System.IO.FileMode.Open, System.IO.FileAccess.Read), "XMLCRYPT_KEY_PLACEHOLDER");
 

@@ -24,6 +24,7 @@ namespace LORLEDOR.R2D2
         {
             OK = 1,
             NOTOK = 2,
+            NOT_OK = NOTOK,
         }
 
 

@@ -240,6 +240,7 @@ namespace LORLEDOR.Db.Collections
                     case ParameterType.TinyInt:
                         return OracleDbType.Int16;
 
+                    case ParameterType.otString:
                     case ParameterType.NText:
                     case ParameterType.NVarChar:
                     case ParameterType.Text:
@@ -247,6 +248,10 @@ namespace LORLEDOR.Db.Collections
                         return OracleDbType.Varchar2;
                     case ParameterType.Xml:
                         return OracleDbType.XmlType;
+                    case ParameterType.otNumber:
+                        return OracleDbType.Decimal;
+                    case ParameterType.otCursorRet:
+                        return OracleDbType.RefCursor;
                     default:
                         return (OracleDbType)Enum.Parse(typeof(OracleDbType), _Type.ToString(), true);
                 }
@@ -285,8 +290,11 @@ namespace LORLEDOR.Db.Collections
                     case ParameterType.TimeStampTZ:
                         return SqlDbType.Timestamp;
 
+                    case ParameterType.otString:
                     case ParameterType.Varchar2:
                         return SqlDbType.VarChar;
+                    case ParameterType.otNumber:
+                        return SqlDbType.Decimal;
                     case ParameterType.XMLType:
                         return SqlDbType.Xml;
                     default:
@@ -437,6 +445,10 @@ namespace LORLEDOR.Db.Collections
         VarBinary = 48,
         VarChar = 49,
         Variant = 50,
-        Xml = 51
+        Xml = 51,
+        // Names of the older version that 007 R2D2 uses, mapped in ODbType/SDbType.
+        otNumber = 52,
+        otString = 53,
+        otCursorRet = 54
     }
 }
