@@ -55,7 +55,7 @@ namespace DORLELIO.Licensing.Core
             {
                 return null;
             }
-            String[] array = str.Split('.', StringSplitOptions.None);
+            String[] array = str.Split(new[] { '.' }, StringSplitOptions.None);
             if (!Int32.TryParse(array.Last(), out int num))
             {
                 return str;

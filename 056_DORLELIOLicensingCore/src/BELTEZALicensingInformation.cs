@@ -20,7 +20,7 @@ namespace DORLELIO.Licensing.Core
         /// Links each license file to the first dongle whose hardware id decrypts it. Files and
         /// Dongles must be non-null; a file no dongle opens stays unlinked.
         /// </summary>
-        void Create()
+        internal void Create()
         {
             foreach (var file in Files)
             {

@@ -21,6 +21,7 @@ namespace DORLELIO.Licensing.Core.EnkyAL
         /// </summary>
         [Description("Successfully")]
         E_Successfully = 0,
+        EALNoError = E_Successfully, E_Succeed = E_Successfully,
 
         // app level 1-2
         [Description("No found a dongle with the specified Application ID")]

@@ -10,6 +10,8 @@ namespace DORLELIO.Licensing.MVVM
     /// </summary>
     public class FastObservableCollection<T> : System.Collections.ObjectModel.ObservableCollection<T>
     {
+        public FastObservableCollection() : this(new T[0]) { }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public FastObservableCollection(IEnumerable<T> collection)
             :base(collection)

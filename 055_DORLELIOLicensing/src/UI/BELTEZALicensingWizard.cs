@@ -1,5 +1,5 @@
 using DORLELIO.Licensing.Core;
-using DORLELIO.Licensing.Core.Events;
+using DORLELIO.Licensing.Events;
 using DORLELIO.Licensing.UI.ViewModels;
 using System;
 using System.Collections.Generic;
@@ -139,7 +139,7 @@ public class BELTEZALicensingWizard : IDisposable
     /// <exception cref="System.ArgumentOutOfRangeException">moduleNames</exception>
     [MethodImpl(MethodImplOptions.NoInlining)]
     public BELTEZALicensingWizard(List<BELTEZAModule> moduleNames, string cryptedLicenseFile, uint demoDurationInDays,
-        BELTEZAModule selectedModule)
+        BELTEZAModule selectedModule = null)
     {
         // Check for null argument
         if (moduleNames == null)

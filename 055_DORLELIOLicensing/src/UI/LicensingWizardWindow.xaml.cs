@@ -1,6 +1,6 @@
 using System.ComponentModel;
 using System.Windows;
-using DORLELIO.Licensing.Core.Events;
+using DORLELIO.Licensing.Events;
 using DORLELIO.Licensing.UI.ViewModels;
 
 namespace DORLELIO.Licensing.UI;

@@ -7,7 +7,7 @@ using DORLELIO.Licensing.MVVM;
 /// Holds the drive identity fields; each setter raises PropertyChanged only when the value really
 /// changes.
 /// </summary>
-public class DriveInfoViewModel : ViewModelBase
+public partial class DriveInfoViewModel : ViewModelBase
 {
     private string _deviceId;
     private string _model;

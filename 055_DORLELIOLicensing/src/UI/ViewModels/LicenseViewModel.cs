@@ -6,7 +6,7 @@ using DORLELIO.Licensing.MVVM;
 
 namespace DORLELIO.Licensing.UI.ViewModels;
 
-public class LicenseViewModel : ViewModelBase
+public partial class LicenseViewModel : ViewModelBase
 {
     private bool _isDemo;
     private DateTime _validUntil;

@@ -5,7 +5,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 using DORLELIO.Licensing.Core;
-using DORLELIO.Licensing.Core.Events;
+using DORLELIO.Licensing.Events;
 using DORLELIO.Licensing.MVVM;
 using DORLELIO.Licensing.Properties;
 

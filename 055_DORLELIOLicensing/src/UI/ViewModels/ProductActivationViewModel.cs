@@ -1,7 +1,6 @@
 using DORLELIO.Licensing.Core;
 using DORLELIO.Licensing.Core.Helper;
 using DORLELIO.Licensing.MVVM;
-using DORLELIO.Licensing.UI.Helper;
 using System;
 using System.Collections.Generic;
 using System.IO;
