@@ -1,6 +1,7 @@
 using Microsoft.VisualBasic;
 using DORLELIO.Library.Encryption.AES;
 using DORLELIO.Library.Settings;
+using AESEncryption = DORLELIO.Library.Encryption.AES.AESEncryption;
 using System;
 using System.Collections.Generic;
 using System.Data;

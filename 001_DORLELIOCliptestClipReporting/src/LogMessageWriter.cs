@@ -63,7 +63,7 @@ namespace DORLELIO.Cliptest.ClipReporting
 
 
         }
-        public static void WriteLogmessage(string Message, string Classname, string Scriptname, int scriptposition, string ErrorTextsystem)
+        public static void WriteLogmessage(string Message, string Classname, string Scriptname, int scriptposition = 0, string ErrorTextsystem = "")
         {
             StreamWriter sw = null;
             try
