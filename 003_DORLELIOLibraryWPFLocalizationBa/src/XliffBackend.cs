@@ -5,8 +5,7 @@ using DORLELIO.Library.WPF.Localization.Attributes;
 using System.Reflection;
 using System.Diagnostics;
 using System.Globalization;
-using Localization.Xliff.OM.Serialization;
-using Localization.Xliff.OM.Core;
+using System.Xml.Linq;
 using DORLELIO.Library.Settings;
 
 namespace DORLELIO.Library.WPF.Localization.Backend.Xliff
@@ -26,6 +25,8 @@ namespace DORLELIO.Library.WPF.Localization.Backend.Xliff
         /// Name of the Xliff backend.
         /// </summary>
         public string Name => "Xliff Backend";
+
+        static readonly XNamespace Xlf = "urn:oasis:names:tc:xliff:document:2.0";
 
         /// <summary>
         /// Description for the Xliff backend.
@@ -81,14 +82,13 @@ namespace DORLELIO.Library.WPF.Localization.Backend.Xliff
         /// </summary>
         /// <param name="filePath">Path of the Xliff file that is read.</param>
         /// <returns>The Xliff document found under the given <paramref name="filePath"/> or <b>null</b> if none could be read.</returns>
-        private XliffDocument ReadDocument(string filePath)
+        private XDocument ReadDocument(string filePath)
         {
             // Reading needs an existing file; a missing file throws, and the caller's catch
             // handles it.
             using (var stream = new FileStream(filePath, FileMode.Open, FileAccess.Read))
             {
-                var reader = new XliffReader();
-                return reader.Deserialize(stream);
+                return XDocument.Load(stream);
             }
         }
 
@@ -97,14 +97,13 @@ namespace DORLELIO.Library.WPF.Localization.Backend.Xliff
         /// </summary>
         /// <param name="filePath">Path of the Xliff file that is to be written.</param>
         /// <param name="document">Content of the Xliff file that is to be written.</param>
-        private void WriteDocument(string filePath, XliffDocument document)
+        private void WriteDocument(string filePath, XDocument document)
         {
             // FileMode.Create truncates an existing file, so the whole document is rewritten each
             // time.
             using (var stream = new FileStream(filePath, FileMode.Create, FileAccess.Write))
             {
-                var writer = new XliffWriter();
-                writer.Serialize(stream, document);
+                document.Save(stream);
             }
         }
 
@@ -116,19 +115,16 @@ namespace DORLELIO.Library.WPF.Localization.Backend.Xliff
         /// <param name="targetLanguage">Target language of the Xliff document that is created.</param>
         /// <param name="callerType">Type which contains the localization properties using the <see cref="DefaultTranslationAttribute"/>.</param>
         /// <returns>The created Xliff document or <b>null</b> if it could not be created.</returns>
-        private XliffDocument CreateDocument(string applicationName, CultureInfo targetLanguage, Type callerType)
+        private XDocument CreateDocument(string applicationName, CultureInfo targetLanguage, Type callerType)
         {
             try
             {
                 // The source language is always the default culture, and the target is the
                 // requested language.
-                XliffDocument xliffDocument = new(Language.DefaultCultureInfo.IetfLanguageTag)
-                {
-                    TargetLanguage = targetLanguage.IetfLanguageTag,
-                };
+                XDocument xliffDocument = new(new XElement(Xlf + "xliff", new XAttribute("version", "2.0"), new XAttribute("srcLang", Language.DefaultCultureInfo.IetfLanguageTag), new XAttribute("trgLang", targetLanguage.IetfLanguageTag)));
 
                 // The file id is the application name, which GetApplication matches when reading.
-                global::Localization.Xliff.OM.Core.File file = new(applicationName);
+                XElement file = new(Xlf + "file", new XAttribute("id", applicationName));
 
                 var missingProperties = callerType.GetProperties()
                                                      .ToList()
@@ -136,7 +132,7 @@ namespace DORLELIO.Library.WPF.Localization.Backend.Xliff
                                                                         .Any(attr => attr.AttributeType == typeof(DefaultTranslationAttribute)))
                                                      .OrderBy(prop => prop.Name);
                 UpdateDocument(file, missingProperties);
-                xliffDocument.Files.Add(file);
+                xliffDocument.Root!.Add(file);
 
                 return xliffDocument;
             }
@@ -153,7 +149,7 @@ namespace DORLELIO.Library.WPF.Localization.Backend.Xliff
         /// Appends one unit per property, using its default wording as both source and target, to
         /// the group named by the attribute's group key.
         /// </summary>
-        private void UpdateDocument(global::Localization.Xliff.OM.Core.File file, IEnumerable<PropertyInfo> missingProperties)
+        private void UpdateDocument(XElement file, IEnumerable<PropertyInfo> missingProperties)
         {
             foreach (PropertyInfo property in missingProperties)
             {
@@ -161,34 +157,30 @@ namespace DORLELIO.Library.WPF.Localization.Backend.Xliff
                 DefaultTranslationAttribute? defaultValueAttribute = Attribute.GetCustomAttribute(property, typeof(DefaultTranslationAttribute)) as DefaultTranslationAttribute;
                 // A group is reused when its id matches the key, so properties that share a key
                 // end up in one group.
-                Group? tGroup = file.Containers
-                                    .OfType<Group>()
-                                    .FirstOrDefault(grp => grp.Id == defaultValueAttribute!.TranslationGroupKey);
+                XElement? tGroup = file.Elements(Xlf + "group")
+                                    .FirstOrDefault(grp => (string?)grp.Attribute("id") == (defaultValueAttribute!.TranslationGroupKey ?? "TRANSLATIONS"));
 
                 if (tGroup is null)
                 {
-                    // A null key gets the "TRANSLATIONS" group, but the lookup above compares
-                    // against null, so each such property creates a new group.
-                    tGroup = new Group(defaultValueAttribute!.TranslationGroupKey ?? "TRANSLATIONS");
-                    file.Containers.Add(tGroup);
+                    // A null key gets the "TRANSLATIONS" group.
+                    tGroup = new XElement(Xlf + "group", new XAttribute("id", defaultValueAttribute!.TranslationGroupKey ?? "TRANSLATIONS"));
+                    file.Add(tGroup);
                 }
 
-                Unit tUnit = new(property.Name);
-                Segment segment = new(property.Name)
-                {
-                    Source = new(defaultValueAttribute!.DefaultValue),
-                    Target = new(defaultValueAttribute.DefaultValue),
-                };
-                tUnit.Resources.Add(segment);
+                XElement tUnit = new(Xlf + "unit", new XAttribute("id", property.Name));
+                XElement segment = new(Xlf + "segment", new XAttribute("id", property.Name),
+                    new XElement(Xlf + "source", defaultValueAttribute!.DefaultValue),
+                    new XElement(Xlf + "target", defaultValueAttribute.DefaultValue));
+                tUnit.Add(segment);
 
                 // A note is added only for a description that is not just whitespace.
                 if (!string.IsNullOrEmpty(defaultValueAttribute.Description) && !string.IsNullOrEmpty(defaultValueAttribute.Description.Trim()))
                 {
-                    Note note = new(defaultValueAttribute.Description);
-                    tUnit.Notes.Add(note);
+                    XElement note = new(Xlf + "notes", new XElement(Xlf + "note", defaultValueAttribute.Description));
+                    tUnit.AddFirst(note);
                 }
 
-                tGroup.Containers.Add(tUnit);
+                tGroup.Add(tUnit);
             }
         }
 
@@ -229,11 +221,12 @@ namespace DORLELIO.Library.WPF.Localization.Backend.Xliff
                 {
                     try
                     {
-                        XliffDocument document = ReadDocument(localizationFile);
+                        XDocument document = ReadDocument(localizationFile);
+                        string? targetLanguage = (string?)document.Root?.Attribute("trgLang");
 
-                        global::Localization.Xliff.OM.Core.File? file = document?
-                                                                            .Files
-                                                                            .FirstOrDefault(f => f.Id == applicationName);
+                        XElement? file = document?.Root?
+                                                                            .Elements(Xlf + "file")
+                                                                            .FirstOrDefault(f => (string?)f.Attribute("id") == applicationName);
 
                         // Files with no entry for this application are skipped.
                         if (file is null)
@@ -243,7 +236,7 @@ namespace DORLELIO.Library.WPF.Localization.Backend.Xliff
 
                         // The first file found for a target language wins, and later files with
                         // the same language are ignored.
-                        if (application.Languages.Any(lang => lang.Key == document!.TargetLanguage))
+                        if (application.Languages.Any(lang => lang.Key == targetLanguage))
                         {
                             continue;
                         }
@@ -252,37 +245,36 @@ namespace DORLELIO.Library.WPF.Localization.Backend.Xliff
 
                         // Only known IETF tags get a culture; otherwise the raw tag is used as the
                         // display name.
-                        if (CultureInfo.GetCultures(CultureTypes.AllCultures).Any(c => c.IetfLanguageTag == document!.TargetLanguage))
+                        if (CultureInfo.GetCultures(CultureTypes.AllCultures).Any(c => c.IetfLanguageTag == targetLanguage))
                         {
-                            langCulture = CultureInfo.GetCultureInfo(document!.TargetLanguage);
+                            langCulture = CultureInfo.GetCultureInfo(targetLanguage);
                         }
 
-                        Language language = new(document!.TargetLanguage)
+                        Language language = new(targetLanguage)
                         {
-                            DisplayName = langCulture?.EnglishName ?? document.TargetLanguage,
+                            DisplayName = langCulture?.EnglishName ?? targetLanguage,
                         };
 
-                        var unitGroups = file.Containers.OfType<Group>();
+                        var unitGroups = file.Elements(Xlf + "group");
 
                         foreach (var group in unitGroups)
                         {
-                            TranslationGroup translationGroup = new(group.Id);
-                            var units = group.Containers.OfType<Unit>();
+                            TranslationGroup translationGroup = new((string?)group.Attribute("id"));
+                            var units = group.Elements(Xlf + "unit");
 
                             foreach (var unit in units)
                             {
-                                var note = unit.Notes.FirstOrDefault();
+                                var note = unit.Element(Xlf + "notes")?.Elements(Xlf + "note").FirstOrDefault();
                                 // Only the first segment's first plain-text part is read; a unit
                                 // without one gives a null translation.
-                                var trans = unit.Resources
-                                                .OfType<Segment>()
+                                var trans = unit.Elements(Xlf + "segment")
                                                 .FirstOrDefault()?
-                                                .Target
-                                                .Text
-                                                .OfType<PlainText>()
+                                                .Element(Xlf + "target")?
+                                                .Nodes()
+                                                .OfType<XText>()
                                                 .FirstOrDefault()?
-                                                .Text;
-                                Model.Translation translation = new(unit.Id, note?.Text, trans);
+                                                .Value;
+                                Model.Translation translation = new((string?)unit.Attribute("id"), note?.Value, trans);
                                 translationGroup.Translations.Add(translation);
                             }
 
@@ -328,7 +320,7 @@ namespace DORLELIO.Library.WPF.Localization.Backend.Xliff
             {
                 // Runs only when no file produced the default language; an existing file with a
                 // different name but the same default language prevents it.
-                XliffDocument xliffDocument = CreateDocument(applicationName, Language.DefaultCultureInfo, callerType);
+                XDocument xliffDocument = CreateDocument(applicationName, Language.DefaultCultureInfo, callerType);
 
                 // Example: application "App", tag "en-US" and extension "xlf" give
                 // "App.en-US.xlf".
