@@ -1,6 +1,5 @@
 using DORLELIO.Cliptest.Base.ClientSettings;
 using DORLELIO.Cliptest.Base.DataTypes;
-using DORLELIO.Cliptest.Base.DataTypes.Configs.Backend;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
 using DORLELIO.Cliptest.Base.DataTypes.Messages;
 using DORLELIO.Cliptest.Base.Events;

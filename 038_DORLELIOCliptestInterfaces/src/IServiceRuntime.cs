@@ -1,4 +1,3 @@
-using DORLELIO.Cliptest.Base.DataTypes.Configs.Backend;
 using DORLELIO.Cliptest.Base.DataTypes.Configs.Service;
 
 namespace DORLELIO.Cliptest.Interfaces;

@@ -7,7 +7,7 @@ namespace DORLELIO.Cliptest.Base.DataTypes
     /// <summary>
     /// Some general constants which are not WPF specific
     /// </summary>
-    static public class Constants
+    static public partial class Constants
     {
         /// <summary>
         /// Name of the production interface used when no production interface has been selected.

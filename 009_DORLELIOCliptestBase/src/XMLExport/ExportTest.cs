@@ -10,7 +10,7 @@ namespace DORLELIO.Cliptest.Base.XMLExport
 {
     [Serializable]
     [XmlRoot("Test")]
-    public class ExportTest
+    public partial class ExportTest
     {
         [XmlElement("Information")]
         public ExportInformation Information { get; set; }

@@ -9,4 +9,6 @@ public enum ClipState : short
 	[Description("Undefined")] Undefined = -1,
 	[Description("Pressed")] Pressed = 0,
 	[Description("NotPressed")] NotPressed = 1,
+	// Names of the same states used by callers of other versions
+	Unknown = Undefined, NotUsed = Undefined, UnPressed = NotPressed, Released = NotPressed, Release = NotPressed, Press = Pressed,
 }

@@ -13,4 +13,6 @@ public enum ClipTestState : int
     [Description("NLUKN")] NeedlessUnknown,
     [Description("UNCNF")] Unconfigured,
     [Description("GRPIO")] GroupOk,
+    // States of the test modes (046)
+    NotTested, ClipPressedInTest, ClipReleasedInTest, ClipNotPressedInTest, ClipPressedInTestNotTested, Tested, OutOfGauge,
 }

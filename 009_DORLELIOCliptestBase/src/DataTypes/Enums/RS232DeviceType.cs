@@ -7,4 +7,7 @@ public enum RS232DeviceType
 {
     Scanner,
     Receiver,
+    None,
+    Weightbridge,
+    SerialScanner = Scanner,
 }

@@ -16,4 +16,7 @@ public enum TestType
 
     [Description("EmptyTest")]
     EmptyTest,
+
+    // Names of the same types used by the test modes: clips pressed in (in test), board emptied (out test)
+    InTest = ClipTest, OutTest = EmptyTest,
 }

@@ -6,9 +6,7 @@ using Mina.Filter.Codec;
 using Mina.Transport.Serial;
 using DORLELIO.Cliptest.Base.ClientSettings;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
-using DORLELIO.Cliptest.Base.DataTypes.Receiver.EventArgs;
 using DORLELIO.Cliptest.Base.Events;
-using DORLELIO.Cliptest.Base.Exceptions;
 using DORLELIO.Cliptest.Base.Interfaces;
 using DORLELIO.Cliptest.Base.Misc;
 using System;
@@ -42,13 +40,19 @@ namespace DORLELIO.Cliptest.Base.DataTypes.Receiver
 
         public bool IsReceiving { get; private set; } = false;
 
+        public string Name => m_Settings.Name;
+
+        public ReceiverType ReceiverType => ReceiverType.ComPort;
+
+        public ReceiverStatistic Statistic { get; } = new ReceiverStatistic();
+
         #endregion
 
         #region Events
 
-        public event EventHandler<System.EventArgs> DataReceived;
+        public event EventHandler<ClipReceivedEventArgs> DataReceived;
 
-        private void OnDataReceived(System.EventArgs e)
+        private void OnDataReceived(ClipReceivedEventArgs e)
         {
             DataReceived?.Invoke(this, e);
         }
@@ -64,6 +68,13 @@ namespace DORLELIO.Cliptest.Base.DataTypes.Receiver
 
 
         #region Konstruktors
+
+        public RS232Receiver(ReceiverSetting settings)
+        {
+            m_Settings = settings;
+            m_Connector = new SerialConnector();
+            m_Connector.MessageReceived += Session_MessageReceived;
+        }
 
         #endregion
 
@@ -93,6 +104,7 @@ namespace DORLELIO.Cliptest.Base.DataTypes.Receiver
 
         private void Session_MessageReceived(object sender, IoSessionMessageEventArgs e)
         {
+            Statistic.ReceivedMessages++;
             ClipStatus status = e.Message as ClipStatus;
 
             // Messages that are not ClipStatus are dropped without an event.
@@ -198,7 +210,7 @@ namespace DORLELIO.Cliptest.Base.DataTypes.Receiver
                 {
                     Logger.Log(LogLevels.Trace, "Connecting to " + m_Settings.ComPort.PortName);
 
-                    m_ConnectFuture = m_Connector.Connect(new SerialEndPoint(m_Settings.ComPort.PortName, (int)m_Settings.ComPort.BaudRate, m_Settings.ComPort.Parity, m_Settings.ComPort.DataBits, m_Settings.ComPort.StopBits));
+                    m_ConnectFuture = m_Connector.Connect(new SerialEndPoint(m_Settings.ComPort.PortName, (int)m_Settings.ComPort.BaudRate, (System.IO.Ports.Parity)m_Settings.ComPort.Parity, (int)m_Settings.ComPort.DataBits, (System.IO.Ports.StopBits)m_Settings.ComPort.StopBits));
 
                     // Blocks until the connect attempt ends, because the session's filter chain is
                     // used right after.

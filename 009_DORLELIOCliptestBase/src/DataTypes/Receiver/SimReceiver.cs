@@ -3,7 +3,8 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Threading;
 using System.Xml.Linq;
-using DORLELIO.Cliptest.Base.DataTypes.Receiver.EventArgs;
+using DORLELIO.Cliptest.Base.DataTypes.Enums;
+using DORLELIO.Cliptest.Base.Events;
 using DORLELIO.Cliptest.Base.Interfaces;
 using System.Xml.Serialization;
 
@@ -21,12 +22,19 @@ namespace DORLELIO.Cliptest.Base.DataTypes.Receiver {
 
     public bool IsReceiving { get; private set; }
 
+    public string Name => nameof(SimReceiver);
+
+    public ReceiverType ReceiverType => ReceiverType.ComPort;
+
+    public ReceiverStatistic Statistic { get; } = new ReceiverStatistic();
+
 
     public void simulate() {
     }
 
     public void simulate(string address, ClipStatus state) {
-      new ClipReceivedEventArgs();
+      state.Address = address;
+      DataReceived?.Invoke(this, new ClipReceivedEventArgs(state));
     }
 
     public void StartReceiving() {
@@ -76,7 +84,9 @@ namespace DORLELIO.Cliptest.Base.DataTypes.Receiver {
       }
     }
 
-    public event EventHandler<System.EventArgs> DataReceived;
+    public event EventHandler<ClipReceivedEventArgs> DataReceived;
+
+    public void Dispose() => stopAutoSim();
   }
 
 }

@@ -7,7 +7,7 @@ namespace DORLELIO.Cliptest.Base.Misc.MasterDataReader;
 /// <summary>
 /// Details for assigning a test indicator to a product variant, board and workstations.
 /// </summary>
-public class ImportClipToTest
+public partial class ImportClipToTest
 {
   public int ClipLed { get; set; }
 

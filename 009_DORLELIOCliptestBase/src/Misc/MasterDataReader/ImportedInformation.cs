@@ -8,7 +8,7 @@ namespace DORLELIO.Cliptest.Base.Misc.MasterDataReader
     /// <summary>
     /// Class to handle information about an import from CSVs.
     /// </summary>
-    public class ImportedInformation
+    public partial class ImportedInformation
     {
         #region Properties
 

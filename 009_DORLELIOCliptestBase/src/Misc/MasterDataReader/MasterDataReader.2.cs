@@ -48,7 +48,7 @@ namespace DORLELIO.Cliptest.Base.Misc.MasterDataReader
                     localResult.Add(clipDefinition);
                 });
 
-                importInformation = infos.Aggregate((first, second) =>
+                importInformation = infos.Aggregate(importInformation, (first, second) =>
                 {
                     first.IncrementCount(second.Count);
                     first.Messages.AddRange(second.Messages);
@@ -83,7 +83,7 @@ namespace DORLELIO.Cliptest.Base.Misc.MasterDataReader
                         Logger.Log(LogLevels.Warn, message, LogDestination.Backend);
                         continue;
                     }
-                    result.Add(new ClipToTest(clip, variant, clipToTest.Comment, clipToTest.Workplaces));
+                    result.Add(new ClipToTest(clip, variant, clipToTest.Comment, clipToTest.Workplaces) { Board = board });
                 }
             }
             return importInformation;
@@ -113,7 +113,7 @@ namespace DORLELIO.Cliptest.Base.Misc.MasterDataReader
                 if (!Tools.IsValidCoodinateDefinition(segments) || finding.Trim().StartsWith(commentToken))
                     return;
 
-                var clipDefinition = new ImportClipToTest(segments);
+                var clipDefinition = ImportClipToTest.FromCoordinates(segments);
 
                 var board = boards.FirstOrDefault(x => x.IPAddress == clipDefinition.Board);
                 if (board == null)
@@ -124,7 +124,7 @@ namespace DORLELIO.Cliptest.Base.Misc.MasterDataReader
                 clip.Coordinates = clipDefinition.Coordinates;
             });
 
-            importInformation = infos.Aggregate((first, second) =>
+            importInformation = infos.Aggregate(importInformation, (first, second) =>
             {
                 first.IncrementCount(second.Count);
                 first.Messages.AddRange(second.Messages);
@@ -202,7 +202,7 @@ namespace DORLELIO.Cliptest.Base.Misc.MasterDataReader
 
                 modules = localResult.ToList();
 
-                importInformation = importedInfos.Aggregate((first, second) =>
+                importInformation = importedInfos.Aggregate(importInformation, (first, second) =>
                 {
                     first.IncrementCount(second.Count);
                     first.Messages.AddRange(second.Messages);

@@ -223,7 +223,7 @@ public static partial class MasterDataReader
 		}
 
 		ImportedInformation? totalImportedInformation = null!;
-		data.importedInfo = [];
+		data.importedInfoByFile = [];
 		data.tempResults = [];
 
 		_ = Parallel.ForEach(files, data.ProcessMasterDataFileForClipsToTest);
@@ -231,7 +231,7 @@ public static partial class MasterDataReader
 
 		// Keys are the per-file ImportedInformation objects; the values hold the clips each file
 		// produced, which the duplicate report below uses to trace them back to their file.
-		totalImportedInformation = data.importedInfo.Keys.Aggregate((total, next) =>
+		totalImportedInformation = data.importedInfoByFile.Keys.Aggregate((total, next) =>
 			{
 				total.ReadLines += next.ReadLines;
 				total.CommentLines += next.CommentLines;
@@ -261,7 +261,7 @@ public static partial class MasterDataReader
 				foreach (var group in duplicates)
 				{
 					//This will ensure we loop over the files and find the message based on the ImportedInformation KVP where we stuffed the ClipsToTest
-					var importInfoKVPs = data.importedInfo.Where(x => x.Value.Contains(group.First()));
+					var importInfoKVPs = data.importedInfoByFile.Where(x => x.Value.Contains(group.First()));
 					var importInfoKVP = importInfoKVPs.FirstOrDefault();
 					// The clip is looked up again from the file's own list, so its LED and variant
 					// name come from that file's entry.
@@ -269,7 +269,7 @@ public static partial class MasterDataReader
 					                                                  x.Clip.GUID == group.Key.ClipGUID)!;
 
 					totalImportedInformation!.Messages.Add(
-						$"LED:{ctt.Clip.LED} ({ctt.Variant?.Name}) duplicated in the following file(s):{System.Environment.NewLine}{string.Join(System.Environment.NewLine, importInfoKVPs.Select(x => x.Key.Path.FileName))}");
+						$"LED:{ctt.Clip.LED} ({ctt.Variant?.Name}) duplicated in the following file(s):{System.Environment.NewLine}{string.Join(System.Environment.NewLine, importInfoKVPs.Select(x => Path.GetFileName(x.Key.Path)))}");
 				}
 			}
 			catch (Exception ex)

@@ -1,13 +1,9 @@
-using NLog;
-using NLog.Fluent;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
-using static DORLELIO.Library.Logging.Utils;
-using LogL = DORLELIO.Library.Logging.Logging;
 
 using DORLELIO.Cliptest.Base.DataTypes;
 

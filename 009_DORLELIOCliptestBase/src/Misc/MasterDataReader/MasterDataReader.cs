@@ -6,7 +6,7 @@ using DORLELIO.Cliptest.Base.DataTypes.Enums;
 
 namespace DORLELIO.Cliptest.Base.Misc.MasterDataReader;
 
-public static class MasterDataReader
+public static partial class MasterDataReader
 {
     public const StringComparison StringComparison = System.StringComparison.InvariantCultureIgnoreCase;
 
@@ -64,9 +64,9 @@ public static class MasterDataReader
             if ( columns.Length > 2 )
             {
                 colVariant = new Variant( columns[ 0 ],
-                                          columns.Length > 2 ? columns[ 1 ] : null,
-                                          columns.Length > 3 ? columns[ 2 ] : null,
-                                          columns.Length > 4 ? columns[ 3 ] : null );
+                                          columns.Length > 1 ? columns[ 1 ] : null,
+                                          columns.Length > 2 ? columns[ 2 ] : null,
+                                          columns.Length > 3 ? columns[ 3 ] : null );
             }
             else if ( columns.Length > 1 )
             {
@@ -83,7 +83,7 @@ public static class MasterDataReader
             localVariants.Add( colVariant );
         });
 
-        importedInfo = importedInfos.Aggregate ((current, nexType) => current + nexType);
+        importedInfo = importedInfos.Aggregate (importedInfo, (current, nexType) => current + nexType);
 
         foreach ( Variant variant in localVariants )
         {
@@ -211,7 +211,7 @@ public static class MasterDataReader
             localResult.Add( clip );
         });
 
-        importedInfo = importedInfos.Aggregate( ( current, nextType ) => current + nextType );
+        importedInfo = importedInfos.Aggregate( importedInfo, ( current, nextType ) => current + nextType );
 
         // Clips count as duplicates when LED, Address, Board and KSKTypeName are all equal. The
         // grouping is lazy and is evaluated again by each enumeration below.

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
+using DORLELIO.Cliptest.Base.DataTypes;
 
-namespace DORLELIO.Cliptest.Base.DataTypes.Receiver.EventArgs
+namespace DORLELIO.Cliptest.Base.Events
 {
     public partial class ClipReceivedEventArgs : System.EventArgs
     {
@@ -11,6 +12,10 @@ namespace DORLELIO.Cliptest.Base.DataTypes.Receiver.EventArgs
             get { return _clips; }
             set { _clips = value; }
         }
+
+        public ClipReceivedEventArgs() => _clips = new List<ClipStatus>();
+
+        public ClipReceivedEventArgs(ClipStatus clip) : this() => Clips.Add(clip);
 
         public ClipReceivedEventArgs(IEnumerable<ClipStatus> clips)
             : this()

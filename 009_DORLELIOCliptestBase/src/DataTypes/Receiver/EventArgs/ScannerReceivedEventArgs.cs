@@ -1,4 +1,5 @@
-namespace DORLELIO.Cliptest.Base.DataTypes.Receiver.EventArgs
+using DORLELIO.Cliptest.Base.DataTypes;
+namespace DORLELIO.Cliptest.Base.Events
 {
     public class ScannerReceivedEventArgs : System.EventArgs
     {

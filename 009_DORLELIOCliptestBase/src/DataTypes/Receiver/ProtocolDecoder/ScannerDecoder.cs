@@ -9,7 +9,6 @@ using Mina.Filter.Codec;
 using DORLELIO.Cliptest.Base.ClientSettings;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
 using DORLELIO.Cliptest.Base.DataTypes.Receiver;
-using DORLELIO.Cliptest.Base.DataTypes.Receiver.MessageType.Scanner;
 using DORLELIO.Cliptest.Base.Misc;
 
 namespace DORLELIO.Cliptest.Base.DataTypes.Receiver.ProtocolDecoder

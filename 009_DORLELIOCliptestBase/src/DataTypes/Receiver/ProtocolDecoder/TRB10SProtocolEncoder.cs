@@ -2,7 +2,6 @@ using Mina.Core.Buffer;
 using Mina.Core.Session;
 using Mina.Filter.Codec;
 
-using DORLELIO.Cliptest.Base.DataTypes.Receiver.Message;
 
 
 namespace DORLELIO.Cliptest.Base.DataTypes.Receiver.ProtocolDecoder

@@ -1,0 +1,81 @@
+using System;
+using System.Collections.Generic;
+using DORLELIO.Cliptest.Base.DataTypes.Enums;
+using DORLELIO.Library.Settings;
+
+namespace DORLELIO.Cliptest.Base.ClientSettings
+{
+    /// <summary>
+    /// Settings of one client (workplace), stored by the backend per client id.
+    /// </summary>
+    [Serializable]
+    public partial class ClientSettings : SettingsBase
+    {
+        public static ClientSettings GetDefaults() => GetDefaults<ClientSettings>(out _);
+    }
+
+    /// <summary>
+    /// Rule that recognizes a scanned text (MatchPattern) and turns it into a scanner message of MessageType.
+    /// </summary>
+    [Serializable]
+    public partial class ScannerMessageSetting
+    {
+        public Guid Id { get; set; } = Guid.NewGuid();
+        public ScannerMessageType MessageType { get; set; }
+        public string MatchPattern { get; set; }
+        public string ReplacePattern { get; set; }
+        public string TransformPattern { get; set; }
+        public string Comment { get; set; }
+        public string SequenceId { get; set; }
+        public int Sequence { get; set; }
+
+        public static List<ScannerMessageSetting> GetDefaults() => new List<ScannerMessageSetting>();
+    }
+
+    public partial class ScannerMessageConfiguration
+    {
+        public ScannerMessageConfiguration()
+        {
+            Required = new List<ScannerMessageSetting>();
+        }
+    }
+
+    /// <summary>
+    /// Serial clip receiver: its port, protocol and whether clip states are inverted.
+    /// </summary>
+    [Serializable]
+    public partial class ReceiverSetting
+    {
+        public string Name { get; set; }
+        public RS232SettingsBase ComPort { get; set; }
+        public ReceiverProtocols Protocol { get; set; }
+        public bool InvertClipStates { get; set; }
+
+        public static ReceiverSetting GetDefaults() => new ReceiverSetting { Name = "Receiver", ComPort = RS232SettingsBase.GetDefaults(RS232DeviceType.Receiver), Protocol = ReceiverProtocols.TRB10L };
+    }
+
+    [Serializable]
+    public partial class RowStyle
+    {
+        public string Background { get; set; }
+        public string Foreground { get; set; }
+
+        public static RowStyle GetDefaults() => new RowStyle { Background = "White", Foreground = "Black" };
+        public static RowStyle GetOkDefaults() => new RowStyle { Background = "LightGreen", Foreground = "Black" };
+        public static RowStyle GetGroupOkDefaults() => new RowStyle { Background = "PaleGreen", Foreground = "Black" };
+        public static RowStyle GetMissingDefaults() => new RowStyle { Background = "Red", Foreground = "White" };
+        public static RowStyle GetNeedlessDefaults() => new RowStyle { Background = "Orange", Foreground = "Black" };
+        public static RowStyle GetUnconfiguredDefaults() => new RowStyle { Background = "Yellow", Foreground = "Black" };
+    }
+
+    [Serializable]
+    public partial class AlertStyle
+    {
+        public int Duration { get; set; }
+        public double Opacity { get; set; } = 1;
+        public bool NoAnimation { get; set; }
+
+        public static AlertStyle GetErrorDefaults() => new AlertStyle { Duration = 0 };
+        public static AlertStyle GetInfoDefaults() => new AlertStyle { Duration = 5000 };
+    }
+}

@@ -1,0 +1,47 @@
+using System.Text.RegularExpressions;
+using DORLELIO.Cliptest.Base.DataTypes;
+using DORLELIO.Cliptest.Base.DataTypes.Enums;
+using DORLELIO.Cliptest.Base.Misc;
+using DORLELIO.Cliptest.Base.Misc.RegexBuilder;
+using DORLELIO.Cliptest.Base.XMLExport;
+
+namespace Cliptest.Tests;
+
+public class ExportAndPatternTests
+{
+    [Fact]
+    public void TestIsExportedToXmlAndBack()
+    {
+        var board = new Board("B1");
+        board.Clips.Add(new Clip("1", "A1", "B1", "true") { TestState = ClipTestState.Ok, PressCount = 2, PressTime = DateTime.UtcNow });
+        board.Clips.Add(new Clip("2", "A2", "B1", "false") { TestState = ClipTestState.Missing });
+        var test = new Test { Board = board, KSK = new KSK { Name = "ORDER1" }, Workplace = "WP1", Result = TestResult.NIO, FinishTime = DateTime.UtcNow };
+
+        var xml = Helper.Serialize(new ExportTest(test), false);
+        var back = Helper.Deserialize<ExportTest>(xml);
+
+        Assert.Equal("Test", xml.Name.LocalName);
+        Assert.Equal(("B1", "ORDER1", "WP1"), (back.Information.BoardName, back.Information.KSKName, back.Information.Workplace));
+        Assert.Equal(new[] { "A1", "A2" }, back.ClipsToTest.Clips.Select(c => c.Address));
+        Assert.Equal(2, back.ClipsToTest.Clips[0].CliptestTriggerCount);
+        Assert.Contains(",WP1,B1,ORDER1,A2,", back.ToCsv());
+
+        var exchanged = ExportClipsToTest.GetExportTestDataFromString(back.ClipsToTest.GetExchangeMessage());
+        Assert.Equal(2, exchanged.Root!.Elements("Clip").Count());
+        Assert.Null(ExportClipsToTest.GetExportTestDataFromString("not zipped").Root);
+    }
+
+    [Fact]
+    public void PatternBuiltFromSegmentsIsParsedBack()
+    {
+        // The typed segments' own regexes are hidden strings (placeholders here); raw regex segments keep their text.
+        var pattern = string.Concat(new PatternSegment[] { new RawRegexSegment { Value = "^AB" }, new RawRegexSegment { Value = @"\d+$" } }.Select(s => s.ToRegex()));
+
+        var segment = Assert.Single(PatternSegmentParser.Parse(pattern));
+
+        Assert.IsType<RawRegexSegment>(segment);
+        Assert.Matches(segment.ToRegex(), "AB12");
+        Assert.DoesNotMatch(new Regex(segment.Clone().ToRegex()), "XAB12");
+        Assert.Empty(PatternSegmentParser.Parse(null));
+    }
+}
