@@ -1,0 +1,119 @@
+// Stand-in for the OPC UA facility server (the production line's server that 030/034 reach through 064's FacilityClient):
+// serves the "Facility" object and its "Facility.Get" method on the OPC UA stand-in, to clients in this process.
+using System.Xml.Linq;
+using DORLELIO.UA;
+using DORLELIO.UA.Facility.Client;
+using Opc.Ua;
+using Opc.Ua.Server;
+
+namespace FacilityServer
+{
+    /// <summary>
+    /// Facility.Get takes the request XML (064's Request) and answers [0] error code, [1] error text and [2] the response
+    /// XML (064's Response): the request's transaction id, request name and facility, and a Result. What a request asks
+    /// for beyond that is added by a derived server in Answer.
+    /// </summary>
+    public class FacilityOpcServer : StandardServer
+    {
+        public const string NamespaceUri = "urn:DORLELIO:UA:Facility";
+        public const int ErrorCode_InvalidRequest = 1;
+
+        public void Start(params string[] urls)
+        {
+            Start(new ApplicationConfiguration
+            {
+                ApplicationName = "DORLELIO.UA.Facility.Server",
+                ApplicationUri = "urn:localhost:DORLELIO:UA:Facility.Server",
+                ApplicationType = ApplicationType.Server,
+                ServerConfiguration = new ServerConfiguration { BaseAddresses = new StringCollection(urls) }
+            });
+        }
+
+        protected override MasterNodeManager CreateMasterNodeManager(IServerInternal server, ApplicationConfiguration configuration)
+            => new MasterNodeManager(server, configuration, null, new FacilityNodeManager(server, configuration, this));
+
+        /// <summary>Adds the content that the request asks for to the response (nothing here).</summary>
+        protected virtual void Answer(Request request, Response response)
+        {
+        }
+
+        internal void Get(string requestXml, out int errorCode, out string errorText, out string responseXml)
+        {
+            var exception = XmlManager.TryParseDocument(requestXml, out var document);
+            if (exception != null)
+            {
+                errorCode = ErrorCode_InvalidRequest;
+                errorText = exception.Message;
+                responseXml = null;
+                return;
+            }
+
+            var request = new Request(document);
+            var response = new Response(new XDocument(new XElement(Transaction.Element_Transaction)));
+            response.SetAttribute(response.TransactionElement, Transaction.Attribute_TransactionId, request.TransactionId);
+            response.SetAttribute(response.TransactionElement, Transaction.Attribute_RequestName, request.RequestName);
+            var facility = response.AddElement(Transaction.Element_Facility);
+            response.SetAttribute(facility, Transaction.Attribute_FacilityName, request.FacilityName);
+            response.SetAttribute(facility, Transaction.Attribute_Operation, request.Operation);
+
+            var complete = request.TransactionId != null && request.RequestName != null && request.FacilityName != null;
+            var result = response.AddElement(Response.Element_Result);
+            response.SetAttribute(result, Response.Attribute_ErrorCode, complete ? "0" : $"{ErrorCode_InvalidRequest}");
+            response.SetAttribute(result, Response.Attribute_ErrorType, complete ? "0" : $"{ErrorCode_InvalidRequest}");
+            response.SetAttribute(result, Response.Attribute_ErrorText, complete ? string.Empty : "TransactionId, RequestName or FacilityName missing");
+            if (complete)
+            {
+                Answer(request, response);
+            }
+
+            errorCode = 0;
+            errorText = null;
+            responseXml = response.Document.ToString();
+        }
+    }
+
+    internal class FacilityNodeManager : CustomNodeManager2
+    {
+        private readonly FacilityOpcServer _facilityServer;
+
+        public FacilityNodeManager(IServerInternal server, ApplicationConfiguration configuration, FacilityOpcServer facilityServer)
+            : base(server, configuration, FacilityOpcServer.NamespaceUri)
+        {
+            _facilityServer = facilityServer;
+        }
+
+        public override void CreateAddressSpace(IDictionary<NodeId, IList<IReference>> externalReferences)
+        {
+            lock (Lock)
+            {
+                var facility = new BaseObjectState(null) { NodeId = new NodeId("Facility", NamespaceIndex), BrowseName = new QualifiedName("Facility", NamespaceIndex) };
+                facility.AddReference(ReferenceTypeIds.Organizes, true, ObjectIds.ObjectsFolder);
+                if (!externalReferences.TryGetValue(ObjectIds.ObjectsFolder, out var references))
+                {
+                    externalReferences[ObjectIds.ObjectsFolder] = references = new List<IReference>();
+                }
+                references.Add(new NodeStateReference(ReferenceTypeIds.Organizes, false, facility.NodeId));
+
+                var get = new MethodState(facility) { NodeId = new NodeId("Facility.Get", NamespaceIndex), BrowseName = new QualifiedName("Get", NamespaceIndex), OnCallMethod = OnGet };
+                get.InputArguments = Arguments(get, "InputArguments", new Argument("Request", DataTypeIds.String, -1, "Request XML"));
+                get.OutputArguments = Arguments(get, "OutputArguments", new Argument("ErrorCode", DataTypeIds.Int32, -1, "Error code"),
+                    new Argument("ErrorText", DataTypeIds.String, -1, "Error text"), new Argument("Response", DataTypeIds.String, -1, "Response XML"));
+                facility.AddChild(get);
+
+                AddPredefinedNode(SystemContext, facility);
+            }
+        }
+
+        private PropertyState<Argument[]> Arguments(MethodState method, string name, params Argument[] arguments)
+            => new PropertyState<Argument[]>(method) { NodeId = new NodeId($"{method.NodeId.Identifier}.{name}", NamespaceIndex), BrowseName = name, DataType = DataTypeIds.Argument, ValueRank = 1, Value = arguments };
+
+        private ServiceResult OnGet(ISystemContext context, MethodState method, IList<object> inputArguments, IList<object> outputArguments)
+        {
+            _facilityServer.Get(inputArguments[0] as string, out var errorCode, out var errorText, out var responseXml);
+            outputArguments[0] = errorCode;
+            outputArguments[1] = errorText;
+            outputArguments[2] = responseXml;
+            return ServiceResult.Good;
+        }
+    }
+}
