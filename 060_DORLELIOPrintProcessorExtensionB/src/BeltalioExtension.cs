@@ -142,8 +142,8 @@ namespace DORLELIO.PrintProcessor.Extension.Beltalio {
                 // The protocol end is only filled in from the steps when the database has none.
                 _headInfos.Ende ??= _ende;
                 recordHead.Items.Add(new RecordItem(nameof(_headInfos.Ende), $"{_headInfos.Ende:dd.MM.yyyy HH:mm:ss}"));
-                recordHead.Items.Add(new RecordItem(nameof(_headInfos.Param1Wert), _protOperator ?? ""));
-                recordHead.Items.Add(new RecordItem(nameof(_headInfos.Param2Wert), _protAccesslevel ?? ""));
+                recordHead.Items.Add(new RecordItem(nameof(Bookmarks.Param1Wert), _protOperator ?? ""));
+                recordHead.Items.Add(new RecordItem(nameof(Bookmarks.Param2Wert), _protAccesslevel ?? ""));
 
                 recordHead.Items.Add(new RecordItem(nameof(_headInfos.Start), $"{_start:dd.MM.yyyy HH:mm:ss}"));
                 recordHead.Items.Add(new RecordItem(Enum.GetName(typeof(Bookmarks), Bookmarks.TableName), "HEAD"));

@@ -17,7 +17,7 @@ namespace DORLELIO.PrintProcessor.WebInterface
             _cancellationTokenSource = new System.Threading.CancellationTokenSource();
 
             _webHostBuilder = WebHost.CreateDefaultBuilder()
-                .ConfigureKestrel(options =>
+                .UseKestrel(options =>
                 {
                     if (Settings.Configuration.WebInterfaceHttp)
                     {

@@ -125,9 +125,9 @@ namespace DORLELIO.PrintProcessor.Base.Misc
 
                 // The report is stored as XML text. The full payload is also logged at Trace
                 // level, so log size grows with report size.
-                XDocument reportData = SerializationHelper.serialize<ReportContent>(reportContent);
+                XElement reportData = SerializationHelper.serialize<ReportContent>(reportContent);
 
-                string data = reportData.ToString(SaveOptions.None);
+                string data = reportData.ToString(System.Xml.Linq.SaveOptions.None);
 
                 Logger.Log(LogLevels.Trace, "Reported data to Database [" + data + "]");
 

@@ -11,9 +11,9 @@ using System.Xml.Linq;
 using System.Xml.Serialization;
 using DORLELIO.PrintProcessor.Base.DataTypes.Enums;
 
-namespace DORLELIO.PrintProcessor.Base.Misc
+namespace DORLELIO.PrintProcessor.Base.Misc.Helper
 {
-    public static class Helper
+    public static class SerializationHelper
     {
         /// <summary>
         /// Returns null on null input or on any serialization failure, after logging it.

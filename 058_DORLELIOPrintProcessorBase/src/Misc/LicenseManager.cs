@@ -5,6 +5,7 @@ using System.Management;
 using System.Threading;
 using System.Threading.Tasks;
 using DORLELIO.Licensing;
+using DORLELIO.Licensing.Core;
 using DORLELIO.PrintProcessor.Base.DataTypes.Enums;
 using DORLELIO.PrintProcessor.Base.Events;
 
@@ -38,10 +39,10 @@ namespace DORLELIO.PrintProcessor.Base.Misc
             {
                 try
                 {
-                    var watcher = new ManagementEventWatcher();
                     // EventType 2 is device arrival and 3 is device removal; other volume changes
                     // never reach the handler.
                     var query = new WqlEventQuery("SELECT * FROM Win32_VolumeChangeEvent WHERE EventType = 2 or EventType = 3");
+                    var watcher = new ManagementEventWatcher();
                     watcher.EventArrived += (s, e) =>
                     {
                         var driveName = e.NewEvent.Properties["DriveName"].Value.ToString();

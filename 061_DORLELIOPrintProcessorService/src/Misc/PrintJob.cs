@@ -8,6 +8,7 @@ using DORLELIO.PrintProcessor.Base.DataTypes.Enums;
 using DORLELIO.PrintProcessor.Base.Misc;
 using TECIT.TFORMer;
 using ReportContent = DORLELIO.PrintProcessor.Base.DataTypes.Entities.ReportContent;
+using PrinterType = TECIT.TFORMer.PrinterType;
 
 namespace DORLELIO.PrintProcessor.Service.Misc
 {

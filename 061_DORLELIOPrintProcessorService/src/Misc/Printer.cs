@@ -1,6 +1,5 @@
 using DORLELIO.PrintProcessor.Base.DataTypes.Entities;
 using DORLELIO.PrintProcessor.Base.DataTypes.Enums;
-using DORLELIO.PrintProcessor.Base.DataTypes.Wrappers;
 using DORLELIO.PrintProcessor.Base.Misc;
 using DORLELIO.PrintProcessor.Base.Misc.Helper;
 using System;

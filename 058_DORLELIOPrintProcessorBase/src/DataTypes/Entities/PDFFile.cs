@@ -8,7 +8,7 @@ namespace DORLELIO.PrintProcessor.Base.DataTypes.Entities
     /// </summary>
     [Serializable()]
     [XmlRoot(ElementName = "PDFFile")]
-    public class PDFFile
+    public class PdfFile
     {
         [XmlElement("Name")]
         public string Name { get; set; }
@@ -16,7 +16,7 @@ namespace DORLELIO.PrintProcessor.Base.DataTypes.Entities
         [XmlElement("File")]
         public string File { get; set; }
 
-        public PDFFile()
+        public PdfFile()
         {
         }
     }

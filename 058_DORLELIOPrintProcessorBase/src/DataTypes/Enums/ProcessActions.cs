@@ -31,5 +31,9 @@ namespace DORLELIO.PrintProcessor.Base.DataTypes.Enums
         /// Gets current executable application settings
         /// </summary>
         GetApplicationSettings = 110,
+
+        Print = PrintDocument,
+        CreatePdf = PrintDocumentToPDF,
+        GetListOfAllAvialablePrinters = GetListOfAllAvialablePrinter,
     }
 }

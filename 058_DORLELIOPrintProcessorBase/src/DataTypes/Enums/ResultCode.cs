@@ -15,5 +15,8 @@ namespace DORLELIO.PrintProcessor.Base.DataTypes.Enums
         /// </summary>
         [Description("1")]
         ERROR,
+
+        Success = SUCCESS,
+        Error = ERROR,
     }
 }
