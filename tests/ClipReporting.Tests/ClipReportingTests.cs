@@ -21,13 +21,13 @@ namespace Cliptest.Tests
             Directory.CreateDirectory(dir);
             SettingsBase.DefaultFolder = dir;
             Frm_Main.Config = Settings.GetDefaults();
-            Frm_Main.Config.generalErrorlogPath = Path.Combine(dir, "log");
+            Frm_Main.Config.generalErrorlogPath = Directory.CreateDirectory(Path.Combine(dir, "log")).FullName;
             Frm_Main._GlobalDataSet = new GlobalDataSet();
         }
 
         public void Dispose() => Directory.Delete(dir, true);
 
-        private string Log => string.Concat(Directory.GetFiles(dir, "*ErrorLogFile.txt").Select(File.ReadAllText));
+        private string Log => string.Concat(Directory.GetFiles(dir, "*ErrorLogFile.txt", SearchOption.AllDirectories).Select(File.ReadAllText));
 
         // Answers the next modal dialog (LoginForm, MessageBox) once it is shown.
         private static void Answer(Action<Form> user)
