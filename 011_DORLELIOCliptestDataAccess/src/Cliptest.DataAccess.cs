@@ -2,7 +2,6 @@ using Microsoft.AspNetCore.SignalR.Client;
 using Newtonsoft.Json;
 using DORLELIO.Cliptest.Base.DataTypes;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
-using DORLELIO.Cliptest.Base.IO;
 using DORLELIO.Cliptest.Base.Misc;
 
 namespace DORLELIO.Cliptest.DataAccess

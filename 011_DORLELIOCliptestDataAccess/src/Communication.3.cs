@@ -1,16 +1,13 @@
 using Microsoft.AspNetCore.SignalR.Client;
 using Newtonsoft.Json;
 using DORLELIO.Cliptest.Base.DataTypes;
-using DORLELIO.Cliptest.Base.DataTypes.Actions;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
 using DORLELIO.Cliptest.Base.DataTypes.Messages;
-using DORLELIO.Cliptest.Base.DataTypes.Processes;
 using DORLELIO.Cliptest.Base.Events;
 using DORLELIO.Cliptest.Base.Misc;
 using System;
 using System.Net.Http;
 using System.Threading.Tasks;
-using static DORLELIO.Cliptest.Base.DataTypes.AvailableData;
 
 namespace DORLELIO.Cliptest.DataAccess
 {

@@ -146,7 +146,7 @@ namespace DORLELIO.Cliptest.DataAccess
             try
             {
                 HubConnection connection = new HubConnectionBuilder()
-                                          .WithUrl($"http://{host}:{port}")
+                                          .WithUrl($"http://{host}:{port}/{Constant.SIGNALR_HUB}")
                                           .Build();
 
                 await connection.StartAsync();

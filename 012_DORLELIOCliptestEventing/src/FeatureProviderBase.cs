@@ -14,7 +14,7 @@ namespace DORLELIO.Cliptest.Eventing
     /// <summary>
     /// The base class for event providers.
     /// </summary>
-    public abstract class FeatureProviderBase : IDisposable
+    public abstract partial class FeatureProviderBase : IDisposable
     {
         public List<CapabilityBase> Capabilities;
 

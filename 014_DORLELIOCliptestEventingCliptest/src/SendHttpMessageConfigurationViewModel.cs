@@ -280,7 +280,7 @@ namespace DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Configuration
                         }
                     }
 
-                }, closingAction: null, DialogSize.Medium);
+                }, negativeContinueAction: null, DialogSize.Medium);
         }
 
         private bool ShowHelpCommand_CanExecuteHandler(object? parameter)

@@ -182,9 +182,9 @@ public class PrivaVia : FeatureProviderBase
                 _serialPort = new SerialPort(
                     _configuration.ComPort.PortName,
                     (int)_configuration.ComPort.BaudRate,
-                    _configuration.ComPort.Parity,
+                    (System.IO.Ports.Parity)_configuration.ComPort.Parity,
                     (int)_configuration.ComPort.DataBits,
-                    _configuration.ComPort.StopBits);
+                    (System.IO.Ports.StopBits)_configuration.ComPort.StopBits);
             }
 
             StartReceiving();

@@ -276,7 +276,7 @@ namespace DORLELIO.Cliptest.Eventing.MqttServerFeatureProvider
             {
                 Logger.Log(LogLevels.Info, $"Try start Mqtt Server at port {_configuration.Port}", LogDestination.LogFile);
 
-                var factory = new MqttFactory(new MqttLogger());
+                var factory = new MqttServerFactory(new MqttLogger());
                 #region Server Configuration
 
                 // Listens on the default endpoint at the configured port only.
@@ -410,7 +410,7 @@ namespace DORLELIO.Cliptest.Eventing.MqttServerFeatureProvider
             try
             {
                 // The payload is decoded with the ASCII encoding.
-                var payload = UTF8Encoding.ASCII.GetString(arg.ApplicationMessage.PayloadSegment);
+                var payload = UTF8Encoding.ASCII.GetString(arg.ApplicationMessage.Payload);
                 Logger.Log(LogLevels.Info, $"Mqtt - {arg.ClientId} - received message {payload} with topic {arg.ApplicationMessage.Topic}", LogDestination.LogFile);
 
                 // Trims the oldest entries by Timestamp before adding. Example: with 1003 stored,

@@ -17,6 +17,11 @@ public class ProviderConfiguration : SettingsBase
     /// </summary>
     [Setting(51515)] public int Port { get; set; }
 
+    /// <summary>
+    /// Local port the gateway sends to (0: same as Port).
+    /// </summary>
+    [Setting(0)] public int LocalPort { get; set; }
+
     [Setting] public List<Node> Nodes { get; set; }
 
     [Setting] public List<SetOutputConfiguration> SetOutputConfigurations { get; set; }

@@ -3,6 +3,7 @@ using DORLELIO.Library.DeviceCommunication.Ret;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
+using Enums = DORLELIO.Library.DeviceCommunication.Ret.Enums;
 
 namespace DORLELIO.Cliptest.Eventing.ZallaVo
 {

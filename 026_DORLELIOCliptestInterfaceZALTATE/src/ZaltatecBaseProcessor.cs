@@ -733,11 +733,11 @@ namespace DORLELIO.Cliptest.Interface.ZALTATEC
                         // empty test is null, the interpolation prints an empty string.
                         if (cliptest?.PrintedTime > emptyTest?.PrintedTime)
                         {
-                            retVal = $"{cliptest?.PrintedTime.ToLocalTime():yyyy-MM-dd HH:mm:ss}";
+                            retVal = $"{cliptest?.PrintedTime?.ToLocalTime():yyyy-MM-dd HH:mm:ss}";
                         }
                         else
                         {
-                            retVal = $"{emptyTest?.PrintedTime.ToLocalTime():yyyy-MM-dd HH:mm:ss}";
+                            retVal = $"{emptyTest?.PrintedTime?.ToLocalTime():yyyy-MM-dd HH:mm:ss}";
                         }
                         break;
                     case ReportBookmarks.FirstCode:
@@ -1153,7 +1153,7 @@ namespace DORLELIO.Cliptest.Interface.ZALTATEC
         /// Both values are strings. Asking for any T other than string returns null through the
         /// 'as' cast, and CountEmptyTestsOnly is returned as "True" or "False".
         /// </summary>
-        T? IProductionServer.GetValue<T>(BackendValueTypes type)
+        T? IProductionServer.GetValue<T>(BackendValueTypes type) where T : class
         {
             switch (type)
             {

@@ -299,7 +299,7 @@ namespace DORLELIO.Cliptest.Interface.ZALTATEC
                 Logger.Log(LogLevels.Debug, $"Start merging test list with board masterdata. Test-list count is {ledsToTestList.Count}");
 
                 // we can assemble a new led to test list because of the set setting
-                var boardClips = _backend.GetClipsOnBoard(board).Select(c => c.LED);
+                var boardClips = _backend.GetClipsOnBoard(board, string.Empty).Select(c => c.LED);
                 // Intersect keeps only the LEDs also found on the board and removes duplicates,
                 // keeping the first-seen order of the test list. For example, the test list {3, 5,
                 // 5, 9} and the board {5, 9, 12} give {5, 9}. The result may be empty, and it is

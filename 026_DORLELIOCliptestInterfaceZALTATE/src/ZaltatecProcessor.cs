@@ -528,7 +528,7 @@ namespace DORLELIO.Cliptest.Interface.ZALTATEC
                 {
                     // Clips are fetched again for each new module. A missing clip list or a
                     // missing LED discards the whole board information.
-                    var clips = _backend.GetClipsOnBoard(board);
+                    var clips = _backend.GetClipsOnBoard(board, string.Empty);
                     if (clips == null)
                     {
                         var errorMessage = "Clips not found for board " + board;
@@ -672,7 +672,7 @@ namespace DORLELIO.Cliptest.Interface.ZALTATEC
                 //with this we don't want to test, that module again
 
                 //get all test ids which are real connected to these modules
-                var channeldata = _backend.GetClipsOnBoard(board);
+                var channeldata = _backend.GetClipsOnBoard(board, string.Empty);
                 var channelids = channeldata.Select(c => c.LED);
 
                 //form intersection of found tests and physical on board test id

@@ -585,7 +585,7 @@ namespace DORLELIO.Cliptest.Interface.Ceres
 						};
 						// Returning false means no TestStart is raised. The handler stays Queued
 						// until the operator's answer arrives in ActionResponseReceived.
-						OnRequestAction(new ProductionInterfaceActionEventArgs(workplaceHandler.ClientId, RequestActions.ContinueOrEndTest, null, new UserInteractionMessage(RequestActions.ContinueOrEndTest, Helper.Serialize(data, useXmlSerializer: false))));
+						OnRequestAction(new ProductionInterfaceActionEventArgs(workplaceHandler.ClientId, RequestActions.ContinueOrEndTest, null, new UserInteractionMessage(RequestActions.ContinueOrEndTest, Helper.Serialize(data, false))));
 						return false;
 					}
 					workplaceHandler.UnconfiguredClipsRequest = null;

@@ -9,7 +9,6 @@ using DORLELIO.Cliptest.Base.DataTypes.Configs;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
 using DORLELIO.Cliptest.Base.Events;
 using DORLELIO.Cliptest.Base.Misc;
-using DORLELIO.Cliptest.Base.OPC;
 using DORLELIO.Cliptest.Base.XMLExport;
 using DORLELIO.UA.Facility.Client;
 

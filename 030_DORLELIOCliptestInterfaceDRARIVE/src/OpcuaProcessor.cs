@@ -1260,7 +1260,7 @@ public class OpcuaProcessor : IProductionServer, IDisposable
         return true;
     }
 
-    T? IProductionServer.GetValue<T>(BackendValueTypes type)
+    T? IProductionServer.GetValue<T>(BackendValueTypes type) where T : class
     {
         return default;
     }

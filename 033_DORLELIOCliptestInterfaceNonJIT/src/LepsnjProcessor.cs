@@ -6,7 +6,7 @@ using DORLELIO.Cliptest.Base.DataTypes.Receiver;
 using DORLELIO.Cliptest.Base.Events;
 using DORLELIO.Cliptest.Base.Interfaces;
 using DORLELIO.Cliptest.Base.Misc;
-using DORLELIO.Cliptest.Interface.NonJIT.DrarivexLogging;
+using DORLELIO.Cliptest.Interface.DRARIVEX.DrarivexLogging;
 using DORLELIO.Cliptest.Interfaces;
 using DORLELIO.Cliptest.Interfaces.Controls;
 using DORLELIO.Library.Settings;
@@ -1144,7 +1144,7 @@ namespace DORLELIO.Cliptest.Interface.NonJIT {
 
         System.Threading.CancellationTokenSource _tokenSource;
 
-        private DrarivexLogging.DRARIVEXLogging _logging;
+        private DRARIVEXLogging _logging;
 
         /// <summary>
         /// Defines the _backend

@@ -1,4 +1,3 @@
-using DORLELIO.Cliptest.Base.ACC;
 using DORLELIO.Cliptest.Base.ClientSettings;
 using DORLELIO.Cliptest.Base.DataTypes;
 using DORLELIO.Cliptest.Base.DataTypes.Configs;

@@ -12,7 +12,7 @@ using DORLELIO.Cliptest.Base.DataTypes;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
 using DORLELIO.Cliptest.Base.DataTypes.Messages;
 using DORLELIO.Cliptest.Base.DataTypes.Receiver;
-using DORLELIO.Cliptest.Base.DataTypes.Receiver.EventArgs;
+using DORLELIO.Cliptest.Interfaces;
 using DORLELIO.Cliptest.Base.Events;
 using DORLELIO.Cliptest.Base.Interfaces;
 using DORLELIO.Cliptest.Base.Misc;
@@ -129,6 +129,14 @@ namespace DORLELIO.Cliptest.Interface.SOLVIVIA
 
         public bool ClipsToTestAvailable => true;
 
+        object IProductionServer.UiElement => UiElement;
+
+        public void CheckSettingsChanged(IBackend backend) => UpdateSettings();
+
+        public void OperatorChanged(string clientId, string operatorName) { }
+
+        public void UnregisterAllClients() => _workplaceHandlers?.Select(x => x.ClientId).ToList().ForEach(UnregisterClient);
+
         #endregion
 
         #region Methods
@@ -195,7 +203,7 @@ namespace DORLELIO.Cliptest.Interface.SOLVIVIA
 
                 // A settings file is written only when version directories are off and no file
                 // exists yet, so a file that is already there is never overwritten here.
-                if (SettingsBase.UseVersionDirectories || File.Exists(path))
+                if (SettingsBase.UseVersionDirectories || File.Exists(Path.Combine(SettingsBase.DefaultFolder, path)))
                 {
                     return;
                 }
@@ -299,7 +307,7 @@ namespace DORLELIO.Cliptest.Interface.SOLVIVIA
                     return;
                 }
 
-                wph = new WorkplaceHandler(clientId, settings);
+                wph = new SolviviaWorkplaceHandler(clientId, settings);
                 wph.ReadyStartTest += WorkplaceHandler_ReadyStartTest;
                 _workplaceHandlers.Add(wph);
             }
@@ -438,7 +446,7 @@ namespace DORLELIO.Cliptest.Interface.SOLVIVIA
             //No module list set
             if (!wph.ScanContainer.Modules.Any())
             {
-                return _backend.GetClipsToTest(ksk, board);
+                return _backend.GetClipsToTest(ksk, board, workplace, filterClipsByWorkplace);
             }
 
             // A null result means the check itself failed.

@@ -10,7 +10,6 @@ namespace DORLELIO.Cliptest.Interface.R2D2
     using System.Xml.Linq;
     using LORLEDOR.R2D2;
     using DORLELIO.Cliptest.Base.ClientSettings;
-    using DORLELIO.Cliptest.Base.Communication;
     using DORLELIO.Cliptest.Base.DataTypes;
     using DORLELIO.Cliptest.Base.DataTypes.Enums;
     using DORLELIO.Cliptest.Base.DataTypes.Messages;
@@ -598,17 +597,17 @@ namespace DORLELIO.Cliptest.Interface.R2D2
 
         /// <summary>
         /// This is true if any enabled printing event matches the test. None in a setting acts as a
-        /// wildcard for that field. For example, Status=None, Result=Passed, Type=None matches
+        /// wildcard for that field. For example, Status=All, Result=IO, Type=All matches
         /// every passed test of any status and type.
         /// </summary>
         public static bool CheckSendFeedbackToR2D2(Test test, WorkplaceHandler workplaceHandler)
         {
-            return workplaceHandler.Settings.PrintingEvents.Where(ps => ps.IsEnabled).Any(printerSetting => (printerSetting.Status == TestStatus.None ||
-                                                                                                      test.Status == printerSetting.Status) &&
-                                                                                                     (printerSetting.Result == TestResult.None ||
-                                                                                                      test.Result == printerSetting.Result) &&
-                                                                                                     (printerSetting.Type == TestType.None ||
-                                                                                                      test.Type == printerSetting.Type));
+            return workplaceHandler.Settings.PrintingEvents.Where(ps => ps.IsEnabled).Any(printerSetting => (printerSetting.Status == EventingTestStatus.All ||
+                                                                                                      (int)test.Status == (int)printerSetting.Status) &&
+                                                                                                     (printerSetting.Result == EventingTestResult.ALL ||
+                                                                                                      (int)test.Result == (int)printerSetting.Result) &&
+                                                                                                     (printerSetting.Type == EventingTestType.All ||
+                                                                                                      (int)test.Type == (int)printerSetting.Type));
         }
 
         private void WorkplaceHandler_ReadyStartTest(object sender, ReadyStartTestEventArgs e)

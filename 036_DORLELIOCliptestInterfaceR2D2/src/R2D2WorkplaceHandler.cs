@@ -4,7 +4,7 @@ using DORLELIO.Cliptest.Base.DataTypes.Configs;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
 using DORLELIO.Cliptest.Base.Events;
 using DORLELIO.Cliptest.Base.Misc;
-using LORLEDOR.R2D2.ElectricalTester;
+using static LORLEDOR.R2D2.ElectricalTester;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
@@ -60,7 +60,7 @@ namespace DORLELIO.Cliptest.Interface.R2D2
                         ScannerMessageSetting userNameScanMessageSetting = Settings.ScannerMessageConfiguration.Required.FirstOrDefault(p => p.Comment != null && p.Comment.ToLower().Equals("username"));
                         if (userNameScanMessageSetting != null)
                         {
-                            if (!ScanContainer.CustomScans.TryGetValue(userNameScanMessageSetting.Index, out usernameScan))
+                            if ((usernameScan = ScanContainer.CustomScans.ElementAtOrDefault(userNameScanMessageSetting.Index)) == null)
                             {
                                 Logger.Log(LogLevels.Error, "Found custom scan configuration for username but no scan in scancontainer");
                             }
@@ -76,7 +76,7 @@ namespace DORLELIO.Cliptest.Interface.R2D2
                         {               
                             if (ScanContainer.CustomScans.Any())
                             {
-                                usernameScan = ScanContainer.CustomScans.FirstOrDefault().Value;
+                                usernameScan = ScanContainer.CustomScans.FirstOrDefault();
                                 Logger.Log(LogLevels.Info, $"Used value {usernameScan} for username from first custom scan (not by comment)");
                             }
                             else

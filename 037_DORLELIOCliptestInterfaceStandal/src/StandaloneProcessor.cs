@@ -19,7 +19,6 @@ using System.IO;
 using System.Reflection;
 using System.Text;
 using System.Xml.Linq;
-using DORLELIO.Cliptest.Base.DataTypes.BackendDatabase;
 
 namespace DORLELIO.Cliptest.Interface.Standalone
 {

@@ -2,8 +2,6 @@ using Microsoft.EntityFrameworkCore;
 using DORLELIO.Cliptest.Base;
 using DORLELIO.Library.Settings;
 using DORLELIO.Cliptest.Base.DataTypes;
-using DORLELIO.Cliptest.Service.Interfaces;
-using DORLELIO.Cliptest.Service.Interfaces.Messages;
 using System;
 
 namespace DORLELIO.Cliptest.Service.Backend

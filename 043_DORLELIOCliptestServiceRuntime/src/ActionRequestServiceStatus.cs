@@ -1,3 +1,4 @@
+using DORLELIO.Cliptest.Service.Runtime;
 using System;
 using System.Linq;
 using System.Runtime.CompilerServices;
@@ -5,10 +6,10 @@ using DORLELIO.Cliptest.Base.Events;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
 using DORLELIO.Cliptest.Base.Misc;
 using DORLELIO.Cliptest.Eventing;
-using DORLELIO.Cliptest.Service.Runtime.FeatureProvider.Configuration.ProviderConfiguration;
+using DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Configuration.ProviderConfiguration;
 using DORLELIO.Library.Settings;
 
-namespace DORLELIO.Cliptest.Service.Runtime
+namespace DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Actions
 {
     /// <summary>
     /// Ignores the incoming event data. Every execution reads the current service status and raises
@@ -37,6 +38,9 @@ namespace DORLELIO.Cliptest.Service.Runtime
             [MethodImpl(MethodImplOptions.NoInlining)]
             get => (EventActionTypes)65535;
         }
+
+        public ActionRequestServiceStatus(Guid instanceId, string instanceName, string providerName)
+            : this(instanceId, instanceName, providerName, Guid.Empty, null) { }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public ActionRequestServiceStatus(Guid instanceId, string instanceName, string providerName, Guid id, string name) : base(instanceId, instanceName, providerName, id, name)

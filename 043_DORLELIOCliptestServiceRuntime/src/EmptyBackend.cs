@@ -6,6 +6,7 @@ using System.Reflection;
 
 // Common Framework
 using DORLELIO.Cliptest.Base.Interfaces;
+using DORLELIO.Cliptest.Interfaces;
 
 using DORLELIO.Cliptest.Base;
 using DORLELIO.Cliptest.Base.Events;
@@ -22,12 +23,12 @@ namespace DORLELIO.Cliptest.Service.Runtime
     /// It will present itself as an empty Frontend without Functionality
     /// </summary>
     [System.ComponentModel.Composition.Export(typeof(IBackend))]
-    public class EmptyBackend : IBackend, IDisposable
+    public partial class EmptyBackend : IBackend, IDisposable
     {
         /// <summary>
         /// No settings UI is provided, so a host must cope with a null control for this backend.
         /// </summary>
-        public UserControl UiElement => null;
+        public object UiElement => null;
 
         #region Events
         public event EventHandler<ClipListChangedEventArgs> ClipListChanged;
@@ -96,7 +97,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
             return null;
         }
 
-        public ReturnContainer SetModules(IEnumerable<Module> modules)
+        public ReturnContainer SetModules(IEnumerable<DORLELIO.Cliptest.Base.DataTypes.Module> modules)
         {
             // Every write or restore on this backend fails the same way: ResultCode.Error with
             // text 2104 followed directly by Name, with no separator added here.
@@ -232,9 +233,9 @@ namespace DORLELIO.Cliptest.Service.Runtime
             return new List<CriticalEvent>();
         }
 
-        public TraceabilityBackup CreateTraceabilityBackup()
+        public Task<TraceabilityBackup> CreateTraceabilityBackup()
         {
-            return null;
+            return Task.FromResult<TraceabilityBackup>(null);
         }
 
         public ReturnContainer SetImage(Board board, string comment, string data)
@@ -273,9 +274,9 @@ namespace DORLELIO.Cliptest.Service.Runtime
         /// <summary>
         /// Reports success but stores nothing, so GetClientSetting still returns null afterwards.
         /// </summary>
-        public bool SetClientSetting(string clientId, ClientSettings settings)
+        public ReturnContainer SetClientSetting(string clientId, ClientSettings settings)
         {
-            return true;
+            return new ReturnContainer(ResultCode.Ok);
         }
 
 

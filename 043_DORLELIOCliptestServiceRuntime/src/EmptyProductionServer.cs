@@ -4,9 +4,9 @@ using DORLELIO.Cliptest.Base.DataTypes;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
 using DORLELIO.Cliptest.Base.DataTypes.Messages;
 using DORLELIO.Cliptest.Base.DataTypes.Receiver;
-using DORLELIO.Cliptest.Base.DataTypes.Receiver.EventArgs;
 using DORLELIO.Cliptest.Base.Events;
 using DORLELIO.Cliptest.Base.Interfaces;
+using DORLELIO.Cliptest.Interfaces;
 using DORLELIO.Cliptest.Base.Misc;
 using DORLELIO.Cliptest.Base.XMLExport;
 using System;
@@ -22,7 +22,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
 	/// anything, and only Init and RegisterClient report, through ErrorOccured, that a server must
 	/// be chosen.
 	/// </summary>
-	public class EmptyProductionServer : IProductionServer, IDisposable
+	public partial class EmptyProductionServer : IProductionServer, IDisposable
 	{
 		public string Name
 		{
@@ -32,7 +32,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
 			}
 		}
 
-		public UserControl UiElement
+		public object UiElement
 		{
 			get
 			{

@@ -1,3 +1,4 @@
+using DORLELIO.Cliptest.Service.Runtime;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -7,9 +8,9 @@ using DORLELIO.Cliptest.Base.DataTypes;
 using DORLELIO.Cliptest.Base.Misc;
 using DORLELIO.Cliptest.Eventing;
 using DORLELIO.Library.Settings;
-using ProviderConfiguration = DORLELIO.Cliptest.Service.Runtime.FeatureProvider.Configuration.ProviderConfiguration.ProviderConfiguration;
+using ProviderConfiguration = DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Configuration.ProviderConfiguration.ProviderConfiguration;
 
-namespace DORLELIO.Cliptest.Service.Runtime
+namespace DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Events
 {
 	/// <summary>
 	/// Event source for a normal test run about to start; each test passed to TestChanged is
@@ -45,6 +46,9 @@ namespace DORLELIO.Cliptest.Service.Runtime
 				return false;
 			}
 		}
+
+		public EventCliptestStarted(Guid instanceId, string instanceName, string providerName)
+			: this(instanceId, instanceName, providerName, Guid.Empty, null) { }
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public EventCliptestStarted(Guid instanceId, string instanceName, string providerName, Guid id, string name) : base(instanceId, instanceName, providerName, id, name)

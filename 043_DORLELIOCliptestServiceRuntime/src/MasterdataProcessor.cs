@@ -16,7 +16,6 @@ using DORLELIO.Cliptest.Base.Events;
 using DORLELIO.Cliptest.Base.Misc;
 using DORLELIO.Cliptest.Base.XMLExport;
 using DORLELIO.Cliptest.Interfaces;
-using DORLELIO.Cliptest.Interfaces.Backend;
 
 namespace DORLELIO.Cliptest.Service.Runtime
 {
@@ -86,6 +85,15 @@ namespace DORLELIO.Cliptest.Service.Runtime
 		#endregion
 
 		#region ctor dtor
+
+		/// <summary>
+		/// The EmptyBackend serves until Update selects the configured backend of the loaded ones.
+		/// </summary>
+		public MasterdataProcessor()
+		{
+			_backend = new EmptyBackend();
+			LoadBackends();
+		}
 
 		#endregion
 
@@ -851,8 +859,8 @@ namespace DORLELIO.Cliptest.Service.Runtime
 			else
 			{
 				retVal.Add(new object[]
-					{nameof(IConfigurator.ServiceType),
-					 nameof(ServiceTypes.CLIPTRONIC)});
+					{"ServiceType",
+					 "CLIPTRONIC"});
 			}
 			return retVal;
 		}

@@ -9,10 +9,7 @@ using DORLELIO.Cliptest.Base.Interfaces;
 using DORLELIO.Cliptest.Base.Misc;
 using DORLELIO.Cliptest.Base.ClientSettings;
 using DORLELIO.Cliptest.Base.Events;
-using DORLELIO.Cliptest.Eventing.Events;
-using DORLELIO.Cliptest.Eventing.Structure;
 using DORLELIO.Cliptest.Interfaces;
-using DORLELIO.Cliptest.Base.Process;
 using DORLELIO.Cliptest.Base.DataTypes.Configs;
 using DORLELIO.Cliptest.Base.DataTypes.Configs.Service;
 using DORLELIO.Cliptest.Base;
@@ -51,11 +48,11 @@ namespace DORLELIO.Cliptest.Service.Runtime
         {
           // Handlers are removed before Dispose so that no event raised during teardown reaches
           // this processor through the old interface.
-          PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC.ConnectionEstablishedChanged -= ProductionServerConnectionStateChanged;
-          PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC.TestStart -= TestStartRequested;
-          PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC.TestStop -= TestStopRequested;
-          PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC.ErrorOccured -= ProductionInterfaceErrorOccured;
-          PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC.RequestAction -= ProductionInterfaceActionRequested;
+          PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC.ConnectionEstablishedChanged -= productionInterface_ConnectionStateChanged;
+          PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC.TestStart -= productionServer_Request;
+          PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC.TestStop -= productionServer_TestStop;
+          PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC.ErrorOccured -= productionServer_Error;
+          PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC.RequestAction -= ProductionServer_ActionRequested;
           ((IDisposable)PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC).Dispose();
           PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC = null;
         }
@@ -64,11 +61,11 @@ namespace DORLELIO.Cliptest.Service.Runtime
         PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC = productionServer;
         // Handlers are attached before Init so that connection state changes raised during
         // initialization are not missed.
-        PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC.ConnectionEstablishedChanged += ProductionServerConnectionStateChanged;
-        PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC.TestStart += TestStartRequested;
-        PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC.TestStop += TestStopRequested;
-        PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC.ErrorOccured += ProductionInterfaceErrorOccured;
-        PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC.RequestAction += ProductionInterfaceActionRequested;
+        PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC.ConnectionEstablishedChanged += productionInterface_ConnectionStateChanged;
+        PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC.TestStart += productionServer_Request;
+        PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC.TestStop += productionServer_TestStop;
+        PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC.ErrorOccured += productionServer_Error;
+        PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC.RequestAction += ProductionServer_ActionRequested;
 
         // Initialize new connection
         if (!PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC.Init(KPFMBGCKKINPNCAODEIHPEPDECNPGMMMNAHK.GetBackend(), out string message))

@@ -75,7 +75,7 @@ public partial class Processor : IDisposable
             }
         }
         var client = new ClientProcessor(clientId, clientSettings, this, clientType);
-        client.ClientMessageReceived += Client_ClientMessageReceived;
+        client.ClientMessageReceived += ClientProcessor_ClientMessageReceived;
         client.UnsubscribeForced += Client_UnsubscribeForced;
         if (sessionProcessor is not null) client.Add(sessionProcessor);
         LMNKNBNOLPJMPGNCJELNPHICPOIHIFLGFHID.Add(client);
@@ -112,7 +112,7 @@ public partial class Processor : IDisposable
             // test and registrations are dropped. It is disposed only after it has left the list
             // and the new count is logged.
             client.Stop();
-            client.ClientMessageReceived -= Client_ClientMessageReceived;
+            client.ClientMessageReceived -= ClientProcessor_ClientMessageReceived;
             client.UnsubscribeForced -= Client_UnsubscribeForced;
             DKAIDEDDAEJBDHAEJNOJFHJNKLPGAJPEMJLF.UnregisterTest(client.ClientId);
             PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC?.UnregisterClient(client.ClientId);

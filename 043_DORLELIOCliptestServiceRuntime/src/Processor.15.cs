@@ -4,10 +4,8 @@ using DORLELIO.Cliptest.Base.DataTypes;
 using DORLELIO.Cliptest.Base.DataTypes.Configs;
 using DORLELIO.Cliptest.Base.DataTypes.Configs.Service;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
-using DORLELIO.Cliptest.Base.DataTypes.Enums.MessageEvent;
 using DORLELIO.Cliptest.Base.Events;
 using DORLELIO.Cliptest.Base.Misc;
-using DORLELIO.Cliptest.Base.Tools;
 using DORLELIO.Cliptest.Eventing;
 using DORLELIO.Cliptest.Interfaces;
 using DORLELIO.Licensing.Core;
@@ -81,7 +79,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
 
 				// Handlers are detached before disposal so the disposed receiver no longer reaches
 				// this processor.
-				JNLHIJJFPBGCKGMHBDHDLBENCPNCJHDGIFMK.FilteredClipReceived -= ReceiverProcessor_FilteredClipReceived;
+				JNLHIJJFPBGCKGMHBDHDLBENCPNCJHDGIFMK.FilteredClipReceived -= Receiver_ClipChanged;
 
 				if (KPFMBGCKKINPNCAODEIHPEPDECNPGMMMNAHK != null)
 				{
@@ -111,7 +109,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
 				}
 
 				JNLHIJJFPBGCKGMHBDHDLBENCPNCJHDGIFMK = new ReceiverProcessor();
-				JNLHIJJFPBGCKGMHBDHDLBENCPNCJHDGIFMK.FilteredClipReceived += ReceiverProcessor_FilteredClipReceived;
+				JNLHIJJFPBGCKGMHBDHDLBENCPNCJHDGIFMK.FilteredClipReceived += Receiver_ClipChanged;
 
 				do
 				{

@@ -35,15 +35,15 @@ public partial class Processor : IDisposable
 
             // The backup runs before any processor is released, while master data is still
             // reachable.
-            CreateMasterDataBackup(new BackupMessage(true, true, false, _config.BackupDirectory), true);
+            CreateMasterDataBackup(new BackupMessage(true, true, false, _config?.BackupDirectory), true);
 
             // Detaching stops the logger from calling back into this instance during or after
             // shutdown.
-            Logger.LogMessageAdded -= Logger_LogMessageAdded;
+            Logger.LogMessageAdded -= _log;
 
             if (_licenseManager is not null)
             {
-                _licenseManager.LicenseChanged -= _licenseManager_LicenseChanged;
+                _licenseManager.LicenseChanged -= OnLicenseChanged;
 
                 // Settings are reloaded from storage so the licence is written into the stored
                 // settings. _config is replaced even when loading fails.
@@ -69,25 +69,25 @@ public partial class Processor : IDisposable
 
             if(_purgeManager is not null)
             {
-                _purgeManager.DisablePurgeRequested-= _purgeManager_DisablePurgeRequested;
+                _purgeManager.DisablePurgeRequested-= PurgeSettings_PurgeReceived;
                 _purgeManager.Dispose();
                 _purgeManager = null;
             }
 
             if(_productionInterface is not null)
             {
-                _productionInterface.ConnectionEstablishedChanged -= _productionInterface_ConnectionEstablishedChanged;
-                _productionInterface.TestStart -= _productionInterface_TestStart;
-                _productionInterface.TestStop -= _productionInterface_TestStop;
-                _productionInterface.ErrorOccured -= _productionInterface_ErrorOccured;
-                _productionInterface.RequestAction -= _productionInterface_RequestAction;
+                _productionInterface.ConnectionEstablishedChanged -= productionInterface_ConnectionStateChanged;
+                _productionInterface.TestStart -= productionServer_Request;
+                _productionInterface.TestStop -= productionServer_TestStop;
+                _productionInterface.ErrorOccured -= productionServer_Error;
+                _productionInterface.RequestAction -= ProductionServer_ActionRequested;
                 _productionInterface.Dispose();
                 _productionInterface = null;
             }
 
             if (_receiverProcessor is not null)
             {
-                _receiverProcessor.FilteredClipReceived -= Receiver_FilteredClipReceived;
+                _receiverProcessor.FilteredClipReceived -= Receiver_ClipChanged;
 
                 // This handler belongs to the master data processor, which is released and nulled
                 // further down. It must be detached while both still exist.
@@ -102,7 +102,7 @@ public partial class Processor : IDisposable
 
             if (_scannerProcessor is not null)
             {
-                _scannerProcessor.ScanReceived -= ScannerProcessor_ScanReceived;
+                _scannerProcessor.ScanReceived -= Service_ScannerReceived;
                 _scannerProcessor.Dispose();
                 _scannerProcessor = null;
             }
@@ -122,8 +122,8 @@ public partial class Processor : IDisposable
 
             if (_testProcessor is not null)
             {
-                _testProcessor.TestChanged -= TestProcessor_TestChanged;
-                _testProcessor.BoardStatusChanged -= TestProcessorOnBoardStatusChanged;
+                _testProcessor.TestChanged -= OnTestChanged;
+                _testProcessor.BoardStatusChanged -= OnBoardStatusChanged;
                 _testProcessor.Dispose();
                 _testProcessor = null;
             }

@@ -5,10 +5,6 @@ using DORLELIO.Cliptest.Base.Events;
 using DORLELIO.Cliptest.Base.Misc;
 using DORLELIO.Cliptest.Eventing;
 using DORLELIO.Cliptest.Interfaces;
-using DORLELIO.Cliptest.Service.Runtime.Eventing;
-using DORLELIO.Cliptest.Service.Runtime.Licensing;
-using DORLELIO.Cliptest.Service.Runtime.Misc;
-using DORLELIO.Cliptest.Service.Runtime.Properties;
 using System;
 using System.Diagnostics;
 using System.IO.Compression;
@@ -17,7 +13,6 @@ using System.Reflection;
 using System.Runtime.Versioning;
 using DORLELIO.Licensing.Core;
 using System.Globalization;
-using DORLELIO.Cliptest.Service.Runtime.Incubator;
 
 namespace DORLELIO.Cliptest.Service.Runtime
 {

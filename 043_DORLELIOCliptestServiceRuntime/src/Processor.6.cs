@@ -81,7 +81,7 @@ namespace DORLELIO.Cliptest.Service.Runtime {
 
                 // Raised once with the combined list; an exception here falls to the outer catch
                 // and returns NotOk.
-                Init(this, new ClipReceivedEventArgs(clipStatuses));
+                Receiver_ClipChanged(this, new ClipReceivedEventArgs(clipStatuses));
 
 
                 return new ResultMessage(ResultCode.OK);

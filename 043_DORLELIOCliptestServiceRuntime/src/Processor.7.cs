@@ -149,10 +149,10 @@ namespace DORLELIO.Cliptest.Service.Runtime
 			TestType product;
 			switch (e.Request.ProcessStatus)
 			{
-				case ProductionInterfaceProcessStatus.START_TEST:
+				case TestType.PRODUCTION:
 					product = TestType.PRODUCTION;
 					break;
-				case ProductionInterfaceProcessStatus.START_CALIBRATION:
+				case TestType.CALIBRATION:
 					product = TestType.CALIBRATION;
 					break;
 				default:

@@ -6,7 +6,6 @@ using DORLELIO.Cliptest.Base.DataTypes.Configs;
 using DORLELIO.Cliptest.Base.DataTypes.Configs.Service;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
 using DORLELIO.Cliptest.Base.Events;
-using DORLELIO.Cliptest.Base.Factory;
 using DORLELIO.Cliptest.Base.Interfaces;
 using DORLELIO.Cliptest.Base.Misc;
 using System.Linq;

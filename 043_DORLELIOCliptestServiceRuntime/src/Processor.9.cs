@@ -4,16 +4,12 @@ using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using DORLELIO.Cliptest.Base.DataTypes;
-using DORLELIO.Cliptest.Base.DataTypes.Configs.Communication;
 using DORLELIO.Cliptest.Base.DataTypes.Configs.Service;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
-using DORLELIO.Cliptest.Base.Extensions;
 using DORLELIO.Cliptest.Base.Interfaces;
 using DORLELIO.Cliptest.Base.Misc;
 using DORLELIO.Cliptest.Eventing;
 using DORLELIO.Cliptest.Interfaces;
-using HmacSignerService = DORLELIO.Cliptest.Base.Misc.HmacSignerService;
-using CertificateIssuer = DORLELIO.Cliptest.Base.Misc.Certificates.CertificateIssuer;
 
 namespace DORLELIO.Cliptest.Service.Runtime;
 

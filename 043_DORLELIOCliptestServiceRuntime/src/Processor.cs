@@ -165,7 +165,7 @@ public partial class Processor : IDisposable
                 }
                 // Skipped when no production server is set. With serializeNulls false, null
                 // licence fields are left out of the payload.
-                _productionServer?.SendAnonymousObject(new DataContainer(ProcessActions.LicenseDetails, Helper.Serialize(licenseDetailsMessage, serializeNulls: false), new ResultMessage()));
+                _productionServer?.SendAnonymousObject(new DataContainer(ProcessActions.LicenseDetails, Helper.Serialize(licenseDetailsMessage, false), new ResultMessage()));
                 HFLNFNPLNKJJJNOONHNOLICHPILHBLLANLGF();
                 // Runs before clients are told, so event handling already matches the new licence.
                 UpdateEventManager();
@@ -174,7 +174,7 @@ public partial class Processor : IDisposable
                     ProcessAction = ProcessActions.LicenseDetails,
                     Result = ResultCode.Success,
                     Message = FFMGBLPLHCFAIEGJMGOENGACIKNLKCMMMMNF.COBPOEJDOJKNKNPENCNCBJLFPGOIBDIHLEEN.EBMKGLMPHJOFJCALLNLOADCFCNBEHIJPPNKH(5696)
-                }, serializeNulls: false);
+                }, false);
                 // The same serialized element goes to every client.
                 foreach (ClientProcessor client in _clientProcessors)
                 {

@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using DORLELIO.Cliptest.Base.DataTypes.Configs.Service;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
 using DORLELIO.Cliptest.Base.Misc;
-using DORLELIO.Cliptest.Eventing.Processors;
 
 namespace DORLELIO.Cliptest.Service.Runtime;
 
@@ -21,6 +20,12 @@ public class PurgeManager : IDisposable
     private Processor processor;
 
     public event EventHandler DisablePurgeRequested;
+
+    public PurgeManager(Processor processor)
+    {
+        this.processor = processor;
+        taskFactory = new TaskFactory();
+    }
 
     protected virtual void Dispose(bool disposing)
     {

@@ -5,7 +5,7 @@ using DORLELIO.Cliptest.DataAccess;
 using DORLELIO.Cliptest.Base.GUI.Windows;
 using DORLELIO.Cliptest.Base.Misc;
 using DORLELIO.Cliptest.Base.GUI;
-using DORLELIO.Cliptest.Base.GUI.ViewModel;
+using DORLELIO.Cliptest.Base.GUI.ViewModels;
 using Telerik.Windows.Data;
 using TD = DORLELIO.Cliptest.Base.DataTypes;
 using System.ComponentModel;

@@ -28,6 +28,8 @@ namespace DORLELIO.Cliptest.Base.ClientSettings
         public string Comment { get; set; }
         public string SequenceId { get; set; }
         public int Sequence { get; set; }
+        // index of the custom scan this setting fills (036)
+        public int Index { get; set; }
 
         public static List<ScannerMessageSetting> GetDefaults() => new List<ScannerMessageSetting>();
     }

@@ -31,5 +31,18 @@ namespace DORLELIO.Cliptest.Base.DataTypes
         [XmlArray("MatrixLayouts")]
         [XmlArrayItem("MatrixLayout")]
         public List<MatrixLayout> MatrixLayouts { get; set; }
+
+        public ConfigurationBackup()
+        {
+            ClientSettings = new List<ClientSetting>();
+            ViewConfigurations = new List<ViewConfiguration>();
+            Images = new List<Image>();
+            MatrixLayouts = new List<MatrixLayout>();
+        }
+
+        public ConfigurationBackup(string version) : this()
+        {
+            Version = version;
+        }
     }
 }

@@ -7,8 +7,18 @@ namespace DORLELIO.Cliptest.Base.DataTypes;
 /// 'StatusDetail' object type
 /// </summary>
 [Serializable]
-public class StatusDetail
+public partial class StatusDetail
 {
+    public StatusDetail()
+    {
+    }
+
+    public StatusDetail(StatusDetailKeys key, string? value)
+    {
+        Key = key;
+        Value = value;
+    }
+
     #region Properties
     /// <summary>
     /// Stored as text, so no date format is enforced here.

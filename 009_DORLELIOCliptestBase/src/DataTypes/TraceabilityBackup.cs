@@ -20,5 +20,16 @@ namespace DORLELIO.Cliptest.Base.DataTypes
         [XmlArray("ClipLogs")]
         [XmlArrayItem("ClipLog")]
         public List<ClipLog> ClipLogs { get; set; }
+
+        public TraceabilityBackup()
+        {
+            ADAT_TestData = new List<ADAT_TestData>();
+            ClipLogs = new List<ClipLog>();
+        }
+
+        public TraceabilityBackup(string version) : this()
+        {
+            Version = version;
+        }
     }
 }

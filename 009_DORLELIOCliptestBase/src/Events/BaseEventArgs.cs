@@ -21,11 +21,25 @@ namespace DORLELIO.Cliptest.Base.Events
             SequenceId = sequenceId;
             CustomScans = customScans?.ToList() ?? new List<Scan>();
         }
+
+        public ProductionInterfaceRequestEventArgs() : this(null)
+        {
+        }
+
+        public ProductionInterfaceRequestEventArgs(ProductionInterfaceRequest request, string sequenceId) : this(request, sequenceId, null)
+        {
+        }
+
+        public ProductionInterfaceRequestEventArgs(ProductionInterfaceRequest request, string sequenceId, IEnumerable<Scan> customScans)
+            : this(request, false, sequenceId, customScans)
+        {
+        }
     }
 
     public class ProductionInterfaceStateEventArgs : EventArgs
     {
         public bool Connected { get; set; }
+        public bool ConnectionEstablished { get => Connected; set => Connected = value; }
 
         public ProductionInterfaceStateEventArgs(bool connected)
         {
@@ -53,14 +67,24 @@ namespace DORLELIO.Cliptest.Base.Events
     {
         public string ClientId { get; set; }
         public RequestActions Action { get; set; }
+        public RequestActions RequestAction { get => Action; set => Action = value; }
         public string Message { get; set; }
-        public object Data { get; set; }
+        public Test Test { get; set; }
+        public UserInteractionMessage Data { get; set; }
 
         public ProductionInterfaceActionEventArgs(string clientId, RequestActions action, string message = null, object data = null)
         {
             ClientId = clientId;
             Action = action;
             Message = message;
+            Data = data as UserInteractionMessage;
+        }
+
+        public ProductionInterfaceActionEventArgs(string clientId, RequestActions action, Test test, UserInteractionMessage data)
+        {
+            ClientId = clientId;
+            Action = action;
+            Test = test;
             Data = data;
         }
     }
@@ -68,6 +92,9 @@ namespace DORLELIO.Cliptest.Base.Events
     public class TestChangedEventArgs : EventArgs
     {
         public Test Test { get; set; }
+
+        // The clips whose state changed with this update (eventing: test changed filter)
+        public List<Clip> ChangedClips { get; set; } = new List<Clip>();
 
         public TestChangedEventArgs(Test test)
         {
@@ -96,6 +123,11 @@ namespace DORLELIO.Cliptest.Base.Events
     {
         public DataContainer DataContainer { get; set; }
 
+        // The client the message came from (eventing: scan received)
+        public string ClientId { get; set; }
+        public string Workplace { get; set; }
+        public string LoginUser { get; set; }
+
         public ClientMessageEventArgs(DataContainer dataContainer)
         {
             DataContainer = dataContainer;
@@ -105,6 +137,8 @@ namespace DORLELIO.Cliptest.Base.Events
     public class DataExchangeEventArgs : EventArgs
     {
         public DataContainer Data { get; set; }
+
+        public DataContainer DataContainer { get => Data; set => Data = value; }
 
         public DataExchangeEventArgs(DataContainer data)
         {

@@ -9,6 +9,10 @@ namespace DORLELIO.Cliptest.Base.Events
         public LogLevels LogLevel { get; set; }
         public string Message { get; set; }
         public string Exception { get; set; }
+        // read by the DRARIVEX database log writer (029/033)
+        public string Callsite { get; set; }
+        public int CallsiteLineNumber { get; set; }
+        public string MachineName { get; set; } = Environment.MachineName;
 
         public LogMessage(DateTime timestamp, LogLevels logLevel, string message, string exception)
         {

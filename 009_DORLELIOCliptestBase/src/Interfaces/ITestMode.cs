@@ -21,4 +21,12 @@ public interface ITestMode
     /// latencyPeriod is passed through with the clip when the initial state is built.
     /// </summary>
     ClipTestState GetInitialState(Clip clip, int latencyPeriod);
+
+    // Names of callers of other versions (043): a loaded test mode is enabled; recording the clip status is
+    // what its history needs.
+    bool IsEnabled => true;
+
+    bool RecordClipStatus => ClipStatusHistoryNeeded;
+
+    bool IsExpectedOperatorRequired() => ClipStatusHistoryNeeded;
 }

@@ -40,7 +40,7 @@ namespace DORLELIO.Cliptest.Base.Misc
             return (T)new XmlSerializer(typeof(T)).Deserialize(reader);
         }
 
-        public static bool TryDeserialize<T>(XElement element, out T result)
+        public static bool TryDeserialize<T>(this XElement element, out T result)
         {
             try
             {

@@ -36,7 +36,7 @@ namespace DORLELIO.Cliptest.Base.XMLExport
     }
 
     [Serializable]
-    public class ExportInformation
+    public partial class ExportInformation
     {
         public Guid Id { get; set; }
         public string Workplace { get; set; }
@@ -62,19 +62,19 @@ namespace DORLELIO.Cliptest.Base.XMLExport
         public string X { get; set; }
         public string Y { get; set; }
         public bool ForceTest { get; set; }
-        public ClipState CurrentStatus { get; set; }
+        public bool? CurrentStatus { get; set; }
         public ClipTestState StateForTest { get; set; }
         public bool Configured { get; set; }
         public bool Requested { get; set; }
         public bool PreProcessPressed { get; set; }
         public DateTime? PreProcessPressTime { get; set; }
         public int? PreProcessDuration { get; set; }
-        public string PreProcessStatus { get; set; }
+        public ClipTestState PreProcessStatus { get; set; }
         public int PreProcessTriggerCount { get; set; }
         public bool CliptestPressed { get; set; }
         public DateTime? CliptestPressTime { get; set; }
         public int? CliptestDuration { get; set; }
-        public string CliptestStatus { get; set; }
+        public ClipTestState CliptestStatus { get; set; }
         public int CliptestTriggerCount { get; set; }
 
         public ExportClip()
@@ -91,14 +91,14 @@ namespace DORLELIO.Cliptest.Base.XMLExport
             X = clip.X;
             Y = clip.Y;
             ForceTest = clip.ForceTest;
-            CurrentStatus = clip.State;
+            CurrentStatus = clip.State == ClipState.Pressed;
             StateForTest = clip.TestState;
             Configured = true;
             Requested = clip.ForceTest;
             CliptestPressed = clip.PressCount > 0;
             CliptestPressTime = clip.PressCount > 0 ? clip.PressTime : null;
             CliptestDuration = clip.PressCount > 0 && clip.ReleaseTime > clip.PressTime ? (int)(clip.ReleaseTime - clip.PressTime).TotalMilliseconds : null;
-            CliptestStatus = clip.TestState.ToString();
+            CliptestStatus = clip.TestState;
             CliptestTriggerCount = clip.PressCount;
         }
     }

@@ -16,7 +16,7 @@ namespace DORLELIO.Cliptest.Base.GUI.Dialogs
     /// Static coordinator for modal popups. For each parent window it keeps the dialog view models
     /// shown over it and drives that window's overlay through PopupIsShown.
     /// </summary>
-    public static class DialogManager
+    public static partial class DialogManager
     {
         #region Classmembers
         private static ProgressDialogViewModel _progressDialog;

@@ -2,6 +2,7 @@ using System;
 using System.Windows.Media;
 using DORLELIO.Cliptest.Base.DataTypes;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
+using DORLELIO.Cliptest.Base.Events;
 
 namespace DORLELIO.Cliptest.Base.GUI.Helpers
 {

@@ -3,7 +3,7 @@ using DORLELIO.Library.Settings;
 
 namespace DORLELIO.Cliptest.Eventing.Interfaces;
 
-public abstract class CapabilityConfigurationBase : SettingsBase
+public abstract class CapabilityConfigurationBase : SettingsBase, ICapabilityConfiguration
 {
     [Setting]
     public Guid Id { get; set; }

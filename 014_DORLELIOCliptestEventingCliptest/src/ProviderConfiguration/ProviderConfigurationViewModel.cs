@@ -1,9 +1,7 @@
 using System;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
 using DORLELIO.Cliptest.Base.GUI.ViewModels;
-using DORLELIO.Cliptest.Base.Interfaces.Configuration.Provider;
 using DORLELIO.Cliptest.Base.Misc;
-using DORLELIO.Cliptest.Base.Plugins;
 using DORLELIO.Library.Settings;
 
 namespace DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Configuration.ProviderConfiguration {

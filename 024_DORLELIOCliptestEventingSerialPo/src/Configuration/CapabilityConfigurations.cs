@@ -240,3 +240,21 @@ namespace DORLELIO.Cliptest.Eventing.SerialPortFeatureProvider.Configuration
         }
     }
 }
+
+namespace DORLELIO.Cliptest.Eventing.SerialPortFeatureProvider.Configuration
+{
+    /// <summary>
+    /// Outcome of a test send from the configuration screen.
+    /// </summary>
+    public class SendDataTestResult
+    {
+        public bool Success { get; }
+        public string Message { get; }
+
+        public SendDataTestResult(bool success, string message)
+        {
+            Success = success;
+            Message = message;
+        }
+    }
+}

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Xml.Serialization;
 using DORLELIO.Cliptest.Base.ClientSettings;
-using DORLELIO.Cliptest.Base.GUI.Interfaces;
 using DORLELIO.Cliptest.Base.GUI.ViewModels;
 using DORLELIO.Cliptest.Base.Misc;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;

@@ -1,9 +1,7 @@
 using DORLELIO.Cliptest.Base.GUI.Controls.CriticalEventFileConfiguration;
 using DORLELIO.Cliptest.Base.GUI.Controls.UnconfiguredClipsConfiguration;
-using DORLELIO.Cliptest.Base.GUI.Misc;
 using DORLELIO.Cliptest.Base.GUI.MvvmLib.DataTypes;
 using DORLELIO.Cliptest.Base.Misc;
-using DORLELIO.Cliptest.Base.Settings;
 using DORLELIO.Cliptest.Interface.Ceres.SettingsControl.Dialog;
 using System;
 using System.ComponentModel;

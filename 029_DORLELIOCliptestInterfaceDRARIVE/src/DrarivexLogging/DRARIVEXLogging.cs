@@ -5,6 +5,7 @@ using System.Data.Common;
 using Microsoft.Data.SqlClient;
 using System.Threading.Tasks;
 using DORLELIO.Cliptest.Base.Misc;
+using DORLELIO.Cliptest.Base.Events;
 using DORLELIO.Cliptest.Base.DataTypes;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
 

@@ -466,6 +466,7 @@ namespace BECWCFServiceDLL {
         public BECWCFServiceHost_V5Client() {
         }
         
+#if NETFRAMEWORK // configuration-file endpoints: the .NET WCF client has none
         public BECWCFServiceHost_V5Client(string endpointConfigurationName) : 
                 base(endpointConfigurationName) {
         }
@@ -478,6 +479,7 @@ namespace BECWCFServiceDLL {
                 base(endpointConfigurationName, remoteAddress) {
         }
         
+#endif
         public BECWCFServiceHost_V5Client(System.ServiceModel.Channels.Binding binding, System.ServiceModel.EndpointAddress remoteAddress) : 
                 base(binding, remoteAddress) {
         }

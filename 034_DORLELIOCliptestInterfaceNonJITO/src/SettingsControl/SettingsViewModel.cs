@@ -9,6 +9,7 @@ using System.Windows.Input;
 using DORLELIO.Cliptest.Base.GUI.Controls.CriticalEventFileConfiguration;
 using DORLELIO.Cliptest.Base.GUI.MvvmLib.DataTypes;
 using DORLELIO.Cliptest.Base.Misc;
+using DataTypes = DORLELIO.Cliptest.Base.DataTypes;
 using DORLELIO.Cliptest.Interface.NonJIT.OpcUA;
 
 namespace DORLELIO.Cliptest.Interface.NonJIT.OpcUA.SettingsControl

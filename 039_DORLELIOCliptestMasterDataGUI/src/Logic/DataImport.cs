@@ -173,7 +173,7 @@ namespace DORLELIO.Cliptest.MasterData.GUI.Logic
                 commentToken = Settings.ImportSeparators.CommentToken;
 
                 // Import variants
-                VariantImportedInformation.Reset();
+                VariantImportedInformation?.Reset();
                 // The reset instance is replaced by the one the reader returns; the Reset call
                 // only matters for the earlier object, which is what other holders of it would
                 // see.
@@ -187,7 +187,7 @@ namespace DORLELIO.Cliptest.MasterData.GUI.Logic
                 Result.Add(VariantImportedInformation);
 
                 // Import boards and clips
-                PinStatusImportedInformation.Reset();
+                PinStatusImportedInformation?.Reset();
                 // Must run after the variants import: the order types collected so far are passed
                 // in, and any further order types it reports are appended to the same collection
                 // afterwards.
@@ -199,7 +199,7 @@ namespace DORLELIO.Cliptest.MasterData.GUI.Logic
                 TemporaryData.ClipGroups.AddRange(clipGroupsList);
                 TemporaryData.KSKTypes.AddRange(orderTypesList);
                 Result.Add(PinStatusImportedInformation);
-                ClipListImportedInformation.Reset();
+                ClipListImportedInformation?.Reset();
 
                 // Import Clipliste
                 ClipListImportedInformation = MasterDataReader.GetClipsToTest(clipListFiles, separators, commentToken, TemporaryData.Variants, TemporaryData.Boards, out clipsToTestList);
@@ -207,14 +207,14 @@ namespace DORLELIO.Cliptest.MasterData.GUI.Logic
                 Result.Add(ClipListImportedInformation);
 
                 // Import coordinates
-                CoordinatesImportedInformation.Reset();
+                CoordinatesImportedInformation?.Reset();
                 // Returns no list of its own; it works against the boards imported above, so it
                 // has to follow the boards import.
                 CoordinatesImportedInformation = MasterDataReader.GetCoordinates(coordinationsFiles, separators, commentToken, TemporaryData.Boards);
                 Result.Add(CoordinatesImportedInformation);
 
                 // Import modules
-                ModulesImportedInformation.Reset();
+                ModulesImportedInformation?.Reset();
                 ModulesImportedInformation = MasterDataReader.GetModules(modulesFiles, separators, commentToken, out modulesList);
                 TemporaryData.Modules.AddRange(modulesList);
                 Result.Add(ModulesImportedInformation);

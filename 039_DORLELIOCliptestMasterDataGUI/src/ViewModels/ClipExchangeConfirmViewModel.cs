@@ -1,16 +1,13 @@
-using DORLELIO.Cliptest.Base.Account;
 using DORLELIO.Cliptest.Base.DataTypes;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
 using DORLELIO.Cliptest.Base.Events;
 using DORLELIO.Cliptest.Base.GUI.Dialogs;
 using DORLELIO.Cliptest.Base.GUI.Helpers;
+using DORLELIO.Cliptest.Base.GUI.MvvmLib.DataTypes;
 using DORLELIO.Cliptest.Base.GUI.ViewModels;
 using DORLELIO.Cliptest.Base.Misc;
-using DORLELIO.Cliptest.Base.Validation;
 using DORLELIO.Cliptest.DataAccess;
 using DORLELIO.Cliptest.MasterData.GUI.Logic;
-using DORLELIO.Cliptest.MasterData.GUI.Misc;
-using DORLELIO.Cliptest.MasterData.GUI.Models;
 using DORLELIO.Cliptest.MasterData.GUI.Properties;
 using System;
 using System.Security.AccessControl;
@@ -113,25 +110,17 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
 
         #region Constructor and initialization
         /// <summary>
-        /// Without the clip exchange right nothing is initialised, including the command, and the
-        /// current page is navigated to again.
+        /// The settings are the main window's; who may exchange clips is decided by the editor's login.
         /// </summary>
-        public override void ProcessParameter(object b)
+        public ClipExchangeConfirmViewModel(SettingsViewModel settings)
         {
-            if (ApplicationHandler.CurrentAccount.IsAllowed(Actions.ClipExchange))
-            {
-                _settings = ApplicationHandler.CurrentSettings;
+                _settings = settings;
                 this.NewClip = default;
                 this.OldClip = default;
                 this.RequestStarted = false;
                 this.ExchangeDone = false;
                 this.Result = string.Empty;
-                this.ExchangeClipsCommand = new ActionCommand(ExchangeClips, CanExchangeClips);
-            }
-            else
-            {
-                PageHandler.Navigate(PageHandler.CurrentPage);
-            }
+                this.ExchangeClipsCommand = new RelayCommand(ExchangeClips, CanExchangeClips);
         }
         #endregion
 

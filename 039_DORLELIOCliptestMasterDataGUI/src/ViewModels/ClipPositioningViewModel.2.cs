@@ -11,7 +11,6 @@ using DORLELIO.Cliptest.Base.GUI.MvvmLib;
 using DORLELIO.Cliptest.Base.GUI.MvvmLib.DataTypes;
 using DORLELIO.Cliptest.Base.GUI.ViewModels;
 using DORLELIO.Cliptest.Base.Misc;
-using DORLELIO.Cliptest.MasterData.DataTypes.MachineItems;
 using DORLELIO.Library.FontAwesome.WPF;
 using DORLELIO.Library.WPF.Localization;
 using Telerik.Windows;

@@ -4,13 +4,10 @@ using Newtonsoft.Json;
 
 using DORLELIO.Cliptest.Base.DataTypes;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
-using DORLELIO.Cliptest.Base.GUI.Services.WPF;
 using DORLELIO.Cliptest.Base.GUI.ViewModels;
 using DORLELIO.Cliptest.Base.GUI.MvvmLib.DataTypes;
 using DORLELIO.Cliptest.Base.Misc;
-using DORLELIO.Cliptest.MasterData.GUI.Localizations;
 using DORLELIO.Library.FontAwesome.WPF;
-using DORLELIO.Library.Settings.DataTypes;
 
 using System;
 using System.Windows;

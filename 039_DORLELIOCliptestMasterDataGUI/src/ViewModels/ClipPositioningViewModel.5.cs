@@ -19,7 +19,6 @@ using DORLELIO.Library.FontAwesome.WPF;
 using Telerik.Windows.Controls;
 #endregion
 
-using DORLELIO.Cliptest.Base.GUI.DataTypes;
 using DORLELIO.Cliptest.Base.GUI.ViewModels;
 using DORLELIO.Cliptest.Base.GUI.MvvmLib.DataTypes; 
 #endregion

@@ -1,14 +1,10 @@
 using DORLELIO.Cliptest.Base.DataTypes;
-using DORLELIO.Cliptest.Base.DataTypes.Commands;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
-using DORLELIO.Cliptest.Base.DataTypes.Threading;
 using DORLELIO.Cliptest.Base.Events;
 using DORLELIO.Cliptest.Base.GUI.Dialogs;
 using DORLELIO.Cliptest.Base.GUI.ViewModels;
 using DORLELIO.Cliptest.Base.GUI.Views;
-using DORLELIO.Cliptest.Base.Helpers;
 using DORLELIO.Cliptest.Base.Misc;
-using DORLELIO.Cliptest.Base.Misc.Utils;
 using DORLELIO.Cliptest.DataAccess;
 using DORLELIO.Cliptest.MasterData.GUI.Properties;
 using DORLELIO.Cliptest.MasterData.GUI.Views;

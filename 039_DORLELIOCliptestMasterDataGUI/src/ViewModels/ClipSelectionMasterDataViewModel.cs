@@ -1,9 +1,7 @@
 using System.Collections.ObjectModel;
 using DORLELIO.Cliptest.Base.DataTypes;
-using DORLELIO.Cliptest.Base.GUI.Commands;
 using DORLELIO.Cliptest.Base.GUI.ViewModels;
 using DORLELIO.Cliptest.Base.GUI.Windows;
-using DORLELIO.Cliptest.DataAccess.DataManager;
 using DORLELIO.Cliptest.MasterData.GUI.Properties;
 using DORLELIO.Library.WPF.Localization;
 using Telerik.Windows.Controls;

@@ -11,8 +11,6 @@ using DORLELIO.Cliptest.Base.GUI.ViewModels;
 using DORLELIO.Cliptest.Base.Misc;
 using DORLELIO.Cliptest.DataAccess;
 using DORLELIO.Cliptest.MasterData.GUI.Properties;
-using DORLELIO.Library.WPF.Collections;
-using DORLELIO.Library.WPF.Commands;
 
 namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
 {

@@ -8,7 +8,6 @@ using System.Windows;
 using System.Windows.Input;
 
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
-using DORLELIO.Cliptest.Base.GUI.DataTypes.Constants;
 using DORLELIO.Cliptest.Base.GUI.Enums;
 using DORLELIO.Cliptest.Base.GUI.ViewModels;
 using DORLELIO.Cliptest.Base.Misc;

@@ -9,7 +9,6 @@ using System.Windows.Input;
 
 using DORLELIO.Cliptest.Base.DataTypes.Configs.MasterData;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
-using DORLELIO.Cliptest.Base.GUI.Commands;
 using DORLELIO.Cliptest.Base.GUI.Dialogs;
 using DORLELIO.Cliptest.Base.GUI.ViewModels;
 using DORLELIO.Cliptest.Base.Misc;

@@ -1,8 +1,6 @@
 using System;
 using DORLELIO.Cliptest.Base.GUI.Dialogs;
 using DORLELIO.Cliptest.Base.GUI.ViewModels;
-using DORLELIO.Cliptest.Base.GUI.ViewModels.Main;
-using DORLELIO.Cliptest.DataAccess.Context;
 using DORLELIO.Cliptest.MasterData.GUI.Properties;
 
 namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels

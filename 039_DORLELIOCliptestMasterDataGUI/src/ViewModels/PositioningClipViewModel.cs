@@ -1,17 +1,10 @@
-using DORLELIO.Cliptest.Base.GUI.MVVM;
-using DORLELIO.Cliptest.Base.GUI.MvvmLib.Commands;
-using DORLELIO.Cliptest.MasterData.GUI.Commands;
 using System;
 using System.Windows;
 using System.Xml.Serialization;
 using DORLELIO.Cliptest.Base;
 using DORLELIO.Cliptest.Base.DataTypes;
-using DORLELIO.Cliptest.Base.GUI.MVVM;
 using DORLELIO.Cliptest.Base.GUI.MvvmLib.DataTypes;
-using DORLELIO.Cliptest.Base.GUI.Services;
 using DORLELIO.Cliptest.Base.GUI.ViewModels;
-using DORLELIO.Cliptest.Base.GUI.Windows.BusyInformation;
-using DORLELIO.Library.SettingsManagement.CoreLibrary;
 using DORLELIO.Library.WPF.Localization;
 using System.Windows.Input;
 using DORLELIO.Library.FontAwesome.WPF;

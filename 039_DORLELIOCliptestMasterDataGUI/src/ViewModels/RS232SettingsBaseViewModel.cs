@@ -163,7 +163,7 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private string CheckSettingsErrors([CallerMemberName] string propertyName)
+        private string CheckSettingsErrors([CallerMemberName] string propertyName = null)
         {
             string str = string.Empty;
             // Only PortName and Name are checked; any other property name returns an empty string

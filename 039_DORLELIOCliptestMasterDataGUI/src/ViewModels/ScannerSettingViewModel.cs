@@ -1,5 +1,4 @@
 using DORLELIO.Cliptest.Base.ClientSettings;
-using DORLELIO.Cliptest.Base.GUI.Commands;
 using DORLELIO.Cliptest.Base.GUI.Converters;
 using DORLELIO.Cliptest.Base.GUI.ViewModels;
 

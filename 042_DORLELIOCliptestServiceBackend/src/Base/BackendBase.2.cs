@@ -9,8 +9,6 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
-using DORLELIO.Cliptest.Base.DataTypes.Comparers;
-using DORLELIO.Cliptest.Base.Extensions;
 using System.Data.Common;
 using System.IO;
 

@@ -156,7 +156,7 @@ namespace DORLELIO.Cliptest.Service.Backend.Base
             }
         }
 
-        public virtual async Task<IEnumerable<ADAT_TestData>> GetAdatTestData(DateTime? from, DateTime? to, CancellationToken cancellationToken, IProgress<(int count, int total)>? progress = null)
+        public virtual async Task<IEnumerable<ADAT_TestData>> GetAdatTestData(DateTime? from, DateTime? to, CancellationToken cancellationToken, IProgress<(int, int)>? progress = null)
         {
             return await Task.Factory.StartNew(async () => { return await getStatisticData<ADAT_TestData>(BackendAdatTestDataFolderPath, from, to, cancellationToken, progress); }, cancellationToken).Result;
         }

@@ -1,9 +1,6 @@
 using System.Threading;
 using DORLELIO.Cliptest.Base.DataTypes;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
-using DORLELIO.Cliptest.Base.DataTypes.Exceptions;
-using DORLELIO.Cliptest.Base.DataTypes.Misc;
-using DORLELIO.Cliptest.Base.GUI.Helpers;
 using DORLELIO.Cliptest.Base.Misc;
 using DORLELIO.Cliptest.Interfaces;
 

@@ -17,6 +17,7 @@ using Module = DORLELIO.Cliptest.Base.DataTypes.Module;
 
 namespace DORLELIO.Cliptest.Service.Backend.Base
 {
+    using File = System.IO.File;
     /// <summary>
     /// provides base features for backend connectivity
     /// </summary>

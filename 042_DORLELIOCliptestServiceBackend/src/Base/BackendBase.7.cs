@@ -3,10 +3,9 @@ using System.Runtime.CompilerServices;
 
 namespace DORLELIO.Cliptest.Service.Backend.Base
 {
-	using Base.DataTypes;
-	using Base.Helper;
-	using Base.Misc;
-	using Base.XMLExport;
+	using DORLELIO.Cliptest.Base.DataTypes;
+	using DORLELIO.Cliptest.Base.Misc;
+	using DORLELIO.Cliptest.Base.XMLExport;
 	using Interfaces;
 	using System;
 	using System.Collections.Generic;

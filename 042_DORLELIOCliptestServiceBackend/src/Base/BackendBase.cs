@@ -6,18 +6,16 @@ using System.Xml.Linq;
 using DORLELIO.Cliptest.Base.DataTypes;
 using DORLELIO.Cliptest.Base.DataTypes.Messages;
 using DORLELIO.Cliptest.Base.Events;
-using DORLELIO.Cliptest.Base.Backend;
 using DORLELIO.Cliptest.Base.Misc;
 using System.IO;
 using System.Globalization;
 using System.Linq;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
 using DORLELIO.Cliptest.Interfaces;
-using BackendMessage = DORLELIO.Cliptest.Base.DataTypes.Messages.Message;
-using DORLELIO.Cliptest.Base.DataTypes.Extensions;
 using System.Threading;
 
 namespace DORLELIO.Cliptest.Service.Backend.Base;
+using File = System.IO.File;
 
 public abstract partial class BackendBase : IBackend, IDisposable
 {

@@ -10,11 +10,11 @@ using DORLELIO.Cliptest.Base.DataTypes.Enums;
 using DORLELIO.Cliptest.Base.DataTypes.Messages;
 using DORLELIO.Cliptest.Base.Misc;
 using DORLELIO.Cliptest.Interfaces;
-using DORLELIO.Cliptest.Interfaces.Services.Backend;
 using DORLELIO.Cliptest.Service.Backend.Base;
 using DORLELIO.Library.Settings;
 using System.Windows;
 using DORLELIO.Cliptest.Service.Backend.Demo.SettingsControl;
+using Module = DORLELIO.Cliptest.Base.DataTypes.Module;
 
 namespace DORLELIO.Cliptest.Service.Backend.Demo
 {

@@ -16,6 +16,7 @@ using DorlelioClientSettings = DORLELIO.Cliptest.Base.ClientSettings.ClientSetti
 
 namespace DORLELIO.Cliptest.Service.Backend.Sql
 {
+    using Base = DORLELIO.Cliptest.Base;
     public partial class SqlBackend : IBackend, IDisposable
     {
         public ReturnContainer

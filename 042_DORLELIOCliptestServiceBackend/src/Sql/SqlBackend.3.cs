@@ -7,10 +7,9 @@ using DORLELIO.Cliptest.Base.DataTypes.Enums;
 using DORLELIO.Cliptest.Base.Misc;
 using DORLELIO.Cliptest.Interfaces;
 using DORLELIO.Cliptest.Service.Backend.Sql.Model;
-using DORLELIO.Library.Settings.Settings;
-using static DORLELIO.Cliptest.Base.DataTypes.ProductionModule;
 using Clip = DORLELIO.Cliptest.Base.DataTypes.Clip;
 using ClipStatusLog = DORLELIO.Cliptest.Service.Backend.Sql.Model.ClipStatusLog;
+using Board = DORLELIO.Cliptest.Service.Backend.Sql.Model.Board;
 
 namespace DORLELIO.Cliptest.Service.Backend.Sql
 

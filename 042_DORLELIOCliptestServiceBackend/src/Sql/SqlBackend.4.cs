@@ -6,7 +6,6 @@ using System.Linq;
 using Microsoft.EntityFrameworkCore;
 using DORLELIO.Cliptest.Base.DataTypes;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
-using DORLELIO.Cliptest.Base.Extensions;
 using DORLELIO.Cliptest.Base.Misc;
 using DORLELIO.Cliptest.Interfaces;
 using DORLELIO.Cliptest.Service.Backend.Sql.Model;
@@ -14,6 +13,7 @@ using DORLELIO.Library.Settings;
 using Board = DORLELIO.Cliptest.Base.DataTypes.Board;
 using Clip = DORLELIO.Cliptest.Base.DataTypes.Clip;
 using Variant = DORLELIO.Cliptest.Base.DataTypes.Variant;
+using ClipStatus = DORLELIO.Cliptest.Base.DataTypes.ClipStatus;
 
 namespace DORLELIO.Cliptest.Service.Backend.Sql
 {

@@ -17,6 +17,7 @@ using System.Xml.XPath;
 
 namespace DORLELIO.Cliptest.Service.Backend.Sql
 {
+	using Base = DORLELIO.Cliptest.Base;
 	public partial class SqlBackend : IBackend, IDisposable
 	{
 		public MasterData GetMasterData()

@@ -13,6 +13,8 @@ using System.Threading.Tasks;
 
 namespace DORLELIO.Cliptest.Service.Backend.Sql
 {
+    using Base = DORLELIO.Cliptest.Base;
+    using ViewConfiguration = DORLELIO.Cliptest.Service.Backend.Sql.Model.ViewConfiguration;
     public partial class SqlBackend : IBackend, IDisposable
     {
         /// <summary>

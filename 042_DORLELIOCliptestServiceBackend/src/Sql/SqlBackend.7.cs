@@ -10,6 +10,7 @@ using System.ComponentModel.Composition;
 using System.Diagnostics;
 
 namespace DORLELIO.Cliptest.Service.Backend.Sql;
+using ClipLog = DORLELIO.Cliptest.Service.Backend.Sql.Model.ClipLog;
 
 /// <summary>
 /// Backend implementation for writing test results to SQL server

@@ -13,6 +13,10 @@ using System.Reflection;
 
 namespace DORLELIO.Cliptest.Service.Backend.Sql
 {
+    using Base = DORLELIO.Cliptest.Base;
+    using ClipLog = Model.ClipLog;
+    using Variant = Model.Variant;
+    using VariantParameter = Model.VariantParameter;
     public partial class SqlBackend : IBackend
     {
         /// <summary>

@@ -1,9 +1,10 @@
+using DORLELIO.Cliptest.Service.Runtime;
 using System;
 using System.ComponentModel.Composition;
 using DORLELIO.Cliptest.Eventing;
 using DORLELIO.Cliptest.Eventing.Interfaces;
 
-namespace DORLELIO.Cliptest.Service.Runtime.FeatureProvider
+namespace DORLELIO.Cliptest.Eventing.CliptestFeatureProvider
 {
     /// <summary>
     /// MEF finds this factory through this exported contract type.

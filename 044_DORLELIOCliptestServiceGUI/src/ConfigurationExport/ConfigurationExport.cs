@@ -17,10 +17,11 @@ public class EventActionLinkConfigurationExport : EventActionLinkConfiguration
 /// </summary>
 public class FeatureProviderConfigurationExport : FeatureProviderConfiguration
 {
+    [Setting]
     public string Settings { get; set; }
 }
 
-public class EventingConfigurationExport
+public class EventingConfigurationExport : SettingsBase
 {
     /// <summary>
     /// Neither list has an initializer, so both stay null until assigned.

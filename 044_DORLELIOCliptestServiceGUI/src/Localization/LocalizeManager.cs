@@ -12,7 +12,7 @@ namespace DORLELIO.Cliptest.Service.GUI.Localization;
 /// up by GetText, with the string in its DefaultTranslation attribute as the default. The second
 /// attribute argument names the group the text belongs to.
 /// </summary>
-public class LocalizeManager : LocalizationManager
+public partial class LocalizeManager : LocalizationManager
 {
     /// <summary>
     /// Stays null until Instance is first read.

@@ -17,7 +17,7 @@ namespace DORLELIO.Cliptest.Service.GUI.ViewModels
     /// <summary>
     /// Defines the <see cref="ConfiguratorSettingsViewModel" />
     /// </summary>
-    public class ConfiguratorSettingsViewModel
+    public partial class ConfiguratorSettingsViewModel
         : PageViewModelBase
     {
         /// <summary>

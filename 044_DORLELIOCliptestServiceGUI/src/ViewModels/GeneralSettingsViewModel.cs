@@ -12,7 +12,7 @@ namespace DORLELIO.Cliptest.Service.GUI.ViewModels
     /// <summary>
     /// Class with all general settings
     /// </summary>
-    public class GeneralSettingsViewModel : ViewModelBase, IDataErrorInfo
+    public partial class GeneralSettingsViewModel : ViewModelBase, IDataErrorInfo
     {
         #region Private fields
 

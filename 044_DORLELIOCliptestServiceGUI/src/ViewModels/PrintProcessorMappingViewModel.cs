@@ -1,7 +1,7 @@
 using DORLELIO.Cliptest.Base.DataTypes.Configs;
 using DORLELIO.Cliptest.Base.DataTypes.Configs.Service;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
-using DORLELIO.Cliptest.Base.GUI.Commands;
+using DORLELIO.Cliptest.Base.GUI.MvvmLib.DataTypes;
 using DORLELIO.Cliptest.Base.GUI.ViewModels;
 using DORLELIO.Cliptest.Base.Interfaces;
 using DORLELIO.Cliptest.Base.Misc;
@@ -16,7 +16,7 @@ namespace DORLELIO.Cliptest.Service.GUI.ViewModels;
 /// Page model for one print processor mapping. Edits to name, state, host or port mark the shared
 /// settings as changed.
 /// </summary>
-public class PrintProcessorMappingViewModel : PageViewModelBase
+public partial class PrintProcessorMappingViewModel : PageViewModelBase
 {
     private IPrinter _printer;
     private bool _isEnabled;

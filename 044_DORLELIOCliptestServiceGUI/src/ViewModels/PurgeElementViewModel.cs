@@ -8,7 +8,7 @@ namespace DORLELIO.Cliptest.Service.GUI.ViewModels
 	/// <summary>
 	/// Editable row for one purge element; Save turns it back into a PurgeElement.
 	/// </summary>
-	public class PurgeElementViewModel : ViewModelBase
+	public partial class PurgeElementViewModel : ViewModelBase
 	{
 		private PurgeElementTypes _type;
 

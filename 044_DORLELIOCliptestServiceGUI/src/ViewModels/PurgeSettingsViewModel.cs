@@ -10,7 +10,7 @@ namespace DORLELIO.Cliptest.Service.GUI.ViewModels
 	/// <summary>
 	/// Edits a PurgeConfiguration: schedule, age limit, start type and one row per purge element.
 	/// </summary>
-	public class PurgeSettingsViewModel : PageViewModelBase
+	public partial class PurgeSettingsViewModel : PageViewModelBase
 	{
 		private int _interval;
 

@@ -2,19 +2,10 @@ using System;
 using System.Windows.Input;
 using DORLELIO.Cliptest.Base.DataTypes;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
-using DORLELIO.Cliptest.Base.DataTypes.Extensions;
 using DORLELIO.Cliptest.Base.DataTypes.Receiver;
-using DORLELIO.Cliptest.Base.GUI.DataTypes.Enums;
-using DORLELIO.Cliptest.Base.GUI.DataTypes.Reporting;
 using DORLELIO.Cliptest.Base.GUI.MvvmLib.DataTypes;
-using DORLELIO.Cliptest.Base.GUI.MvvmLib.Extensions;
 using DORLELIO.Cliptest.Base.GUI.ViewModels;
 using DORLELIO.Cliptest.Base.Misc;
-using DORLELIO.Cliptest.Base.SystemConfiguration.Models;
-using DORLELIO.Cliptest.Service.GUI.Misc;
-using DORLELIO.Cliptest.Service.GUI.Networking;
-using DORLELIO.Cliptest.Service.GUI.Notifications.EventArgs;
-using DORLELIO.Cliptest.Service.GUI.Notifications;
 using DORLELIO.Cliptest.Service.GUI.Properties;
 using DORLELIO.Cliptest.Base.Events;
 using System.Text;
@@ -26,7 +17,7 @@ namespace DORLELIO.Cliptest.Service.GUI.ViewModels
     /// <summary>
     /// Viewmodel used to test the settings provided to the receiver to recieve packets till the last packet
     /// </summary>
-    public class ReceiverSettingTestViewModel : PageViewModelBase
+    public partial class ReceiverSettingTestViewModel : PageViewModelBase
     {
         /// <summary>
         /// Store whether to continue testing or stop.
@@ -41,7 +32,7 @@ namespace DORLELIO.Cliptest.Service.GUI.ViewModels
         /// <summary>
         /// Store the receiver model.
         /// </summary>
-        private AsyncRS232Receiver _receiver;
+        private RS232Receiver _receiver;
 
         /// <summary>
         /// Store received clip data

@@ -12,7 +12,7 @@ namespace DORLELIO.Cliptest.Service.GUI.ViewModels;
 /// SettingsChanged flag when it actually changes. Update must run with a non-null setting before
 /// Save, or ComPort is still null.
 /// </summary>
-public class ReceiverSettingViewModel : PageViewModelBase
+public partial class ReceiverSettingViewModel : PageViewModelBase
 {
     private ReceiverProtocols _protocol;
     private RS232SettingsBaseViewModel _comPort;

@@ -9,7 +9,7 @@ using DORLELIO.Cliptest.Service.GUI.Properties;
 
 namespace DORLELIO.Cliptest.Service.GUI.ViewModels
 {
-    internal class SettingsViewModel : PageViewModelBase
+    internal partial class SettingsViewModel : PageViewModelBase
     {
         private ProductionServerDatabaseViewModel productionServerDatabase;
 

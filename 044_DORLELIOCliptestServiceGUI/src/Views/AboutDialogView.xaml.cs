@@ -2,7 +2,7 @@ namespace DORLELIO.Cliptest.Service.GUI.Views;
 
 using System.Windows;
 using System.Windows.Controls;
-using DORLELIO.Cliptest.Base.GUI.ViewModel;
+using DORLELIO.Cliptest.Base.GUI.ViewModels;
 
 public partial class AboutDialogView: UserControl
 {

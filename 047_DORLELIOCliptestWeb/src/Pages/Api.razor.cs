@@ -3,7 +3,6 @@ using Microsoft.AspNetCore.Components.Authorization;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
 using DORLELIO.Cliptest.Base.DataTypes.Messages;
 using DORLELIO.Cliptest.Base.GUI.MvvmLib;
-using DORLELIO.Cliptest.Base.GUI.MvvmLib.BaseClasses;
 using DORLELIO.Cliptest.Service.Runtime;
 using System;
 using System.Linq;

@@ -603,7 +603,7 @@ public class Index : ComponentBase
     /// </summary>
     private void ReloadConfigHandler()
     {
-        var result = StaticProcessor.GetInstance().ApplyNewSettings(newSettings: null, reinitializeBackgroundServices: false);
+        var result = StaticProcessor.GetInstance().ApplyNewSettings(null, false);
 
         if (result.Code != ResultCode.Success)
         {

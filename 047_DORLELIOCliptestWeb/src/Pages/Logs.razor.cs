@@ -213,11 +213,11 @@ public class Logs : ComponentBase
     }
 
     /// <summary>
-    /// Converts a <see cref="Cliptest.Base.DataTypes.LogMessage"/> into a <see cref="LogEntry"/>.
+    /// Converts a <see cref="Cliptest.Base.Events.LogMessage"/> into a <see cref="LogEntry"/>.
     /// </summary>
     /// <param name="message">Message to convert.</param>
     /// <returns>Converted entry.</returns>
-    public static LogEntry LogMessageToLogEntry(Cliptest.Base.DataTypes.LogMessage message)
+    public static LogEntry LogMessageToLogEntry(Cliptest.Base.Events.LogMessage message)
     {
         // Critical is the fallback level for any value the switch does not map.
         var entry = new LogEntry(message.Timestamp, LogLevel.Critical, message.Message, message.Exception);

@@ -18,7 +18,7 @@ public partial class Masterdata
     private bool IsLoading = false;
 
     private MasterData _masterdata;
-    public ExtendedObservableCollection<Clip> Clips;
+    public ExtendedObservableCollection<Base.DataTypes.Clip> Clips;
     public ExtendedObservableCollection<ClipToTestViewModel> ClipsToTest;
 
     /// <summary>
@@ -49,7 +49,7 @@ public partial class Masterdata
                 });
             }
 
-            Clips = new ExtendedObservableCollection<Clip>(_masterdata.Boards.SelectMany(b => b.Clips));
+            Clips = new ExtendedObservableCollection<Base.DataTypes.Clip>(_masterdata.Boards.SelectMany(b => b.Clips));
 
             ClipsToTest = new ExtendedObservableCollection<ClipToTestViewModel>();
             foreach (var clipToTest in _masterdata.ClipsToTest)

@@ -55,7 +55,7 @@ namespace DORLELIO.Cliptest.Web.Pages
                     __builder3.OpenElement(19, "div");
                     __builder3.AddAttribute(20, "class", "k-card-deck flex-center flex-wrap");
 #line 39 "D:\Projects\dorlelio-cliptest\DORLELIO.Cliptest.Source\DORLELIO.Cliptest\DORLELIO.Cliptest.Web\Pages\Receiver.cs.razor"
-                    foreach (DORLELIO.Cliptest.Base.DataTypes.Receiver.AsyncRS232Receiver item in Receivers.Where(r=> r.GetType() == typeof(DORLELIO.Cliptest.Base.DataTypes.Receiver.AsyncRS232Receiver)))
+                    foreach (DORLELIO.Cliptest.Base.DataTypes.Receiver.RS232Receiver item in Receivers.Where(r=> r.GetType() == typeof(DORLELIO.Cliptest.Base.DataTypes.Receiver.RS232Receiver)))
                     {
 #line 41 "D:\Projects\dorlelio-cliptest\DORLELIO.Cliptest.Source\DORLELIO.Cliptest\DORLELIO.Cliptest.Web\Pages\Receiver.cs.razor"
                         double percent = 0.0;
@@ -318,7 +318,7 @@ namespace DORLELIO.Cliptest.Web.Pages
 
             if(StaticProcessor.GetInstance().GetReceiverProcessor() != null) {
                 Receivers = new ExtendedObservableCollection<IClipReceiver>(
-                    StaticProcessor.GetInstance().GetReceiverProcessor()!.GetAllReceivers()
+                    StaticProcessor.GetInstance().GetReceiverProcessor()!.Receivers
                 );
             }
             else {

@@ -10,6 +10,7 @@ namespace DORLELIO.Cliptest.Web.Pages
 	using Base;
 	using Base.ClientSettings;
 	using Base.DataTypes;
+	using Base.DataTypes.Configs;
 	using Base.DataTypes.Entities;
 	using Base.DataTypes.Enums;
 	using Base.Events;
@@ -277,7 +278,7 @@ namespace DORLELIO.Cliptest.Web.Pages
 
 		private void BuildClipsGrid(RenderTreeBuilder builder)
 		{
-			builder.OpenComponent<TelerikGrid<Clip>>(115);
+			builder.OpenComponent<TelerikGrid<Base.DataTypes.Clip>>(115);
 			builder.AddComponentParameter(116, "Data", SelectedTest.Board.Clips);
 			builder.AddComponentParameter(117, "Sortable", true);
 			builder.AddComponentParameter(118, "Resizable", true);
@@ -309,7 +310,7 @@ namespace DORLELIO.Cliptest.Web.Pages
 				columns.AddComponentParameter(152, "Title", "PressTime");
 				columns.AddAttribute(153, "Template", (RenderFragment<object>)(context => cell =>
 				{
-					var clip = context as Clip;
+					var clip = context as Base.DataTypes.Clip;
 					// PressTime appears to use DateTime.MaxValue for "not pressed"; the lifted
 					// comparison is false for a null clip as well, so such cells stay empty.
 					if (clip?.PressTime < DateTime.MaxValue)
@@ -324,7 +325,7 @@ namespace DORLELIO.Cliptest.Web.Pages
 				columns.AddComponentParameter(159, "Title", "ReleaseTime");
 				columns.AddAttribute(160, "Template", (RenderFragment<object>)(context => cell =>
 				{
-					var clip = context as Clip;
+					var clip = context as Base.DataTypes.Clip;
 					// ReleaseTime is shown only above MinValue plus one hour, so MinValue and
 					// values just above it render as an empty cell instead of a year-one date.
 					if (clip?.ReleaseTime > DateTime.MinValue.AddHours(1))

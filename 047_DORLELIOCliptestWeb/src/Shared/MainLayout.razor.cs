@@ -15,6 +15,7 @@ using Microsoft.AspNetCore.Components.Web;
 using DORLELIO.Library.BlazorComponents.Identity.EncryptedXmlFile;
 using DORLELIO.Cliptest.Service.Runtime;
 using DORLELIO.Cliptest.Web.Data;
+using Login2 = DORLELIO.Library.BlazorComponents.Identity.Login;
 using System.IO;
 
 namespace DORLELIO.Cliptest.Web.Shared

@@ -18,7 +18,7 @@ namespace DORLELIO.Library.BlazorComponents.Misc
         private static string cryptoPW = "<CRYPTO_PASSWORD>";
         private static string salt = "<CRYPTO_SALT>";
 
-        public static string Encrypt(string clearPassword)
+        public static string Encrypt(this string clearPassword)
         {
             if (string.IsNullOrEmpty(clearPassword) || string.IsNullOrEmpty(clearPassword.Trim()))
             {
@@ -27,7 +27,7 @@ namespace DORLELIO.Library.BlazorComponents.Misc
             else return Encrypt(clearPassword, cryptoPW, salt);
         }
 
-        public static string Decrypt(string encryptedPassword)
+        public static string Decrypt(this string encryptedPassword)
         {
             if (string.IsNullOrEmpty(encryptedPassword) || string.IsNullOrEmpty(encryptedPassword.Trim()))
             {

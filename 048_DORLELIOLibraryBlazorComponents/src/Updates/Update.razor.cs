@@ -1,7 +1,6 @@
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http;
-using DORLELIO.Library.BlazorComponents.Util;
 using System.IO.Compression;
 using Telerik.SvgIcons;
 using Microsoft.AspNetCore.Components.Authorization;

@@ -1,5 +1,4 @@
 using System.Windows.Controls;
-using DORLELIO.PrintProcessor.Base.Settings;
 using DORLELIO.PrintProcessor.Configurator.ViewModels;
 
 namespace CheckContactFurther

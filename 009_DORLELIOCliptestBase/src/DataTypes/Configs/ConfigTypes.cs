@@ -24,7 +24,7 @@ namespace DORLELIO.Cliptest.Base.DataTypes.Configs
     /// File of the unconfigured clips of a test: where, named and written how, and how many are kept.
     /// </summary>
     [Serializable]
-    public partial class UnconfiguredClipsSettings
+    public partial class UnconfiguredClipsSettings : SettingsBase
     {
         public bool CheckUnconfiguredClipsEnabled { get; set; }
         public bool CreateFileEnabled { get; set; }

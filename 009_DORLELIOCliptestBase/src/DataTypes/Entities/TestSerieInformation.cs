@@ -11,5 +11,16 @@ namespace DORLELIO.Cliptest.Base.DataTypes.Entities
         public int Index { get; set; }
         public Enums.TestType TestType { get; set; }
         public XMLExport.ExportTest Statistic { get; set; }
+
+        public TestSerieInformation()
+        {
+        }
+
+        public TestSerieInformation(int index, string workplace, Enums.TestType testType)
+        {
+            Index = index;
+            Workplace = workplace;
+            TestType = testType;
+        }
     }
 }

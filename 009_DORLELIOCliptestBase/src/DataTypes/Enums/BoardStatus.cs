@@ -11,5 +11,12 @@ public enum BoardStatus : short
 	[Description("EmptyTest Running")] EmptyTestRunning,
 	[Description("EmptyTest Finished")] EmptyTestFinished,
 	[Description("ClipTest Running")] ClipTestRunning,
-	[Description("ClipTest Finished")] ClipTestFinished
+	[Description("ClipTest Finished")] ClipTestFinished,
+	// names used by the backends (042)
+	Invalid = Unknown, NotUsed = Unknown, Running = EmptyTestRunning, AutomaticStop = EmptyTestFinished, ManualStop = ClipTestRunning, ReplaceRequired = ClipTestFinished,
+	ACTIVE,
+	INACTIVE,
+	Undefined = Unknown,
+    // names used by the GUIs (010)
+    Unkown = Unknown, Tested = ClipTestFinished, NA = Unknown, OK = INACTIVE + 1,
 }

@@ -8,5 +8,7 @@ public enum ClientMessageType : int
 	Simulation,
 	Timeout,
 	OperatorLogin,
-	OperatorLogout
+	OperatorLogout,
+    // names used by the SignalR client (011)
+    ClientMessageService = OperatorLogin, Unkown = OperatorLogout + 1,
 }

@@ -7,6 +7,7 @@ public enum ClientType : int
 {
     ViewClient,
     ServiceConfigurator,
-    MasterDataManager 
-
+    MasterDataManager,
+    Master, Web,
+    Client = ViewClient, View = ViewClient, Viewer = ViewClient, Windows = ViewClient, SIGMA = ViewClient, AUTOMATIC_CONTROLLING = ViewClient,
 }

@@ -11,4 +11,9 @@ public enum ClipState : short
 	[Description("NotPressed")] NotPressed = 1,
 	// Names of the same states used by callers of other versions
 	Unknown = Undefined, NotUsed = Undefined, UnPressed = NotPressed, Released = NotPressed, Release = NotPressed, Press = Pressed,
+	Closed = Pressed, Open = NotPressed, On = Pressed, Off = NotPressed, OPEN = NotPressed, CLOSED = Pressed,
+	// names used by the backends (042)
+	Only_Test_Successful = Pressed, Only_Displaytest_Successful = NotPressed, N_A = Undefined, Locked = Pressed, Good = NotPressed, Ok = NotPressed, Bad = Pressed, Low = Pressed,
+	// state of a routing transmitter (026)
+	BATTERY_CHARGE_OK = 2,
 }

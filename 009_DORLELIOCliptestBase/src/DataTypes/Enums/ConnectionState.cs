@@ -7,4 +7,6 @@ public enum ConnectionState : int
 	Disconnected,
 	Connecting,
 	Connected,
+    // names used by the GUIs (010)
+    Trying = Connecting,
 }

@@ -7,4 +7,5 @@ public enum CounterType : int
     Session,
     User,
     Client,
+    SessionCounter = Session, UserCounter = User, SerialCounter = Client,
 }

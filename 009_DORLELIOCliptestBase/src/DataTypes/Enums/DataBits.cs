@@ -10,5 +10,7 @@ public enum DataBits : int
     [Description("5")] DataBits_5 = 5,
     [Description("6")] DataBits_6 = 6,
     [Description("7")] DataBits_7 = 7,
-    [Description("8")] DataBits_8 = 8
+    [Description("8")] DataBits_8 = 8,
+    // names used by the GUIs (010)
+    _8 = DataBits_8,
 }

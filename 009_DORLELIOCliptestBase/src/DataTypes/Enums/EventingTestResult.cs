@@ -8,4 +8,5 @@ public enum EventingTestResult : int
 	ALL = -1,
 	NIO = 0,
 	IO = 1,
+	NONE = ALL,
 }

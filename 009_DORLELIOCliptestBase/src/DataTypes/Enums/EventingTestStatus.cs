@@ -11,4 +11,5 @@ public enum EventingTestStatus : int
     Running = 2,
     Finishing = 3,
     Finished = 4,
+    FINISHED = Finished,
 }

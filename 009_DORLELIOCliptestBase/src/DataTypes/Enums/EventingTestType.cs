@@ -10,4 +10,5 @@ public enum EventingTestType : int
     [Description("All")] All = -1,
     [Description("ClipTest")] ClipTest = 1,
     [Description("EmptyTest")] EmptyTest = 2,
+    NONE = All,
 }

@@ -9,5 +9,6 @@ public enum ExportDestinations : int
 {
 	[Description("Disabled")] None,
 	[Description("Cliptest Backend")] Backend,
-	[Description("Production Interface")] ProductionInterface
+	[Description("Production Interface")] ProductionInterface,
+    Database = Backend, ProductionServer = ProductionInterface,
 }

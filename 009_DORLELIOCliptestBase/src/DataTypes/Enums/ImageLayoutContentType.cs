@@ -9,6 +9,7 @@ public enum ImageLayoutContentType
     Led,
     Description,
     Group,
-    Name
-
+    Name,
+    // names used by the GUIs (010)
+    LED = Led, ClipGroupName = Group,
 }

@@ -20,4 +20,5 @@ public enum LogDestination : int
     All = Default, ALL = Default, Any = Default, Both = Default, both = Default, Global = Default, AppendedAndGlobal = Default, LOG_AND_UI = Default, FileAndGui = Default, Gui = Default, GUI = Default, Window = Default, MessageBox = Default, MESSAGEBOX = Default, POPUP = Default, NotifyCenter = Default, LoggerViewer = Default, TraceWindow = Default,
     Console = Default, Debug = Default, Debugger = Default, Trace = Default, LogFileAndDebug = Default, EventLog = Default, FileAndEventLog = Default, None = Default, NONE = Default, Off = Default,
     Service = Default, Communication = ClientCommunication, Database = Backend, ProductionInterface = ProductionServer,
+    ConsoleAndFile = Default,
 }

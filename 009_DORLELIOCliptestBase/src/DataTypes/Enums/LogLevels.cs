@@ -20,4 +20,8 @@ public enum LogLevels : int
     Warning = Warn, WARNING = Warn, WARN = Warn, L_WARN = Warn, LOGLEVEL_WARN = Warn, LOG_LEVEL_WARNING = Warn, logWARN = Warn, logWARNING = Warn,
     ERROR = Error, ERR = Error, ErrorLine = Error, Exception = Error, L_ERROR = Error, LOGLEV_ERROR = Error, LOGLEVEL_ERROR = Error, LOG_LEVEL_ERROR = Error, logERROR = Error, logError = Error, logException = Error,
     FATAL = Fatal, FatalError = Fatal, Critical = Fatal, Panic = Fatal, Firefighting = Fatal, LOGLEV_FATAL = Fatal, LogLevel_Fatal = Fatal, logFATAL = Fatal,
+    // names used by the backends (042)
+    TimeStamp = Debug, Duration = Debug,
+    // names used by the SignalR client (011)
+    Success = Info,
 }

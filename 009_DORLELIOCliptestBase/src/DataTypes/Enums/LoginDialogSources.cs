@@ -14,4 +14,6 @@ public enum LoginDialogSources
 	[Description("AbortTest")] AbortTest,
 	[Description("OperatorLogout")] OperatorLogout,
 	[Description("Other")] Other,
+    // names used by the GUIs (010)
+    LoginDialogSource_RemoteManager = Other + 1,
 }

@@ -12,5 +12,10 @@ public enum MessageType : int
 	Update,
 	Stop,
 	ExchangeClip,
-    ExchangeAddress
+    ExchangeAddress,
+    NEW_TEACH_CLIP_RECOGNIZED,
+    SET_BOARD_POSITIONS = ExchangeClip,
+    EXCHANGE_CLIP_ADDRESS_BY_POSITIONS = ExchangeAddress,
+    // names used by the MasterData editor (039)
+    ClipExchange = ExchangeClip, ClipExchangeConfirm = ExchangeAddress, StartClipPressing = Start, StopClipPressing = Stop,
 }

@@ -63,4 +63,28 @@ public enum ProcessActions : int
     ProductionServerProjectName,
     ServiceSettingsChanged,
     ProductionServerCountEmptyTestsOnly,
+    ForceUnsubscribe,
+    CancelForceUnsubscribe,
+    HttpMessage,
+    ExecuteScan,
+    PC_INTERFACE_REQUEST,
+    PC_INTERFACE_ERROR_RECEIVED,
+    setstatusline,
+    clipboardsettings,
+    SerialOEPDataAvailable,
+    WriteServerItemValue,
+    serviceShutdown = ServiceShutdown, serviceConnectionChanged = ServiceConnectionChanged, VARIANT_LIST = ServiceVariantList, variantList = ServiceVariantList,
+    scannerMessageToShow = ServiceNextScan, LicenseDetails = ServiceLicenseChanged, SendConnectionStateFromServerToClient = ProductionServerConnectionEstablishedChanged,
+    ScannerMessage = ScanReceived, SendClipStatusFromClientToServer = ClipStatusReceived, ACTION_SHOW_MESSAGE = ServiceInfo, ACTION_HIDE_MESSAGE = ServiceInfoHide,
+    ACTION_SHOW_ERROR_MESSAGE = ServiceAlert, ErrorMessage = ServiceAlert, UserInteractionAction = ServiceUserInteractionRequired, TestExport = ServiceXMLReport,
+    NEW_TEACH_CLIP_RECOGNIZED = TeachingUpdate, paSERVICE_NOTIFICATION = ServiceInfo, SendBlueprintData = TestSync,
+    LicenseDetailsChanged = ServiceLicenseChanged,
+    // names used by the GUIs (010)
+    ClipStatusUpdate = ClipStatusReceived, SyncTest = TestSync, Start = ServiceStartTest, Update = TestChanged, Finish = TestFinished,
+    // names used by the SignalR client (011)
+    GetLicense = GetLicenseInformation, GetTestModes = GetAvailableTestModes, SEND_SETTINGS = ClientSettingsSet, SEND_SERVICE_SETTINGS = ServiceSettingsSet, CheckConnection = ConnectionTest, OperationStarted = ServiceStatus, SendCommand = ClientSettingsSet, Subscribe = ClientSubscribe, SignalrClientConnect = ServiceConnectionChanged, ClipboardDataExchange = OperatorChanged, GetStatus_ClientDown = ForceUnsubscribe, Authenticating = GetAvailablePrintProcessors,
+    // names used by the production interfaces II (030, 034)
+    UpdateLicenseInformation = LicenseDetailsChanged,
+    // names used by the MasterData editor (039)
+    MasterDataSave = MasterDataSet, LoadAllMastersFailed = MasterDataGet, SaveFailed = MasterDataSet, SpeedOptimize = TeachingUpdate,
 }

@@ -11,4 +11,9 @@ public enum ProcessStates : int
     InProcess,
     CompleteRequested,
     WaitingForActionResponse,
+    // Names used by the production interfaces (027)
+    Ready = Idle, Starting = StartRequested, Queued = StartConfirmed, ReadyToTest = InProcess, FinishingTest = CompleteRequested,
+    // names used by the production interfaces II (029-034)
+    Undefined = Idle, Unknown = Idle, GetParameters = StartRequested, BusyWithTestRequest = StartRequested, Processing = InProcess, Testing = InProcess, SendingResult = CompleteRequested,
+    Updating = 10, Positive, Finished, Error,
 }

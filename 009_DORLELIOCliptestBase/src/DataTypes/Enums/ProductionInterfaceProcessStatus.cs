@@ -21,4 +21,13 @@ public enum ProductionInterfaceProcessStatus : int
 	AbortRequested = 90,
 	AbortConfirmed = 92,
 	AbortFinished = 94,
+	// Names used by the production interfaces (027)
+	None = Idle, ClipTest = ClipTestStart, Test = EmptyTestStart,
+	pisSKIPPED = AbortFinished,
+	// names used by the production interfaces II (029-034): DRARIVEX head states, as distinct values
+	CliptestConfirmed = ClipTestConfirmed, CliptestFinished = ClipTestFinished,
+	ContactStatusRequested = 100, ContactStatusReceived, ContactStatusRequestedNio, ContactStatusRequestedError,
+	ClipsToTestRequested, ClipsToTestReceived, ClipsToTestRequestedNio, ClipsToTestRequestedError, RequestNioError,
+	OkScan, NioScan, Retest, ProcessRequestStarted, TestStarted, OrderComing, RpOrderComing, ClipStart, RpClipStart,
+	RpOverallRunning, TestOk, RpTestOk, RpManualSimuDone, Finished,
 }

@@ -12,4 +12,6 @@ public enum PurgeElementTypes : int
 	[Description("ClipLog")] ClipLog,
 	[Description("ClipsToTest")] ClipsToTest = 4,
 	[Description("Variants")] Variants,
+	// names used by the backends (042)
+	None = Unconfigured, AdatTestDataFiles = ADAT_TestData, LogLevel = ClipLog, Variant = Variants, ModulTestTypsAndOrderTyps = Variants,
 }

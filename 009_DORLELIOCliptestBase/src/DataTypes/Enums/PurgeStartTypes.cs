@@ -11,4 +11,6 @@ public enum PurgeStartTypes : int
     [Description("Run purge on every start")] EveryStart,
     [Description("Run purge on every close")] EveryClose,
     [Description("Run purge periodical")] Periodic,
+    ByTrigger,
+    Once = NextStart, AtStart = EveryStart, AtEnd = EveryClose, Interval = Periodic,
 }

@@ -14,4 +14,12 @@ public enum RequestActions : int
     ShowCrc,
     ShowUnconfiguredClips,
     LineStop,
+    SetLineEnd = LineStop, BoardShow = ConfirmCriticalEvents,
+    ContinueOrEndTest = ShowUnconfiguredClips,
+    EnterCrc = InputCrc, EnterPassword = InputPassword, EnterPftLabelScan = InputPftLabelScan, ReprintPftLabel = ConfirmPrintLabel,
+    ShowCrcCodeActualStation = ShowCrc, LineStopRequest = LineStop, DialogQuestion = ShowUnconfiguredClips,
+    // names used by the GUIs (010)
+    DisconnectAndClose = LineStop + 1,
+    // names used by the production interfaces II (030, 034)
+    RequestUserInteraction = DisconnectAndClose + 1,
 }

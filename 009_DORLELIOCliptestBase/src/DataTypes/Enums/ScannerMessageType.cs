@@ -19,4 +19,16 @@ public enum ScannerMessageType
 	[Description("Login")] Login,
 	[Description("Logout")] Logout,
 	[Description("Skip")] Skip,
+	// scan naming a module list file (035)
+	[Description("TestModule")] TestModule,
+	[Description("EndPrep")] EndPrep,
+	[Description("LotNr")] LotNr,
+	// scan deleting the comment (eventing, 014)
+	[Description("CommentDelete")] COMMENT_DELETE,
+	[Description("CommentNew")] COMMENT_NEW,
+	[Description("CarrierIn")] CARRIER_IN,
+	[Description("CarrierReady")] CARRIER_READY,
+	LOGIN = Login, LOGOUT = Logout,
+	// label scan of the R2D2 interface (036)
+	[Description("LabelEt")] LabelEt,
 }

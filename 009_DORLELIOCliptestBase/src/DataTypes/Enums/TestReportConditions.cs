@@ -25,4 +25,6 @@ public enum TestReportConditions : long
     
     [Description("Emptytest passed")]
     EmptytestPassed = 1 << 4,
+    // conditions of the AlbeRel print settings (031)
+    ShowAll = 1 << 5, IndexReached = 1 << 6, CapacityResultOK = 1 << 7, CapacityResultFail = 1 << 8,
 }

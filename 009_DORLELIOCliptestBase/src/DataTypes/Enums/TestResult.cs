@@ -13,4 +13,8 @@ public enum TestResult
 
     [Description("NIO")]
     NIO = 0,
+    Passed = IO, Succeeded = IO, Failed = NIO,
+    Success = IO, OK = IO, Pass = IO,
+    // names used by the production interfaces II (030-036)
+    Error = NIO, NOK = NIO, None = -1,
 }

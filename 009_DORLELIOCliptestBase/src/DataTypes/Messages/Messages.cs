@@ -17,7 +17,9 @@ namespace DORLELIO.Cliptest.Base.DataTypes.Messages
     {
         public string Name { get; set; }
         public StatusMessageDescriptions Description { get; set; }
-        public List<StatusDetailMessage> StatusDetails { get; set; } = new List<StatusDetailMessage>();
+        public bool Status { get; set; }
+        public List<StatusDetail> StatusDetails { get; set; } = new List<StatusDetail>();
+        public List<CustomDetail> CustomDetails { get; set; } = new List<CustomDetail>();
     }
 
     [Serializable]
@@ -173,6 +175,7 @@ namespace DORLELIO.Cliptest.Base.DataTypes
         public ResultCode Result { get; set; }
         public string Message { get; set; }
         public object Data { get; set; }
+        public object Object { get => Data; set => Data = value; }
         public Exception Exception { get; set; }
         public bool Success => Result == ResultCode.SUCCESS;
 

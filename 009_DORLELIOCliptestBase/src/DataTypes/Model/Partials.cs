@@ -38,7 +38,7 @@ namespace DORLELIO.Cliptest.Base.DataTypes
     /// <summary>
     /// Text that sorts numbers in it by their value ("A2" before "A10").
     /// </summary>
-    public class SortableString : IComparable<SortableString>
+    public partial class SortableString : IComparable<SortableString>
     {
         public string Value { get; set; }
 

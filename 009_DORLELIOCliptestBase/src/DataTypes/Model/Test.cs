@@ -111,6 +111,7 @@ namespace DORLELIO.Cliptest.Base.DataTypes
         }
 
         public static implicit operator string(Scan scan) => scan?.Data;
+        public static Scan Empty => new Scan(string.Empty, string.Empty);
     }
 
     /// <summary>
@@ -241,7 +242,7 @@ namespace DORLELIO.Cliptest.Base.DataTypes
         {
         }
 
-        public ProductionInterfaceRequest(string workPlace, string orderNumber, string board, string orderType, TestType processStatus, List<string> subBoards, string anlie = "", string steering = "")
+        public ProductionInterfaceRequest(string workPlace, string orderNumber, string board, string orderType, TestType processStatus, List<string> subBoards = null, string anlie = "", string steering = "")
         {
             WorkPlace = workPlace;
             OrderNumber = orderNumber;

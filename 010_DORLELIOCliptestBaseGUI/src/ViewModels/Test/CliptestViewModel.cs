@@ -23,6 +23,8 @@ using Timer = System.Timers.Timer;
 
 namespace DORLELIO.Cliptest.Base.GUI.ViewModels.Test
 {
+    using Test = DORLELIO.Cliptest.Base.DataTypes.Test;
+    using TestChangedEventArgs = DORLELIO.Cliptest.Base.GUI.Events.TestChangedEventArgs;
     /// <summary>
     ///     The view model for displaying the current cliptest
     /// </summary>

@@ -1,4 +1,3 @@
-using DORLELIO.Cliptest.Base.Communication.Releases;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
 using DORLELIO.Library.Settings;
 

@@ -1,8 +1,5 @@
-using DORLELIO.Cliptest.Base.Communication.Releases;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
 using DORLELIO.Cliptest.Base.GUI.ViewModels;
-using DORLELIO.Cliptest.Base.Misc.Conversions;
-using DORLELIO.Cliptest.Base.Plugins;
 
 namespace DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Configuration.Events.TestChangedConfiguration {
   public class TestChangedClipStatusFilterConfigurationViewModel : ConfigurationViewModelBase {

@@ -1,4 +1,4 @@
-namespace AlbeRel.MES {
+namespace BECWCFServiceDLL {
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
     [System.ServiceModel.MessageContractAttribute(WrapperName="MESReportFailureAdd", WrapperNamespace="http://tempuri.org/", IsWrapped=true)]

@@ -1,4 +1,4 @@
-using DORLELIO.Cliptest.Base.GUI.MvvmLib.DataTypes;
+using RelayCommand = DORLELIO.Cliptest.Base.Misc.Command;
 using DORLELIO.Cliptest.Base.Misc;
 using DORLELIO.Cliptest.Service.Backend.Base;
 using System;
@@ -6,7 +6,7 @@ using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using System.Windows.Input;
-using static DORLELIO.Cliptest.Base.DataTypes.Enums;
+using DORLELIO.Cliptest.Base.DataTypes.Enums;
 
 namespace DORLELIO.Cliptest.Service.Backend.Demo.SettingsControl;
 

@@ -2,7 +2,7 @@
 
 using Microsoft.EntityFrameworkCore;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
-using DORLELIO.Cliptest.Base.GUI.MvvmLib.DataTypes;
+using RelayCommand = DORLELIO.Cliptest.Base.Misc.Command;
 using DORLELIO.Cliptest.Base.Misc;
 using DORLELIO.Cliptest.Service.Backend.Sql.Model;
 using System;
@@ -24,7 +24,7 @@ namespace DORLELIO.Cliptest.Service.Backend.Sql.SettingsControl
     {
         #region Fields
 
-        private DORLELIO.Cliptest.Base.DataTypes.Settings _settings;
+        private DORLELIO.Cliptest.Service.Backend.Settings _settings;
 
         private string _servername;
 
@@ -333,9 +333,9 @@ namespace DORLELIO.Cliptest.Service.Backend.Sql.SettingsControl
         /// the same fallback. The commands exist before Update runs, because its property
         /// assignments raise change events.
         /// </summary>
-        public SettingsViewModel(DORLELIO.Cliptest.Base.DataTypes.Settings settings)
+        public SettingsViewModel(DORLELIO.Cliptest.Service.Backend.Settings settings)
         {
-            _settings = settings ?? DORLELIO.Cliptest.Base.DataTypes.Settings.GetDefaults();
+            _settings = settings ?? DORLELIO.Cliptest.Service.Backend.Settings.GetDefaults();
             TestOrCreateSucceeded = false;
             TestOrCreateFailed = false;
             TestOrCreateInProgress = false;
@@ -359,7 +359,7 @@ namespace DORLELIO.Cliptest.Service.Backend.Sql.SettingsControl
         /// Writes into the held Settings object and returns that same instance. A caller that
         /// passed settings to the constructor or to Update therefore sees its own object changed.
         /// </summary>
-        public DORLELIO.Cliptest.Base.DataTypes.Settings Save()
+        public DORLELIO.Cliptest.Service.Backend.Settings Save()
         {
             _settings.ConnectionString = Helper.BuildConnectionString(Servername,
                                                                           Database,
@@ -370,11 +370,11 @@ namespace DORLELIO.Cliptest.Service.Backend.Sql.SettingsControl
             return _settings;
         }
 
-        public void Update(DORLELIO.Cliptest.Base.DataTypes.Settings settings)
+        public void Update(DORLELIO.Cliptest.Service.Backend.Settings settings)
         {
             try
             {
-                _settings = settings ?? DORLELIO.Cliptest.Base.DataTypes.Settings.GetDefaults();
+                _settings = settings ?? DORLELIO.Cliptest.Service.Backend.Settings.GetDefaults();
 
                 // On a parse failure, _settings is already replaced but the fields keep their old
                 // values. A later Save then writes those old values into the new object.

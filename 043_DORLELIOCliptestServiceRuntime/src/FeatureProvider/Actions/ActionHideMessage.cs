@@ -1,15 +1,19 @@
+using DORLELIO.Cliptest.Service.Runtime;
+using DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Configuration.ProviderConfiguration;
 using System;
 using System.Linq;
 using System.Windows.Controls;
 using DORLELIO.Cliptest.Base;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
 using DORLELIO.Cliptest.Base.Misc;
-using DORLELIO.Cliptest.Base.ResourceStrings;
 using DORLELIO.Cliptest.Eventing;
-using DORLELIO.Cliptest.Service.Runtime.FeatureProvider.Configuration;
+using DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Configuration;
 using DORLELIO.Library.Settings;
-namespace DORLELIO.Cliptest.Service.Runtime.FeatureProvider.Actions {
+namespace DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Actions {
   public class ActionHideMessage : ActionBase {
+      public ActionHideMessage(Guid instanceId, string instanceName, string providerName, HideMessageConfiguration configuration, Guid id, string name)
+          : base(instanceId, instanceName, providerName, id, name) => _configuration = configuration;
+
     private const string ACTION_NAME = "Hide Message";
 
     public override bool AllowDuplication => true;
@@ -48,7 +52,7 @@ namespace DORLELIO.Cliptest.Service.Runtime.FeatureProvider.Actions {
       }
     }
     public override void SaveSettings(SettingsBase configuration) {
-      if (!(configuration is ProviderConfiguration.ProviderConfiguration _config)) {
+      if (!(configuration is ProviderConfiguration _config)) {
         Logger.Log(LogLevels.Fatal, Resources.ProviderConfiguration_ErrorWhileCasting, LogDestination.All);
         return;
       }

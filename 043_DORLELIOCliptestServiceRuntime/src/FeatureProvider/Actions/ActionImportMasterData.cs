@@ -1,10 +1,11 @@
+using DORLELIO.Cliptest.Service.Runtime;
 using DORLELIO.Cliptest.Base.DataTypes;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
 using DORLELIO.Cliptest.Base.Misc;
 using DORLELIO.Cliptest.Base.Misc.MasterDataReader;
 using DORLELIO.Cliptest.Eventing;
-using DORLELIO.Cliptest.Service.Runtime.FeatureProvider.Configuration;
-using DORLELIO.Cliptest.Service.Runtime.FeatureProvider.Configuration.ProviderConfiguration;
+using DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Configuration;
+using DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Configuration.ProviderConfiguration;
 using DORLELIO.Library.Settings;
 using System;
 using System.Collections.Generic;
@@ -13,13 +14,16 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 
-namespace DORLELIO.Cliptest.Service.Runtime.FeatureProvider.Actions
+namespace DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Actions
 {
     /// <summary>
     /// Provides the ClipTest action to import master data (variants, boards, clips, clips to test).
     /// </summary>
     public class ActionImportMasterData : ActionBase
     {
+        public ActionImportMasterData(Guid instanceId, string instanceName, string providerName, ImportMasterDataConfiguration configuration, Guid id, string name)
+            : base(instanceId, instanceName, providerName, id, name) => _selectedImportMasterDataConfiguration = configuration;
+
         #region private variables
 
         /// <summary>
@@ -178,11 +182,10 @@ namespace DORLELIO.Cliptest.Service.Runtime.FeatureProvider.Actions
                     List<OrderType> orderTypes;
                     // KSKTypes already holds the order types added by the variant import above.
                     // Keep variants before pin status.
-                    var importInfoBoards = MasterDataReader.GetBoardsAndClips(pinStatusFiles, masterData.KSKTypes, out boards, out clips, out clipGroups, out orderTypes);
+                    var importInfoBoards = MasterDataReader.GetBoardsAndClips(pinStatusFiles, masterData.KSKTypes, out boards, out clipGroups, out orderTypes);
 
                     // Add data to master data
                     masterData.Boards.AddRange(boards);
-                    masterData.Clips.AddRange(clips);
                     masterData.KSKTypes.AddRange(orderTypes);
 
                     // Update summary variable

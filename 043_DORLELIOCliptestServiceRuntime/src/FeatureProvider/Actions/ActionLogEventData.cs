@@ -1,14 +1,15 @@
+using DORLELIO.Cliptest.Service.Runtime;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
 using DORLELIO.Cliptest.Base.Misc;
 using DORLELIO.Cliptest.Eventing;
-using DORLELIO.Cliptest.Service.Runtime.FeatureProvider.Configuration.ProviderConfiguration;
+using DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Configuration.ProviderConfiguration;
 using DORLELIO.Library.Settings;
 using System;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Windows.Controls;
 
-namespace DORLELIO.Cliptest.Service.Runtime.FeatureProvider.Actions
+namespace DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Actions
 {
 	/// <summary>
 	/// Writes each event's payload to the log file. AllowDuplication is false for this action,
@@ -44,6 +45,9 @@ namespace DORLELIO.Cliptest.Service.Runtime.FeatureProvider.Actions
 				return EventActionTypes.All;
 			}
 		}
+
+		public ActionLogEventData(Guid instanceId, string instanceName, string providerName)
+			: this(instanceId, instanceName, providerName, Guid.Empty, null) { }
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public ActionLogEventData(Guid instanceId, string instanceName, string providerName, Guid id, string name) : base(instanceId, instanceName, providerName, id, name)

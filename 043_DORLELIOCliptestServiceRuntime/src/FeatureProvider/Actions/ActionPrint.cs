@@ -1,17 +1,17 @@
+using DORLELIO.Cliptest.Service.Runtime;
 using DORLELIO.Cliptest.Base.DataTypes;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
 using DORLELIO.Cliptest.Base.Misc;
 using DORLELIO.Cliptest.Eventing;
-using DORLELIO.Cliptest.Service.Runtime.FeatureProvider.Business;
-using DORLELIO.Cliptest.Service.Runtime.FeatureProvider.Configuration;
-using DORLELIO.Cliptest.Service.Runtime.FeatureProvider.Configuration.ProviderConfiguration;
+using DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Configuration;
+using DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Configuration.ProviderConfiguration;
 using DORLELIO.Library.Settings;
 using System;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Windows.Controls;
 
-namespace DORLELIO.Cliptest.Service.Runtime.FeatureProvider.Actions
+namespace DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Actions
 {
 	/// <summary>
 	/// Prints the test carried in the event, or the configured workplace otherwise, using the
@@ -19,6 +19,9 @@ namespace DORLELIO.Cliptest.Service.Runtime.FeatureProvider.Actions
 	/// </summary>
 	public class ActionPrint : ActionBase
 	{
+	    public ActionPrint(Guid instanceId, string instanceName, string providerName, PrintConfiguration configuration, Guid id, string name)
+	        : base(instanceId, instanceName, providerName, id, name) => _configuration = configuration;
+
 		private PrintConfiguration _configuration;
 
 		private PrintConfigurationViewModel _viewModel;

@@ -1,16 +1,16 @@
+using DORLELIO.Cliptest.Service.Runtime;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
 using DORLELIO.Cliptest.Base.Misc;
 using DORLELIO.Cliptest.Eventing;
-using DORLELIO.Cliptest.Service.Runtime.FeatureProvider.Business;
-using DORLELIO.Cliptest.Service.Runtime.FeatureProvider.Configuration;
-using DORLELIO.Cliptest.Service.Runtime.FeatureProvider.Configuration.ProviderConfiguration;
+using DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Configuration;
+using DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Configuration.ProviderConfiguration;
 using DORLELIO.Library.Settings;
 using System;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Windows.Controls;
 
-namespace DORLELIO.Cliptest.Service.Runtime.FeatureProvider.Actions
+namespace DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Actions
 {
 	/// <summary>
 	/// Resets the configured counter type for the configured workplace each time it runs. The event
@@ -18,6 +18,9 @@ namespace DORLELIO.Cliptest.Service.Runtime.FeatureProvider.Actions
 	/// </summary>
 	public class ActionResetCounter : ActionBase
 	{
+	    public ActionResetCounter(Guid instanceId, string instanceName, string providerName, ResetCounterConfiguration configuration, Guid id, string name)
+	        : base(instanceId, instanceName, providerName, id, name) => _configuration = configuration;
+
 		private ResetCounterConfiguration _configuration;
 
 		private ResetCounterConfigurationViewModel _viewModel;

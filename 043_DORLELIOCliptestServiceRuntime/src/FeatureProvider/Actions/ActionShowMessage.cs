@@ -1,17 +1,21 @@
+using DORLELIO.Cliptest.Service.Runtime;
 using DORLELIO.Cliptest.Base.DataTypes;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
 using DORLELIO.Cliptest.Base.Misc;
 using DORLELIO.Cliptest.Base.GUI;
 using DORLELIO.Cliptest.Eventing;
-using DORLELIO.Cliptest.Service.Runtime.FeatureProvider.Configuration;
+using DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Configuration;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace DORLELIO.Cliptest.Service.Runtime.FeatureProvider.Actions
+namespace DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Actions
 {
     public class ActionShowMessage : ActionBase
     {
+        public ActionShowMessage(Guid instanceId, string instanceName, string providerName, ShowMessageConfiguration configuration, Guid id, string name)
+            : base(instanceId, instanceName, providerName, id, name) => _configuration = configuration;
+
         private const string NAME = "Show Message";
 
         private ShowMessageConfiguration _configuration = null;
@@ -63,14 +67,14 @@ namespace DORLELIO.Cliptest.Service.Runtime.FeatureProvider.Actions
                 // when args is null.
                 if (string.IsNullOrEmpty(_configuration.Message))
                 {
-                    StaticProcessor.GetInstance().HandleActionShowMessage(args?.Data, _configuration.Workplace);
+                    StaticProcessor.GetInstance().HandleActionShowMessage(args?.Data?.ToString(), _configuration.Workplace, _configuration.IsErrorMessage);
                     result = new ActionResult(Id);
                 }
                 else
                 {
                     StaticProcessor.GetInstance().HandleActionShowMessage(
-                        Helper.Serialize(new ServerMessage { Message = _configuration.Message }, false)
-                    , _configuration.Workplace);
+                        Helper.Serialize(new ServerMessage { Message = _configuration.Message }, false).ToString()
+                    , _configuration.Workplace, _configuration.IsErrorMessage);
                     result = new ActionResult(Id);
                 }
             }

@@ -1,3 +1,5 @@
+using DORLELIO.Cliptest.Service.Runtime;
+using DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Configuration.ProviderConfiguration;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -8,10 +10,10 @@ using DORLELIO.Cliptest.Base.DataTypes.Enums;
 using DORLELIO.Cliptest.Base.Events;
 using DORLELIO.Cliptest.Base.Misc;
 using DORLELIO.Cliptest.Eventing;
-using DORLELIO.Cliptest.Service.Runtime.FeatureProvider.Configuration;
+using DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Configuration;
 using DORLELIO.Library.Settings;
 
-namespace DORLELIO.Cliptest.Service.Runtime.FeatureProvider.Actions
+namespace DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Actions
 {
     /// <summary>
     /// Starts a cliptest from incoming ClipStatus or Test data. Failures are only logged, and every
@@ -19,6 +21,9 @@ namespace DORLELIO.Cliptest.Service.Runtime.FeatureProvider.Actions
     /// </summary>
     public class ActionStartCliptest : ActionBase
     {
+        public ActionStartCliptest(Guid instanceId, string instanceName, string providerName, StartClipTestConfiguration configuration, Guid id, string name)
+            : base(instanceId, instanceName, providerName, id, name) => configuration = configuration;
+
         private StartClipTestConfiguration configuration;
 
         private StartClipTestConfigurationViewModel viewModel;
@@ -89,10 +94,10 @@ namespace DORLELIO.Cliptest.Service.Runtime.FeatureProvider.Actions
                         WorkPlace = configuration.Workplace,
                         OrderNumber = configuration.Variant,
                         OrderType = configuration.Variant,
-                        ProcessStatus = ProductionInterfaceProcessStatus.StartTest
+                        ProcessStatus = TestType.ClipTest
                     };
-                    // Clip status data carries no sequence, so Guid.Empty is passed.
-                    StaticProcessor.GetInstance().HandleActionTestStart(new ProductionInterfaceRequestEventArgs(request, Guid.Empty));
+                    // Clip status data carries no sequence, so no sequence is passed.
+                    StaticProcessor.GetInstance().HandleActionTestStart(new ProductionInterfaceRequestEventArgs(request, null, null));
                 }
                 else if (data.Name.LocalName == "Test")
                 {
@@ -117,7 +122,7 @@ namespace DORLELIO.Cliptest.Service.Runtime.FeatureProvider.Actions
                         OrderType = string.IsNullOrEmpty(configuration.Variant)
                             ? test.KSK?.Name
                             : Helper.ReplacePrintingBookmarks(configuration.Variant, test: test),
-                        ProcessStatus = ProductionInterfaceProcessStatus.StartTest
+                        ProcessStatus = TestType.ClipTest
                     };
                     // Each custom scan becomes a Scan with the same value in both arguments. The
                     // sequence is null when the test has none.
@@ -143,7 +148,7 @@ namespace DORLELIO.Cliptest.Service.Runtime.FeatureProvider.Actions
         /// <summary />
         public override void SaveSettings(SettingsBase configuration)
         {
-            var settings = configuration as ProviderConfiguration.ProviderConfiguration;
+            var settings = configuration as ProviderConfiguration;
             if (settings == null)
             {
                 Logger.Log(DORLELIO.Cliptest.Base.DataTypes.Enums.LogLevels.Fatal, "No start clip configuration found.", LogDestination.None);

@@ -1,11 +1,12 @@
+using DORLELIO.Cliptest.Service.Runtime;
 using DORLELIO.Cliptest.Base.DataTypes;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
 using DORLELIO.Cliptest.Base.Events;
 using DORLELIO.Cliptest.Base.Interfaces;
 using DORLELIO.Cliptest.Base.Misc;
 using DORLELIO.Cliptest.Eventing;
-using DORLELIO.Cliptest.Service.Runtime.FeatureProvider.Configuration;
-using DORLELIO.Cliptest.Service.Runtime.FeatureProvider.Configuration.ProviderConfiguration;
+using DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Configuration;
+using DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Configuration.ProviderConfiguration;
 using DORLELIO.Library.Settings;
 using System;
 using System.Collections.Generic;
@@ -13,7 +14,7 @@ using System.Linq;
 using System.Windows.Controls;
 using System.Xml.Linq;
 
-namespace DORLELIO.Cliptest.Service.Runtime.FeatureProvider.Actions
+namespace DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Actions
 {
     /// <summary>
     /// The action for starting empty test.
@@ -21,6 +22,9 @@ namespace DORLELIO.Cliptest.Service.Runtime.FeatureProvider.Actions
     /// <seealso cref="ActionBase" />
     public class ActionStartEmptytest : ActionBase
     {
+        public ActionStartEmptytest(Guid instanceId, string instanceName, string providerName, StartEmptyTestConfiguration configuration, Guid id, string name)
+            : base(instanceId, instanceName, providerName, id, name) => configuration = configuration;
+
         /// <summary>
         /// The configuration
         /// </summary>
@@ -61,7 +65,7 @@ namespace DORLELIO.Cliptest.Service.Runtime.FeatureProvider.Actions
         /// </summary>
         public override bool AllowDuplication => true;
 
-        public override string Description => Properties.Resources.ActionStartEmptytest_Description;
+        public override string Description => Resources.ActionStartEmptytest_Description;
 
         public override UserControl ConfigurationControl
         {
@@ -107,7 +111,7 @@ namespace DORLELIO.Cliptest.Service.Runtime.FeatureProvider.Actions
 
                 ClipStatus clipStatus = null;
                 ProductionInterfaceRequest request;
-                Guid sequenceId = Guid.Empty;
+                string sequenceId = null;
                 IEnumerable<Scan> scans = null;
 
                 // The root element's local name selects the payload type. The namespace is ignored
@@ -131,7 +135,7 @@ namespace DORLELIO.Cliptest.Service.Runtime.FeatureProvider.Actions
                         testBoard = Masterdata?.Boards?.FirstOrDefault(b => b.Clips.Any(c => c.Address == clipStatus.Address));
 
                         // A clip status has no order or sequence, so the configured workplace is
-                        // used, the order fields are empty, and sequenceId stays Guid.Empty and
+                        // used, the order fields are empty, and sequenceId stays null and
                         // scans stays null.
                         request = new ProductionInterfaceRequest
                         {
@@ -139,7 +143,7 @@ namespace DORLELIO.Cliptest.Service.Runtime.FeatureProvider.Actions
                             WorkPlace = configuration.Workplace,
                             OrderNumber = string.Empty,
                             OrderType = string.Empty,
-                            ProcessStatus = ProductionInterfaceProcessStatus.TestStart
+                            ProcessStatus = TestType.EmptyTest
                         };
                         break;
                     case "Test":
@@ -151,7 +155,7 @@ namespace DORLELIO.Cliptest.Service.Runtime.FeatureProvider.Actions
                                 WorkPlace = test.Workplace,
                                 OrderNumber = test.KSK.Name,
                                 OrderType = test.KSK.Name,
-                                ProcessStatus = ProductionInterfaceProcessStatus.TestStart
+                                ProcessStatus = TestType.EmptyTest
                             };
                             sequenceId = test.SequenceId;
                             // Each custom scan value is passed as both Scan arguments. The
@@ -193,7 +197,7 @@ namespace DORLELIO.Cliptest.Service.Runtime.FeatureProvider.Actions
 
             if (config == null)
             {
-                Logger.Log(LogLevels.Error, Properties.Resources.ActionStartEmptytest_Error_WrongConfigType, LogDestination.File);
+                Logger.Log(LogLevels.Error, Resources.ActionStartEmptytest_Error_WrongConfigType, LogDestination.File);
                 return;
             }
 

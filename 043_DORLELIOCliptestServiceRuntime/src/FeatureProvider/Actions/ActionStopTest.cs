@@ -1,3 +1,4 @@
+using DORLELIO.Cliptest.Service.Runtime;
 using System;
 using System.Linq;
 using System.Xml.Linq;
@@ -6,14 +7,17 @@ using DORLELIO.Cliptest.Base.DataTypes.Enums;
 using DORLELIO.Cliptest.Base.DataTypes.Receiver;
 using DORLELIO.Cliptest.Base.Misc;
 using DORLELIO.Cliptest.Eventing;
-using DORLELIO.Cliptest.Service.Runtime.FeatureProvider.Configuration;
-using DORLELIO.Cliptest.Service.Runtime.FeatureProvider.Configuration.ProviderConfiguration;
+using DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Configuration;
+using DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Configuration.ProviderConfiguration;
 using DORLELIO.Library.Settings;
 
-namespace DORLELIO.Cliptest.Service.Runtime.FeatureProvider.Actions
+namespace DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Actions
 {
     public class ActionStopTest : ActionBase
     {
+        public ActionStopTest(Guid instanceId, string instanceName, string providerName, StopTestConfiguration configuration, Guid id, string name)
+            : base(instanceId, instanceName, providerName, id, name) => _configuration = configuration;
+
         private StopTestConfiguration _configuration;
 
         private StopTestConfigurationViewModel _viewModel;

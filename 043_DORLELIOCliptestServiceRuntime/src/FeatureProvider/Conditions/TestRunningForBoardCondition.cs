@@ -1,3 +1,5 @@
+using DORLELIO.Cliptest.Service.Runtime;
+using DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Configuration.ProviderConfiguration;
 using System;
 using System.Linq;
 using DORLELIO.Cliptest.Base;
@@ -5,12 +7,11 @@ using DORLELIO.Cliptest.Base.DataTypes;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
 using DORLELIO.Cliptest.Base.DataTypes.Receiver;
 using DORLELIO.Cliptest.Base.Misc;
-using DORLELIO.Cliptest.Base.ResourceStrings;
 using DORLELIO.Cliptest.Eventing;
-using DORLELIO.Cliptest.Service.Runtime.FeatureProvider.Configuration;
+using DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Configuration;
 using DORLELIO.Library.Settings;
 
-namespace DORLELIO.Cliptest.Service.Runtime.FeatureProvider.Conditions {
+namespace DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Conditions {
   /// <summary>
   /// Board condition: a configured board takes precedence, otherwise the board comes from the
   /// incoming scanner or server message.
@@ -26,6 +27,13 @@ namespace DORLELIO.Cliptest.Service.Runtime.FeatureProvider.Conditions {
     }
 
     private TestRunningForBoardConfiguration _configuration;
+
+    public TestRunningForBoardCondition(Guid instanceId, string instanceName, string providerName, TestRunningForBoardConfiguration configuration, Guid id, string name)
+      : base(instanceId, instanceName, providerName, id, name) {
+      _configuration = configuration;
+    }
+
+    public override string CondDefaultName => CONDITION_NAME;
 
     public override bool Check(FeatureProviderEventArgs args) {
       bool _ConditionState;
@@ -62,7 +70,7 @@ namespace DORLELIO.Cliptest.Service.Runtime.FeatureProvider.Conditions {
       return _ConditionState;
     }
     public override void SaveSettings(SettingsBase configuration) {
-      if (!(configuration is ProviderConfiguration.ProviderConfiguration _config)) {
+      if (!(configuration is ProviderConfiguration _config)) {
         Logger.Log(LogLevels.Fatal, Resources.ProviderConfiguration_ErrorWhileCasting, LogDestination.All);
         return;
       }

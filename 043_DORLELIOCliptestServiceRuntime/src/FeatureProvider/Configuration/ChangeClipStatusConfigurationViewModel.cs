@@ -1,4 +1,5 @@
-namespace DORLELIO.Cliptest.Service.Runtime.FeatureProvider.Configuration
+using DORLELIO.Cliptest.Service.Runtime;
+namespace DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Configuration
 {
     using DORLELIO.Cliptest.Base;
     using DORLELIO.Cliptest.Base.DataTypes.Enums;

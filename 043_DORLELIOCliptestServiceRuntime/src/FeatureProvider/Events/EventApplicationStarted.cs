@@ -1,17 +1,17 @@
+using DORLELIO.Cliptest.Service.Runtime;
 using DORLELIO.Cliptest.Base.DataTypes;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
 using DORLELIO.Cliptest.Base.GUI.Events;
 using DORLELIO.Cliptest.Base.Misc;
 using DORLELIO.Cliptest.Eventing;
-using DORLELIO.Cliptest.Service.Base;
-using DORLELIO.Cliptest.Service.Runtime.FeatureProvider.Configuration.ProviderConfiguration;
+using DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Configuration.ProviderConfiguration;
 using DORLELIO.Library.Settings;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
 
-namespace DORLELIO.Cliptest.Service.Runtime.FeatureProvider.Events
+namespace DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Events
 {
     /// <summary>
     /// Raised once the application has started. It carries no data and saves only a default
@@ -23,6 +23,9 @@ namespace DORLELIO.Cliptest.Service.Runtime.FeatureProvider.Events
         public override bool AllowDuplication { get { return false; } }
         public override string Description { get { return EventApplicationStarted.EventName; } }
         public override EventActionTypes EventDataType { get { return EventActionTypes.ActionExecuted; } }
+
+        public EventApplicationStarted(Guid instanceId, string instanceName, string providerName)
+            : this(instanceId, instanceName, providerName, Guid.Empty, null) { }
 
         public EventApplicationStarted(Guid instanceId, string instanceName, string providerName, Guid id, string name) : base(instanceId, instanceName, providerName, id, name)
         {

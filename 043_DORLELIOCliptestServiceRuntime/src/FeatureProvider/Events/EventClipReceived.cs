@@ -1,10 +1,10 @@
+using DORLELIO.Cliptest.Service.Runtime;
 using DORLELIO.Cliptest.Base.DataTypes;
 using DORLELIO.Cliptest.Base.GUI.Events;
 using DORLELIO.Cliptest.Base.Misc;
 using DORLELIO.Cliptest.Eventing;
-using DORLELIO.Cliptest.Service.Base;
-using DORLELIO.Cliptest.Service.Runtime.FeatureProvider.Configuration;
-using DORLELIO.Cliptest.Service.Runtime.FeatureProvider.Configuration.ProviderConfiguration;
+using DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Configuration;
+using DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Configuration.ProviderConfiguration;
 using DORLELIO.Library.Settings;
 using System;
 using System.Collections.Generic;
@@ -12,7 +12,7 @@ using System.Linq;
 using System.Xml.Linq;
 using ClipStatus = DORLELIO.Cliptest.Base.DataTypes.ClipStatus;
 
-namespace DORLELIO.Cliptest.Service.Runtime.FeatureProvider.Events
+namespace DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Events
 {
     /// <summary>
     /// Unlike the other events here, this one allows duplication. Each instance keeps its own clip
@@ -20,6 +20,9 @@ namespace DORLELIO.Cliptest.Service.Runtime.FeatureProvider.Events
     /// </summary>
     public class EventClipReceived : EventBase
     {
+        public EventClipReceived(Guid instanceId, string instanceName, string providerName, ClipReceivedConfiguration configuration, Guid id, string name)
+            : base(instanceId, instanceName, providerName, id, name) => _clipReceivedConfiguration = configuration;
+
         private const string EventName = "Clip Received";
         private ClipReceivedConfiguration _clipReceivedConfiguration = new ClipReceivedConfiguration();
 

@@ -1,16 +1,16 @@
+using DORLELIO.Cliptest.Service.Runtime;
 using DORLELIO.Cliptest.Base.DataTypes;
 using DORLELIO.Cliptest.Base.GUI.Events;
 using DORLELIO.Cliptest.Base.Misc;
 using DORLELIO.Cliptest.Eventing;
-using DORLELIO.Cliptest.Service.Base;
-using DORLELIO.Cliptest.Service.Runtime.FeatureProvider.Configuration.ProviderConfiguration;
+using DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Configuration.ProviderConfiguration;
 using DORLELIO.Library.Settings;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
 
-namespace DORLELIO.Cliptest.Service.Runtime.FeatureProvider.Events
+namespace DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Events
 {
     /// <summary>
     /// Raised with the serialized test when a clip test ends.
@@ -21,6 +21,9 @@ namespace DORLELIO.Cliptest.Service.Runtime.FeatureProvider.Events
         public override bool AllowDuplication { get { return false; } }
         public override string Description { get { return EventCliptestFinished.EventName; } }
         public override EventActionTypes EventDataType { get { return EventActionTypes.TestBased; } }
+
+        public EventCliptestFinished(Guid instanceId, string instanceName, string providerName)
+            : this(instanceId, instanceName, providerName, Guid.Empty, null) { }
 
         public EventCliptestFinished(Guid instanceId, string instanceName, string providerName, Guid id, string name) : base(instanceId, instanceName, providerName, id, name)
         {

@@ -1,15 +1,16 @@
+using DORLELIO.Cliptest.Service.Runtime;
 using System;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Runtime.CompilerServices;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
-using DORLELIO.Cliptest.Base.DataTypes.Interfaces;
 using DORLELIO.Cliptest.Base.Misc;
 using DORLELIO.Cliptest.Eventing;
-using DORLELIO.Cliptest.Service.Runtime.FeatureProvider.Configuration.ProviderConfiguration;
+using DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Configuration;
+using DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Configuration.ProviderConfiguration;
 using DORLELIO.Library.Settings;
 
-namespace DORLELIO.Cliptest.Service.Runtime.FeatureProvider.Events;
+namespace DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Events;
 
 /// <summary>
 /// Raised for each HTTP message handed to MessageReceived. Its only setting is a default entry
@@ -51,6 +52,11 @@ public class EventHttpMessageReceived : EventBase
 		: base(instanceId, instanceName, providerName, id, name)
 	{
 	}
+
+	private HttpMessageConfiguration _configuration;
+
+	public EventHttpMessageReceived(Guid instanceId, string instanceName, string providerName, HttpMessageConfiguration configuration, Guid id, string name)
+		: this(instanceId, instanceName, providerName, id, name) => _configuration = configuration;
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public void MessageReceived(System.Xml.Linq.XElement message)

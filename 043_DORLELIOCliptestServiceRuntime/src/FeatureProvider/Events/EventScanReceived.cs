@@ -1,3 +1,4 @@
+using DORLELIO.Cliptest.Service.Runtime;
 using System;
 using System.Linq;
 using System.Linq.Expressions;
@@ -5,16 +6,16 @@ using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
 using System.Windows.Controls;
 using System.Xml.Linq;
+using DORLELIO.Cliptest.Base.DataTypes;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
-using DORLELIO.Cliptest.Base.DataTypes.Interfaces;
 using DORLELIO.Cliptest.Base.DataTypes.Receiver;
 using DORLELIO.Cliptest.Base.Misc;
 using DORLELIO.Cliptest.Eventing;
-using DORLELIO.Cliptest.Service.Runtime.FeatureProvider.Configuration;
-using DORLELIO.Cliptest.Service.Runtime.FeatureProvider.Configuration.ProviderConfiguration;
+using DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Configuration;
+using DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Configuration.ProviderConfiguration;
 using DORLELIO.Library.Settings;
 
-namespace DORLELIO.Cliptest.Service.Runtime.FeatureProvider.Events;
+namespace DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Events;
 
 /// <summary>
 /// Duplication is allowed, so each instance keeps its own filter settings, told apart by Id when
@@ -22,6 +23,9 @@ namespace DORLELIO.Cliptest.Service.Runtime.FeatureProvider.Events;
 /// </summary>
 public class EventScanReceived : EventBase
 {
+    public EventScanReceived(Guid instanceId, string instanceName, string providerName, ScanReceivedConfiguration configuration, Guid id, string name)
+        : base(instanceId, instanceName, providerName, id, name) => _configuration = configuration;
+
 	private ScanReceivedConfiguration _configuration;
 
 	private ScanReceivedConfigurationViewModel _configurationViewModel;

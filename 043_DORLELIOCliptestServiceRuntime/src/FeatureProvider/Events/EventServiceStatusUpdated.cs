@@ -1,17 +1,17 @@
+using DORLELIO.Cliptest.Service.Runtime;
 using System;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Runtime.CompilerServices;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
-using DORLELIO.Cliptest.Base.DataTypes.Interfaces;
 using DORLELIO.Cliptest.Base.DataTypes.Messages;
 using DORLELIO.Cliptest.Base.Events;
 using DORLELIO.Cliptest.Base.Misc;
 using DORLELIO.Cliptest.Eventing;
-using DORLELIO.Cliptest.Service.Runtime.FeatureProvider.Configuration.ProviderConfiguration;
+using DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Configuration.ProviderConfiguration;
 using DORLELIO.Library.Settings;
 
-namespace DORLELIO.Cliptest.Service.Runtime.FeatureProvider.Events;
+namespace DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Events;
 
 /// <summary>
 /// Raised when the service status changes. The payload is the serialized ServiceStatus.
@@ -46,6 +46,9 @@ public class EventServiceStatusUpdated : EventBase
 			return EventActionTypes.ServiceStatus;
 		}
 	}
+
+	public EventServiceStatusUpdated(Guid instanceId, string instanceName, string providerName)
+		: this(instanceId, instanceName, providerName, Guid.Empty, null) { }
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public EventServiceStatusUpdated(Guid instanceId, string instanceName, string providerName, Guid id, string name)

@@ -1,3 +1,4 @@
+using DORLELIO.Cliptest.Service.Runtime;
 using System;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -6,14 +7,14 @@ using System.Windows.Controls;
 using System.Xml.Linq;
 using DORLELIO.Cliptest.Eventing;
 using DORLELIO.Library.Settings;
-using DORLELIO.Cliptest.Service.Runtime.FeatureProvider.Configuration;
-using DORLELIO.Cliptest.Service.Runtime.FeatureProvider.Configuration.ProviderConfiguration;
+using DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Configuration;
+using DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Configuration.ProviderConfiguration;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
 using DORLELIO.Cliptest.Base.DataTypes;
 using DORLELIO.Cliptest.Base.Events;
 using DORLELIO.Cliptest.Base.Misc;
 
-namespace DORLELIO.Cliptest.Service.Runtime.FeatureProvider.Events
+namespace DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Events
 {
     /// <summary>
     /// Publishes a filtered test change as XML. Only one change is handled at a time, and the
@@ -21,6 +22,9 @@ namespace DORLELIO.Cliptest.Service.Runtime.FeatureProvider.Events
     /// </summary>
     public class EventTestChanged : EventBase
     {
+        public EventTestChanged(Guid instanceId, string instanceName, string providerName, TestChangedConfiguration configuration, Guid id, string name)
+            : base(instanceId, instanceName, providerName, id, name) => _configuration = configuration;
+
         private const string ClassName = "Test Changed";
 
         private TestChangedConfiguration _configuration = new TestChangedConfiguration();
@@ -104,7 +108,7 @@ namespace DORLELIO.Cliptest.Service.Runtime.FeatureProvider.Events
                     }
 
                     // If test Type is defined and event is comming from a different test type do not generate event
-                    if (_configuration.TestType != TestTypesCombo.Any && e.Test.Type != (TestTypes) _configuration.TestType)
+                    if (_configuration.TestType != EventingTestType.All && e.Test.Type != (TestType) _configuration.TestType)
                     {
                         Logger.Log(LogLevels.Trace, $"{ClassName}: Type does not match '{_configuration.TestType}' defined in config. ", LogDestination.File);
                         _started = false;
@@ -112,7 +116,7 @@ namespace DORLELIO.Cliptest.Service.Runtime.FeatureProvider.Events
                     }
 
                     // If test Status is defined and event is comming from a different test status do not generate event
-                    if (_configuration.TestStatus != TestStatusCombo.Any && e.Test.Status != (TestStatus) _configuration.TestStatus)
+                    if (_configuration.TestStatus != EventingTestStatus.All && e.Test.Status != (TestStatus) _configuration.TestStatus)
                     {
                         Logger.Log(LogLevels.Trace, $"{ClassName}: Status does not match '{_configuration.TestStatus}' defined in config. ", LogDestination.File);
                         _started = false;
@@ -120,7 +124,7 @@ namespace DORLELIO.Cliptest.Service.Runtime.FeatureProvider.Events
                     }
 
                     // If test Result is defined and event is comming from a different test result do not generate event
-                    if (_configuration.TestResult != TestResultCombo.Any && e.Test.Result != (TestResult) _configuration.TestResult)
+                    if (_configuration.TestResult != EventingTestResult.ALL && e.Test.Result != (TestResult) _configuration.TestResult)
                     {
                         Logger.Log(LogLevels.Trace, $"{ClassName}: Result does not match '{_configuration.TestResult}' defined in config. ", LogDestination.File);
                         _started = false;

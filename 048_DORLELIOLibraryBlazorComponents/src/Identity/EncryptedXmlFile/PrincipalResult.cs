@@ -19,6 +19,9 @@ public class PrincipalResult
     public PrincipalResult(bool failed, string error)
         : this(new List<Principal>(), failed, error) { }
 
+    public PrincipalResult(ICollection<Principal> principals)
+        : this(principals, false, null) { }
+
     public PrincipalResult(ICollection<Principal> principals, bool failed, string error)
     {
         Failed = failed;

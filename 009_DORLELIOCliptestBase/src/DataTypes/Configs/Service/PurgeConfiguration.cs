@@ -5,7 +5,7 @@ using DORLELIO.Library.Settings;
 
 namespace DORLELIO.Cliptest.Base.DataTypes.Configs.Service;
 
-public class PurgeConfiguration : SettingsBase
+public partial class PurgeConfiguration : SettingsBase
 {
 	private int _interval;
 

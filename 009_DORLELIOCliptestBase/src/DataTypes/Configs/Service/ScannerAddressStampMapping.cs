@@ -1,7 +1,7 @@
 using DORLELIO.Library.Settings;
 
 namespace DORLELIO.Cliptest.Base.DataTypes.Configs.Service;
-public class ScannerAddressStampMapping : SettingsBase
+public partial class ScannerAddressStampMapping : SettingsBase
 {
     public ScannerAddressStampMapping()
     {

@@ -13,7 +13,7 @@ namespace DORLELIO.Cliptest.ServiceConfigurator
     /// Editable list of address-stamp mappings; Save turns the rows back into config objects in
     /// display order.
     /// </summary>
-    internal class AddressStampMappingsViewModel : ViewModelBase
+    internal partial class AddressStampMappingsViewModel : ViewModelBase
     {
         private ObservableCollection<AddressStampMappingViewModel> elements;
         private AddressStampMappingViewModel selectedMapping;

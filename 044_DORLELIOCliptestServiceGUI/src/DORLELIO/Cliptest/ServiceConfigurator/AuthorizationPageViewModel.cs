@@ -8,7 +8,7 @@ namespace DORLELIO.Cliptest.ServiceConfigurator
     /// Password gate shown before a file may be loaded; a wrong entry sets AuthorizationError
     /// instead of raising LoadFileRequested.
     /// </summary>
-    internal class AuthorizationPageViewModel : PageViewModelBase
+    internal partial class AuthorizationPageViewModel : PageViewModelBase
     {
         private string plainPassword;
         private string passwordInput;

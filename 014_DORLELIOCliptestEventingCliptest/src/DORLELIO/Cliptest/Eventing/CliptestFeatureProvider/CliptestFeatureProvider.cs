@@ -234,9 +234,7 @@ namespace DORLELIO.Cliptest.Eventing.CliptestFeatureProvider
             {
                 foreach (var eventScanReceived in Capabilities.OfType<EventScanReceived>())
                 {
-                    // This cast assumes every scan arrives as ClientCallbackEventArgs; any other
-                    // subtype throws, which is logged, and no scan handler runs.
-                    eventScanReceived.ScanReceived(e.ClientId, e.Workplace, e.LoginUser, Helper.Deserialize<DORLELIO.Cliptest.Base.DataTypes.Receiver.ScannerMessage>(((ClientCallbackEventArgs)e).DataContainer.Data));
+                    eventScanReceived.ScanReceived(e.ClientId, e.Workplace, Helper.Deserialize<ScannerMessage>(e.DataContainer.Data));
                 }
             }
             catch (Exception exception)

@@ -1,6 +1,7 @@
 using DORLELIO.Cliptest.Base.ClientSettings;
 using DORLELIO.Cliptest.Base.DataTypes;
 using DORLELIO.Cliptest.Base.Events;
+using DORLELIO.Cliptest.Interface.Zallalor.Model.Request.V_0_1;
 using System;
 
 namespace DORLELIO.Cliptest.Interface.Zallalor

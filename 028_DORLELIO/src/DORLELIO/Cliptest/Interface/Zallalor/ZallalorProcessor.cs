@@ -3,8 +3,12 @@ using DORLELIO.Cliptest.Base.DataTypes.Enums;
 using DORLELIO.Cliptest.Base.DataTypes.Messages;
 using DORLELIO.Cliptest.Base.Events;
 using DORLELIO.Cliptest.Base.Interfaces;
+using DORLELIO.Cliptest.Interfaces;
 using DORLELIO.Cliptest.Base.Misc;
-using DORLELIO.Cliptest.Base.Plugin;
+using DORLELIO.Cliptest.Interface.Zallalor.Misc.Xml;
+using DORLELIO.Cliptest.Interface.Zallalor.Model.Request.V_0_1;
+using DORLELIO.Cliptest.Interface.Zallalor.Model.Result.V_0_1;
+using ClipTest.Interface.Zallalor;
 using DORLELIO.Cliptest.Interface.Zallalor.SettingsControl;
 using DORLELIO.Library.Settings;
 using System;
@@ -139,6 +143,14 @@ namespace DORLELIO.Cliptest.Interface.Zallalor
 
         public bool ClipsToTestAvailable { get { return true; } }
 
+        object IProductionServer.UiElement => UiElement;
+
+        public void CheckSettingsChanged(IBackend backend) => UpdateSettings();
+
+        public void OperatorChanged(string clientId, string operatorName) { }
+
+        public void UnregisterAllClients() => _workplaceHandlers?.Select(x => x.ClientId).ToList().ForEach(UnregisterClient);
+
         /// <summary>
         /// Init always returns true. A failed settings load only logs, and its error text is
         /// returned through the out parameter.
@@ -203,7 +215,7 @@ namespace DORLELIO.Cliptest.Interface.Zallalor
                 // When no file exists yet, SaveSettings writes it. SaveSettings replaces _settings
                 // with ViewModel.Save(), so the written values come from the view model, not from
                 // the values just read.
-                if (!SettingsBase.UseVersionDirectories && !File.Exists(path))
+                if (!SettingsBase.UseVersionDirectories && !File.Exists(Path.Combine(SettingsBase.DefaultFolder, path)))
                 {
                     SaveSettings(path);
                 }
@@ -543,7 +555,7 @@ namespace DORLELIO.Cliptest.Interface.Zallalor
             }
         }
 
-        public void ReceiverProcessor_ClipChanged(DORLELIO.Cliptest.Base.DataTypes.Receiver.EventArgs.ClipReceivedEventArgs e)
+        public void ReceiverProcessor_ClipChanged(ClipReceivedEventArgs e)
         {
             // not needed because test state is evaluated when tester is in standstill
         }
@@ -612,7 +624,7 @@ namespace DORLELIO.Cliptest.Interface.Zallalor
             }
         }
 
-        public ReturnContainer HandleScanMessage(string clientId, Base.DataTypes.Receiver.ScannerMessage scanMessage, string workplace, bool checkScanOrder)
+        public ReturnContainer HandleScanMessage(string clientId, ScannerMessage scanMessage, string workplace, bool checkScanOrder)
         {
             try
             {
@@ -748,7 +760,7 @@ namespace DORLELIO.Cliptest.Interface.Zallalor
                 // The workplace goes out as the device and the scanned order number as intksk.
                 wr.device = workplaceHandler.Workplace;
                 wr.intksk = scan;
-                wr.scanned = scanTimeStamp;
+                wr.scanned = scanTimeStamp.ToString("s");
 
                 requestMessage.body.visualControl.Item = wr;
 

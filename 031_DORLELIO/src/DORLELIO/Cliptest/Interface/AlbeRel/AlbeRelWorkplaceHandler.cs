@@ -974,7 +974,7 @@ namespace DORLELIO.Cliptest.Interface.AlbeRel
                 {
                     datas.Add(new BECWCFServiceDLL.ReportData
                     {
-                        IDProcessData = clip.LED.ToString(),
+                        IdProcessData = clip.LED.ToString(),
                         LocationProcessData = clip.LED.ToString(),
                         TolProcessData = string.Empty,
                         ResultProcessData = (clip.TestState == ClipTestState.OK || clip.TestState == ClipTestState.Forced || clip.TestState == ClipTestState.Skipped ? 1 : -1),
@@ -1063,7 +1063,7 @@ namespace DORLELIO.Cliptest.Interface.AlbeRel
                         SerialNumber = test.KSK?.Name,
                         TimeStamp = test.FinishTime.ToString("yyyy-MM-dd HH:mm:ss"),
                         LocationFailure = clip.LED.ToString(),
-                        TargetValueFailure = string.Empty,
+                        TargetFailure = string.Empty,
                         LowerBoundFailure = string.Empty,
                         UpperBoundFailure = string.Empty
                     });

@@ -20,6 +20,7 @@ using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
 using System.Xml.Linq;
+using BECWCFServiceDLL;
 using XMLData = DORLELIO.Cliptest.Interface.AlbeRel.Models.MESQueryProductionXMLDataResponse.XMLData;
 
 namespace DORLELIO.Cliptest.Interface.AlbeRel;
@@ -750,7 +751,7 @@ public class AutomationProcessor : IProductionServer, IDisposable
 			}
 			wph.Update(new ProductionServerUpdate(test)
 			{
-				CustomAction = HandleMesPartEnum.SetPartDone
+				CustomAction = (int)AlbeRelCustomAction.WriteClipLog
 			});
 		}
 		catch (Exception e)
@@ -779,7 +780,7 @@ public class AutomationProcessor : IProductionServer, IDisposable
 			{
 				wph.Update(new ProductionServerUpdate(test)
 				{
-					CustomAction = HandleMesPartEnum.SetPartFailMs
+					CustomAction = (int)AlbeRelCustomAction.WriteErrorLog
 				});
 			}
 		}

@@ -1,6 +1,6 @@
 using System.ServiceModel;
 
-namespace DORLELIO.Cliptest.Interface.AlbeRel
+namespace BECWCFServiceDLL
 {
     [System.Diagnostics.DebuggerStepThrough]
     [System.CodeDom.Compiler.GeneratedCode("System.ServiceModel", "4.0.0.0")]

@@ -3,8 +3,9 @@ using System.Diagnostics;
 using System.Xml.Serialization;
 using System.ServiceModel;
 
-namespace DORLELIO.Cliptest.Interface.AlbeRel
+namespace BECWCFServiceDLL
 {
+#if false // shorter copy of AlbeRel/MES/Reference.cs's request (no XMLdata), which is built
     [GeneratedCode("System.ServiceModel", "4.0.0.0"), DebuggerStepThrough]
     [MessageContractAttribute(WrapperName = "MESQueryMachineStatusXML", WrapperNamespace = "http://tempuri.org/", IsWrapped = true)]
     public class MESQueryMachineStatusXMLRequest
@@ -16,6 +17,7 @@ namespace DORLELIO.Cliptest.Interface.AlbeRel
         public MESQueryMachineStatusXMLRequest(string IdProductionLine, string IdProductionCapacity, int IdProcessInLocation) { this.IdProductionLine = IdProductionLine; this.IdProductionCapacity = IdProductionCapacity; this.IdProcessInLocation = IdProcessInLocation; }
     }
 
+#endif
     [GeneratedCode("System.ServiceModel", "4.0.0.0"), DebuggerStepThrough]
     [MessageContractAttribute(WrapperName = "MESQueryMachineStatusXMLResponse", WrapperNamespace = "http://tempuri.org/", IsWrapped = true)]
     public class MESQueryMachineStatusXMLResponse

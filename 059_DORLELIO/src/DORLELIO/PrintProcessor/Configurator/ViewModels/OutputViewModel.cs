@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows.Input;
-using DORLELIO.Library.WPF.Base;
 using System.Windows.Forms;
 using Application = System.Windows.Application;
 using Telerik.Windows.Controls;

@@ -8,7 +8,6 @@ using System.Linq;
 using System.Windows.Input;
 using System.Windows.Forms;
 using System.Xml.Serialization;
-using DORLELIO.Library.WPF.Base;
 using Padding = DORLELIO.PrintProcessor.Base.DataTypes.Enums.Padding;
 using Telerik.Windows.Controls;
 

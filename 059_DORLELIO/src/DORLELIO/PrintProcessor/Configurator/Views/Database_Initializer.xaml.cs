@@ -1,6 +1,4 @@
-using DORLELIO.PrintProcessor.Base.Settings;
 using System.Windows.Controls;
-using DORLELIO.PrintProcessor.Base.Properties;
 using DORLELIO.PrintProcessor.Configurator.ViewModels;
 
 namespace DORLELIO.PrintProcessor.Configurator.Views

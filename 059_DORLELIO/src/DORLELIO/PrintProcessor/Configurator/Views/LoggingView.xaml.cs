@@ -1,4 +1,3 @@
-using DORLELIO.PrintProcessor.Base.Settings;
 using DORLELIO.PrintProcessor.Configurator.ViewModels;
 using Telerik.Windows.Controls;
 using System.Windows.Controls;

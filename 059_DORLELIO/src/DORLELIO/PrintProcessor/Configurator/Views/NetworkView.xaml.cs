@@ -1,4 +1,3 @@
-using DORLELIO.PrintProcessor.Base.Settings;
 using DORLELIO.PrintProcessor.Configurator.ViewModels.Network;
 using DORLELIO.PrintProcessor.Configurator.Windows;
 using System.Windows.Controls;

@@ -1,8 +1,5 @@
 using System.Windows.Controls;
 using Telerik.Windows.Controls;
-using DORLELIO.PrintProcessor.Base.Properties;
-using DORLELIO.PrintProcessor.Base.Windows;
-using DORLELIO.PrintProcessor.Base.Settings;
 using DORLELIO.PrintProcessor.Configurator.ViewModels;
 
 namespace DORLELIO.PrintProcessor.Configurator.Views

@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.ServiceModel;
+using BECWCFServiceDLL;
 using System.Threading.Tasks;
 using System.Windows.Controls;
 using System.Windows.Input;

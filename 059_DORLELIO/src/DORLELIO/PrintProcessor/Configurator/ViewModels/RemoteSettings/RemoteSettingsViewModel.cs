@@ -8,7 +8,6 @@ using Newtonsoft.Json.Linq;
 using DORLELIO.PrintProcessor.Base.DataTypes.Settings;
 using DORLELIO.PrintProcessor.Configurator.Helper;
 using DORLELIO.PrintProcessor.Configurator.Windows;
-using DORLELIO.Library.WPF.Base;
 using Telerik.Windows.Controls;
 using TextBox = System.Windows.Controls.TextBox;
 
@@ -137,9 +136,9 @@ namespace DORLELIO.PrintProcessor.Configurator.ViewModels.RemoteSettings
                 var response = GetRemoteData($"http://{uri}") ?? GetRemoteData($"https://{uri}") ;
                 if (response == null) return;
 
-                // Expects a JSON object with a "data" member that is itself an object. If "data"
+                // Expects a JSON object whose "Data" member holds the configuration as JSON text. If "Data"
                 // is missing, data.ToString() throws and the catch shows the message.
-                var data = JObject.Parse(response)["data"];
+                var data = JObject.Parse(response)["Data"];
                 var jsonNode = JObject.Parse(data.ToString());
                 // ErrorMessage is used here only as the display area for the formatted
                 // configuration.
@@ -164,9 +163,9 @@ namespace DORLELIO.PrintProcessor.Configurator.ViewModels.RemoteSettings
 
                 var jsonNode = JObject.Parse(response);
 
-                // If the response has no "data" member, this throws a NullReferenceException. The
+                // If the response has no "Data" member, this throws a NullReferenceException. The
                 // catch turns it into an error message, and the dialog stays open.
-                var data = jsonNode["data"].ToString();
+                var data = jsonNode["Data"].ToString();
 
                 remotesettings = JsonConvert.DeserializeObject<ConfigModel>(data);
 

@@ -1,0 +1,105 @@
+using DORLELIO.Cliptest.Base.DataTypes;
+using DORLELIO.Cliptest.Base.DataTypes.Enums;
+using DORLELIO.Cliptest.Base.Events;
+using DORLELIO.Cliptest.Base.GUI.MvvmLib.DataTypes;
+using DORLELIO.Cliptest.Base.GUI.ViewModels;
+using DORLELIO.Cliptest.Base.Misc;
+using DORLELIO.Cliptest.DataAccess;
+using Telerik.Windows.Controls;
+
+namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
+{
+    /// <summary>
+    /// The master data the grids edit (boards, clips, variants, KSK/order types, modules, clips to test): loaded from
+    /// the service with Load and written back with Save.
+    /// </summary>
+    public class MasterDataViewModel : PageViewModelBase
+    {
+        private bool _hasChanges;
+
+        public ExtendedObservableCollection<OrderType> KSKTypes { get; } = new ExtendedObservableCollection<OrderType>();
+        public ExtendedObservableCollection<Variant> Variants { get; } = new ExtendedObservableCollection<Variant>();
+        public ExtendedObservableCollection<Board> Boards { get; } = new ExtendedObservableCollection<Board>();
+        public ExtendedObservableCollection<Clip> Clips { get; } = new ExtendedObservableCollection<Clip>();
+        public ExtendedObservableCollection<ClipGroup> ClipGroups { get; } = new ExtendedObservableCollection<ClipGroup>();
+        public ExtendedObservableCollection<ClipToTest> ClipsToTest { get; } = new ExtendedObservableCollection<ClipToTest>();
+        public ExtendedObservableCollection<Module> Modules { get; } = new ExtendedObservableCollection<Module>();
+
+        public bool HasChanges
+        {
+            get => _hasChanges;
+            set
+            {
+                if (value == _hasChanges) return;
+                _hasChanges = value;
+                RaisePropertyChanged(nameof(HasChanges));
+            }
+        }
+
+        /// <summary>Raised when the service's master data has been taken into the collections.</summary>
+        public event EventHandler Loaded;
+
+        /// <summary>Asks the service for its master data; the answer fills the collections.</summary>
+        public void Load()
+        {
+            Communication.ResponseReceived -= Communication_ResponseReceived;
+            Communication.ResponseReceived += Communication_ResponseReceived;
+            Communication.GetMasterData();
+        }
+
+        /// <summary>Sends the collections to the service as its new master data.</summary>
+        public void Save()
+        {
+            Communication.SendData(new DataContainer(ProcessActions.MasterDataSet, Helper.Serialize(new MasterDataMessage { MasterData = ToMasterData() }, false)));
+            HasChanges = false;
+        }
+
+        public void Update(Base.DataTypes.MasterData masterData)
+        {
+            foreach (var (target, source) in new (System.Collections.IList, System.Collections.IEnumerable)[]
+            {
+                (KSKTypes, masterData.KSKTypes), (Variants, masterData.Variants), (Boards, masterData.Boards), (ClipGroups, masterData.ClipGroups),
+                (ClipsToTest, masterData.ClipsToTest), (Modules, masterData.Modules), (Clips, masterData.Boards.SelectMany(b => b.Clips)),
+            })
+            {
+                target.Clear();
+                foreach (var item in source) target.Add(item);
+            }
+            HasChanges = false;
+        }
+
+        public Base.DataTypes.MasterData ToMasterData() => new Base.DataTypes.MasterData
+        {
+            KSKTypes = KSKTypes.ToList(),
+            Variants = Variants.ToList(),
+            Boards = Boards.ToList(),
+            ClipGroups = ClipGroups.ToList(),
+            ClipsToTest = ClipsToTest.ToList(),
+            Modules = Modules.ToList(),
+        };
+
+        private void Communication_ResponseReceived(object sender, DataExchangeEventArgs e)
+        {
+            if (e.DataContainer.ProcessAction != ProcessActions.MasterDataGet) return;
+
+            Communication.ResponseReceived -= Communication_ResponseReceived;
+            var message = Helper.Deserialize<MasterDataMessage>(e.DataContainer.Data);
+            var dispatcher = System.Windows.Application.Current?.Dispatcher;
+            if (dispatcher != null) dispatcher.Invoke(() => Update(message.MasterData)); else Update(message.MasterData);
+            Loaded?.Invoke(this, EventArgs.Empty);
+        }
+
+        public void Boards_Deleting(object sender, GridViewDeletingEventArgs e) => HasChanges = true;
+        public void Clips_Deleting(object sender, GridViewDeletingEventArgs e) => HasChanges = true;
+        public void Variants_Deleting(object sender, GridViewDeletingEventArgs e) => HasChanges = true;
+        public void KSKTypes_Deleting(object sender, GridViewDeletingEventArgs e) => HasChanges = true;
+        public void Modules_Deleting(object sender, GridViewDeletingEventArgs e) => HasChanges = true;
+        public void ClipsToTest_Deleting(object sender, GridViewDeletingEventArgs e) => HasChanges = true;
+
+        protected override void Dispose(bool disposing)
+        {
+            Communication.ResponseReceived -= Communication_ResponseReceived;
+            base.Dispose(disposing);
+        }
+    }
+}

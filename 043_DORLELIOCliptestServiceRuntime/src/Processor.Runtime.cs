@@ -1,0 +1,338 @@
+using System.Collections.Concurrent;
+using System.Collections.ObjectModel;
+using System.Xml.Linq;
+using DORLELIO.Cliptest.Base.ClientSettings;
+using DORLELIO.Cliptest.Base.DataTypes;
+using DORLELIO.Cliptest.Base.DataTypes.Configs.Service;
+using DORLELIO.Cliptest.Base.DataTypes.Enums;
+using DORLELIO.Cliptest.Base.Events;
+using DORLELIO.Cliptest.Base.Interfaces;
+using DORLELIO.Cliptest.Base.Misc;
+using DORLELIO.Cliptest.Base.XMLExport;
+using DORLELIO.Cliptest.Interfaces;
+
+namespace DORLELIO.Cliptest.Service.Runtime;
+
+/// <summary>
+/// Constructor, start and the helpers the Processor's partials call. The partials name one field by a readable
+/// and an obfuscated name; the obfuscated names point at the readable fields of Processor.cs.
+/// </summary>
+public partial class Processor
+{
+    private List<ClientProcessor> LMNKNBNOLPJMPGNCJELNPHICPOIHIFLGFHID { get => _clientProcessors; set => _clientProcessors = value; }
+    private List<ClientProcessor> _clients { get => _clientProcessors; set => _clientProcessors = value; }
+    private MasterdataProcessor KPFMBGCKKINPNCAODEIHPEPDECNPGMMMNAHK { get => _masterdataProcessor; set => _masterdataProcessor = value; }
+    private IProductionServer PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC { get => _productionServer; set => _productionServer = value; }
+    private IProductionServer _productionInterface { get => _productionServer; set => _productionServer = value; }
+    private IEnumerable<IProductionServer> FLEAGCJCBFKFCOCMKMCAMFAHCCGCJBCECCDF { get => _productionServers; set => _productionServers = value; }
+    private AppConfigService OCKFBEPPEHOPOIAOPNCKDFOALDPFJJLIHHCA { get => _appConfig; set => _appConfig = value; }
+    private AppConfigService _config { get => _appConfig; set => _appConfig = value; }
+    private LicenseManager EIKDOGHDHIHHBPLKINKMHGOKDJKDEBHNNICN { get => _licenseManager; set => _licenseManager = value; }
+    private TestProcessor DKAIDEDDAEJBDHAEJNOJFHJNKLPGAJPEMJLF { get => _testProcessor; set => _testProcessor = value; }
+    private ReceiverProcessor JNLHIJJFPBGCKGMHBDHDLBENCPNCJHDGIFMK { get => _receiverProcessor; set => _receiverProcessor = value; }
+    private ReceiverProcessor _receiver { get => _receiverProcessor; set => _receiverProcessor = value; }
+    private ScannerProcessor FOKFDDOGGELEIDADBKBDPKCKBBLPHGJBBNOE { get => _scannerProcessor; set => _scannerProcessor = value; }
+    private IPrinter GFFJJBENFILCHMDOOHCIKLDKDKPKFGAHPHNP { get => _printer; set => _printer = value; }
+    private EventManager BMHADJFJFKPKPFNEPNJOKEOEDKDONPNFFDNE { get => _eventManager; set => _eventManager = value; }
+    private ConcurrentDictionary<string, BoardUsageInfo> PHKKMMDLJDONCDMCIFCMDOEIBDHBLAALNBOP { get => _boardUsage; set => _boardUsage = value; }
+    private ConcurrentDictionary<string, BoardUsageInfo> _boardUses { get => _boardUsage; set => _boardUsage = value; }
+    private IEnumerable<ITestMode> NHGNIDIIAEAFANIFCPPOMILNENJDKJGLMLMA { get => _testModes; set => _testModes = value; }
+    private PurgeManager AEHACFMFKIAEKEALPADKMKGHHNONDENLFNKA { get => _purgeManager; set => _purgeManager = value; }
+    private object IFBHLMDBGPHCEAIHEMFFLEEHOEOILKMDIGMB => _syncRoot;
+
+    /// <summary>Text given to clients while the service waits for its configuration.</summary>
+    private string LGABDCFJFPKGGBPPBKNDDNCHPAMFIONHDPAM;
+
+    /// <summary>Milliseconds a production interface request waits for another one to finish.</summary>
+    private int INOEGLEIPDDGLBFMIEPLFHEBMNLEDDPOHAKL = 30000;
+
+    /// <summary>The application-started notice went out.</summary>
+    private bool CFDJMFLECFHFLNAFMFDLHHPNKNILEPLPOEGE;
+
+    /// <summary>A clip list refresh waits for the running tests to end.</summary>
+    private bool GOFDNMCMNOPMOOMEJNJCHHOABNGFNDENPLBI;
+
+    private bool _disposed;
+
+    private readonly List<Test> _resumedTests = new List<Test>();
+
+    public Processor()
+    {
+        _syncRoot = new object();
+        _clientProcessors = new List<ClientProcessor>();
+        _boardUsage = new ConcurrentDictionary<string, BoardUsageInfo>();
+        LatestLogs = new ObservableCollection<LogMessageEventArgs>();
+        CreationTimeStamp = DateTime.UtcNow;
+        _testModes = new List<ITestMode>();
+        _productionServers = new List<IProductionServer>();
+    }
+
+    /// <summary>
+    /// Starts the processor with the service configuration: logging, licence, plug-ins, backend, production
+    /// interface, receivers, scanners, purge and (when licensed) eventing.
+    /// </summary>
+    public bool Init(AppConfigService config, out string error)
+    {
+        lock (_syncRoot)
+        {
+            try
+            {
+                _isInitializing = true;
+                _appConfig = config;
+                if (!TryConfigureLog(config, out error))
+                    Logger.Log(LogLevels.Warning, error);
+
+                _licenseManager = new LicenseManager(config.License);
+                _licenseManager.LicenseChanged += OnLicenseChanged;
+
+                _testModes = LoadTestModes().ToList();
+                _printer = LoadPrinters().FirstOrDefault();
+                _productionServers = LoadAllProductionInterfaceLoaders();
+                // Serves until EstablishConnection attaches the configured production interface.
+                _productionServer = new EmptyProductionServer();
+                Logger.Log(LogLevels.Info, $"Loaded {_testModes.Count()} test modes, {(_printer == null ? 0 : 1)} printers, {_productionServers.Count()} production interfaces");
+
+                _masterdataProcessor = new MasterdataProcessor();
+                _masterdataProcessor.ClipListChanged += _masterdataProcessor_ClipListChanged;
+
+                _testProcessor = new TestProcessor(this);
+                _testProcessor.TestChanged += OnTestChanged;
+                _testProcessor.BoardStatusChanged += OnBoardStatusChanged;
+
+                ResetMaintainanceMode();
+
+                _scannerProcessor = new ScannerProcessor();
+                _scannerProcessor.ScanReceived += Service_ScannerReceived;
+
+                _purgeManager = new PurgeManager(this);
+                _purgeManager.DisablePurgeRequested += PurgeSettings_PurgeReceived;
+
+                InitComplete = true;
+                var result = ApplyNewSettings(null, true);
+                if (result.Code != ResultCode.Success)
+                {
+                    error = result.Message;
+                    InitComplete = false;
+                    return false;
+                }
+
+                UpdateEventManager();
+                _isStarted = true;
+                error = string.Empty;
+                return true;
+            }
+            catch (Exception ex)
+            {
+                error = ex.ToString();
+                InitComplete = false;
+                Logger.Log(LogLevels.Critical, ex);
+                return false;
+            }
+            finally
+            {
+                _isInitializing = false;
+            }
+        }
+    }
+
+    /// <summary>
+    /// Applies the configured backend and production interface and registers the clients.
+    /// </summary>
+    private void RefreshComponents()
+    {
+        HandleMasterDataCheckResult();
+        EstablishConnection(true);
+    }
+
+    /// <summary>
+    /// Background work is the purge manager's; UpdateSettings stops its run before the settings change and
+    /// starts it again, so nothing else is held here. Returns whether it exists.
+    /// </summary>
+    private bool SuspendBackgroundTasks() => _purgeManager != null && !_isShuttingDown;
+
+    private void ResumeBackgroundTasks(bool wasActive)
+    {
+    }
+
+    /// <summary>
+    /// Clips of all boards of the master data: the receivers' clip list.
+    /// </summary>
+    public List<Clip> GetCombinedClipList()
+    {
+        return _masterdataProcessor?.GetMasterData()?.Boards?.SelectMany(b => b.Clips).ToList() ?? new List<Clip>();
+    }
+
+    private List<Clip> BNLDEEJPBHHNKJDGGIKEGKEAEJHGDIFOEIBP() => GetCombinedClipList();
+
+    private List<Clip> GetClipList() => GetCombinedClipList();
+
+    private List<Clip> getClipList() => GetCombinedClipList();
+
+    private void setBoardInUse(IEnumerable<string> titles) => HandleUpdateBoardList(titles);
+
+    private bool isTestRunning() => _testProcessor != null;
+
+    private bool hasContext() => false;
+
+    private void HFLNFNPLNKJJJNOONHNOLICHPILHBLLANLGF() => CheckViewClientLicenses();
+
+    private bool LEPEKJOKBCOMHGGJLJGJIPKFFEIFEOHFILBL(ClientProcessor client) => IsTestRunningForClient(client.ClientId);
+
+    private bool FIFOEBAFLIEFJHOOMAEBDGKCBMGGONDFIIPG(string clientId) => IsTestRunningForClient(clientId);
+
+    private bool HaveClientRegistratedVariantsByClientID(string clientId) => IsTestRunningForClient(clientId);
+
+    private void PFLAJBELIKPLEACHKLEBHLJLDAPOCPMABJAF(ClientProcessor client) => RemoveClient(client);
+
+    private void ClearClientByClientControlSettings(ClientProcessor client) => RemoveClient(client);
+
+    private void RemoveClient(ClientProcessor client) => UnsubscribeClient(client);
+
+    /// <summary>
+    /// A test started running: its board counts as used now.
+    /// </summary>
+    private void CPJACJDAJAIHILBAKIDABNKICMPGFFNCCBKL(Test test)
+    {
+        var title = test.Board?.Title;
+        if (string.IsNullOrEmpty(title))
+            return;
+        var usage = _boardUsage.GetOrAdd(title, t => new BoardUsageInfo { Name = t });
+        usage.UsageCount++;
+        usage.LastUsage = DateTime.Now;
+    }
+
+    private ClientProcessor AddClient(string clientId, ClientType clientType, ISessionProcessor session) => GetClientProcessor(clientId, clientType, session);
+
+    private ClientProcessor GetOrCreateClient(string clientId, ClientType clientType, ISessionProcessor session) => GetClientProcessor(clientId, clientType, session);
+
+    private bool HandleAddClient(string clientId, ClientType clientType, ClientSettings clientSettings, out string message) => RegisterClient(clientId, clientType, clientSettings, out message);
+
+    private bool Setup(string clientId, ClientType clientType, ClientSettings clientSettings, out string message) => RegisterClient(clientId, clientType, clientSettings, out message);
+
+    private bool ChangingClientRequired(string clientId, ClientType clientType, ClientSettings settings, out string error)
+    {
+        error = string.Empty;
+        return true;
+    }
+
+    private bool TryAcceptConnection(string clientId, string workplace) => _clientProcessors.Any(c => c.ClientId == clientId && c.Workplace == workplace);
+
+    /// <summary>
+    /// A new session of a client: the production interface learns of it and every client gets the new status.
+    /// </summary>
+    private void OnClientSubscribed(ClientProcessor client, ISessionProcessor session)
+    {
+        _productionServer?.RegisterSession(client.ClientId, session, client.ClientType);
+        BroadcastServiceStatus();
+    }
+
+    /// <summary>
+    /// After a client left: the others get the new status.
+    /// </summary>
+    private void ApplicationFinalize()
+    {
+        if (!_isShuttingDown)
+            BroadcastServiceStatus();
+    }
+
+    /// <summary>
+    /// Starts the test the production interface requested for a client.
+    /// </summary>
+    private ReturnContainer HandleRequest(string clientId, ProductionInterfaceRequestEventArgs e, string operatorString)
+    {
+        if (IsMaintainanceMode)
+            return new ReturnContainer(ResultCode.Error, "Maintainance mode is set");
+        e.Request.Operator = operatorString;
+        return _testProcessor.StartTestAsync(e).Result;
+    }
+
+    private void HandleClipChange(XElement data)
+    {
+        if (Helper.TryDeserialize(data, out ClipStatus clipStatus))
+            Receiver_ClipChanged(this, new ClipReceivedEventArgs(clipStatus));
+    }
+
+    private void productionServer_TestStop(object sender, ProductionInterfaceRequestEventArgs e)
+    {
+        _testProcessor?.StopTest(e?.Request?.WorkPlace);
+    }
+
+    private void _masterdataProcessor_ClipListChanged(object sender, ClipListChangedEventArgs e)
+    {
+        OnClipExchange(new List<ClipTeachingMessage>());
+    }
+
+    private Task<ExportTest> GetExportTestAsync(Test test, DateTime? startTime)
+    {
+        return Task.FromResult(new ExportTest(test));
+    }
+
+    private void WriteClipsToTest(ExportDestinations destination, ExportTest exportTest)
+    {
+        switch (destination)
+        {
+            case ExportDestinations.Backend:
+                _masterdataProcessor.WriteClipsToTest(exportTest);
+                break;
+            case ExportDestinations.ProductionInterface:
+                _productionServer?.WriteClipsToTest(exportTest);
+                break;
+        }
+    }
+
+    public ResultMessage CreateMasterDataBackup(BackupMessage message, bool isAutomatic)
+    {
+        var backup = _masterdataProcessor?.CreateConfigurationBackup();
+        if (backup == null || string.IsNullOrEmpty(message?.Directory))
+            return new ResultMessage(ResultCode.Error, "No backup created");
+        Directory.CreateDirectory(message.Directory);
+        var file = Path.Combine(message.Directory, $"Backup_{DateTime.Now:yyyyMMdd_HHmmss}{(isAutomatic ? "_auto" : string.Empty)}.xml");
+        Helper.Serialize(backup, false).Save(file);
+        return new ResultMessage(ResultCode.Success, file);
+    }
+
+    private void SendDataToClient(string clientId, ScannerMessage message)
+    {
+        RaiseScanReceived(clientId, _clientProcessors.FirstOrDefault(c => c.ClientId == clientId)?.Workplace, null, message);
+        _clientProcessors.FirstOrDefault(c => c.ClientId == clientId)?.SendDataToClient(ProcessActions.ScanReceived, Helper.Serialize(message, false));
+    }
+
+    private void SendDataToClient(string clientId, XElement data)
+    {
+        foreach (var client in _clientProcessors.Where(c => c.ClientId == clientId || c.Workplace == clientId))
+            client.SendDataToClient(ProcessActions.ScanReceived, data);
+    }
+
+    private void SendDataToClient(DataContainer container)
+    {
+        RaiseRestMessageReceived(container);
+        foreach (var client in _clientProcessors)
+            client.SendDataToClient(container);
+    }
+
+    private sealed class ABHNCNOEHCIEEEAGKIKCHOGGMPPJINDIAAPC
+    {
+        public Processor gd;
+        public DataContainer data;
+        public EventHandler<DataExchangeEventArgs> handler;
+
+        public void GMGFJGCFMMIIIPEGDFKEKBDJIIFCMGMHEEGC(object state) => handler(gd, new DataExchangeEventArgs(data));
+    }
+
+    private sealed class OBJHMKGFFLJONPCCAOHEEIJGGIOEKOCCODPJ
+    {
+        public Processor ge;
+        public EventHandler<ClientMessageEventArgs> handler;
+        public string clientId;
+        public string workplace;
+        public string loginUser;
+        public ScannerMessage scannerMessage;
+
+        public void OKDDEAIFDJELABKNBFDJJFLJAOHCHEKGJPDB(object state)
+        {
+            var message = scannerMessage;
+            message.Workplace ??= workplace;
+            handler(ge, new ClientMessageEventArgs(new DataContainer(ProcessActions.ScanReceived, Helper.Serialize(message, false), new ResultMessage(ResultCode.Success))));
+        }
+    }
+}

@@ -1,0 +1,52 @@
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Identity;
+using Microsoft.Extensions.DependencyInjection;
+using DORLELIO.Cliptest.Base.DataTypes.Enums;
+using DORLELIO.Cliptest.Base.Misc;
+using DORLELIO.Cliptest.Web.Data;
+using DORLELIO.Library.BlazorComponents.Identity;
+using DORLELIO.Library.BlazorComponents.Identity.EncryptedXmlFile;
+
+namespace DORLELIO.Cliptest.Web;
+
+/// <summary>
+/// Web host of BlazorManager: Blazor Server pages, sign-in over the encrypted XML storage (048) and the client hub (045).
+/// </summary>
+public class Startup
+{
+    /// <summary>Path of the SignalR hub the clients connect to.</summary>
+    public const string ControlHubPath = "/controlhub";
+
+    public void ConfigureServices(IServiceCollection services)
+    {
+        services.AddRazorPages();
+        services.AddServerSideBlazor();
+        services.AddStorageIdentity();
+        services.ConfigureApplicationCookie(options => options.LoginPath = "/login");
+        services.AddScoped<MouseService>();
+        services.AddScoped<IMouseService>(sp => sp.GetRequiredService<MouseService>());
+        services.AddScoped<HttpClient>();
+    }
+
+    public void Configure(IApplicationBuilder app)
+    {
+        using (IServiceScope scope = app.ApplicationServices.CreateScope())
+        {
+            IdentityResult result = IdentityInitializer.SeedData(scope.ServiceProvider.GetRequiredService<UserManager<ApplicationUser>>(),
+                scope.ServiceProvider.GetRequiredService<RoleManager<ApplicationRole>>()).GetAwaiter().GetResult();
+            if (!result.Succeeded)
+                Logger.Log(LogLevels.Error, "Seeding the login storage failed: " + string.Join(", ", result.Errors.Select(e => e.Description)));
+        }
+
+        app.UseStaticFiles();
+        app.UseRouting();
+        app.UseAuthentication();
+        app.UseAuthorization();
+        app.UseMiddleware<LoginMiddleware>();
+        app.UseEndpoints(endpoints =>
+        {
+            endpoints.MapBlazorHub();
+            endpoints.MapFallbackToPage("/_Host");
+        });
+    }
+}

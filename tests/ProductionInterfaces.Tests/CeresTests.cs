@@ -1,0 +1,52 @@
+using DORLELIO.Cliptest.Base.ClientSettings;
+using DORLELIO.Cliptest.Base.DataTypes;
+using DORLELIO.Cliptest.Base.DataTypes.Configs;
+using DORLELIO.Cliptest.Base.DataTypes.Enums;
+using DORLELIO.Cliptest.Base.Events;
+using DORLELIO.Cliptest.Interface.Ceres;
+using Newtonsoft.Json.Linq;
+
+namespace Cliptest.Tests;
+
+public class CeresTests : IDisposable
+{
+    private readonly string _dir = Directory.CreateTempSubdirectory("ceres").FullName;
+
+    public void Dispose() => Directory.Delete(_dir, true);
+
+    [Fact]
+    public async Task ScansStartTheTestCeresAnswersAndTheFinishedTestIsCompletedAtCeres()
+    {
+        var options = new CeresServer.CeresOptions { OrdersFile = Path.Combine(_dir, "orders.csv"), ResultsFile = Path.Combine(_dir, "results.jsonl") };
+        File.WriteAllText(options.OrdersFile, "ORD1;B1;cliptest;5,7,x\n");
+        await using var server = CeresServer.Program.Build(0, options);
+        await server.StartAsync();
+        int port = new Uri(server.Urls.First()).Port;
+
+        using var processor = new CeresProcessor();
+        var settings = new Settings { Host = "127.0.0.1", Port = port, CriticalEventsFileSettings = new(), UnconfiguredClipsSettings = new() };
+        processor.Init(settings, TestBackend.Create().Backend, out _);
+        var order = new ScannerMessageSetting { MessageType = ScannerMessageType.Order };
+        var board = new ScannerMessageSetting { MessageType = ScannerMessageType.Board };
+        var client = new ClientSettings();
+        client.Processing.Workplace = "WP1";
+        client.ScannerMessageConfiguration.Required = new List<ScannerMessageSetting> { order, board };
+        processor.RegisterClient("c1", client);
+        var starts = new List<ProductionInterfaceRequestEventArgs>();
+        processor.TestStart += (_, e) => starts.Add(e);
+
+        processor.HandleScanMessage("c1", new ScannerMessage { MessageType = ScannerMessageType.Order, Data = "ORD1", MessageSettingId = order.Id }, "WP1", false);
+        await Task.Run(() => processor.HandleScanMessage("c1", new ScannerMessage { MessageType = ScannerMessageType.Board, Data = "B1", MessageSettingId = board.Id }, "WP1", false));
+
+        var request = Assert.Single(starts).Request;
+        Assert.Equal(("ORD1", "B1", TestType.ClipTest), (request.OrderNumber, request.Board, request.ProcessStatus));
+        Assert.Equal(new[] { 5, 7 }, processor.GetClipsToTest("B1", "ORD1", "WP1", false));
+
+        var test = new Test { Workplace = "WP1", Type = TestType.ClipTest, Status = TestStatus.Finished, Result = TestResult.IO, Operator = "op1", Board = new DORLELIO.Cliptest.Base.DataTypes.Board("B1") };
+        await Task.Run(() => processor.TestProcessor_TestChangedEvent(new TestChangedEventArgs(test)));
+
+        var completed = JObject.Parse(Assert.Single(File.ReadAllLines(options.ResultsFile)));
+        Assert.Equal(("ORD1", 0, "op1"), ((string)completed.SelectToken("Item.ItemCode"), (int)completed.SelectToken("Process.ErrorCode"), (string)completed.SelectToken("User.UserName")));
+        await server.StopAsync();
+    }
+}
