@@ -7,7 +7,6 @@ using System.Windows;
 using System.Windows.Input;
 using Base.DataTypes.Enums;
 using Base.GUI.MvvmLib.DataTypes;
-using Base.GUI.ReusableDialogService;
 using Base.GUI.ViewModels;
 using Base.Misc;
 using Library.Settings;
@@ -295,9 +294,9 @@ public class ProviderConfigurationViewModel : ProviderConfigurationViewModelBase
                 // missing value would throw here and be caught below.
                 _serialPort = new SerialPort(ComPort!.PortName,
                                                           (int)ComPort!.BaudRate,
-                                                          ComPort!.Parity,
+                                                          (System.IO.Ports.Parity)ComPort!.Parity,
                                                           (int)ComPort!.DataBits,
-                                                          ComPort!.StopBits);
+                                                          (System.IO.Ports.StopBits)ComPort!.StopBits);
             }
             // The timeouts keep Read and Write from blocking indefinitely when the board does not
             // answer.

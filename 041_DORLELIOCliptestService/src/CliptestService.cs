@@ -15,6 +15,7 @@ public partial class CliptestService : ServiceBase
 {
     private IServiceRuntime _runtime;
     private AppConfigService _config;
+    private DORLELIO.Cliptest.Web.BlazorManager _web;
 
     public CliptestService()
     {
@@ -62,9 +63,14 @@ public partial class CliptestService : ServiceBase
             return;
         }
         Logger.Log(LogLevels.Info, $"Client interface on port {_config.ClientInterfacePort}");
+        _web = new DORLELIO.Cliptest.Web.BlazorManager();
+        _ = _web.Start(System.IO.Path.Combine(AppContext.BaseDirectory, "wwwroot"), _config.ClientInterfacePort);
     }
 
     private void StopClientInterface()
     {
+        _web?.Stop();
+        _web?.Dispose();
+        _web = null;
     }
 }

@@ -69,7 +69,6 @@ public class BlazorManager : IDisposable
         {
             port = webPort;
         }
-        webUrls.Add($"http://localhost:{port}");
         // The "+" host listens on every network interface, not only loopback.
         webUrls.Add($"http://+:{port}");
         Urls = webUrls.ToArray();

@@ -19,7 +19,8 @@ public class Startup
 
     public void ConfigureServices(IServiceCollection services)
     {
-        services.AddRazorPages();
+        // _Host.cshtml lies in src/Pages; the pages assembly is not the host's entry assembly
+        services.AddRazorPages(options => options.RootDirectory = "/src/Pages").AddApplicationPart(typeof(Startup).Assembly);
         services.AddServerSideBlazor();
         services.AddStorageIdentity();
         services.ConfigureApplicationCookie(options => options.LoginPath = "/login");

@@ -25,6 +25,7 @@ using TimingConfig = DORLELIO.Cliptest.Eventing.TimingFeatureProvider.Configurat
 using MqttConfig = DORLELIO.Cliptest.Eventing.MqttServerFeatureProvider.Configuration.ProviderConfiguration;
 using PrivaViaConfig = DORLELIO.Cliptest.Eventing.PrivaVia.Configuration.ProviderConfiguration;
 using SerialConfig = DORLELIO.Cliptest.Eventing.SerialPortFeatureProvider.Configuration.ProviderConfiguration;
+using DevantechConfig = DORLELIO.Cliptest.Eventing.DevantechSerialFeatureProvider.Configuration.ProviderConfiguration;
 using ZallaVoConfig = DORLELIO.Cliptest.Eventing.ZallaVo.ProviderConfiguration;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -116,5 +117,254 @@ public class EventingTests : IDisposable
         Provider<TimingFeatureProvider>(manager).Capabilities.OfType<ActionStartTimer>().Single().Execute(new FeatureProviderEventArgs(new XElement("Started", "by-test")));
 
         Assert.True(Logged("<Started>by-test</Started>"));
+    }
+
+    [Fact]
+    public void TestStartedFinishedAndClipReceivedRunTheirActions()
+    {
+        Guid started = Guid.NewGuid(), finished = Guid.NewGuid(), clip = Guid.NewGuid(), log = Guid.NewGuid();
+        var config = CliptestWithLog(log);
+        config.DefaultConfigurations.Add(new DefaultConfiguration(started, "started", nameof(EventCliptestStarted)));
+        config.DefaultConfigurations.Add(new DefaultConfiguration(finished, "finished", nameof(EventCliptestFinished)));
+        config.ClipReceivedConfigurations.Add(new() { Id = clip, ClipAddress = "0A1B2C3D", ClipState = ClipState.Pressed });
+        Save(_cliptest, config);
+        var manager = Start([(FeatureProviderIdentifiers.Cliptest, _cliptest)], Link(_cliptest, started, _cliptest, log), Link(_cliptest, finished, _cliptest, log), Link(_cliptest, clip, _cliptest, log));
+        var provider = manager.GetFeatureProviders().Single();
+
+        // the handlers Processor.SubscribeForEvents attaches to the test and receiver processors
+        provider.HandleTestChanged(this, new TestChangedEventArgs(new Test { Type = TestType.ClipTest, Status = TestStatus.Created, Workplace = "WP-started" }));
+        Assert.True(Logged("WP-started"));
+        provider.HandleTestChanged(this, new TestChangedEventArgs(new Test { Type = TestType.ClipTest, Status = TestStatus.Finished, Workplace = "WP-finished" }));
+        Assert.True(Logged("WP-finished"));
+        provider.HandleFilteredClipReceived(this, new ClipReceivedEventArgs(new ClipStatus("0A1B2C3D", ClipState.Pressed)));
+        Assert.True(Logged("0A1B2C3D"));
+    }
+
+    private sealed class RecordingSession : ISessionProcessor
+    {
+        public BlockingCollection<DataContainer> Sent { get; } = new();
+        public string SessionId => "test";
+        public event EventHandler<ClientMessageEventArgs> ClientMessageReceived;
+        public XElement SendDataToServer(XElement data) => null;
+        public void SendDataToClient(object sender, DataExchangeEventArgs e) => Sent.Add(e.Data);
+        public XElement Subscribe(XElement data) => null;
+        public void Unsubscribe() { }
+        public void WriteXml(System.Xml.XmlWriter writer) { }
+        public void Dispose() { }
+    }
+
+    [Fact]
+    public void HttpMessageReceivedShowsMessageAtTheWorkplace()
+    {
+        Guid received = Guid.NewGuid(), show = Guid.NewGuid();
+        var config = SettingsBase.GetDefaults<CliptestConfig>(out _);
+        config.HttpMessageConfigurations.Add(new() { Id = received });
+        config.ShowMessageConfigurations.Add(new() { Id = show, Workplace = "WP1", Message = "" });
+        Save(_cliptest, config);
+        var manager = Start([(FeatureProviderIdentifiers.Cliptest, _cliptest)], Link(_cliptest, received, _cliptest, show));
+        var session = new RecordingSession();
+        var client = new ClientProcessor("client1", new ClientSettings { Processing = new ProcessingSettings { Workplace = "WP1" } }, StaticProcessor.GetInstance(), ClientType.Client);
+        client.Add(session);
+        var clients = (List<ClientProcessor>)StaticProcessor.GetInstance().GetClients();
+        clients.Add(client);
+        try
+        {
+            manager.GetFeatureProviders().Single().HandleRestMessageReceived(this, new DataExchangeEventArgs(new DataContainer(ProcessActions.HttpMessage, new XElement("Request", "open door 3"))));
+
+            Assert.True(session.Sent.TryTake(out var sent, 5000));
+            Assert.Equal(ProcessActions.ACTION_SHOW_MESSAGE, sent.ProcessAction);
+            Assert.Contains("open door 3", Helper.Deserialize<ServerMessage>(sent.Data).Message);
+        }
+        finally
+        {
+            clients.Remove(client);
+        }
+    }
+
+    [Fact]
+    public async Task SendHttpMessageReachesTheListener()
+    {
+        Guid received = Guid.NewGuid(), send = Guid.NewGuid();
+        int port = FreePort();
+        var config = SettingsBase.GetDefaults<CliptestConfig>(out _);
+        config.HttpMessageConfigurations.Add(new() { Id = received });
+        config.SendHttpMessageConfigurations.Add(new() { Id = send, Message = $"127.0.0.1:{port}/io.cgi?DOA2=10", User = "admin", Passwd = "secret", SecondsExecutionDelay = 0 });
+        Save(_cliptest, config);
+        using var listener = new HttpListener();
+        listener.Prefixes.Add($"http://127.0.0.1:{port}/");
+        listener.Start();
+        var manager = Start([(FeatureProviderIdentifiers.Cliptest, _cliptest)], Link(_cliptest, received, _cliptest, send));
+
+        manager.GetFeatureProviders().Single().HandleRestMessageReceived(this, new DataExchangeEventArgs(new DataContainer(ProcessActions.HttpMessage, new XElement("Request"))));
+
+        var context = await listener.GetContextAsync().WaitAsync(TimeSpan.FromSeconds(5));
+        Assert.Equal("/io.cgi?DOA2=10", context.Request.RawUrl);
+        Assert.Equal("Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes("admin:secret")), context.Request.Headers["Authorization"]);
+        context.Response.Close();
+    }
+
+    [Fact]
+    public async Task MqttPublishIsAnsweredBySendMessage()
+    {
+        Guid mqtt = Guid.NewGuid(), received = Guid.NewGuid(), send = Guid.NewGuid();
+        int port = FreePort();
+        var config = new MqttConfig { Port = port };
+        config.MessageReceivedConfigurations.Add(new() { Id = received, Topic = "cliptest/in" });
+        config.SendMessageConfigurations.Add(new() { Id = send, Topic = "cliptest/out", Data = "pong" });
+        Save(mqtt, config);
+        Start([(FeatureProviderIdentifiers.MqttServer, mqtt)], Link(mqtt, received, mqtt, send));
+
+        using var client = new MqttClientFactory().CreateMqttClient();
+        var answer = new TaskCompletionSource<string>();
+        client.ApplicationMessageReceivedAsync += e => { answer.TrySetResult(e.ApplicationMessage.ConvertPayloadToString()); return Task.CompletedTask; };
+        var options = new MqttClientOptionsBuilder().WithTcpServer("127.0.0.1", port).Build();
+        for (var sw = Stopwatch.StartNew(); !client.IsConnected; await Task.Delay(100))
+        {
+            try { await client.ConnectAsync(options); } catch (Exception) when (sw.ElapsedMilliseconds < 5000) { }
+        }
+        await client.SubscribeAsync("cliptest/out");
+        await client.PublishStringAsync("cliptest/in", "ping");
+
+        Assert.Equal("pong", await answer.Task.WaitAsync(TimeSpan.FromSeconds(5)));
+    }
+
+    /// <summary>A socat pseudo-terminal pair: the provider opens Device, the test plays the device on Tool.</summary>
+    private sealed class PtyPair : IDisposable
+    {
+        private readonly string _dir = Directory.CreateTempSubdirectory("cliptest-pty").FullName;
+        private readonly Process _socat;
+
+        public PtyPair()
+        {
+            _socat = Process.Start(new ProcessStartInfo("socat", $"pty,raw,echo=0,link={Device} pty,raw,echo=0,link={Tool}") { RedirectStandardError = true })!;
+            for (var sw = Stopwatch.StartNew(); !(File.Exists(Device) && File.Exists(Tool)) && sw.ElapsedMilliseconds < 5000;)
+                Thread.Sleep(20);
+        }
+
+        public string Device => Path.Combine(_dir, "device");
+        public string Tool => Path.Combine(_dir, "tool");
+
+        /// <summary>Writes to the device's side and reads what the provider writes back until it holds the expected text.</summary>
+        public string Exchange(string write, string expected)
+        {
+            using var tool = new FileStream(Tool, FileMode.Open, FileAccess.ReadWrite);
+            tool.Write(Encoding.ASCII.GetBytes(write));
+            tool.Flush();
+            var read = new StringBuilder();
+            var buffer = new byte[256];
+            var reading = Task.Run(() => { while (!read.ToString().Contains(expected)) read.Append(Encoding.ASCII.GetString(buffer, 0, tool.Read(buffer))); });
+            reading.Wait(5000);
+            return read.ToString();
+        }
+
+        public void Dispose()
+        {
+            _socat.Kill();
+            _socat.WaitForExit();
+            Directory.Delete(_dir, true);
+        }
+    }
+
+    private static RS232SettingsBase Port(string device)
+    {
+        var comPort = RS232SettingsBase.GetDefaults(RS232DeviceType.None);
+        comPort.PortName = device;
+        return comPort;
+    }
+
+    [Fact]
+    public void SerialPortDataReceivedSendsData()
+    {
+        using var pty = new PtyPair();
+        Guid serial = Guid.NewGuid(), received = Guid.NewGuid(), send = Guid.NewGuid();
+        var config = new SerialConfig { ComPort = Port(pty.Device), MessageTerminator = @"\n" };
+        config.DataReceivedConfigurations.Add(new() { Id = received, ValueFilter = "^OK" });
+        config.SendDataConfigurations.Add(new() { Id = send, Data = "ACK" });
+        Save(serial, config);
+        Start([(FeatureProviderIdentifiers.SerialPort, serial)], Link(serial, received, serial, send));
+
+        Assert.Contains("ACK\n", pty.Exchange("NOK 1\nOK 2\n", "ACK\n"));
+    }
+
+    [Fact]
+    public void PrivaViaDataReceivedSendsCommand()
+    {
+        using var pty = new PtyPair();
+        Guid privaVia = Guid.NewGuid(), received = Guid.NewGuid(), send = Guid.NewGuid();
+        var config = new PrivaViaConfig { ComPort = Port(pty.Device), CheckBindingCount = false };
+        config.DefaultConfigurations.Add(new DefaultConfiguration(received, "data", "EventDataReceived"));
+        config.SendCommandConfigurations.Add(new() { Id = send, Command = "STAT" });
+        Save(privaVia, config);
+        Start([(FeatureProviderIdentifiers.DrariLioCpk, privaVia)], Link(privaVia, received, privaVia, send));
+        Thread.Sleep(500); // the provider opens its port on a worker thread
+
+        Assert.Contains("\u0002STAT\u0003", pty.Exchange("STAT:00\u0003", "\u0003"));
+    }
+
+    [Fact]
+    public void ZallaVoSetOutputDrivesTheNodeOutput()
+    {
+        Guid zallaVo = Guid.NewGuid(), received = Guid.NewGuid(), setOutput = Guid.NewGuid();
+        int gatewayPort = FreePort(), hostPort = FreePort();
+        using var gateway = new PcanGateway.Gateway(gatewayPort, hostPort, 4711);
+        gateway.Start();
+        var config = new ZallaVoConfig { Host = "127.0.0.1", Port = gatewayPort, LocalPort = hostPort };
+        config.Nodes.Add(new() { Serialnumber = 4711 });
+        config.SetOutputConfigurations.Add(new() { Id = setOutput, NodeChannelInfoConfigurations = { new(4711, 5, DORLELIO.Cliptest.Eventing.ZallaVo.Configuration.ActionConfigurations.SetOutputConfiguration.ChannelStates.High) } });
+        Save(zallaVo, config);
+        var cliptestConfig = SettingsBase.GetDefaults<CliptestConfig>(out _);
+        cliptestConfig.HttpMessageConfigurations.Add(new() { Id = received });
+        Save(_cliptest, cliptestConfig);
+        var manager = Start([(FeatureProviderIdentifiers.Cliptest, _cliptest), (FeatureProviderIdentifiers.PMSret, zallaVo)], Link(_cliptest, received, zallaVo, setOutput));
+        var cliptest = manager.GetFeatureProviders().Single(p => p.InstanceId == _cliptest);
+
+        var sw = Stopwatch.StartNew();
+        do
+        {
+            cliptest.HandleRestMessageReceived(this, new DataExchangeEventArgs(new DataContainer(ProcessActions.HttpMessage, new XElement("Request"))));
+            Thread.Sleep(200);
+        } while (gateway.Nodes[4711].Outputs[5] != (int)DORLELIO.Library.DeviceCommunication.Ret.Enums.ChannelState.High && sw.ElapsedMilliseconds < 5000);
+
+        Assert.Equal((int)DORLELIO.Library.DeviceCommunication.Ret.Enums.ChannelState.High, gateway.Nodes[4711].Outputs[5]);
+        Assert.Equal((int)DORLELIO.Library.DeviceCommunication.Ret.Enums.ChannelState.HighZ, gateway.Nodes[4711].Outputs[4]);
+    }
+
+    [Fact]
+    public void ConditionBlocksItsAction()
+    {
+        Guid started = Guid.NewGuid(), notSkipped = Guid.NewGuid(), log = Guid.NewGuid();
+        var config = CliptestWithLog(log);
+        config.DefaultConfigurations.Add(new DefaultConfiguration(started, "started", nameof(EventCliptestStarted)));
+        config.TestNotSkippedConfigurations.Add(new() { Id = notSkipped });
+        Save(_cliptest, config);
+        var link = Link(_cliptest, started, _cliptest, log);
+        link.Conditions.Add(new ConditionConfiguration { ProviderId = _cliptest, ConditionId = notSkipped });
+        var manager = Start([(FeatureProviderIdentifiers.Cliptest, _cliptest)], link);
+        var provider = manager.GetFeatureProviders().Single();
+
+        provider.HandleTestChanged(this, new TestChangedEventArgs(new Test { Type = TestType.ClipTest, Status = TestStatus.Created, Workplace = "WP-skipped", Skipped = true }));
+        provider.HandleTestChanged(this, new TestChangedEventArgs(new Test { Type = TestType.ClipTest, Status = TestStatus.Created, Workplace = "WP-tested" }));
+
+        Assert.True(Logged("WP-tested"));
+        Assert.DoesNotContain(_seen, l => l.Contains("WP-skipped"));
+        Assert.Equal(1, manager.GetEventActionLinks().Single().Action.ExecuteCount);
+    }
+
+    [Fact]
+    public void DevantechSendCommandSwitchesTheRelays()
+    {
+        using var pty = new PtyPair();
+        Guid devantech = Guid.NewGuid(), received = Guid.NewGuid(), send = Guid.NewGuid();
+        var config = new DevantechConfig { ComPort = Port(pty.Device) };
+        config.SendCommandConfigurations.Add(new() { Id = send, Relay1Active = true, Relay2Active = true });
+        Save(devantech, config);
+        var cliptestConfig = SettingsBase.GetDefaults<CliptestConfig>(out _);
+        cliptestConfig.HttpMessageConfigurations.Add(new() { Id = received });
+        Save(_cliptest, cliptestConfig);
+        var manager = Start([(FeatureProviderIdentifiers.Cliptest, _cliptest), (FeatureProviderIdentifiers.DevantechSerial, devantech)], Link(_cliptest, received, devantech, send));
+
+        manager.GetFeatureProviders().Single(p => p.InstanceId == _cliptest).HandleRestMessageReceived(this, new DataExchangeEventArgs(new DataContainer(ProcessActions.HttpMessage, new XElement("Request"))));
+
+        Assert.Contains("\u005C\u0003", pty.Exchange("", "\u0003"));
     }
 }

@@ -54,6 +54,8 @@ public class NonJitOpcUaTests
         Assert.Equal(("ORD7", "B7"), (request.OrderNumber, request.Board));
 
         var test = new Test { Workplace = "WP7", Type = TestType.ClipTest, Status = TestStatus.Finished, Result = TestResult.IO, Board = new Board("B7") };
+        // the service keeps the start request's custom details as the test's notes
+        test.Notes.AddRange(request.CustomDetails.Select(d => new DORLELIO.Cliptest.Base.DataTypes.Entities.TestNote { Name = d.Key, Content = d.Value }));
         await Task.Run(() => processor.TestProcessor_TestChangedEvent(new TestChangedEventArgs(test)));
 
         var complete = facility.Requests.Last();

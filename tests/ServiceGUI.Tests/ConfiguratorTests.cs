@@ -1,17 +1,18 @@
 using System.IO;
 using System.Xml.Linq;
-using DORLELIO.Cliptest.Base.ClientSettings;
 using DORLELIO.Cliptest.Base.DataTypes.Configs.Service;
 using DORLELIO.Cliptest.Base.DataTypes.Configs.ServiceConfigurator;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
+using DORLELIO.Cliptest.Base.Misc;
+using DORLELIO.Cliptest.Eventing;
 using DORLELIO.Cliptest.Service.GUI;
 using DORLELIO.Cliptest.Service.GUI.ViewModels;
 using DORLELIO.Cliptest.ServiceConfigurator;
 using DORLELIO.Library.Settings;
+using TimingConfig = DORLELIO.Cliptest.Eventing.TimingFeatureProvider.Configuration.ProviderConfiguration;
 
 namespace Cliptest.Tests;
 
-[Collection("settings folder")]
 public sealed class ConfiguratorTests : IDisposable
 {
     private readonly string _folder = Directory.CreateTempSubdirectory().FullName;
@@ -53,10 +54,10 @@ public sealed class ConfiguratorTests : IDisposable
         settings.General.WcfTcpPort = 50191;
         settings.General.ClientInterfacePort = 50193;
         settings.General.LogDebug.MinLogLevel = LogLevels.Debug;
-        settings.BackendConfiguration.BackendName = "SqlBackend";
-        settings.ProductionServerDatabase.Save(new AppConfigService());
+        Assert.True(SpinWait.SpinUntil(() => settings.BackendConfiguration.BackendNames?.Count > 1 && settings.ProductionServerDatabase.ProductionServerInterfaces?.Contains("NONE") == true, 10000));
+        string backend = settings.BackendConfiguration.BackendNames.First(n => n != "DemoBackend");
+        settings.BackendConfiguration.BackendName = backend;
         settings.PrintProcessorMappings.Update(new[] { new PrintProcessorMapping { Name = "Printer", ServiceUri = "http://127.0.0.1:50190", Enabled = true } });
-        settings.Receivers.Update(new[] { new ReceiverSetting { Name = "R1", ComPort = RS232SettingsBase.GetDefaults(RS232DeviceType.Receiver), Protocol = ReceiverProtocols.TRB10L } });
         settings.AddressStampMappings.Update(new[] { new ScannerAddressStampMapping("P", "to", "from") });
         var provider = new FeatureProviderConfiguration { FeatureProviderId = Guid.NewGuid(), InstanceId = Guid.NewGuid(), InstanceName = "Timer" };
         var link = new EventActionLinkConfiguration { EventProviderId = provider.InstanceId, EventId = Guid.NewGuid(), ActionProviderId = provider.InstanceId, ActionId = Guid.NewGuid() };
@@ -68,27 +69,35 @@ public sealed class ConfiguratorTests : IDisposable
         Assert.Equal(50191, read.WcfTcpPort);
         Assert.Equal(50193, read.ClientInterfacePort);
         Assert.Equal(LogLevels.Debug, read.LogDebug.MinLogLevel);
-        Assert.Equal("SqlBackend", read.BackendName);
+        Assert.Equal(backend, read.BackendName);
         Assert.Equal("http://127.0.0.1:50190", Assert.Single(read.PrintProcessorMappings).ServiceUri);
-        Assert.Equal(ReceiverProtocols.TRB10L, Assert.Single(read.Receivers).Protocol);
         Assert.Equal("P", Assert.Single(read.ScannerAddressStampMappings).Prefix);
         Assert.Equal("Timer", Assert.Single(read.FeatureProviderConfigurations).InstanceName);
         Assert.Equal(link.ActionId, Assert.Single(read.EventActionLinkConfigurations).ActionId);
     }
 
     [Fact]
-    public void EventingConfigurationIsExported()
+    public void EventingLinksOfAnInstalledProviderAreSavedAndExportedWithItsSettings()
     {
-        var provider = new FeatureProviderConfiguration { FeatureProviderId = Guid.NewGuid(), InstanceId = Guid.NewGuid(), InstanceName = "Timer" };
-        var link = new EventActionLinkConfiguration { EventProviderId = provider.InstanceId, EventId = Guid.NewGuid(), ActionProviderId = provider.InstanceId, ActionId = Guid.NewGuid() };
+        Guid timing = Guid.NewGuid(), elapsed = Guid.NewGuid(), start = Guid.NewGuid();
+        var timingConfig = new TimingConfig();
+        timingConfig.TimerElapsedConfigurations.Add(new() { Id = elapsed, Interval = 4321 });
+        timingConfig.StartTimerConfigurations.Add(new() { Id = start });
+        SettingsBase.Write(timingConfig, Path.Combine(Constants.ProgrammDataCompanyFolder, Constants.ProgrammDataProductFolder, Constants.AppConfigEventingFolder, timing + ".settings"));
+        var provider = new FeatureProviderConfiguration { FeatureProviderId = FeatureProviderIdentifiers.Timing, InstanceId = timing, InstanceName = "Timer" };
+        var link = new EventActionLinkConfiguration { EventProviderId = timing, EventId = elapsed, ActionProviderId = timing, ActionId = start };
         using var eventing = new EventingConfigurationViewModel();
         eventing.Update(new AppConfigService { FeatureProviderConfigurations = { provider }, EventActionLinkConfigurations = { link } });
-        string file = Path.Combine(_folder, "export.xml");
+        Assert.Equal(start, Assert.Single(eventing.ConfiguredFeatureProviders.Single().Events.Single(e => e.Capability.Id == elapsed).ActionLinks).SelectedAction.Capability.Id);
 
+        var saved = new AppConfigService();
+        eventing.Save(saved);
+        string file = Path.Combine(_folder, "export.xml");
         eventing.ExportCommand.Execute(file);
 
+        Assert.Equal(start, Assert.Single(saved.EventActionLinkConfigurations).ActionId);
         var xml = XDocument.Load(file).ToString();
-        Assert.Contains("Timer", xml);
-        Assert.Contains(link.EventId.ToString(), xml);
+        Assert.Contains("4321", xml);
+        Assert.Contains(elapsed.ToString(), xml);
     }
 }

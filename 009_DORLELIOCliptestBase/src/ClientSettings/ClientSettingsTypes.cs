@@ -48,9 +48,13 @@ namespace DORLELIO.Cliptest.Base.ClientSettings
     [Serializable]
     public partial class ReceiverSetting
     {
+        [Setting]
         public string Name { get; set; }
+        [Setting]
         public RS232SettingsBase ComPort { get; set; }
+        [Setting]
         public ReceiverProtocols Protocol { get; set; }
+        [Setting]
         public bool InvertClipStates { get; set; }
 
         public static ReceiverSetting GetDefaults() => new ReceiverSetting { Name = "Receiver", ComPort = RS232SettingsBase.GetDefaults(RS232DeviceType.Receiver), Protocol = ReceiverProtocols.TRB10L };

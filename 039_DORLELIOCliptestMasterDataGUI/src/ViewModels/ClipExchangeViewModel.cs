@@ -501,6 +501,13 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
         /// The mode page is shown first and the confirmation page exists for the whole lifetime,
         /// while the two selection pages are created only on the first forward step.
         /// </summary>
+        public ClipExchangeViewModel()
+        {
+            NextCommand = new Base.GUI.MvvmLib.DataTypes.RelayCommand(NextCommand_ExecutedHandler, NextCommand_CanExecuteHandler);
+            PreviousCommand = new Base.GUI.MvvmLib.DataTypes.RelayCommand(PreviousCommand_ExecutedHandler, PreviousCommand_CanExecuteHandler);
+            RestartCommand = new Base.GUI.MvvmLib.DataTypes.RelayCommand(RestartCommand_ExecutedHandler, RestartCommand_CanExecuteHandler);
+        }
+
         public ClipExchangeViewModel(ObservableCollection<Clip> clips, SettingsViewModel settings) : this()
         {
             ModeSelection = new ClipExchangeModeSelectionViewModel();

@@ -28,6 +28,10 @@ public class ClipExchangeViewModelBase : PageViewModelBase
     public string Description { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get => _description; [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] set { if (_description != value) { _description = value; base.RaisePropertyChanged(nameof(Description)); } } }
     public bool ClipFromMasterData { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get => _clipFromMasterData; [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] set { if (_clipFromMasterData != value) { _clipFromMasterData = value; base.RaisePropertyChanged(nameof(ClipFromMasterData)); } } }
 
+    public ClipExchangeViewModelBase()
+    {
+    }
+
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public ClipExchangeViewModelBase(string description, ObservableCollection<Clip> clips, bool clipFromMasterData)
     {

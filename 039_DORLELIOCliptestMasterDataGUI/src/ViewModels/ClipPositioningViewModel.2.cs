@@ -22,12 +22,12 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
 	{
 		public ScrollBarVisibility ScrollBarVisibility
 		{
-			get => CJFHMBDNKDCBLBFMEKJMJBIAMHFIBHPKDLDI;
+			get => _verticalScrollVisibility;
 			set
 			{
-				if (value != CJFHMBDNKDCBLBFMEKJMJBIAMHFIBHPKDLDI)
+				if (value != _verticalScrollVisibility)
 				{
-					CJFHMBDNKDCBLBFMEKJMJBIAMHFIBHPKDLDI = value;
+					_verticalScrollVisibility = value;
 					RaisePropertyChanged(
 						ClassInfo.GetClassName<ClipPositioningViewModel>().GetPropertyName(s => s.ScrollBarVisibility));
 				}
@@ -36,14 +36,14 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
 
 		public Stretch ImageStretch
 		{
-			get => ICBFLBFBGNEGGCEDBADKAEBCHLCBOKDNJNNF;
+			get => _stretch;
 			set
 			{
 				// Skipping equal values avoids raising PropertyChanged when nothing changed.
-				if (value == ICBFLBFBGNEGGCEDBADKAEBCHLCBOKDNJNNF)
+				if (value == _stretch)
 					return;
 				
-				ICBFLBFBGNEGGCEDBADKAEBCHLCBOKDNJNNF = value;
+				_stretch = value;
 				RaisePropertyChanged(
 					ClassInfo.GetClassName<ClipPositioningViewModel>().GetPropertyName(s => s.ImageStretch));
 			}
@@ -133,12 +133,12 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
 
 		public ExtendedObservableCollection<FontAwesomeStyle> IconStyles
 		{
-			get => OLHBKLBNMEBKOBNEBEELBMAKNPKJEAHHNDCI;
+			get => _availableIcons;
 			set
 			{
-				if (value == OLHBKLBNMEBKOBNEBEELBMAKNPKJEAHHNDCI)
+				if (value == _availableIcons)
 					return;
-				OLHBKLBNMEBKOBNEBEELBMAKNPKJEAHHNDCI = value;
+				_availableIcons = value;
 				RaisePropertyChanged(
 					ClassInfo.GetClassName<ClipPositioningViewModel>().GetPropertyName(s => s.IconStyles));
 			}
@@ -146,12 +146,12 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
 
 		public FontAwesomeStyle SelectedIconStyle
 		{
-			get => FDAFBAAMPNLHHCGGLEEFIGICBLFNLDEEDEBB;
+			get => _selectedIcon;
 			set
 			{
-				if (value == FDAFBAAMPNLHHCGGLEEFIGICBLFNLDEEDEBB)
+				if (value == _selectedIcon)
 					return;
-				FDAFBAAMPNLHHCGGLEEFIGICBLFNLDEEDEBB = value;
+				_selectedIcon = value;
 				RaisePropertyChanged(
 					ClassInfo.GetClassName<ClipPositioningViewModel>().GetPropertyName(s => s.SelectedIconStyle));
 			}
@@ -159,12 +159,12 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
 
 		public ExtendedObservableCollection<ImageLayoutIcon> Icons
 		{
-			get => NIOJHOJLPONNBHKIFCAJCJJFGINNGNBAEHGK;
+			get => _availableIconsImageLayout;
 			set
 			{
-				if (value == NIOJHOJLPONNBHKIFCAJCJJFGINNGNBAEHGK)
+				if (value == _availableIconsImageLayout)
 					return;
-				NIOJHOJLPONNBHKIFCAJCJJFGINNGNBAEHGK = value;
+				_availableIconsImageLayout = value;
 				RaisePropertyChanged(
 					ClassInfo.GetClassName<ClipPositioningViewModel>().GetPropertyName(s => s.Icons));
 			}
@@ -172,15 +172,15 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
 
 		public ImageLayoutIcon SelectedIcon
 		{
-			get => ELJFFLOHALMEMOJADDLLNEPHCEPCJPMPCHAA;
+			get => _selectedIconImageLayout;
 			set
 			{
-				if(value == ELJFFLOHALMEMOJADDLLNEPHCEPCJPMPCHAA)
+				if(value == _selectedIconImageLayout)
 				{
 					return;
 				}
 
-				ELJFFLOHALMEMOJADDLLNEPHCEPCJPMPCHAA = value;
+				_selectedIconImageLayout = value;
 				RaisePropertyChanged(
 					ClassInfo.GetClassName<ClipPositioningViewModel>().GetPropertyName(s => s.SelectedIcon));
 			}

@@ -74,7 +74,7 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
                 // After a paste the paging restarts at the first page, because the set of counted
                 // clips may have changed.
                 _currentPage = 0;
-                ReorderClips();
+                AlignClips();
                 AvailableClips.NotifyChanges();
             }
             catch (Exception ex)
@@ -88,7 +88,7 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
         public ICommand SelectImageCommand { get; private set; }
         private void SelectImage(object obj)
         {
-            SelectBoardImage();
+            OnImportBackgroundPictureCmd(obj);
         }
         private bool CanSelectImage(object obj)
         {
@@ -97,7 +97,7 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
         public ICommand SaveCommand { get; private set; }
         private void Save(object obj)
         {
-            SaveClipPositioning(SelectedBoard, true);
+            CloneAction(SelectedBoard, true);
         }
         private bool CanSave(object obj)
         {
@@ -138,7 +138,7 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
         private void ReorderFirstClips(object obj)
         {
             _currentPage = 0;
-            ReorderClips();
+            AlignClips();
         }
 
         private bool CanReorderFirstClips(object obj)
@@ -154,7 +154,7 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
         private void ReorderPreviousClips(object obj)
         {
             _currentPage--;
-            ReorderClips();
+            AlignClips();
         }
 
         private bool CanReorderPreviousClips(object obj)
@@ -170,7 +170,7 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
         private void ReorderNextClips(object obj)
         {
             _currentPage++;
-            ReorderClips();
+            AlignClips();
         }
 
         private bool CanReorderNextClips(object obj)
@@ -198,7 +198,7 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
             _currentPage = AvailableClips.Count(p => p.LeftIsAbsolute && p.TopIsAbsolute && p.IsVisible) / _clipsPerPage;
             if (AvailableClips.Count(p => p.LeftIsAbsolute && p.TopIsAbsolute && p.IsVisible) % _clipsPerPage > 0)
                 _currentPage++;
-            ReorderClips();
+            AlignClips();
         }
         private bool CanReorderLastClips(object obj)
         {
@@ -221,7 +221,7 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
             {
                 ViewName = Resources.BoardDesignerClipPositioningDialogTitle
             };
-            DialogManager.ShowDialog(dialog, MainWindow, CopySettingsToOtherBoardCallback, null, DialogSize.Small);
+            DialogManager.ShowDialog(dialog, MainWindow, CloneClipPositioningDialog_ActionHandler, null, DialogSize.Small);
         }
 
         private bool CanCopySettingsToOtherBoard(object obj)

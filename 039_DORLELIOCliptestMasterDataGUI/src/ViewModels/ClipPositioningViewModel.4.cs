@@ -109,7 +109,7 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
             {
                 case ProcessActions.ExportSelectedBoardProperties:
                 case ProcessActions.ImportSelectedBoardProperties:
-                    ShowError(e.Exception);
+                    OnCommunicationExceptionAsync(e.Exception);
                     break;
             }
         }
@@ -181,7 +181,7 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
 
             // Clips are listed in Index order, so list position follows the board's clip
             // numbering.
-            foreach (Clip clip in SelectedBoard.Clips.OrderBy(c => c.Index))
+            foreach (Clip clip in SelectedBoard.Clips.OrderBy(c => c.LED))
             {
                 var clipViewModel = new PositioningClipViewModel(clip, ImageLayoutContentType, Icons, IconStyles, UpdateIconStyle);
                 // A stored Top of 0 marks a clip that has not been placed, so it is moved above
@@ -211,17 +211,17 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
         /// </summary>
         private void SetupCommands()
         {
-            ResetCommand = new RelayCommand(Reset, Reset_CanExecute);
-            SaveCommand = new RelayCommand(Save, Save_CanExecute);
-            ReorderNextClipsCommand = new RelayCommand(ReorderNext, ReorderNext_CanExecute);
-            CtrlCCommand = new RelayCommand(CtrlC);
-            CtrlVCommand = new RelayCommand(CtrlV);
-            SelectImageCommand = new RelayCommand(SelectImage, SelectImage_CanExecute);
-            CopySettingsToOtherBoardCommand = new RelayCommand(CopySettingsToOtherBoard, CopySettingsToOtherBoard_CanExecute);
+            ResetCommand = new RelayCommand(Reset, CanReset);
+            SaveCommand = new RelayCommand(Save, CanSave);
+            ReorderNextClipsCommand = new RelayCommand(ReorderNextClips, CanReorderNextClips);
+            CtrlCCommand = new RelayCommand(CtrlCCommandExecute);
+            CtrlVCommand = new RelayCommand(PasteClips);
+            SelectImageCommand = new RelayCommand(SelectImage, CanSelectImage);
+            CopySettingsToOtherBoardCommand = new RelayCommand(CopySettingsToOtherBoard, CanCopySettingsToOtherBoard);
             QuickPositioningCommand = new RelayCommand(QuickPositioning, QuickPositioning_CanExecute);
-            ReorderFirstClipsCommand = new RelayCommand(ChangeClipsOrderToFirst, ChangeClipsOrderToFirst_CanExecute);
-            ReorderLastClipsCommand = new RelayCommand(ChangeClipsOrderToLast, ChangeClipsOrderToLast_CanExecute);
-            ReorderPreviousClipsCommand = new RelayCommand(ReorderPrevious, ReorderPrevious_CanExecute);
+            ReorderFirstClipsCommand = new RelayCommand(ReorderFirstClips, CanReorderFirstClips);
+            ReorderLastClipsCommand = new RelayCommand(ReorderLastClips, CanReorderLastClips);
+            ReorderPreviousClipsCommand = new RelayCommand(ReorderPreviousClips, CanReorderPreviousClips);
         }
 
         private void ApplyImageLayoutContentType(ImageLayoutContentType contentType)

@@ -36,11 +36,11 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
             double cy = 0;
             int i;
             // A zero size would make the divisions below meaningless, so nothing is laid out.
-            if (JLHJACGPDDDCDIENBIDMCEFPIJCKNGNLCLBN == 0)
+            if (_positioningAreaActualHeight == 0)
             {
                 return;
             }
-            if (OIPCGJFFFDMGCEJEHBDBELOAAMMMFKIOKDEP == 0)
+            if (_positioningAreaActualWidth == 0)
             {
                 return;
             }
@@ -49,17 +49,17 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
             // Per-page count from the free width after margins, one clip each of Diameter plus a
             // 5-unit gap. For example, a width of 1000 and Diameter 40 give (1000 - 260) / 45 =
             // 16.44, truncated to 16.
-            KDMPAENIPAJBDBDBJPJGGAFPOINAPHJNOFDJ = (int)((OIPCGJFFFDMGCEJEHBDBELOAAMMMFKIOKDEP - (220 + Diameter)) / (Diameter + 5));
+            _clipsPerPage = (int)((_positioningAreaActualWidth - (220 + Diameter)) / (Diameter + 5));
             // Truncation can give 0 on a narrow area, so the count is kept at least 1; it is also
             // used as a divisor and as a page stride.
-            if (KDMPAENIPAJBDBDBJPJGGAFPOINAPHJNOFDJ == 0)
+            if (_clipsPerPage == 0)
             {
-                KDMPAENIPAJBDBDBJPJGGAFPOINAPHJNOFDJ = 1;
+                _clipsPerPage = 1;
             }
             cx = 110 + Diameter / 2;
             // Spreads the clips evenly over the width left after 220 units of margin. With width
             // 1000 and 16 per page, the step is 780 / 16 = 48.75, starting at cx = 110 + 20 = 130.
-            dx = (1d - 220d / OIPCGJFFFDMGCEJEHBDBELOAAMMMFKIOKDEP) / KDMPAENIPAJBDBDBJPJGGAFPOINAPHJNOFDJ * OIPCGJFFFDMGCEJEHBDBELOAAMMMFKIOKDEP;
+            dx = (1d - 220d / _positioningAreaActualWidth) / _clipsPerPage * _positioningAreaActualWidth;
 
             // The strip sits above the area, so every strip clip has a negative Top. A negative
             // Top is how unplaced clips are recognised everywhere else.
@@ -69,11 +69,11 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
             // Steps back one page when the current page starts exactly past the last clip. For
             // example, 32 visible clips at 16 per page leave page 2 empty, so it becomes page 1.
             // This only happens when the count is an exact multiple.
-            if (HDLKMPGIJDPFNCEPCGCBKGMCMKNPGGMADGFM > 0
-                && visibleClipsCount / KDMPAENIPAJBDBDBJPJGGAFPOINAPHJNOFDJ == HDLKMPGIJDPFNCEPCGCBKGMCMKNPGGMADGFM
-                && visibleClipsCount % KDMPAENIPAJBDBDBJPJGGAFPOINAPHJNOFDJ == 0)
+            if (_currentPage > 0
+                && visibleClipsCount / _clipsPerPage == _currentPage
+                && visibleClipsCount % _clipsPerPage == 0)
             {
-                HDLKMPGIJDPFNCEPCGCBKGMCMKNPGGMADGFM--;
+                _currentPage--;
             }
 
             // Only clips with a negative Top take part. All are hidden first, and only the slice
@@ -86,8 +86,8 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
 
                 // Index range for the current page, e.g. page 1 at 16 per page shows indices 16 to
                 // 31.
-                if (i >= KDMPAENIPAJBDBDBJPJGGAFPOINAPHJNOFDJ * HDLKMPGIJDPFNCEPCGCBKGMCMKNPGGMADGFM
-                    && i < KDMPAENIPAJBDBDBJPJGGAFPOINAPHJNOFDJ * (HDLKMPGIJDPFNCEPCGCBKGMCMKNPGGMADGFM + 1))
+                if (i >= _clipsPerPage * _currentPage
+                    && i < _clipsPerPage * (_currentPage + 1))
                 {
                     clip.IsVisible = true;
                     clip.Left = cx;
@@ -139,11 +139,11 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
         {
             // Zero scale values would divide by zero when the position is converted back in
             // MouseMove_Handler.
-            if (MLKGAPAKMAICKINFKFBDGPJGAJDCCEFJCGAP == 0)
+            if (_boardLayoutActualHeight == 0)
             {
                 return;
             }
-            if (JPOFCNINDAAHJLDNAOPKNFIFBLLFBDGCHCHL == 0)
+            if (_boardLayoutActualWidth == 0)
             {
                 return;
             }
@@ -151,63 +151,63 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
             var presenter = source.GetVisualParent<ContentPresenter>();
             if (presenter != null)
             {
-                IDOPDJCHEJNIPMOHCKCFHOGODMALHJMOMOOC = presenter.Content as PositioningClipViewModel;
+                _MouseOverDragableItem = presenter.Content as PositioningClipViewModel;
             }
-            if (IDOPDJCHEJNIPMOHCKCFHOGODMALHJMOMOOC == null)
+            if (_MouseOverDragableItem == null)
             {
                 return;
             }
 
-            IDOPDJCHEJNIPMOHCKCFHOGODMALHJMOMOOC.IsSelected = true;
+            _MouseOverDragableItem.IsSelected = true;
             // The chosen icon is applied only when a clip is taken from the strip, never when
             // moving one already placed.
-            if (IDOPDJCHEJNIPMOHCKCFHOGODMALHJMOMOOC.Top < 0 && ApplyStyleOnQuickPositioning)
+            if (_MouseOverDragableItem.Top < 0 && ApplyStyleOnQuickPositioning)
             {
-                IDOPDJCHEJNIPMOHCKCFHOGODMALHJMOMOOC.IconNumber = SelectedIcon.Number;
-                IDOPDJCHEJNIPMOHCKCFHOGODMALHJMOMOOC.IconStyle = SelectedIconStyle;
+                _MouseOverDragableItem.IconNumber = SelectedIcon.Number;
+                _MouseOverDragableItem.IconStyle = SelectedIconStyle;
             }
 
             Mouse.Capture(source);
-            NKGOEEPKJEOBLGAAFCIJOONJEAEDNJFBACEA = true;
+            _IsMouseDown = true;
 
             // Turns the clip position into an absolute start value. A relative Left is scaled and
             // offset by half the difference between the two widths, e.g. 0.5 * 600 + (1000 - 600)
             // / 2 = 500. The flag is cleared because moves write relative values.
-            if (IDOPDJCHEJNIPMOHCKCFHOGODMALHJMOMOOC.LeftIsAbsolute)
+            if (_MouseOverDragableItem.LeftIsAbsolute)
             {
-                ABJNJLBAHGIDCAGMNILADIHEJALMFGAJBDIP = IDOPDJCHEJNIPMOHCKCFHOGODMALHJMOMOOC.Left;
-                IDOPDJCHEJNIPMOHCKCFHOGODMALHJMOMOOC.LeftIsAbsolute = false;
+                _OfsX = _MouseOverDragableItem.Left;
+                _MouseOverDragableItem.LeftIsAbsolute = false;
             }
             else
             {
-                ABJNJLBAHGIDCAGMNILADIHEJALMFGAJBDIP = IDOPDJCHEJNIPMOHCKCFHOGODMALHJMOMOOC.Left * JPOFCNINDAAHJLDNAOPKNFIFBLLFBDGCHCHL
-                    + (OIPCGJFFFDMGCEJEHBDBELOAAMMMFKIOKDEP - JPOFCNINDAAHJLDNAOPKNFIFBLLFBDGCHCHL) / 2;
+                _OfsX = _MouseOverDragableItem.Left * _boardLayoutActualWidth
+                    + (_positioningAreaActualWidth - _boardLayoutActualWidth) / 2;
             }
             // The last pointer position; each move adds only the delta since this point.
-            KGNIIDPACCHCHKCCMGNCPFOGIOBHLILCPAHM = x;
+            _TempX = x;
 
-            if (IDOPDJCHEJNIPMOHCKCFHOGODMALHJMOMOOC.TopIsAbsolute)
+            if (_MouseOverDragableItem.TopIsAbsolute)
             {
-                NPILEPHFGFCGKHKIIJKBOHEIDIEEOGGMHCPE = IDOPDJCHEJNIPMOHCKCFHOGODMALHJMOMOOC.Top;
-                IDOPDJCHEJNIPMOHCKCFHOGODMALHJMOMOOC.TopIsAbsolute = false;
+                _OfsY = _MouseOverDragableItem.Top;
+                _MouseOverDragableItem.TopIsAbsolute = false;
             }
             else
             {
-                NPILEPHFGFCGKHKIIJKBOHEIDIEEOGGMHCPE = IDOPDJCHEJNIPMOHCKCFHOGODMALHJMOMOOC.Top * MLKGAPAKMAICKINFKFBDGPJGAJDCCEFJCGAP
-                    + (JLHJACGPDDDCDIENBIDMCEFPIJCKNGNLCLBN - MLKGAPAKMAICKINFKFBDGPJGAJDCCEFJCGAP) / 2;
+                _OfsY = _MouseOverDragableItem.Top * _boardLayoutActualHeight
+                    + (_positioningAreaActualHeight - _boardLayoutActualHeight) / 2;
             }
-            PININODGMPFKOGAMPKBJCGJHAEOJEABEMBEP = y;
+            _TempY = y;
 
             ClipPositioningDataChanged = true;
         }
 
         public void MouseMove_Handler(UIElement source, double x, double y)
         {
-            if (!NKGOEEPKJEOBLGAAFCIJOONJEAEDNJFBACEA)
+            if (!_IsMouseDown)
             {
                 return;
             }
-            if (IDOPDJCHEJNIPMOHCKCFHOGODMALHJMOMOOC == null)
+            if (_MouseOverDragableItem == null)
             {
                 return;
             }
@@ -218,33 +218,33 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
                 presenter.Cursor = Cursors.ScrollAll;
             }
 
-            ABJNJLBAHGIDCAGMNILADIHEJALMFGAJBDIP += x - KGNIIDPACCHCHKCCMGNCPFOGIOBHLILCPAHM;
+            _OfsX += x - _TempX;
             // Inverse of the conversion on button down, so Left stays relative, e.g. (500 - 200) /
             // 600 = 0.5.
-            IDOPDJCHEJNIPMOHCKCFHOGODMALHJMOMOOC.Left = (ABJNJLBAHGIDCAGMNILADIHEJALMFGAJBDIP
-                - (OIPCGJFFFDMGCEJEHBDBELOAAMMMFKIOKDEP - JPOFCNINDAAHJLDNAOPKNFIFBLLFBDGCHCHL) / 2) / JPOFCNINDAAHJLDNAOPKNFIFBLLFBDGCHCHL;
-            IDOPDJCHEJNIPMOHCKCFHOGODMALHJMOMOOC.LeftIsAbsolute = false;
-            KGNIIDPACCHCHKCCMGNCPFOGIOBHLILCPAHM = x;
+            _MouseOverDragableItem.Left = (_OfsX
+                - (_positioningAreaActualWidth - _boardLayoutActualWidth) / 2) / _boardLayoutActualWidth;
+            _MouseOverDragableItem.LeftIsAbsolute = false;
+            _TempX = x;
 
-            NPILEPHFGFCGKHKIIJKBOHEIDIEEOGGMHCPE += y - PININODGMPFKOGAMPKBJCGJHAEOJEABEMBEP;
-            IDOPDJCHEJNIPMOHCKCFHOGODMALHJMOMOOC.Top = (NPILEPHFGFCGKHKIIJKBOHEIDIEEOGGMHCPE
-                - (JLHJACGPDDDCDIENBIDMCEFPIJCKNGNLCLBN - MLKGAPAKMAICKINFKFBDGPJGAJDCCEFJCGAP) / 2) / MLKGAPAKMAICKINFKFBDGPJGAJDCCEFJCGAP;
-            IDOPDJCHEJNIPMOHCKCFHOGODMALHJMOMOOC.TopIsAbsolute = false;
-            PININODGMPFKOGAMPKBJCGJHAEOJEABEMBEP = y;
+            _OfsY += y - _TempY;
+            _MouseOverDragableItem.Top = (_OfsY
+                - (_positioningAreaActualHeight - _boardLayoutActualHeight) / 2) / _boardLayoutActualHeight;
+            _MouseOverDragableItem.TopIsAbsolute = false;
+            _TempY = y;
 
             ClipPositioningDataChanged = true;
         }
 
         public void MouseLeftButtonUp_Handler(UIElement source)
         {
-            if (IDOPDJCHEJNIPMOHCKCFHOGODMALHJMOMOOC != null)
+            if (_MouseOverDragableItem != null)
             {
-                IDOPDJCHEJNIPMOHCKCFHOGODMALHJMOMOOC.IsSelected = false;
+                _MouseOverDragableItem.IsSelected = false;
                 // A clip released above the area stays unplaced. It is hidden so that AlignClips
                 // places it back into the strip slot order.
-                if (IDOPDJCHEJNIPMOHCKCFHOGODMALHJMOMOOC.Top < 0)
+                if (_MouseOverDragableItem.Top < 0)
                 {
-                    IDOPDJCHEJNIPMOHCKCFHOGODMALHJMOMOOC.IsVisible = false;
+                    _MouseOverDragableItem.IsVisible = false;
                     AlignClips();
                 }
             }
@@ -260,18 +260,18 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
 
             // Releases the capture taken on button down so other elements get mouse input again.
             Mouse.Capture(null);
-            NKGOEEPKJEOBLGAAFCIJOONJEAEDNJFBACEA = false;
-            IDOPDJCHEJNIPMOHCKCFHOGODMALHJMOMOOC = null;
+            _IsMouseDown = false;
+            _MouseOverDragableItem = null;
             ClipPositioningDataChanged = true;
         }
 
         public void MouseEnter_Handler(UIElement source)
         {
-            if (MLKGAPAKMAICKINFKFBDGPJGAJDCCEFJCGAP == 0)
+            if (_boardLayoutActualHeight == 0)
             {
                 return;
             }
-            if (JPOFCNINDAAHJLDNAOPKNFIFBLLFBDGCHCHL == 0)
+            if (_boardLayoutActualWidth == 0)
             {
                 return;
             }

@@ -33,7 +33,7 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
             _boardLayoutActualWidth = boardLayoutActualWidth;
             _boardLayoutActualHeight = boardLayoutActualHeight;
 
-            UpdateClipPositions();
+            AlignClips();
         }
 
         #endregion Public Methods

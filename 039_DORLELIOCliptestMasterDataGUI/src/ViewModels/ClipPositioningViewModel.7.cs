@@ -76,7 +76,7 @@ public partial class ClipPositioningViewModel : PageViewModelBase
       {
          // The saved callback is marshalled to the UI thread, since this handler may run on a
          // communication thread.
-         Application.Current.Dispatcher.Invoke(new Action(OnPageSaved));
+         Application.Current.Dispatcher.Invoke(new Action(ResetClipPositioningDataChanged));
       }
    }
 
@@ -94,7 +94,7 @@ public partial class ClipPositioningViewModel : PageViewModelBase
    private static async void LoadPage(Board board)
    {
       DialogManager.ShowProgressDialog(Resources.BoardDesignerClipPositioningLoadProgressTitle,
-         Resources.BoardDesignerClipPositioningLoadProgressMessage, MainWindow, DialogSize.X_SMALL_SIZE);
+         Resources.BoardDesignerClipPositioningLoadProgressMessage, MainWindow, DialogSize.Small);
 
       var boardPositioningMessage = new BoardPositioningMessage(board);
       Communication.SendBoardPositioningMessage(ProcessActions.PIBoardDesignerLoadClipPositioning, boardPositioningMessage);
@@ -105,7 +105,7 @@ public partial class ClipPositioningViewModel : PageViewModelBase
       var openFileDialog = new OpenFileDialog {Multiselect = false, CheckFileExists = true, CheckPathExists = true, Filter = Resources.ClipPositioningOpenFileDialogFilterText + "|*.png" };
       if (openFileDialog.ShowDialog() == DialogResult.OK)
       {
-         var result = CheckImageFileFormat(openFileDialog.FileName);
+         var result = CheckImageFile(openFileDialog.FileName);
          switch (result)
          {
             case CheckImageFileResults.FILE_TOO_BIG:

@@ -117,7 +117,7 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
                 // the property-changed notification has already gone out.
                 if (this.SelectedBoard == default)
                 {
-                    this.ClearContent();
+                    this.ResetCaptionText();
                     return;
                 }
 
@@ -274,7 +274,7 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
                 this.RaisePropertyChanged(nameof(this.ImageLayoutContentType));
                 // The display mode is switched only after the property change has been announced,
                 // and only when the value actually differs.
-                this.ChangeContentTypeDisplayMode(value);
+                this.ApplyImageLayoutContentType(value);
             }
         }
 

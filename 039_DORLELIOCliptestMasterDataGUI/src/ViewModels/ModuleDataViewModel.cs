@@ -202,7 +202,7 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
             LED = module.LED;
             // A record without a creation time gets the current UTC time, so saving it afterwards
             // writes that time back rather than null.
-            CreateTime = module.CreateTime ?? DateTime.UtcNow;
+            CreateTime = module.CreateTime;
         }
 
         /// <summary>

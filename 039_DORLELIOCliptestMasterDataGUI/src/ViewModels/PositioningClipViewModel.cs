@@ -15,7 +15,7 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels;
 /// <summary>
 /// PoI-Viewmodel
 /// </summary>
-public class PositioningClipViewModel : ViewModelBase
+public partial class PositioningClipViewModel : ViewModelBase
 {
     private Guid _id;
     private int _led;
@@ -32,7 +32,7 @@ public class PositioningClipViewModel : ViewModelBase
     private Action _afterResetCallback;
     private ImageLayoutContentType _imageLayoutContentType;
     private int? _iconNumber;
-    private FontAwesomeStyle _iconStyle;
+    private FontAwesomeStyle? _iconStyle;
 
     /// <summary>
     /// LED-specific Id
@@ -296,7 +296,7 @@ public class PositioningClipViewModel : ViewModelBase
     /// <summary>
     /// IconStyle
     /// </summary>
-    public FontAwesomeStyle IconStyle
+    public FontAwesomeStyle? IconStyle
     {
         get => _iconStyle;
         set

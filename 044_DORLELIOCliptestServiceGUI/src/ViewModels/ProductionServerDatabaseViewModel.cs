@@ -193,7 +193,7 @@ namespace DORLELIO.Cliptest.Service.GUI.ViewModels
 
         public ProductionServerDatabaseViewModel()
         {
-            
+            UpdateAsync();
         }
 
         /// <summary>

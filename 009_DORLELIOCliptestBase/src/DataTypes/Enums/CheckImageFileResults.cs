@@ -10,4 +10,6 @@ public enum CheckImageFileResults : int
     [Description("Valid")] Valid,
     [Description("InvalidFileSize")] InvalidFileSize,
     [Description("InvalidFileFormat")] InvalidFileFormat,
+    // names used by the MasterData editor (039)
+    Correct = Valid, OK = Valid, FileSizeExceeded = InvalidFileSize, FILE_TOO_BIG = InvalidFileSize, FileDamaged = InvalidFileFormat, WRONG_FORMAT = InvalidFileFormat,
 }

@@ -10,4 +10,6 @@ public enum ClipExchangeModes : int
 	[Description("Press Selection")] PressSelection,
 	[Description("Scan Selection")] ScanSelection,
 	[Description("MasterData Selection")] MasterDataSelection,
+	// names used by the MasterData editor (039)
+	ManualInput = ManualSelection, SelectionManual = ManualSelection, SelectionPress = PressSelection, SelectionScan = ScanSelection, SelectionMasterData = MasterDataSelection,
 }

@@ -12,4 +12,6 @@ public enum ImageLayoutContentType
     Name,
     // names used by the GUIs (010)
     LED = Led, ClipGroupName = Group,
+    // names used by the MasterData editor's clip positioning (039)
+    Empty = None, LEDNumber = Led, ClipName = Description, ClipIndex = Group,
 }

@@ -21,4 +21,5 @@ public enum LogDestination : int
     Console = Default, Debug = Default, Debugger = Default, Trace = Default, LogFileAndDebug = Default, EventLog = Default, FileAndEventLog = Default, None = Default, NONE = Default, Off = Default,
     Service = Default, Communication = ClientCommunication, Database = Backend, ProductionInterface = ProductionServer,
     ConsoleAndFile = Default,
+    User = Default,
 }

@@ -86,5 +86,7 @@ public enum ProcessActions : int
     // names used by the production interfaces II (030, 034)
     UpdateLicenseInformation = LicenseDetailsChanged,
     // names used by the MasterData editor (039)
-    MasterDataSave = MasterDataSet, LoadAllMastersFailed = MasterDataGet, SaveFailed = MasterDataSet, SpeedOptimize = TeachingUpdate,
+    MasterDataSave = BoardPositioningSet, PIBoardDesignerLoadClipPositioning = BoardPositioningGetImage, LoadAllMastersFailed = MasterDataGet, SaveFailed = MasterDataSet, SpeedOptimize = TeachingUpdate,
+    // client-local actions of 039's clip positioning page (board properties to and from a JSON file; never sent to the service)
+    ExportSelectedBoardProperties = 1001, ImportSelectedBoardProperties = 1002,
 }

@@ -56,17 +56,13 @@ namespace DORLELIO.Cliptest.Base.DataTypes.Configs.Service
 
 namespace DORLELIO.Cliptest.Base.ClientSettings
 {
+    using DORLELIO.Library.Settings;
+
     public partial class ReceiverSetting
     {
+        [Setting(true)]
         public bool IsEnabled { get; set; } = true;
+        [Setting]
         public bool IsReceiving { get; set; }
-    }
-}
-
-namespace DORLELIO.Cliptest.Base.Misc
-{
-    public static partial class Helper
-    {
-        public static void OpenFolderInExplorer(string path) => System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo { FileName = path, UseShellExecute = true });
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using DORLELIO.Library.Settings;
 
 namespace DORLELIO.Cliptest.Base.DataTypes.Configs.Service
 {
@@ -8,8 +9,11 @@ namespace DORLELIO.Cliptest.Base.DataTypes.Configs.Service
     [Serializable]
     public partial class PrintProcessorMapping
     {
+        [Setting]
         public string Name { get; set; }
+        [Setting]
         public string ServiceUri { get; set; }
+        [Setting]
         public bool Enabled { get; set; }
     }
 }

@@ -4,7 +4,7 @@ using DORLELIO.Cliptest.Base.Misc;
 
 namespace DORLELIO.Cliptest.MasterData
 {
-    public class App : Application
+    public partial class App : Application
     {
         private void App_Exit(object sender, ExitEventArgs e)
         {
