@@ -125,11 +125,11 @@ namespace DORLELIO.Cliptest.Eventing
         public bool IsEnabled { get; set; } = true;
     }
 
-    public abstract partial class FeatureProviderBase
+    public static class FeatureProviderExtensions
     {
         /// <summary>
-        /// Settings file of this provider instance, in the eventing configuration folder.
+        /// Settings file of a provider instance, in the eventing configuration folder.
         /// </summary>
-        public string GetSettingsPath() => Path.Combine(SettingsBase.DefaultFolder, Constants.ProgrammDataCompanyFolder, Constants.ProgrammDataProductFolder, Constants.AppConfigEventingFolder, InstanceId + ".settings");
+        public static string GetSettingsPath(this FeatureProviderBase provider) => Path.Combine(SettingsBase.DefaultFolder, Constants.ProgrammDataCompanyFolder, Constants.ProgrammDataProductFolder, Constants.AppConfigEventingFolder, provider.InstanceId + ".settings");
     }
 }

@@ -115,7 +115,7 @@ namespace DORLELIO.Cliptest.Eventing.OpcUaClientFeatureProvider
                     new ServerMessage(ProcessActions.DoSomething,
                                       ResultCode.Ok,
                                       value), // Send the read value
-                    serializeInherited: false)));
+                    false)));
         }
     }
 }

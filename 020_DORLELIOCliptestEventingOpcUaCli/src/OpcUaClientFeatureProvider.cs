@@ -14,7 +14,7 @@ using DORLELIO.UA.Opc.Client.Extended;
 using DORLELIO.UA.Opc.Client.Extended.Enums;
 using DORLELIO.UA.Opc.Client.Extended.EventArgs;
 using DORLELIO.UA.Opc.Client.Extended.Logging;
-using Utils = DORLELIO.Cliptest.Eventing.OpcUaClientFeatureProvider.FeatureProviderExtensions;
+using Utils = DORLELIO.Cliptest.Eventing.FeatureProviderExtensions;
 
 namespace DORLELIO.Cliptest.Eventing.OpcUaClientFeatureProvider
 {

@@ -11,6 +11,7 @@ using DORLELIO.Cliptest.Base.DataTypes.Enums;
 using DORLELIO.Cliptest.Base.Misc;
 using DORLELIO.Cliptest.Base.XMLExport;
 using DORLELIO.Cliptest.Interface.DRARIVEX.Model;
+using ClipLog = DORLELIO.Cliptest.Interface.DRARIVEX.Model.ClipLog;
 
 namespace DORLELIO.Cliptest.Interface.DRARIVEX
 {
@@ -727,13 +728,13 @@ namespace DORLELIO.Cliptest.Interface.DRARIVEX
 
                 // A null coordinate throws here. The catch only logs it and leaves any message
                 // already set.
-                var longClips = test.Board.Clips.Where(c => c.X.Value.Length > 10);
+                var longClips = test.Board.Clips.Where(c => c.X.Length > 10);
                 if(longClips.Any())
                 {
                     errorMessage = "X coordinate of clips " + string.Join(",", longClips.Select(c => $"{c.LED}")) + " are longer than 10 for " + action;
                 }
 
-                longClips = test.Board.Clips.Where(c => c.Y.Value.Length > 10);
+                longClips = test.Board.Clips.Where(c => c.Y.Length > 10);
                 if (longClips.Any())
                 {
                     errorMessage = "Y coordinate of clips " + string.Join(",", longClips.Select(c => $"{c.LED}")) + " are longer than 10 for " + action;

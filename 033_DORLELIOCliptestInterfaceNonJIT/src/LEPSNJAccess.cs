@@ -79,8 +79,8 @@ public class LEPSNJAccess(Settings settings)
                     {
                         // A new request object is built from the one held in memory, so this cycle
                         // only returns the status. The handler's own request is not changed here.
-                        var request = new ProductionInterfaceRequest {Board = workplaceHandler.Request.Board, OrderNumber = workplaceHandler.Request.OrderNumber, ProcessStatus = (ProductionInterfaceProcessStatus) processStatus, WorkPlace = workplaceHandler.Request.WorkPlace};
-                        if (request.ProcessStatus == ProductionInterfaceProcessStatus.ProcessRequestStarted)
+                        var request = new ProductionInterfaceRequest {Board = workplaceHandler.Request.Board, OrderNumber = workplaceHandler.Request.OrderNumber, HeadProcessStatus = (ProductionInterfaceProcessStatus) processStatus, WorkPlace = workplaceHandler.Request.WorkPlace};
+                        if (request.HeadProcessStatus == ProductionInterfaceProcessStatus.ProcessRequestStarted)
                         {
                             //DRARIVEX changes the process status to started directly after a board is loaded, so it doesn't indicate the test is running.
                             //Reading the program state table gives more information about the running state.
@@ -105,7 +105,7 @@ public class LEPSNJAccess(Settings settings)
                                 Logger.Log(LogLevels.Warning, errorMessage);
                                 continue;
                             }
-                            request.ProcessStatus = newProcessStatus;
+                            request.HeadProcessStatus = newProcessStatus;
                         }
                         requests.Add(request);
                     }
@@ -179,7 +179,7 @@ public class LEPSNJAccess(Settings settings)
                         Logger.Log(LogLevels.Warning, errorMessage);
                         continue;
                     }
-                    request.ProcessStatus = processStatus;
+                    request.HeadProcessStatus = processStatus;
 
                     //Second parameter has to be board number for initial start
                     if (programStates.Count() < 2)
@@ -456,6 +456,7 @@ public class LEPSNJAccess(Settings settings)
 
             Logger.Log(LogLevels.Verbose, "Finished call procedure " + settings.Name);
 
+            { // own scope: the foreach above names its loop variable param too
             //Check return parameters if call was successful
             var paramName = "ErrorCode";
             // ErrorCode and ErrorID are required outputs. If they are missing or not numeric, the
@@ -495,6 +496,7 @@ public class LEPSNJAccess(Settings settings)
                 }
             }
             return true;
+            }
         }
         catch (Exception exception)
         {
@@ -525,7 +527,7 @@ public class LEPSNJAccess(Settings settings)
             }
 
             //Update workplace handler
-            workplaceHandler.Request.ProcessStatus = newStatus;
+            workplaceHandler.Request.HeadProcessStatus = newStatus;
             workplaceHandler.ScanCode = string.Empty;
             return true;
         }
@@ -563,23 +565,23 @@ public class LEPSNJAccess(Settings settings)
         {
             //CHECK PROCESSSTATUS OF WORKPLACEHANDLER
             var startEmptyTestAfterCliptest = workplaceHandler.Settings.Processing.TestSetting.StartEmptyTestAfterCliptest;
-            Logger.Log(LogLevels.Verbose, $"Try update process status with teststatus={update.Test.Status}, currentProcessstatus={workplaceHandler.Request.ProcessStatus}, " +
+            Logger.Log(LogLevels.Verbose, $"Try update process status with teststatus={update.Test.Status}, currentProcessstatus={workplaceHandler.Request.HeadProcessStatus}, " +
                             $"startEmptyTestAfterCliptest={startEmptyTestAfterCliptest}, testResult={update.Test.Result}");
             switch (update.Test.Status)
             {
                 case TestStatus.Started:
                     {
-                        if (workplaceHandler.Request.ProcessStatus != ProductionInterfaceProcessStatus.TestStarted)
+                        if (workplaceHandler.Request.HeadProcessStatus != ProductionInterfaceProcessStatus.TestStarted)
                         {
                             // When an empty test follows the clip test, its start is reported as a
                             // confirmation, not as a new test start.
                             if (update.Test.Type == TestType.EmptyTest && startEmptyTestAfterCliptest)
                             {
-                                if (workplaceHandler.Request.ProcessStatus != ProductionInterfaceProcessStatus.CliptestConfirmed)
+                                if (workplaceHandler.Request.HeadProcessStatus != ProductionInterfaceProcessStatus.CliptestConfirmed)
                                 {
                                     if (CallProcedure(connectionString, settings.SetStatusConfirmProcedureSettings, workplaceHandler.Workplace, out error, workplaceHandler.ScanCode))
                                     {
-                                        workplaceHandler.Request.ProcessStatus = ProductionInterfaceProcessStatus.CliptestConfirmed;
+                                        workplaceHandler.Request.HeadProcessStatus = ProductionInterfaceProcessStatus.CliptestConfirmed;
                                     }
                                     else
                                     {
@@ -591,7 +593,7 @@ public class LEPSNJAccess(Settings settings)
                             {
                                 if (CallProcedure(connectionString, settings.SetStatusReceiveProcedureSettings, workplaceHandler.Workplace, out error, workplaceHandler.ScanCode))
                                 {
-                                    workplaceHandler.Request.ProcessStatus = ProductionInterfaceProcessStatus.TestStarted;
+                                    workplaceHandler.Request.HeadProcessStatus = ProductionInterfaceProcessStatus.TestStarted;
                                 }
                                 else
                                 {
@@ -604,11 +606,11 @@ public class LEPSNJAccess(Settings settings)
 
                 case TestStatus.Confirmed:
                     {
-                        if (workplaceHandler.Request.ProcessStatus != ProductionInterfaceProcessStatus.CliptestConfirmed)
+                        if (workplaceHandler.Request.HeadProcessStatus != ProductionInterfaceProcessStatus.CliptestConfirmed)
                         {
                             if (CallProcedure(connectionString, settings.SetStatusConfirmProcedureSettings, workplaceHandler.Workplace, out error, workplaceHandler.ScanCode))
                             {
-                                workplaceHandler.Request.ProcessStatus = ProductionInterfaceProcessStatus.CliptestConfirmed;
+                                workplaceHandler.Request.HeadProcessStatus = ProductionInterfaceProcessStatus.CliptestConfirmed;
                             }
                             else
                             {
@@ -620,12 +622,12 @@ public class LEPSNJAccess(Settings settings)
 
                 case TestStatus.Finished:
                     {
-                        if (workplaceHandler.Request.ProcessStatus != ProductionInterfaceProcessStatus.CliptestFinished)
+                        if (workplaceHandler.Request.HeadProcessStatus != ProductionInterfaceProcessStatus.CliptestFinished)
                         {
                             if (CallProcedure(connectionString, settings.SetStatusResultProcedureSettings, workplaceHandler.Workplace, out error, workplaceHandler.ScanCode
                                 , update.Test.Canceled ? TestResult.OK : update.Test.Result))
                             {
-                                workplaceHandler.Request.ProcessStatus = ProductionInterfaceProcessStatus.CliptestFinished;
+                                workplaceHandler.Request.HeadProcessStatus = ProductionInterfaceProcessStatus.CliptestFinished;
                             }
                             else
                             {

@@ -85,7 +85,7 @@ namespace DORLELIO.Cliptest.Interface.NonJIT {
         /// </summary>
         /// <param name="e">The e<see cref="ProductionInterfaceRequestEventArgs"/></param>
         protected void OnHeadDataRefreshed(ProductionInterfaceRequestEventArgs e) {
-            Logger.Log(LogLevels.Trace, $"Head data changed for order {e?.Request?.OrderNumber} to {e?.Request?.ProcessStatus}", LogDestination.File);
+            Logger.Log(LogLevels.Trace, $"Head data changed for order {e?.Request?.OrderNumber} to {e?.Request?.HeadProcessStatus}", LogDestination.File);
             ProcessDrarivexHeadData(e.Request, e.LastProcessState);
         }
 
@@ -163,7 +163,7 @@ namespace DORLELIO.Cliptest.Interface.NonJIT {
                 _loggingConfigurations = CreateLoggingConfigurations();
                 // Both configurations are built, but only the one titled DRARIVEX3 is used. Renaming
                 // that title makes the lookup return null.
-                _logging = new DrarivexLogging.DRARIVEXLogging(_settings.ConnectionString, _loggingConfigurations.FirstOrDefault(lc => lc.Title.Equals("DRARIVEX3")));
+                _logging = new DRARIVEXLogging(_settings.ConnectionString, _loggingConfigurations.FirstOrDefault(lc => lc.Title.Equals("DRARIVEX3")));
                 Logger.LogMessageAdded += Logger_LogMessageAdded;
             }
             StartHeadPolling();
@@ -191,7 +191,7 @@ namespace DORLELIO.Cliptest.Interface.NonJIT {
                     _logging = null;
                 }
                 _loggingConfigurations = CreateLoggingConfigurations();
-                _logging = new DrarivexLogging.DRARIVEXLogging(_settings.ConnectionString, _loggingConfigurations.FirstOrDefault(lc => lc.Title.Equals("DRARIVEX3")));
+                _logging = new DRARIVEXLogging(_settings.ConnectionString, _loggingConfigurations.FirstOrDefault(lc => lc.Title.Equals("DRARIVEX3")));
                 // Removing first keeps exactly one subscription when settings are reapplied.
                 // Removing a handler that is not attached does nothing.
                 Logger.LogMessageAdded -= Logger_LogMessageAdded;
@@ -251,7 +251,7 @@ namespace DORLELIO.Cliptest.Interface.NonJIT {
             if (workplaceHandler != null) {
                 // Writes only when the requested status differs from the last polled one. Asking
                 // for the current status does nothing.
-                if (newStatus != workplaceHandler.Request.ProcessStatus) {
+                if (newStatus != workplaceHandler.Request.HeadProcessStatus) {
                     if (!LEPSNJAccess.QuitHeadRequestNIO(workplaceHandler, _settings, newStatus, out string error)) {
                         OnErrorOccured(new ProductionInterfaceErrorEventArgs(workplaceHandler.ClientId, DateTime.UtcNow, LogLevels.Error, $"Failed to quit head request. " + error));
                         return;
@@ -930,16 +930,16 @@ namespace DORLELIO.Cliptest.Interface.NonJIT {
                             // same status, even with a different order number, raise nothing.
                             if (workplaceHandler.Request == null) {
                                 workplaceHandler.Request = item;
-                                var eArgs = new ProductionInterfaceRequest(item.WorkPlace, item.OrderNumber, item.Board, item.OrderType, item.ProcessStatus, null, item.Anlie, item.Steering);
+                                var eArgs = new ProductionInterfaceRequest(item.WorkPlace, item.OrderNumber, item.Board, item.OrderType, item.HeadProcessStatus, null, item.Anlie, item.Steering);
                                 OnHeadDataRefreshed(new ProductionInterfaceRequestEventArgs(eArgs));
                             } else {
-                                if (workplaceHandler.Request.ProcessStatus != item.ProcessStatus) {
+                                if (workplaceHandler.Request.HeadProcessStatus != item.HeadProcessStatus) {
                                     // The old status must be read before Request is overwritten.
                                     // It reaches ProcessDrarivexHeadData as lastState, and the Idle
                                     // case depends on it.
-                                    ProductionInterfaceProcessStatus processStatus = workplaceHandler.Request.ProcessStatus;
+                                    ProductionInterfaceProcessStatus processStatus = workplaceHandler.Request.HeadProcessStatus;
                                     workplaceHandler.Request = item;
-                                    var eArgs = new ProductionInterfaceRequest(item.WorkPlace, item.OrderNumber, item.Board, item.OrderType, item.ProcessStatus, null, item.Anlie, item.Steering);
+                                    var eArgs = new ProductionInterfaceRequest(item.WorkPlace, item.OrderNumber, item.Board, item.OrderType, item.HeadProcessStatus, null, item.Anlie, item.Steering);
                                     OnHeadDataRefreshed(new ProductionInterfaceRequestEventArgs(eArgs, processStatus));
                                 }
                             }
@@ -965,7 +965,7 @@ namespace DORLELIO.Cliptest.Interface.NonJIT {
         /// </summary>
         private void ProcessDrarivexHeadData(ProductionInterfaceRequest request, ProductionInterfaceProcessStatus lastState) {
             try {
-                switch (request.ProcessStatus) {
+                switch (request.HeadProcessStatus) {
                     case ProductionInterfaceProcessStatus.OrderComing:
                     case ProductionInterfaceProcessStatus.RpOrderComing:
                         if (Monitor.TryEnter(_monitor, _lockTimeout)) {
@@ -979,7 +979,7 @@ namespace DORLELIO.Cliptest.Interface.NonJIT {
                                 Monitor.Exit(_monitor);
                             }
                         } else {
-                            Logger.Log(LogLevels.Error, $"Couldn´t aquire lock in lepsnjprocessor (ProcessDrarivexHeadData) - ignoring drarivex head state: {request.ProcessStatus}", LogDestination.File);
+                            Logger.Log(LogLevels.Error, $"Couldn´t aquire lock in lepsnjprocessor (ProcessDrarivexHeadData) - ignoring drarivex head state: {request.HeadProcessStatus}", LogDestination.File);
                         }
                         break;
 
@@ -1013,7 +1013,7 @@ namespace DORLELIO.Cliptest.Interface.NonJIT {
                                 Monitor.Exit(_monitor);
                             }
                         } else {
-                            Logger.Log(LogLevels.Error, $"Couldn´t aquire lock in lepsnjprocessor (ProcessDrarivexHeadData) - ignoring drarivex head state: {request.ProcessStatus}", LogDestination.File);
+                            Logger.Log(LogLevels.Error, $"Couldn´t aquire lock in lepsnjprocessor (ProcessDrarivexHeadData) - ignoring drarivex head state: {request.HeadProcessStatus}", LogDestination.File);
                         }
                         break;
 
@@ -1037,7 +1037,7 @@ namespace DORLELIO.Cliptest.Interface.NonJIT {
                                 Monitor.Exit(_monitor);
                             }
                         } else {
-                            Logger.Log(LogLevels.Error, $"Couldn´t aquire lock in clientprocessor - ignoring drarivex head state: {request.ProcessStatus}", LogDestination.File);
+                            Logger.Log(LogLevels.Error, $"Couldn´t aquire lock in clientprocessor - ignoring drarivex head state: {request.HeadProcessStatus}", LogDestination.File);
                         }
                         break;
 

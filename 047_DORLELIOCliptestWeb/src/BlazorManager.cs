@@ -40,6 +40,7 @@ public class BlazorManager : IDisposable
             {
                 // An empty file is written only so that the load below has a file to open; a
                 // failure is logged, not thrown.
+                System.IO.Directory.CreateDirectory(Constants.ConfigurationFolder);
                 System.IO.File.WriteAllText(storageFileName, string.Empty);
             }
             catch (Exception e)

@@ -74,7 +74,12 @@ public class EventingTests : IDisposable
     private static T Provider<T>(EventManager manager) where T : FeatureProviderBase => manager.GetFeatureProviders().OfType<T>().Single();
 
     private readonly List<string> _seen = new();
-    private bool AddSeen(string l) { _seen.Add(l); return true; }
+
+    private bool AddSeen(string line)
+    {
+        _seen.Add(line);
+        return true;
+    }
 
     private bool Logged(string text, int timeout = 5000)
     {
@@ -82,7 +87,6 @@ public class EventingTests : IDisposable
         while (sw.ElapsedMilliseconds < timeout)
             if (_log.TryTake(out var line, 100) && AddSeen(line) && line.Contains(text))
                 return true;
-        File.WriteAllLines("/tmp/evtlog.txt", _seen);
         return false;
     }
 

@@ -13,6 +13,7 @@ using DORLELIO.Library.Settings;
 
 namespace Cliptest.Tests;
 
+[Collection("SettingsFolder")]
 public class R2D2Tests : IDisposable
 {
     private readonly string _dir = Directory.CreateTempSubdirectory("r2d2").FullName;

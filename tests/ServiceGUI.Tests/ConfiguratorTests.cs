@@ -3,7 +3,7 @@ using System.Xml.Linq;
 using DORLELIO.Cliptest.Base.DataTypes.Configs.Service;
 using DORLELIO.Cliptest.Base.DataTypes.Configs.ServiceConfigurator;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
-using DORLELIO.Cliptest.Base.Misc;
+using DORLELIO.Cliptest.Base.DataTypes;
 using DORLELIO.Cliptest.Eventing;
 using DORLELIO.Cliptest.Service.GUI;
 using DORLELIO.Cliptest.Service.GUI.ViewModels;

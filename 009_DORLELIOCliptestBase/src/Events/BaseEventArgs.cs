@@ -30,6 +30,16 @@ namespace DORLELIO.Cliptest.Base.Events
         {
         }
 
+        /// <summary>
+        /// Head data read anew (033), with the process status the workplace had before.
+        /// </summary>
+        public ProductionInterfaceRequestEventArgs(ProductionInterfaceRequest request, ProductionInterfaceProcessStatus lastProcessState) : this(request)
+        {
+            LastProcessState = lastProcessState;
+        }
+
+        public ProductionInterfaceProcessStatus LastProcessState { get; set; }
+
         public ProductionInterfaceRequestEventArgs(ProductionInterfaceRequest request, string sequenceId, IEnumerable<Scan> customScans)
             : this(request, false, sequenceId, customScans)
         {

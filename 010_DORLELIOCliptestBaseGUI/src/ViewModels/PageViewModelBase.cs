@@ -95,7 +95,7 @@ public class PageViewModelBase : ViewModelBase, IDisposable
   /// <param name="negativeContinueAction">the action to be called when the negative button is clicked.</param>
   /// <param name="dialogSettings">the dialog settings</param>
   protected void ShowMessageDialog(string title, string message,
-    Action<ConfirmDialogViewModel>? affimativeContinueAction, Action<ConfirmDialogViewModel>? negativeContinueAction,
+    Action<ConfirmDialogViewModel>? affimativeContinueAction = null, Action<ConfirmDialogViewModel>? negativeContinueAction = null,
     DialogSettings? dialogSettings = default)
   {
     // The owner is the static MainWindow, shared by every page, so it must be set before any

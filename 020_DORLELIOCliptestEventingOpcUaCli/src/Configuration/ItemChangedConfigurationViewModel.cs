@@ -1,3 +1,4 @@
+using DORLELIO.Cliptest.Base.GUI.Helpers;
 using System;
 using System.Linq;
 using System.Windows.Input;

@@ -1,12 +1,10 @@
+using DORLELIO.Cliptest.Base.GUI.Helpers;
 using System;
 using System.Linq;
 using System.IO;
 using System.Windows.Input;
-using DORLELIO.Cliptest.Base.Converters;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
-using DORLELIO.Cliptest.Base.GUI.DataTypes;
 using DORLELIO.Cliptest.Base.GUI.MvvmLib.DataTypes;
-using DORLELIO.Cliptest.Base.Interfaces.GUI;
 using DORLELIO.Cliptest.Base.Misc;
 using DORLELIO.Library.Settings;
 using DORLELIO.Cliptest.Eventing.OpcUaClientFeatureProvider.Configuration.OpcUaServerBrowser;

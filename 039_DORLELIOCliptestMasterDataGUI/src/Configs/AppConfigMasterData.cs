@@ -20,6 +20,8 @@ namespace DORLELIO.Cliptest.MasterData.GUI
         [Setting] public TeachingConfig Teaching { get; set; }
         [Setting] public ClipPositioningConfig ClipPositioning { get; set; }
         [Setting] public SAPImportConfig SAPImport { get; set; }
+        [Setting(false)] public bool SynchronizeMasterDataFiles { get; set; }
+        [Setting(false)] public bool KeepFileStructure { get; set; }
         [Setting] public List<GridViewConfig> GridViewConfigs { get; set; } = new List<GridViewConfig>();
 
         public static AppConfigMasterData Load() => Load<AppConfigMasterData>(FilePath);

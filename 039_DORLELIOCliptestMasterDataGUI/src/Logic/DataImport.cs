@@ -144,16 +144,16 @@ namespace DORLELIO.Cliptest.MasterData.GUI.Logic
             // import while the data and results already added stay in place.
             try
             {
-                // In shared-folder mode, each kind is told apart by its double extension inside
-                // one folder; in individual mode every CSV file in the kind's folder is taken.
+                // In shared-folder mode, each kind is told apart by its header line inside one
+                // folder; in individual mode every CSV file in the kind's folder is taken.
                 if (!Settings.ImportFolders.UseIndividualPaths)
                 {
                     // Get the data using the profile paths
-                    variantsFiles = MasterDataReader.GetFiles(Settings.ImportFolders.MasterdataFolder, "*.variants.csv");
-                    pinStatusFiles = MasterDataReader.GetFiles(Settings.ImportFolders.MasterdataFolder, "*.grid.csv");
-                    clipListFiles = MasterDataReader.GetFiles(Settings.ImportFolders.MasterdataFolder, "*.cliplist.csv");
-                    coordinationsFiles = MasterDataReader.GetFiles(Settings.ImportFolders.MasterdataFolder, "*.coordinations.csv");
-                    modulesFiles = MasterDataReader.GetFiles(Settings.ImportFolders.MasterdataFolder, "*.modules.csv");
+                    variantsFiles = MasterDataReader.GetFiles(Settings.ImportFolders.MasterdataFolder, Base.DataTypes.Constants.MasterDataVariantsHeader);
+                    pinStatusFiles = MasterDataReader.GetFiles(Settings.ImportFolders.MasterdataFolder, Base.DataTypes.Constants.MasterDataPinStatusHeader);
+                    clipListFiles = MasterDataReader.GetFiles(Settings.ImportFolders.MasterdataFolder, Base.DataTypes.Constants.MasterDataClipListHeader);
+                    coordinationsFiles = MasterDataReader.GetFiles(Settings.ImportFolders.MasterdataFolder, Base.DataTypes.Constants.MasterDataCoordinatesHeader);
+                    modulesFiles = MasterDataReader.GetFiles(Settings.ImportFolders.MasterdataFolder, Base.DataTypes.Constants.MasterDataModulesHeader);
                 }
                 else
                 {

@@ -1,4 +1,5 @@
 using System;
+using DORLELIO.Cliptest.Base.ClientSettings;
 using DORLELIO.Cliptest.Base.DataTypes;
 using DORLELIO.Cliptest.Base.DataTypes.Receiver;
 using DORLELIO.Cliptest.Base.Events;
@@ -11,6 +12,11 @@ namespace DORLELIO.Cliptest.MasterData.GUI.Scanner
         private RS232Scanner rs232Scanner;
         
         public bool IsReceiving => rs232Scanner.IsConnected;
+
+        public ScannerOperations(ScannerSetting scannerSetting, ScannerMessageConfiguration messageConfiguration)
+        {
+            rs232Scanner = new RS232Scanner(scannerSetting, messageConfiguration);
+        }
 
         public event EventHandler<ScannerReceivedEventArgs> DataReceived;
 

@@ -10,6 +10,17 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
     /// </summary>
     public class MatrixClipViewModel : ViewModelBase
     {
+        public MatrixClipViewModel()
+        {
+        }
+
+        public MatrixClipViewModel(SortableString column, SortableString row, MatrixLayoutAreaTypes areaType)
+        {
+            Column = column;
+            Row = row;
+            AreaType = areaType;
+        }
+
         private MatrixLayoutAreaTypes _AreaType;
         public MatrixLayoutAreaTypes AreaType
         {

@@ -1,5 +1,6 @@
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
 using DORLELIO.Cliptest.Base.GUI.Helpers;
+using DORLELIO.Cliptest.Base.GUI.MvvmLib.DataTypes;
 using DORLELIO.Cliptest.Base.GUI.ViewModels;
 using System.Windows.Input;
 using System.Windows.Media;
@@ -88,6 +89,11 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
         public MatrixColumnViewModel()
         {
             ExcludeAreaCommand = new RelayCommand(ExcludeArea, CanExcludeArea);
+        }
+
+        public MatrixColumnViewModel(Base.DataTypes.SortableString columnKey, MatrixClipViewModel clip) : this()
+        {
+            Clip = clip;
         }
 
         private void UpdateUI()

@@ -16,6 +16,10 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
         public ClipPositioningSettingsViewModel ClipPositioning { get; } = new ClipPositioningSettingsViewModel();
         public SAPImportSettingsViewModel SAPImport { get; } = new SAPImportSettingsViewModel();
 
+        /// <summary>A clip exchange is also written into the master data files (KeepFileStructure: into the files as they are).</summary>
+        public bool SynchronizeMasterDataFiles { get; set; }
+        public bool KeepFileStructure { get; set; }
+
         public AppConfigMasterData Config { get; private set; }
 
         public void Load()
@@ -28,6 +32,8 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
             Teaching.Update(Config.Teaching);
             ClipPositioning.Update(Config.ClipPositioning);
             SAPImport.Update(Config.SAPImport);
+            SynchronizeMasterDataFiles = Config.SynchronizeMasterDataFiles;
+            KeepFileStructure = Config.KeepFileStructure;
             SettingsChanged = false;
         }
 
@@ -40,6 +46,8 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
             Config.Teaching = Teaching.Save();
             Config.ClipPositioning = ClipPositioning.Save();
             Config.SAPImport = SAPImport.Save();
+            Config.SynchronizeMasterDataFiles = SynchronizeMasterDataFiles;
+            Config.KeepFileStructure = KeepFileStructure;
             SettingsChanged = !Config.Save();
             return !SettingsChanged;
         }

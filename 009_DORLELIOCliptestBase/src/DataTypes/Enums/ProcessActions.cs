@@ -73,6 +73,7 @@ public enum ProcessActions : int
     clipboardsettings,
     SerialOEPDataAvailable,
     WriteServerItemValue,
+    DoSomething,
     serviceShutdown = ServiceShutdown, serviceConnectionChanged = ServiceConnectionChanged, VARIANT_LIST = ServiceVariantList, variantList = ServiceVariantList,
     scannerMessageToShow = ServiceNextScan, LicenseDetails = ServiceLicenseChanged, SendConnectionStateFromServerToClient = ProductionServerConnectionEstablishedChanged,
     ScannerMessage = ScanReceived, SendClipStatusFromClientToServer = ClipStatusReceived, ACTION_SHOW_MESSAGE = ServiceInfo, ACTION_HIDE_MESSAGE = ServiceInfoHide,
@@ -89,4 +90,11 @@ public enum ProcessActions : int
     MasterDataSave = BoardPositioningSet, PIBoardDesignerLoadClipPositioning = BoardPositioningGetImage, LoadAllMastersFailed = MasterDataGet, SaveFailed = MasterDataSet, SpeedOptimize = TeachingUpdate,
     // client-local actions of 039's clip positioning page (board properties to and from a JSON file; never sent to the service)
     ExportSelectedBoardProperties = 1001, ImportSelectedBoardProperties = 1002,
+    // names used by the SignalR hub (045)
+    GetMasterData = MasterDataGet, ApplyMasterData = MasterDataSet, DeleteMasterData = MasterDataDelete, GetSettings = ClientSettingsGet, SetSettings = ClientSettingsSet,
+    GetServiceSettings = ServiceSettingsGet, SetServiceSettings = ServiceSettingsSet, StartClipExchangeTeach = BoardTeaching, ClipExchangeTeach = ClipExchange,
+    GetLicence = GetLicenseInformation, GetPrintProcessors = GetAvailablePrintProcessors, RequestReprint = Reprint, RequestTestModes = GetAvailableTestModes,
+    TestConnection = ConnectionTest, GetBoardPositioning = BoardPositioningGetImage, SetBoardPositioning = BoardPositioningSet, GetMatrixConfiguration = MatrixConfigurationGet,
+    SetMatrixConfiguration = MatrixConfigurationSet, GetModules = ModulesGet, SetModules = ModulesSet, CreateBackup = BackupCreate, RestoreBackup = BackupRestore,
+    GetServiceStatus = ServiceStatus, CopySettings = 1100, SetImage, DeleteImage, SetManufacturer, CloseConnection, ReleaseMaintenanceConnection,
 }

@@ -25,9 +25,9 @@ public enum ProductionInterfaceProcessStatus : int
 	None = Idle, ClipTest = ClipTestStart, Test = EmptyTestStart,
 	pisSKIPPED = AbortFinished,
 	// names used by the production interfaces II (029-034): DRARIVEX head states, as distinct values
-	CliptestConfirmed = ClipTestConfirmed, CliptestFinished = ClipTestFinished,
+	CliptestConfirmed = ClipTestConfirmed, CliptestFinished = ClipTestFinished, OkScan = ClipTestStart,
 	ContactStatusRequested = 100, ContactStatusReceived, ContactStatusRequestedNio, ContactStatusRequestedError,
 	ClipsToTestRequested, ClipsToTestReceived, ClipsToTestRequestedNio, ClipsToTestRequestedError, RequestNioError,
-	OkScan, NioScan, Retest, ProcessRequestStarted, TestStarted, OrderComing, RpOrderComing, ClipStart, RpClipStart,
+	NioScan = RequestNioError + 1, Retest, ProcessRequestStarted, TestStarted, OrderComing, RpOrderComing, ClipStart, RpClipStart,
 	RpOverallRunning, TestOk, RpTestOk, RpManualSimuDone, Finished,
 }

@@ -9,5 +9,7 @@ public enum SAPImportFileTypes : int
 {
 	[Description("ZCrea")] ZCrea,
 	[Description("ZCrea Module")] ZCreaModule,
-	[Description("OGC")] OGC
+	[Description("OGC")] OGC,
+	// names used by the MasterData editor's SAP import (039)
+	Process = ZCrea, ProcessModule = ZCreaModule, LED = OGC,
 }

@@ -38,6 +38,7 @@ namespace DORLELIO.Cliptest.Base.DataTypes
         public ProductionInterfaceRequest(string workPlace, string orderNumber, string board, string orderType, ProductionInterfaceProcessStatus processStatus, List<string> subBoards = null, string anlie = "", string steering = "")
             : this(workPlace, orderNumber, board, orderType, processStatus is >= ProductionInterfaceProcessStatus.ClipTestStart and <= ProductionInterfaceProcessStatus.ClipTestFinishedCompleted ? TestType.ClipTest : TestType.EmptyTest, subBoards, anlie, steering)
         {
+            HeadProcessStatus = processStatus;
         }
     }
 }

@@ -51,3 +51,42 @@ namespace DORLELIO.Cliptest.Base.DataTypes
         public List<KeyValuePair<string, object>> Parameters { get; set; }
     }
 }
+
+namespace DORLELIO.Cliptest.Base.DataTypes
+{
+    public partial class ScannerMessage
+    {
+        /// <summary>When the scan was decoded (039's clip exchange shows the last scan's time).</summary>
+        public DateTime TimeStamp { get; set; } = DateTime.Now;
+    }
+}
+
+namespace DORLELIO.Cliptest.Base.DataTypes
+{
+    /// <summary>
+    /// Row and column keys of 039's matrix layout: equal by value, ordered like CompareTo, stepped by one
+    /// ("9" to "10", "A" to "B"), within MinValue ("1") and MaxValue ("99").
+    /// </summary>
+    public partial class SortableString
+    {
+        public static SortableString MinValue { get; } = new SortableString("1");
+
+        public static SortableString MaxValue { get; } = new SortableString("99");
+
+        public static SortableString Increment(SortableString key) => Step(key, 1);
+
+        public static SortableString Decrement(SortableString key) => Step(key, -1);
+
+        private static SortableString Step(SortableString key, int step) =>
+            int.TryParse(key.Value, out int number) ? new SortableString((number + step).ToString())
+                : new SortableString(key.Value.Substring(0, key.Value.Length - 1) + (char)(key.Value[key.Value.Length - 1] + step));
+
+        public static bool operator <(SortableString left, SortableString right) => left.CompareTo(right) < 0;
+
+        public static bool operator >(SortableString left, SortableString right) => left.CompareTo(right) > 0;
+
+        public override bool Equals(object obj) => obj is SortableString other && Value == other.Value;
+
+        public override int GetHashCode() => Value?.GetHashCode() ?? 0;
+    }
+}

@@ -1,4 +1,4 @@
-// Members of the series tests the NonJIT OpcUA interface (034) reads and sets, the custom action of an update and Variant.Clone (031).
+// Members of the series tests the NonJIT OpcUA interface (034) reads and sets, the head status of 033's requests, the custom action of an update and Variant.Clone (031).
 using System.Collections.Generic;
 using System.Linq;
 using DORLELIO.Cliptest.Base.DataTypes.Entities;
@@ -7,6 +7,11 @@ namespace DORLELIO.Cliptest.Base.DataTypes
 {
     public partial class Test
     {
+        /// <summary>
+        /// Error code of the finished test that DRARIVEX's head row takes over (029).
+        /// </summary>
+        public Enums.ErrorCode ErrorCode { get; set; }
+
         /// <summary>
         /// Workplace of the next series entry after this test's workplace (by Index); null for the last one.
         /// </summary>
@@ -23,6 +28,10 @@ namespace DORLELIO.Cliptest.Base.DataTypes
     public partial class ProductionInterfaceRequest
     {
         public string OrderVariant { get; set; }
+        /// <summary>
+        /// Process status of the DRARIVEX head row the request was read from (033).
+        /// </summary>
+        public Enums.ProductionInterfaceProcessStatus HeadProcessStatus { get; set; }
         public List<TestSerieInformation> TestSeriesInformation { get; set; } = new List<TestSerieInformation>();
     }
 }

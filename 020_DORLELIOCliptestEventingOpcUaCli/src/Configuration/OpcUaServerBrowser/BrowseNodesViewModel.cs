@@ -1,3 +1,5 @@
+using DORLELIO.Cliptest.Base.GUI.Helpers;
+using DORLELIO.Cliptest.Base.GUI.ViewModels;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -6,6 +8,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
+using DORLELIO.Cliptest.Base.GUI;
 using DORLELIO.Cliptest.Base.Misc;
 using DORLELIO.UA.Opc.Client.Extended;
 using DORLELIO.UA.Opc.Client.Extended.Enums;
@@ -19,7 +22,7 @@ namespace DORLELIO.Cliptest.Eventing.OpcUaClientFeatureProvider.Configuration.Op
 	/// <summary>
 	/// Interaction logic for BrowseNodesViewModel.
 	/// </summary>
-	public class BrowseNodesViewModel : ConfigurationViewModelBase
+	public class BrowseNodesViewModel : DialogViewModelBase
     {
         #region Fields
 

@@ -49,5 +49,18 @@ namespace DORLELIO.Cliptest.Base.DataTypes.Configs.Sql
             set => _Format = value;
         }
         #endregion
+
+        public InterfaceParameter() { }
+
+        // the form 033's default parameter lists are written in
+        public InterfaceParameter(int parameterId, string name, string value, ParameterDirection parameterDirection, SqlDbType sqlDbType, int size)
+        {
+            Index = parameterId;
+            Name = name;
+            Value = value;
+            Direction = parameterDirection;
+            Type = sqlDbType;
+            ParameterSize = size;
+        }
     }
 }
