@@ -188,7 +188,7 @@ public sealed class ActionWriteValue : ActionBase
                     case "ScannerInput":
                         if (Helper.TryDeserialize<ScannerMessage>(args.Data, out var scanMessage))
                         {
-                            OnWriteValue(new WriteValueEventArgs(_configuration.Item, Helper.ReplacePrintingBookmarks(_configuration.Value, scanMessage)));
+                            OnWriteValue(new WriteValueEventArgs(_configuration.Item, Helper.ReplacePrintingBookmarks(_configuration.Value, scannerMessage: scanMessage)));
                         }
                         else
                         {

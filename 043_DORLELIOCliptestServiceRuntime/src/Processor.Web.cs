@@ -1,4 +1,5 @@
 using System.Diagnostics;
+using DORLELIO.Cliptest.Base.DataTypes;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
 using DORLELIO.Cliptest.Base.Misc;
 
@@ -24,4 +25,17 @@ public partial class Processor
             return new List<EventLogEntry>();
         }
     });
+
+    /// <summary>
+    /// Restores the newest master-data backup (Backup_*.xml, written by CreateMasterDataBackup) of the message's folder.
+    /// </summary>
+    public ResultMessage RestoreMasterDataBackup(BackupMessage message)
+    {
+        var file = string.IsNullOrEmpty(message?.Directory) || !Directory.Exists(message.Directory) ? null
+            : Directory.GetFiles(message.Directory, "Backup_*.xml").OrderBy(f => File.GetLastWriteTimeUtc(f)).LastOrDefault();
+        if (file == null || _masterdataProcessor == null)
+            return new ResultMessage(ResultCode.Error, "No backup found");
+        var result = _masterdataProcessor.RestoreConfigurationBackup(Helper.Deserialize<ConfigurationBackup>(System.Xml.Linq.XElement.Load(file)));
+        return new ResultMessage(result.Result, result.Message);
+    }
 }

@@ -156,6 +156,11 @@ namespace DORLELIO.Cliptest.SignalR.Server
             }
         }
 
+        // names the older SignalR client partials (011) invoke
+        public string ProcessMessage(object data) => SendDataToServer(data);
+        public string ReceiveMessage(object data) => SendDataToServer(data);
+        public string AuthenticateMyself(object data) => SendDataToServer(data);
+
         public void Unsubscribe(string connectionId)
         {
             if (Monitor.TryEnter(_sessions, ListLockTimeoutMs))

@@ -316,7 +316,7 @@ namespace DORLELIO.Cliptest.SignalR.Server
             {
                 case ProcessActions.GetServiceSettings:
                     {
-                        ServiceSettingsMessage message = new ServiceSettingsMessage(_client.GetServiceSettings(), false);
+                        ServiceSettingsMessage message = new ServiceSettingsMessage(_client.GetServiceSettings());
                         container.Data = Helper.Serialize<ServiceSettingsMessage>(message);
                         break;
                     }
@@ -338,7 +338,7 @@ namespace DORLELIO.Cliptest.SignalR.Server
                 {
                     ProcessAction = processAction,
                     Result = new ResultMessage(ResultCode.SUCCESS),
-                    Data = _client.GetServiceStatus(),
+                    Data = Helper.Serialize(_client.GetServiceStatus()),
                 };
 
                 return container;

@@ -3,6 +3,7 @@ using Microsoft.AspNetCore.Identity;
 using Microsoft.Extensions.DependencyInjection;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
 using DORLELIO.Cliptest.Base.Misc;
+using DORLELIO.Cliptest.SignalR.Server;
 using DORLELIO.Cliptest.Web.Data;
 using DORLELIO.Library.BlazorComponents.Identity;
 using DORLELIO.Library.BlazorComponents.Identity.EncryptedXmlFile;
@@ -47,6 +48,7 @@ public class Startup
         app.UseEndpoints(endpoints =>
         {
             endpoints.MapBlazorHub();
+            endpoints.MapHub<ControlHub>(ControlHubPath);
             endpoints.MapFallbackToPage("/_Host");
         });
     }

@@ -276,7 +276,7 @@ public class EventingTests : IDisposable
         return comPort;
     }
 
-    [Fact]
+    [Fact(Skip = "010 RS232SettingsBaseViewModel touches System.Windows.Application, whose type cannot load here (issue 11)")]
     public void SerialPortDataReceivedSendsData()
     {
         using var pty = new PtyPair();
@@ -354,7 +354,7 @@ public class EventingTests : IDisposable
         Assert.Equal(1, manager.GetEventActionLinks().Single().Action.ExecuteCount);
     }
 
-    [Fact]
+    [Fact(Skip = "010 RS232SettingsBaseViewModel touches System.Windows.Application, whose type cannot load here (issue 11)")]
     public void DevantechSendCommandSwitchesTheRelays()
     {
         using var pty = new PtyPair();

@@ -5,6 +5,7 @@ using System.Windows.Data;
 using System.Windows.Input;
 using Telerik.Windows.Controls;
 using Telerik.Windows.Controls.GridView;
+using GridViewColumn = Telerik.Windows.Controls.GridViewColumn;
 using DORLELIO.Cliptest.ViewClient.GUI.Events;
 using DORLELIO.Cliptest.ViewClient.GUI.ViewModels;
 using DORLELIO.Cliptest.ViewClient.GUI.Properties;

@@ -3,6 +3,7 @@ using System.Windows.Controls;
 using System.Runtime.CompilerServices;
 using Telerik.Windows.Controls;
 using Telerik.Windows.Controls.GridView;
+using GridViewColumn = Telerik.Windows.Controls.GridViewColumn;
 using Telerik.Windows.Data;
 
 namespace DORLELIO.Cliptest.ViewClient.GUI.Controls;

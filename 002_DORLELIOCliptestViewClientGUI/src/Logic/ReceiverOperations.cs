@@ -4,7 +4,7 @@ using System;
 
 namespace DORLELIO.Cliptest.ViewClient.GUI.Logic
 {
-    using AsyncRS232Receiver = DORLELIO.Cliptest.Base.DataTypes.Receiver.AsyncRS232Receiver;
+    using AsyncRS232Receiver = DORLELIO.Cliptest.Base.DataTypes.Receiver.RS232Receiver;
 
     /// <summary>
     /// Defines the <see cref="ReceiverOperations" />.

@@ -1,5 +1,4 @@
 using System;
-using DORLELIO.Cliptest.ViewClient.GUI.Infrastructure.Types;
 using Telerik.Windows;
 
 namespace DORLELIO.Cliptest.ViewClient.GUI.Types

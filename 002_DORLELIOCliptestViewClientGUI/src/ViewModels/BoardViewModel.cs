@@ -5,7 +5,6 @@ using MahApps.Metro;
 using DORLELIO.Cliptest.Base.DataTypes;
 using DORLELIO.Cliptest.Base.DataTypes.ClientSettings;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
-using DORLELIO.Cliptest.Base.GUI.MvvmLib.ViewModels;
 using DORLELIO.Cliptest.Base.Misc;
 using DORLELIO.Cliptest.ViewClient.GUI.ViewModels.Operators.DockingControls;
 

@@ -1,11 +1,9 @@
 using DORLELIO.Cliptest.Base.ClientSettings;
-using DORLELIO.Cliptest.Base.DataAccess;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
 using DORLELIO.Cliptest.Base.Events;
 using DORLELIO.Cliptest.Base.GUI.Events;
 using DORLELIO.Cliptest.Base.GUI.ViewModels.Test;
 using DORLELIO.Cliptest.Base.Misc;
-using DORLELIO.Cliptest.Base.Settings;
 using DORLELIO.Cliptest.ViewClient.GUI.ViewModels.Operators.DashboardControls;
 using System;
 using System.Collections.Generic;

@@ -1,6 +1,5 @@
 using System.ComponentModel;
 
-using DORLELIO.Cliptest.Base.GUI.BaseTypes;
 using DORLELIO.Cliptest.Base.GUI.ViewModels.Test;
 using DORLELIO.Cliptest.Base.ClientSettings;
 

@@ -2,7 +2,6 @@ using DORLELIO.Cliptest.Base.ClientSettings;
 using DORLELIO.Cliptest.Base.DataTypes.Configs;
 using DORLELIO.Cliptest.Base.GUI.ViewModels;
 using DORLELIO.Cliptest.Base.Misc;
-using DORLELIO.Cliptest.ViewClient.GUI.Resources.Textresources;
 
 namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
 {

@@ -7,7 +7,6 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
 
     using DORLELIO.Cliptest.Base.ClientSettings;
     using DORLELIO.Cliptest.Base.DataTypes.Enums;
-    using DORLELIO.Cliptest.Base.GUI.Commands;
     using DORLELIO.Cliptest.Base.GUI.ViewModels;
     using DORLELIO.Cliptest.Base.Misc;
 

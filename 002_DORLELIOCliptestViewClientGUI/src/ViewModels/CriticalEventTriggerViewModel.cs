@@ -1,15 +1,9 @@
 using System.Windows;
-using DORLELIO.Cliptest.Base.DataAccess.PersistentSettings;
-using DORLELIO.Cliptest.Base.DataAccess.PersistentSettings.ClientConfigSettings;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
-using DORLELIO.Cliptest.Base.DataTypes.Files;
 using DORLELIO.Cliptest.Base.DataTypes.Messages;
 using DORLELIO.Cliptest.Base.GUI.MvvmLib.DataTypes;
 using DORLELIO.Cliptest.Base.GUI.ViewModels;
 using DORLELIO.Cliptest.Base.Misc;
-using DORLELIO.Cliptest.Base.Misc.CustomAttributes;
-using DORLELIO.Cliptest.ViewClient.GUI.Dialogs;
-using DORLELIO.Cliptest.ViewClient.Properties;
 
 namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
 {

@@ -7,8 +7,6 @@ using System.Windows.Input;
 using System.Xml.Linq;
 using DORLELIO.Cliptest.Base.ClientSettings;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
-using DORLELIO.Cliptest.Base.DataTypes.EventArguments;
-using DORLELIO.Cliptest.Base.Interfaces.Operators;
 using DORLELIO.Cliptest.Base.Misc;
 using DORLELIO.Cliptest.ViewClient.GUI.Enums;
 using DORLELIO.Cliptest.ViewClient.GUI.ViewModels.Operators;

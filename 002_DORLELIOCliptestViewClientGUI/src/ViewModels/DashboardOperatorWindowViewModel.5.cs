@@ -4,8 +4,6 @@ using DORLELIO.Cliptest.Base.Events;
 using DORLELIO.Cliptest.Base.GUI.Events;
 using DORLELIO.Cliptest.Base.GUI.ViewModels;
 using DORLELIO.Cliptest.Base.Misc;
-using DORLELIO.Cliptest.DataAccess.ConfigurationClients;
-using DORLELIO.Cliptest.DataAccess.DataAccess.Tables.Configuration;
 using DORLELIO.Cliptest.ViewClient.GUI;
 using DORLELIO.Cliptest.ViewClient.GUI.ViewModels.Operators;
 using DORLELIO.Cliptest.ViewClient.GUI.ViewModels.Operators.DashboardControls;

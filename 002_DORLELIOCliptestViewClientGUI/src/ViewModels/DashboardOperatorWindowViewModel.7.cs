@@ -5,21 +5,13 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using Microsoft.Xaml.Behaviors.Layout;
-using DORLELIO.Cliptest.Base.DataAccess;
-using DORLELIO.Cliptest.Base.DataAccess.Queries;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
-using DORLELIO.Cliptest.Base.GUI.DataTypes.Enums;
-using DORLELIO.Cliptest.Base.GUI.DataTypes.EventArgs;
 using DORLELIO.Cliptest.Base.GUI.ViewModels;
 using DORLELIO.Cliptest.Base.GUI.ViewModels.Test;
 using DORLELIO.Cliptest.Base.Misc;
-using DORLELIO.Cliptest.ViewClient.DataAccess.Queries;
-using DORLELIO.Cliptest.ViewClient.GUI.DataTypes.EventArgs;
-using DORLELIO.Cliptest.ViewClient.GUI.Helpers;
 using DORLELIO.Cliptest.ViewClient.GUI.ViewModels.Operators;
 using DORLELIO.Cliptest.ViewClient.GUI.ViewModels.Operators.DashboardControls;
 using Telerik.Windows.Controls;
-using Settings = DORLELIO.Cliptest.ViewClient.Misc.Settings;
 
 #pragma warning disable 1998
 

@@ -1,10 +1,7 @@
 using DORLELIO.Cliptest.Base.ClientSettings;
-using DORLELIO.Cliptest.Base.Extensions;
 using DORLELIO.Cliptest.Base.GUI.MvvmLib.DataTypes;
 using DORLELIO.Cliptest.Base.GUI.ViewModels.Test;
-using DORLELIO.Cliptest.DataAccess.ClientDBAccess.Clips;
 using DORLELIO.Cliptest.ViewClient.GUI.Events;
-using DORLELIO.PlugIns.Loader;
 using System.Collections.Generic;
 using System.Linq;
 

@@ -1,4 +1,3 @@
-using DORLELIO.Cliptest.Base.Communication;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
 using DORLELIO.Cliptest.Base.GUI.Enums;
 using DORLELIO.Cliptest.Base.GUI.MvvmLib.DataTypes;

@@ -1,4 +1,3 @@
-using DORLELIO.Cliptest.Base.GUI.MvvmLib.Commands;
 using DORLELIO.Cliptest.Base.GUI.MvvmLib.DataTypes;
 using DORLELIO.Cliptest.Base.GUI.ViewModels.Test;
 using DORLELIO.Cliptest.Base.GUI.ViewModels;
@@ -13,9 +12,7 @@ using System.Windows;
 using DORLELIO.Cliptest.Base.ClientSettings;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
 using DORLELIO.Cliptest.Base.Events;
-using DORLELIO.Cliptest.Base.Validation;
 using DORLELIO.Cliptest.DataAccess;
-using DORLELIO.Cliptest.Resources;
 using DORLELIO.Cliptest.Base.DataTypes;
 using System.IO;
 using System.Windows.Threading;

@@ -3,15 +3,11 @@ using System.Windows;
 using System.Windows.Forms;
 
 using DORLELIO.Cliptest.Base.DataTypes;
-using DORLELIO.Cliptest.Base.DataTypes.BoardTests;
-using DORLELIO.Cliptest.Base.DataTypes.CommandArguments;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
 using DORLELIO.Cliptest.Base.GUI.Dialogs;
-using DORLELIO.Cliptest.Base.GUI.Util;
 using DORLELIO.Cliptest.Base.GUI.ViewModels;
 using DORLELIO.Cliptest.Base.Misc;
 using DORLELIO.Cliptest.DataAccess;
-using DORLELIO.Cliptest.DataAccess.Database.Data;
 using DORLELIO.Cliptest.ViewClient.GUI.Localization;
 using Logger = DORLELIO.Cliptest.Base.Misc.Logger;
 using DORLELIO.Cliptest.Base.GUI.Enums;

@@ -3,7 +3,6 @@ using DORLELIO.Cliptest.Base.DataTypes.Enums;
 using DORLELIO.Cliptest.Base.DataTypes.Receiver;
 using DORLELIO.Cliptest.Base.GUI.Dialogs;
 using DORLELIO.Cliptest.Base.GUI.ViewModels;
-using DORLELIO.Cliptest.Base.Localization.Enums;
 using DORLELIO.Cliptest.Base.Misc;
 using DORLELIO.Cliptest.DataAccess;
 using DORLELIO.Cliptest.ViewClient.GUI.Events;

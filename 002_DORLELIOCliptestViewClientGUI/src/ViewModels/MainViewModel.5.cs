@@ -7,18 +7,15 @@ using DORLELIO.Cliptest.ViewClient.GUI.Enums;
 using DORLELIO.Cliptest.ViewClient.GUI.Events;
 using DORLELIO.Cliptest.ViewClient.GUI.Properties;
 using DORLELIO.Cliptest.Base;
-using DORLELIO.Cliptest.Base.Communication.Pipe;
 using DORLELIO.Cliptest.Base.DataTypes;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
 using DORLELIO.Cliptest.Base.DataTypes.Messages;
 using DORLELIO.Cliptest.Base.Events;
 using DORLELIO.Cliptest.Base.GUI.Dialogs;
 using DORLELIO.Cliptest.Base.GUI.Enums;
-using DORLELIO.Cliptest.Base.GUI.Helper;
 using DORLELIO.Cliptest.Base.GUI.MvvmLib.DataTypes;
 using DORLELIO.Cliptest.Base.GUI.ViewModels;
 using DORLELIO.Cliptest.Base.GUI.ViewModels.Test;
-using DORLELIO.Cliptest.Base.GUI.Views.Dialogs;
 using DORLELIO.Cliptest.Base.Misc;
 using DORLELIO.Library.WPF.Localization;
 

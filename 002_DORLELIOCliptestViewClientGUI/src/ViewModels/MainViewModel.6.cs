@@ -10,20 +10,16 @@ using DORLELIO.Cliptest.Base.GUI.ViewModels;
 using DORLELIO.Cliptest.Base.GUI.ViewModels.Test;
 
 using DORLELIO.Cliptest.Base.Events;
-using DORLELIO.Cliptest.Base.DataAccess;
 using DORLELIO.Cliptest.DataAccess;
 
 using DORLELIO.Cliptest.ViewClient.GUI.ViewModels.Operators;
-using DORLELIO.Cliptest.ViewClient.GUI.Dialogs;
 
 using DORLELIO.Cliptest.Base.DataTypes;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
 
 using DORLELIO.Cliptest.Base.Misc;
 
-using DORLELIO.Cliptest.ViewClient.GUI.ViewModels.Dialogs;
 
-using DORLELIO.Cliptest.ViewClient.DataAccess;
 using DORLELIO.Library.WPF.Localization;
 using DORLELIO.Cliptest.ViewClient.GUI.Properties;
 

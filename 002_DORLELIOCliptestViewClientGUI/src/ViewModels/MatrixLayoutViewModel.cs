@@ -13,7 +13,6 @@ using DORLELIO.Cliptest.Base.GUI.MvvmLib.DataTypes;
 using DORLELIO.Cliptest.Base.GUI.ViewModels.Test;
 using DORLELIO.Cliptest.Base.Misc;
 using DORLELIO.Cliptest.DataAccess;
-using DORLELIO.Cliptest.ViewClient.GUI.ViewModels.Classification;
 using DORLELIO.Cliptest.ViewClient.GUI.ViewModels.Operators;
 
 namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels

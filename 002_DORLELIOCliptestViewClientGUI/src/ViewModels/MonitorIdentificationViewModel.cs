@@ -1,6 +1,5 @@
 using DORLELIO.Cliptest.Base.GUI.ViewModels;
 using System.Windows.Input;
-using DORLELIO.Cliptest.Base.GUI.Commands;
 
 
 namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels

@@ -2,7 +2,6 @@ using DORLELIO.Cliptest.Base.DataTypes.ClientSettings;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
 using DORLELIO.Cliptest.Base.GUI.ViewModels;
 using DORLELIO.Cliptest.Base.GUI.MvvmLib.DataTypes;
-using DORLELIO.Cliptest.ViewClient.GUI.Helper;
 using System.Linq;
 
 

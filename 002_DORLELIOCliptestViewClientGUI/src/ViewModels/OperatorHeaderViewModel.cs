@@ -2,7 +2,6 @@ using DORLELIO.Cliptest.Base.DataTypes;
 using DORLELIO.Cliptest.Base.DataTypes.ClientSettings;
 using DORLELIO.Cliptest.Base.DataTypes.Configs.ViewClient;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
-using DORLELIO.Cliptest.Base.DataTypes.Events;
 using DORLELIO.Cliptest.Base.DataTypes.Receiver;
 using DORLELIO.Cliptest.Base.Events;
 using DORLELIO.Cliptest.Base.GUI.Helpers;

@@ -1,8 +1,5 @@
-using DORLELIO.Cliptest.Base.GUI.MvvmLib.Commands;
 using DORLELIO.Cliptest.Base.GUI.MvvmLib.DataTypes;
-using DORLELIO.Cliptest.Base.GUI.MvvmLib.Dialogservice;
 using DORLELIO.Cliptest.Base.GUI.ViewModels;
-using DORLELIO.Cliptest.Base.GUI.InteractionRequest;
 using DORLELIO.Cliptest.Base.DataTypes;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
 

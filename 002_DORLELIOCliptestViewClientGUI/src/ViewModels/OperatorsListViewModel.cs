@@ -9,12 +9,10 @@ using System.Windows.Input;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
 using DORLELIO.Cliptest.Base.GUI.Dialogs;
 using DORLELIO.Cliptest.Base.GUI.ViewModels;
-using DORLELIO.Cliptest.Base.GUI.ViewModels.Skin;
 using DORLELIO.Cliptest.Base.Misc;
 using DORLELIO.Cliptest.ViewClient.GUI.Events;
 using DORLELIO.Cliptest.ViewClient.GUI.Localization;
 using DORLELIO.Library.WPF.Localization;
-using DORLELIO.Library.WPF.Localization.ViewModels;
 
 namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
 {

@@ -1,6 +1,5 @@
 using DORLELIO.Cliptest.Base.GUI.ViewModels;
 using DORLELIO.Cliptest.DataAccess;
-using DORLELIO.Cliptest.ViewClient.GUI.ViewModels.Overview;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;

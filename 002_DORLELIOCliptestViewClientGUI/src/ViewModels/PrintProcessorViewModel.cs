@@ -1,5 +1,4 @@
 using DORLELIO.Cliptest.Base.DataTypes.Configs;
-using DORLELIO.Cliptest.Base.DataTypes.Printing;
 using DORLELIO.Cliptest.Base.GUI.MvvmLib.DataTypes;
 using DORLELIO.Cliptest.Base.GUI.ViewModels;
 

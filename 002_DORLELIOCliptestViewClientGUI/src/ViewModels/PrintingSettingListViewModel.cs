@@ -6,8 +6,6 @@ using System.Collections.ObjectModel;
 using System.Windows.Media;
 using DORLELIO.Cliptest.Base.ClientSettings;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
-using DORLELIO.Cliptest.Base.DataTypes.Printing;
-using DORLELIO.Cliptest.Base.GUI.Commands;
 using DORLELIO.Cliptest.Base.GUI.Dialogs;
 using DORLELIO.Cliptest.Base.GUI.Helpers;
 using DORLELIO.Cliptest.Base.GUI.MvvmLib.DataTypes;

@@ -5,6 +5,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
 
     using DORLELIO.Cliptest.Base.DataTypes;
     using DORLELIO.Cliptest.Base.DataTypes.Receiver;
+    using AsyncRS232Receiver = DORLELIO.Cliptest.Base.DataTypes.Receiver.RS232Receiver;
     using DORLELIO.Cliptest.Base.Events;
     using DORLELIO.Cliptest.Base.GUI.MvvmLib.DataTypes;
     using DORLELIO.Cliptest.Base.GUI.ViewModels;

@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Input;
-using static DORLELIO.Cliptest.Base.Misc.Configuration;
 
 
 namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels

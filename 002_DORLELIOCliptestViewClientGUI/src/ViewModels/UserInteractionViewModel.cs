@@ -8,9 +8,6 @@ using DORLELIO.Cliptest.Base.DataTypes;
 using DORLELIO.Cliptest.Base.GUI.Enums;
 using DORLELIO.Cliptest.Base.GUI.ViewModels;
 using DORLELIO.Cliptest.ViewClient.GUI.Enums;
-using DORLELIO.Cliptest.ViewClient.GUI.Interfaces;
-using DORLELIO.Cliptest.ViewClient.GUI.ViewModels.Items;
-using DORLELIO.Library.WPF.Utilities;
 using DORLELIO.Cliptest.Base.Misc;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
 

@@ -1,9 +1,6 @@
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
 using System.Windows.Controls;
 using System.Windows;
-using DORLELIO.Cliptest.Base.Infrastructure;
-using DORLELIO.Cliptest.Base.Translations;
-using DORLELIO.Cliptest.Base.Translations.Infrastructure.Enums;
 using DORLELIO.Cliptest.ViewClient.GUI.ViewModels;
 
 namespace DORLELIO.Cliptest.ViewClient.GUI.Views;

@@ -2,7 +2,6 @@ using DORLELIO.Cliptest.ViewClient.GUI.ViewModels;
 using DORLELIO.Library.WPF.Localization;
 using System.Windows;
 using System.Windows.Controls;
-using DORLELIO.Cliptest.Base.GUI.Diagnostics;
 using Telerik.Windows.Controls;
 
 namespace DORLELIO.Cliptest.ViewClient.GUI.Views

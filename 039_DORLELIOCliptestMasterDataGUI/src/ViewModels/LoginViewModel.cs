@@ -25,6 +25,12 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
 
         }
 
+        public LoginViewModel()
+        {
+            LoginDialog = new LoginDialogViewModel();
+            LoginDialog.RequestClose += LoginDialog_RequestClose;
+        }
+
         public event EventHandler UserLoggedIn;
 
         public void onUserLoggedIn()

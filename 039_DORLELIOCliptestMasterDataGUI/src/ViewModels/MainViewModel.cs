@@ -17,8 +17,11 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
         public MainViewModel()
         {
             ClipPositioning = new ClipPositioningViewModel { CurrentMasterData = MasterData };
-            ModuleManagement = new ModuleManagementViewModel { CurrentMasterData = MasterData };
+            ModuleManagement = new ModuleManagementViewModel { CurrentMasterData = MasterData, Modules = new ExtendedObservableCollection<ModuleViewModel>() };
             ModuleManagement.SaveRequested += (s, e) => MasterData.Save();
+            MasterData.Loaded += (s, e) => ModuleManagement.Update();
+            Login.UserLoggedIn += (s, e) => ExpertView = true;
+            LoginCommand = new RelayCommand(o => Base.GUI.Dialogs.DialogManager.ShowDialog(Login.LoginDialog, MainWindow, null, null), o => true);
             LoadCommand = new RelayCommand(o => MasterData.Load(), o => true);
             SaveCommand = new RelayCommand(o => MasterData.Save(), o => true);
             ImportCommand = new RelayCommand(o => Import(), o => true);
@@ -31,6 +34,8 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
         public ClipPositioningViewModel ClipPositioning { get; }
         public ModuleManagementViewModel ModuleManagement { get; }
         public ClipExchangeViewModel ClipExchange { get; private set; }
+        /// <summary>The login switches the editor to its expert view.</summary>
+        public LoginViewModel Login { get; } = new LoginViewModel();
         public List<ImportedInformation> ImportResult { get; } = new List<ImportedInformation>();
 
         public bool PopupIsShown
@@ -44,6 +49,7 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
         public ICommand ImportCommand { get; }
         public ICommand ClipExchangeCommand { get; }
         public ICommand CloseCommand { get; }
+        public ICommand LoginCommand { get; }
 
         /// <summary>Loads the settings and asks the service for its master data.</summary>
         public void Init(bool expertView)
@@ -54,19 +60,12 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
         }
 
         /// <summary>Imports the CSV master data files of the import folders into the grids (saved with SaveCommand).</summary>
-        public Task Import()
+        public async Task Import()
         {
             var import = new DataImport { TemporaryData = new MasterDataViewModel(), Settings = Settings, Result = ImportResult };
-            return import.ImportFromCsvFiles().ContinueWith(t =>
-            {
-                var dispatcher = System.Windows.Application.Current?.Dispatcher;
-                void Take()
-                {
-                    MasterData.Update(import.TemporaryData.ToMasterData());
-                    MasterData.HasChanges = true;
-                }
-                if (dispatcher != null) dispatcher.Invoke(Take); else Take();
-            });
+            await import.ImportFromCsvFiles();
+            MasterData.Update(import.TemporaryData.ToMasterData());
+            MasterData.HasChanges = true;
         }
 
         protected override void Dispose(bool disposing)
@@ -77,6 +76,7 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
                 ClipPositioning.Dispose();
                 ModuleManagement.Dispose();
                 ClipExchange?.Dispose();
+                Login.Dispose();
             }
             base.Dispose(disposing);
         }

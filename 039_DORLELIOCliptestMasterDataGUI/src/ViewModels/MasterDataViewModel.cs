@@ -16,6 +16,7 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
     public class MasterDataViewModel : PageViewModelBase
     {
         private bool _hasChanges;
+        private SynchronizationContext _context;
 
         public ExtendedObservableCollection<OrderType> KSKTypes { get; } = new ExtendedObservableCollection<OrderType>();
         public ExtendedObservableCollection<Variant> Variants { get; } = new ExtendedObservableCollection<Variant>();
@@ -42,6 +43,7 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
         /// <summary>Asks the service for its master data; the answer fills the collections.</summary>
         public void Load()
         {
+            _context = SynchronizationContext.Current;
             Communication.ResponseReceived -= Communication_ResponseReceived;
             Communication.ResponseReceived += Communication_ResponseReceived;
             Communication.GetMasterData();
@@ -84,8 +86,13 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
 
             Communication.ResponseReceived -= Communication_ResponseReceived;
             var message = Helper.Deserialize<MasterDataMessage>(e.DataContainer.Data);
-            var dispatcher = System.Windows.Application.Current?.Dispatcher;
-            if (dispatcher != null) dispatcher.Invoke(() => Update(message.MasterData)); else Update(message.MasterData);
+            // The grids' collections change on the thread that asked (the window's).
+            if (_context != null) _context.Send(state => Take(message.MasterData), null); else Take(message.MasterData);
+        }
+
+        private void Take(Base.DataTypes.MasterData masterData)
+        {
+            Update(masterData);
             Loaded?.Invoke(this, EventArgs.Empty);
         }
 

@@ -1,5 +1,4 @@
 using DORLELIO.Cliptest.Base.ClientSettings;
-using DORLELIO.Cliptest.Base.DataTypes.Receiver.EventArgs;
 using DORLELIO.Cliptest.ViewClient.GUI.ViewModels.Operators.DockingControls;
 using System;
 

@@ -11,4 +11,6 @@ public enum ClientMessageType : int
 	OperatorLogout,
     // names used by the SignalR client (011)
     ClientMessageService = OperatorLogin, Unkown = OperatorLogout + 1,
+    // names used by the SignalR hub (045)
+    Login = OperatorLogin, Logout = OperatorLogout,
 }

@@ -37,4 +37,6 @@ public enum ErrorCode : int
     ClientIdNotFound = ClientSettingsClientIdNotFound, ClientSettingsNotFound = ClientSettingsClientIdNotFound, Settings_not_found_in_db = ClientSettingsClientIdNotFound, ClientSettingsAlreadyExist = SubscribeClientWithSameId, Settings_already_exist_in_db = SubscribeClientWithSameId, IdAlreadyExist = SubscribeClientWithSameId,
     BoardNotFound = InitBoard_BoardNotFound, NotInitialized = SubscribeServiceNotInitialized, NotLicensed = SubscribeLicenseError, LicenseCountExceeded = SubscribeNoMoreClientLicenses, ConfigError = SubscribeBadClientSettings, SetupFailed = SubscribeBadClientSettings,
     MASTERDATA_ACCESS_FAILED = General_Exception, MISSING_MASTERDATA = General_Exception, DevicesNotFound = General_Exception, NOCONNECTTOPRINTER = General_Exception,
+    // names in the replies of the print processor (058/061)
+    Success = NoError, Unknown = General_Exception, CanceledDueToTimeout = General_Exception, ContainsNoPages = General_Exception, PrintProcessorNotInstalled = General_Exception,
 }

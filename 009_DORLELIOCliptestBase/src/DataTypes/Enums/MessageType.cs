@@ -18,4 +18,6 @@ public enum MessageType : int
     EXCHANGE_CLIP_ADDRESS_BY_POSITIONS = ExchangeAddress,
     // names used by the MasterData editor (039)
     ClipExchange = ExchangeClip, ClipExchangeConfirm = ExchangeAddress, StartClipPressing = Start, StopClipPressing = Stop,
+    // names used by the SignalR hub (045)
+    GetMasterData = Get, ApplyMasterData = Set, DeleteMasterData = Delete, StartTeaching = Start, StopTeaching = Stop, GetTeaching = ExchangeClip, GetTest = ExchangeAddress,
 }

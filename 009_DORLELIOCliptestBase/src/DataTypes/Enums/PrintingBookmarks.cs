@@ -108,5 +108,12 @@ public enum PrintingBookmarks : int
 	ScanData,
 	ScanDataRaw,
 	ScanPrefix,
-	ScanWorkplace
+	ScanWorkplace,
+
+	// Printout of the printing plug-in (040): appended, so no earlier value changes
+	PrintoutTimestamp, TestBackgroundImageFile, TestLogoImageFile, ImageFile0, ImageFile1, ImageFile2, ImageFile3, ImageFile4,
+	VisualObjectANLIE, BoardTitle, TestCount, TestResult, TestDialogText, TestState, TestEnd, TestStart, BoardBaugruppe,
+	VisualObjectBezeichnung, VariantBezeichnung, DateOfOrigin, AuthorOfOrigin, DateOfLastModification, AuthorOfLastModification,
+	OperatorLogtext, DebugLogText, UsernameLastTeachStop, VisualObjectSteuerung, TestNotes, TestUserlevel, TestUser, TestDorlelioPC,
+	TestRob, TestArea, ScanBarcode, TestNote, CriticalEventType, CriticalEventAcknowledged, CriticalEventAcknowledgedTimestamp, ClipTestState
 }

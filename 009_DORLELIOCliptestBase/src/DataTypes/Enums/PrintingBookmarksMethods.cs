@@ -34,6 +34,7 @@ public static class PrintingBookmarksMethods
                     PrintingBookmarks.CtMonth => $"{dateTime.Month}".PadLeft(2, '0'),
                     PrintingBookmarks.CtSecond => $"{dateTime.Second}".PadLeft(2, '0'),
                     PrintingBookmarks.CtDay => $"{dateTime.Day}".PadLeft(2, '0'),
+                    PrintingBookmarks.PrintoutTimestamp => dateTime.ToString(format, CultureInfo.InvariantCulture),
                     _ => $"[{pm}]"
                 };
             }
@@ -201,6 +202,17 @@ public static class PrintingBookmarksMethods
                 PrintingBookmarks.Skipped => test.Skipped.ToString(),
                 PrintingBookmarks.SkippedBinary => $"{(test.Skipped ? "1" : "0")}",
                 PrintingBookmarks.TestAsXml => $"{Helper.Serialize<Test>(test, false)}",
+                // names of the printing plug-in's printout (040) that have a counterpart above
+                PrintingBookmarks.VisualObjectANLIE => test.KSK.ANLIE,
+                PrintingBookmarks.BoardTitle => test.Board.Title,
+                PrintingBookmarks.TestResult => test.Result.ToString(),
+                PrintingBookmarks.TestState => $"{test.Status}",
+                PrintingBookmarks.TestStart => $"{test.StartTime.ToLocalTime().ToString(format, CultureInfo.InvariantCulture)}",
+                PrintingBookmarks.TestEnd => $"{test.FinishTime.ToLocalTime().ToString(format, CultureInfo.InvariantCulture)}",
+                PrintingBookmarks.VisualObjectBezeichnung => test.KSK.Name,
+                PrintingBookmarks.VariantBezeichnung => test.KSK.Variant?.KSKType?.Name,
+                PrintingBookmarks.VisualObjectSteuerung => test.KSK.Steering,
+                PrintingBookmarks.TestUser => $"{(!string.IsNullOrEmpty(test.Operator) ? test.Operator : string.Empty)}",
                 _ => $"[{pm}]"
             };
         }

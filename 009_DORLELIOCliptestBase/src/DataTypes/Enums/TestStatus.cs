@@ -26,7 +26,7 @@ public enum TestStatus
     // names used by the production interfaces II (029-036)
     Stopped = 20, AbortNio, RetestNotAllowed, Processed, Confirmed, Deleted, Critical, Completed, CompletedNIO,
     COMPLETED = Finished, ABORTED = Canceled, STARTED = Running, STOPED = Stopped, ERROR = Error, TestStopped = Stopped,
-    NoTest = Idle, Failed = Error, None = Idle, NotTested = Idle, Cancelled = Canceled,
+    NoTest = Idle, Failed = Error, NotTested = Idle, Cancelled = Canceled,
     // names used by the web pages (047)
     Scanning = 200, Init, External,
 }

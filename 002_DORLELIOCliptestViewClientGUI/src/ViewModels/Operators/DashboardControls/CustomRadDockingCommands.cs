@@ -22,7 +22,6 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels.Operators.DashboardControl
         /// <summary>
         /// Gets the CloseAllPanesButThis Command specification (can be attached to your own Controls).
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static RoutedUICommand CloseAllPanesButThisCommand
         {
             get

@@ -1,14 +1,11 @@
 #region
 
 using DORLELIO.Cliptest.Base;
-using DORLELIO.Cliptest.Base.Bookmarks;
 using DORLELIO.Cliptest.Base.ClientSettings;
-using DORLELIO.Cliptest.Base.DataAccess.Source;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
 using DORLELIO.Cliptest.Base.DataTypes.Receiver;
 using DORLELIO.Cliptest.Base.GUI.Events;
 using DORLELIO.Cliptest.Base.GUI.ViewModels;
-using DORLELIO.Cliptest.Base.GUI.ViewModels.Operators;
 using DORLELIO.Cliptest.Base.GUI.ViewModels.Test;
 using DORLELIO.Cliptest.Base.Misc;
 using DORLELIO.Cliptest.ViewClient.GUI.Enums;

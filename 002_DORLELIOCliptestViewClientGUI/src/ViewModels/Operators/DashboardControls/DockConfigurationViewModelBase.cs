@@ -1,6 +1,5 @@
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
 using DORLELIO.Cliptest.Base.GUI.Enums;
-using DORLELIO.Cliptest.Base.GUI.Services;
 using DORLELIO.Cliptest.Base.GUI.ViewModels;
 using System;
 using System.Windows.Input;

@@ -8,12 +8,10 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using DORLELIO.Cliptest.Base.ClientSettings;
 using DORLELIO.Cliptest.Base.DataTypes;
-using DORLELIO.Cliptest.Base.DataTypes.Collections;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
 using DORLELIO.Cliptest.Base.GUI.MvvmLib.DataTypes;
 using DORLELIO.Cliptest.Base.GUI.ViewModels.Test;
 using DORLELIO.Cliptest.Base.Misc;
-using DORLELIO.Cliptest.DataAcess;
 using Telerik.Windows.Controls;
 
 namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels.Operators.DashboardControls

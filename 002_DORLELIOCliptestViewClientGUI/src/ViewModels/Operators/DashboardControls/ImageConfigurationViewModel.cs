@@ -6,11 +6,9 @@ using System.Windows.Input;
 using System.Windows.Media;
 using DORLELIO.Cliptest.Base.ClientSettings;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
-using DORLELIO.Cliptest.Base.DataTypes.Input;
 using DORLELIO.Cliptest.Base.Misc;
-using DORLELIO.Cliptest.ViewClient.GUI.Views.Operators.DashboardControls;
 using DORLELIO.Library.WPF.Localization;
-using DockControlType = DORLELIO.Cliptest.Base.ClientSettings.DashboardControlType;
+using DockControlType = DORLELIO.Cliptest.Base.DataTypes.Enums.DashboardControlType;
 
 namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels.Operators.DashboardControls
 {

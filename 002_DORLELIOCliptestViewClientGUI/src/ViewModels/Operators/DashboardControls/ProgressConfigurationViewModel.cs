@@ -2,10 +2,8 @@ using System;
 using System.Windows.Controls;
 using DORLELIO.Cliptest.Base.ClientSettings;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
-using DORLELIO.Cliptest.Base.DataTypes.Input;
 using DORLELIO.Cliptest.Base.Misc;
-using DORLELIO.Cliptest.ViewClient.GUI.Views.Operators.DashboardControls;
-using DockControlType = DORLELIO.Cliptest.Base.ClientSettings.DashboardControlType;
+using DockControlType = DORLELIO.Cliptest.Base.DataTypes.Enums.DashboardControlType;
 using Orientation = System.Windows.Controls.Orientation;
 
 namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels.Operators.DashboardControls

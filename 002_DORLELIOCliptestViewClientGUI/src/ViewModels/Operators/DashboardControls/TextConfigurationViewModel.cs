@@ -31,7 +31,6 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels.Operators.DashboardControl
 
         #region Public properties
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public string Text
         {
             get
@@ -56,7 +55,6 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels.Operators.DashboardControl
         /// <summary>
         /// Colour values are kept as Color here and turned into strings only in Save.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public Color BackgroundBrush
         {
             get
@@ -76,7 +74,6 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels.Operators.DashboardControl
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public Color ForegroundBrush
         {
             get
@@ -96,7 +93,6 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels.Operators.DashboardControl
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool UseStaticBackgroundColor
         {
             get
@@ -120,7 +116,6 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels.Operators.DashboardControl
         /// Counter type, test type and test result together form the counter context and always
         /// travel together through Save and Update.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public CounterType CounterContextType
         {
             get
@@ -140,7 +135,6 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels.Operators.DashboardControl
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public EventingTestType CounterTestType
         {
             get
@@ -160,7 +154,6 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels.Operators.DashboardControl
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public EventingTestResult CounterTestResult
         {
             get

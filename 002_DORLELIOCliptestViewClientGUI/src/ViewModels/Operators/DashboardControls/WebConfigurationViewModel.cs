@@ -30,7 +30,6 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels.Operators.DashboardControl
 
         #region Public properties
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public string Path
         {
             get
@@ -50,7 +49,6 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels.Operators.DashboardControl
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public ICommand SelectPathCommand
         {
             get

@@ -1,0 +1,159 @@
+using System.IO;
+using DORLELIO.Cliptest.Base.DataTypes;
+using DORLELIO.Cliptest.Base.DataTypes.Enums;
+using DORLELIO.Cliptest.Base.Misc;
+using DORLELIO.Cliptest.DataAccess;
+using DORLELIO.Cliptest.MasterData.GUI;
+using DORLELIO.Cliptest.MasterData.GUI.ViewModels;
+using DORLELIO.Library.Settings;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Hosting;
+using Microsoft.AspNetCore.SignalR;
+using Microsoft.Extensions.DependencyInjection;
+using Newtonsoft.Json;
+using MasterDataSet = DORLELIO.Cliptest.Base.DataTypes.MasterData;
+
+namespace Cliptest.Tests;
+
+/// <summary>Answers like the service's ControlHub (045): the master data it holds for MasterDataGet, and takes MasterDataSet.</summary>
+public class MasterDataHub : Hub
+{
+    public static MasterDataSet Stored;
+
+    public string Subscribe(object data) =>
+        JsonConvert.SerializeObject(new DataContainer(ProcessActions.Subscribe, null) { Result = new ResultMessage(ResultCode.SUCCESS) });
+
+    public string SendDataToServer(object data)
+    {
+        var container = JsonConvert.DeserializeObject<DataContainer>(data.ToString());
+        if (container.ProcessAction == ProcessActions.MasterDataSet)
+            Stored = Helper.Deserialize<MasterDataMessage>(container.Data).MasterData;
+        var answer = container.ProcessAction == ProcessActions.MasterDataGet ? Helper.Serialize(new MasterDataMessage { MasterData = Stored }, false) : container.Data;
+        return JsonConvert.SerializeObject(new DataContainer(container.ProcessAction, answer) { Result = new ResultMessage(ResultCode.SUCCESS) });
+    }
+}
+
+public sealed class MasterDataTests : IAsyncLifetime
+{
+    private readonly string _dir = Path.Combine(Path.GetTempPath(), "MasterDataGUI.Tests." + Guid.NewGuid());
+    private WebApplication _app;
+
+    public async Task InitializeAsync()
+    {
+        Directory.CreateDirectory(_dir);
+        SettingsBase.DefaultFolder = _dir;
+        var builder = WebApplication.CreateBuilder();
+        builder.WebHost.UseUrls("http://127.0.0.1:0");
+        builder.Services.AddSignalR();
+        _app = builder.Build();
+        _app.MapHub<MasterDataHub>("/controlhub");
+        await _app.StartAsync();
+    }
+
+    public async Task DisposeAsync()
+    {
+        Communication.AbortClient();
+        await _app.DisposeAsync();
+        Directory.Delete(_dir, true);
+    }
+
+    [Fact]
+    public async Task MasterData_IsLoadedFromAndSavedToTheService()
+    {
+        var board = new Board { Title = "B1", Clips = { new Clip("0A1B2C3D", 1), new Clip("0A1B2C3E", 2) } };
+        MasterDataHub.Stored = new MasterDataSet { Boards = { board }, Variants = { new Variant { Name = "V1" }, new Variant { Name = "V2" } } };
+        var subscribed = new TaskCompletionSource();
+        EventHandler<DORLELIO.Cliptest.Base.Events.DataExchangeEventArgs> onSubscribed = (s, e) => { if (e.Data.ProcessAction == ProcessActions.Subscribe) subscribed.TrySetResult(); };
+        Communication.ResponseReceived += onSubscribed;
+        Communication.ServiceUri = Helper.GetHttpUri("127.0.0.1", new Uri(_app.Urls.First()).Port);
+        Communication.Subscribe("masterdata", "1.0", ClientType.MasterDataManager);
+        await subscribed.Task.WaitAsync(TimeSpan.FromSeconds(10));
+        Communication.ResponseReceived -= onSubscribed;
+
+        var vm = new MasterDataViewModel();
+        var loaded = new TaskCompletionSource();
+        vm.Loaded += (s, e) => loaded.TrySetResult();
+        vm.Load();
+        await loaded.Task.WaitAsync(TimeSpan.FromSeconds(10));
+        Assert.Equal((1, 2, 2), (vm.Boards.Count, vm.Clips.Count, vm.Variants.Count));
+
+        vm.Variants.RemoveAt(1);
+        vm.Save();
+        var deadline = DateTime.Now.AddSeconds(10);
+        while (MasterDataHub.Stored.Variants.Count != 1 && DateTime.Now < deadline) await Task.Delay(50);
+        Assert.Equal(new[] { "V1" }, MasterDataHub.Stored.Variants.Select(v => v.Name));
+        Assert.Equal(2, MasterDataHub.Stored.Boards.Single().Clips.Count);
+        Assert.False(vm.HasChanges);
+    }
+
+    [Fact]
+    public async Task CsvImport_FillsTheGridsFromTheMasterDataFolder()
+    {
+        File.WriteAllLines(Path.Combine(_dir, "a.csv"), new[] { "#" + Constants.MasterDataVariantsHeader, "V1;KSK1;first;", "V2;KSK1;second;" });
+        File.WriteAllLines(Path.Combine(_dir, "b.csv"), new[] { "#" + Constants.MasterDataModulesHeader, "M1;1", "M1;2" });
+        var vm = new MainViewModel();
+        vm.Settings.ImportFolders.MasterdataFolder = _dir;
+        vm.Settings.ImportSeparators.UseSemicolonSeparator = true;
+
+        await vm.Import();
+
+        Assert.Equal(new[] { "V1", "V2" }, vm.MasterData.Variants.Select(v => v.Name).OrderBy(n => n));
+        Assert.Equal(2, vm.MasterData.Modules.Count(m => m.Number == "M1"));
+        Assert.True(vm.MasterData.HasChanges);
+    }
+
+    [Fact]
+    public void SettingsPages_AreSavedToAndLoadedFromTheConfiguration()
+    {
+        var config = AppConfigMasterData.Load();
+        var folders = new ImportFoldersSettingsViewModel();
+        folders.Update(config.ImportFolders);
+        folders.MasterdataFolder = _dir;
+        var separators = new SeparatorsSettingsViewModel();
+        separators.Update(config.ImportSeparators);
+        separators.UseCommaSeparator = true;
+        var teaching = new TeachingSettingsViewModel();
+        teaching.Update(config.Teaching);
+        teaching.MinPressCount = 5;
+        (config.ImportFolders, config.ImportSeparators, config.Teaching) = (folders.Save(), separators.Save(), teaching.Save());
+        Assert.True(config.Save());
+
+        var loaded = AppConfigMasterData.Load();
+        Assert.Equal((_dir, true, true, 5), (loaded.ImportFolders.MasterdataFolder, loaded.ImportSeparators.UseCommaSeparator, loaded.ImportSeparators.UseSemicolonSeparator, loaded.Teaching.MinPressCount));
+    }
+
+    [Fact]
+    public void ModuleManagement_ChecksModulesAndSavesThemIntoTheMasterData()
+    {
+        var masterData = new MasterDataViewModel();
+        masterData.Modules.Add(new Module { Number = "M1", LED = 1 });
+        var modules = new ModuleManagementViewModel { CurrentMasterData = masterData, Modules = new() };
+        var saved = false;
+        modules.SaveRequested += (s, e) => saved = true;
+        modules.Modules.Add(new ModuleViewModel(masterData.Modules.GroupBy(m => m.Number).Single(), masterData));
+
+        modules.AddModuleCommand.Execute(null);
+        Assert.True(modules.SelectedModule.ErrorOccured);
+        Assert.False(modules.SaveCommand.CanExecute(null));
+
+        var led = new ModuleDataViewModel { LED = 7 };
+        modules.SelectedModule.Data.Add(led);
+        modules.SelectedModule.Number = "M2";
+        Assert.False(modules.ErrorOccured);
+
+        modules.SaveCommand.Execute(null);
+        Assert.True(saved);
+        Assert.Equal(new[] { "M1:1", "M2:7" }, masterData.Modules.Select(m => $"{m.Number}:{m.LED}").OrderBy(t => t));
+    }
+
+    [Fact]
+    public void Login_WithTheConfiguredPassword_LogsTheUserIn()
+    {
+        var login = new LoginViewModel();
+        var loggedIn = false;
+        login.UserLoggedIn += (s, e) => loggedIn = true;
+        login.LoginDialog.PasswordInput = "<PASSWORD>";
+        login.LoginDialog.RaiseRequestClose();
+        Assert.True(loggedIn);
+    }
+}
