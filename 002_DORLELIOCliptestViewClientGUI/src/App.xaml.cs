@@ -20,5 +20,18 @@ namespace DORLELIO.Cliptest.ViewClient.GUI
             app.InitializeComponent();
             app.Run();
         }
+
+        // handlers of the second App fragment (DORLELIO/Cliptest/ViewClient/App.xaml.cs), wired in App.xaml
+        private void OnDispatcherUnhandledException(object sender, System.Windows.Threading.DispatcherUnhandledExceptionEventArgs e)
+        {
+            Base.Misc.Logger.Log(Base.DataTypes.Enums.LogLevels.Critical, e.Exception, Base.DataTypes.Enums.LogDestination.Both);
+            e.Handled = true;
+        }
+
+        private void On_Application_OnExit(object sender, ExitEventArgs e)
+        {
+            DispatcherUnhandledException -= OnDispatcherUnhandledException;
+            Exit -= On_Application_OnExit;
+        }
     }
 }

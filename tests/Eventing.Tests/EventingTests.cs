@@ -26,6 +26,7 @@ using MqttConfig = DORLELIO.Cliptest.Eventing.MqttServerFeatureProvider.Configur
 using PrivaViaConfig = DORLELIO.Cliptest.Eventing.PrivaVia.Configuration.ProviderConfiguration;
 using SerialConfig = DORLELIO.Cliptest.Eventing.SerialPortFeatureProvider.Configuration.ProviderConfiguration;
 using DevantechConfig = DORLELIO.Cliptest.Eventing.DevantechSerialFeatureProvider.Configuration.ProviderConfiguration;
+using OpcServerConfig = DORLELIO.Cliptest.Eventing.OpcUaServerFeatureProvider.Configuration.ProviderConfiguration;
 using ZallaVoConfig = DORLELIO.Cliptest.Eventing.ZallaVo.ProviderConfiguration;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -370,5 +371,40 @@ public class EventingTests : IDisposable
         manager.GetFeatureProviders().Single(p => p.InstanceId == _cliptest).HandleRestMessageReceived(this, new DataExchangeEventArgs(new DataContainer(ProcessActions.HttpMessage, new XElement("Request"))));
 
         Assert.Contains("\u005C\u0003", pty.Exchange("", "\u0003"));
+    }
+
+    [Fact]
+    public void OpcUaWriteRaisesItemChangedOfTheServer()
+    {
+        Guid server = Guid.NewGuid(), itemChanged = Guid.NewGuid(), log = Guid.NewGuid();
+        int port = FreePort();
+        var serverConfig = new OpcServerConfig { Port = port, TagConfiguration = "<Cliptest><Door /></Cliptest>" };
+        serverConfig.ItemChangedConfigurations.Add(new() { Id = itemChanged, Item = "Door" });
+        Save(server, serverConfig);
+        Save(_cliptest, CliptestWithLog(log));
+        Start([(FeatureProviderIdentifiers.OpcUaServer, server), (FeatureProviderIdentifiers.Cliptest, _cliptest)], Link(server, itemChanged, _cliptest, log));
+        for (var sw = Stopwatch.StartNew(); !PortOpen(port) && sw.ElapsedMilliseconds < 5000;)
+            Thread.Sleep(50);
+
+        // 066's client, as 020 uses it (020's provider builds WPF view models that cannot load here)
+        using var client = new DORLELIO.UA.Opc.Client.Extended.OpcClient("test");
+        Assert.Equal(DORLELIO.UA.Opc.Client.Extended.Enums.OperationStatus.Good, client.Connect($"opc.tcp://127.0.0.1:{port}/DORLELIO/UA/Opc/Server").OperationStatus);
+        client.WriteValue("ns=2;s=Cliptest.Door", "open");
+
+        Assert.True(Logged("<Message>open</Message>"), string.Join("\n", _seen.Take(30)));
+    }
+
+    private static bool PortOpen(int port)
+    {
+        try
+        {
+            using var tcp = new TcpClient();
+            tcp.Connect(IPAddress.Loopback, port);
+            return true;
+        }
+        catch (SocketException)
+        {
+            return false;
+        }
     }
 }

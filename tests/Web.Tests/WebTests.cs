@@ -18,6 +18,7 @@ using DORLELIO.Library.BlazorComponents.Identity;
 using DORLELIO.Library.BlazorComponents.Identity.EncryptedXmlFile;
 using DORLELIO.Library.Settings;
 using DORLELIO.Licensing.Core;
+using Constants = DORLELIO.Cliptest.Web.Constants;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 

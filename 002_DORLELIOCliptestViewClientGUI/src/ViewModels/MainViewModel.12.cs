@@ -27,8 +27,8 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
       Communication.Subscribe(ClientSettings.General.LocalSettings.ClientID, typeof(MainViewModel).Assembly.GetName().Version.ToString(), ClientType.ViewClient);
 
       // Start the timer only if it is stopped, so repeated calls don't restart it.
-      if (!_subscribeTimer.Enabled)
-        _subscribeTimer.Start();
+      if (!timerMessagesFromServer.Enabled)
+        timerMessagesFromServer.Start();
     }
 
     private async void ShowAccessDeniedDialog(LoginDialogSources source)
@@ -97,7 +97,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
         Communication.Unsubscribe();
         IsSubscribed = false;
         CurrentConnectionState = ConnectionState.Disconnected;
-        _operatorWindowManager?.CloseOperatorWindows();
+        opWindowManager?.CloseOperatorWindows();
       }
       catch (Exception ex)
       {

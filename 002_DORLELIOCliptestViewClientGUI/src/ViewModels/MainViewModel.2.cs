@@ -17,12 +17,12 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
 
         private LicenseMessage LicenseMessage
         {
-            get => NLPPNEGMCFOCKONDNBELPOHGEELEJGLDNOHE;
+            get => licenseInfo;
             set
             {
                 // Equal values raise no change notification.
-                if (value == NLPPNEGMCFOCKONDNBELPOHGEELEJGLDNOHE) return;
-                NLPPNEGMCFOCKONDNBELPOHGEELEJGLDNOHE = value;
+                if (value == licenseInfo) return;
+                licenseInfo = value;
                 RaisePropertyChanged(nameof(LicenseMessage));
             }
         }
@@ -147,7 +147,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
             {
                 // Nothing happens when the target is null. The overview's admin flag decides what
                 // the operator windows allow.
-                HMIOECKFEGDDNBAPEOGKOBCJBDFLNAGKBPMG?.ShowOperatorWindows(CurrentTest, ClientSettings, Overview.AdminIsLoggedIn);
+                opWindowManager?.ShowOperatorWindows(CurrentTest, ClientSettings, Overview.AdminIsLoggedIn);
             }
             catch (Exception e)
             {
@@ -239,7 +239,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
 
         private void ShowAboutView_ExecuteHandler(object parameter)
         {
-            var about = new AboutDialogViewModel(FKEOBKPIEPIDAEBAILJFKCHKKNOICBONKCHK);
+            var about = new AboutDialogViewModel(licenseViewModel);
             DialogManager.ShowDialog(about, MainWindow);
             // The license is requested again after the dialog closes, which refreshes the license
             // state.

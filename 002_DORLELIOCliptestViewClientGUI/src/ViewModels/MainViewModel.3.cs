@@ -102,7 +102,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void OnShowOperatorWindows(object objInst, EventArgs eventArgs)
         {
-            this.HMIOECKFEGDDNBAPEOGKOBCJBDFLNAGKBPMG.ShowOperatorWindows(this.CurrentTest, this.ClientSettings, this.Overview.AdminIsLoggedIn);
+            this.opWindowManager.ShowOperatorWindows(this.CurrentTest, this.ClientSettings, this.Overview.AdminIsLoggedIn);
         }
 
         /// <summary>
@@ -112,7 +112,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void ShowPendingUserInteractionMessages()
         {
-            if (!this.MKINENPAMAMDPMDIEHELDDKBDOAGLKGMNMNM.Any())
+            if (!this.serverMessageBuffer.Any())
             {
                 return;
             }
@@ -139,7 +139,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
             }
             // The check runs as a separate task so that a slow server cannot block the timer
             // callback. Cancelling the token source prevents checks that have not started yet.
-            Task.Factory.StartNew(new Action(this.CheckServerConnection), this.KCDJBIAJEGHHGCMJHJLHNIMOGEELDGLACLAN.Token);
+            Task.Factory.StartNew(new Action(this.CheckServerConnection), this.watchdogTokenSrc.Token);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -158,7 +158,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
             {
                 return;
             }
-            foreach (OperatorWindowViewModelBase operatorWindow in this.HMIOECKFEGDDNBAPEOGKOBCJBDFLNAGKBPMG.OperatorWindows)
+            foreach (OperatorWindowViewModelBase operatorWindow in this.opWindowManager.OperatorWindows)
             {
                 operatorWindow.Reset();
             }
@@ -169,7 +169,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
         {
             // The null check lets this run before the operator window handler exists. Windows are
             // closed before reinitialising so the old ones are not left open.
-            HMIOECKFEGDDNBAPEOGKOBCJBDFLNAGKBPMG?.CloseOperatorWindows();
+            opWindowManager?.CloseOperatorWindows();
             this.InitializeApplication(true);
         }
 

@@ -33,11 +33,11 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
             try
             {
                 // Initialisierung des Managers für die Operator-Fenster
-                HMIOECKFEGDDNBAPEOGKOBCJBDFLNAGKBPMG = new OperatorWindowManager();
+                opWindowManager = new OperatorWindowManager();
                 // Both handlers are wired up right after the manager is created, before settings
                 // are loaded.
-                HMIOECKFEGDDNBAPEOGKOBCJBDFLNAGKBPMG.ScanReceived += ScanReceivedHandler;
-                HMIOECKFEGDDNBAPEOGKOBCJBDFLNAGKBPMG.SettingsSaved += InvokeApply;
+                opWindowManager.ScanReceived += ScanReceivedHandler;
+                opWindowManager.SettingsSaved += InvokeApply;
 
                 // LoadSettings runs before the view models below are built, because they read
                 // ClientSettings.Display and ClientSettings.General.
@@ -72,13 +72,13 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
                 DebugMode = new DebugModeViewModel();
 
                 // Erstellt die Taskfabrik, die im Laufe der Anwendungslebenszeit einmalig erzeugt wird
-                CGGGPLMFJNIHHPBPIDGIKPKIKLGPJHMGAGPF = new TaskFactory();
+                freezeMgrTaskFactory = new TaskFactory();
 
                 // Initialisierung der Liste für Nachrichten, die auf eine Antwort des Benutzers warten
-                MKINENPAMAMDPMDIEHELDDKBDOAGLKGMNMNM = new BELTEZAConcurrentList<UserInteractionMessage> { Timeout = TimeSpan.FromSeconds(1) };
+                serverMessageBuffer = new BELTEZAConcurrentList<UserInteractionMessage> { Timeout = TimeSpan.FromSeconds(1) };
 
                 // Laden der Lizenzinformationen
-                FKEOBKPIEPIDAEBAILJFKCHKKNOICBONKCHK = new LicenseViewModel(
+                licenseViewModel = new LicenseViewModel(
                     LocalizeManager.Instance.Text_About_LicenseInformationAvailable,
                     LocalizeManager.Instance.Text_About_LicenseInformationNotAvailable);
             }
@@ -123,11 +123,11 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
                 return;
 
             // Eine ggf. vorhandene Operator-View heraussuchen
-            if (HMIOECKFEGDDNBAPEOGKOBCJBDFLNAGKBPMG == null)
+            if (opWindowManager == null)
                 return;
 
             // Daten für den Operator aufbereiten
-            HMIOECKFEGDDNBAPEOGKOBCJBDFLNAGKBPMG.ShowError(
+            opWindowManager.ShowError(
                 $"{e.LogMessage.Timestamp} {e.LogMessage.LogLevel}", e.LogMessage.Message);
         }
 
@@ -139,13 +139,13 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
         private void UserInteractionMessageHandler_Info(UserInteractionViewModel message)
         {
             // Ladet die passende Message aus der Liste, um die passende Antwortmeldung für den Dispatcher entsprechend der Request-Action an den Sender zu schicken.
-            var request = MKINENPAMAMDPMDIEHELDDKBDOAGLKGMNMNM.FirstOrDefault(m => m.DoOnSchedule);
+            var request = serverMessageBuffer.FirstOrDefault(m => m.DoOnSchedule);
 
             // Wählt die aktive Request-Message aus
             if (request is not null)
             {
                 // Entfernen des Requests
-                MKINENPAMAMDPMDIEHELDDKBDOAGLKGMNMNM.Remove(request);
+                serverMessageBuffer.Remove(request);
                 // The request is removed before the answer is sent, so the timeout handler can no
                 // longer pick it up. The log records which action was answered and when it was
                 // requested.
@@ -168,13 +168,13 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
         private void UserInteractionMessageHandler_Confirm(ConfirmDialogViewModel message)
         {
             // Ladet die passende Message aus der Liste, um die passende Antwortmeldung für den Dispatcher entsprechend der Request-Action an den Sender zu schicken.
-            var request = MKINENPAMAMDPMDIEHELDDKBDOAGLKGMNMNM.FirstOrDefault(message.DoOnSchedule);
+            var request = serverMessageBuffer.FirstOrDefault(message.DoOnSchedule);
 
             // Wählt die aktive Request-Message aus
             if (request is not null)
             {
                 // Entfernen des Requests
-                MKINENPAMAMDPMDIEHELDDKBDOAGLKGMNMNM.Remove(request);
+                serverMessageBuffer.Remove(request);
                 // Same as for the information box: the request is removed first, then logged at
                 // debug level.
                 Logger.Log(LogLevels.Debug, $"Request for '{request.Action}' requested at {request.RequestedAt}");
@@ -196,13 +196,13 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
         private void UserInteractionMessageHandler_Input(InputDialogViewModel message)
         {
             // Ladet die passende Message aus der Liste, um die passende Antwortmeldung für den Dispatcher entsprechend der Request-Action an den Sender zu schicken.
-            var request = MKINENPAMAMDPMDIEHELDDKBDOAGLKGMNMNM.FirstOrDefault(message.DoOnSchedule);
+            var request = serverMessageBuffer.FirstOrDefault(message.DoOnSchedule);
 
             // Wählt die aktive Request-Message aus
             if (request is not null)
             {
                 // Entfernen des Requests
-                MKINENPAMAMDPMDIEHELDDKBDOAGLKGMNMNM.Remove(request);
+                serverMessageBuffer.Remove(request);
                 // Same removal and logging as for the other dialog types.
                 Logger.Log(LogLevels.Debug, $"Request for '{request.Action}' requested at {request.RequestedAt}");
             }
@@ -222,7 +222,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
         private void UserInteractionMessageHandler_Print(ConfirmPrintingViewModel message)
         {
             // Ladet die passende Message aus der Liste
-            var request = MKINENPAMAMDPMDIEHELDDKBDOAGLKGMNMNM.FirstOrDefault(m => m.DoOnSchedule);
+            var request = serverMessageBuffer.FirstOrDefault(m => m.DoOnSchedule);
 
             // Unlike the other handlers, printing sends no result to the dispatcher. With no
             // pending request it returns at once; otherwise it only removes and logs the request.
@@ -230,7 +230,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
                 return;
 
             // Entfernen des Requests
-            MKINENPAMAMDPMDIEHELDDKBDOAGLKGMNMNM.Remove(request);
+            serverMessageBuffer.Remove(request);
             // The printing request is dropped from the list without any reply.
             Logger.Log(LogLevels.Debug, $"Request for '{request.Action}' requested at {request.RequestedAt}");
         }
@@ -246,10 +246,10 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
             {
                 // Empty-list check first so the ordering below runs only when something is
                 // pending.
-                if (!MKINENPAMAMDPMDIEHELDDKBDOAGLKGMNMNM.Any())
+                if (!serverMessageBuffer.Any())
                     return;
                 // Die am frühesten angeforderte Nachricht ermitteln
-                var last = MKINENPAMAMDPMDIEHELDDKBDOAGLKGMNMNM.OrderBy(m => m.RequestedAt).FirstOrDefault();
+                var last = serverMessageBuffer.OrderBy(m => m.RequestedAt).FirstOrDefault();
 
                 // Wird keine Nachricht gefunden, dann MessageHandler verlassen
                 if (last is null)

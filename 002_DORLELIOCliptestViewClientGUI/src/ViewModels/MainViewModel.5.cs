@@ -34,7 +34,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
                     case RequestActions.ShowCriticalEvent:
                         CriticalEventsMessage criticalEventMessage = message.Data.Deserialize<CriticalEventsMessage>();
                         UserInteractionViewModel userInteractionModel = new UserInteractionViewModel(ClientSettings.OperatorsSettings.Operators, criticalEventMessage?.CriticalEvents, ClientSettings);
-                        DialogManager.ShowDialog(userInteractionModel, HMIOECKFEGDDNBAPEOGKOBCJBDFLNAGKBPMG.Windows, ImplementUserComment, ImplementUserComment, DialogSize.Auto);
+                        DialogManager.ShowDialog(userInteractionModel, opWindowManager.Windows, ImplementUserComment, ImplementUserComment, DialogSize.Auto);
                         CurrentTest.Pause();
                         break;
                     case RequestActions.ConfirmPrinting:
@@ -47,7 +47,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
                             LoggedInUser?.Group,
                             ClientSettings)
                         { Title = Resources.Headline_Printing };
-                        DialogManager.ShowDialog(confirmPrintingViewModel, HMIOECKFEGDDNBAPEOGKOBCJBDFLNAGKBPMG.Windows, ConfirmPrintingDialogClosed, ConfirmPrintingDialogClosed, DialogSize.Auto);
+                        DialogManager.ShowDialog(confirmPrintingViewModel, opWindowManager.Windows, ConfirmPrintingDialogClosed, ConfirmPrintingDialogClosed, DialogSize.Auto);
                         break;
                     case RequestActions.ShowDialog:
                     case RequestActions.ShowPassword:
@@ -58,14 +58,14 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
                             inputDialog.IsPassword,
                             message.Action,
                             ClientSettings.Scanners.Elements.FirstOrDefault(x => x.ConnectedDeviceType == ScanConnectedDevices.Scanner)?.EscapeSequence);
-                        DialogManager.ShowDialog(inputDialogViewModel, HMIOECKFEGDDNBAPEOGKOBCJBDFLNAGKBPMG.Windows, InputDialogClosed, InputDialogClosed, DialogSize.Auto);
+                        DialogManager.ShowDialog(inputDialogViewModel, opWindowManager.Windows, InputDialogClosed, InputDialogClosed, DialogSize.Auto);
                         break;
                     case RequestActions.ShowDialogContinueStation:
                     case RequestActions.ShowRetestDialog:
                     case RequestActions.ShowConfirmDialog:
                         DialogMessage confirmMessage = message.Data.Deserialize<DialogMessage>();
                         ConfirmDialogViewModel confirmDialog = new ConfirmDialogViewModel(confirmMessage.Question, confirmMessage.CancelationEnabled, LoginDialogSources.RequestOperator, message.Action) { Title = confirmMessage.Title };
-                        DialogManager.ShowDialog(confirmDialog, HMIOECKFEGDDNBAPEOGKOBCJBDFLNAGKBPMG.Windows, ConfirmDialogClosed, ConfirmDialogClosed, DialogSize.Auto);
+                        DialogManager.ShowDialog(confirmDialog, opWindowManager.Windows, ConfirmDialogClosed, ConfirmDialogClosed, DialogSize.Auto);
                         break;
                     default:
                         DialogManager.DialogInCreation = false;
@@ -79,9 +79,9 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
             }
         }
 
-        private void Initialize()
+        private void LoadSettings()
         {
-            ClientSettings = new SettingsViewModel(HMIOECKFEGDDNBAPEOGKOBCJBDFLNAGKBPMG);
+            ClientSettings = new SettingsViewModel(opWindowManager);
 
             ClientSettings.RequestShowOperatorViews += ClientSettings_RequestShowOperatorViews;
             ClientSettings.ScanReceived += ClientSettings_HardwareScanReceived;
@@ -123,9 +123,9 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
         {
             System.Windows.Application.Current.Dispatcher.Invoke(() =>
             {
-                HMIOECKFEGDDNBAPEOGKOBCJBDFLNAGKBPMG.ShowUnhandledErrors = true;
-                HMIOECKFEGDDNBAPEOGKOBCJBDFLNAGKBPMG.UnhandledErrorHeader = header;
-                HMIOECKFEGDDNBAPEOGKOBCJBDFLNAGKBPMG.UnhandledErrorContent = content;
+                opWindowManager.ShowUnhandledErrors = true;
+                opWindowManager.UnhandledErrorHeader = header;
+                opWindowManager.UnhandledErrorContent = content;
             });
         }
 
@@ -136,7 +136,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
             if (ClientSettings == null) return;
             try
             {
-                HMIOECKFEGDDNBAPEOGKOBCJBDFLNAGKBPMG.CloseOperatorWindows();
+                opWindowManager.CloseOperatorWindows();
                 ClientSettings.General.UpdateWindowState();
             }
             catch (Exception ex)
@@ -150,7 +150,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
             LoginDialogViewModel loginDialog = new LoginDialogViewModel(minimumGroupLevel, source);
             LoginDialogView loginDialogView = new LoginDialogView();
             loginDialog.OnLoginRequestAsync = (args) => OnLoginRequested(loginDialog);
-            await DialogManager.CreateDialogAsync(loginDialog, loginDialogView, HMIOECKFEGDDNBAPEOGKOBCJBDFLNAGKBPMG.Windows);
+            await DialogManager.CreateDialogAsync(loginDialog, loginDialogView, opWindowManager.Windows);
         }
 
         private void OnLoginRequested(LoginDialogViewModel loginDialog)

@@ -39,12 +39,12 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
             {
                 if (ClientSettings.CloseSubscribesToClipboard)
                 {
-                    if (HMIOECKFEGDDNBAPEOGKOBCJBDFLNAGKBPMG != null)
+                    if (opWindowManager != null)
                     {
-                        HMIOECKFEGDDNBAPEOGKOBCJBDFLNAGKBPMG.CloseAll();
+                        opWindowManager.CloseAll();
                         // Poll until the close finishes, so the flag below is cleared only after
                         // every window has closed.
-                        while (HMIOECKFEGDDNBAPEOGKOBCJBDFLNAGKBPMG.BusyClosing)
+                        while (opWindowManager.BusyClosing)
                         {
                             await Task.Delay(10);
                         }
@@ -123,7 +123,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
         private void HandleVariantList(VariantList variantList)
         {
             // Every open operator window gets the same list instance.
-            foreach (OperatorWindowViewModelBase operatorWindow in HMIOECKFEGDDNBAPEOGKOBCJBDFLNAGKBPMG.OperatorWindows)
+            foreach (OperatorWindowViewModelBase operatorWindow in opWindowManager.OperatorWindows)
             {
                 operatorWindow.HandleVariantsList(variantList);
             }

@@ -136,7 +136,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void SetLicenseMessage(LicenseMessage lic)
 		{
-			this.FKEOBKPIEPIDAEBAILJFKCHKKNOICBONKCHK.Update(this.LicenseMessage);
+			this.licenseViewModel.Update(this.LicenseMessage);
 			bool needToRecall = false;
 			List<string> msg = new List<string>();
 
@@ -151,9 +151,9 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
 			{
 				// While the unsubscribe deadline set in OnTimerStarted lies ahead, the remaining
 				// whole minutes are shown, truncated toward zero.
-				if (DateTime.UtcNow < this.IBGFMGGJBLDLIFLHNBEGCCJCCODIEIEMDBFO)
+				if (DateTime.UtcNow < this._licenseExpiryTime)
 				{
-					msg.Add(string.Format(Resources.OperatorWindowLicenseErrorUnsubscribeRequested, (int)(this.IBGFMGGJBLDLIFLHNBEGCCJCCODIEIEMDBFO - DateTime.UtcNow).TotalMinutes));
+					msg.Add(string.Format(Resources.OperatorWindowLicenseErrorUnsubscribeRequested, (int)(this._licenseExpiryTime - DateTime.UtcNow).TotalMinutes));
 				}
 				msg.Add(string.Format(Resources.OperatorWindowLicenseErrorViewClientCount, lic.ViewClientCurrentCount, lic.ViewClientLicensedCount));
 				needToRecall = true;
@@ -161,7 +161,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
 
 			// Every operator window gets the same joined message, or has it hidden once the
 			// licence is valid again.
-			foreach (var operatorWindow in this.HMIOECKFEGDDNBAPEOGKOBCJBDFLNAGKBPMG.OperatorWindows)
+			foreach (var operatorWindow in this.opWindowManager.OperatorWindows)
 			{
 				if (needToRecall)
 				{
@@ -183,16 +183,16 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
 
 			// A valid licence clears the deadline and cancels the running timer; if Cancel throws,
 			// the source is disposed and dropped so OnTimerStarted can create a new one.
-			this.IBGFMGGJBLDLIFLHNBEGCCJCCODIEIEMDBFO = DateTime.MinValue;
-			if (this.ECFBMLNHBCDOPJNEBJNIMNGINODAPMOHEAKK == null) { return; }
+			this._licenseExpiryTime = DateTime.MinValue;
+			if (this._licenseCancellationTokenSource == null) { return; }
 			try
 			{
-				this.ECFBMLNHBCDOPJNEBJNIMNGINODAPMOHEAKK.Cancel();
+				this._licenseCancellationTokenSource.Cancel();
 			}
 			catch (Exception)
 			{
-				this.ECFBMLNHBCDOPJNEBJNIMNGINODAPMOHEAKK.Dispose();
-				this.ECFBMLNHBCDOPJNEBJNIMNGINODAPMOHEAKK = null!;
+				this._licenseCancellationTokenSource.Dispose();
+				this._licenseCancellationTokenSource = null!;
 			}
 		}
 
@@ -206,10 +206,10 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
 			}
 			// Each message moves the deadline, but a second background task is only started when
 			// no token source exists yet.
-			this.IBGFMGGJBLDLIFLHNBEGCCJCCODIEIEMDBFO = DateTime.UtcNow.AddMilliseconds(i);
-			if (this.ECFBMLNHBCDOPJNEBJNIMNGINODAPMOHEAKK != null) { return; }
-			this.ECFBMLNHBCDOPJNEBJNIMNGINODAPMOHEAKK = new CancellationTokenSource();
-			this.CGGGPLMFJNIHHPBPIDGIKPKIKLGPJHMGAGPF.StartNew(this.UnsubscribeTimeout_BackgroundThread);
+			this._licenseExpiryTime = DateTime.UtcNow.AddMilliseconds(i);
+			if (this._licenseCancellationTokenSource != null) { return; }
+			this._licenseCancellationTokenSource = new CancellationTokenSource();
+			this.freezeMgrTaskFactory.StartNew(this.UnsubscribeTimeout_BackgroundThread);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

@@ -21,7 +21,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
 
         private void EndTest_Event(object sender, EventArgs e)
         {
-            HMIOECKFEGDDNBAPEOGKOBCJBDFLNAGKBPMG?.ShowOperatorWindows(CurrentTest, ClientSettings, Overview.AdminIsLoggedIn);
+            opWindowManager?.ShowOperatorWindows(CurrentTest, ClientSettings, Overview.AdminIsLoggedIn);
 
         }
 
@@ -55,7 +55,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
                     feedbackInfo += $"{Environment.NewLine}{message.Comment}";
                 }
 
-                foreach (var overviewViewModelBase in HMIOECKFEGDDNBAPEOGKOBCJBDFLNAGKBPMG.OperatorWindows)
+                foreach (var overviewViewModelBase in opWindowManager.OperatorWindows)
                 {
                     overviewViewModelBase.ShowInformation("Scan received", feedbackInfo);
                 }
@@ -137,7 +137,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
 
             if (message.MessageType == ScannerMessageType.Custom)
             {
-                HMIOECKFEGDDNBAPEOGKOBCJBDFLNAGKBPMG.CustomScanReceivedHandler(new DataContainer(ProcessActions.ScannerMessage, Helper.Serialize(message)));
+                opWindowManager.CustomScanReceivedHandler(new DataContainer(ProcessActions.ScannerMessage, Helper.Serialize(message)));
             }
         }
 
@@ -161,7 +161,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
             try
             {
                 // Only windows with active communication show server messages.
-                foreach (var window in HMIOECKFEGDDNBAPEOGKOBCJBDFLNAGKBPMG.OperatorWindows.Where(w => w.CommunicationActive))
+                foreach (var window in opWindowManager.OperatorWindows.Where(w => w.CommunicationActive))
                 {
                     window.ShowInformation("Server information", message?.Message);
                 }
@@ -180,7 +180,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
             {
                 // One try block covers the whole loop, so an exception on one window skips the
                 // remaining windows.
-                foreach (var window in HMIOECKFEGDDNBAPEOGKOBCJBDFLNAGKBPMG.OperatorWindows
+                foreach (var window in opWindowManager.OperatorWindows
                                         .Where(w => !w.CommunicationActive))
                 {
                     // Delete runs on the UI thread through the dispatcher, because the windows are
@@ -204,18 +204,18 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
             {
                 // Waits at most 5000 ms for the queue lock. On timeout the message is dropped and
                 // only a warning is logged.
-                Monitor.TryEnter(MKINENPAMAMDPMDIEHELDDKBDOAGLKGMNMNM, 5000, ref lockTaken);
+                Monitor.TryEnter(serverMessageBuffer, 5000, ref lockTaken);
 
                 if (lockTaken)
                 {
                     // At most one queued message per action. A second request with the same action
                     // is discarded while the first is still queued.
-                    if (MKINENPAMAMDPMDIEHELDDKBDOAGLKGMNMNM.Select(m => m.Action).Contains(message.Action))
+                    if (serverMessageBuffer.Select(m => m.Action).Contains(message.Action))
                     {
                         return;
                     }
 
-                    MKINENPAMAMDPMDIEHELDDKBDOAGLKGMNMNM.Add(message);
+                    serverMessageBuffer.Add(message);
                     Logger.Log(LogLevels.Trace, $"UserInteractionMessage received: {message.Action} at {message.RequestedAt}");
 
                     // The message stays queued when a dialog is already open. Returning here still
@@ -239,14 +239,14 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
                 // throws.
                 if (lockTaken)
                 {
-                    Monitor.Exit(MKINENPAMAMDPMDIEHELDDKBDOAGLKGMNMNM);
+                    Monitor.Exit(serverMessageBuffer);
                 }
             }
         }
 
         private void RemoveActiveOperatorWindows()
         {
-            foreach (var window in HMIOECKFEGDDNBAPEOGKOBCJBDFLNAGKBPMG.OperatorWindows
+            foreach (var window in opWindowManager.OperatorWindows
                                     .Where(w => w.CommunicationActive))
             {
                 // Each window has its own try block, so a failure on one window does not stop the

@@ -15,14 +15,14 @@ public partial class MainViewModel : PageViewModelBase
     #region Properties
     public ConnectionState CurrentConnectionState
     {
-        get => EAOLJLKONJJMJBAANMDKNBKMFMJNEPFBEDEI;
+        get => connectionState;
         set
         {
             // Skipping equal values avoids a full binding refresh when the state has not actually
             // changed.
-            if (value == EAOLJLKONJJMJBAANMDKNBKMFMJNEPFBEDEI) return;
+            if (value == connectionState) return;
 
-            EAOLJLKONJJMJBAANMDKNBKMFMJNEPFBEDEI = value;
+            connectionState = value;
             // An empty property name tells WPF bindings that every property changed, so all
             // state-dependent bindings refresh, not only this one.
             RaisePropertyChanged("");
@@ -73,7 +73,7 @@ public partial class MainViewModel : PageViewModelBase
         // being unreachable.
         bool isAvailable = serverMessage.Result == ResultCode.Success;
 
-        foreach (var operatorWindow in HMIOECKFEGDDNBAPEOGKOBCJBDFLNAGKBPMG.OperatorWindows)
+        foreach (var operatorWindow in opWindowManager.OperatorWindows)
         {
             operatorWindow.HandleProductionServerConnectionChanged(isAvailable);
         }
@@ -85,7 +85,7 @@ public partial class MainViewModel : PageViewModelBase
     /// <param name="dataContainer"> Antwort vom Server</param>
     private void HandleReceivedCounter(DataContainer dataContainer)
     {
-        foreach (var operatorWindow in HMIOECKFEGDDNBAPEOGKOBCJBDFLNAGKBPMG.OperatorWindows)
+        foreach (var operatorWindow in opWindowManager.OperatorWindows)
         {
             operatorWindow.HandleServiceCounterChanged(dataContainer);
         }
@@ -97,7 +97,7 @@ public partial class MainViewModel : PageViewModelBase
     /// <param name="serverMessage"> Antwort vom Server</param>
     private void HandleProductionServerProjectNameChanged(ServerMessage serverMessage)
     {
-        foreach (var operatorWindow in HMIOECKFEGDDNBAPEOGKOBCJBDFLNAGKBPMG.OperatorWindows)
+        foreach (var operatorWindow in opWindowManager.OperatorWindows)
         {
             operatorWindow.HandleProductionServerProjectNameChanged(serverMessage);
         }
@@ -113,7 +113,7 @@ public partial class MainViewModel : PageViewModelBase
         // windows keep their current setting.
         if (!bool.TryParse(serverMessage.Message, out var value)) return;
 
-        foreach (var operatorWindow in HMIOECKFEGDDNBAPEOGKOBCJBDFLNAGKBPMG.OperatorWindows)
+        foreach (var operatorWindow in opWindowManager.OperatorWindows)
         {
             operatorWindow.SetCountEmptyTestsOnly(value);
         }
@@ -216,7 +216,7 @@ public partial class MainViewModel : PageViewModelBase
                 MPEAABFGNNPGOLPLBLNGLCIFDCBMLDLLONGK.Dispose();
             }
 
-            KCDJBIAJEGHHGCMJHJLHNIMOGEELDGLACLAN?.Cancel();
+            watchdogTokenSrc?.Cancel();
 
             Communication.ResponseReceived -= OnResponseReceived;
             Communication.ExceptionOccured -= OnExceptionOccured;
@@ -264,10 +264,10 @@ public partial class MainViewModel : PageViewModelBase
                 DebugMode = null;
             }
 
-            if (ECFBMLNHBCDOPJNEBJNIMNGINODAPMOHEAKK != null)
+            if (_licenseCancellationTokenSource != null)
             {
-                ECFBMLNHBCDOPJNEBJNIMNGINODAPMOHEAKK.Dispose();
-                ECFBMLNHBCDOPJNEBJNIMNGINODAPMOHEAKK = null;
+                _licenseCancellationTokenSource.Dispose();
+                _licenseCancellationTokenSource = null;
             }
 
             ServiceProvider.UnregisterPersistenceProvider(typeof(RadGridView));
@@ -276,19 +276,19 @@ public partial class MainViewModel : PageViewModelBase
             // still released.
             try
             {
-                JPBHBIMBNBFHMDKIALEAPJODINLGMCPIIADE?.CloseAllAlerts(false);
+                alertManager?.CloseAllAlerts(false);
             }
             catch (Exception ex)
             {
                 Logger.Log(LogLevels.Error, ex);
             }
 
-            if (HMIOECKFEGDDNBAPEOGKOBCJBDFLNAGKBPMG != null)
+            if (opWindowManager != null)
             {
-                HMIOECKFEGDDNBAPEOGKOBCJBDFLNAGKBPMG.ScanReceived -= OnScanReceived;
-                HMIOECKFEGDDNBAPEOGKOBCJBDFLNAGKBPMG.SettingsSaved -= OnSettingsSaved;
-                HMIOECKFEGDDNBAPEOGKOBCJBDFLNAGKBPMG.Dispose();
-                HMIOECKFEGDDNBAPEOGKOBCJBDFLNAGKBPMG = null;
+                opWindowManager.ScanReceived -= OnScanReceived;
+                opWindowManager.SettingsSaved -= OnSettingsSaved;
+                opWindowManager.Dispose();
+                opWindowManager = null;
             }
         }
 

@@ -10,9 +10,9 @@ namespace DORLELIO.Cliptest.Base.Misc
         /// </summary>
         public static string ReplaceStatusDetailKeys(string text, ServiceStatusMessage serviceStatus)
         {
-            if (string.IsNullOrEmpty(text) || serviceStatus?.StatusDetails == null)
+            if (string.IsNullOrEmpty(text) || serviceStatus?.StatusMessages == null)
                 return text;
-            foreach (var detail in serviceStatus.StatusDetails)
+            foreach (var detail in serviceStatus.StatusMessages.SelectMany(m => m.StatusDetails))
                 text = text.Replace($"[{detail.Key}]", detail.Value);
             return text;
         }

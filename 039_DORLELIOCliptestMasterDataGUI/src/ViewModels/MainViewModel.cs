@@ -56,6 +56,12 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
         {
             ExpertView = expertView;
             Settings.Load();
+            ClipPositioning.Diameter = Settings.ClipPositioning.Diameter;
+            ClipPositioning.FontSize = Settings.ClipPositioning.FontSize;
+            ClipPositioning.Opacity = Settings.ClipPositioning.Opacity;
+            ClipPositioning.ImageLayoutContentType = Settings.ClipPositioning.ContentType;
+            ClipPositioning.Background = Settings.ClipPositioning.Background;
+            ClipPositioning.Foreground = Settings.ClipPositioning.Foreground;
             MasterData.Load();
         }
 

@@ -25,6 +25,8 @@ namespace DORLELIO.Cliptest.MasterData.GUI.Views {
         /// before Init so a close raised during Init is not missed.
         /// </summary>
         private void Window_Loaded(object sender, RoutedEventArgs e) {
+            // The pages' dialogs are shown over this window.
+            Base.GUI.ViewModels.PageViewModelBase.MainWindow = this;
             this.mainViewModel = new MainViewModel();
             this.mainViewModel.RequestClose += MainViewModelRequestClose;
             this.mainViewModel.Init(false);

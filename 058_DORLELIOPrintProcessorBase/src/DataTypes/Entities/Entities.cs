@@ -7,7 +7,7 @@ using DORLELIO.PrintProcessor.Base.DataTypes.Enums;
 namespace DORLELIO.PrintProcessor.Base.DataTypes.Entities
 {
     [Serializable]
-    [XmlRoot(ElementName = "PrinterNames")]
+    [XmlRoot(ElementName = "Printers")]
     public class PrinterNames
     {
         [XmlElement("Name")]

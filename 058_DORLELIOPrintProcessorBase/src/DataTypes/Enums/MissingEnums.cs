@@ -37,6 +37,7 @@ namespace DORLELIO.PrintProcessor.Base.DataTypes.Enums
         CanceledDueToTimeout = 2,
         ContainsNoPages = 3,
         PrintProcessorNotInstalled = 4,
+        NoError = Success,
     }
 
     /// <summary>Padding of RFID memory data to whole bytes or words (Misc/RfidHelper of the service).</summary>

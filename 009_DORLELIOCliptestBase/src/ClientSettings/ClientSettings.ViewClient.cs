@@ -1,0 +1,254 @@
+using System.Xml.Serialization;
+using DORLELIO.Cliptest.Base.DataTypes.Enums;
+
+// The ViewClient's (002) part of the client settings: operators, monitor layouts and dashboard controls, written from 002's callers.
+namespace DORLELIO.Cliptest.Base.ClientSettings
+{
+    [Serializable]
+    public partial class Operator
+    {
+        public Operator() { }
+        public Operator(string username, string password, OperatorGroups group, bool canLoginByScan)
+        {
+            Username = username;
+            Password = password;
+            Group = group;
+            CanLoginByScan = canLoginByScan;
+        }
+
+        public string Username { get; set; }
+        public string Password { get; set; }
+        public OperatorGroups Group { get; set; }
+        public bool CanLoginByScan { get; set; }
+    }
+
+    [Serializable]
+    public partial class OperatorSettings
+    {
+        public List<Operator> Operators { get; set; } = new List<Operator>();
+        public bool AuthorizeSettingsAccess { get; set; }
+        public bool AuthorizeAppExit { get; set; }
+        public bool EnableAuthentication { get; set; }
+    }
+
+    [Serializable]
+    [XmlInclude(typeof(MatrixLayoutSettings)), XmlInclude(typeof(ImageLayoutSettings)), XmlInclude(typeof(ListLayoutSettings)),
+     XmlInclude(typeof(BELTEZALayoutSettings)), XmlInclude(typeof(ClipStateLayoutSettings)),
+     XmlInclude(typeof(ClipStateEmptyTestLayoutSettings)), XmlInclude(typeof(DashboardLayoutSettings))]
+    public partial class LayoutSettingsBase
+    {
+        public Guid Id { get; set; }
+        public UserInterfaceTypes UIType { get; set; }
+    }
+
+    [Serializable] public partial class MatrixLayoutSettings : LayoutSettingsBase { }
+    [Serializable] public partial class BELTEZALayoutSettings : LayoutSettingsBase { }
+    [Serializable] public partial class ClipStateLayoutSettings : LayoutSettingsBase { }
+    [Serializable] public partial class ClipStateEmptyTestLayoutSettings : LayoutSettingsBase { }
+
+    [Serializable]
+    public partial class ListLayoutSettings : LayoutSettingsBase
+    {
+        public List<ListViewItemSetting> Columns { get; set; } = new List<ListViewItemSetting>();
+    }
+
+    [Serializable]
+    public partial class ListViewItemSetting
+    {
+        public string GridViewSettings { get; set; }
+    }
+
+    [Serializable]
+    public partial class DataGridLayoutEntrySetting
+    {
+        public string GridViewSettings { get; set; }
+    }
+
+    [Serializable]
+    public partial class ImageLayoutSettings : LayoutSettingsBase
+    {
+        public static ImageLayoutSettings GetDefaults() => new ImageLayoutSettings { UIType = UserInterfaceTypes.ClipImage };
+    }
+
+    [Serializable]
+    public partial class DashboardLayoutSettings : LayoutSettingsBase
+    {
+        public DashboardControlSettings DashboardControlSettings { get; set; } = new DashboardControlSettings();
+        public DashboardControlSettingsBase DashboardSettings { get; set; }
+        public bool PaneHeaderVisible { get; set; }
+        public bool SplittersEnabled { get; set; }
+        public bool WindowTitleBarEnabled { get; set; }
+        public string LogoVerticalAlignment { get; set; }
+        public string LogoHorizontalAlignment { get; set; }
+        public string Background { get; set; }
+        public bool UseStaticBackgroundColor { get; set; }
+    }
+
+    [Serializable]
+    public partial class DashboardControlSettings
+    {
+        public List<DashboardControlSettingsBase> DashboardControlSettingsList { get; set; } = new List<DashboardControlSettingsBase>();
+    }
+
+    [Serializable]
+    [XmlInclude(typeof(TextControlSettings)), XmlInclude(typeof(ImageControlSettings)), XmlInclude(typeof(WebControlSettings)),
+     XmlInclude(typeof(ChartControlSettings)), XmlInclude(typeof(AnimationControlSettings)), XmlInclude(typeof(ProgressControlSettings)),
+     XmlInclude(typeof(GridLayoutControlSettings)), XmlInclude(typeof(ImageLayoutControlSettings)), XmlInclude(typeof(ListLayoutControlSettings))]
+    public partial class DashboardControlSettingsBase
+    {
+        public DashboardControlSettingsBase() { }
+        public DashboardControlSettingsBase(DashboardControlType controlType) => ControlType = controlType;
+        public DashboardControlSettingsBase(Guid id, DashboardControlType controlType) : this(controlType) => Id = id;
+
+        public Guid Id { get; set; }
+        public DashboardControlType ControlType { get; set; }
+        public string Background { get; set; }
+        public string Foreground { get; set; }
+        public bool UseStaticBackgroundColor { get; set; }
+    }
+
+    [Serializable]
+    public partial class TextControlSettings : DashboardControlSettingsBase
+    {
+        public TextControlSettings() { }
+        public TextControlSettings(DashboardControlType controlType, string text) : base(controlType) => Text = text;
+        public TextControlSettings(DashboardControlType controlType, string text, string background, string foreground) : this(controlType, text)
+        {
+            Background = background;
+            Foreground = foreground;
+        }
+
+        public string Text { get; set; }
+        public CounterType CounterType { get; set; }
+        public EventingTestResult TestResult { get; set; }
+        public EventingTestType TestType { get; set; }
+    }
+
+    [Serializable]
+    public partial class ImageControlSettings : DashboardControlSettingsBase
+    {
+        public ImageControlSettings() { }
+        public ImageControlSettings(DashboardControlType controlType, string path) : base(controlType) => Path = path;
+        public string Path { get; set; }
+    }
+
+    [Serializable]
+    public partial class WebControlSettings : DashboardControlSettingsBase
+    {
+        public WebControlSettings() { }
+        public WebControlSettings(DashboardControlType controlType, string path) : base(controlType) => Path = path;
+        public string Path { get; set; }
+    }
+
+    [Serializable]
+    public partial class ChartControlSettings : DashboardControlSettingsBase
+    {
+        public ChartControlSettings() { }
+        public ChartControlSettings(DashboardControlType controlType) : base(controlType) { }
+        public ChartControlSettings(DashboardControlType controlType, bool useStaticBackgroundColor, string background, string foreground) : base(controlType)
+        {
+            UseStaticBackgroundColor = useStaticBackgroundColor;
+            Background = background;
+            Foreground = foreground;
+        }
+    }
+
+    [Serializable]
+    public partial class AnimationControlSettings : DashboardControlSettingsBase
+    {
+        public AnimationControlSettings() { }
+        public AnimationControlSettings(DashboardControlType controlType) : base(controlType) { }
+        public AnimationControlSettings(DashboardControlType controlType, bool useStaticBackgroundColor, string background) : base(controlType)
+        {
+            UseStaticBackgroundColor = useStaticBackgroundColor;
+            Background = background;
+        }
+    }
+
+    [Serializable]
+    public partial class ProgressControlSettings : DashboardControlSettingsBase
+    {
+        public ProgressControlSettings() { }
+        public ProgressControlSettings(DashboardControlType controlType, string orientation) : base(controlType) => Orientation = orientation;
+        public string Orientation { get; set; }
+    }
+
+    [Serializable]
+    public partial class GridLayoutControlSettings : DashboardControlSettingsBase
+    {
+        public GridLayoutControlSettings() { }
+        public GridLayoutControlSettings(DashboardControlType controlType) : base(controlType) { }
+        public List<ClipTestState> EnabledClipStates { get; set; } = new List<ClipTestState>();
+        public List<GridLayoutColumnSetting> FilterGridColumns { get; set; } = new List<GridLayoutColumnSetting>();
+    }
+
+    [Serializable]
+    public partial class GridLayoutColumnSetting
+    {
+        public string Name { get; set; }
+        public bool IsSortedDescending { get; set; }
+        public string FilterPattern { get; set; }
+        public int SortIndex { get; set; }
+        public int Index { get; set; }
+        public double Width { get; set; }
+        public bool IsVisible { get; set; }
+        public int FilterMin { get; set; }
+        public int FilterMax { get; set; }
+    }
+
+    [Serializable]
+    public partial class ImageLayoutControlSettings : DashboardControlSettingsBase
+    {
+        public ImageLayoutControlSettings() : base(DashboardControlType.ImageLayout) { }
+        public ImageLayoutControlSettings(ImageLayoutSettings settings) : this() => Settings = settings;
+        public ImageLayoutSettings Settings { get; set; }
+    }
+
+    [Serializable]
+    public partial class ListLayoutControlSettings : DashboardControlSettingsBase
+    {
+        public ListLayoutControlSettings() { }
+        public ListLayoutControlSettings(string statuses) => Statuses = statuses;
+        public string Statuses { get; set; }
+    }
+
+    [Serializable]
+    [XmlInclude(typeof(ListMonitorLayout)), XmlInclude(typeof(ImageMonitorLayout)), XmlInclude(typeof(MatrixMonitorLayout)),
+     XmlInclude(typeof(BELTEZAMonitorLayout)), XmlInclude(typeof(ClipStateMonitorLayout)),
+     XmlInclude(typeof(ClipStateEmptyTestMonitorLayout)), XmlInclude(typeof(DashboardMonitorLayout))]
+    public partial class MonitorLayoutBase
+    {
+        public Guid Id { get; set; }
+        public string Description { get; set; }
+        public UserInterfaceTypes UIType { get; set; }
+        public LayoutSettingsBase LayoutSettings { get; set; }
+    }
+
+    [Serializable]
+    public partial class ListMonitorLayout : MonitorLayoutBase
+    {
+        public List<ListViewItemSetting> Columns { get; set; } = new List<ListViewItemSetting>();
+    }
+
+    [Serializable] public partial class ImageMonitorLayout : MonitorLayoutBase { }
+    [Serializable] public partial class MatrixMonitorLayout : MonitorLayoutBase { }
+    [Serializable] public partial class BELTEZAMonitorLayout : MonitorLayoutBase { }
+    [Serializable] public partial class ClipStateMonitorLayout : MonitorLayoutBase { }
+    [Serializable] public partial class ClipStateEmptyTestMonitorLayout : MonitorLayoutBase { }
+
+    [Serializable]
+    public partial class DashboardMonitorLayout : MonitorLayoutBase
+    {
+        public DashboardMonitorLayout() => UIType = UserInterfaceTypes.Dashboard;
+        public DashboardMonitorLayout(string description, Guid id) : this()
+        {
+            Description = description;
+            Id = id;
+        }
+    }
+
+    [Serializable]
+    public partial class CounterEventing
+    {
+    }
+}
