@@ -76,22 +76,20 @@ public class EventingTests : IDisposable
 
     private readonly List<string> _seen = new();
 
-    private bool AddSeen(string line)
-    {
-        _seen.Add(line);
-        return true;
-    }
-
     private bool Logged(string text, int timeout = 5000)
     {
-        var sw = Stopwatch.StartNew();
-        while (sw.ElapsedMilliseconds < timeout)
-            if (_log.TryTake(out var line, 100) && AddSeen(line) && line.Contains(text))
+        for (var sw = Stopwatch.StartNew(); sw.ElapsedMilliseconds < timeout;)
+        {
+            if (!_log.TryTake(out var line, 100))
+                continue;
+            _seen.Add(line);
+            if (line.Contains(text))
                 return true;
+        }
         return false;
     }
 
-    /// <summary>The Cliptest provider with a log-event-data action (id logId) and the given further configuration.</summary>
+    /// <summary>A Cliptest provider configuration with a log-event-data action (id logId).</summary>
     private CliptestConfig CliptestWithLog(Guid logId)
     {
         var config = SettingsBase.GetDefaults<CliptestConfig>(out _);

@@ -13,7 +13,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.Localization;
 /// entry is filed under, and it does not always match the surrounding region title. Region titles
 /// only group code in the editor and have no effect at runtime.
 /// </summary>
-public class LocalizeManager : LocalizationManager
+public partial class LocalizeManager : LocalizationManager
 {
     #region Singleton
 

@@ -1,4 +1,3 @@
-using DORLELIO.Cliptest.ViewClient.GUI.Types;
 using System.Windows.Controls;
 
 namespace DORLELIO.Cliptest.ViewClient.GUI.Views;

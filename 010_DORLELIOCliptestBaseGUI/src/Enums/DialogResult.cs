@@ -6,6 +6,8 @@ namespace DORLELIO.Cliptest.Base.GUI.Enums
     public enum DialogResult
     {
         Affirmative,
-        Negative
+        Negative,
+        // names used by the ViewClient (002)
+        OK = Affirmative, Ok = Affirmative, Yes = Affirmative, Accept = Affirmative, Positive = Affirmative, Cancel = Negative, No = Negative
     }
 }

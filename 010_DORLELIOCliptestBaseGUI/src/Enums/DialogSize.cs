@@ -8,6 +8,8 @@ namespace DORLELIO.Cliptest.Base.GUI.Enums
         /// </summary>
         Small = 25,
         Medium = 50,
-        Large = 75
+        Large = 75,
+        // names used by the ViewClient (002)
+        MessageBox = Small, Auto = Medium, Fixed = Large
     }
 }

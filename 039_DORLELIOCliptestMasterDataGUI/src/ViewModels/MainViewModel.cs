@@ -25,7 +25,7 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
             LoadCommand = new RelayCommand(o => MasterData.Load(), o => true);
             SaveCommand = new RelayCommand(o => MasterData.Save(), o => true);
             ImportCommand = new RelayCommand(o => Import(), o => true);
-            ClipExchangeCommand = new RelayCommand(o => ClipExchange = new ClipExchangeViewModel(new System.Collections.ObjectModel.ObservableCollection<Base.DataTypes.Clip>(MasterData.Clips), Settings), o => true);
+            ClipExchangeCommand = new RelayCommand(o => ClipExchange = new ClipExchangeViewModel(new System.Collections.ObjectModel.ObservableCollection<Base.DataTypes.Clip>(MasterData.Clips), Settings), o => ExpertView);
             CloseCommand = new RelayCommand(o => RaiseRequestClose(), o => true);
         }
 

@@ -19,4 +19,6 @@ public enum BoardStatus : short
 	Undefined = Unknown,
     // names used by the GUIs (010)
     Unkown = Unknown, Tested = ClipTestFinished, NA = Unknown, OK = INACTIVE + 1,
+    // names used by the ViewClient (002)
+    Aborted = 100, Delivered, Draw, Empty, Error, FINISHED, Finished = FINISHED, Idle, InProduction, Inactive = INACTIVE, NEW, None = Unknown, NotOk, Passed, PassedFromCache, Paused, Ready, Warn,
 }

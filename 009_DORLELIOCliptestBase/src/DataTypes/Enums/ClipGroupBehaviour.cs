@@ -13,4 +13,6 @@ public enum ClipGroupBehaviour : Int64
     [Description("Consistent Emptytest")] ConsistentEmptytest = 0x0004,
     [Description("Sequential Cliptest")] SequentialCliptest = 0x0008,
     [Description("Sequential Emptytest")] SequentialEmptytest = 0x0010,
+    // names used by the ViewClient (002)
+    NoSelection = 0,
 }

@@ -9,4 +9,6 @@ public enum ConnectionState : int
 	Connected,
     // names used by the GUIs (010)
     Trying = Connecting,
+    // names used by the ViewClient (002)
+    Offline = Disconnected, Online = Connected,
 }

@@ -8,4 +8,6 @@ public enum CounterType : int
     User,
     Client,
     SessionCounter = Session, UserCounter = User, SerialCounter = Client,
+    // names used by the ViewClient (002)
+    Global = 100,
 }

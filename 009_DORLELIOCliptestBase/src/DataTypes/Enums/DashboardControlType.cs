@@ -19,4 +19,6 @@ public enum DashboardControlType : int
     Chart = 0x0200,
     Web = 0x0400,
     ListLayoutSpeed = 0x0800,
+    // names used by the ViewClient (002)
+    Barcode = 0x1000, BarcodeScanner = 0x2000, Browser = 0x4000, ColorGraph = 0x8000, Compare = 0x10000, Grid = 0x20000, NarrowGrid = 0x40000, NarrowProgress = 0x80000, Scanner = 0x100000, Timer = 0x200000,
 }

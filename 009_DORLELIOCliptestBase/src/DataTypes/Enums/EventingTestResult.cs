@@ -9,4 +9,6 @@ public enum EventingTestResult : int
 	NIO = 0,
 	IO = 1,
 	NONE = ALL,
+    // names used by the ViewClient (002)
+    Tests = 100,
 }

@@ -11,4 +11,6 @@ public enum EventingTestType : int
     [Description("ClipTest")] ClipTest = 1,
     [Description("EmptyTest")] EmptyTest = 2,
     NONE = All,
+    // names used by the ViewClient (002)
+    Empty = 100, Normal,
 }

@@ -26,4 +26,6 @@ public enum HeaderInformationType : int
     [Description("Variant Parameter 3")] VariantParameter3,
     [Description("Variant Parameter 4")] VariantParameter4,
     [Description("Variant Parameter 5")] VariantParameter5,
+    // names used by the ViewClient (002)
+    Article, ClipOperation, Counter, Custom, Data, Date, Location, Machine, Operator, Order, SourceInformation, Time,
 }

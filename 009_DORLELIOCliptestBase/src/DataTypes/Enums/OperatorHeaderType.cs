@@ -9,5 +9,7 @@ public enum OperatorHeaderType : int
 {
 	[Description("None")] None = 0,
 	[Description("Default Header")] DefaultHeader = 1,
-	[Description("Extended Header")] ExtendedHeader = 2
+	[Description("Extended Header")] ExtendedHeader = 2,
+    // names used by the ViewClient (002)
+    Standard, Extended, Normal = Standard, OperatorHeaderCustom, OperatorHeaderMed,
 }

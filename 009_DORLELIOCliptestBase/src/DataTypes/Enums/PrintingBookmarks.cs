@@ -115,5 +115,7 @@ public enum PrintingBookmarks : int
 	VisualObjectANLIE, BoardTitle, TestCount, TestResult, TestDialogText, TestState, TestEnd, TestStart, BoardBaugruppe,
 	VisualObjectBezeichnung, VariantBezeichnung, DateOfOrigin, AuthorOfOrigin, DateOfLastModification, AuthorOfLastModification,
 	OperatorLogtext, DebugLogText, UsernameLastTeachStop, VisualObjectSteuerung, TestNotes, TestUserlevel, TestUser, TestDorlelioPC,
-	TestRob, TestArea, ScanBarcode, TestNote, CriticalEventType, CriticalEventAcknowledged, CriticalEventAcknowledgedTimestamp, ClipTestState
+	TestRob, TestArea, ScanBarcode, TestNote, CriticalEventType, CriticalEventAcknowledged, CriticalEventAcknowledgedTimestamp, ClipTestState,
+    // names used by the ViewClient (002)
+    ClipsCount = 5000, Date, Date_Day, Date_Hour, Date_Minute, Date_Month, Date_Second, Date_Year, DoneClipsCount, Duration, DurationMs, OrderNumber, PieceMark, ScannerData, TestProgress, TestResultString, TestStateString, Time, TimeMs, TimeS, Username,
 }

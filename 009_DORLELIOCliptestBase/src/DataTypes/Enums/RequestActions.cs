@@ -22,4 +22,6 @@ public enum RequestActions : int
     DisconnectAndClose = LineStop + 1,
     // names used by the production interfaces II (030, 034)
     RequestUserInteraction = DisconnectAndClose + 1,
+    // names used by the ViewClient (002)
+    None = 100, NONE = None, Unknown = None, Login, ShowConfirmDialog, ShowCriticalEvent = ConfirmCriticalEvents, ShowDialog, ShowDialogContinueStation, ShowMultilineDialog, ShowPassword = InputPassword, ShowRetestDialog,
 }

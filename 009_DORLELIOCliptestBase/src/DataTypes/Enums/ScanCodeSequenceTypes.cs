@@ -8,4 +8,6 @@ public enum ScanCodeSequenceTypes
 	Cliptest,
 	Emptytest,
 	Optional,
+    // names used by the ViewClient (002)
+    Content = 100, EmptytestStart, SessionStart,
 }

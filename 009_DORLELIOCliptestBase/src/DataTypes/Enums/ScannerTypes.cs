@@ -7,5 +7,7 @@ public enum ScannerTypes
 {
     Disabled,
     RS232,
-    USB
+    USB,
+    // names used by the ViewClient (002)
+    None = Disabled, IDH200LF = 100, LaserScannerFensor,
 }

@@ -32,4 +32,6 @@ public enum StatusMessageDescriptions
     Running = StandaloneProductionInterface + 1, Testinterface = ProductionInterface, ProductionInterfaceStatus = ProductionInterface,
     // names used by the web pages (047)
     Receiver = Receivers, Masterdata = Backend, Eventing = 200, Reporting, System, Api, Application,
+    // names used by the ViewClient (002)
+    FrontendMessage = 1000, USBDFrontendMessage,
 }

@@ -17,4 +17,6 @@ public enum TestResult
     Success = IO, OK = IO, Pass = IO,
     // names used by the production interfaces II (030-036)
     Error = NIO, NOK = NIO, None = -1,
+    // names used by the ViewClient (002)
+    NotSpecified = None,
 }

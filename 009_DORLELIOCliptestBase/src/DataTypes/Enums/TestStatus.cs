@@ -29,4 +29,6 @@ public enum TestStatus
     NoTest = Idle, Failed = Error, NotTested = Idle, Cancelled = Canceled,
     // names used by the web pages (047)
     Scanning = 200, Init, External,
+    // names used by the ViewClient (002)
+    FINISHED = Finished, RUNNING = Running, STOPPED = Stopped, PAUSED = 300,
 }

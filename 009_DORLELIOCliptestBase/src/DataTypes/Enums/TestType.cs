@@ -31,4 +31,6 @@ public enum TestType
     // names used by the production interfaces II (029-036)
     KSK = ClipTest, EMPTY = EmptyTest, ProductionTest = ClipTest, SeriesCliptest = SeriesTest,
     Assembly = 20, AccessPanel, Armature, Configuration, FunctionTest, Retest, ContactTest,
+    // names used by the ViewClient (002)
+    Standard = ClipTest,
 }
