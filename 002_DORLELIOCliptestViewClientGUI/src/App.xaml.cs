@@ -28,8 +28,14 @@ namespace DORLELIO.Cliptest.ViewClient.GUI
             e.Handled = true;
         }
 
+        public static App CurrentApp => (App)Current;
+
+        // set once the application exits, so late service callbacks are not handled any more
+        public bool EndingApplication { get; private set; }
+
         private void On_Application_OnExit(object sender, ExitEventArgs e)
         {
+            EndingApplication = true;
             DispatcherUnhandledException -= OnDispatcherUnhandledException;
             Exit -= On_Application_OnExit;
         }

@@ -13,3 +13,276 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.Localization
         private static string GetTranslationKey(MethodBase getter) => getter.Name.StartsWith("get_") ? getter.Name.Substring(4) : getter.Name;
     }
 }
+
+namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
+{
+    using System.Collections.ObjectModel;
+    using DORLELIO.Cliptest.DataAccess;
+    using DORLELIO.Cliptest.ViewClient.GUI.Logic;
+
+    public partial class SettingsViewModel
+    {
+        public SettingsViewModel(OperatorWindowManager operatorWindowManager)
+        {
+            _operatorWindowManager = operatorWindowManager;
+            _rs232Operations = new RS232Operations();
+            General = new GeneralSettingsViewModel();
+            Processing = ProcessingSettingsViewModel.Initialize();
+            Scanners = ScannersListSettingsViewModel.Initialize();
+            ScanCodeSettings = ScanCodeSettingsViewModel.Initialize();
+            Receivers = ReceiversListSettingsViewModel.Initialize();
+            Monitor = MonitorSettingsViewModel.Initialize();
+            Monitor.RequestSettingsSave += SaveChangesRequested;
+            Display = DisplaySettingsViewModel.Initialize();
+            OperatorsSettings = OperatorsListViewModel.Initialize();
+            CounterEvents = CounterSettingListViewModel.Initialize();
+            PrintingEvents = PrintingSettingListViewModel.Initialize();
+            SaveChangesCommand = new RelayCommand(SaveChangesCommand_ExecuteHandler, SaveChangesCommand_CanExecuteHandler);
+            DiscardChangesCommand = new RelayCommand(DiscardChangesCommand_ExecuteHandler, DiscardChangesCommand_CanExecuteHandler);
+            ImportCommand = new RelayCommand(ImportCommand_ExecuteHandler, ImportCommand_CanExecuteHandler);
+            ExportCommand = new RelayCommand(ExportCommand_ExecuteHandler, ExportCommand_CanExecuteHandler);
+            Communication.ResponseReceived += CommonTools_ResponseReceived;
+            Communication.ExceptionOccured += CommonTools_ExceptionOccured;
+        }
+    }
+
+    public partial class GeneralSettingsViewModel
+    {
+        public GeneralSettingsViewModel()
+        {
+            LocalSettings = new LocalSettingsViewModel();
+            LogDebug = new LogDebugSettingsViewModel();
+            LoadSettings();
+        }
+    }
+
+    public partial class LocalSettingsViewModel
+    {
+        public LocalSettingsViewModel()
+        {
+            InitializeClientId();
+            TestConnectionCommand = new RelayCommand(ExecuteTestConnection, CanExecuteTestConnection);
+            DiscoverCommand = new RelayCommand(ExecuteDiscover, CanExecuteDiscover);
+        }
+    }
+
+    public partial class LogDebugSettingsViewModel
+    {
+        public LogDebugSettingsViewModel() => SelectPathCommand = new RelayCommand(ExecuteSelectPath, CanExecuteSelectPath);
+    }
+
+    public partial class ProcessingSettingsViewModel
+    {
+        public ProcessingSettingsViewModel(ProcessingSettings settings)
+        {
+            TestSetting = new TestSettingsViewModel();
+            TestParameter = new TestParameterViewModel();
+            StatisticData = new StatisticDataViewModel();
+            WorkplacesToActFor = new WorkplacesToActForViewModel();
+            Update(settings);
+        }
+    }
+
+    public partial class ScanCodeSettingsViewModel
+    {
+        public ScanCodeSettingsViewModel(ScannerMessageConfiguration configuration)
+        {
+            ScanCodeSequences = new ExtendedObservableCollection<ScanCodeSequenceViewModel>();
+            CreateCommands();
+            Update(configuration);
+        }
+    }
+
+    public partial class ScanCodeConfigurationViewModel
+    {
+        public ScanCodeConfigurationViewModel(ScannerMessageSetting setting)
+        {
+            ShowHelpCommand = new RelayCommand(ShowHelp, CanShowHelp);
+            Update(setting);
+        }
+    }
+
+    public partial class ScannerSettingViewModel
+    {
+        public ScannerSettingViewModel(ScannerSetting scanner)
+        {
+            AddEscapeCharCommand = new RelayCommand(AddEscapeChar, CanAddEscapeChar);
+            ClearEscapeCharsCommand = new RelayCommand(ClearEscapeChars, CanClearEscapeChars);
+            Update(scanner);
+        }
+    }
+
+    public partial class ReceiverSettingViewModel
+    {
+        public ReceiverSettingViewModel(ReceiverSetting receiver) => Update(receiver);
+    }
+
+    public partial class OperatorSettingViewModel
+    {
+        public OperatorSettingViewModel(Base.ClientSettings.Operator op) => Update(op);
+    }
+
+    public partial class OperatorsListViewModel
+    {
+        public OperatorsListViewModel()
+        {
+            Operators = new ObservableCollection<OperatorSettingViewModel>();
+            AddNewOperatorCommand = new RelayCommand(AddNewOperatorCommandHandler, AddNewOperatorCommandCanExecuteHandler);
+            DeleteSelectedOperatorCommand = new RelayCommand(DeleteSelectedOperatorCommandHandler, DeleteSelectedOperatorCommandCanExecuteHandler);
+            ChangePasswordCommand = new RelayCommand(ChangePasswordCommandHandler, ChangePasswordCommandCanExecuteHandler);
+        }
+    }
+
+    public partial class MonitorSettingsViewModel
+    {
+        public MonitorSettingsViewModel(MonitorSettings settings)
+        {
+            AvailableMonitors = new ExtendedObservableCollection<ScreenViewModel>(System.Windows.Forms.Screen.AllScreens
+                .Select((screen, number) => new ScreenViewModel { Screen = screen, Number = number, Name = screen.DeviceName }));
+            OperatorHeaders = new ExtendedObservableCollection<OperatorHeaderType>(Enum.GetValues<OperatorHeaderType>().Distinct());
+            OperatorWindowTypes = new ExtendedObservableCollection<OperatorWindowType>(Enum.GetValues<OperatorWindowType>().Distinct());
+            ClearSelectedMonitorCommand = new RelayCommand(Clear, ClearCanExec);
+            IdentifyMonitorsCommand = new RelayCommand(IdentifyMonitors, IdentifyMonitorsCanExec);
+            Update(settings);
+        }
+    }
+
+    public partial class ListLayoutViewModel
+    {
+        public ListLayoutViewModel(ListMonitorLayout monitorLayout, ListLayoutSettings layoutSettings)
+        {
+            ViewEntries = new ExtendedObservableCollection<ListLayoutEntryViewModel>();
+            _layoutId = monitorLayout.Id;
+            AddViewEntries(monitorLayout, layoutSettings);
+            SettingsViewModel.SettingsLoaded += OnSettingsLoaded;
+        }
+    }
+
+    public partial class ListLayoutEntryViewModel
+    {
+        public ListLayoutEntryViewModel(Guid layoutId, ListViewItemSetting viewSettings)
+        {
+            LayoutId = layoutId;
+            ViewSettings = viewSettings ?? new ListViewItemSetting { Id = layoutId };
+            SubscribeHeaderMenu();
+            SettingsViewModel.SettingsLoaded += OnSettingsLoaded;
+        }
+    }
+
+    public partial class MatrixLayoutViewModel
+    {
+        public MatrixLayoutViewModel(MatrixMonitorLayout monitorLayout, MatrixLayoutSettings settings)
+        {
+            LayoutId = monitorLayout.Id;
+            _settings = settings ?? new MatrixLayoutSettings();
+            Communication.ResponseReceived += Communication_ResponseReceived;
+            Communication.ExceptionOccured += Communication_ExceptionOccured;
+        }
+    }
+
+    public partial class ImageLayoutViewModel
+    {
+        public ImageLayoutViewModel(ImageMonitorLayout monitorLayout, ImageLayoutSettings settings)
+        {
+            LayoutId = monitorLayout.Id;
+            ViewSettings = new ImageLayoutSettingsViewModel();
+            ViewSettings.Update(settings);
+            SaveSettingsCommand = new RelayCommand(OnSaveSettings, CanSaveSettings);
+            ResetSettingsCommand = new RelayCommand(OnResetSettings, CanResetSettings);
+            ToggleZoomControlVisibiltyCommand = new RelayCommand(OnToggleZoomControlVisibilty, CanToggleZoomControlVisibilty);
+        }
+    }
+
+    public partial class BELTEZALayoutViewModel
+    {
+        public BELTEZALayoutViewModel(BELTEZAMonitorLayout monitorLayout, BELTEZALayoutSettings settings) => LayoutId = monitorLayout.Id;
+    }
+
+    public partial class ClipStateGridViewModel
+    {
+        public ClipStateGridViewModel(ClipStateMonitorLayout monitorLayout, ClipStateLayoutSettings settings) => LayoutId = monitorLayout.Id;
+    }
+
+    public partial class ClipStateEmptyTestGridViewModel
+    {
+        public ClipStateEmptyTestGridViewModel(ClipStateEmptyTestMonitorLayout monitorLayout, ClipStateEmptyTestLayoutSettings settings) => LayoutId = monitorLayout.Id;
+    }
+
+    public partial class DisplaySettingsViewModel
+    {
+        public DisplaySettingsViewModel(DisplaySettings settings)
+        {
+            StateStyles = new ObservableCollection<ClipStateStyleViewModel>();
+            Update(settings);
+        }
+    }
+}
+
+namespace DORLELIO.Cliptest.ViewClient.GUI
+{
+    using DORLELIO.Cliptest.ViewClient.GUI.ViewModels.Operators;
+
+    public partial class OperatorWindow
+    {
+        public OperatorWindow(OperatorWindowViewModelBase ow)
+        {
+            InitializeComponent();
+            DataContext = _model = ow;
+            _model.RequestClose += CloseRequested;
+            _model.EnsureFocusRequested += EnsureFocusChanged;
+            Closing += OnClosing;
+        }
+    }
+
+    public partial class DashboardOperatorWindow
+    {
+        public DashboardOperatorWindow(OperatorWindowViewModelBase ow)
+        {
+            InitializeComponent();
+            DataContext = _ViewModel = ow;
+            ow.RequestClose += ViewModel_RequestClose_Event;
+            Dashboard.PreviewShowCompass += Dashboard_PreviewShowCompass;
+            Loaded += WorkflowOverviewWindow_Loaded;
+            Activated += DashboardOperatorWindow_OnActivated;
+            Deactivated += DashboardOperatorWindow_OnDeactivated;
+            MouseEnter += DashboardOperatorWindow_OnMouseEnter;
+            Closing += On_IProcessLineViewModel_IsClosing;
+        }
+    }
+}
+
+namespace DORLELIO.Cliptest.ViewClient.GUI.Events
+{
+    using DORLELIO.Cliptest.ViewClient.GUI.ViewModels;
+    using Telerik.Windows.Controls;
+
+    public partial class AuthenticationEventArgs
+    {
+        public AuthenticationEventArgs(string username, OperatorGroups group, LoginDialogSources source, bool isScanned)
+        {
+            Username = username;
+            Group = group;
+            Source = source;
+            IsScanned = isScanned;
+        }
+    }
+
+    public partial class LayoutSettingsEventArgs
+    {
+        public LayoutSettingsEventArgs(LayoutSettingsBase settings) => Settings = settings;
+    }
+
+    public partial class RadGridViewActionsEventArgs
+    {
+        public RadGridViewActionsEventArgs(RadGridView gridView, bool doForAllViews)
+        {
+            GridView = gridView;
+            DoForAllViews = doForAllViews;
+        }
+    }
+
+    public partial class SettingsSavedEventArgs
+    {
+        public SettingsSavedEventArgs(SettingsViewModel settings) => Settings = settings;
+    }
+}

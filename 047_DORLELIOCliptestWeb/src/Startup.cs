@@ -32,6 +32,8 @@ public class Startup
 
     public void Configure(IApplicationBuilder app)
     {
+        // an empty login storage (first start, or root's password never set) gets the roles and the root user
+        if (!StaticStorage.GetInstance().Users.Any())
         using (IServiceScope scope = app.ApplicationServices.CreateScope())
         {
             IdentityResult result = IdentityInitializer.SeedData(scope.ServiceProvider.GetRequiredService<UserManager<ApplicationUser>>(),

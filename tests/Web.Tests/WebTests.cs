@@ -124,6 +124,19 @@ public class WebTests : IClassFixture<WebFixture>
     }
 
     [Fact]
+    public async Task MasterdataPages_ShowAnAddedBoard()
+    {
+        using var client = _web.Client();
+        await _web.Login(client, IdentityInitializer.RootUserName, IdentityInitializer.RootDefaultPassword);
+        var data = StaticProcessor.GetInstance().GetMasterData();
+        data.Boards.Add(new Board("BR-Web") { Clips = { new Clip { Address = "0000AA01", LED = 1, Board = "BR-Web" } } });
+        Assert.Equal(ResultCode.Ok, StaticProcessor.GetInstance().SetMasterData(data).Result);
+
+        Assert.Contains("BR-Web", await client.GetStringAsync("/clippositioning"));
+        Assert.Contains("BR-Web", await client.GetStringAsync("/boardFilter"));
+    }
+
+    [Fact]
     public async Task StatusPage_ShowsTheMaintenanceMode()
     {
         using var client = _web.Client();

@@ -7,7 +7,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.Events
   /// <summary>
   /// Data for a login event: who signed in, with which operator group, from which dialog source.
   /// </summary>
-  public class AuthenticationEventArgs : EventArgs
+  public partial class AuthenticationEventArgs : EventArgs
   {
     public string Username
     {

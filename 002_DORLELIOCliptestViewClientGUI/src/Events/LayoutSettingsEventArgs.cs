@@ -7,7 +7,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.Events
   /// <summary>
   /// Carries the layout settings for a layout notification.
   /// </summary>
-  public class LayoutSettingsEventArgs : EventArgs
+  public partial class LayoutSettingsEventArgs : EventArgs
   {
     public LayoutSettingsBase Settings
     {

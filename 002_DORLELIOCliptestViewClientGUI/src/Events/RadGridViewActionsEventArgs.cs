@@ -7,7 +7,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.Events
   /// <summary>
   /// Names the grid an action targets and whether the action spreads to every view.
   /// </summary>
-  public class RadGridViewActionsEventArgs : EventArgs
+  public partial class RadGridViewActionsEventArgs : EventArgs
   {
     public RadGridView GridView
     {

@@ -7,7 +7,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.Events
   /// <summary>
   /// Carries the settings view model after the settings have been saved.
   /// </summary>
-  public class SettingsSavedEventArgs : EventArgs
+  public partial class SettingsSavedEventArgs : EventArgs
   {
     public SettingsViewModel Settings
     {

@@ -6,7 +6,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
     /// <summary>
     /// Layout with no settings of its own; it saves empty settings.
     /// </summary>
-    public class BELTEZALayoutViewModel : LayoutViewModelBase
+    public partial class BELTEZALayoutViewModel : LayoutViewModelBase
     {
         public override LayoutSettingsBase SaveSettings()
         {

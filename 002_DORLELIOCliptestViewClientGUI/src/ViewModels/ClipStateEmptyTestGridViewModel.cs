@@ -13,7 +13,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
     /// <summary>
     /// ViewModel-Klasse für die Ergebnisse eines ClipStateEmptyTests
     /// </summary>
-    public class ClipStateEmptyTestGridViewModel : LayoutViewModelBase
+    public partial class ClipStateEmptyTestGridViewModel : LayoutViewModelBase
     {
         ICollectionView? _clipDockCollection;
         ICollectionView? _clipNonDockCollection;

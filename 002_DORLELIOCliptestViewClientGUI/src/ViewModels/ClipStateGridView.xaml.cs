@@ -11,7 +11,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
     /// Each result list gets its own view over the same clip collection, so the four filters and
     /// sorts never affect one another.
     /// </summary>
-    public class ClipStateGridViewModel : LayoutViewModelBase
+    public partial class ClipStateGridViewModel : LayoutViewModelBase
     {
         private ICollectionView _SourceIOGridView;
 

@@ -14,7 +14,7 @@ using DORLELIO.Library.WPF.Localization.Model;
 
 namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels;
 
-public class GeneralSettingsViewModel : ViewModelBase
+public partial class GeneralSettingsViewModel : ViewModelBase
 {
     #region Config
 

@@ -27,7 +27,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
     /// Board-image layout. It shows the current board picture from a local cache, asks the server
     /// for images it lacks, and keeps the scroll position in its settings.
     /// </summary>
-    public class ImageLayoutViewModel: LayoutViewModelBase
+    public partial class ImageLayoutViewModel: LayoutViewModelBase
     {
         #region variable declaration
         #region variable

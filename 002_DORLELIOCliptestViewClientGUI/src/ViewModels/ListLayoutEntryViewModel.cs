@@ -18,7 +18,7 @@ using DORLELIO.Cliptest.ViewClient.GUI.Controls;
 
 namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
 {
-    public class ListLayoutEntryViewModel : PageViewModelBase
+    public partial class ListLayoutEntryViewModel : PageViewModelBase
     {
         public ListLayoutEntryViewModel()
         {

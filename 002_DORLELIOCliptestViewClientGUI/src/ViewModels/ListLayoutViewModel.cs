@@ -12,7 +12,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
     /// Screen model for a list layout: one entry per stored column, and every entry holds the
     /// current test's clips.
     /// </summary>
-    public class ListLayoutViewModel : LayoutViewModelBase
+    public partial class ListLayoutViewModel : LayoutViewModelBase
     {
         Guid _layoutId;
         ExtendedObservableCollection<ListLayoutEntryViewModel> _viewEntries;

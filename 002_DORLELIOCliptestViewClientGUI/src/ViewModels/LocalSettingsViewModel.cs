@@ -19,7 +19,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
     /// Backs the local settings page. Connection values (host, port, client id) flag the settings
     /// as changed. Window placement only raises change notifications.
     /// </summary>
-    public class LocalSettingsViewModel : PageViewModelBase
+    public partial class LocalSettingsViewModel : PageViewModelBase
     {
         #region properties
         private CancellationTokenSource _cancellationTokenSource;

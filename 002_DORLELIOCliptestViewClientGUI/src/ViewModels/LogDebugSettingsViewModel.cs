@@ -19,7 +19,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
     /// Holds the log folder, minimum log level and maximum entry count shown on the settings
     /// screen, and applies them to the logger.
     /// </summary>
-    public class LogDebugSettingsViewModel : ViewModelBase
+    public partial class LogDebugSettingsViewModel : ViewModelBase
     {
         private string _logPath;
         public string LogPath

@@ -177,7 +177,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
             // asked to log in again.
             if(LoggedInUser.Group != OperatorGroups.Administration)
             {
-                HandleIllegalAccess(LoginDialogSources.OpenSettings);
+                ShowAccessDeniedDialog(LoginDialogSources.OpenSettings);
             }
             else
             {
@@ -193,7 +193,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
         private void LoginHandler_ExecuteHandler(object parameter)
         {
             // The work runs on the UI dispatcher, so it may be started from any thread.
-            App.Current.Dispatcher.Invoke(ExecuteInspection);
+            App.Current.Dispatcher.Invoke(OpenLoginDialog);
         }
         private bool LoginHandler_CanExecuteHandler(object parameter)
         {
@@ -202,7 +202,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
 
         private void LogoutHandler_ExecuteHandler(object parameter)
         {
-            Logout();
+            HandleUserLogout();
         }
         private bool LogoutHandler_CanExecuteHandler(object parameter)
         {
@@ -226,7 +226,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
             }
             if (LoggedInUser.Group != OperatorGroups.Administration)
             {
-                HandleIllegalAccess(LoginDialogSources.ShowDebug);
+                ShowAccessDeniedDialog(LoginDialogSources.ShowDebug);
                 return;
             }
             SelectedView = DebugMode;
@@ -256,7 +256,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
             // logged in, must pass an administrator login.
             if(LoggedInUser != null && LoggedInUser.Group != OperatorGroups.Administration)
             {
-                HandleIllegalAccess(LoginDialogSources.Shutdown);
+                ShowAccessDeniedDialog(LoginDialogSources.Shutdown);
                 return;
             }
             // Even a logged-in administrator goes through the login process again, tagged with the

@@ -36,8 +36,8 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
                 opWindowManager = new OperatorWindowManager();
                 // Both handlers are wired up right after the manager is created, before settings
                 // are loaded.
-                opWindowManager.ScanReceived += ScanReceivedHandler;
-                opWindowManager.SettingsSaved += InvokeApply;
+                opWindowManager.ScanReceived += CommunicationPartner_ScannerReceived;
+                opWindowManager.SettingsSaved += OnSettingsChanged;
 
                 // LoadSettings runs before the view models below are built, because they read
                 // ClientSettings.Display and ClientSettings.General.

@@ -18,6 +18,7 @@ using DORLELIO.Cliptest.Base.GUI.ViewModels;
 using DORLELIO.Cliptest.Base.GUI.ViewModels.Test;
 using DORLELIO.Cliptest.Base.Misc;
 using DORLELIO.Library.WPF.Localization;
+using DORLELIO.Cliptest.ViewClient.GUI.Views;
 
 namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
 {
@@ -83,10 +84,10 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
         {
             ClientSettings = new SettingsViewModel(opWindowManager);
 
-            ClientSettings.RequestShowOperatorViews += ClientSettings_RequestShowOperatorViews;
-            ClientSettings.ScanReceived += ClientSettings_HardwareScanReceived;
-            SettingsViewModel.SettingsPropertyChanged += ClientSettings_HardwarePropertyChanged;
-            SettingsViewModel.SettingsLoaded += OnSettingsLoaded;
+            ClientSettings.RequestShowOperatorViews += OnShowOperatorWindows;
+            ClientSettings.ScanReceived += CommunicationPartner_ScannerReceived;
+            SettingsViewModel.SettingsPropertyChanged += OnSettingsChanged;
+            SettingsViewModel.SettingsLoaded += OnSettingsSaved;
             ClientSettings.General.LocalSettings.ServiceUriChanged += OnServiceUriChanged;
 
             ViewName = Resources.ApplicationName;
@@ -94,17 +95,17 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
 
         private void SetCommands()
         {
-            AbortCurrentTestCommand = new RelayCommand(AbortCurrentTest, CanAbortCurrentTest);
-            ShowSettingsViewCommand = new RelayCommand(ShowSettingsView, CanShowSettingsView);
+            AbortCurrentTestCommand = new RelayCommand(ShutdownHandler_ExecuteHandler, ShutdownHandler_CanExecuteHandler);
+            ShowSettingsViewCommand = new RelayCommand(ShowSettingsView_ExecuteHandler, ShowSettingsView_CanExecuteHandler);
             ShowOperatorViewCommand = new RelayCommand(ShowOperatorView_ExecuteHandler);
-            ShowOverviewViewCommand = new RelayCommand(ShowOverviewView, CanShowOverviewView);
-            ShowDebugModeViewCommand = new RelayCommand(ShowDebugModeView, CanShowDebugModeView);
-            ShowAboutViewCommand = new RelayCommand(ShowAboutView, CanShowAboutView);
-            ExitCommand = new RelayCommand(Exit_ExecuteHandler, Exit_PredicateHandler);
-            AltF4Command = new RelayCommand(AltF4);
-            LoginCommand = new RelayCommand(Login, CanLogin);
-            LogoutCommand = new RelayCommand(Logout, CanLogout);
-            F12Command = new RelayCommand(ShowTestWindowHandler, CanShowTestWindowHandler);
+            ShowOverviewViewCommand = new RelayCommand(ShowOverviewView_ExecuteHandler, ShowOverviewView_CanExecuteHandler);
+            ShowDebugModeViewCommand = new RelayCommand(ShowDebugModeView_ExecuteHandler, ShowDebugModeView_CanExecuteHandler);
+            ShowAboutViewCommand = new RelayCommand(ShowAboutView_ExecuteHandler, ShowAboutView_CanExecuteHandler);
+            ExitCommand = new RelayCommand(ExitHandler_ExecuteHandler, ExitHandler_CanExecuteHandler);
+            AltF4Command = new RelayCommand(AltF4Handler_ExecuteHandler);
+            LoginCommand = new RelayCommand(LoginHandler_ExecuteHandler, LoginHandler_CanExecuteHandler);
+            LogoutCommand = new RelayCommand(LogoutHandler_ExecuteHandler, LogoutHandler_CanExecuteHandler);
+            F12Command = new RelayCommand(F12Handler_ExecuteHandler, ForceF12_CanExecuteHandler);
 
         }
 
@@ -158,23 +159,23 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
             OperatorSettingViewModel testOperator = ClientSettings.OperatorsSettings.Operators.FirstOrDefault(x => x.Username == loginDialog.UsernameInput);
             if (testOperator == null)
             {
-                FailedLogin(loginDialog.Source);
-                OnLoginSettingsUpdate(loginDialog.Source);
+                ShowLoginFailedDialog(loginDialog.Source);
+                ResetLoginState(loginDialog.Source);
                 return;
             }
             if (testOperator.Group < loginDialog.MinimumGroupLevel)
             {
-                ShowInsufficientPermissions(loginDialog.Source);
-                OnLoginSettingsUpdate(loginDialog.Source);
+                ShowAccessDeniedDialog(loginDialog.Source);
+                ResetLoginState(loginDialog.Source);
                 return;
             }
             if (!testOperator.Password.Equals(loginDialog.PasswordInput))
             {
-                FailedLogin(loginDialog.Source);
-                OnLoginSettingsUpdate(loginDialog.Source);
+                ShowLoginFailedDialog(loginDialog.Source);
+                ResetLoginState(loginDialog.Source);
                 return;
             }
-            OnLoginSettingsUpdate(new AuthenticationEventArgs(testOperator.Username, testOperator.Group, loginDialog.Source, false));
+            HandleUserLogin(new AuthenticationEventArgs(testOperator.Username, testOperator.Group, loginDialog.Source, false));
         }
         #endregion
     }

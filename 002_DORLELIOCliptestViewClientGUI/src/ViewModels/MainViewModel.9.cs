@@ -207,7 +207,7 @@ public partial class MainViewModel : PageViewModelBase
         {
             // Event handlers are removed before their sources are disposed, so no handler runs on
             // a half-released view model.
-            Logger.LogMessageAdded -= OnLogMessageAdded;
+            Logger.LogMessageAdded -= LogMessageAddedHandler;
 
             if (MPEAABFGNNPGOLPLBLNGLCIFDCBMLDLLONGK != null)
             {
@@ -218,22 +218,22 @@ public partial class MainViewModel : PageViewModelBase
 
             watchdogTokenSrc?.Cancel();
 
-            Communication.ResponseReceived -= OnResponseReceived;
+            Communication.ResponseReceived -= OnDataExchange;
             Communication.ExceptionOccured -= OnExceptionOccured;
-            Communication.DataChanged -= OnDataChanged;
-            Communication.ConnectionLost -= OnConnectionLost;
+            Communication.DataChanged -= OnClientCallback;
+            Communication.ConnectionLost -= OnConnectionClosed;
             Communication.Unsubscribe();
 
             DialogManager.DialogClosed -= OnDialogClosed;
             DialogManager.CloseAllDialogs();
 
-            SettingsViewModel.SettingsPropertyChanged -= OnSettingsPropertyChanged;
-            SettingsViewModel.SettingsLoaded -= OnSettingsLoaded;
+            SettingsViewModel.SettingsPropertyChanged -= OnSettingsChanged;
+            SettingsViewModel.SettingsLoaded -= OnSettingsSaved;
 
             if (ClientSettings != null)
             {
-                ClientSettings.ScanReceived -= OnScanReceived;
-                ClientSettings.RequestShowOperatorViews -= OnRequestShowOperatorViews;
+                ClientSettings.ScanReceived -= CommunicationPartner_ScannerReceived;
+                ClientSettings.RequestShowOperatorViews -= OnShowOperatorWindows;
                 ClientSettings.General.LocalSettings.ServiceUriChanged -= OnServiceUriChanged;
                 ClientSettings.Dispose();
                 ClientSettings = null;
@@ -243,7 +243,7 @@ public partial class MainViewModel : PageViewModelBase
             // below because CurrentTest is only cleared later.
             if (CurrentTest != null)
             {
-                CurrentTest.SimulationRequested -= OnSimulationRequested;
+                CurrentTest.SimulationRequested -= DataExchangeHandler;
             }
 
             if (Overview != null)
@@ -285,8 +285,8 @@ public partial class MainViewModel : PageViewModelBase
 
             if (opWindowManager != null)
             {
-                opWindowManager.ScanReceived -= OnScanReceived;
-                opWindowManager.SettingsSaved -= OnSettingsSaved;
+                opWindowManager.ScanReceived -= CommunicationPartner_ScannerReceived;
+                opWindowManager.SettingsSaved -= OnSettingsChanged;
                 opWindowManager.Dispose();
                 opWindowManager = null;
             }

@@ -35,6 +35,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
             Communication.DataChanged += OnClientCallback;
             Communication.ResponseReceived += OnDataExchange;
             Communication.ExceptionOccured += OnExceptionOccured;
+            Communication.ConnectionLost += OnConnectionClosed;
         }
     }
 }

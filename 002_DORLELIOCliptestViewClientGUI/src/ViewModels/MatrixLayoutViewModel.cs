@@ -17,7 +17,7 @@ using DORLELIO.Cliptest.ViewClient.GUI.ViewModels.Operators;
 
 namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
 {
-    public class MatrixLayoutViewModel : LayoutViewModelBase, ILayoutViewModel
+    public partial class MatrixLayoutViewModel : LayoutViewModelBase, ILayoutViewModel
     {
         #region Fields
         private MatrixLayoutSettings _settings;

@@ -5,7 +5,7 @@ using Base.ClientSettings;
 using Base.GUI.ViewModels;
 using Base.Misc;
 
-public class OperatorSettingViewModel : ViewModelBase
+public partial class OperatorSettingViewModel : ViewModelBase
 {
     private string username;
 

@@ -16,7 +16,7 @@ using DORLELIO.Library.WPF.Localization;
 
 namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
 {
-    public class OperatorsListViewModel : PageViewModelBase
+    public partial class OperatorsListViewModel : PageViewModelBase
     {
         private ObservableCollection<OperatorSettingViewModel> _operators;
 

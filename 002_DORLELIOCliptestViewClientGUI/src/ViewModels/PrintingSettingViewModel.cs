@@ -11,7 +11,7 @@ using DORLELIO.Cliptest.ViewClient.GUI.Properties;
 
 namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels;
 
-public class PrintingSettingViewModel : EventingSettingBaseViewModel, System.ComponentModel.IDataErrorInfo
+public partial class PrintingSettingViewModel : EventingSettingBaseViewModel, System.ComponentModel.IDataErrorInfo
 {
     private string printProcessorAddress;
     private PrintProcessorViewModel selectedPrintProcessor;

@@ -12,7 +12,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
     /// Editable entry for one receiver; Update loads a ReceiverSetting into it and Save builds a
     /// new one back from it.
     /// </summary>
-    public class ReceiverSettingViewModel : ViewModelBase
+    public partial class ReceiverSettingViewModel : ViewModelBase
     {
         #region Fields
 

@@ -12,7 +12,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels;
 /// <summary>
 /// ViewModel für die Scancode-Konfiguration
 /// </summary>
-public class ScanCodeConfigurationViewModel : ViewModelBase
+public partial class ScanCodeConfigurationViewModel : ViewModelBase
 {
     private Guid _id;
     private ConfigurableScannerMessageType _messageType;

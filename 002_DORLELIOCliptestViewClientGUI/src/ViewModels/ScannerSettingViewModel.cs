@@ -13,7 +13,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels;
 /// View model for one scanner's settings; Update loads a stored ScannerSetting and Save builds a
 /// new one, while edits to persisted values set SettingsViewModel.SettingsChanged.
 /// </summary>
-public class ScannerSettingViewModel : ViewModelBase
+public partial class ScannerSettingViewModel : ViewModelBase
 {
 	private string name;
 

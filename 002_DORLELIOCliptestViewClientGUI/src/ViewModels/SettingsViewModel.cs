@@ -23,7 +23,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
     /// <summary>
     /// Represents the view model for the view <see cref="SettingsView"/>. This is the main view the contains the settings.
     /// </summary>
-    public class SettingsViewModel : PageViewModelBase
+    public partial class SettingsViewModel : PageViewModelBase
     {
         #region Private member
 

@@ -1,3 +1,5 @@
+using DORLELIO.Library.Settings;
+using DORLELIO.Cliptest.Base.DataTypes.Configs;
 using System.Xml.Serialization;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
 
@@ -55,6 +57,7 @@ namespace DORLELIO.Cliptest.Base.ClientSettings
     [Serializable]
     public partial class ListViewItemSetting
     {
+        public Guid Id { get; set; }
         public string GridViewSettings { get; set; }
     }
 
@@ -227,7 +230,8 @@ namespace DORLELIO.Cliptest.Base.ClientSettings
     [Serializable]
     public partial class ListMonitorLayout : MonitorLayoutBase
     {
-        public List<ListViewItemSetting> Columns { get; set; } = new List<ListViewItemSetting>();
+        // ids of the list entries shown side by side
+        public List<Guid> Columns { get; set; } = new List<Guid> { new Guid("00000000-0000-0000-0000-000000000101") };
     }
 
     [Serializable] public partial class ImageMonitorLayout : MonitorLayoutBase { }
@@ -250,5 +254,142 @@ namespace DORLELIO.Cliptest.Base.ClientSettings
     [Serializable]
     public partial class CounterEventing
     {
+    }
+
+    public partial class ClientSettings
+    {
+        public List<ReceiverSetting> Receivers { get; set; } = new List<ReceiverSetting>();
+        public DisplaySettings Display { get; set; } = DisplaySettings.GetDefaults();
+        public OperatorSettings OperatorSettings { get; set; } = new OperatorSettings();
+        public List<CounterEventing> CounterEvents { get; set; } = new List<CounterEventing>();
+        public bool PrintingIsEnabled { get; set; }
+        public bool ExpertView { get; set; }
+    }
+
+    public partial class TestSettings
+    {
+        public int LatencyPeriod { get; set; }
+        public int MaximumCliptestTime { get; set; }
+        public int MaximumEmptyTestTime { get; set; }
+        public ClipGroupBehaviour ClipGroupBehaviour { get; set; }
+        public bool GroupCanGetNioEnabled { get; set; }
+        public bool EmptyTestBeforClipTest { get; set; }
+        public bool LoadOnlyClipsForActualWorkplace { get; set; }
+        public CriticalEventTrigger CriticalEventTrigger { get; set; }
+        public string CriticalEventsTextPattern { get; set; }
+    }
+
+    public partial class ScannerMessageSetting
+    {
+        public ScannerMessageSetting() { }
+        public ScannerMessageSetting(int sequence, ScannerMessageType messageType)
+        {
+            Sequence = sequence;
+            MessageType = messageType;
+        }
+
+        public string Separator { get; set; }
+        public bool ForceScan { get; set; }
+        public bool RequiredForCliptest { get; set; }
+        public bool RequiredForEmptytest { get; set; }
+    }
+
+    public partial class ScannerSetting
+    {
+        public static ScannerSetting GetDefaults() => new ScannerSetting { Name = "Scanner", ComPort = RS232SettingsBase.GetDefaults(RS232DeviceType.Scanner) };
+    }
+
+    public partial class MonitorSettings
+    {
+        // the layouts a monitor can show, one per user interface; their ids are what saved window layouts refer to
+        public static List<MonitorLayoutBase> PossibleMonitorLayouts { get; } = new List<MonitorLayoutBase>
+        {
+            new ListMonitorLayout { Id = new Guid("00000000-0000-0000-0000-000000000001"), Description = "List", UIType = UserInterfaceTypes.ExtendedList },
+            new MatrixMonitorLayout { Id = new Guid("00000000-0000-0000-0000-000000000002"), Description = "Matrix", UIType = UserInterfaceTypes.ClipInspect },
+            new ImageMonitorLayout { Id = new Guid("00000000-0000-0000-0000-000000000003"), Description = "Image", UIType = UserInterfaceTypes.ClipImage },
+            new BELTEZAMonitorLayout { Id = new Guid("00000000-0000-0000-0000-000000000004"), Description = "BELTEZA", UIType = UserInterfaceTypes.Marbin },
+            new ClipStateMonitorLayout { Id = new Guid("00000000-0000-0000-0000-000000000005"), Description = "Clip states", UIType = UserInterfaceTypes.ClipState },
+            new ClipStateEmptyTestMonitorLayout { Id = new Guid("00000000-0000-0000-0000-000000000006"), Description = "Empty test", UIType = UserInterfaceTypes.ClipStateEmptyTest },
+            new DashboardMonitorLayout("Dashboard", new Guid("00000000-0000-0000-0000-000000000007")),
+        };
+
+        public static MonitorSettings GetDefaults() => new MonitorSettings();
+    }
+
+    public partial class WindowLayout
+    {
+        public WindowLayout() { }
+        public WindowLayout(Guid layoutId, LayoutSettingsBase layoutSettings, string name, OperatorWindowType windowType,
+            DataTypes.ClientSettings.OperatorHeaderSettings operatorHeaderSettings, int screenNumber)
+        {
+            LayoutId = layoutId;
+            LayoutSettings = layoutSettings;
+            Name = name;
+            WindowType = windowType;
+            OperatorHeaderSettings = operatorHeaderSettings;
+            ScreenNumber = screenNumber;
+        }
+
+        public Guid LayoutId { get; set; }
+        public LayoutSettingsBase LayoutSettings { get; set; }
+        public OperatorWindowType WindowType { get; set; }
+        public DataTypes.ClientSettings.OperatorHeaderSettings OperatorHeaderSettings { get; set; }
+        public int ScreenNumber { get; set; }
+    }
+
+    public partial class ClipStateEmptyTestLayoutSettings
+    {
+        public double ColumnWidthCoordinates { get; set; }
+        public double ColumnWidthLED { get; set; }
+    }
+
+    public partial class ImageLayoutSettings
+    {
+        public double HorizontalOffset { get; set; }
+        public double VerticalOffset { get; set; }
+        public bool ZoomIsEnabled { get; set; }
+        public double ZoomLevel { get; set; } = 1;
+    }
+
+    public partial class ListLayoutControlSettings
+    {
+        public string GridViewSettings { get; set; }
+    }
+}
+
+namespace DORLELIO.Cliptest.Base.DataTypes.Configs
+{
+    public partial class PrinterEventing
+    {
+        public bool CancelEnabled { get; set; }
+        public string ConfirmPrintoutValue { get; set; }
+        public bool ExportToXML { get; set; }
+    }
+}
+
+namespace DORLELIO.Cliptest.Base.DataTypes.Configs.ViewClient
+{
+    public partial class AppConfigClient
+    {
+        [Setting("http://127.0.0.1:50183")]
+        public string ServiceUri { get; set; }
+        [Setting(true)]
+        public bool SignalRIsEnabled { get; set; }
+        [Setting(800d)]
+        public double Width { get; set; }
+        [Setting(600d)]
+        public double Height { get; set; }
+        [Setting(0d)]
+        public double Top { get; set; }
+        [Setting(0d)]
+        public double Left { get; set; }
+        [Setting("Normal")]
+        public string WindowState { get; set; }
+        [Setting("en")]
+        public string LanguageKey { get; set; }
+        [Setting(false)]
+        public bool AutostartIsEnabled { get; set; }
+        // read as a static by the operator headers
+        public static bool EnableHeaderAnimations { get; set; }
     }
 }

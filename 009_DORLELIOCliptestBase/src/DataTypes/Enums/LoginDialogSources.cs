@@ -17,7 +17,7 @@ public enum LoginDialogSources
     // names used by the GUIs (010)
     LoginDialogSource_RemoteManager = Other + 1,
     // names used by the ViewClient (002)
-    Startup = ApplicationExit, Shutdown = ApplicationExit, Settings = ShowSettings, Setting = ShowSettings, OpenSettings = ShowSettings,
+    Startup = ApplicationExit, Shutdown = AbortTest, Settings = ShowSettings, Setting = ShowSettings, OpenSettings = ShowSettings,
     Configuration = ShowSettings, DebugMode = ShowDebugMode, Debug = ShowDebugMode, ShowDebug = ShowDebugMode, StartTest = AbortTest,
     Login = OperatorLogin, Operator = OperatorLogin, Standard = OperatorLogin, MainWindow = OperatorLogin, Application = OperatorLogin,
     ApplicationMenu = OperatorLogin, Scan = Other + 2, ScanLogout, NoAuthentication, UNSUBSCRIBE, RequestOperator, SettingsChangesUnsaved,

@@ -98,5 +98,5 @@ public enum ProcessActions : int
     SetMatrixConfiguration = MatrixConfigurationSet, GetModules = ModulesGet, SetModules = ModulesSet, CreateBackup = BackupCreate, RestoreBackup = BackupRestore,
     GetServiceStatus = ServiceStatus, CopySettings = 1100, SetImage, DeleteImage, SetManufacturer, CloseConnection, ReleaseMaintenanceConnection,
     // names used by the ViewClient (002)
-    TEST_STARTED = TestStarted, TEST_RUNNING = TestChanged, TEST_FINISHED = TestFinished, CLIP_DATA = ClipStatusReceived, Get = GetSettings, Load = GetSettings, GetClientSettings = GetSettings, Set = SetSettings, UserInteractionResults = ServiceUserInteractionRequired, ScannerMessageReceived = ScanReceived, TEST_STOPPED = 5000, CGnRequest, PositionBoard, PrintConfirmBarcode, ProcessBarcodeScanned, RequestBoardPosition, SetClipResult, SyncRequest,
+    TEST_STARTED = TestStarted, TEST_RUNNING = TestChanged, TEST_FINISHED = TestFinished, CLIP_DATA = ClipStatusReceived, Get = GetSettings, Load = GetSettings, GetClientSettings = GetSettings, Set = SetSettings, UserInteractionResults = ServiceUserInteractionRequired, ScannerMessageReceived = ScanReceived, ProcessBarcodeScanned = ScanReceived, TEST_STOPPED = 5000, CGnRequest, PositionBoard, PrintConfirmBarcode, RequestBoardPosition, SetClipResult, SyncRequest,
 }

@@ -23,5 +23,6 @@ public enum RequestActions : int
     // names used by the production interfaces II (030, 034)
     RequestUserInteraction = DisconnectAndClose + 1,
     // names used by the ViewClient (002)
-    None = 100, NONE = None, Unknown = None, Login, ShowConfirmDialog, ShowCriticalEvent = ConfirmCriticalEvents, ShowDialog, ShowDialogContinueStation, ShowMultilineDialog, ShowPassword = InputPassword, ShowRetestDialog,
+    None = 100, NONE = None, Unknown = None, Login, ShowConfirmDialog, ShowDialog, ShowDialogContinueStation, ShowMultilineDialog, ShowRetestDialog,
+    ShowCriticalEvent = ConfirmCriticalEvents, ShowPassword = InputPassword,
 }

@@ -25,6 +25,6 @@ public enum UserInterfaceTypes
     List = ListInterface, ExtendedList = ListInterface, ClipInspect = MatrixInterface, Image = ImageInterface, ClipImage = ImageInterface,
     BELTEZA = BELTEZAInterface, Marbin = BELTEZAInterface, ClipStateEmptyTest = ClipStateEmptyTestInterface,
     ClipStateEmptyTestGrid = ClipStateEmptyTestInterface, ClipState = ClipStateClipTestInterface, ClipStateGrid = ClipStateClipTestInterface,
-    Grid = DataGridInterface, Dashboard = DashboardInterface, AutomationModuleBoard = DashboardInterface,
+    Grid = MatrixInterface, Dashboard = DashboardInterface, AutomationModuleBoard = DashboardInterface,
     Default = 8, Cliptest = 9, BELTEZADowntime = 10, Monitor = 11,
 }
