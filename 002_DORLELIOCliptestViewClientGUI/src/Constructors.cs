@@ -208,6 +208,40 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
         public ClipStateEmptyTestGridViewModel(ClipStateEmptyTestMonitorLayout monitorLayout, ClipStateEmptyTestLayoutSettings settings) => LayoutId = monitorLayout.Id;
     }
 
+    public partial class OperatorWindowViewModel
+    {
+        public OperatorWindowViewModel(string name, int screenNumber, Operators.ILayoutViewModel layout)
+        {
+            Name = name;
+            ScreenNumber = screenNumber;
+            SelectedLayout = layout;
+            if (layout != null) layout.RequestSettingsSave += LayoutSettingsViewModelOnRequestSettingsSave;
+        }
+
+        public OperatorWindowViewModel(string name, int screenNumber, CliptestViewModel cliptest, Operators.ILayoutViewModel layout, SettingsViewModel settings)
+            : this(name, screenNumber, layout)
+        {
+            Display = settings.Display;
+            _scannerSetting = settings.Scanners.Elements.FirstOrDefault();
+            _scannerMessageConfiguration = settings.ScanCodeSettings.Save();
+            LoadOperatorHeaderSettings(settings.Monitor.AvailableMonitors.First(m => m.Number == screenNumber).ConfiguredHeader.Save());
+            CurrentTest = cliptest;
+        }
+    }
+
+    public partial class OverviewViewModel
+    {
+        public OverviewViewModel(SettingsViewModel clientSettings, CliptestViewModel currentTest)
+        {
+            ClientSettings = clientSettings;
+            CurrentTest = currentTest;
+            ServiceStatus = new ObservableCollection<ServiceStatusViewModel>();
+            ServiceLogMessages = new ObservableCollection<ServiceErrorLogViewModel>();
+            LogMessages = new ObservableCollection<LogMessage>();
+            ReloadCommand = new RelayCommand(Reload_ExecuteHandler);
+        }
+    }
+
     public partial class DisplaySettingsViewModel
     {
         public DisplaySettingsViewModel(DisplaySettings settings)

@@ -275,7 +275,7 @@ public class EventingTests : IDisposable
         return comPort;
     }
 
-    [Fact(Skip = "010 RS232SettingsBaseViewModel touches System.Windows.Application, whose type cannot load here (issue 11)")]
+    [Fact]
     public void SerialPortDataReceivedSendsData()
     {
         using var pty = new PtyPair();
@@ -353,7 +353,7 @@ public class EventingTests : IDisposable
         Assert.Equal(1, manager.GetEventActionLinks().Single().Action.ExecuteCount);
     }
 
-    [Fact(Skip = "010 RS232SettingsBaseViewModel touches System.Windows.Application, whose type cannot load here (issue 11)")]
+    [Fact]
     public void DevantechSendCommandSwitchesTheRelays()
     {
         using var pty = new PtyPair();

@@ -103,6 +103,45 @@ public sealed class MasterDataTests : IAsyncLifetime
     }
 
     [Fact]
+    public void SAPImport_ReadsTheHarnessesAndImportsTheirModules()
+    {
+        var vm = new MainViewModel();
+        var sap = vm.Settings.SAPImport;
+        (sap.ZCreaColumnKSK, sap.ZCreaColumnLIUMF, sap.ZCreaModuleColumnKSK, sap.ZCreaModuleColumnModule, sap.OGCColumnLED, sap.OGCColumnModule) = ("KSK", "LIUMF", "KSK", "MODULE", "LED", "Module");
+        var files = new[] { new[] { "KSK;LIUMF", "K1;L1", "K2;L2" }, new[] { "KSK;MODULE", "K1;M1", "K2;M2" }, new[] { "LED;Module", "1;M1", "2;M1" } };
+        for (var i = 0; i < 3; i++)
+        {
+            File.WriteAllLines(vm.SAPImportFiles[i].FilePath = Path.Combine(_dir, $"sap{i}.csv"), files[i]);
+            vm.SAPImportFiles[i].Separator = ";";
+        }
+
+        vm.SAPImportCommand.Execute(null);
+        Assert.Equal(new[] { "K1:L1:M1=1, 2:True", "K2:L2:M2=:False" }, vm.SAPImportHarnesses.Select(h => $"{h.KSK}:{h.LIUMF}:{h.Modules.Single().Module}={h.Modules.Single().LED}:{h.IsValid}"));
+        Assert.False(vm.SAPImportHarnesses[1].ImportCommand.CanExecute(null));
+
+        vm.SAPImportHarnesses[0].ImportCommand.Execute(null);
+        Assert.Equal(new[] { "M1:1", "M1:2" }, vm.MasterData.Modules.Select(m => $"{m.Number}:{m.LED}"));
+        Assert.True(vm.MasterData.HasChanges);
+    }
+
+    [Fact]
+    public void ClipExchange_WizardLeadsFromTheModesToTheConfirmationOfOldAndNewClip()
+    {
+        var clips = new System.Collections.ObjectModel.ObservableCollection<Clip> { new Clip("0A1B2C3D", 1), new Clip("0A1B2C3E", 2) };
+        var exchange = new ClipExchangeViewModel(clips, new SettingsViewModel());
+        (exchange.ModeSelection.SelectedModeOldClip, exchange.ModeSelection.SelectedModeNewClip) = (ClipExchangeModes.ManualSelection, ClipExchangeModes.MasterDataSelection);
+        exchange.NextCommand.Execute(null);
+        var manual = (ClipSelectionManualViewModel)exchange.OldClipSelection;
+        manual.AddressInput = "0A1B2C3D";
+        _ = manual[nameof(manual.AddressInput)];
+        exchange.NextCommand.Execute(null);
+        exchange.NewClipSelection.SelectedClip = clips[1];
+        Assert.True(exchange.NextCommand.CanExecute(null));
+        exchange.NextCommand.Execute(null);
+        Assert.Equal((exchange.ConfirmExchange, clips[0], clips[1]), (exchange.SelectedView, exchange.ConfirmExchange.OldClip, exchange.ConfirmExchange.NewClip));
+    }
+
+    [Fact]
     public void SettingsPages_AreSavedToAndLoadedFromTheConfiguration()
     {
         var config = AppConfigMasterData.Load();

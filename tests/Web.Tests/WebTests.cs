@@ -11,9 +11,12 @@ using DORLELIO.Cliptest.Base.DataTypes;
 using DORLELIO.Cliptest.Base.DataTypes.Configs.Service;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
 using DORLELIO.Cliptest.Base.DataTypes.Messages;
+using DORLELIO.Cliptest.Base.Events;
 using DORLELIO.Cliptest.Base.Misc;
 using DORLELIO.Cliptest.Service.Runtime;
 using DORLELIO.Cliptest.Web;
+using DORLELIO.Cliptest.Web.Data;
+using GridlayoutView = DORLELIO.Cliptest.Web.Pages.GridlayoutView;
 using DORLELIO.Library.BlazorComponents.Identity;
 using DORLELIO.Library.BlazorComponents.Identity.EncryptedXmlFile;
 using DORLELIO.Library.Settings;
@@ -182,5 +185,41 @@ public class WebTests : IClassFixture<WebFixture>
         var request = new DataContainer(ProcessActions.ServiceStatus, new XElement("ServiceStatusMessage"));
         var answer = JsonConvert.DeserializeObject<DataContainer>(await hub.InvokeAsync<string>("SendDataToServer", JsonConvert.SerializeObject(request)));
         Assert.Contains(Helper.Deserialize<ServiceStatusMessage>(answer.Data).StatusMessages, m => m?.Description == StatusMessageDescriptions.Service);
+    }
+
+    [Fact]
+    public async Task LayoutViews_Render_AndTheirSessionFollowsATestWhoseClipsThePagePresses()
+    {
+        using var client = _web.Client();
+        await _web.Login(client, IdentityInitializer.RootUserName, IdentityInitializer.RootDefaultPassword);
+        foreach (var page in new[] { "/gridlayoutview", "/imagelayoutview" })
+            Assert.Contains("in beta state", await client.GetStringAsync(page));
+
+        var processor = StaticProcessor.GetInstance();
+        var data = processor.GetMasterData();
+        data.Boards.Add(new Board("BR-Layout") { Clips = { new Clip { Address = "21" }, new Clip { Address = "22" } } });
+        Assert.Equal(ResultCode.Ok, processor.SetMasterData(data).Result);
+
+        // the page's subscribe: refused unlicensed; the client is put in as a licensed service would have registered it
+        var session = new WebSessionProcessor(Guid.NewGuid().ToString(), "127.0.0.1");
+        var subscribe = new DataContainer(ProcessActions.SubscribeClient, Helper.Serialize(new SubscribeMessage("WP-Layout", "1.0", ClientType.Browser), false));
+        Assert.Equal(ErrorCode.NotLicensed, Helper.Deserialize<DataContainer>(session.Subscribe(Helper.Serialize(subscribe, false))).Result.ErrorCode);
+        var settings = DORLELIO.Cliptest.Base.ClientSettings.ClientSettings.GetDefaults();
+        settings.Processing.Workplace = "WP-Layout";
+        var web = new ClientProcessor("WP-Layout", settings, processor, ClientType.Browser);
+        ((List<ClientProcessor>)processor.GetClients()).Add(web);
+        web.Add(session);
+        var received = new System.Collections.Concurrent.ConcurrentQueue<ProcessActions>();
+        session.ServiceMessageReceived += (s, e) => received.Enqueue(e.DataContainer.ProcessAction);
+
+        processor.HandleActionTestStart(new ProductionInterfaceRequestEventArgs(new ProductionInterfaceRequest { ClientID = "WP-Layout", WorkPlace = "WP-Layout", Board = "BR-Layout", ProcessStatus = TestType.ClipTest }));
+        Assert.True(SpinWait.SpinUntil(() => processor.GetTest("WP-Layout")?.Status == TestStatus.Running, 5000));
+        var press = typeof(GridlayoutView).GetMethod("SimulatePress", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+        foreach (var address in new[] { "21", "22" })
+            await (Task)press.Invoke(new GridlayoutView(), new object[] { address });
+
+        Assert.True(SpinWait.SpinUntil(() => received.Contains(ProcessActions.FinishTest), 5000));
+        Assert.Contains(ProcessActions.StartNewTest, received);
+        Assert.Equal(TestResult.Ok, processor.GetHistoryTests("WP-Layout").Single().Result);
     }
 }

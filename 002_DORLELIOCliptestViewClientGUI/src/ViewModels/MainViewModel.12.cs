@@ -81,7 +81,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
               return;
             }
 
-            ShowLicenseMessage(LicenseMessage);
+            SetLicenseMessage(LicenseMessage);
 
             // Checked again after the message, because cancellation can arrive while it is shown.
             if (_licenseCancellationTokenSource.IsCancellationRequested)

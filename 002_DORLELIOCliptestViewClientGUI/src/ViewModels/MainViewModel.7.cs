@@ -209,7 +209,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
 			this._licenseExpiryTime = DateTime.UtcNow.AddMilliseconds(i);
 			if (this._licenseCancellationTokenSource != null) { return; }
 			this._licenseCancellationTokenSource = new CancellationTokenSource();
-			this.freezeMgrTaskFactory.StartNew(this.UnsubscribeTimeout_BackgroundThread);
+			this.freezeMgrTaskFactory.StartNew(this.WatchLicenseExpiry);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

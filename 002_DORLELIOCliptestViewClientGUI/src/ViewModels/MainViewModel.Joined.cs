@@ -4,6 +4,7 @@
 using System.Windows.Input;
 using DORLELIO.Cliptest.DataAccess;
 using DORLELIO.Cliptest.ViewClient.GUI.Events;
+using DORLELIO.Cliptest.Base.Misc;
 
 namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
 {
@@ -34,8 +35,47 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
         {
             Communication.DataChanged += OnClientCallback;
             Communication.ResponseReceived += OnDataExchange;
+            Communication.ResponseReceived += OnServiceData;
             Communication.ExceptionOccured += OnExceptionOccured;
             Communication.ConnectionLost += OnConnectionClosed;
+        }
+
+        // routes each reply and push of the service (011 raises all of them as ResponseReceived) to the handler written for it
+        private void OnServiceData(object sender, DataExchangeEventArgs e)
+        {
+            var data = e.DataContainer;
+            if (data == null) return;
+            switch (data.ProcessAction)
+            {
+                case ProcessActions.ClientSubscribe:
+                    if (data.Result?.Code == ResultCode.Success) BootStrapTasks();
+                    else HandleSubscribeError(new Exception(data.Result?.Message));
+                    break;
+                case ProcessActions.ServiceStatus: OnGetServiceStatus(data); break;
+                case ProcessActions.GetLicenseInformation:
+                case ProcessActions.LicenseDetails: OnGetLicense(data); break;
+                case ProcessActions.ForceUnsubscribe: OnTimerStarted(Helper.Deserialize<ServerMessage>(data.Data)); break;
+                case ProcessActions.CancelForceUnsubscribe: UnsubscribeRequested_BackgroundThread(); break;
+                case ProcessActions.TestExport: OnExportStatisticsToFiles(Helper.Deserialize<ServerMessage>(data.Data)); break;
+                case ProcessActions.ServiceVariantList: HandleVariantList(Helper.Deserialize<VariantList>(data.Data)); break;
+                case ProcessActions.ServicePrintingError: HandlePrintError(Helper.Deserialize<ServerMessage>(data.Data)); break;
+                case ProcessActions.ServiceInfo:
+                case ProcessActions.ServiceAlert: ShowServerMessage(Helper.Deserialize<ServerMessage>(data.Data)); break;
+                case ProcessActions.ServiceUserInteractionRequired: AddUserInteractionMessage(Helper.Deserialize<UserInteractionMessage>(data.Data)); break;
+                case ProcessActions.ServiceCounterChanged: HandleReceivedCounter(data); break;
+                case ProcessActions.ProductionServerConnectionEstablishedChanged: HandlePCIsAvailableServerMessage(Helper.Deserialize<ServerMessage>(data.Data)); break;
+                case ProcessActions.ProductionServerProjectName: HandleProductionServerProjectNameChanged(Helper.Deserialize<ServerMessage>(data.Data)); break;
+                case ProcessActions.ProductionServerCountEmptyTestsOnly: HandleEmptyTestsOnlyChanged(Helper.Deserialize<ServerMessage>(data.Data)); break;
+                case ProcessActions.ServiceShutdown: ShutDown(Helper.Deserialize<ServerMessage>(data.Data)?.Message); break;
+                case ProcessActions.TestSync:
+                case ProcessActions.TestStarted:
+                case ProcessActions.TestChanged:
+                case ProcessActions.TestFinished:
+                case ProcessActions.ServiceStartTest:
+                case ProcessActions.ClipStatusReceived:
+                    CurrentTest?.AddTestMessage(data);
+                    break;
+            }
         }
     }
 }

@@ -20,7 +20,7 @@ using DORLELIO.Cliptest.ViewClient.GUI.ViewModels.Operators;
 
 namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels;
 
-public class OperatorWindowViewModel : OperatorWindowViewModelBase
+public partial class OperatorWindowViewModel : OperatorWindowViewModelBase
 
 {
 

@@ -15,7 +15,7 @@ using DORLELIO.Cliptest.Base.GUI.ViewModels.Test;
 using Log = DORLELIO.Cliptest.Base.Misc.Logger;
 
 namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels {
-		public class OverviewViewModel : PageViewModelBase {
+		public partial class OverviewViewModel : PageViewModelBase {
 
 		#region Properties
 

@@ -389,7 +389,15 @@ namespace DORLELIO.Cliptest.Base.DataTypes.Configs.ViewClient
         public string LanguageKey { get; set; }
         [Setting(false)]
         public bool AutostartIsEnabled { get; set; }
+        [Setting(true)]
+        public bool MatrixLayoutShowLED { get; set; }
+        [Setting(true)]
+        public bool MatrixLayoutShowDescription { get; set; }
+        public LogDebugSettings LogDebug { get; set; } = GetDefaults<LogDebugSettings>(out _);
         // read as a static by the operator headers
         public static bool EnableHeaderAnimations { get; set; }
+
+        public void Save(string clientId) => Write(this, Path.Combine(Constants.ProgrammDataCompanyFolder, Constants.ProgrammDataProductFolder,
+            Constants.AppConfigViewClientFolder, clientId ?? string.Empty, Constants.AppConfigViewClientFilename));
     }
 }

@@ -38,6 +38,9 @@ public class BELTEZAConcurrentList<T> : IList<T>, IDisposable
         }
     }
 
+    // an empty list (the ViewClient's message buffers)
+    public BELTEZAConcurrentList() : this(Enumerable.Empty<T>()) { }
+
     // Create a concurrent list that wraps a specific backing IEnumerable<T> list
     public BELTEZAConcurrentList(IEnumerable<T> items)
     {

@@ -34,7 +34,7 @@ namespace DORLELIO.Cliptest.Base.Misc
             return document.Root;
         }
 
-        public static T Deserialize<T>(XElement element)
+        public static T Deserialize<T>(this XElement element)
         {
             using var reader = element.CreateReader();
             return (T)new XmlSerializer(typeof(T)).Deserialize(reader);

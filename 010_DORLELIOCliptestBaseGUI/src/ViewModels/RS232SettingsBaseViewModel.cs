@@ -266,7 +266,7 @@ namespace DORLELIO.Cliptest.Base.GUI.ViewModels
         /// </summary>
         private async void refreshAvailableComPorts(string portName, bool forceReload = false)
         {
-            if (System.Windows.Application.Current?.Dispatcher != null)
+            if (OperatingSystem.IsWindows() && System.Windows.Application.Current?.Dispatcher != null)
             {
                 // Runs through the dispatcher so that property changes raised after the await come
                 // back on the UI thread; the returned operation is not awaited.

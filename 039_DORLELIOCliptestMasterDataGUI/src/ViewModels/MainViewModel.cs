@@ -3,6 +3,10 @@ using DORLELIO.Cliptest.Base.GUI.MvvmLib.DataTypes;
 using DORLELIO.Cliptest.Base.GUI.ViewModels;
 using DORLELIO.Cliptest.MasterData.GUI.Logic;
 using DORLELIO.Cliptest.Base.Misc.MasterDataReader;
+using DORLELIO.Cliptest.Base.DataTypes;
+using DORLELIO.Cliptest.Base.DataTypes.Enums;
+using DORLELIO.Cliptest.MasterData.GUI.Properties;
+using System.IO;
 
 namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
 {
@@ -24,9 +28,12 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
             LoginCommand = new RelayCommand(o => Base.GUI.Dialogs.DialogManager.ShowDialog(Login.LoginDialog, MainWindow, null, null), o => true);
             LoadCommand = new RelayCommand(o => MasterData.Load(), o => true);
             SaveCommand = new RelayCommand(o => MasterData.Save(), o => true);
-            ImportCommand = new RelayCommand(o => Import(), o => true);
+            ImportCommand = new RelayCommand(async o => { await Import(); Base.GUI.Dialogs.DialogManager.ShowDialog(new GridDialogViewModel(Resources.ImportResultDialogMessage, false, ImportResult), MainWindow, null, null); }, o => true);
             ClipExchangeCommand = new RelayCommand(o => ClipExchange = new ClipExchangeViewModel(new System.Collections.ObjectModel.ObservableCollection<Base.DataTypes.Clip>(MasterData.Clips), Settings), o => ExpertView);
             CloseCommand = new RelayCommand(o => RaiseRequestClose(), o => true);
+            SAPImportFiles = new List<SAPImportFileViewModel> { new(Settings.SAPImport, SAPImportFileTypes.ZCrea), new(Settings.SAPImport, SAPImportFileTypes.ZCreaModule), new(Settings.SAPImport, SAPImportFileTypes.OGC) };
+            SAPImportCommand = new RelayCommand(o => SAPImport(), o => true);
+            SAPImportHarnessViewModel.ImportRequested += SAPImportHarness_ImportRequested;
         }
 
         public MasterDataViewModel MasterData { get; } = new MasterDataViewModel();
@@ -50,6 +57,10 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
         public ICommand ClipExchangeCommand { get; }
         public ICommand CloseCommand { get; }
         public ICommand LoginCommand { get; }
+        public ICommand SAPImportCommand { get; }
+        /// <summary>The SAP export files: ZCrea (KSK, LIUMF), ZCrea module (KSK, module), OGC (LED, module).</summary>
+        public List<SAPImportFileViewModel> SAPImportFiles { get; }
+        public ExtendedObservableCollection<SAPImportHarnessViewModel> SAPImportHarnesses { get; } = new ExtendedObservableCollection<SAPImportHarnessViewModel>();
 
         /// <summary>Loads the settings and asks the service for its master data.</summary>
         public void Init(bool expertView)
@@ -74,10 +85,47 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
             MasterData.HasChanges = true;
         }
 
+        /// <summary>Checks the SAP files and reads one harness per ZCrea line: its modules (ZCrea module) with their LEDs (OGC).</summary>
+        public void SAPImport()
+        {
+            SAPImportHarnesses.Clear();
+            foreach (var file in SAPImportFiles)
+                _ = file[nameof(file.Separator)] + file[nameof(file.FilePath)];
+            if (!SAPImportFiles.All(f => f.IsValid))
+                return;
+            var s = Settings.SAPImport;
+            var (process, processModules, leds) = (ReadSAPFile(SAPImportFiles[0]), ReadSAPFile(SAPImportFiles[1]), ReadSAPFile(SAPImportFiles[2]));
+            foreach (var row in process)
+            {
+                var ksk = row[s.ZCreaColumnKSK.ToLower()];
+                var modules = processModules.Where(m => m[s.ZCreaModuleColumnKSK.ToLower()] == ksk).Select(m => m[s.ZCreaModuleColumnModule.ToLower()]).Distinct()
+                    .Select(m => new SAPImportModuleViewModel { Module = m, LEDNumbers = leds.Where(l => l[s.OGCColumnModule.ToLower()] == m).Select(l => int.Parse(l[s.OGCColumnLED.ToLower()])).ToList() }).ToList();
+                modules.ForEach(m => (m.IsValid, m.ErrorMessage) = (m.LEDNumbers.Count > 0, m.LEDNumbers.Count > 0 ? null : $"{Resources.SAPImportModuleError} {m.Module}"));
+                SAPImportHarnesses.Add(new SAPImportHarnessViewModel { KSK = ksk, LIUMF = row[s.ZCreaColumnLIUMF.ToLower()], Modules = new ExtendedObservableCollection<SAPImportModuleViewModel>(modules), IsValid = modules.All(m => m.IsValid) });
+            }
+        }
+
+        private static List<Dictionary<string, string>> ReadSAPFile(SAPImportFileViewModel file)
+        {
+            var lines = File.ReadAllLines(file.FilePath);
+            var columns = lines[0].ToLower().Split(file.Separator);
+            return lines.Skip(1).Where(l => l.Length > 0).Select(l => columns.Zip(l.Split(file.Separator)).GroupBy(p => p.First).ToDictionary(g => g.Key, g => g.First().Second)).ToList();
+        }
+
+        /// <summary>A harness's import adds its modules' LEDs to the master data (saved with SaveCommand).</summary>
+        private void SAPImportHarness_ImportRequested(object sender, EventArgs e)
+        {
+            var harness = (SAPImportHarnessViewModel)sender;
+            MasterData.Modules.AddRange(harness.Modules.SelectMany(m => m.LEDNumbers.Select(led => new Module { Number = m.Module, LED = led }))
+                .Where(n => !MasterData.Modules.Any(o => o.Number == n.Number && o.LED == n.LED)).ToList());
+            MasterData.HasChanges = true;
+        }
+
         protected override void Dispose(bool disposing)
         {
             if (!_disposed)
             {
+                SAPImportHarnessViewModel.ImportRequested -= SAPImportHarness_ImportRequested;
                 MasterData.Dispose();
                 ClipPositioning.Dispose();
                 ModuleManagement.Dispose();

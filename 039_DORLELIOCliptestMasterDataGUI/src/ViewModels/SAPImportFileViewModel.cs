@@ -162,6 +162,13 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
 
     #region Methods
 
+    public SAPImportFileViewModel(SAPImportSettingsViewModel settings, SAPImportFileTypes fileType)
+    {
+      _settings = settings;
+      _fileType = fileType;
+      SelectFileDialogCommand = new Base.GUI.MvvmLib.DataTypes.RelayCommand(SelectFileDialog, SelectFileDialogCanExecute);
+    }
+
     private void AttachStateChanged() => IsValidChanged?.Invoke(this, EventArgs.Empty);
 
     #region IDataErrorInfo

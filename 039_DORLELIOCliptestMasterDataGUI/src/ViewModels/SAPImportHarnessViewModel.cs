@@ -85,6 +85,8 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
             }
         }
 
+        public SAPImportHarnessViewModel() => ImportCommand = new RelayCommand(Import, CanImport);
+
         private ICommand _ImportCommand;
 
         public ICommand ImportCommand

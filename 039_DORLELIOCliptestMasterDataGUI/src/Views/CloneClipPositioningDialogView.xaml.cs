@@ -16,4 +16,11 @@ public partial class CloneClipPositioningDialogView
         // The affirmative and negative buttons are translated in a second pass typed as Button.
         TranslationManager.UpdateLanguages<Button>(TranslationSource.Instance, this);
     }
+
+    private void Button_Click(object sender, RoutedEventArgs e)
+    {
+        var viewModel = (Base.GUI.ViewModels.DialogViewModelBase)DataContext;
+        viewModel.Result = sender == PART_AffirmativeButton ? Base.GUI.Enums.DialogResult.Affirmative : Base.GUI.Enums.DialogResult.Negative;
+        viewModel.RaiseRequestClose();
+    }
 }

@@ -1,6 +1,4 @@
-using DORLELIO.Cliptest.Base.DataTypes.Configs.ViewClient.Clips.Style;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
-using DORLELIO.Cliptest.Base.DataTypes.Events;
 using DORLELIO.Cliptest.Base.Events;
 using DORLELIO.Cliptest.Base.GUI.Helpers;
 using Telerik.Blazor.Components;
@@ -10,17 +8,12 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Http.HttpResults;
-using DORLELIO.Library.BlazorComponents.Components.Menu;
-using DORLELIO.Library.BlazorComponents.Components.Page;
 using DORLELIO.Cliptest.Base.GUI.ViewModels;
 using DORLELIO.Cliptest.Base.GUI;
-using DORLELIO.Library.BlazorComponents.Models;
 using DORLELIO.Library.BlazorComponents;
 using DORLELIO.Cliptest.Web.Data;
-using DORLELIO.Cliptest.Base.DataTypes.Configs.General;
 using System.Xml.Linq;
 using Microsoft.AspNetCore.Components.Web;
-using DORLELIO.Cliptest.Web.Base;
 using DORLELIO.Cliptest.Base.GUI.ViewModels.Test;
 using DORLELIO.Cliptest.Base.DataTypes;
 using DORLELIO.Cliptest.Service.Runtime;
@@ -28,7 +21,6 @@ using System.Security.Claims;
 using DORLELIO.Cliptest.Base.DataTypes.Configs.ViewClient;
 using DORLELIO.Cliptest.Base.ClientSettings;
 using DORLELIO.Cliptest.Web.Shared;
-using DORLELIO.Cliptest.Base.DataTypes.ClientItems;
 using DORLELIO.Cliptest.Base.GUI.Controls;
 using System.Linq.Expressions;
 
@@ -245,9 +237,9 @@ public partial class GridlayoutView : ComponentBase, IDisposable
 
             ProductionInterfaceRequestEventArgs eventargs = new ProductionInterfaceRequestEventArgs(
                 request: data,
-                processmode: true,
+                startEmptyTestAfterCliptest: true,
                 sequenceId: _lastFinishedTest.SequenceId,
-                scanswithretrycount: _lastFinishedTest.CustomScans?
+                customScans: _lastFinishedTest.CustomScans?
                     .Select(cs => new Scan(cs, cs)));
             StaticProcessor.GetInstance().HandleActionTestStart(eventargs);
         }
@@ -276,14 +268,14 @@ public partial class GridlayoutView : ComponentBase, IDisposable
               
                 var pa = ProcessActions.ClientSubscribe;
                 var request = new SubscribeMessage(
-                    account: accountname,
+                    clientId: accountname,
                     typeof(StaticProcessor).Assembly.GetName().Version?.ToString(),
                     ClientType.Browser);
 
                 DataContainer container = new DataContainer(
                     pa,
                     Helper.Serialize(request, false));
-                DataContainer errorcontainer = new DataContainer(pa, result: new ResultMessage(ResultCode.error));
+                DataContainer errorcontainer = new DataContainer(pa, null, new ResultMessage(ResultCode.error));
 
                 // Each subscribe creates a session with a new GUID and the local IPv4 address.
                 WebSessionProcessor session = new WebSessionProcessor(Guid.NewGuid().ToString(), Helper.GetLocalIPAddress(System.Net.Sockets.AddressFamily.InterNetwork));

@@ -195,25 +195,25 @@ public partial class ImageLayoutView : ComponentBase, IDisposable
 
                     ClientSettings? settings = StaticProcessor.GetInstance().GetClientSettings(username);
 
-                    ClipStateStyleViewModel ok = new ClipStateStyleViewModel(thisAs: ClipTestState.OK.ToString(),
-                        thisAsForeignValue: ClipTestState.OK.ToString(),
-                        currentStyle: RowStyle.GetOkDefaults(), stateId: ClipTestState.OK);
+                    ClipStateStyleViewModel ok = new ClipStateStyleViewModel(styleName: ClipTestState.OK.ToString(),
+                        previewText: ClipTestState.OK.ToString(),
+                        defaultStyle: RowStyle.GetOkDefaults(), styleState: ClipTestState.OK);
 
-                    ClipStateStyleViewModel groupOk = new ClipStateStyleViewModel(thisAs: ClipTestState.GROUP_OK.ToString(),
-                        thisAsForeignValue: ClipTestState.GROUP_OK.ToString(),
-                        currentStyle: RowStyle.GetGroupOkDefaults(), stateId: ClipTestState.GROUP_OK);
+                    ClipStateStyleViewModel groupOk = new ClipStateStyleViewModel(styleName: ClipTestState.GROUP_OK.ToString(),
+                        previewText: ClipTestState.GROUP_OK.ToString(),
+                        defaultStyle: RowStyle.GetGroupOkDefaults(), styleState: ClipTestState.GROUP_OK);
 
-                    ClipStateStyleViewModel missing = new ClipStateStyleViewModel(thisAs: ClipTestState.Missing.ToString(),
-                        thisAsForeignValue: ClipTestState.Missing.ToString(),
-                        currentStyle: RowStyle.GetMissingDefaults(), stateId: ClipTestState.Missing);
+                    ClipStateStyleViewModel missing = new ClipStateStyleViewModel(styleName: ClipTestState.Missing.ToString(),
+                        previewText: ClipTestState.Missing.ToString(),
+                        defaultStyle: RowStyle.GetMissingDefaults(), styleState: ClipTestState.Missing);
 
-                    ClipStateStyleViewModel needless = new ClipStateStyleViewModel(thisAs: ClipTestState.NEEDLESS.ToString(),
-                        thisAsForeignValue: ClipTestState.NEEDLESS.ToString(),
-                        currentStyle: RowStyle.GetNeedlessDefaults(), stateId: ClipTestState.NEEDLESS);
+                    ClipStateStyleViewModel needless = new ClipStateStyleViewModel(styleName: ClipTestState.NEEDLESS.ToString(),
+                        previewText: ClipTestState.NEEDLESS.ToString(),
+                        defaultStyle: RowStyle.GetNeedlessDefaults(), styleState: ClipTestState.NEEDLESS);
 
-                    ClipStateStyleViewModel unconfigured = new ClipStateStyleViewModel(thisAs: ClipTestState.Unconfigured.ToString(),
-                        thisAsForeignValue: ClipTestState.Unconfigured.ToString(),
-                        currentStyle: RowStyle.GetUnconfiguredDefaults(), stateId: ClipTestState.Unconfigured);
+                    ClipStateStyleViewModel unconfigured = new ClipStateStyleViewModel(styleName: ClipTestState.Unconfigured.ToString(),
+                        previewText: ClipTestState.Unconfigured.ToString(),
+                        defaultStyle: RowStyle.GetUnconfiguredDefaults(), styleState: ClipTestState.Unconfigured);
 
                     // Without client settings for this user, the built-in default style of each
                     // clip state is kept.

@@ -10,4 +10,5 @@ public enum ClientType : int
     MasterDataManager,
     Master, Web,
     Client = ViewClient, View = ViewClient, Viewer = ViewClient, Windows = ViewClient, SIGMA = ViewClient, AUTOMATIC_CONTROLLING = ViewClient,
+    Browser = Web, Clip = Web,
 }

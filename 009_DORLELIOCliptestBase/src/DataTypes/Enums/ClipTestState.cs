@@ -32,4 +32,5 @@ public enum ClipTestState : int
     Fail = Missing, OkOnRetest = 2000,
     // names used by the ViewClient (002)
     IO = Ok, NIO = Missing, Pass = Ok, Aborted = 3000, BarcodeLeft, Check, ClipLeft, Defect, Docked, Group, Idle, InProgress, Insert, Inserted, Maintenance, MissingInConfiguration, NL, NLNIO, Nla, Open, OutOfService, Scrap, UNCF, UnExpected, Warning,
+    GROUP_OK = GroupOk, NEEDLESS = Needless,
 }

@@ -19,4 +19,5 @@ public enum TestResult
     Error = NIO, NOK = NIO, None = -1,
     // names used by the ViewClient (002)
     NotSpecified = None,
+    Ok = IO,
 }

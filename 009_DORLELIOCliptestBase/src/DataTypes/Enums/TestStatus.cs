@@ -31,4 +31,5 @@ public enum TestStatus
     Scanning = 200, Init, External,
     // names used by the ViewClient (002)
     FINISHED = Finished, RUNNING = Running, STOPPED = Stopped, PAUSED = 300,
+    Terminated = Canceled, Interrupted = Canceled,
 }
