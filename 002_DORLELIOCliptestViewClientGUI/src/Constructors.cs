@@ -242,6 +242,77 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
         }
     }
 
+    public partial class LoginDialogViewModel
+    {
+        public LoginDialogViewModel(OperatorGroups minimumGroupLevel, LoginDialogSources source) : this(null, minimumGroupLevel, source) { }
+
+        public LoginDialogViewModel(string username, OperatorGroups minimumGroupLevel, LoginDialogSources source)
+        {
+            Username = username;
+            MinimumGroupLevel = minimumGroupLevel;
+            Source = source;
+            AffirmativeButtonCommand = new RelayCommand(ExecuteAffirmativeButtonCommand, CanExecuteAffirmativeButtonCommand);
+            NegativeButtonCommand = new RelayCommand(ExecuteNegativeButtonCommand, CanExecuteNegativeButtonCommand);
+        }
+    }
+
+    public partial class PrintingSettingListViewModel
+    {
+        public PrintingSettingListViewModel()
+        {
+            PrintingEvents = new ObservableCollection<PrintingSettingViewModel>();
+            AvailablePrintProcessors = new ExtendedObservableCollection<PrintProcessorViewModel>();
+            AddPrintingEventCommand = new RelayCommand(AddPrintingEvent, CanAddExecute);
+            DeletePrintingEventCommand = new RelayCommand(DeletePrintingEvent, CanDeleteExecute);
+        }
+    }
+
+    public partial class CounterSettingViewModel
+    {
+        public CounterSettingViewModel(CounterEventing settings) : this() => Update(settings);
+    }
+
+    public partial class PrintingSettingViewModel
+    {
+        public PrintingSettingViewModel(PrinterEventing settings, IEnumerable<PrintProcessorViewModel> printProcessors)
+        {
+            SelectFolderDialogCommand = new RelayCommand(SelectFolderDialog);
+            OpenLogsFolderCommand = new RelayCommand(OpenLogsFolder, CanOpenLogsFolder);
+            OpenDocumentsFolderCommand = new RelayCommand(OpenDocumentsFolder, CanOpenDocumentsFolder);
+            Update(settings);
+            UpdateAvailablePrintProcessor(printProcessors);
+        }
+    }
+
+    public partial class PrintProcessorViewModel
+    {
+        public PrintProcessorViewModel(PrintProcessorInstance instance) : this() => Update(instance);
+    }
+
+    public partial class TestModeViewModel
+    {
+        public TestModeViewModel() { }
+        public TestModeViewModel(TestModeInstance instance) => Update(instance);
+    }
+
+    public partial class CriticalEventTriggerViewModel
+    {
+        public CriticalEventTriggerViewModel(CriticalEventTrigger value, CriticalEventTrigger selected)
+        {
+            Value = value;
+            IsSelected = selected.HasFlag(value);
+        }
+    }
+
+    public partial class ClipGroupBehaviourViewModel
+    {
+        public ClipGroupBehaviourViewModel(ClipGroupBehaviour value, ClipGroupBehaviour selected)
+        {
+            Value = value;
+            IsSelected = selected.HasFlag(value);
+        }
+    }
+
     public partial class DisplaySettingsViewModel
     {
         public DisplaySettingsViewModel(DisplaySettings settings)
@@ -318,5 +389,35 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.Events
     public partial class SettingsSavedEventArgs
     {
         public SettingsSavedEventArgs(SettingsViewModel settings) => Settings = settings;
+    }
+}
+
+namespace DORLELIO.Cliptest.ViewClient.GUI.Logic
+{
+    using DORLELIO.Cliptest.Base.DataTypes.Receiver;
+
+    public partial class ScannerOperations
+    {
+        public ScannerOperations(ScannerSetting setting, ScannerMessageConfiguration configuration) => scanner = new RS232Scanner(setting, configuration);
+    }
+
+    public partial class ReceiverOperations
+    {
+        public ReceiverOperations(ReceiverSetting setting) => m_receiver = new RS232Receiver(setting);
+    }
+}
+
+namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
+{
+    // the operator view models encrypt and decrypt passwords as extensions of string
+    internal static class PasswordExtensions
+    {
+        public static string Encrypt(this string text) => Base.Misc.Helper.Encrypt(text);
+        public static string Decrypt(this string text) => Base.Misc.Helper.Decrypt(text);
+    }
+
+    public partial class ImageLayoutViewModel
+    {
+        private static LogDestination LogDestination => Base.DataTypes.Enums.LogDestination.Default;
     }
 }

@@ -9,7 +9,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.Logic
     /// <summary>
     /// Defines the <see cref="ReceiverOperations" />.
     /// </summary>
-    public class ReceiverOperations : IDisposable
+    public partial class ReceiverOperations : IDisposable
     {
         /// <summary>
         /// Defines the disposed.

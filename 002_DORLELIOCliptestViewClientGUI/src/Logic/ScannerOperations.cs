@@ -4,7 +4,7 @@ using DORLELIO.Cliptest.Base.Events;
 
 namespace DORLELIO.Cliptest.ViewClient.GUI.Logic;
 
-public class ScannerOperations : IDisposable
+public partial class ScannerOperations : IDisposable
 {
     private bool disposedValue;
 

@@ -25,5 +25,10 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.Properties
         public static string SettingsPrintingEventsLogUpdate => ResourceManager.GetString("SettingsPrintingEventsLogUpdate", resourceCulture);
         public static string SettingsProcessingSettingsClipErrorMissingParameter => ResourceManager.GetString("SettingsProcessingSettingsClipErrorMissingParameter", resourceCulture);
         public static string SettingsProcessingSettingsClipErrorUnknownParameter => ResourceManager.GetString("SettingsProcessingSettingsClipErrorUnknownParameter", resourceCulture);
+        public static string STATUSES => ResourceManager.GetString("STATUSES", resourceCulture);
+        public static string Create_Sync_Settings => ResourceManager.GetString("Create_Sync_Settings", resourceCulture);
+        public static string Clip_Order_Ensure_St_Lb => ResourceManager.GetString("Clip_Order_Ensure_St_Lb", resourceCulture);
+        public static string CONFIG_SAVING_ERROR => ResourceManager.GetString("CONFIG_SAVING_ERROR", resourceCulture);
+        public static string CONFIG_LOADING_ERROR => ResourceManager.GetString("CONFIG_LOADING_ERROR", resourceCulture);
     }
 }

@@ -11,7 +11,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
     /// Wraps one ClipGroupBehaviour value with a selection flag; both setters mark the whole
     /// settings set as unsaved.
     /// </summary>
-    public class ClipGroupBehaviourViewModel : ViewModelBase
+    public partial class ClipGroupBehaviourViewModel : ViewModelBase
     {
         /// <summary>
         /// Name

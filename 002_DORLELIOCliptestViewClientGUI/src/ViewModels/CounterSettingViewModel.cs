@@ -9,7 +9,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
     /// <summary>
     /// Defines the <see cref="CounterSettingViewModel" />
     /// </summary>
-    public class CounterSettingViewModel : EventingSettingBaseViewModel
+    public partial class CounterSettingViewModel : EventingSettingBaseViewModel
     {
         /// <summary>
         /// Initializes a new instance of the <see cref="CounterSettingViewModel"/> class.

@@ -11,7 +11,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
     /// Wraps one CriticalEventTrigger value with a selection flag; any real edit marks the settings
     /// as unsaved.
     /// </summary>
-    public class CriticalEventTriggerViewModel : ViewModelBase
+    public partial class CriticalEventTriggerViewModel : ViewModelBase
     {
         /// <summary>
         /// Name

@@ -14,7 +14,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels;
 /// read is what sets UsernameIsValid and PasswordInputIsValid, so confirm stays disabled until the
 /// view has validated both inputs.
 /// </summary>
-public class LoginDialogViewModel: DialogViewModelBase, IDataErrorInfo
+public partial class LoginDialogViewModel: DialogViewModelBase, IDataErrorInfo
 {
     /// <summary>
     /// Username input property.

@@ -240,7 +240,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
         private void ShowAboutView_ExecuteHandler(object parameter)
         {
             var about = new AboutDialogViewModel(licenseViewModel);
-            DialogManager.ShowDialog(about, MainWindow);
+            DialogManager.ShowDialog(about, MainWindow, null, null);
             // The license is requested again after the dialog closes, which refreshes the license
             // state.
             Communication.GetLicense();

@@ -148,15 +148,13 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
 
         public async void StartLoginProcess(OperatorGroups minimumGroupLevel, LoginDialogSources source)
         {
-            LoginDialogViewModel loginDialog = new LoginDialogViewModel(minimumGroupLevel, source);
-            LoginDialogView loginDialogView = new LoginDialogView();
-            loginDialog.OnLoginRequestAsync = (args) => OnLoginRequested(loginDialog);
-            await DialogManager.CreateDialogAsync(loginDialog, loginDialogView, opWindowManager.Windows);
+            // the login dialog of .13, shown through 010's DialogManager; OnLoginDialogClosed checks the input
+            LoginButtonClicked(minimumGroupLevel, source);
         }
 
         private void OnLoginRequested(LoginDialogViewModel loginDialog)
         {
-            OperatorSettingViewModel testOperator = ClientSettings.OperatorsSettings.Operators.FirstOrDefault(x => x.Username == loginDialog.UsernameInput);
+            OperatorSettingViewModel testOperator = ClientSettings.OperatorsSettings.Operators.FirstOrDefault(x => x.Username == loginDialog.Username);
             if (testOperator == null)
             {
                 ShowLoginFailedDialog(loginDialog.Source);

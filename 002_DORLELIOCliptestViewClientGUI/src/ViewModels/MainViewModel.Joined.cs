@@ -31,6 +31,11 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
             Connect();
         }
 
+        private void OnLoginDialogClosed(LoginDialogViewModel dialog)
+        {
+            if (dialog.Result == Base.GUI.Enums.DialogResult.Affirmative) OnLoginRequested(dialog);
+        }
+
         private void RegisterCommunicationHandlers()
         {
             Communication.DataChanged += OnClientCallback;

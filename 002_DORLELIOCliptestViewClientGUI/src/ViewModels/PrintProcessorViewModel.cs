@@ -4,7 +4,7 @@ using DORLELIO.Cliptest.Base.GUI.ViewModels;
 
 namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels;
 
-public class PrintProcessorViewModel : ViewModelBase
+public partial class PrintProcessorViewModel : ViewModelBase
 {
     private ExtendedObservableCollection<string> _printerNames;
     private ExtendedObservableCollection<string> _labelNames;

@@ -9,7 +9,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
     using DORLELIO.Cliptest.Base.GUI.MvvmLib.DataTypes;
     using DORLELIO.Cliptest.Base.GUI.ViewModels;
 
-    public class TestModeViewModel : ViewModelBase
+    public partial class TestModeViewModel : ViewModelBase
     {
         private string name;
 

@@ -277,6 +277,9 @@ namespace DORLELIO.Cliptest.Base.ClientSettings
         public bool LoadOnlyClipsForActualWorkplace { get; set; }
         public CriticalEventTrigger CriticalEventTrigger { get; set; }
         public string CriticalEventsTextPattern { get; set; }
+        public bool EnableWatchForCriticalEvents { get; set; }
+        public string XMLDirectoryPath { get; set; }
+        public string CSVDirectoryPath { get; set; }
     }
 
     public partial class ScannerMessageSetting
@@ -292,10 +295,19 @@ namespace DORLELIO.Cliptest.Base.ClientSettings
         public bool ForceScan { get; set; }
         public bool RequiredForCliptest { get; set; }
         public bool RequiredForEmptytest { get; set; }
+
+        // a new setting of a message type at a position of the sequence (the ViewClient's scan code page)
+        public static ScannerMessageSetting GetDefault(ScannerMessageType messageType, int sequence, TestType testType) =>
+            new ScannerMessageSetting(sequence, messageType) { RequiredForCliptest = testType != TestType.EmptyTest, RequiredForEmptytest = testType == TestType.EmptyTest };
     }
 
     public partial class ScannerSetting
     {
+        public ScannerTypes Type { get; set; } = ScannerTypes.RS232;
+        // whether the ViewClient's port of this scanner receives (set when it starts the scanner)
+        [System.Xml.Serialization.XmlIgnore]
+        public bool IsReceiving { get; set; }
+
         public static ScannerSetting GetDefaults() => new ScannerSetting { Name = "Scanner", ComPort = RS232SettingsBase.GetDefaults(RS232DeviceType.Scanner) };
     }
 
@@ -357,6 +369,15 @@ namespace DORLELIO.Cliptest.Base.ClientSettings
     }
 }
 
+namespace DORLELIO.Cliptest.Base.DataTypes
+{
+    public static partial class Constants
+    {
+        // the ViewClient's scanner settings page is shown and its scanners are started
+        public const bool EnabledViewScannerSettingTab = true;
+    }
+}
+
 namespace DORLELIO.Cliptest.Base.DataTypes.Configs
 {
     public partial class PrinterEventing
@@ -364,6 +385,8 @@ namespace DORLELIO.Cliptest.Base.DataTypes.Configs
         public bool CancelEnabled { get; set; }
         public string ConfirmPrintoutValue { get; set; }
         public bool ExportToXML { get; set; }
+
+        public static PrinterEventing GetDefaults(string name = null) => new PrinterEventing { Name = name };
     }
 }
 

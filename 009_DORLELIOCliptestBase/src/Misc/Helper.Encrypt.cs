@@ -17,5 +17,16 @@ namespace DORLELIO.Cliptest.Base.Misc
             var data = Encoding.UTF8.GetBytes(plainText);
             return Convert.ToBase64String(aes.IV.Concat(aes.CreateEncryptor().TransformFinalBlock(data, 0, data.Length)).ToArray());
         }
+
+        // the reverse of Encrypt (the ViewClient's operator passwords)
+        public static string Decrypt(string cipherText)
+        {
+            if (string.IsNullOrEmpty(cipherText)) return cipherText;
+            using var aes = Aes.Create();
+            aes.Key = SHA256.HashData(Encoding.UTF8.GetBytes(EncryptPassword));
+            var data = Convert.FromBase64String(cipherText);
+            aes.IV = data.Take(16).ToArray();
+            return Encoding.UTF8.GetString(aes.CreateDecryptor().TransformFinalBlock(data, 16, data.Length - 16));
+        }
     }
 }

@@ -31,6 +31,6 @@ public enum ClipTestState : int
     // names used by the web pages (047)
     Fail = Missing, OkOnRetest = 2000,
     // names used by the ViewClient (002)
-    IO = Ok, NIO = Missing, Pass = Ok, Aborted = 3000, BarcodeLeft, Check, ClipLeft, Defect, Docked, Group, Idle, InProgress, Insert, Inserted, Maintenance, MissingInConfiguration, NL, NLNIO, Nla, Open, OutOfService, Scrap, UNCF, UnExpected, Warning,
+    IO = Ok, NIO = Missing, Pass = Ok, Aborted = 3000, BarcodeLeft, Check, ClipLeft, Defect, Docked, Group, Idle, InProgress, Insert, Inserted, Maintenance, MissingInConfiguration, NL, NLNIO, Nla, Open, OutOfService, Scrap, UNCF, UnExpected, Warning, Prepared, Canceled,
     GROUP_OK = GroupOk, NEEDLESS = Needless,
 }

@@ -9,6 +9,7 @@ using DORLELIO.Cliptest.Base.GUI.ViewModels;
 using DORLELIO.Cliptest.Base.GUI.ViewModels.Test;
 using DORLELIO.Cliptest.Base.Misc;
 using DORLELIO.Cliptest.ViewClient.GUI.Enums;
+using PrintingBookmarksMethods = DORLELIO.Cliptest.ViewClient.GUI.Enums.PrintingBookmarksMethods;
 using System;
 using System.Diagnostics;
 using System.Text.RegularExpressions;
