@@ -1,5 +1,6 @@
 // Written for the build (missing from the first commit): constructors and small members that 002's callers use, from those callers.
 using System.Reflection;
+using System.Collections.ObjectModel;
 using DORLELIO.Cliptest.Base.Misc;
 
 namespace DORLELIO.Cliptest.ViewClient.GUI.Localization
@@ -11,6 +12,17 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.Localization
 
         // the key of a text is the name of its property (its getter is get_<name>)
         private static string GetTranslationKey(MethodBase getter) => getter.Name.StartsWith("get_") ? getter.Name.Substring(4) : getter.Name;
+
+        // the text of a key (LocalizationProvider.Instance[key] of the dashboard dialogs)
+        public string this[string key] => GetText(key);
+    }
+}
+
+namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
+{
+    internal static class LocalizationProvider
+    {
+        internal static Localization.LocalizeManager Instance => Localization.LocalizeManager.Instance;
     }
 }
 
@@ -120,6 +132,8 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
     public partial class OperatorSettingViewModel
     {
         public OperatorSettingViewModel(Base.ClientSettings.Operator op) => Update(op);
+
+        public OperatorSettingViewModel() { }
     }
 
     public partial class OperatorsListViewModel
@@ -313,6 +327,18 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
         }
     }
 
+    public partial class MatrixRowViewModel
+    {
+        public MatrixRowViewModel(SortableString rowKey, List<ClipStatusViewModel> rowClips, ExtendedObservableCollection<SortableString> columnKeys,
+            MatrixConfiguration configuration, TestType testType)
+        {
+            RowKey = rowKey;
+            ColumnKeys = columnKeys;
+            Columns = new ExtendedObservableCollection<MatrixColumnViewModel>(columnKeys.Select(key =>
+                new MatrixColumnViewModel(key, rowClips.Where(clp => key.Equals(clp.X)).ToList(), false, testType)));
+        }
+    }
+
     public partial class DisplaySettingsViewModel
     {
         public DisplaySettingsViewModel(DisplaySettings settings)
@@ -363,6 +389,8 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.Events
 
     public partial class AuthenticationEventArgs
     {
+        public AuthenticationEventArgs() { }
+
         public AuthenticationEventArgs(string username, OperatorGroups group, LoginDialogSources source, bool isScanned)
         {
             Username = username;
@@ -419,5 +447,282 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
     public partial class ImageLayoutViewModel
     {
         private static LogDestination LogDestination => Base.DataTypes.Enums.LogDestination.Default;
+    }
+}
+
+namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels.Operators.DashboardControls
+{
+    public partial class ChartConfigurationViewModel { public ChartConfigurationViewModel(ChartControlSettings configuration) => Update(configuration); }
+
+    public partial class ImageConfigurationViewModel { public ImageConfigurationViewModel(ImageControlSettings configuration) => Update(configuration); }
+
+    public partial class ProgressConfigurationViewModel { public ProgressConfigurationViewModel(ProgressControlSettings configuration) => Update(configuration); }
+
+    public partial class TextConfigurationViewModel { public TextConfigurationViewModel(TextControlSettings configuration) => Update(configuration); }
+
+    public partial class WebConfigurationViewModel { public WebConfigurationViewModel(WebControlSettings configuration) => Update(configuration); }
+
+    public partial class GridLayoutColumnViewModel
+    {
+        public GridLayoutColumnViewModel(GridLayoutColumnSetting column)
+        {
+            Name = column.Name; IsVisible = column.IsVisible; Width = new System.Windows.Controls.DataGridLength(column.Width); FilterMin = column.FilterMin;
+            FilterMax = column.FilterMax; FilterPattern = column.FilterPattern; Index = column.Index; SortIndex = column.SortIndex; IsSortedDescending = column.IsSortedDescending;
+        }
+    }
+}
+
+namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
+{
+    public partial class ScanCodeSequenceViewModel
+    {
+        public ScanCodeSequenceViewModel()
+        {
+            ScanCodeConfigurations = new ExtendedObservableCollection<ScanCodeConfigurationViewModel>();
+            InitializeCommands();
+        }
+    }
+
+    public partial class CounterSettingListViewModel
+    {
+        public CounterSettingListViewModel() => CounterEvents = new System.Collections.ObjectModel.ObservableCollection<CounterSettingViewModel>();
+    }
+
+    public partial class AddOperatorDialogViewModel
+    {
+        public AddOperatorDialogViewModel()
+        {
+            AffirmativeButtonCommand = new RelayCommand(ExecuteAffirmativeButtonCommand, CanExecuteAffirmativeButtonCommand);
+            NegativeButtonCommand = new RelayCommand(ExecuteNegativeButtonCommand, CanExecuteNegativeButtonCommand);
+        }
+    }
+
+    public partial class ConfirmLoginViewModel
+    {
+        public ConfirmLoginViewModel()
+        {
+            PositiveButtonCommand = new RelayCommand(ExecutePositive, CanExecutePositive);
+            NegativeButtonCommand = new RelayCommand(ExecuteNegative, CanExecuteNegative);
+        }
+    }
+}
+
+namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
+{
+    public partial class MonitorIdentificationViewModel
+    {
+        public MonitorIdentificationViewModel(int monitorNumber)
+        {
+            MonitorNumber = monitorNumber;
+            CloseCommand = new RelayCommand(CancelCommandAction, CanCancelCommandAction);
+        }
+    }
+
+    public partial class OperatorWindowViewModel
+    {
+        private string _title; // text put before the next scan's comment
+    }
+}
+
+namespace DORLELIO.Cliptest.ViewClient.GUI.Views
+{
+    public partial class MonitorIdentificationWindow
+    {
+        public MonitorIdentificationWindow(PageViewModelBase viewModel) : this()
+        {
+            DataContext = viewModel;
+            viewModel.RequestClose += OnCloseRequested;
+        }
+    }
+}
+
+namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
+{
+    public partial class OperatorHeaderViewModel
+    {
+        public OperatorHeaderViewModel(DisplaySettingsViewModel display) => Display = display;
+    }
+
+    public partial class ExtendedOperatorHeaderViewModel
+    {
+        public ExtendedOperatorHeaderViewModel(DisplaySettingsViewModel display) : this() => Display = display;
+    }
+
+    public partial class HeaderInformationViewModel
+    {
+        public HeaderInformationViewModel(ExtendedOperatorHeaderViewModel dataContext, HeaderInformationType type, System.Windows.Visibility isVisible)
+        {
+            DataContext = dataContext;
+            Type = type;
+            IsVisible = isVisible;
+        }
+    }
+}
+
+namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
+{
+    // the image cache of the layouts (LayoutViewModelBase) is the one the dock reads and cleans
+    public partial class ImageLayoutDockViewModel
+    {
+        private static string CachePath => LayoutViewModelBase.CachePath;
+
+        private static void CleanCache() => LayoutViewModelBase.CleanCache();
+    }
+}
+
+namespace DORLELIO.Cliptest.ViewClient.GUI
+{
+    public partial class OperatorWindowManager
+    {
+        // CloseOperatorWindows closes the windows before it returns
+        public bool BusyClosing => false;
+    }
+}
+
+namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
+{
+    public partial class ReceiverSettingTestViewModel
+    {
+        public ReceiverSettingTestViewModel(ReceiverSettingViewModel settingViewModel)
+        {
+            this.settingViewModel = settingViewModel;
+            ReceivedData = new ExtendedObservableCollection<ClipStatus>();
+            StartComPortTestCommand = new RelayCommand(BeginReceiving, CanBeginReceiving);
+            StopComPortTestCommand = new RelayCommand(EndReceiving, CanEndReceiving);
+        }
+    }
+
+    public partial class UserInteractionViewModel
+    {
+        private string ErrorMessage;
+
+        public UserInteractionViewModel(ObservableCollection<OperatorSettingViewModel> operators, IEnumerable<CriticalEvent> criticalEvents, SettingsViewModel settings)
+        {
+            this.operators = operators;
+            CriticalEvents = criticalEvents ?? Enumerable.Empty<CriticalEvent>();
+            Items = new ObservableCollection<UserInteractionItemViewModel>(CriticalEvents.Select(ce => new UserInteractionItemViewModel(ce)));
+            SelectedItems = new ObservableCollection<UserInteractionItemViewModel>();
+            AddCommandToSelectionButtonCommand = new RelayCommand(AddCommandToSelection, CanAddCommandToSelection);
+            AffirmativeButtonCommand = new RelayCommand(Affirmative, CanAffirmative);
+            NegativeButtonCommand = new RelayCommand(Negative, CanNegative);
+        }
+    }
+
+    internal static class Executing
+    {
+        // a debug build carries a DebuggableAttribute with JIT tracking enabled
+        internal static bool ThisAssemblyIsInDebugMode =>
+            typeof(Executing).Assembly.GetCustomAttribute<System.Diagnostics.DebuggableAttribute>()?.IsJITTrackingEnabled == true;
+    }
+}
+
+namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
+{
+    public partial class InputDialogViewModel
+    {
+        // endLine: the scanner's escape sequence, which confirms the input when it arrives at its end
+        public InputDialogViewModel(string question, bool isPassword, RequestActions action, string endLine)
+        {
+            Question = question;
+            IsPassword = isPassword;
+            Action = action;
+            _endLine = endLine;
+            PositiveButtonCommand = new RelayCommand(DoPositiveCommand, CanDoPositiveCommand);
+            NegativeButtonCommand = new RelayCommand(DoNegativeCommand, CanDoNegativeCommand);
+        }
+    }
+}
+
+namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels.Operators.DashboardControls
+{
+    public partial class DashboardViewModelBase
+    {
+        protected DashboardViewModelBase() { }
+
+        // a dashboard control keeps the id and type of the settings it is built from
+        protected DashboardViewModelBase(DashboardControlSettingsBase settings)
+        {
+            _id = settings.Id;
+            _type = settings.ControlType;
+        }
+    }
+}
+
+namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
+{
+    using DORLELIO.Cliptest.ViewClient.GUI.ViewModels.Operators.DashboardControls;
+
+    public partial class ProgressViewModel
+    {
+        public ProgressViewModel(DashboardControlSettingsBase settings) : base(settings) => Update(settings);
+    }
+
+    public partial class TextViewModel
+    {
+        public TextViewModel(DashboardControlSettingsBase settings, DisplaySettingsViewModel display) : base(settings)
+        {
+            Display = display;
+            Update(settings);
+        }
+    }
+
+    public partial class ChartViewModel
+    {
+        public ChartViewModel(DashboardControlSettingsBase settings, DisplaySettingsViewModel display) : base(settings)
+        {
+            Display = display;
+            Update(settings);
+        }
+    }
+
+    public partial class ImageViewModel
+    {
+        public ImageViewModel(DashboardControlSettingsBase settings) : base(settings) => Update(settings);
+    }
+
+    public partial class WebViewModel
+    {
+        public WebViewModel(DashboardControlSettingsBase settings) : base(settings) => Update(settings);
+    }
+
+    public partial class ListLayoutDockViewModel
+    {
+        public ListLayoutDockViewModel(DashboardControlSettingsBase settings, Telerik.Windows.Data.ObservableItemCollection<ClipStatusViewModel> clips) : base(settings)
+        {
+            CurrentClips = clips;
+            Update(settings);
+        }
+    }
+}
+
+namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
+{
+    public partial class ImageLayoutDockViewModel
+    {
+        public ImageLayoutDockViewModel(DashboardControlSettingsBase settings) : base(settings)
+        {
+            ViewSettings = new ImageLayoutSettingsViewModel();
+            ViewSettings.Update((settings as ImageLayoutControlSettings)?.Settings);
+        }
+    }
+}
+
+namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
+{
+    public partial class ScanViewModel
+    {
+        public ScanViewModel(DashboardControlSettingsBase settings, ScannerSettingViewModel usbScanner, ScannerMessageConfiguration decoderConfiguration) : base(settings)
+        {
+            UsbScanner = usbScanner;
+            DecoderConfiguration = decoderConfiguration;
+        }
+    }
+}
+
+namespace DORLELIO.Cliptest.ViewClient.GUI.Controls
+{
+    public partial class GridViewHeaderMenu
+    {
+        public GridViewHeaderMenu(Telerik.Windows.Controls.RadGridView gridView) => radGridView = gridView;
     }
 }

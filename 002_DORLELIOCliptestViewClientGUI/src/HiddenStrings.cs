@@ -6,8 +6,8 @@ namespace AEJAIMBKOPEFNKNKOIAJIBFLPHABCCIOBHPO
     {
         internal static string MCLNNPJNJKMBIJPLKJFGNADAPHLEPCDIPKFD(int index) => $"[hidden string {index}]";
 
-        // opaque predicate of the obfuscator: its callers only go on as written when it holds for even indexes
-        internal static bool DMOLFEEJAIOMJPJGAJDKFHLEAJMMLPHKBCMA(int index) => index % 2 == 0;
+        // the obfuscator's bool table answers false (as 043's)
+        internal static bool DMOLFEEJAIOMJPJGAJDKFHLEAJMMLPHKBCMA(int index) => false;
     }
 }
 
@@ -21,5 +21,15 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
     internal static class LocalizationManager
     {
         internal static string GetUIResource(int index, object table) => $"[hidden string {index}]";
+    }
+}
+
+namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
+{
+    internal sealed class EncodedStrings
+    {
+        internal static EncodedStrings Instance { get; } = new EncodedStrings();
+
+        internal string GetString(int index) => $"[hidden string {index}]";
     }
 }

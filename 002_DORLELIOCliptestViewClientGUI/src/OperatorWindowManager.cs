@@ -20,7 +20,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI
     /// Handling the creation and display of the operator windows.
     /// </summary>
     /// <seealso cref="System.IDisposable" />
-    public class OperatorWindowManager : IDisposable
+    public partial class OperatorWindowManager : IDisposable
     {
         protected bool _disposed = false;
 
@@ -372,7 +372,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI
             // The handler detaches itself only once a test exists. Until then it stays subscribed
             // and tries again on the next Opening. Senders that are not OperatorWindowViewModel,
             // such as dashboards, are ignored and keep the handler.
-            if (ow?.SelectedLayout?.CurrentTest != null)
+            if (ow?.CurrentTest != null)
             {
                 // Clip notifications are resumed only when the window opens, so the clips send no
                 // change updates to a window that is not yet shown.

@@ -20,7 +20,7 @@ using Telerik.Windows.Data;
 
 namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
 {
-    public class ChartViewModel : DashboardViewModelBase
+    public partial class ChartViewModel : DashboardViewModelBase
     {
         private ChartControlSettings? _configuration;
         private ChartPlotData Absent;

@@ -49,7 +49,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
                     // same clips independently rather than sharing one default view.
                     _clipDockCollection = new System.Windows.Data.CollectionViewSource { Source = CurrentClips }.View;
 
-                    _clipDockCollection.SortDescriptions.Add(new SortDescription(nameof(ClipStatusViewModel.ClipId), ListSortDirection.Ascending));
+                    _clipDockCollection.SortDescriptions.Add(new SortDescription(nameof(ClipStatusViewModel.Id), ListSortDirection.Ascending));
                     // A clip in any state other than Idle or Docked appears in neither list.
                     _clipDockCollection.Filter = NonDockStatusFilter;
                 };
@@ -68,7 +68,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
                 if (_clipNonDockCollection == null && _clips != null) {
                     _clipNonDockCollection = new System.Windows.Data.CollectionViewSource { Source = CurrentClips }.View;
 
-                    _clipNonDockCollection.SortDescriptions.Add(new SortDescription(nameof(ClipStatusViewModel.ClipId), ListSortDirection.Ascending));
+                    _clipNonDockCollection.SortDescriptions.Add(new SortDescription(nameof(ClipStatusViewModel.Id), ListSortDirection.Ascending));
                     _clipNonDockCollection.Filter = DockStatusFilter;
                 };
 

@@ -175,15 +175,15 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels {
         /// <value>The vertical logo alignment.</value>
         public VerticalAlignment VerticalLogoAlignment
         {
-            get => IJKCLPIILANEGAHEKKLBCNJLHHPADBJILDBP;
+            get => _verticalAlignmentDashboard;
             set
             {
-                if (value == IJKCLPIILANEGAHEKKLBCNJLHHPADBJILDBP)
+                if (value == _verticalAlignmentDashboard)
                 {
                     return;
                 }
 
-                IJKCLPIILANEGAHEKKLBCNJLHHPADBJILDBP = value;
+                _verticalAlignmentDashboard = value;
                 RaisePropertyChanged("VerticalLogoAlignment");
             }
         }
@@ -194,15 +194,15 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels {
         /// <value>The horizontal logo alignment.</value>
         public HorizontalAlignment HorizontalLogoAlignment
         {
-            get => KEOFLGKECIMPOFEKMEFAPABOJCEAOFLBJEMB;
+            get => _horizontalAlignmentDashboard;
             set
             {
-                if (value == KEOFLGKECIMPOFEKMEFAPABOJCEAOFLBJEMB)
+                if (value == _horizontalAlignmentDashboard)
                 {
                     return;
                 }
 
-                KEOFLGKECIMPOFEKMEFAPABOJCEAOFLBJEMB = value;
+                _horizontalAlignmentDashboard = value;
                 RaisePropertyChanged("HorizontalLogoAlignment");
             }
         }
@@ -213,17 +213,17 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels {
         /// <value>The background brush.</value>
         public Brush BackgroundBrush
         {
-            get => PFFLCJCOIGJJAHKMDAEFEKLCGMHCMEGCOMIM;
+            get => _backgroundBrush;
             set
             {
                 // Brushes are compared by reference, so a new brush with the same colour still
                 // counts as a change and raises a notification.
-                if (value == PFFLCJCOIGJJAHKMDAEFEKLCGMHCMEGCOMIM)
+                if (value == _backgroundBrush)
                 {
                     return;
                 }
 
-                PFFLCJCOIGJJAHKMDAEFEKLCGMHCMEGCOMIM = value;
+                _backgroundBrush = value;
                 RaisePropertyChanged("BackgroundBrush");
             }
         }
@@ -269,7 +269,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels {
         {
             // The layout is captured at the moment of the command, so edits made after the save
             // request are not part of these settings.
-            DashboardLayoutSettings settings = GetCurrentLayoutSettings();
+            DashboardLayoutSettings settings = GetDashboardSettings();
             // Saving is handed to subscribers of the request; this view model does not write the
             // settings itself.
             OnRequestSettingsSave(new LayoutSettingsEventArgs(settings));
@@ -373,7 +373,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels {
         {
             // The command parameter is passed through unchanged, so the view decides which control
             // is added by what it binds as the parameter.
-            AddControl(o);
+            InitializeContainer(o);
         }
 
         /// <summary>

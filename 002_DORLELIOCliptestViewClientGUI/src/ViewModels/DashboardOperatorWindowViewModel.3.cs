@@ -54,7 +54,7 @@ public partial class DashboardOperatorWindowViewModel : OperatorWindowViewModelB
         // The screen saver runs only outside edit mode, so it is stopped while panes are being
         // edited.
         if (!IsEditable) ScreenSaverStart();
-        else ScreenSaverStop();
+        else AbortScreenSaver();
     }
     
     private void ToggleWindowTitleBar(object b)
@@ -64,14 +64,14 @@ public partial class DashboardOperatorWindowViewModel : OperatorWindowViewModelB
     
     private void ConfigureControl(object b)
     {
-        OpenControlConfiguration();
+        CustomizeDashboard();
     }
     
     private bool CanConfigureControl(object b)
     {
         // Without a selected control, or without a configuration model, the configure command is
         // disabled.
-        return KGGDPIPEIEAPLFGMCGJBDOOFBGNAMEEFAEDE?.ConfigurationModel != null;
+        return _dashboardControl?.ConfigurationModel != null;
     }
     
     private void BeautifySplitters(object b)
@@ -90,7 +90,7 @@ public partial class DashboardOperatorWindowViewModel : OperatorWindowViewModelB
         
             Logger.Log(LogLevels.Debug, $"{Localize.Trbpn_Action_OperatorWindow_DashboardSetting_BeautifySplitter} - Using Splitter Sensitivity of {newSplitterSensitivity}", LogDestination.File);
 
-            var dashboardLayoutSettings = GetDashboardLayoutSettings();
+            var dashboardLayoutSettings = GetDashboardSettings();
             // Throws if DashboardSettings is null or not well-formed XML; the catch below then
             // logs it and no layout is applied.
             var dashboardElement = XElement.Parse(dashboardLayoutSettings.DashboardSettings);
@@ -118,7 +118,7 @@ public partial class DashboardOperatorWindowViewModel : OperatorWindowViewModelB
             
             // Dashboards, then container panes, then splitter children are adjusted in that order
             // on the same tree. An element found in more than one list is adjusted more than once.
-            AdjustXmlDimensions(dashboards, newSplitterSensitivity);
+            BeautifySplitter(dashboards, newSplitterSensitivity);
 
             // This filters the DockAreaDockingPane matches, so it finds an element only if its
             // local name ends with both suffixes; the list can be empty.
@@ -130,7 +130,7 @@ public partial class DashboardOperatorWindowViewModel : OperatorWindowViewModelB
                     .Elements()
                 .ToList());
             Logger.Log(LogLevels.Debug, $"{Localize.Trbpn_Action_OperatorWindow_DashboardSetting_BeautifySplitter} - Found {containerPaneElements.Count} Container Element(s)", LogDestination.File);
-            AdjustXmlDimensions(containerPaneElements, newSplitterSensitivity);
+            BeautifySplitter(containerPaneElements, newSplitterSensitivity);
 
             // Only the children of the nested panes are adjusted, never the splitter container
             // itself.
@@ -138,13 +138,13 @@ public partial class DashboardOperatorWindowViewModel : OperatorWindowViewModelB
                 .Where(d => d.Name.LocalName.EndsWith("DockAreaDockSplitterContainer"))
                 .Elements("DockAreaDockingPane").Elements().ToList();
             Logger.Log(LogLevels.Debug, $"{Localize.Trbpn_Action_OperatorWindow_DashboardSetting_BeautifySplitter} - Found {splitterDockContainers.Count} Splitter Element(s)", LogDestination.File);
-            AdjustXmlDimensions(splitterDockContainers, newSplitterSensitivity);
+            BeautifySplitter(splitterDockContainers, newSplitterSensitivity);
 
             Logger.Log(LogLevels.Debug, $"{Localize.Trbpn_Action_OperatorWindow_DashboardSetting_BeautifySplitter} - Updated {dashboardElement}", LogDestination.File);
 
             // The layout is applied only if every step above succeeded; any exception leaves the
             // current layout untouched.
-            ApplyDashboardSettings(dashboardElement.ToString());
+            RestoreLayout(dashboardElement.ToString());
         }
         catch (Exception exception)
         {

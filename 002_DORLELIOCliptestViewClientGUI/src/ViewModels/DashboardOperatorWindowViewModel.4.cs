@@ -95,18 +95,18 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
         {
             // Each start replaces the token source, so a later Cancel reaches only the most recent
             // run. Passing the token to StartNew only stops a task that has not yet begun.
-            KAFBFJLAHEOFEHOOFCGLNPEOCABNCKMJJKEH = new System.Threading.CancellationTokenSource();
-            Task.Factory.StartNew(() => this.ScreenSaver(), KAFBFJLAHEOFEHOOFCGLNPEOCABNCKMJJKEH.Token);
+            _ctsContinue = new System.Threading.CancellationTokenSource();
+            Task.Factory.StartNew(() => this.StartPasswordLoginTimeout(), _ctsContinue.Token);
         }
 
         private void AbortScreenSaver()
         {
             try
             {
-                KAFBFJLAHEOFEHOOFCGLNPEOCABNCKMJJKEH?.Cancel();
+                _ctsContinue?.Cancel();
                 // Resetting this timestamp restarts the idle measurement from the moment the saver
                 // is aborted.
-                GNLJIJIAIPIGGGCAAJJFCEAIENGGKFOJLCBF = DateTime.Now;
+                _lastChange = DateTime.Now;
                 LogoVisible = false;
             }
             catch (Exception ex)
@@ -118,20 +118,20 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
 
         private void CustomizeDashboard()
         {
-            var copiedConfig = KGGDPIPEIEAPLFGMCGJBDOOFBGNAMEEFAEDE?.ConfigurationModel;
+            var copiedConfig = _dashboardControl?.ConfigurationModel;
             // Without a configuration model there is nothing to edit, so no dialog opens.
             if (copiedConfig == null) return;
             
-            DialogManager.ShowDialog<DockConfigurationViewModelBase>(KGGDPIPEIEAPLFGMCGJBDOOFBGNAMEEFAEDE.ConfigurationModel, OwningWindow, ApplyDockConfiguration, null);
+            DialogManager.ShowDialog<DockConfigurationViewModelBase>(_dashboardControl.ConfigurationModel, OwningWindow, UpdateDashboardViewModel, null);
         }
 
         private DashboardLayoutSettings GetDashboardSettings()
         {
             var layoutSettings = new DashboardLayoutSettings()
             {
-                Id = JHEAMDGBGBBLEJBFGEMCDHBFGANBABNCEKLL,
+                Id = _partnerId,
                 UIType = UserInterfaceTypes.Dashboard,
-                DashboardSettings = CreateDashboardControlSaveSettings(),
+                DashboardSettings = SerializeLayout(),
             };
 
             foreach (IDockViewModel dockViewModel in GetAllDockViewModels())
@@ -177,17 +177,17 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
                 }
 
                 // The current layout is cleared before the imported one is applied.
-                ClearDashboard();
+                ClearLayout();
                 // The imported layout takes the current dashboard's Id, so it replaces this
                 // dashboard instead of carrying the file's identity.
-                settings.Id = JHEAMDGBGBBLEJBFGEMCDHBFGANBABNCEKLL;
-                APEBEDBDBNLOHLNLDCAHLOFCINLAPHAFKKHO = settings.DashboardControlSettings.DashboardControlSettingsList;
+                settings.Id = _partnerId;
+                _dashboardSettings = settings.DashboardControlSettings.DashboardControlSettingsList;
                 
                 // Controls are restored first, then dock view models are rebuilt from the assigned
                 // settings list, and only then is the dashboard refreshed.
-                RestoreDashboardControlFromSettings(settings.DashboardSettings);
-                UpdateDockViewModels();
-                RefreshDashboard();
+                RestoreLayout(settings.DashboardSettings);
+                InitializePanes();
+                UpdateEmptyText();
             }
             catch (Exception ex)
             {

@@ -42,7 +42,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
                         using (Stream stream = saveFileDialog.OpenFile())
                         {
                             Helper.Serialize<DashboardLayoutSettings>
-                            (GetLayoutSettings(), false).Save(stream);
+                            (GetDashboardSettings(), false).Save(stream);
                         }
                     }
                 }
@@ -95,7 +95,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
         private void OnScannerReceived(object sender, ScannerReceivedEventArgs e)
         {
             // Scanner activity is handled before the scan is passed on through OnScanReceived.
-            HandleScannerActivity();
+            AbortScreenSaver();
             OnScanReceived(e);
         }
 
@@ -163,7 +163,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
             {
                 var tag = RadDocking.GetSerializationTag(pane);
 
-                var settings = APEBEDBDBNLOHLNLDCAHLOFCINLAPHAFKKHO
+                var settings = _dashboardSettings
                 .FirstOrDefault(cfg => cfg.TagName == tag);
 
                 // A pane whose serialization tag matches no configured control gets a placeholder
@@ -189,7 +189,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
 
                 // This handler is detached again in OnPaneUnloaded, so any other subscription made
                 // here needs a matching removal there.
-                contentControl.ContextMenuOpening += OnControlContextMenuOpening;
+                contentControl.ContextMenuOpening += ControlOnContextMenuOpening;
 
                 pane.Content = contentControl;
 
@@ -220,7 +220,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
                 var contentControl = pane.Content as ContentControl;
                 if (contentControl != null)
                 {
-                    contentControl.ContextMenuOpening -= OnControlContextMenuOpening;
+                    contentControl.ContextMenuOpening -= ControlOnContextMenuOpening;
 
                     if (contentControl.Content is DashboardViewModelBase)
                     {
@@ -291,13 +291,13 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
 
                 // The layout is rebuilt from scratch after clearing. The catch does the same, so
                 // the dashboard is not left empty when clearing fails.
-                InitializeLayout();
+                UpdateEmptyText();
             }
             catch (Exception exception)
             {
                 Logger.Log(LogLevels.Error, exception);
 
-                InitializeLayout();
+                UpdateEmptyText();
             }
         }
 

@@ -34,8 +34,8 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
         UpdateEmptyText();
       else
       {
-        DEOKLHHGOEHINDLBNDCAAPNBGLNBNFKEJEPJ(BBAMIPGCMNLKAEICGLJJKGNFHPEEFOPLCECJ);
-        ICACPPDAOGAIEHJFNHFMEBEGJOCMGFHDBJNM();
+        RestoreLayout(BBAMIPGCMNLKAEICGLJJKGNFHPEEFOPLCECJ);
+        InitializePanes();
       }
     }
 
@@ -62,7 +62,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
         if (test == null)
           return;
 
-        EKMFNHFMAOOEGMOCGAKDJBGBLELHBJFOGEFE(test);
+        OnTestTimeChanged(test);
       }
       catch (Exception ex)
       {
@@ -106,7 +106,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
     [MethodImpl(MethodImplOptions.NoInlining)]
     public override void HandleServiceCounterChanged(Base.DataTypes.DataContainer container)
     {
-      OILKLJCDFMLOGMOPNPHDDNDCFCDLJFADKCAK(container);
+      OnCounterChanged(container);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -132,13 +132,13 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
     [MethodImpl(MethodImplOptions.NoInlining)]
     public override void UpdateNextScan(Base.DataTypes.DataContainer container)
     {
-      HKAEEHNNOLFOBEFDFFAGEOAPEKJFNDNHILHH(container);
+      OnNextScanChanged(container);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public override void CustomScanReceivedHandler(Base.DataTypes.DataContainer container)
     {
-      GKIHNACHCLPAIJLHKMJLJBCBOGOFEICLMCON(container);
+      OnCustomScanReceived(container);
     }
 
     #endregion
@@ -148,7 +148,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
     [MethodImpl(MethodImplOptions.NoInlining)]
     private void UpdateDashboardViewModel(DockConfigurationViewModelBase dashboardViewModel)
     {
-      this.KGGDPIPEIEAPLFGMCGJBDOOFBGNAMEEFAEDE.Update(null);
+      this._dashboardControl.Update(null);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -185,13 +185,13 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
       {
         // Polls every 5 seconds until the source is cancelled; if the source is null, the
         // null-conditional yields null, not false, so the loop never starts.
-        while (this.KAFBFJLAHEOFEHOOFCGLNPEOCABNCKMJJKEH?.IsCancellationRequested == false)
+        while (this._ctsContinue?.IsCancellationRequested == false)
         {
           await Task.Delay(TimeSpan.FromSeconds(5.0));
           // The logo is shown only when the test is Finished or Idle and more than 5 seconds have
           // passed since the stored time. A check lands up to 5 seconds late, so the logo appears
           // 5 to 10 seconds after that time.
-          if ((this.CurrentTest.State.TestState == TestStatus.Finished || this.CurrentTest.State.TestState == TestStatus.Idle) && DateTime.Now > this.GNLJIJIAIPIGGGCAAJJFCEAIENGGKFOJLCBF.AddSeconds(5.0))
+          if ((this.CurrentTest.State.TestState == TestStatus.Finished || this.CurrentTest.State.TestState == TestStatus.Idle) && DateTime.Now > this._lastChange.AddSeconds(5.0))
             this.LogoVisible = true;
         }
       }

@@ -23,7 +23,7 @@ using LogLevels = DORLELIO.Cliptest.Base.DataTypes.Enums.LogLevels;
 
 namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels;
 
-public class ExtendedOperatorHeaderViewModel : PageViewModelBase, IOperatorHeaderViewModel
+public partial class ExtendedOperatorHeaderViewModel : PageViewModelBase, IOperatorHeaderViewModel
 {
     public string Name => Technical.BARCODE_PROCESSOR_ID;
 

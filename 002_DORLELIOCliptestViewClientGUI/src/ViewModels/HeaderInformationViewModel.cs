@@ -10,7 +10,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
     /// View model for one operator-header item; views bound to Type or IsVisible are told of
     /// changes through RaisePropertyChanged from ViewModelBase.
     /// </summary>
-    public class HeaderInformationViewModel : ViewModelBase
+    public partial class HeaderInformationViewModel : ViewModelBase
     {
         private HeaderInformationType type;
         private Visibility isVisible;

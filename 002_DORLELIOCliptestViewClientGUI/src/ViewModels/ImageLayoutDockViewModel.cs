@@ -24,7 +24,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
     /// <summary>
     /// Dashboard view model to draw a representation of the board during tests
     /// </summary>
-    public class ImageLayoutDockViewModel : DashboardViewModelBase
+    public partial class ImageLayoutDockViewModel : DashboardViewModelBase
     {
         #region private fields
 

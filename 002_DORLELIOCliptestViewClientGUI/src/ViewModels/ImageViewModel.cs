@@ -17,7 +17,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
   /// Dashboard tile showing an image whose path placeholders are filled from the running test and
   /// the last scan; logos keep their path unfilled.
   /// </summary>
-  public class ImageViewModel : DashboardViewModelBase
+  public partial class ImageViewModel : DashboardViewModelBase
   {
     #region Variables
 

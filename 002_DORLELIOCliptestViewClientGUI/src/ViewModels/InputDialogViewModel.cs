@@ -6,7 +6,7 @@ using DORLELIO.Cliptest.Base.GUI.ViewModels;
 
 namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
 {
-    public class InputDialogViewModel : DialogViewModelBase
+    public partial class InputDialogViewModel : DialogViewModelBase
     {
         private string _question;
 

@@ -27,7 +27,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
     /// Dashboard panel that binds a RadGridView to the clips of the running test and loads, saves
     /// or resets the grid's layout through the Telerik PersistenceManager.
     /// </summary>
-    public class ListLayoutDockViewModel :
+    public partial class ListLayoutDockViewModel :
         Operators.DashboardControls.DashboardViewModelBase
     {
         private ObservableItemCollection<ClipStatusViewModel> _currentClips;

@@ -153,7 +153,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
             this.ShowPendingUserInteractionMessages();
             // If any scan-code configuration in any sequence uses left shift, the operator windows
             // keep their state. Otherwise each one is reset.
-            bool leftshiftAllowed = ClientSettings.ScanCodeSettings.ScanCodeSequences.SelectMany((ScanCodeSequenceViewModel p) => p.ScanCodeConfiguration).Any((ScanCodeConfigurationViewModel p) => p.EventForLeftShift);
+            bool leftshiftAllowed = ClientSettings.ScanCodeSettings.ScanCodeSequences.SelectMany((ScanCodeSequenceViewModel p) => p.ScanCodeConfigurations).Any((ScanCodeConfigurationViewModel p) => p.EventForLeftShift);
             if (leftshiftAllowed)
             {
                 return;

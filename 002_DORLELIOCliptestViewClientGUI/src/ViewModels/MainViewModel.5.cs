@@ -35,7 +35,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
                     case RequestActions.ShowCriticalEvent:
                         CriticalEventsMessage criticalEventMessage = message.Data.Deserialize<CriticalEventsMessage>();
                         UserInteractionViewModel userInteractionModel = new UserInteractionViewModel(ClientSettings.OperatorsSettings.Operators, criticalEventMessage?.CriticalEvents, ClientSettings);
-                        DialogManager.ShowDialog(userInteractionModel, opWindowManager.Windows, ImplementUserComment, ImplementUserComment, DialogSize.Auto);
+                        DialogManager.ShowDialog(userInteractionModel, opWindowManager.Windows, UserInteractionMessageHandler_Info, UserInteractionMessageHandler_Info, DialogSize.Auto);
                         CurrentTest.Pause();
                         break;
                     case RequestActions.ConfirmPrinting:
@@ -48,7 +48,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
                             LoggedInUser?.Group,
                             ClientSettings)
                         { Title = Resources.Headline_Printing };
-                        DialogManager.ShowDialog(confirmPrintingViewModel, opWindowManager.Windows, ConfirmPrintingDialogClosed, ConfirmPrintingDialogClosed, DialogSize.Auto);
+                        DialogManager.ShowDialog(confirmPrintingViewModel, opWindowManager.Windows, UserInteractionMessageHandler_Print, UserInteractionMessageHandler_Print, DialogSize.Auto);
                         break;
                     case RequestActions.ShowDialog:
                     case RequestActions.ShowPassword:
@@ -59,14 +59,14 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
                             inputDialog.IsPassword,
                             message.Action,
                             ClientSettings.Scanners.Elements.FirstOrDefault(x => x.ConnectedDeviceType == ScanConnectedDevices.Scanner)?.EscapeSequence);
-                        DialogManager.ShowDialog(inputDialogViewModel, opWindowManager.Windows, InputDialogClosed, InputDialogClosed, DialogSize.Auto);
+                        DialogManager.ShowDialog(inputDialogViewModel, opWindowManager.Windows, UserInteractionMessageHandler_Input, UserInteractionMessageHandler_Input, DialogSize.Auto);
                         break;
                     case RequestActions.ShowDialogContinueStation:
                     case RequestActions.ShowRetestDialog:
                     case RequestActions.ShowConfirmDialog:
                         DialogMessage confirmMessage = message.Data.Deserialize<DialogMessage>();
                         ConfirmDialogViewModel confirmDialog = new ConfirmDialogViewModel(confirmMessage.Question, confirmMessage.CancelationEnabled, LoginDialogSources.RequestOperator, message.Action) { Title = confirmMessage.Title };
-                        DialogManager.ShowDialog(confirmDialog, opWindowManager.Windows, ConfirmDialogClosed, ConfirmDialogClosed, DialogSize.Auto);
+                        DialogManager.ShowDialog(confirmDialog, opWindowManager.Windows, UserInteractionMessageHandler_Confirm, UserInteractionMessageHandler_Confirm, DialogSize.Auto);
                         break;
                     default:
                         DialogManager.DialogInCreation = false;
@@ -124,9 +124,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
         {
             System.Windows.Application.Current.Dispatcher.Invoke(() =>
             {
-                opWindowManager.ShowUnhandledErrors = true;
-                opWindowManager.UnhandledErrorHeader = header;
-                opWindowManager.UnhandledErrorContent = content;
+                opWindowManager.ShowError(header, content);
             });
         }
 

@@ -41,7 +41,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
                 {
                     if (opWindowManager != null)
                     {
-                        opWindowManager.CloseAll();
+                        opWindowManager.CloseOperatorWindows();
                         // Poll until the close finishes, so the flag below is cleared only after
                         // every window has closed.
                         while (opWindowManager.BusyClosing)

@@ -146,11 +146,11 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
             // Only Scan and ScanLogout sources are acted on. Any other source does nothing.
             if (args.Source == LoginDialogSources.Scan)
             {
-                JDCGDIGBEKCCGGPPAFMLHAMGOKFAGODDHDGL(args);
+                HandleUserLogin(args);
             }
             else if (args.Source == LoginDialogSources.ScanLogout)
             {
-                DHPHLBFBPFOEBHNDNEEGKDLDAMLAEJAHOANF();
+                HandleUserLogout();
             }
         }
 
@@ -222,7 +222,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
                     // releases the lock in the finally block.
                     if (DialogManager.IsAnyDialogOpen()) return;
 
-                    JLIEMKPPIJGLCMBCDDJPAPEKJLNKENPDDFIN(message);
+                    ClientSettings_CriticalEventReceived(message);
                 }
                 else
                 {

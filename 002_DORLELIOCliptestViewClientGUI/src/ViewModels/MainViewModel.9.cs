@@ -183,7 +183,7 @@ public partial class MainViewModel : PageViewModelBase
 
             CurrentConnectionState = ConnectionState.Connecting;
 
-            ConnectToCommunicationService(false);
+            Connect();
         }
         catch (TaskCanceledException)
         {

@@ -5,6 +5,7 @@ using System.Windows.Input;
 using DORLELIO.Cliptest.DataAccess;
 using DORLELIO.Cliptest.ViewClient.GUI.Events;
 using DORLELIO.Cliptest.Base.Misc;
+using DORLELIO.Cliptest.Base.GUI.Dialogs;
 
 namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
 {
@@ -19,7 +20,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
             LGLDNNEPNGCILBBJFGPBLMGJCABCNJDEOPMG, NCHGMBLLJAIMKOAEACCDNFBGPPHCPNLIFMLG;
 
         private bool CKBGLBCKEECDEDELIBDHMOKINDCNEKHMALPH; // PopupIsShown
-        private System.Timers.Timer MPEAABFGNNPGOLPLBLNGLCIFDCBMLDLLONGK; // exit timer (OnExitTimerElapsed)
+        private System.Timers.Timer MPEAABFGNNPGOLPLBLNGLCIFDCBMLDLLONGK = new System.Timers.Timer(1000) { AutoReset = false }; // exit timer (OnExitTimerElapsed)
         private string GKLGDKPAPGMJIEEAECPIHOPCDMPEHDIMPAAO; // reason of the last shutdown
         private CancellationTokenSource _licenseCancellationTokenSource;
         private DateTime _licenseExpiryTime;
@@ -28,8 +29,50 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
         {
             Initialize();
             SetCommands();
+            MPEAABFGNNPGOLPLBLNGLCIFDCBMLDLLONGK.Elapsed += OnExitTimerElapsed;
+            watchdogTokenSrc = new CancellationTokenSource();
+            timerMessagesFromServer = new System.Timers.Timer(1000);
+            timerMessagesFromServer.Elapsed += OnRefreshTimerElapsed;
+            DialogManager.DialogClosed += OnDialogClosed;
             Connect();
         }
+
+        // the service shut down: the exit timer, started after unsubscribing, ends the program
+        private void OnExitTimerElapsed(object sender, System.Timers.ElapsedEventArgs e) => App.Current?.Dispatcher.Invoke(() => App.Current.Shutdown());
+
+        private void PrepareClosing()
+        {
+            timerMessagesFromServer?.Stop();
+            App.Current?.Dispatcher.Invoke(DialogManager.CloseAllDialogs);
+        }
+
+        // queued user interaction messages wait while a dialog is open (AddUserInteractionMessage)
+        private void OnDialogClosed(object sender, EventArgs e) => ShowPendingUserInteractionMessages();
+
+        private void ShowNextUserInteractionMessage() => ClientSettings_CriticalEventReceived(serverMessageBuffer.OrderBy(m => m.RequestedAt).First());
+
+        // the connection is lost: the watchdog (OnRefreshTimerElapsed -> CheckServerConnection) connects again
+        private Task BJMLHBEPBPFAHLLKFBNDLOMLEHAHNIHLNKBF()
+        {
+            IsSubscribed = false;
+            CurrentConnectionState = ConnectionState.Disconnected;
+            return Task.CompletedTask;
+        }
+
+        private async void CheckServerConnection()
+        {
+            var local = ClientSettings.General.LocalSettings;
+            if (!IsSubscribed && await Communication.TestConnection(local.Host, local.Port)) ConnectToCommunicationServiceIfReconnecting();
+        }
+
+        // the first step of RequestServerData (as BootStrapTasks)
+        private void BOOBILGEONMFADNACIFFKMFNKJBKFBDFKMBP()
+        {
+            CurrentConnectionState = ConnectionState.Online;
+            IsSubscribed = true;
+        }
+
+        private void OnServiceUriChanged(object sender, EventArgs e) => ConnectToCommunicationServiceIfReconnecting();
 
         private void OnLoginDialogClosed(LoginDialogViewModel dialog)
         {

@@ -10,7 +10,7 @@ using DORLELIO.Cliptest.Base.GUI.ViewModels.Test;
 
 namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
 {
-    public class MatrixRowViewModel :ViewModelBase
+    public partial class MatrixRowViewModel :ViewModelBase
     {
         #region Properties
 

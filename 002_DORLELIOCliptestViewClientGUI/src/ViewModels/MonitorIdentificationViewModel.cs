@@ -4,7 +4,7 @@ using System.Windows.Input;
 
 namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
 {
-    public class MonitorIdentificationViewModel : PageViewModelBase
+    public partial class MonitorIdentificationViewModel : PageViewModelBase
     {
         #region MonitorNumber
 

@@ -23,7 +23,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
     /// Header state for the operator display; every setter raises a change notice only when the
     /// value really differs, so rebinding the same value causes no redraw.
     /// </summary>
-    public class OperatorHeaderViewModel : PageViewModelBase, IOperatorHeaderViewModel
+    public partial class OperatorHeaderViewModel : PageViewModelBase, IOperatorHeaderViewModel
     {
         private string _simulatedScannerInputValue;
         private string _orderNumber;

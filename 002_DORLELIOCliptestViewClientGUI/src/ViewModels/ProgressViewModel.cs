@@ -11,7 +11,7 @@ using System.Windows.Threading;
 
 namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels;
 
-public class ProgressViewModel : DashboardViewModelBase
+public partial class ProgressViewModel : DashboardViewModelBase
 {
     #region members
 

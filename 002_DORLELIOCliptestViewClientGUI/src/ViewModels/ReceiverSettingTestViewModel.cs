@@ -16,7 +16,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
     /// instance is held, and it is always detached and disposed before being replaced or when the
     /// page is disposed.
     /// </summary>
-    public class ReceiverSettingTestViewModel : PageViewModelBase
+    public partial class ReceiverSettingTestViewModel : PageViewModelBase
     {
         #region Fields
 

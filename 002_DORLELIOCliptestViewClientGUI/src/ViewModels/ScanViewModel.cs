@@ -6,7 +6,7 @@ using DORLELIO.Cliptest.ViewClient.GUI.ViewModels.Operators.DashboardControls;
 
 namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
 {
-    public class ScanViewModel : DashboardViewModelBase
+    public partial class ScanViewModel : DashboardViewModelBase
     {
         /// <summary>
         /// Raised once per completed scan, on the thread that set ScanInput.

@@ -17,7 +17,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels;
 /// Dashboard tile whose text and colours come from TextControlSettings; the Type check in each
 /// handler decides which events it reacts to (Text, Scanner or Counter).
 /// </summary>
-public class TextViewModel : DashboardViewModelBase
+public partial class TextViewModel : DashboardViewModelBase
 {
     #region fields
 

@@ -73,3 +73,27 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
         public DateTime AckTimestamp { get; set; }
     }
 }
+
+namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
+{
+    internal enum DebugLevels { PrintGeneral }
+
+    internal static class Debug
+    {
+        internal enum DebugOptions { ClientSettings }
+    }
+
+    // debug print that GeneralSettingsViewModel uses as the gate of its load/save: a false answer (the rule for opaque gates)
+    // would leave the general settings never read nor saved, so it answers true
+    internal static class DebugLogger
+    {
+        extension(DORLELIO.Cliptest.Base.Misc.Logger)
+        {
+            internal static TResult Log<TValue, TResult>(DebugLevels level, TValue value, Debug.DebugOptions option)
+            {
+                DORLELIO.Cliptest.Base.Misc.Logger.Log(LogLevels.Debug, $"{level} {option}: {value}");
+                return (TResult)(object)true;
+            }
+        }
+    }
+}

@@ -21,7 +21,7 @@ using System.ComponentModel.Design;
 
 namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
 {
-    public class WebViewModel : DashboardViewModelBase
+    public partial class WebViewModel : DashboardViewModelBase
     {
         private DORLELIO.Cliptest.Base.ClientSettings.WebControlSettings _configuration;
         private CliptestViewModel _currentTest;

@@ -43,9 +43,21 @@ namespace DORLELIO.Cliptest.Base.ClientSettings
         public UserInterfaceTypes UIType { get; set; }
     }
 
-    [Serializable] public partial class MatrixLayoutSettings : LayoutSettingsBase { }
+    [Serializable]
+    public partial class MatrixLayoutSettings : LayoutSettingsBase
+    {
+        public string MinX { get; set; }
+        public string MaxX { get; set; }
+        public string MinY { get; set; }
+        public string MaxY { get; set; }
+    }
     [Serializable] public partial class BELTEZALayoutSettings : LayoutSettingsBase { }
-    [Serializable] public partial class ClipStateLayoutSettings : LayoutSettingsBase { }
+    [Serializable]
+    public partial class ClipStateLayoutSettings : LayoutSettingsBase
+    {
+        public double ColumnWidthCoordinates { get; set; }
+        public double ColumnWidthLED { get; set; }
+    }
     [Serializable] public partial class ClipStateEmptyTestLayoutSettings : LayoutSettingsBase { }
 
     [Serializable]
@@ -77,7 +89,7 @@ namespace DORLELIO.Cliptest.Base.ClientSettings
     public partial class DashboardLayoutSettings : LayoutSettingsBase
     {
         public DashboardControlSettings DashboardControlSettings { get; set; } = new DashboardControlSettings();
-        public DashboardControlSettingsBase DashboardSettings { get; set; }
+        public string DashboardSettings { get; set; }
         public bool PaneHeaderVisible { get; set; }
         public bool SplittersEnabled { get; set; }
         public bool WindowTitleBarEnabled { get; set; }
@@ -104,6 +116,8 @@ namespace DORLELIO.Cliptest.Base.ClientSettings
         public DashboardControlSettingsBase(Guid id, DashboardControlType controlType) : this(controlType) => Id = id;
 
         public Guid Id { get; set; }
+        // the pane's serialization tag is the control's id (DashboardOperatorWindowViewModel)
+        public string TagName => Id.ToString();
         public DashboardControlType ControlType { get; set; }
         public string Background { get; set; }
         public string Foreground { get; set; }
@@ -188,7 +202,7 @@ namespace DORLELIO.Cliptest.Base.ClientSettings
     [Serializable]
     public partial class GridLayoutColumnSetting
     {
-        public string Name { get; set; }
+        public DashboardGridColumn Name { get; set; }
         public bool IsSortedDescending { get; set; }
         public string FilterPattern { get; set; }
         public int SortIndex { get; set; }

@@ -75,6 +75,10 @@ namespace DORLELIO.Cliptest.Base.DataTypes
 
         public static SortableString Increment(SortableString key) => Step(key, 1);
 
+        public static SortableString operator ++(SortableString key) => Step(key, 1);
+
+        public SortableString() { }
+
         public static SortableString Decrement(SortableString key) => Step(key, -1);
 
         private static SortableString Step(SortableString key, int step) =>

@@ -319,6 +319,10 @@ namespace DORLELIO.Cliptest.Base.DataTypes
         public Guid Id { get; set; } = Guid.NewGuid();
         public string Layout { get; set; }
         public string Comment { get; set; }
+        public SortableString MinColumnKey { get; set; }
+        public SortableString MaxColumnKey { get; set; }
+        public SortableString MinRowKey { get; set; }
+        public SortableString MaxRowKey { get; set; }
     }
 
     [Serializable]

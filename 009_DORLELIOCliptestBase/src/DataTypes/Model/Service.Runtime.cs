@@ -64,6 +64,8 @@ namespace DORLELIO.Cliptest.Base.DataTypes
     public partial class UserInteractionMessage
     {
         public RequestActions Action { get => RequestAction; set => RequestAction = value; }
+
+        public DateTime RequestedAt { get; set; } = DateTime.Now;
     }
 
     public partial class DataContainer

@@ -10,7 +10,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels.Operators.DashboardControl
     /// Colour settings of a chart panel, turned into a stored record by Save and read back by
     /// Update.
     /// </summary>
-    public class ChartConfigurationViewModel : DockConfigurationViewModelBase
+    public partial class ChartConfigurationViewModel : DockConfigurationViewModelBase
     {
         private Color backgroundBrush;
         private Color foregroundBrush;

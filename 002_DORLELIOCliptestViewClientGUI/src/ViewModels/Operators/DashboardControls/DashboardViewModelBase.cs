@@ -19,7 +19,7 @@ using System.Windows.Controls;
 
 namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels.Operators.DashboardControls;
 
-public abstract class DashboardViewModelBase : DialogViewModelBase, IDockViewModel {
+public abstract partial class DashboardViewModelBase : DialogViewModelBase, IDockViewModel {
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
     private readonly Guid _id = Guid.NewGuid ();
 

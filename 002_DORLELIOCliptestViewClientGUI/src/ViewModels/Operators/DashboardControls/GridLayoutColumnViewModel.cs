@@ -13,7 +13,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels.Operators.DashboardControl
 /// Holds one results-grid column's layout state and converts it to a GridLayoutColumnSetting for
 /// saving.
 /// </summary>
-public class GridLayoutColumnViewModel : ViewModelBase {
+public partial class GridLayoutColumnViewModel : ViewModelBase {
     private bool _isVisible;
     private DataGridLength _width;
     private int _filterMin;

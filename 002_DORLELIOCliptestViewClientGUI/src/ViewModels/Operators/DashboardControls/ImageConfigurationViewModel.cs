@@ -15,7 +15,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels.Operators.DashboardControl
     /// <summary>
     /// Configuration View Model for <see cref="ImageControlView"/>.
     /// </summary>
-    public class ImageConfigurationViewModel : DockConfigurationViewModelBase
+    public partial class ImageConfigurationViewModel : DockConfigurationViewModelBase
     {
         /// <summary>
         /// Backing for the <see cref="Path"/> property.

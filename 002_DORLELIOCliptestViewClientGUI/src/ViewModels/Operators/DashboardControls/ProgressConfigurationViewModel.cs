@@ -11,7 +11,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels.Operators.DashboardControl
     /// <summary>
     /// Configuration View Model for <see cref="ProgressControlView"/>.
     /// </summary>
-    public class ProgressConfigurationViewModel : DockConfigurationViewModelBase
+    public partial class ProgressConfigurationViewModel : DockConfigurationViewModelBase
     {
         /// <summary>
         /// Backing for the <see cref="Orientation"/> property.

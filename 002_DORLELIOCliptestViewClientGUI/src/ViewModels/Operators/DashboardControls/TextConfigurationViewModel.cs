@@ -12,7 +12,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels.Operators.DashboardControl
     /// <summary>
     ///  Kind of view model for TextConfigControl.
     /// </summary>
-    public class TextConfigurationViewModel : DockConfigurationViewModelBase
+    public partial class TextConfigurationViewModel : DockConfigurationViewModelBase
     {
         #region Private members
 

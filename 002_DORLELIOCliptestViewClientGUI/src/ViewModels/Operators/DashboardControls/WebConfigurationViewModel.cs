@@ -14,7 +14,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels.Operators.DashboardControl
     /// <summary>
     ///  Kind of view model for WebConfigControl.
     /// </summary>
-    public class WebConfigurationViewModel : DockConfigurationViewModelBase
+    public partial class WebConfigurationViewModel : DockConfigurationViewModelBase
     {
         #region Private members
 
