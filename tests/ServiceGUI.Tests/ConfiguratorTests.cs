@@ -54,7 +54,7 @@ public sealed class ConfiguratorTests : IDisposable
         settings.General.WcfTcpPort = 50191;
         settings.General.ClientInterfacePort = 50193;
         settings.General.LogDebug.MinLogLevel = LogLevels.Debug;
-        Assert.True(SpinWait.SpinUntil(() => settings.BackendConfiguration.BackendNames?.Count > 1 && settings.ProductionServerDatabase.ProductionServerInterfaces?.Contains("NONE") == true, 10000));
+        Assert.True(SpinWait.SpinUntil(() => settings.BackendConfiguration.BackendNames?.Count > 1 && settings.BackendConfiguration.BackendName != null && settings.ProductionServerDatabase.ProductionServerInterfaces?.Contains("NONE") == true, 10000));
         string backend = settings.BackendConfiguration.BackendNames.First(n => n != "DemoBackend");
         settings.BackendConfiguration.BackendName = backend;
         settings.PrintProcessorMappings.Update(new[] { new PrintProcessorMapping { Name = "Printer", ServiceUri = "http://127.0.0.1:50190", Enabled = true } });
