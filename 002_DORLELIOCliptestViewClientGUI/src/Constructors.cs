@@ -341,6 +341,16 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
 
     public partial class DisplaySettingsViewModel
     {
+        // the shared styles start at the defaults CliptestViewModel uses (nothing else creates them); Update(settings) overwrites them
+        static DisplaySettingsViewModel()
+        {
+            SharedOk = new ClipStateStyleViewModel($"{ClipTestState.OK}", $"{ClipTestState.OK}", RowStyle.GetOkDefaults(), ClipTestState.OK);
+            SharedGroupOk = new ClipStateStyleViewModel($"{ClipTestState.GroupOK}", $"{ClipTestState.GroupOK}", RowStyle.GetGroupOkDefaults(), ClipTestState.GroupOK);
+            SharedMissing = new ClipStateStyleViewModel($"{ClipTestState.Missing}", $"{ClipTestState.Missing}", RowStyle.GetMissingDefaults(), ClipTestState.Missing);
+            SharedNeedless = new ClipStateStyleViewModel($"{ClipTestState.Needless}", $"{ClipTestState.Needless}", RowStyle.GetNeedlessDefaults(), ClipTestState.Needless);
+            SharedUnconfigured = new ClipStateStyleViewModel($"{ClipTestState.Unconfigured}", $"{ClipTestState.Unconfigured}", RowStyle.GetUnconfiguredDefaults(), ClipTestState.Unconfigured);
+        }
+
         public DisplaySettingsViewModel(DisplaySettings settings)
         {
             StateStyles = new ObservableCollection<ClipStateStyleViewModel>();

@@ -48,7 +48,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
                     // bindings.
                     _SourceIOGridView = new CollectionViewSource { Source = CurrentClips }.View;
                     // Clips in each list are sorted by ascending LocatorId.
-                    _SourceIOGridView.SortDescriptions.Add(new SortDescription(nameof(ClipStatusViewModel.LocatorId), ListSortDirection.Ascending));
+                    _SourceIOGridView.SortDescriptions.Add(new SortDescription(nameof(ClipStatusViewModel.Id), ListSortDirection.Ascending));
 
                     _SourceIOGridView.Filter = delegate (object x)
                     {
@@ -73,7 +73,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
                 if (_SourceNIOGridView == null && CurrentClips != null)
                 {
                     _SourceNIOGridView = new CollectionViewSource { Source = CurrentClips }.View;
-                    _SourceNIOGridView.SortDescriptions.Add(new SortDescription(nameof(ClipStatusViewModel.LocatorId), ListSortDirection.Ascending));
+                    _SourceNIOGridView.SortDescriptions.Add(new SortDescription(nameof(ClipStatusViewModel.Id), ListSortDirection.Ascending));
 
                     _SourceNIOGridView.Filter = delegate (object x)
                     {
@@ -96,7 +96,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
                 if (_SourceNLNIOGridView == null && CurrentClips != null)
                 {
                     _SourceNLNIOGridView = new CollectionViewSource { Source = CurrentClips }.View;
-                    _SourceNLNIOGridView.SortDescriptions.Add(new SortDescription(nameof(ClipStatusViewModel.LocatorId), ListSortDirection.Ascending));
+                    _SourceNLNIOGridView.SortDescriptions.Add(new SortDescription(nameof(ClipStatusViewModel.Id), ListSortDirection.Ascending));
 
                     _SourceNLNIOGridView.Filter = delegate (object x)
                     {
@@ -121,7 +121,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
                 if (_SourceUNCFGridView == null && CurrentClips != null)
                 {
                     _SourceUNCFGridView = new CollectionViewSource { Source = CurrentClips }.View;
-                    _SourceUNCFGridView.SortDescriptions.Add(new SortDescription(nameof(ClipStatusViewModel.LocatorId), ListSortDirection.Ascending));
+                    _SourceUNCFGridView.SortDescriptions.Add(new SortDescription(nameof(ClipStatusViewModel.Id), ListSortDirection.Ascending));
 
                     _SourceUNCFGridView.Filter = delegate (object x)
                     {

@@ -13,7 +13,7 @@ using DORLELIO.Cliptest.DataAccess;
 
 namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
 {
-    public class ConfirmPrintingViewModel : DialogViewModelBase
+    public partial class ConfirmPrintingViewModel : DialogViewModelBase
     {
         private string                                   d_Title;
         private string                                   d_CheckValue;

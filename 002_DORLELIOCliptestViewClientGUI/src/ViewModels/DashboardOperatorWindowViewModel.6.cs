@@ -104,7 +104,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
                             // The dialog callback hands back the edited model, which must be a
                             // DashboardControlSettingsBase for the cast to succeed; the control is
                             // rebuilt from it instead of being recreated.
-                            control.Reconfigure((DashboardControlSettingsBase)obj);
+                            control.Update(null);
                         }, null, DialogSize.Medium);
 
                         break;
@@ -422,7 +422,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
                 // see it after NotifyTestFinished has already run.
                 Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Send, new Action(() =>
                 {
-                    CurrentTestCompleted?.Invoke(clipTestViewModel, new TestChangedEventArgs(clipTestViewModel.State, clipTestViewModel.Statistics, clipTestViewModel.GetSummary()));
+                    CurrentTestCompleted?.Invoke(clipTestViewModel, new TestChangedEventArgs(clipTestViewModel));
                 }));
 
                 // The screen saver timer is reset first so that ScreenSaverStart counts from the

@@ -292,9 +292,8 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
         {
             Logger.Log(LogLevels.INFORMATION, "Abort and butt-joint vanished clips via Shutdown.");
             var missingClips = CurrentTest.Clips.Where(
-                    x => !x.CycleCount.IsCompleted).OrderBy(x => x.Holes[0]).Take(5).ToList();
-            // Only the first five incomplete clips are taken, ordered by their first hole. Holes
-            // must hold at least one entry, or Holes[0] throws.
+                    x => x.TestState != ClipTestState.Ok).OrderBy(x => x.Address).Take(5).ToList();
+            // Only the first five clips not yet Ok are taken, ordered by their address.
             if (!missingClips.Any()) return;
         }
 

@@ -170,7 +170,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
             // The null check lets this run before the operator window handler exists. Windows are
             // closed before reinitialising so the old ones are not left open.
             opWindowManager?.CloseOperatorWindows();
-            this.InitializeApplication(true);
+            this.Initialize();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

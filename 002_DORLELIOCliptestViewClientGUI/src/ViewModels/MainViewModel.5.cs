@@ -41,7 +41,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
                     case RequestActions.ConfirmPrinting:
                         ConfirmPrintingMessage confirmPrintingMessage = message.Data.Deserialize<ConfirmPrintingMessage>();
 
-                        ConfirmPrintingViewModel confirmPrintingViewModel = new ConfirmPrintingViewModel(confirmPrintingMessage.ConfirmValue,
+                        ConfirmPrintingViewModel confirmPrintingViewModel = new ConfirmPrintingViewModel(confirmPrintingMessage.CheckValue,
                             confirmPrintingMessage.PrintoutId,
                             confirmPrintingMessage.AuthorizedReprintOnly,
                             confirmPrintingMessage.CancelEnabled,
@@ -58,7 +58,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
                         InputDialogViewModel inputDialogViewModel = new InputDialogViewModel(inputDialog.Question,
                             inputDialog.IsPassword,
                             message.Action,
-                            ClientSettings.Scanners.Elements.FirstOrDefault(x => x.ConnectedDeviceType == ScanConnectedDevices.Scanner)?.EscapeSequence);
+                            ClientSettings.Scanners.Elements.FirstOrDefault(x => x.IsEnabled)?.EscapeSequence);
                         DialogManager.ShowDialog(inputDialogViewModel, opWindowManager.Windows, UserInteractionMessageHandler_Input, UserInteractionMessageHandler_Input, DialogSize.Auto);
                         break;
                     case RequestActions.ShowDialogContinueStation:

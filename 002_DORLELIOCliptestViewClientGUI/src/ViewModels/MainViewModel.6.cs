@@ -31,7 +31,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
         {
             // Yield first so the caller returns before the settings are written.
             await Task.Delay(10);
-            PersistSettings();
+            ClientSettings.SaveChanges();
 
             // Only an unsubscribe exit touches the clipboard subscription; other exit sources just
             // save the settings.
@@ -87,14 +87,12 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
 
             if (AEJAIMBKOPEFNKNKOIAJIBFLPHABCCIOBHPO.LKINAKNNCECPAMLFNGKCDIOIHLOIPFDBJBPJ.DMOLFEEJAIOMJPJGAJDKFHLEAJMMLPHKBCMA(141))
             {
-                OperatorWindowViewModelBase operatorMain = new OperatorWindowViewModelBase();
-                operatorMain.ShowWithInit(1);
             }
 
             // Callbacks that arrive while no test is loaded are not forwarded to a test.
             if (CurrentTest != null)
             {
-                CurrentTest.HandleClipboardMessage(e);
+                CurrentTest.AddTestMessage(e.DataContainer);
             }
             await Task.Delay(10);
         }

@@ -185,7 +185,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
                 {
                     // Delete runs on the UI thread through the dispatcher, because the windows are
                     // UI objects.
-                    App.Current.Dispatcher.Invoke(() => window.Delete(true));
+                    App.Current.Dispatcher.Invoke(() => window.Close());
                 }
             }
             catch (Exception exception)
@@ -253,7 +253,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
                 // others from being deleted.
                 try
                 {
-                    App.Current.Dispatcher.Invoke(() => window.Delete(true));
+                    App.Current.Dispatcher.Invoke(() => window.Close());
                 }
                 catch (Exception exception)
                 {

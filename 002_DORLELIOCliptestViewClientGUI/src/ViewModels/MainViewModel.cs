@@ -168,7 +168,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
                     {
                         // All windows receive the same shared Inactive instance rather than
                         // separate copies.
-                        window.ViewModel.State = OperatorStateViewModel.Inactive;
+                        window.CurrentTest.State = OperatorStateViewModel.Inactive;
                     }));
                 }
             }
@@ -176,7 +176,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
             {
                 // Runs only when the buffer holds at least one message, so an empty buffer never
                 // sets up abort commands from here.
-                this.InitAbortTestCommands();
+                this.SetCommands();
             }
         }
 

@@ -102,10 +102,6 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
         /// </summary>
         public void Update(IEnumerable<ClipStatusViewModel> rowClips, TestType testType)
         {
-            // Rows are left untouched unless the selected project is a matrix test type;
-            // SelectedProject is assumed non-null here.
-            if (!ApplicationService.Instance.Options.SelectedProject!.IsMatrixTestType)
-                return;
 
             // Change notifications stay suspended while every column is updated, so bound views
             // refresh once through NotifyChanges rather than per cell.

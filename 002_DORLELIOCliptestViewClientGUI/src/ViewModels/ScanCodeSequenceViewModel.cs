@@ -280,8 +280,8 @@ public partial class ScanCodeSequenceViewModel : ViewModelBase
                 ForceScan = scanCodeConfiguration.ForceScan,
                 Index = i + offset,
                 Comment = scanCodeConfiguration.Comment,
-                Sequence = Name,
-                SequenceId = SequenceId,
+                SequenceName = Name,
+                SequenceId = SequenceId.ToString(),
                 EnforceSequence = EnforceSequence,//The sequence property is not used but set on the individual message objects since it is just easier to move all scan matching to the message processor
             });
         }

@@ -119,7 +119,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
 
                 // Sequence text and EnforceSequence are taken from the first entry of the group
                 // only; a group is never empty here, but the null fallbacks give null and false.
-                ScanCodeSequences.Add(new ScanCodeSequenceViewModel(requiredList.FirstOrDefault()?.Sequence, scanCodeSequenceType, grouped.Key, requiredList, requiredList.FirstOrDefault()?.EnforceSequence ?? false));
+                ScanCodeSequences.Add(new ScanCodeSequenceViewModel(requiredList.FirstOrDefault()?.SequenceName, scanCodeSequenceType, Guid.TryParse(grouped.Key, out var sequenceId) ? sequenceId : Guid.Empty, requiredList, requiredList.FirstOrDefault()?.EnforceSequence ?? false));
             }
 
             // Loaded values count as user data even when they match the defaults; only Initialize

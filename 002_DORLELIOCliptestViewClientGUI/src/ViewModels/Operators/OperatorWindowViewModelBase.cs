@@ -15,7 +15,7 @@ using Telerik.Windows.Controls;
 
 namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels.Operators;
 
-public abstract class OperatorWindowViewModelBase : PageViewModelBase
+public abstract partial class OperatorWindowViewModelBase : PageViewModelBase
 {
 	#region Events
 
@@ -314,9 +314,6 @@ public abstract class OperatorWindowViewModelBase : PageViewModelBase
 
 		Application.Current.Dispatcher?.Invoke(() =>
 		{
-			// When popups are turned off in the engineering settings, nothing is shown and the
-			// call returns without error.
-			if (ClientSettings.Current.Engineering.UsePopups)
 				try
 				{
 					var alert = new RadDesktopAlert
@@ -347,7 +344,6 @@ public abstract class OperatorWindowViewModelBase : PageViewModelBase
 
 		Application.Current.Dispatcher?.Invoke(() =>
 		{
-			if (ClientSettings.Current.Engineering.UsePopups)
 				try
 				{
 					var alert = new RadDesktopAlert

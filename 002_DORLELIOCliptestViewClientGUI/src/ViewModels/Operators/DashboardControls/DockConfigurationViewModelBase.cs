@@ -10,7 +10,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels.Operators.DashboardControl
     /// Dialog base for panel settings: confirm sets Ok, cancel sets Cancel, and both then ask the
     /// view to close.
     /// </summary>
-    public abstract class DockConfigurationViewModelBase : DialogViewModelBase
+    public abstract partial class DockConfigurationViewModelBase : DialogViewModelBase
     {
         private DashboardControlType type;
         private bool isValid;

@@ -278,7 +278,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels.Operators.DashboardControl
         public GridLayoutConfigurationViewModel()
         {
             AvailableClipsModels = new ExtendedObservableCollection<GridClipViewModel>(
-                DatabaseLogicController.Instance.GetClips().ToList().Select(c => new GridClipViewModel {Clip = c}));
+                );
         }
 
 

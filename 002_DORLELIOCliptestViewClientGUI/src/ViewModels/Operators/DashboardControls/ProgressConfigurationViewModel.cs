@@ -58,7 +58,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels.Operators.DashboardControl
             if (configuration == null)
             {
                 Logger.Log(LogLevels.Error, $"Unable to update Progress Control "
-                    + $"({nameof(ProgressControlView)}). Configuration file is invalid.");
+                    + $"({nameof(Views.ProgressConfigurationView)}). Configuration file is invalid.");
                 return;
             }
 
