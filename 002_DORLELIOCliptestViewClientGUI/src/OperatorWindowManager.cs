@@ -72,7 +72,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI
         /// <value>
         /// The operator windows.
         /// </value>
-        public List<OperatorWindowViewModelBase> OperatorWindows { get; set; }
+        public List<OperatorWindowViewModelBase> OperatorWindows { get; set; } = new List<OperatorWindowViewModelBase>();
 
 
         /// <summary>

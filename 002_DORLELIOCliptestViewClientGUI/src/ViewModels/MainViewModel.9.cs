@@ -221,6 +221,8 @@ public partial class MainViewModel : PageViewModelBase
             Communication.ResponseReceived -= OnDataExchange;
             Communication.ExceptionOccured -= OnExceptionOccured;
             Communication.DataChanged -= OnClientCallback;
+            Communication.DataChanged -= OnServicePush;
+            Communication.ResponseReceived -= OnServiceData;
             Communication.ConnectionLost -= OnConnectionClosed;
             Communication.Unsubscribe();
 

@@ -82,13 +82,17 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
         private void RegisterCommunicationHandlers()
         {
             Communication.DataChanged += OnClientCallback;
+            Communication.DataChanged += OnServicePush;
             Communication.ResponseReceived += OnDataExchange;
             Communication.ResponseReceived += OnServiceData;
             Communication.ExceptionOccured += OnExceptionOccured;
             Communication.ConnectionLost += OnConnectionClosed;
         }
 
-        // routes each reply and push of the service (011 raises all of them as ResponseReceived) to the handler written for it
+        // the service's pushes (SendDataToClient) come as DataChanged: test messages reach CurrentTest through OnClientCallback
+        private void OnServicePush(object sender, ClientCallbackEventArgs e) => OnServiceData(e, new DataExchangeEventArgs(e.DataContainer));
+
+        // routes each reply (ResponseReceived) and push (OnServicePush) of the service to the handler written for it
         private void OnServiceData(object sender, DataExchangeEventArgs e)
         {
             var data = e.DataContainer;
@@ -121,7 +125,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
                 case ProcessActions.TestFinished:
                 case ProcessActions.ServiceStartTest:
                 case ProcessActions.ClipStatusReceived:
-                    CurrentTest?.AddTestMessage(data);
+                    if (sender is not ClientCallbackEventArgs) CurrentTest?.AddTestMessage(data);
                     break;
             }
         }

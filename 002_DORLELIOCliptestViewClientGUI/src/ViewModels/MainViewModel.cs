@@ -97,7 +97,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
         /// <summary>
         /// The test state of the operator.
         /// </summary>
-        private OperatorStateViewModel state = new OperatorStateViewModel();
+        private OperatorStateViewModel state = new OperatorStateViewModel(true);
 
         /// <summary>
         /// The instance of the current test.
