@@ -143,6 +143,9 @@ namespace DORLELIO.Cliptest.SignalR.Server
                     case ProcessActions.SetImage:
                     case ProcessActions.DeleteImage:
                     case ProcessActions.SetManufacturer:
+                    case ProcessActions.ScannerMessage:
+                    case ProcessActions.UserInteractionAction:
+                    case ProcessActions.SendClipStatusFromClientToServer:
                         {
                             OnClientMessageReceived(new ClientMessageEventArgs(inputContainer));
 

@@ -113,7 +113,8 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
                 case ProcessActions.ServicePrintingError: HandlePrintError(Helper.Deserialize<ServerMessage>(data.Data)); break;
                 case ProcessActions.ServiceInfo:
                 case ProcessActions.ServiceAlert: ShowServerMessage(Helper.Deserialize<ServerMessage>(data.Data)); break;
-                case ProcessActions.ServiceUserInteractionRequired: AddUserInteractionMessage(Helper.Deserialize<UserInteractionMessage>(data.Data)); break;
+                // a push is the service's request; a reply with this action answers the client's UserInteractionResults
+                case ProcessActions.ServiceUserInteractionRequired: if (sender is ClientCallbackEventArgs) AddUserInteractionMessage(Helper.Deserialize<UserInteractionMessage>(data.Data)); break;
                 case ProcessActions.ServiceCounterChanged: HandleReceivedCounter(data); break;
                 case ProcessActions.ProductionServerConnectionEstablishedChanged: HandlePCIsAvailableServerMessage(Helper.Deserialize<ServerMessage>(data.Data)); break;
                 case ProcessActions.ProductionServerProjectName: HandleProductionServerProjectNameChanged(Helper.Deserialize<ServerMessage>(data.Data)); break;
