@@ -80,6 +80,10 @@ namespace Telerik.Windows.Controls
 
     public class GridViewDeletingEventArgs : RadRoutedEventArgs
     {
+        public GridViewDeletingEventArgs(RadGridView dataControl, IEnumerable<object> items) => Items = items;
+
+        public IEnumerable<object> Items { get; }
+
         public bool Cancel { get; set; }
     }
 }

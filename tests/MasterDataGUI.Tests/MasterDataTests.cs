@@ -19,15 +19,23 @@ namespace Cliptest.Tests;
 public class MasterDataHub : Hub
 {
     public static MasterDataSet Stored;
+    public static ClientType SubscribedAs;
+    /// <summary>Set when MasterDataGet arrives; its answer waits for Release.</summary>
+    public static TaskCompletionSource Asked = new(), Release = new();
 
-    public string Subscribe(object data) =>
-        JsonConvert.SerializeObject(new DataContainer(ProcessActions.Subscribe, null) { Result = new ResultMessage(ResultCode.SUCCESS) });
+    public string Subscribe(object data)
+    {
+        SubscribedAs = Helper.Deserialize<SubscribeMessage>(JsonConvert.DeserializeObject<DataContainer>(data.ToString()).Data).ClientType;
+        return JsonConvert.SerializeObject(new DataContainer(ProcessActions.Subscribe, null) { Result = new ResultMessage(ResultCode.SUCCESS) });
+    }
 
-    public string SendDataToServer(object data)
+    public async Task<string> SendDataToServer(object data)
     {
         var container = JsonConvert.DeserializeObject<DataContainer>(data.ToString());
         if (container.ProcessAction == ProcessActions.MasterDataSet)
             Stored = Helper.Deserialize<MasterDataMessage>(container.Data).MasterData;
+        if (container.ProcessAction == ProcessActions.MasterDataGet && Asked.TrySetResult())
+            await Release.Task;
         var answer = container.ProcessAction == ProcessActions.MasterDataGet ? Helper.Serialize(new MasterDataMessage { MasterData = Stored }, false) : container.Data;
         return JsonConvert.SerializeObject(new DataContainer(container.ProcessAction, answer) { Result = new ResultMessage(ResultCode.SUCCESS) });
     }
@@ -58,31 +66,37 @@ public sealed class MasterDataTests : IAsyncLifetime
     }
 
     [Fact]
-    public async Task MasterData_IsLoadedFromAndSavedToTheService()
+    public async Task Start_SubscribesAtTheServiceUri_AndTheGridsLoadFromAndSaveToTheService()
     {
         var board = new Board { Title = "B1", Clips = { new Clip("0A1B2C3D", 1), new Clip("0A1B2C3E", 2) } };
         MasterDataHub.Stored = new MasterDataSet { Boards = { board }, Variants = { new Variant { Name = "V1" }, new Variant { Name = "V2" } } };
-        var subscribed = new TaskCompletionSource();
-        EventHandler<DORLELIO.Cliptest.Base.Events.DataExchangeEventArgs> onSubscribed = (s, e) => { if (e.Data.ProcessAction == ProcessActions.Subscribe) subscribed.TrySetResult(); };
-        Communication.ResponseReceived += onSubscribed;
-        Communication.ServiceUri = Helper.GetHttpUri("127.0.0.1", new Uri(_app.Urls.First()).Port);
-        Communication.Subscribe("masterdata", "1.0", ClientType.MasterDataManager);
-        await subscribed.Task.WaitAsync(TimeSpan.FromSeconds(10));
-        Communication.ResponseReceived -= onSubscribed;
+        // the start (Init loads the settings, then connects); the main window's answer to the loaded master data opens
+        // dialogs, which need WPF's native runtime, so the editor is closed before the service answers
+        using (var main = new MainViewModel())
+        {
+            main.Settings.ServiceUri = Helper.GetHttpUri("127.0.0.1", new Uri(_app.Urls.First()).Port);
+            main.Connect();
+            await MasterDataHub.Asked.Task.WaitAsync(TimeSpan.FromSeconds(10));
+        }
+        MasterDataHub.Release.SetResult();
+        Assert.Equal(ClientType.MasterDataManager, MasterDataHub.SubscribedAs);
 
-        var vm = new MasterDataViewModel();
+        using var vm = new MasterDataViewModel();
         var loaded = new TaskCompletionSource();
         vm.Loaded += (s, e) => loaded.TrySetResult();
         vm.Load();
         await loaded.Task.WaitAsync(TimeSpan.FromSeconds(10));
         Assert.Equal((1, 2, 2), (vm.Boards.Count, vm.Clips.Count, vm.Variants.Count));
 
+        // the grids' own delete and add-row (their Deleting handlers take a WPF RoutedEventArgs, which cannot be made here)
         vm.Variants.RemoveAt(1);
+        vm.Modules.Add(new Module { Number = "M1", LED = 1 });
         vm.Save();
         var deadline = DateTime.Now.AddSeconds(10);
         while (MasterDataHub.Stored.Variants.Count != 1 && DateTime.Now < deadline) await Task.Delay(50);
         Assert.Equal(new[] { "V1" }, MasterDataHub.Stored.Variants.Select(v => v.Name));
         Assert.Equal(2, MasterDataHub.Stored.Boards.Single().Clips.Count);
+        Assert.Equal("M1", MasterDataHub.Stored.Modules.Single().Number);
         Assert.False(vm.HasChanges);
     }
 
@@ -91,7 +105,7 @@ public sealed class MasterDataTests : IAsyncLifetime
     {
         File.WriteAllLines(Path.Combine(_dir, "a.csv"), new[] { "#" + Constants.MasterDataVariantsHeader, "V1;KSK1;first;", "V2;KSK1;second;" });
         File.WriteAllLines(Path.Combine(_dir, "b.csv"), new[] { "#" + Constants.MasterDataModulesHeader, "M1;1", "M1;2" });
-        var vm = new MainViewModel();
+        using var vm = new MainViewModel();
         vm.Settings.ImportFolders.MasterdataFolder = _dir;
         vm.Settings.ImportSeparators.UseSemicolonSeparator = true;
 
@@ -105,7 +119,7 @@ public sealed class MasterDataTests : IAsyncLifetime
     [Fact]
     public void SAPImport_ReadsTheHarnessesAndImportsTheirModules()
     {
-        var vm = new MainViewModel();
+        using var vm = new MainViewModel();
         var sap = vm.Settings.SAPImport;
         (sap.ZCreaColumnKSK, sap.ZCreaColumnLIUMF, sap.ZCreaModuleColumnKSK, sap.ZCreaModuleColumnModule, sap.OGCColumnLED, sap.OGCColumnModule) = ("KSK", "LIUMF", "KSK", "MODULE", "LED", "Module");
         var files = new[] { new[] { "KSK;LIUMF", "K1;L1", "K2;L2" }, new[] { "KSK;MODULE", "K1;M1", "K2;M2" }, new[] { "LED;Module", "1;M1", "2;M1" } };
@@ -155,10 +169,12 @@ public sealed class MasterDataTests : IAsyncLifetime
         teaching.Update(config.Teaching);
         teaching.MinPressCount = 5;
         (config.ImportFolders, config.ImportSeparators, config.Teaching) = (folders.Save(), separators.Save(), teaching.Save());
+        Assert.Equal("http://127.0.0.1:50183", config.ServiceUri);
+        config.ServiceUri = "http://127.0.0.1:50190";
         Assert.True(config.Save());
 
         var loaded = AppConfigMasterData.Load();
-        Assert.Equal((_dir, true, true, 5), (loaded.ImportFolders.MasterdataFolder, loaded.ImportSeparators.UseCommaSeparator, loaded.ImportSeparators.UseSemicolonSeparator, loaded.Teaching.MinPressCount));
+        Assert.Equal((_dir, true, true, 5, "http://127.0.0.1:50190"), (loaded.ImportFolders.MasterdataFolder, loaded.ImportSeparators.UseCommaSeparator, loaded.ImportSeparators.UseSemicolonSeparator, loaded.Teaching.MinPressCount, loaded.ServiceUri));
     }
 
     [Fact]

@@ -13,6 +13,8 @@ namespace DORLELIO.Cliptest.MasterData.GUI
     {
         private static string FilePath => System.IO.Path.Combine(Constants.ProgrammDataCompanyFolder, Constants.ProgrammDataProductFolder, "DORLELIO.Cliptest.MasterData", "DORLELIO.Cliptest.MasterData.settings");
 
+        /// <summary>The service's hub the editor subscribes to (the settings page's SettingsServiceUri).</summary>
+        [Setting("http://127.0.0.1:50183")] public string ServiceUri { get; set; }
         [Setting] public ImportFoldersConfig ImportFolders { get; set; }
         [Setting] public SeparatorsConfig ImportSeparators { get; set; }
         [Setting] public ScannerSetting Scanner { get; set; }

@@ -7,6 +7,7 @@ using DORLELIO.Cliptest.Base.DataTypes;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
 using DORLELIO.Cliptest.MasterData.GUI.Properties;
 using System.IO;
+using DORLELIO.Cliptest.DataAccess;
 
 namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
 {
@@ -34,6 +35,7 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
             SAPImportFiles = new List<SAPImportFileViewModel> { new(Settings.SAPImport, SAPImportFileTypes.ZCrea), new(Settings.SAPImport, SAPImportFileTypes.ZCreaModule), new(Settings.SAPImport, SAPImportFileTypes.OGC) };
             SAPImportCommand = new RelayCommand(o => SAPImport(), o => true);
             SAPImportHarnessViewModel.ImportRequested += SAPImportHarness_ImportRequested;
+            Communication.ResponseReceived += Communication_ResponseReceived;
         }
 
         public MasterDataViewModel MasterData { get; } = new MasterDataViewModel();
@@ -62,7 +64,7 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
         public List<SAPImportFileViewModel> SAPImportFiles { get; }
         public ExtendedObservableCollection<SAPImportHarnessViewModel> SAPImportHarnesses { get; } = new ExtendedObservableCollection<SAPImportHarnessViewModel>();
 
-        /// <summary>Loads the settings and asks the service for its master data.</summary>
+        /// <summary>Loads the settings, subscribes to the service at their ServiceUri and, once subscribed, asks it for its master data.</summary>
         public void Init(bool expertView)
         {
             ExpertView = expertView;
@@ -73,7 +75,25 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
             ClipPositioning.ImageLayoutContentType = Settings.ClipPositioning.ContentType;
             ClipPositioning.Background = Settings.ClipPositioning.Background;
             ClipPositioning.Foreground = Settings.ClipPositioning.Foreground;
-            MasterData.Load();
+            Connect();
+        }
+
+        /// <summary>Subscribes to the service's hub at the settings' ServiceUri, as the ViewClient's Connect does.</summary>
+        public void Connect()
+        {
+            if (!Uri.IsWellFormedUriString(Settings.ServiceUri, UriKind.Absolute))
+            {
+                ShowMessageDialog(Resources.StartupServiceUriErrorTitle, Resources.StartupServiceUriErrorMessage);
+                return;
+            }
+            Communication.ServiceUri = Settings.ServiceUri;
+            Communication.Subscribe(Environment.MachineName, GetType().Assembly.GetName().Version.ToString(), ClientType.MasterDataManager);
+        }
+
+        private void Communication_ResponseReceived(object sender, Base.Events.DataExchangeEventArgs e)
+        {
+            if (e.DataContainer?.ProcessAction == ProcessActions.Subscribe && Communication.IsSubscribed)
+                MasterData.Load();
         }
 
         /// <summary>Imports the CSV master data files of the import folders into the grids (saved with SaveCommand).</summary>
@@ -126,6 +146,7 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
             if (!_disposed)
             {
                 SAPImportHarnessViewModel.ImportRequested -= SAPImportHarness_ImportRequested;
+                Communication.ResponseReceived -= Communication_ResponseReceived;
                 MasterData.Dispose();
                 ClipPositioning.Dispose();
                 ModuleManagement.Dispose();

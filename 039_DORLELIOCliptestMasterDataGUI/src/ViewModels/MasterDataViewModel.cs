@@ -96,12 +96,21 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
             Loaded?.Invoke(this, EventArgs.Empty);
         }
 
+        // The boards and clips grids delete their rows themselves (a clip also leaves its board); the other grids cancel
+        // their delete and leave it to these.
         public void Boards_Deleting(object sender, GridViewDeletingEventArgs e) => HasChanges = true;
-        public void Clips_Deleting(object sender, GridViewDeletingEventArgs e) => HasChanges = true;
-        public void Variants_Deleting(object sender, GridViewDeletingEventArgs e) => HasChanges = true;
-        public void KSKTypes_Deleting(object sender, GridViewDeletingEventArgs e) => HasChanges = true;
-        public void Modules_Deleting(object sender, GridViewDeletingEventArgs e) => HasChanges = true;
-        public void ClipsToTest_Deleting(object sender, GridViewDeletingEventArgs e) => HasChanges = true;
+        public void Clips_Deleting(object sender, GridViewDeletingEventArgs e) => Remove(Boards.Select(b => b.Clips).ToList(), e);
+        public void Variants_Deleting(object sender, GridViewDeletingEventArgs e) => Remove(new[] { Variants }, e);
+        public void KSKTypes_Deleting(object sender, GridViewDeletingEventArgs e) => Remove(new[] { KSKTypes }, e);
+        public void Modules_Deleting(object sender, GridViewDeletingEventArgs e) => Remove(new[] { Modules }, e);
+        public void ClipsToTest_Deleting(object sender, GridViewDeletingEventArgs e) => Remove(new[] { ClipsToTest }, e);
+
+        private void Remove<T>(IEnumerable<IList<T>> lists, GridViewDeletingEventArgs e)
+        {
+            foreach (var list in lists)
+                foreach (var item in e.Items.OfType<T>().ToList()) list.Remove(item);
+            HasChanges = true;
+        }
 
         protected override void Dispose(bool disposing)
         {

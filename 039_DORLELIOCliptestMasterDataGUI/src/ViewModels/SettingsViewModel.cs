@@ -19,6 +19,7 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
         /// <summary>A clip exchange is also written into the master data files (KeepFileStructure: into the files as they are).</summary>
         public bool SynchronizeMasterDataFiles { get; set; }
         public bool KeepFileStructure { get; set; }
+        public string ServiceUri { get; set; }
 
         public AppConfigMasterData Config { get; private set; }
 
@@ -34,6 +35,7 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
             SAPImport.Update(Config.SAPImport);
             SynchronizeMasterDataFiles = Config.SynchronizeMasterDataFiles;
             KeepFileStructure = Config.KeepFileStructure;
+            ServiceUri = Config.ServiceUri;
             SettingsChanged = false;
         }
 
@@ -48,6 +50,7 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
             Config.SAPImport = SAPImport.Save();
             Config.SynchronizeMasterDataFiles = SynchronizeMasterDataFiles;
             Config.KeepFileStructure = KeepFileStructure;
+            Config.ServiceUri = ServiceUri;
             SettingsChanged = !Config.Save();
             return !SettingsChanged;
         }
