@@ -101,6 +101,23 @@ public sealed class MasterDataTests : IAsyncLifetime
     }
 
     [Fact]
+    public void ClipPositioning_LaysTheUnplacedClipsOutInTheStripAPageAtATime()
+    {
+        // selecting a board fills AvailableClips like this, then asks for its image behind a progress dialog (WPF's native runtime)
+        using var positioning = new ClipPositioningViewModel { Diameter = 40 };
+        var clips = Enumerable.Range(1, 21).Select(led => new PositioningClipViewModel(new Clip("0A1B2C" + led.ToString("X2"), led) { Left = 0.5, Top = led == 21 ? 0.5 : -1 },
+            ImageLayoutContentType.Led, positioning.Icons, positioning.IconStyles, null) { IsVisible = led == 21 }).ToList();
+        positioning.AvailableClips.AddRange(clips);
+
+        positioning.SizeChanged_Handler(50, 1000, 400, 400);
+        Assert.Equal(Enumerable.Range(1, 16), clips.Where(c => c.IsVisible && c.Top < 0).Select(c => c.LED));
+        Assert.Equal((130d, 0.5, 0.5), (clips[0].Left, clips[20].Left, clips[20].Top));
+        positioning.ReorderNextClipsCommand.Execute(null);
+        Assert.Equal(Enumerable.Range(17, 4), clips.Where(c => c.IsVisible && c.Top < 0).Select(c => c.LED));
+        Assert.False(positioning.ReorderNextClipsCommand.CanExecute(null));
+    }
+
+    [Fact]
     public async Task CsvImport_FillsTheGridsFromTheMasterDataFolder()
     {
         File.WriteAllLines(Path.Combine(_dir, "a.csv"), new[] { "#" + Constants.MasterDataVariantsHeader, "V1;KSK1;first;", "V2;KSK1;second;" });
