@@ -78,7 +78,12 @@ public sealed class MasterDataTests : IAsyncLifetime
             main.Connect();
             await MasterDataHub.Asked.Task.WaitAsync(TimeSpan.FromSeconds(10));
         }
+        var answered = new TaskCompletionSource();
+        EventHandler<DORLELIO.Cliptest.Base.Events.DataExchangeEventArgs> onAnswer = (s, e) => { if (e.DataContainer.ProcessAction == ProcessActions.MasterDataGet) answered.TrySetResult(); };
+        Communication.ResponseReceived += onAnswer;
         MasterDataHub.Release.SetResult();
+        await answered.Task.WaitAsync(TimeSpan.FromSeconds(10));
+        Communication.ResponseReceived -= onAnswer;
         Assert.Equal(ClientType.MasterDataManager, MasterDataHub.SubscribedAs);
 
         using var vm = new MasterDataViewModel();
