@@ -47,12 +47,12 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.Logic
 		/// <summary>
 		///     Receiver Messages
 		/// </summary>
-		public BlockingCollection<ClipStatus> ReceiverMessages { get; private set; }
+		public BlockingCollection<ClipStatus> ReceiverMessages { get; private set; } = new BlockingCollection<ClipStatus>();
 
 		/// <summary>
 		///     Scanner Messages
 		/// </summary>
-		public BlockingCollection<ScannerMessage> ScannerMessages { get; private set; }
+		public BlockingCollection<ScannerMessage> ScannerMessages { get; private set; } = new BlockingCollection<ScannerMessage>();
 
 		public event EventHandler<ScannerReceivedEventArgs> ScanReceived;
 		#endregion

@@ -39,7 +39,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
                 // Typing the end marker confirms at once. Replace removes every occurrence of the
                 // marker, not only the trailing one. This path returns before
                 // RaisePropertyChanged, so no change notice is raised for the stripped value.
-                if (value.EndsWith(_endLine))
+                if (!string.IsNullOrEmpty(_endLine) && value.EndsWith(_endLine))
                 {
                     _inputValue = value.Replace(_endLine, String.Empty);
                     DoPositiveCommand(null);
