@@ -23,17 +23,19 @@ using Newtonsoft.Json;
 
 namespace Cliptest.Tests;
 
-/// <summary>The service's hub (045) for client settings only: a Set stores the settings message, a Get answers it.</summary>
-public class SettingsHub : Hub
+/// <summary>The service's hub (045): a settings Set stores the settings message, a Get answers it; other containers are kept for the test.</summary>
+public class ServiceHub : Hub
 {
     private static readonly ConcurrentDictionary<string, XElement> Stored = new();
+    public static readonly BlockingCollection<DataContainer> Received = new();
 
     public string SendDataToServer(object data)
     {
         var container = JsonConvert.DeserializeObject<DataContainer>(data.ToString());
-        var message = Helper.Deserialize<SettingsMessage>(container.Data);
-        if (container.ProcessAction == ProcessActions.SetSettings) Stored[message.ClientId] = container.Data;
-        return JsonConvert.SerializeObject(new DataContainer(container.ProcessAction, container.ProcessAction == ProcessActions.GetSettings ? Stored[message.ClientId] : null) { Result = new ResultMessage(ResultCode.SUCCESS) });
+        var settings = container.ProcessAction is ProcessActions.SetSettings or ProcessActions.GetSettings ? Helper.Deserialize<SettingsMessage>(container.Data) : null;
+        if (settings == null) Received.Add(container);
+        else if (container.ProcessAction == ProcessActions.SetSettings) Stored[settings.ClientId] = container.Data;
+        return JsonConvert.SerializeObject(new DataContainer(container.ProcessAction, container.ProcessAction == ProcessActions.GetSettings ? Stored[settings.ClientId] : null) { Result = new ResultMessage(ResultCode.SUCCESS) });
     }
 }
 
@@ -70,17 +72,38 @@ public sealed class SettingsTests : IDisposable
         return reply.Task.WaitAsync(TimeSpan.FromSeconds(10)).ContinueWith(t => { Communication.ResponseReceived -= handler; return t.Result; });
     }
 
-    [Fact]
-    public async Task SettingsPagesAreSavedToTheServiceReadBackAndExportedAndImportedAsXml()
+    private static async Task<WebApplication> StartService()
     {
         var builder = WebApplication.CreateBuilder();
         builder.WebHost.UseUrls("http://127.0.0.1:0");
         builder.Services.AddSignalR();
-        await using var app = builder.Build();
-        app.MapHub<SettingsHub>("/controlhub");
+        var app = builder.Build();
+        app.MapHub<ServiceHub>("/controlhub");
         await app.StartAsync();
         Communication.SignalrClient = new HubConnectionBuilder().WithUrl(app.Urls.First() + "/controlhub").Build();
         await Communication.SignalrClient.StartAsync();
+        return app;
+    }
+
+    private (string Device, Process Socat) PtyPair(string name)
+    {
+        var (device, tool) = (Path.Combine(_dir, name), Path.Combine(_dir, name + "-tool"));
+        var socat = Process.Start(new ProcessStartInfo("socat", $"pty,raw,echo=0,link={device} pty,raw,echo=0,link={tool}") { RedirectStandardError = true })!;
+        var sw = Stopwatch.StartNew();
+        while (!(File.Exists(device) && File.Exists(tool)) && sw.ElapsedMilliseconds < 5000) Thread.Sleep(20);
+        return (device, socat);
+    }
+
+    private static void Write(string device, byte[] bytes)
+    {
+        using var port = new FileStream(device + "-tool", FileMode.Open, FileAccess.Write);
+        port.Write(bytes);
+    }
+
+    [Fact]
+    public async Task SettingsPagesAreSavedToTheServiceReadBackAndExportedAndImportedAsXml()
+    {
+        await using var app = await StartService();
         try
         {
             // the pages as SettingsViewModel.Save() puts them together
@@ -208,38 +231,44 @@ public sealed class SettingsTests : IDisposable
     }
 
     [Fact]
-    public void ScanFromASerialScannerIsRaisedForTheService()
+    public async Task ScanFromASerialScannerIsRaisedForTheServiceAndAClipFromAReceiverIsSentToIt()
     {
-        var pty = Path.Combine(_dir, "device");
-        var tool = Path.Combine(_dir, "tool");
-        using var socat = Process.Start(new ProcessStartInfo("socat", $"pty,raw,echo=0,link={pty} pty,raw,echo=0,link={tool}") { RedirectStandardError = true })!;
+        var (scannerPort, scannerSocat) = PtyPair("scanner");
+        var (receiverPort, receiverSocat) = PtyPair("receiver");
+        await using var app = await StartService();
+        using var operations = new RS232Operations();
         try
         {
-            var sw = Stopwatch.StartNew();
-            while (!(File.Exists(pty) && File.Exists(tool)) && sw.ElapsedMilliseconds < 5000) Thread.Sleep(20);
             var scanner = ScannerSetting.GetDefaults();
-            scanner.ComPort.PortName = pty;
+            scanner.ComPort.PortName = scannerPort;
             scanner.EscapeSequence = "13";
             scanner.IsEnabled = true;
-            var scans = new BlockingCollection<ScannerReceivedEventArgs>();
-            // SettingsViewModel.ApplySettings starts the scanners; its ScanReceived goes to MainViewModel.CommunicationPartner_ScannerReceived
-            using var operations = new RS232Operations();
-            operations.ScanReceived += (s, e) => scans.Add(e);
+            var receiver = ReceiverSetting.GetDefaults();
+            receiver.ComPort.PortName = receiverPort;
+            receiver.Protocol = ReceiverProtocols.TRB10S;
             var configuration = new ScannerMessageConfiguration();
             configuration.Required.Add(new ScannerMessageSetting { MessageType = ScannerMessageType.Login, MatchPattern = "^OP-" });
-            operations.StartScannersAndReceivers(new[] { scanner }, configuration, new List<ReceiverSetting>());
-            Assert.True(scanner.IsReceiving);
+            var scans = new BlockingCollection<ScannerReceivedEventArgs>();
+            // SettingsViewModel.ApplySettings starts them; its ScanReceived goes to MainViewModel.CommunicationPartner_ScannerReceived
+            operations.ScanReceived += (s, e) => scans.Add(e);
+            operations.StartScannersAndReceivers(new[] { scanner }, configuration, new[] { receiver });
+            Assert.True(scanner.IsReceiving && receiver.IsReceiving);
 
-            using (var port = new FileStream(tool, FileMode.Open, FileAccess.Write)) port.Write("OP-0815\r"u8);
+            Write(scannerPort, "OP-0815\r"u8.ToArray());
+            Write(receiverPort, new byte[] { 1, 0x10, 0x0A, 0x1B, 0x2C, 0x3D, 2 });
 
             Assert.True(scans.TryTake(out var scan, 5000));
             Assert.Equal(("OP-0815", ScannerMessageType.Login), (scan.Data.Data, scan.Data.MessageType));
-            operations.StopScannersAndReceivers();
+            // the action the service's ClientProcessor_ClientMessageReceived (043) reads a client's clip status by
+            Assert.True(ServiceHub.Received.TryTake(out var sent, 5000));
+            Assert.Equal(ProcessActions.SendClipStatusFromClientToServer, sent.ProcessAction);
+            Assert.Equal("0A1B2C3D", Helper.Deserialize<ClipStatus>(sent.Data).Address);
         }
         finally
         {
-            socat.Kill();
-            socat.WaitForExit();
+            operations.StopScannersAndReceivers();
+            Communication.AbortClient();
+            foreach (var socat in new[] { scannerSocat, receiverSocat }) { socat.Kill(); socat.WaitForExit(); }
         }
     }
 }

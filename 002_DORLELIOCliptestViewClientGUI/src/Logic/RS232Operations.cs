@@ -274,8 +274,8 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.Logic
 				{
 					var msg = ReceiverMessages.Take(_receiverCTS.Token);
 
-					// Each clip is sent as its own SetClipResult container, in queue order.
-					var data = new DataContainer(ProcessActions.SetClipResult, Helper.Serialize(msg));
+					// Each clip is sent as its own container, in queue order, under the action the service reads a client's clip status by.
+					var data = new DataContainer(ProcessActions.SendClipStatusFromClientToServer, Helper.Serialize(msg));
 
 					Communication.SendData(data);
 
