@@ -24,7 +24,7 @@ using Newtonsoft.Json;
 namespace Cliptest.Tests;
 
 /// <summary>The service's hub (045): a settings Set stores the settings message, a Get answers it; other containers are kept for the test.</summary>
-public class ServiceHub : Hub
+public class SettingsAndDevicesHub : Hub
 {
     private static readonly ConcurrentDictionary<string, XElement> Stored = new();
     public static readonly BlockingCollection<DataContainer> Received = new();
@@ -78,7 +78,7 @@ public sealed class SettingsTests : IDisposable
         builder.WebHost.UseUrls("http://127.0.0.1:0");
         builder.Services.AddSignalR();
         var app = builder.Build();
-        app.MapHub<ServiceHub>("/controlhub");
+        app.MapHub<SettingsAndDevicesHub>("/controlhub");
         await app.StartAsync();
         Communication.SignalrClient = new HubConnectionBuilder().WithUrl(app.Urls.First() + "/controlhub").Build();
         await Communication.SignalrClient.StartAsync();
@@ -260,7 +260,7 @@ public sealed class SettingsTests : IDisposable
             Assert.True(scans.TryTake(out var scan, 5000));
             Assert.Equal(("OP-0815", ScannerMessageType.Login), (scan.Data.Data, scan.Data.MessageType));
             // the action the service's ClientProcessor_ClientMessageReceived (043) reads a client's clip status by
-            Assert.True(ServiceHub.Received.TryTake(out var sent, 5000));
+            Assert.True(SettingsAndDevicesHub.Received.TryTake(out var sent, 5000));
             Assert.Equal(ProcessActions.SendClipStatusFromClientToServer, sent.ProcessAction);
             Assert.Equal("0A1B2C3D", Helper.Deserialize<ClipStatus>(sent.Data).Address);
         }
