@@ -47,12 +47,12 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.Logic
 		/// <summary>
 		///     Receiver Messages
 		/// </summary>
-		public BlockingCollection<ClipStatus> ReceiverMessages { get; private set; }
+		public BlockingCollection<ClipStatus> ReceiverMessages { get; private set; } = new BlockingCollection<ClipStatus>();
 
 		/// <summary>
 		///     Scanner Messages
 		/// </summary>
-		public BlockingCollection<ScannerMessage> ScannerMessages { get; private set; }
+		public BlockingCollection<ScannerMessage> ScannerMessages { get; private set; } = new BlockingCollection<ScannerMessage>();
 
 		public event EventHandler<ScannerReceivedEventArgs> ScanReceived;
 		#endregion
@@ -274,8 +274,8 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.Logic
 				{
 					var msg = ReceiverMessages.Take(_receiverCTS.Token);
 
-					// Each clip is sent as its own SetClipResult container, in queue order.
-					var data = new DataContainer(ProcessActions.SetClipResult, Helper.Serialize(msg));
+					// Each clip is sent as its own container, in queue order, under the action the service reads a client's clip status by.
+					var data = new DataContainer(ProcessActions.SendClipStatusFromClientToServer, Helper.Serialize(msg));
 
 					Communication.SendData(data);
 
