@@ -64,6 +64,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
         {
             LocalSettings = new LocalSettingsViewModel();
             LogDebug = new LogDebugSettingsViewModel();
+            Languages = new Base.GUI.MvvmLib.DataTypes.ExtendedObservableCollection<Library.WPF.Localization.Model.Language>(Localization.LocalizeManager.Instance.GetLanguages());
             LoadSettings();
         }
     }

@@ -123,9 +123,20 @@ public partial class ClientProcessor : IDisposable
         SendDataToClient(ProcessActions.ServiceCounterChanged, Helper.Serialize(new CounterMessage { UserCounter = userCounter, ClientCounter = clientCounter, SessionCounter = SessionCounter }, false));
     }
 
+    private Guid _startedTestId;
+
+    // as the clients' CliptestViewModel (010) reads them: a new test and its end as Test, the changes between as TestUpdate
     public void HandleTestChanged(Test test)
     {
-        SendDataToClient(test.Status == TestStatus.Running ? ProcessActions.TestChanged : test.Status == TestStatus.Finished ? ProcessActions.TestFinished : ProcessActions.TestStarted, Helper.Serialize(test, false));
+        if (test.Status == TestStatus.Finished)
+            SendDataToClient(ProcessActions.Finish, Helper.Serialize(test, false));
+        else if (test.Id != _startedTestId)
+        {
+            _startedTestId = test.Id;
+            SendDataToClient(ProcessActions.Start, Helper.Serialize(test, false));
+        }
+        else
+            SendDataToClient(ProcessActions.Update, Helper.Serialize(new TestUpdate { TestId = test.Id, TestStatus = test.Status, Clips = test.Clips }, false));
     }
 
     public void ActionRequested(ProductionInterfaceActionEventArgs e)

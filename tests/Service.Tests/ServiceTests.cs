@@ -5,6 +5,7 @@ using DORLELIO.Cliptest.Base.DataTypes.Enums;
 using DORLELIO.Cliptest.Base.DataTypes.Messages;
 using DORLELIO.Cliptest.Base.Events;
 using DORLELIO.Cliptest.Base.Interfaces;
+using DORLELIO.Cliptest.Base.Misc;
 using DORLELIO.Cliptest.Service.Runtime;
 using DORLELIO.Library.Settings;
 using DORLELIO.Licensing.Core;
@@ -197,6 +198,8 @@ public class ClipTestTests : IClassFixture<ServiceFixture>
         var test = Processor.GetHistoryTests("WP-Clip").Single();
         Assert.Equal(TestResult.Passed, test.Result);
         Assert.Contains(session.Received, c => c.ProcessAction == ProcessActions.TestFinished);
+        Assert.Equal(test.Id, Helper.Deserialize<Test>(session.Received.First(c => c.ProcessAction == ProcessActions.ServiceStartTest).Data).Id);
+        Assert.Contains(session.Received, c => c.ProcessAction == ProcessActions.TestChanged && Helper.Deserialize<TestUpdate>(c.Data).Clips.Single(k => k.Address == "11").TestState == ClipTestState.Tested);
         var counter = Processor.GetCounters().Single(c => c.ClientId == "WP-Clip");
         Assert.Equal(1, counter.ClipTestsIO);
 

@@ -4,6 +4,8 @@ using System.IO;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Xml.Linq;
+using DORLELIO.Cliptest.Base.DataTypes.Configs.ViewClient;
+using DORLELIO.Library.Settings;
 using DORLELIO.Cliptest.Base.ClientSettings;
 using DORLELIO.Cliptest.Base.DataTypes;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
@@ -212,6 +214,29 @@ public sealed class SettingsTests : IDisposable
         finally
         {
             MainViewModel.UserLoggedIn -= onLogin;
+        }
+    }
+
+    [Fact]
+    public void GeneralSettingsLoadTheLanguagesAndTheLogSettingsFromTheLocalFile()
+    {
+        var folder = SettingsBase.DefaultFolder;
+        SettingsBase.DefaultFolder = _dir;
+        try
+        {
+            var config = new AppConfigClient { ServiceUri = "http://127.0.0.1:50999", LanguageKey = "none" };
+            config.LogDebug.MaxItemsCount = 77;
+            config.Save(new LocalSettingsViewModel().ClientID);
+
+            var general = new GeneralSettingsViewModel();
+
+            Assert.Equal(50999, general.LocalSettings.Port);
+            Assert.NotNull(general.SelectedLanguage);
+            Assert.Equal(77, general.LogDebug.Save().MaxItemsCount);
+        }
+        finally
+        {
+            SettingsBase.DefaultFolder = folder;
         }
     }
 

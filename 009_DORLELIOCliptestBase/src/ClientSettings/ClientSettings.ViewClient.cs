@@ -430,6 +430,7 @@ namespace DORLELIO.Cliptest.Base.DataTypes.Configs.ViewClient
         public bool MatrixLayoutShowLED { get; set; }
         [Setting(true)]
         public bool MatrixLayoutShowDescription { get; set; }
+        [Setting]
         public LogDebugSettings LogDebug { get; set; } = GetDefaults<LogDebugSettings>(out _);
         // read as a static by the operator headers
         public static bool EnableHeaderAnimations { get; set; }

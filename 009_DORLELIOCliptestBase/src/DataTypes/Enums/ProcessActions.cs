@@ -83,7 +83,7 @@ public enum ProcessActions : int
     // names used by the GUIs (010)
     ClipStatusUpdate = ClipStatusReceived, SyncTest = TestSync, Start = ServiceStartTest, Update = TestChanged, Finish = TestFinished,
     // names used by the SignalR client (011)
-    GetLicense = GetLicenseInformation, GetTestModes = GetAvailableTestModes, SEND_SETTINGS = ClientSettingsSet, SEND_SERVICE_SETTINGS = ServiceSettingsSet, CheckConnection = ConnectionTest, OperationStarted = ServiceStatus, SendCommand = ClientSettingsSet, Subscribe = ClientSubscribe, SignalrClientConnect = ServiceConnectionChanged, ClipboardDataExchange = OperatorChanged, GetStatus_ClientDown = ForceUnsubscribe, Authenticating = GetAvailablePrintProcessors,
+    GetLicense = GetLicenseInformation, GetTestModes = GetAvailableTestModes, SEND_SETTINGS = ClientSettingsSet, SEND_SERVICE_SETTINGS = ServiceSettingsSet, CheckConnection = ConnectionTest, OperationStarted = ServiceStatus, SendCommand = ClientSettingsSet, Subscribe = ClientSubscribe, SignalrClientConnect = ServiceConnectionChanged, ClipboardDataExchange = OperatorChanged, GetStatus_ClientDown = 7000, Authenticating = GetAvailablePrintProcessors,
     // names used by the production interfaces II (030, 034)
     UpdateLicenseInformation = LicenseDetailsChanged,
     // names used by the MasterData editor (039)
