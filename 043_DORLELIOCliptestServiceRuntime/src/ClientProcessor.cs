@@ -125,18 +125,24 @@ public partial class ClientProcessor : IDisposable
 
     private Guid _startedTestId;
 
-    // as the clients' CliptestViewModel (010) reads them: a new test and its end as Test, the changes between as TestUpdate
+    // as the clients' CliptestViewModel (010) reads them: a new test and its end as Test, its clip states as TestUpdate
+    // (TestStarted, which the web layouts (047) take as the start, then TestChanged)
     public void HandleTestChanged(Test test)
     {
         if (test.Status == TestStatus.Finished)
-            SendDataToClient(ProcessActions.Finish, Helper.Serialize(test, false));
-        else if (test.Id != _startedTestId)
         {
-            _startedTestId = test.Id;
-            SendDataToClient(ProcessActions.Start, Helper.Serialize(test, false));
+            SendDataToClient(ProcessActions.Finish, Helper.Serialize(test, false));
+            return;
         }
-        else
-            SendDataToClient(ProcessActions.Update, Helper.Serialize(new TestUpdate { TestId = test.Id, TestStatus = test.Status, Clips = test.Clips }, false));
+        var update = Helper.Serialize(new TestUpdate { TestId = test.Id, TestStatus = test.Status, Clips = test.Clips }, false);
+        if (test.Id == _startedTestId)
+        {
+            SendDataToClient(ProcessActions.Update, update);
+            return;
+        }
+        _startedTestId = test.Id;
+        SendDataToClient(ProcessActions.Start, Helper.Serialize(test, false));
+        SendDataToClient(ProcessActions.TestStarted, update);
     }
 
     public void ActionRequested(ProductionInterfaceActionEventArgs e)
