@@ -231,7 +231,7 @@ public class LayoutViewTests : IClassFixture<WebFixture>
             await (Task)press.Invoke(new GridlayoutView(), new object[] { address });
 
         Assert.True(SpinWait.SpinUntil(() => received.Contains(ProcessActions.FinishTest), 5000));
-        Assert.Contains(ProcessActions.CommandMessage, received);
+        Assert.Contains(ProcessActions.StartNewTest, received);
         Assert.True(SpinWait.SpinUntil(() => processor.GetHistoryTests("WP-Layout").Any(), 5000));
         Assert.Equal(TestResult.Ok, processor.GetHistoryTests("WP-Layout").Single().Result);
     }

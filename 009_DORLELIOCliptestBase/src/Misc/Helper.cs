@@ -34,17 +34,15 @@ namespace DORLELIO.Cliptest.Base.Misc
             return document.Root;
         }
 
-        public static T Deserialize<T>(this XElement element)
-        {
-            using var reader = element.CreateReader();
-            return (T)new XmlSerializer(typeof(T)).Deserialize(reader);
-        }
+        // a missing or malformed element gives null, which its callers check for
+        public static T Deserialize<T>(this XElement element) => TryDeserialize<T>(element, out var result) ? result : default;
 
         public static bool TryDeserialize<T>(this XElement element, out T result)
         {
             try
             {
-                result = Deserialize<T>(element);
+                using var reader = element.CreateReader();
+                result = (T)new XmlSerializer(typeof(T)).Deserialize(reader);
                 return true;
             }
             catch (Exception ex)
