@@ -200,6 +200,21 @@ public sealed class MasterDataTests : IAsyncLifetime
     }
 
     [Fact]
+    public void ScannerSettings_EscapeSequenceIsBuiltFromCharacterCodes()
+    {
+        var scanner = new ScannerSettingViewModel { EscapeCharToAdd = 70000 };
+        Assert.False(scanner.AddEscapeCharCommand.CanExecute(null));
+        foreach (var code in new[] { 13, 10 })
+        {
+            scanner.EscapeCharToAdd = code;
+            scanner.AddEscapeCharCommand.Execute(null);
+        }
+        Assert.Equal(("\r\n", (int?)null), (scanner.EscapeSequence, scanner.EscapeCharToAdd));
+        scanner.ClearEscapeCharsCommand.Execute(null);
+        Assert.False(scanner.ClearEscapeCharsCommand.CanExecute(null));
+    }
+
+    [Fact]
     public void ModuleManagement_ChecksModulesAndSavesThemIntoTheMasterData()
     {
         var masterData = new MasterDataViewModel();

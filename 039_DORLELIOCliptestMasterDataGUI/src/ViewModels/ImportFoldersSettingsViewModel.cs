@@ -10,6 +10,7 @@ using System.Windows.Input;
 using DORLELIO.Cliptest.Base.DataTypes.Configs.MasterData;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
 using DORLELIO.Cliptest.Base.GUI.Dialogs;
+using DORLELIO.Cliptest.Base.GUI.MvvmLib.DataTypes;
 using DORLELIO.Cliptest.Base.GUI.ViewModels;
 using DORLELIO.Cliptest.Base.Misc;
 using DORLELIO.Cliptest.MasterData.GUI.Properties;
@@ -47,6 +48,12 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
         private ICommand selectFolderCommand;
         private ICommand createEmptyFilesCommand;
         #endregion
+
+        public ImportFoldersSettingsViewModel()
+        {
+            SelectFolderDialogCommand = new RelayCommand(ImportFolderDialog);
+            CreateEmptyFilesCommand = new RelayCommand(CreateEmptyFiles, CanActivateDBIntegration);
+        }
 
         #region Properties
         /// <summary>

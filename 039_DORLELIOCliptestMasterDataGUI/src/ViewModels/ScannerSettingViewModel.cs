@@ -1,5 +1,6 @@
 using DORLELIO.Cliptest.Base.ClientSettings;
 using DORLELIO.Cliptest.Base.GUI.Converters;
+using DORLELIO.Cliptest.Base.GUI.MvvmLib.DataTypes;
 using DORLELIO.Cliptest.Base.GUI.ViewModels;
 
 using System;
@@ -29,6 +30,12 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
 		private ICommand _AddEscapeCharCommand;
 
 		private ICommand _ClearEscapeCharsCommand;
+
+		public ScannerSettingViewModel()
+		{
+			AddEscapeCharCommand = new RelayCommand(OnAddEscapeChar, CanAddEscapeChar);
+			ClearEscapeCharsCommand = new RelayCommand(OnClearEscapeChars, CanClearEscapeChars);
+		}
 
 		public RS232SettingsBaseViewModel ComPort
 		{

@@ -1,3 +1,5 @@
+using System.Windows.Input;
+using DORLELIO.Cliptest.Base.GUI.MvvmLib.DataTypes;
 using DORLELIO.Cliptest.Base.GUI.ViewModels;
 
 namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
@@ -5,6 +7,8 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
     /// <summary>The editor's settings pages, loaded from and saved to <see cref="AppConfigMasterData"/>.</summary>
     public class SettingsViewModel : PageViewModelBase
     {
+        public SettingsViewModel() => SaveCommand = new RelayCommand(o => Save(), o => true);
+
         /// <summary>Set by every settings page when one of its values changes; cleared on load and save.</summary>
         public static bool SettingsChanged { get; set; }
 
@@ -22,6 +26,7 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
         public string ServiceUri { get; set; }
 
         public AppConfigMasterData Config { get; private set; }
+        public ICommand SaveCommand { get; }
 
         public void Load()
         {
