@@ -737,3 +737,50 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.Controls
         public GridViewHeaderMenu(Telerik.Windows.Controls.RadGridView gridView) => radGridView = gridView;
     }
 }
+
+namespace DORLELIO.Cliptest.ViewClient.GUI.Views
+{
+    using DORLELIO.Cliptest.ViewClient.GUI.ViewModels;
+
+    // the dialog views that App.xaml's templates create; a PasswordBox cannot be bound, so it hands its text to the view model
+    public partial class AboutDialogView { public AboutDialogView() => InitializeComponent(); }
+    public partial class ConfirmPrintingDialogView { public ConfirmPrintingDialogView() => InitializeComponent(); }
+
+    public partial class LoginDialogView
+    {
+        public LoginDialogView()
+        {
+            InitializeComponent();
+            pwdBox.PasswordChanged += (s, e) => { if (DataContext is LoginDialogViewModel vm) vm.PasswordInput = pwdBox.Password; };
+        }
+    }
+
+    public partial class InputDialogView
+    {
+        public InputDialogView()
+        {
+            InitializeComponent();
+            TbxPass.PasswordChanged += (s, e) => { if (DataContext is InputDialogViewModel vm) vm.InputValue = TbxPass.Password; };
+        }
+    }
+
+    public partial class AddOperatorDialogView
+    {
+        public AddOperatorDialogView()
+        {
+            InitializeComponent();
+            pwdBox.PasswordChanged += (s, e) => { if (DataContext is AddOperatorDialogViewModel vm) vm.PasswordInput = pwdBox.Password; };
+            pwdConfirmBox.PasswordChanged += (s, e) => { if (DataContext is AddOperatorDialogViewModel vm) vm.PasswordConfirmation = pwdConfirmBox.Password; };
+        }
+    }
+
+    public partial class ChangePasswordDialogView
+    {
+        public ChangePasswordDialogView()
+        {
+            InitializeComponent();
+            PART_TextBox.PasswordChanged += (s, e) => { if (DataContext is ChangePasswordDialogViewModel vm) vm.PasswordInput = PART_TextBox.Password; };
+            pwdConfirmBox.PasswordChanged += (s, e) => { if (DataContext is ChangePasswordDialogViewModel vm) vm.PasswordConfirmation = pwdConfirmBox.Password; };
+        }
+    }
+}
