@@ -508,6 +508,20 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
         }
     }
 
+    public partial class ChangePasswordDialogViewModel
+    {
+        public ChangePasswordDialogViewModel()
+        {
+            AffirmativeButtonCommand = new RelayCommand(ExecuteAffirmative, CanExecuteAffirmative);
+            NegativeButtonCommand = new RelayCommand(ExecuteNegative, CanExecuteNegative);
+        }
+    }
+
+    public partial class RegexHelpDialogViewModel
+    {
+        public RegexHelpDialogViewModel() => AffirmativeButtonCommand = new RelayCommand(OnExecuteAffirmativeButtonCommand, OnCanExecuteAffirmativeButtonCommand);
+    }
+
     public partial class ConfirmLoginViewModel
     {
         public ConfirmLoginViewModel()
@@ -744,6 +758,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.Views
 
     // the dialog views that App.xaml's templates create; a PasswordBox cannot be bound, so it hands its text to the view model
     public partial class AboutDialogView { public AboutDialogView() => InitializeComponent(); }
+    public partial class RegexHelpDialogView { public RegexHelpDialogView() => InitializeComponent(); }
     public partial class ConfirmPrintingDialogView { public ConfirmPrintingDialogView() => InitializeComponent(); }
 
     public partial class LoginDialogView
@@ -761,6 +776,21 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.Views
         {
             InitializeComponent();
             TbxPass.PasswordChanged += (s, e) => { if (DataContext is InputDialogViewModel vm) vm.InputValue = TbxPass.Password; };
+        }
+    }
+
+    public partial class UserInteractionDialogView
+    {
+        public UserInteractionDialogView()
+        {
+            InitializeComponent();
+            pwdBox.PasswordChanged += (s, e) => { if (DataContext is UserInteractionViewModel vm) vm.Password = pwdBox.Password; };
+            ItemsGrid.SelectionChanged += (s, e) =>
+            {
+                if (DataContext is not UserInteractionViewModel vm) return;
+                foreach (UserInteractionItemViewModel item in e.RemovedItems) vm.SelectedItems.Remove(item);
+                foreach (UserInteractionItemViewModel item in e.AddedItems) vm.SelectedItems.Add(item);
+            };
         }
     }
 

@@ -6,7 +6,7 @@ using System.ComponentModel;
 using System.Windows.Input;
 using DORLELIO.Cliptest.ViewClient.GUI.Localization;
 namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels {
-    public class ChangePasswordDialogViewModel : DialogViewModelBase, IDataErrorInfo {
+    public partial class ChangePasswordDialogViewModel : DialogViewModelBase, IDataErrorInfo {
         private string passwordInput;
         private bool passwordInputIsValid;
         private string passwordConfirmation;

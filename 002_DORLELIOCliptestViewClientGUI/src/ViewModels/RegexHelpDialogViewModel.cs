@@ -11,7 +11,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
     /// <summary>
     /// Test dialog: matches Pattern against Data and shows the joined matches in MatchResult.
     /// </summary>
-    public class RegexHelpDialogViewModel : DialogViewModelBase, IDataErrorInfo
+    public partial class RegexHelpDialogViewModel : DialogViewModelBase, IDataErrorInfo
     {
         private string _pattern;
 

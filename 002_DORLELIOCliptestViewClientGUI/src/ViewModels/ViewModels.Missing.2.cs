@@ -150,6 +150,8 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
             d_LineTerminators = settings.Scanners.Elements.Select(s => s.EscapeSequence).Where(e => !string.IsNullOrEmpty(e)).ToList();
             d_Config = settings.ScanCodeSettings.Save();
             HandleUserChanged(group);
+            ReprintButtonCommand = new RelayCommand(ExecuteReprint, CanExecuteReprint);
+            NegativeButtonCommand = new RelayCommand(ExecuteNegative, CanExecuteNegative);
         }
     }
 
