@@ -465,13 +465,38 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels.Operators.DashboardControl
 {
     public partial class ChartConfigurationViewModel { public ChartConfigurationViewModel(ChartControlSettings configuration) => Update(configuration); }
 
-    public partial class ImageConfigurationViewModel { public ImageConfigurationViewModel(ImageControlSettings configuration) => Update(configuration); }
+    public partial class ImageConfigurationViewModel
+    {
+        public ImageConfigurationViewModel(ImageControlSettings configuration)
+        {
+            SelectPathCommand = new RelayCommand(OpenSettingsExecuted, OpenSettingsCanExecute);
+            Update(configuration);
+        }
+    }
 
     public partial class ProgressConfigurationViewModel { public ProgressConfigurationViewModel(ProgressControlSettings configuration) => Update(configuration); }
 
     public partial class TextConfigurationViewModel { public TextConfigurationViewModel(TextControlSettings configuration) => Update(configuration); }
 
-    public partial class WebConfigurationViewModel { public WebConfigurationViewModel(WebControlSettings configuration) => Update(configuration); }
+    public partial class WebConfigurationViewModel
+    {
+        public WebConfigurationViewModel(WebControlSettings configuration)
+        {
+            SelectPathCommand = new RelayCommand(ExecuteSelectPath, CanExecuteSelectPath);
+            Update(configuration);
+        }
+    }
+
+    public abstract partial class DockConfigurationViewModelBase
+    {
+        // no panel setting is checked, so the dialog can always be confirmed
+        protected DockConfigurationViewModelBase()
+        {
+            IsValid = true;
+            PositiveButtonCommand = new RelayCommand(OnPositiveButton, CanExecutePositiveButton);
+            NegativeButtonCommand = new RelayCommand(OnNegativeButton, CanExecuteNegativeButton);
+        }
+    }
 
     public partial class GridLayoutColumnViewModel
     {
@@ -760,6 +785,14 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.Views
     public partial class AboutDialogView { public AboutDialogView() => InitializeComponent(); }
     public partial class RegexHelpDialogView { public RegexHelpDialogView() => InitializeComponent(); }
     public partial class ConfirmPrintingDialogView { public ConfirmPrintingDialogView() => InitializeComponent(); }
+
+    // the dashboard's panels, templated in App.xaml
+    public partial class TextView { public TextView() => InitializeComponent(); }
+    public partial class ImageView { public ImageView() => InitializeComponent(); }
+    public partial class ProgressView { public ProgressView() => InitializeComponent(); }
+    public partial class ScanView { public ScanView() => InitializeComponent(); }
+    public partial class WebView { public WebView() { InitializeComponent(); Loaded += OnLoaded; } }
+    public partial class ListLayoutDockView { public ListLayoutDockView() { InitializeComponent(); Loaded += OnLoaded; Unloaded += OnUnloaded; } }
 
     public partial class LoginDialogView
     {

@@ -117,9 +117,9 @@ public partial class ProgressViewModel : DashboardViewModelBase
         #region exception trap
         try
         {
-            // If the argument is of a different settings type, the cast gives null, and that is
-            // treated the same as passing no configuration.
-            _configuration = configuration as ProgressControlSettings;
+            // Without an argument the settings come from the configuration model, as in the other
+            // panels; a configuration of another settings type gives null through as.
+            _configuration = (configuration ?? _progressConfigurationModel?.Save(Id)) as ProgressControlSettings;
 
             #region check configuration
             if(_configuration is null)

@@ -104,6 +104,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels.Operators.DashboardControl
             // Each assignment goes through its setter, so only the values that actually change
             // raise notices.
             UseStaticBackgroundColor = configuration.UseStaticBackgroundColor;
+            Type = configuration.ControlType;
         }
     }
 }

@@ -175,6 +175,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels.Operators.DashboardControl
             }
 
             this.Path = configuration.Path;
+            this.Type = configuration.ControlType;
 
             // A null or empty Background falls back to a fixed default colour. A non-empty string
             // that is not a valid colour makes ConvertFromString throw, and then

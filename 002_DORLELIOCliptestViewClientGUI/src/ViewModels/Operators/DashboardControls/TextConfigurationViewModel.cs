@@ -204,6 +204,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels.Operators.DashboardControl
             }
 
             Text = configuration.Text;
+            Type = configuration.ControlType;
             // A null or empty colour string falls back to White here and Black below. A non-empty
             // string that ColorConverter cannot parse throws instead of falling back.
             BackgroundBrush = (Color)ColorConverter.ConvertFromString(string.IsNullOrEmpty(configuration.Background) ? @"White" : configuration.Background);
