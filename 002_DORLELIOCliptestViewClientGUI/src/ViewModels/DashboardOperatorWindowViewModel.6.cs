@@ -83,9 +83,8 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
                 pane.Content = borderControl;
                 paneGroup.Items.Add(pane);
 
-                // Configurable panel types open the settings dialog and return without adding the
-                // container to the dock, so they get no serialization tag here; only the types
-                // under default are docked and tagged directly.
+                // Configurable panel types open the settings dialog and are docked and tagged when it
+                // is confirmed; the types under default are docked and tagged directly.
                 switch (controlType)
                 {
                     case DashboardControlType.Animation:
@@ -101,10 +100,12 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
                         // Configuration dialog
                         DialogManager.ShowDialog<DockConfigurationViewModelBase>(control.ConfigurationModel, OwningWindow, obj =>
                         {
-                            // The dialog callback hands back the edited model, which must be a
-                            // DashboardControlSettingsBase for the cast to succeed; the control is
-                            // rebuilt from it instead of being recreated.
+                            // Update without settings rebuilds the control from its confirmed
+                            // configuration model instead of recreating it.
                             control.Update(null);
+                            DashboardControl?.Items.Add(container);
+                            RadDocking.SetSerializationTag(pane, $"{controlSettings.Id}");
+                            UpdateEmptyText();
                         }, null, DialogSize.Medium);
 
                         break;

@@ -17,10 +17,28 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
     /// <summary>Dashboard pane that plays the clip test / empty test animation of the board (AnimationView).</summary>
     public class AnimationViewModel : DashboardViewModelBase
     {
+        private readonly AnimationControlSettings _settings;
+        private AnimationConfigurationViewModel _configurationModel;
+
         public AnimationViewModel(DashboardControlSettingsBase settings, Visibility headerVisibility, DisplaySettingsViewModel display) : base(settings)
         {
             HeaderVisibility = headerVisibility;
+            _settings = settings as AnimationControlSettings;
         }
+
+        // the colour settings dialog the dashboard opens when the panel is added; its values are what the panel saves
+        public override DockConfigurationViewModelBase ConfigurationModel
+        {
+            get
+            {
+                if (_configurationModel != null) return _configurationModel;
+                _configurationModel = new AnimationConfigurationViewModel { Type = Type };
+                _configurationModel.Update(_settings);
+                return _configurationModel;
+            }
+        }
+
+        public override DashboardControlSettingsBase Save() => (DashboardControlSettingsBase)_configurationModel?.Save(Id) ?? _settings ?? base.Save();
 
         public Visibility HeaderVisibility { get; }
         public BoardStatus LastBoardStatus { get; private set; }
