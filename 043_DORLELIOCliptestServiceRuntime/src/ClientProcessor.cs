@@ -124,25 +124,30 @@ public partial class ClientProcessor : IDisposable
     }
 
     private Guid _startedTestId;
+    private readonly object _testLock = new object();
 
     // as the clients' CliptestViewModel (010) reads them: a new test and its end as Test, its clip states as TestUpdate
     // (TestStarted, which the web layouts (047) take as the start, then TestChanged)
+    // the start and the clip changes come on different tasks: one at a time, so that the start goes first
     public void HandleTestChanged(Test test)
     {
-        if (test.Status == TestStatus.Finished)
+        lock (_testLock)
         {
-            SendDataToClient(ProcessActions.Finish, Helper.Serialize(test, false));
-            return;
+            if (test.Status == TestStatus.Finished)
+            {
+                SendDataToClient(ProcessActions.Finish, Helper.Serialize(test, false));
+                return;
+            }
+            var update = Helper.Serialize(new TestUpdate { TestId = test.Id, TestStatus = test.Status, Clips = test.Clips }, false);
+            if (test.Id == _startedTestId)
+            {
+                SendDataToClient(ProcessActions.Update, update);
+                return;
+            }
+            _startedTestId = test.Id;
+            SendDataToClient(ProcessActions.Start, Helper.Serialize(test, false));
+            SendDataToClient(ProcessActions.TestStarted, update);
         }
-        var update = Helper.Serialize(new TestUpdate { TestId = test.Id, TestStatus = test.Status, Clips = test.Clips }, false);
-        if (test.Id == _startedTestId)
-        {
-            SendDataToClient(ProcessActions.Update, update);
-            return;
-        }
-        _startedTestId = test.Id;
-        SendDataToClient(ProcessActions.Start, Helper.Serialize(test, false));
-        SendDataToClient(ProcessActions.TestStarted, update);
     }
 
     public void ActionRequested(ProductionInterfaceActionEventArgs e)

@@ -86,7 +86,10 @@ public partial class TestProcessor : IDisposable
         if (e?.Clips == null)
             return;
         foreach (var test in _tests.Values.Where(t => t.Status == TestStatus.Running))
+        lock (test) // clip changes come on parallel tasks (Processor.HandleActionClipChange): a test finishes once
         {
+            if (test.Status != TestStatus.Running)
+                continue;
             var changed = false;
             foreach (var status in e.Clips)
             {

@@ -234,5 +234,6 @@ public class LayoutViewTests : IClassFixture<WebFixture>
         Assert.Contains(ProcessActions.StartNewTest, received);
         Assert.True(SpinWait.SpinUntil(() => processor.GetHistoryTests("WP-Layout").Any(), 5000));
         Assert.Equal(TestResult.Ok, processor.GetHistoryTests("WP-Layout").Single().Result);
+        Assert.Single(received, ProcessActions.FinishTest);
     }
 }
