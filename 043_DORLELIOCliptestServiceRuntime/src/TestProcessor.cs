@@ -71,10 +71,13 @@ public partial class TestProcessor : IDisposable
         }
         if (testMode != null)
             _testModes[test.Id] = testMode;
-        _tests[client.ClientId] = test;
-        Logger.Log(LogLevels.Info, $"{test.Type} started for board '{board.Title}' on client '{client.ClientId}' with {test.Clips.Count} clips, test mode '{testMode?.Name}'");
-        TestsCollectionChanged?.Invoke(this, EventArgs.Empty);
-        OnTestChanged(test);
+        lock (test) // its clip changes wait for its start (ReceiverProcessor_ClipChanged)
+        {
+            _tests[client.ClientId] = test;
+            Logger.Log(LogLevels.Info, $"{test.Type} started for board '{board.Title}' on client '{client.ClientId}' with {test.Clips.Count} clips, test mode '{testMode?.Name}'");
+            TestsCollectionChanged?.Invoke(this, EventArgs.Empty);
+            OnTestChanged(test);
+        }
         return Task.FromResult(new ReturnContainer(ResultCode.Ok, string.Empty, test));
     }
 
