@@ -847,3 +847,13 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.Views
         }
     }
 }
+
+namespace DORLELIO.Cliptest.ViewClient.GUI.Views
+{
+    // the matrix views' code-behind has no constructor: nothing loaded their XAML
+    public partial class MatrixLayoutView { public MatrixLayoutView() => InitializeComponent(); }
+
+    public partial class ClipMatrixRowView { public ClipMatrixRowView() => InitializeComponent(); }
+
+    public partial class ClipMatrixCellView { public ClipMatrixCellView() => InitializeComponent(); }
+}
