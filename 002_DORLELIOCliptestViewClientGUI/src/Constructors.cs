@@ -202,6 +202,9 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
             LayoutId = monitorLayout.Id;
             ViewSettings = new ImageLayoutSettingsViewModel();
             ViewSettings.Update(settings);
+            CurrentClips = new ExtendedObservableCollection<ClipStatusViewModel>();
+            Communication.ResponseReceived += Communication_DataReceived;
+            Communication.ExceptionOccured += OnErrorOccured;
             SaveSettingsCommand = new RelayCommand(OnSaveSettings, CanSaveSettings);
             ResetSettingsCommand = new RelayCommand(OnResetSettings, CanResetSettings);
             ToggleZoomControlVisibiltyCommand = new RelayCommand(OnToggleZoomControlVisibilty, CanToggleZoomControlVisibilty);

@@ -31,6 +31,8 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
                     _clipDockCollection = null;
                     _clipNonDockCollection = null;
                     RaisePropertyChanged(nameof(CurrentClips));
+                    RaisePropertyChanged(nameof(IOClips));
+                    RaisePropertyChanged(nameof(NIOClips));
                 }
             }
         }

@@ -32,6 +32,9 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
                 _SourceUNCFGridView = null;
 
                 RaisePropertyChanged(nameof(IOClips));
+                RaisePropertyChanged(nameof(NIOClips));
+                RaisePropertyChanged(nameof(NLNIOClips));
+                RaisePropertyChanged(nameof(UNCFClips));
             }
         }
 

@@ -7,5 +7,6 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.Views;
 /// </summary>
 public partial class ClipStateEmptyTestGridLayoutView : UserControl
 {
+    public ClipStateEmptyTestGridLayoutView() => InitializeComponent();
 
 }

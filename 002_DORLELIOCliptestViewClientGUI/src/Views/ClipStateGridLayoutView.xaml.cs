@@ -8,5 +8,6 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.Views;
 /// </summary>
 public partial class ClipStateGridLayoutView : UserControl
 {
+    public ClipStateGridLayoutView() => InitializeComponent();
 
 }
