@@ -25,6 +25,18 @@ using Newtonsoft.Json;
 
 namespace Cliptest.Tests;
 
+/// <summary>The XLIFF backend beside 002 writes its translation files under this folder instead of the machine's.</summary>
+internal static class LocalizationFolder
+{
+    [ModuleInitializer]
+    internal static void Init()
+    {
+        var folder = Directory.CreateTempSubdirectory("cliptest-l10n").FullName;
+        DORLELIO.Library.WPF.Localization.LocalizationManager.ProgramDataProductDirectory = folder;
+        AppDomain.CurrentDomain.ProcessExit += (s, e) => Directory.Delete(folder, true);
+    }
+}
+
 /// <summary>The service's hub (045): a settings Set stores the settings message, a Get answers it; other containers are kept for the test.</summary>
 public class SettingsAndDevicesHub : Hub
 {
