@@ -247,6 +247,22 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
         }
     }
 
+    public partial class DebugModeViewModel
+    {
+        // attaches the handlers Dispose detaches; sending is possible until a simulated action awaits its answer
+        public DebugModeViewModel()
+        {
+            ScanMessageAutoComplete = new ObservableCollection<string>();
+            ClipStatusAddressAutoComplete = new ObservableCollection<string>();
+            SendPossible = true;
+            SimulateScanCommand = new RelayCommand(SimulateScan, CanSimulateScan);
+            SimulateClipStatusCommand = new RelayCommand(SimulateClipStatus, CanSimulateClipStatus);
+            Communication.ExceptionOccured += OnExceptionOccured;
+            Communication.ResponseReceived += OnResponseReceived;
+            SettingsViewModel.SettingsLoaded += OnSettingsLoaded;
+        }
+    }
+
     public partial class OverviewViewModel
     {
         public OverviewViewModel(SettingsViewModel clientSettings, CliptestViewModel currentTest)
@@ -793,6 +809,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.Views
     public partial class TextView { public TextView() => InitializeComponent(); }
     public partial class ImageView { public ImageView() => InitializeComponent(); }
     public partial class ProgressView { public ProgressView() => InitializeComponent(); }
+    public partial class DebugModeView { public DebugModeView() => InitializeComponent(); }
     public partial class ScanView { public ScanView() => InitializeComponent(); }
     public partial class WebView { public WebView() { InitializeComponent(); Loaded += OnLoaded; } }
     public partial class ListLayoutDockView { public ListLayoutDockView() { InitializeComponent(); Loaded += OnLoaded; Unloaded += OnUnloaded; } }

@@ -18,7 +18,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels {
     /// happened. SendPossible goes false after each send and back to true only when a response or
     /// exception for either of the two simulated actions arrives.
     /// </summary>
-    public class DebugModeViewModel : PageViewModelBase
+    public partial class DebugModeViewModel : PageViewModelBase
     {
         private ScannerMessageConfiguration scannerMessageConfiguration;
         private SettingsViewModel clientSettings;
