@@ -81,7 +81,11 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
 
     public partial class LogDebugSettingsViewModel
     {
-        public LogDebugSettingsViewModel() => SelectPathCommand = new RelayCommand(ExecuteSelectPath, CanExecuteSelectPath);
+        public LogDebugSettingsViewModel()
+        {
+            SelectPathCommand = new RelayCommand(ExecuteSelectPath, CanExecuteSelectPath);
+            OpenLogsFolderCommand = new RelayCommand(ExecuteOpenLogsFolder, CanExecuteOpenLogsFolder);
+        }
     }
 
     public partial class ProcessingSettingsViewModel
