@@ -90,12 +90,13 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
         }
 
         // the service's pushes (SendDataToClient) come as DataChanged: test messages reach CurrentTest through OnClientCallback
-        private void OnServicePush(object sender, ClientCallbackEventArgs e) => OnServiceData(e, new DataExchangeEventArgs(e.DataContainer));
+        private void OnServicePush(object sender, ClientCallbackEventArgs e) => OnServiceData(e.DataContainer, isPush: true);
+
+        private void OnServiceData(object sender, DataExchangeEventArgs e) => OnServiceData(e.DataContainer, isPush: false);
 
         // routes each reply (ResponseReceived) and push (OnServicePush) of the service to the handler written for it
-        private void OnServiceData(object sender, DataExchangeEventArgs e)
+        private void OnServiceData(DataContainer data, bool isPush)
         {
-            var data = e.DataContainer;
             if (data == null) return;
             switch (data.ProcessAction)
             {
@@ -114,7 +115,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
                 case ProcessActions.ServiceInfo:
                 case ProcessActions.ServiceAlert: ShowServerMessage(Helper.Deserialize<ServerMessage>(data.Data)); break;
                 // a push is the service's request; a reply with this action answers the client's UserInteractionResults
-                case ProcessActions.ServiceUserInteractionRequired: if (sender is ClientCallbackEventArgs) AddUserInteractionMessage(Helper.Deserialize<UserInteractionMessage>(data.Data)); break;
+                case ProcessActions.ServiceUserInteractionRequired: if (isPush) AddUserInteractionMessage(Helper.Deserialize<UserInteractionMessage>(data.Data)); break;
                 case ProcessActions.ServiceCounterChanged: HandleReceivedCounter(data); break;
                 case ProcessActions.ProductionServerConnectionEstablishedChanged: HandlePCIsAvailableServerMessage(Helper.Deserialize<ServerMessage>(data.Data)); break;
                 case ProcessActions.ProductionServerProjectName: HandleProductionServerProjectNameChanged(Helper.Deserialize<ServerMessage>(data.Data)); break;
@@ -126,7 +127,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
                 case ProcessActions.TestFinished:
                 case ProcessActions.ServiceStartTest:
                 case ProcessActions.ClipStatusReceived:
-                    if (sender is not ClientCallbackEventArgs) CurrentTest?.AddTestMessage(data);
+                    if (!isPush) CurrentTest?.AddTestMessage(data);
                     break;
             }
         }
