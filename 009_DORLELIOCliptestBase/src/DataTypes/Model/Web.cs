@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using DORLELIO.Library.Settings;
 using DORLELIO.Cliptest.Base.DataTypes.Configs;
 
 // members the web pages (047) read
@@ -15,6 +16,7 @@ namespace DORLELIO.Cliptest.Base.DataTypes.Configs.Service
     public partial class AppConfigService
     {
         /// <summary>Web login of domain users through LDAP instead of the domain's account store.</summary>
+        [Setting(false)]
         public bool WebUseLdapDomainAuth { get; set; }
     }
 }
