@@ -77,6 +77,8 @@ namespace DORLELIO.Cliptest.ViewClient.GUI
 
         private void OnLoaded(object sender, RoutedEventArgs e)
         {
+            // The pages' dialogs (logins, about, operators, settings) are shown over this window.
+            Base.GUI.ViewModels.PageViewModelBase.MainWindow = this;
             DataContext = _model = new MainViewModel();
             _model.RequestClose += OnRequestClose;
             // UserLoggedIn is static, so this handler must be removed in Dispose or the window

@@ -38,6 +38,8 @@ namespace DORLELIO.Cliptest.Service.GUI
 
         void MainWindow_Loaded(object? sender, RoutedEventArgs e)
         {
+            // The settings' save and discard confirmations are shown over this window.
+            PageViewModelBase.MainWindow = this;
             VM = new ConfiguratorVM();
             DataContext = VM;
             VM.RequestClose += VM_RequestClose;
