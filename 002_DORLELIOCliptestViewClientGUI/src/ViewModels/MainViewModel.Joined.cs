@@ -121,6 +121,10 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
                 case ProcessActions.ProductionServerProjectName: HandleProductionServerProjectNameChanged(Helper.Deserialize<ServerMessage>(data.Data)); break;
                 case ProcessActions.ProductionServerCountEmptyTestsOnly: HandleEmptyTestsOnlyChanged(Helper.Deserialize<ServerMessage>(data.Data)); break;
                 case ProcessActions.ServiceShutdown: ShutDown(Helper.Deserialize<ServerMessage>(data.Data)?.Message); break;
+                // the scan the service expects next is shown on the operator windows
+                case ProcessActions.ServiceNextScan: opWindowManager.UpdateNextScan(data); break;
+                // a scan input of the service's eventing (Execute Scan) is handled as a scan of this client's scanner
+                case ProcessActions.ExecuteScan: CommunicationPartner_ScannerReceived(this, new ScannerReceivedEventArgs { Data = Helper.Deserialize<ScannerMessage>(data.Data) }); break;
                 case ProcessActions.TestSync:
                 case ProcessActions.TestStarted:
                 case ProcessActions.TestChanged:
