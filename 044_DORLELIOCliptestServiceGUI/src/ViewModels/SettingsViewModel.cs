@@ -252,12 +252,18 @@ namespace DORLELIO.Cliptest.Service.GUI.ViewModels
         }
 
         /// <summary>
-        /// Builds a new AppConfigService on every call. Every child view model must be set, or this
-        /// throws NullReferenceException.
+        /// The configuration last handed to Update: Save writes into it, so the keys that these
+        /// pages do not edit keep their loaded values.
+        /// </summary>
+        private AppConfigService loadedConfig;
+
+        /// <summary>
+        /// Writes the pages into the loaded configuration. Every child view model must be set, or
+        /// this throws NullReferenceException.
         /// </summary>
         public AppConfigService Save()
         {
-            var config = new AppConfigService();
+            var config = loadedConfig ?? new AppConfigService();
             
             General.Save(config);
             ProductionServerDatabase.Save(config);
@@ -278,6 +284,7 @@ namespace DORLELIO.Cliptest.Service.GUI.ViewModels
         /// </summary>
         public void Update(AppConfigService config)
         {
+            loadedConfig = config;
             General.Update(config);
             ProductionServerDatabase.Update(config);
             Receivers.Update(config.Receivers);
