@@ -14,6 +14,14 @@ namespace DORLELIO.Cliptest.Service.GUI.Views
     public partial class ConfiguratorSettingsView { public ConfiguratorSettingsView() => InitializeComponent(); }
     public partial class RegexHelpDialogView { public RegexHelpDialogView() => InitializeComponent(); }
     public partial class SettingsView { public SettingsView() => InitializeComponent(); }
+    public partial class GeneralSettingsView { public GeneralSettingsView() => InitializeComponent(); }
+    public partial class ProductionServerDatabaseView { public ProductionServerDatabaseView() => InitializeComponent(); }
+    public partial class BackendConfigurationView { public BackendConfigurationView() => InitializeComponent(); }
+    public partial class PurgeSettingsView { public PurgeSettingsView() => InitializeComponent(); }
+    public partial class ReceiversListSettingsView { public ReceiversListSettingsView() => InitializeComponent(); }
+    public partial class PrintProcessorMappingListView { public PrintProcessorMappingListView() => InitializeComponent(); }
+    public partial class AdressStampMappingView { public AdressStampMappingView() => InitializeComponent(); }
+    public partial class EventingConfigurationView { public EventingConfigurationView() => InitializeComponent(); }
 
     public partial class SelectConfigFileView
     {
