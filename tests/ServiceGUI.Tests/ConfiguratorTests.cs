@@ -1,5 +1,6 @@
 using System.IO;
 using System.Xml.Linq;
+using DORLELIO.Cliptest.Base.ClientSettings;
 using DORLELIO.Cliptest.Base.DataTypes.Configs.Service;
 using DORLELIO.Cliptest.Base.DataTypes.Configs.ServiceConfigurator;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
@@ -47,8 +48,15 @@ public sealed class ConfiguratorTests : IDisposable
     }
 
     [Fact]
-    public void EditedConfigurationIsSavedAndReadBackByTheService()
+    public void EditedConfigurationIsSavedAndReadBackByTheService_KeepingTheKeysTheWindowDoesNotEdit()
     {
+        // keys the service (043) reads and that no page of the configurator edits
+        new AppConfigService
+        {
+            ForceClientUnsubscribeDelay = "60000",
+            Scanners = new() { new ScannerSetting() },
+            ScannerMessageConfiguration = new() { Required = new() { new ScannerMessageSetting() } }
+        }.Save();
         using var vm = new ConfiguratorVM(new AppConfigServiceConfigurator { EnableAuthorization = false });
         var settings = vm.Settings;
         settings.General.WcfTcpPort = 50191;
@@ -74,6 +82,9 @@ public sealed class ConfiguratorTests : IDisposable
         Assert.Equal("P", Assert.Single(read.ScannerAddressStampMappings).Prefix);
         Assert.Equal("Timer", Assert.Single(read.FeatureProviderConfigurations).InstanceName);
         Assert.Equal(link.ActionId, Assert.Single(read.EventActionLinkConfigurations).ActionId);
+        Assert.Equal("60000", read.ForceClientUnsubscribeDelay);
+        Assert.Single(read.Scanners);
+        Assert.Single(read.ScannerMessageConfiguration.Required);
     }
 
     [Fact]
