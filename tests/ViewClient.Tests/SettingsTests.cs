@@ -16,12 +16,6 @@ using DORLELIO.Cliptest.DataAccess;
 using DORLELIO.Cliptest.ViewClient.GUI.Events;
 using DORLELIO.Cliptest.ViewClient.GUI.Logic;
 using DORLELIO.Cliptest.ViewClient.GUI.ViewModels;
-using Microsoft.AspNetCore.Builder;
-using Microsoft.AspNetCore.Hosting;
-using Microsoft.AspNetCore.SignalR;
-using Microsoft.AspNetCore.SignalR.Client;
-using Microsoft.Extensions.DependencyInjection;
-using Newtonsoft.Json;
 
 namespace Cliptest.Tests;
 
@@ -34,22 +28,6 @@ internal static class LocalizationFolder
         var folder = Directory.CreateTempSubdirectory("cliptest-l10n").FullName;
         DORLELIO.Library.WPF.Localization.LocalizationManager.ProgramDataProductDirectory = folder;
         AppDomain.CurrentDomain.ProcessExit += (s, e) => Directory.Delete(folder, true);
-    }
-}
-
-/// <summary>The service's hub (045): a settings Set stores the settings message, a Get answers it; other containers are kept for the test.</summary>
-public class SettingsAndDevicesHub : Hub
-{
-    private static readonly ConcurrentDictionary<string, XElement> Stored = new();
-    public static readonly BlockingCollection<DataContainer> Received = new();
-
-    public string SendDataToServer(object data)
-    {
-        var container = JsonConvert.DeserializeObject<DataContainer>(data.ToString());
-        var settings = container.ProcessAction is ProcessActions.SetSettings or ProcessActions.GetSettings ? Helper.Deserialize<SettingsMessage>(container.Data) : null;
-        if (settings == null) Received.Add(container);
-        else if (container.ProcessAction == ProcessActions.SetSettings) Stored[settings.ClientId] = container.Data;
-        return JsonConvert.SerializeObject(new DataContainer(container.ProcessAction, container.ProcessAction == ProcessActions.GetSettings ? Stored[settings.ClientId] : null) { Result = new ResultMessage(ResultCode.SUCCESS) });
     }
 }
 
@@ -86,19 +64,6 @@ public sealed class SettingsTests : IDisposable
         return reply.Task.WaitAsync(TimeSpan.FromSeconds(10)).ContinueWith(t => { Communication.ResponseReceived -= handler; return t.Result; });
     }
 
-    private static async Task<WebApplication> StartService()
-    {
-        var builder = WebApplication.CreateBuilder();
-        builder.WebHost.UseUrls("http://127.0.0.1:0");
-        builder.Services.AddSignalR();
-        var app = builder.Build();
-        app.MapHub<SettingsAndDevicesHub>("/controlhub");
-        await app.StartAsync();
-        Communication.SignalrClient = new HubConnectionBuilder().WithUrl(app.Urls.First() + "/controlhub").Build();
-        await Communication.SignalrClient.StartAsync();
-        return app;
-    }
-
     private (string Device, Process Socat) PtyPair(string name)
     {
         var (device, tool) = (Path.Combine(_dir, name), Path.Combine(_dir, name + "-tool"));
@@ -117,7 +82,8 @@ public sealed class SettingsTests : IDisposable
     [Fact]
     public async Task SettingsPagesAreSavedToTheServiceReadBackAndExportedAndImportedAsXml()
     {
-        await using var app = await StartService();
+        await using var service = await ServiceBehindHub.Start();
+        service.Join("vc-1");
         try
         {
             // the pages as SettingsViewModel.Save() puts them together
@@ -272,7 +238,9 @@ public sealed class SettingsTests : IDisposable
     {
         var (scannerPort, scannerSocat) = PtyPair("scanner");
         var (receiverPort, receiverSocat) = PtyPair("receiver");
-        await using var app = await StartService();
+        await using var service = await ServiceBehindHub.Start();
+        var client = service.Join("vc-2");
+        var test = service.StartTest(client.Workplace, "0A1B2C3D", "0A1B2C3E");
         using var operations = new RS232Operations();
         try
         {
@@ -296,10 +264,8 @@ public sealed class SettingsTests : IDisposable
 
             Assert.True(scans.TryTake(out var scan, 5000));
             Assert.Equal(("OP-0815", ScannerMessageType.Login), (scan.Data.Data, scan.Data.MessageType));
-            // the action the service's ClientProcessor_ClientMessageReceived (043) reads a client's clip status by
-            Assert.True(SettingsAndDevicesHub.Received.TryTake(out var sent, 5000));
-            Assert.Equal(ProcessActions.SendClipStatusFromClientToServer, sent.ProcessAction);
-            Assert.Equal("0A1B2C3D", Helper.Deserialize<ClipStatus>(sent.Data).Address);
+            // the service's receiver takes the client's clip into the running test
+            Assert.True(SpinWait.SpinUntil(() => service.Processor.GetTest(client.Workplace).Clips.Single(c => c.Address == "0A1B2C3D").TestState == ClipTestState.Tested, 5000));
         }
         finally
         {
