@@ -90,6 +90,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
         }
 
         // the service's pushes (SendDataToClient) come as DataChanged: test messages reach CurrentTest through OnClientCallback
+        // (the hub's replies to a client's sync request or clip status carry no test)
         private void OnServicePush(object sender, ClientCallbackEventArgs e) => OnServiceData(e.DataContainer, isPush: true);
 
         private void OnServiceData(object sender, DataExchangeEventArgs e) => OnServiceData(e.DataContainer, isPush: false);
@@ -121,14 +122,6 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
                 case ProcessActions.ProductionServerProjectName: HandleProductionServerProjectNameChanged(Helper.Deserialize<ServerMessage>(data.Data)); break;
                 case ProcessActions.ProductionServerCountEmptyTestsOnly: HandleEmptyTestsOnlyChanged(Helper.Deserialize<ServerMessage>(data.Data)); break;
                 case ProcessActions.ServiceShutdown: ShutDown(Helper.Deserialize<ServerMessage>(data.Data)?.Message); break;
-                case ProcessActions.TestSync:
-                case ProcessActions.TestStarted:
-                case ProcessActions.TestChanged:
-                case ProcessActions.TestFinished:
-                case ProcessActions.ServiceStartTest:
-                case ProcessActions.ClipStatusReceived:
-                    if (!isPush) CurrentTest?.AddTestMessage(data);
-                    break;
             }
         }
     }
