@@ -9,8 +9,8 @@ public enum ClientMessageType : int
 	Timeout,
 	OperatorLogin,
 	OperatorLogout,
-    // names used by the SignalR client (011)
-    ClientMessageService = OperatorLogin, Unkown = OperatorLogout + 1,
+    // names used by the SignalR client (011), which sends a logout (an empty operator name) as Unkown
+    ClientMessageService = OperatorLogin, Unkown = OperatorLogout,
     // names used by the SignalR hub (045)
     Login = OperatorLogin, Logout = OperatorLogout,
 }
