@@ -90,6 +90,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
         }
 
         // the service's pushes (SendDataToClient) come as DataChanged: test messages reach CurrentTest through OnClientCallback
+        // (the hub's replies to a client's sync request or clip status carry no test)
         private void OnServicePush(object sender, ClientCallbackEventArgs e) => OnServiceData(e.DataContainer, isPush: true);
 
         private void OnServiceData(object sender, DataExchangeEventArgs e) => OnServiceData(e.DataContainer, isPush: false);
@@ -125,14 +126,6 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
                 case ProcessActions.ServiceNextScan: opWindowManager.UpdateNextScan(data); break;
                 // a scan input of the service's eventing (Execute Scan) is handled as a scan of this client's scanner
                 case ProcessActions.ExecuteScan: CommunicationPartner_ScannerReceived(this, new ScannerReceivedEventArgs { Data = Helper.Deserialize<ScannerMessage>(data.Data) }); break;
-                case ProcessActions.TestSync:
-                case ProcessActions.TestStarted:
-                case ProcessActions.TestChanged:
-                case ProcessActions.TestFinished:
-                case ProcessActions.ServiceStartTest:
-                case ProcessActions.ClipStatusReceived:
-                    if (!isPush) CurrentTest?.AddTestMessage(data);
-                    break;
             }
         }
     }
