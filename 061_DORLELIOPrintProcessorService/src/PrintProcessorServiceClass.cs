@@ -187,9 +187,13 @@ namespace DORLELIO.PrintProcessor.Service
                 {
                     MaxReceivedMessageSize = 100 * 1024 * 1024, //100 MB
                     ReceiveTimeout = TimeSpan.MaxValue,
-                    ReliableSession = { Enabled = false, InactivityTimeout = TimeSpan.MaxValue },
                     Security = { Mode = SecurityMode.None }
                 };
+                if (netTcpBinding.ReliableSession != null) // null under Mono
+                {
+                    netTcpBinding.ReliableSession.Enabled = false;
+                    netTcpBinding.ReliableSession.InactivityTimeout = TimeSpan.MaxValue;
+                }
 
                 var uriAddress = new Uri($"net.tcp://{Environment.MachineName}:{Settings.Configuration.WcfHostPort}");
                 var baseAddressesList = new List<Uri> {uriAddress};
@@ -220,10 +224,13 @@ namespace DORLELIO.PrintProcessor.Service
                     _serviceHost.AddServiceEndpoint("IMetadataExchange", MetadataExchangeBindings.CreateMexHttpBinding(), "mex");
                 }
 
-                var discoveryBehavior = new ServiceDiscoveryBehavior();
-                discoveryBehavior.AnnouncementEndpoints.Add(new UdpAnnouncementEndpoint());
-                _serviceHost.Description.Behaviors.Add(discoveryBehavior);
-                _serviceHost.Description.Endpoints.Add(new UdpDiscoveryEndpoint());
+                if (Type.GetType("Mono.Runtime") == null) // Mono's UDP discovery fails its own announcement and the host with it
+                {
+                    var discoveryBehavior = new ServiceDiscoveryBehavior();
+                    discoveryBehavior.AnnouncementEndpoints.Add(new UdpAnnouncementEndpoint());
+                    _serviceHost.Description.Behaviors.Add(discoveryBehavior);
+                    _serviceHost.Description.Endpoints.Add(new UdpDiscoveryEndpoint());
+                }
 
                 _serviceHost.Open();
                 _serviceHost.Faulted += ServiceHostOnFaulted;

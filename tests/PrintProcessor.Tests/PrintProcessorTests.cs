@@ -89,6 +89,27 @@ namespace Cliptest.Tests
         }
 
         [Fact]
+        public void CreateText_ReturnsTheTextOfTheRecords()
+        {
+            XElement file = Request("PrintDocumentToText", Job("Test.tff", "PdfFile")).Element("Data").Element("PDFFile");
+
+            Assert.Equal("Test.tff.txt", file.Element("Name").Value);
+            Assert.Equal("Board B-17\nResult OK", file.Element("File").Value.Trim());
+        }
+
+        [Fact]
+        public void InvalidRequests_GetAnErrorReplyWithItsMessage()
+        {
+            var service = new WCFPrintProcessorServiceClass();
+            XElement Message(XElement reply) => reply.Element("Result").Element("Message");
+
+            Assert.StartsWith("Input is null", Message(service.RequestToPrintProcessor(null)).Value);
+            XElement unknown = Request("PrintDocumentToJpg");
+            Assert.Equal("ERROR", Code(unknown));
+            Assert.StartsWith("Invalid input data", Message(unknown).Value);
+        }
+
+        [Fact]
         public void ListsOfPrintersAndLabels()
         {
             Assert.Equal("SUCCESS", Code(Request("GetListOfAllAvialablePrinter")));

@@ -60,6 +60,9 @@ namespace DORLELIO.PrintProcessor.Service.WCF
                     case ProcessActions.CreatePdf:
                         dataContainerError = PrintDocumentToPDF(dataContainerClient.ProcessAction, dataContainerClient.Data);
                         break;
+                    case ProcessActions.PrintDocumentToText:
+                        dataContainerError = PrintDocumentToText(dataContainerClient.ProcessAction, dataContainerClient.Data);
+                        break;
                     case ProcessActions.GetListOfAllAvialablePrinters:
                         dataContainerError = GetListOfAllAvialablePrinter(dataContainerClient.ProcessAction);
                         break;
@@ -269,6 +272,32 @@ namespace DORLELIO.PrintProcessor.Service.WCF
             returnValue.Result = new DORLELIO.PrintProcessor.Base.DataTypes.Messages.ResultMessage(ResultCode.Success, "PDF creation successful!", ErrorCode.Success);
             return returnValue;
 
+        }
+
+        private DataContainer PrintDocumentToText(ProcessActions processAction, XElement data)
+        {
+            DataContainer returnValue = new DataContainer() { ProcessAction = processAction, Result = new DORLELIO.PrintProcessor.Base.DataTypes.Messages.ResultMessage(ResultCode.Success) };
+            PrintData printData = new PrintData(data.ToString());
+            using (PrintJob printJob = new PrintJob(printData))
+            {
+                try
+                {
+                    PdfFile textFile = new PdfFile()
+                    {
+                        File = printJob.GetTxtString(),
+                        Name = printData.LabelName + ".txt"
+                    };
+                    returnValue.Data = SerializationHelper.serialize<DORLELIO.PrintProcessor.Base.DataTypes.Entities.PdfFile>(textFile);
+                }
+                catch (Exception ex)
+                {
+                    DORLELIO.PrintProcessor.Base.Misc.Logger.Log(DORLELIO.PrintProcessor.Base.DataTypes.Enums.LogLevels.Error, "Error while creating text document", ex);
+                    returnValue.Result = new DORLELIO.PrintProcessor.Base.DataTypes.Messages.ResultMessage(ResultCode.Error, $"Error while creating text document ({ex.Message}). Check PrintProcessor log!", ErrorCode.Unknown);
+                    return returnValue;
+                }
+            }
+            returnValue.Result = new DORLELIO.PrintProcessor.Base.DataTypes.Messages.ResultMessage(ResultCode.Success, "Text creation successful!", ErrorCode.Success);
+            return returnValue;
         }
 
         #region IDisposable Implementation

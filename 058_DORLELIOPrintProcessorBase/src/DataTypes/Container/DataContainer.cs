@@ -14,6 +14,9 @@ namespace DORLELIO.PrintProcessor.Base.DataTypes.Container
         [XmlAttribute("ProcessAction")]
         public ProcessActions ProcessAction { get; set; }
 
+        /// <summary>An error reply built before its action is known carries no ProcessAction attribute.</summary>
+        public bool ShouldSerializeProcessAction() => Enum.IsDefined(typeof(ProcessActions), ProcessAction);
+
         [XmlElement("Data")]
         public XElement Data { get; set; }
 

@@ -13,6 +13,11 @@ namespace DORLELIO.PrintProcessor.Base.DataTypes.Enums
         PrintDocumentToPDF = 10,
 
         /// <summary>
+        /// Processes an convert action to text
+        /// </summary>
+        PrintDocumentToText = 11,
+
+        /// <summary>
         /// Gets all avaliable Printer
         /// </summary>
         GetListOfAllAvialablePrinter = 100,
