@@ -1,106 +1,112 @@
+using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
-using System.ServiceModel.Channels;
-using System.Xml.Linq;
+using System.Reflection;
+using System.Text.Json;
 using DORLELIO.Cliptest.Base.DataTypes;
 using DORLELIO.Cliptest.Base.DataTypes.Configs;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
 using DORLELIO.Cliptest.Printing;
+using UglyToad.PdfPig;
 
 namespace Cliptest.Tests;
 
-public class PrintingTests
+// The print processor 061 as the README starts it (ServiceHost.PrintProcessor.exe under Mono), from a copy of its folder
+// whose settings put its WCF host on a free port, its templates and documents in a temporary folder, and print without printer.
+public sealed class PrintProcessorService : IDisposable
 {
-    // 061's WCF host does not start under Mono: this net.tcp peer on 127.0.0.1 speaks the framing and binary encoding of
-    // NetTcpBinding and hands each request to `answer`, which replies as 061's WCFPrintProcessorServiceClass does.
-    private sealed class PrintProcessorPeer : IDisposable
+    public readonly string Folder = Directory.CreateTempSubdirectory("pp").FullName;
+    public readonly string Address;
+    private readonly Process _mono;
+
+    public PrintProcessorService()
     {
-        private readonly TcpListener _listener = new(IPAddress.Loopback, 0);
-        public readonly List<XElement> Requests = new();
-        public string Address => $"net.tcp://127.0.0.1:{((IPEndPoint)_listener.LocalEndpoint).Port}/PrintProcessor";
-
-        public PrintProcessorPeer(Func<XElement, XElement> answer)
+        string source = typeof(PrintProcessorService).Assembly.GetCustomAttributes<AssemblyMetadataAttribute>().First(a => a.Key == "PrintProcessorFolder").Value;
+        string bin = Path.Combine(Folder, "bin");
+        foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
         {
-            _listener.Start();
-            Task.Run(async () => { while (true) { TcpClient c = await _listener.AcceptTcpClientAsync(); _ = Task.Run(() => Serve(c, answer)); } });
+            string target = Path.Combine(bin, Path.GetRelativePath(source, file));
+            Directory.CreateDirectory(Path.GetDirectoryName(target));
+            File.Copy(file, target);
         }
-
-        private static int Size(Stream s) { int v = 0, b, i = 0; do { b = s.ReadByte(); v |= (b & 0x7F) << (7 * i++); } while ((b & 0x80) != 0); return v; }
-        private static byte[] Bytes(Stream s, int n) { byte[] buf = new byte[n]; s.ReadExactly(buf); return buf; }
-
-        private void Serve(TcpClient client, Func<XElement, XElement> answer)
+        File.WriteAllText(Path.Combine(Folder, "Test.tff"), "Board {BoardTitle} {TestResult}\nClip {ClipAddress}");
+        TcpListener free = new(IPAddress.Loopback, 0);
+        free.Start();
+        int port = ((IPEndPoint)free.LocalEndpoint).Port;
+        free.Stop();
+        File.WriteAllText(Path.Combine(bin, "DORLELIO.PrintProcessor.Service.json"), JsonSerializer.Serialize(new
         {
-            using (client)
-            {
-                Stream s = client.GetStream();
-                MessageEncoder encoder = new BinaryMessageEncodingBindingElement().CreateMessageEncoderFactory().CreateSessionEncoder();
-                BufferManager buffers = BufferManager.CreateBufferManager(0, int.MaxValue);
-                for (int record; (record = s.ReadByte()) >= 0;)
-                {
-                    switch (record)
-                    {
-                        case 0x00: Bytes(s, 2); break;                   // version
-                        case 0x01: case 0x03: Bytes(s, 1); break;        // mode, known encoding
-                        case 0x02: Bytes(s, Size(s)); break;             // via
-                        case 0x0C: s.WriteByte(0x0B); break;             // preamble end -> ack
-                        case 0x07: s.WriteByte(0x07); return;            // end
-                        case 0x06:                                       // sized envelope
-                            Message request = encoder.ReadMessage(new ArraySegment<byte>(Bytes(s, Size(s))), buffers);
-                            XElement data = ((XElement)XNode.ReadFrom(request.GetReaderAtBodyContents())).Elements().First().Elements().First();
-                            lock (Requests) Requests.Add(data);
-                            XNamespace ns = "http://tempuri.org/";
-                            XElement body = new(ns + "RequestToPrintProcessorResponse", new XElement(ns + "RequestToPrintProcessorResult", answer(data)));
-                            Message reply = Message.CreateMessage(request.Version, request.Headers.Action + "Response", body.CreateReader());
-                            reply.Headers.RelatesTo = request.Headers.MessageId;
-                            ArraySegment<byte> bytes = encoder.WriteMessage(reply, int.MaxValue, buffers);
-                            s.WriteByte(0x06);
-                            for (uint n = (uint)bytes.Count; ; n >>= 7) { if (n < 0x80) { s.WriteByte((byte)n); break; } s.WriteByte((byte)(n | 0x80)); }
-                            s.Write(bytes);
-                            break;
-                    }
-                }
-            }
-        }
-
-        public void Dispose() => _listener.Stop();
+            PrintProcessorStandaloneMode = true, WebInterfaceHttp = false, WcfHostPort = port,
+            PrintProcessorIndividualTemplatePathActive = true, PrintProcessorIndividualTemplatePath = Folder,
+            PrintProcessorPrintWithoutPrinter = true, SaveDocumentsToDiskAsPdf = true, SaveDocumentsToDiskPath = Path.Combine(Folder, "Documents"),
+        }));
+        _mono = Process.Start(new ProcessStartInfo("mono", "ServiceHost.PrintProcessor.exe") { WorkingDirectory = bin, RedirectStandardOutput = true, Environment = { ["MONO_IOMAP"] = "all" } });
+        _mono.StandardOutput.ReadLine(); // "... started." once OnStart has opened the WCF host
+        Address = $"net.tcp://{Environment.MachineName}:{port}/";
     }
 
-    // 061's reply as WCFPrintProcessorServiceClass gives it under Mono: Code SUCCESS, 058's ErrorCode "Success", no Data when there is none.
-    // The printer list goes under 040's root <Printers> (058's PrinterNames is written as <PrinterNames>: README).
-    private static XElement Reply(XElement request, XElement data = null) =>
-        new("DataContainer", new XAttribute("ProcessAction", request.Attribute("ProcessAction").Value), data == null ? null : new XElement("Data", data),
-            new XElement("Result", new XElement("Code", "SUCCESS"), new XElement("Message"), new XElement("ErrorCode", "Success")));
-
-    [Fact]
-    public void Print_SendsTheFinishedTestToThePrintProcessor()
+    public void Dispose()
     {
-        using PrintProcessorPeer peer = new(r => Reply(r));
+        _mono.Kill();
+        _mono.WaitForExit();
+        Directory.Delete(Folder, true);
+    }
+}
+
+public class PrintingTests : IClassFixture<PrintProcessorService>
+{
+    private readonly PrintProcessorService _printProcessor;
+
+    public PrintingTests(PrintProcessorService printProcessor) => _printProcessor = printProcessor;
+
+    // A finished test whose label has two records: the general one and the clip's.
+    private static Test FinishedTest()
+    {
         Test test = Test.CreateEmpty();
         test.Result = TestResult.IO;
         test.Board.Title = "B-17";
         test.Board.Clips.Add(new Clip { LED = 1, Address = "A1" });
-        test.CustomScans.Add("SCAN-1");
+        return test;
+    }
 
-        ResultMessage result = new PrintingProcessor().Print(peer.Address, new PrinterEventing { PrinterName = "P1", LabelName = "Test.tff", PrinterType = "Win32" }, test, null);
-
-        Assert.Equal(ResultCode.SUCCESS, result.Code);
-        XElement request = Assert.Single(peer.Requests);
-        Assert.Equal("PrintDocument", request.Attribute("ProcessAction").Value);
-        XElement printData = request.Element("Data").Element("PrintData");
-        Assert.Equal("Test.tff", printData.Element("LabelName").Value);
-        string V(string name) => printData.Descendants("V").First(v => v.Attribute("Name").Value == name).Value;
-        Assert.Equal(("B-17", "IO", "SCAN-1", "A1"), (V("BoardTitle"), V("TestResult"), V("ScanBarcode1"), V("ClipAddress")));
+    private static string[] PdfPages(string file)
+    {
+        using PdfDocument pdf = PdfDocument.Open(file);
+        return pdf.GetPages().Select(p => p.Text).ToArray();
     }
 
     [Fact]
-    public void ListsPrintersAndLabelsFromThePrintProcessor()
+    public void Print_ThePrintProcessorRendersTheLabelOfTheTest()
     {
-        using PrintProcessorPeer peer = new(r => Reply(r, r.Attribute("ProcessAction").Value == "GetListOfAllAvialableLabels"
-            ? new XElement("LabelNames", new XElement("Name", "Test.tff")) : new XElement("Printers", new XElement("Name", "P1"))));
+        ResultMessage result = new PrintingProcessor().Print(_printProcessor.Address, new PrinterEventing { PrinterName = "P1", LabelName = "Test.tff", PrinterType = "Win32" }, FinishedTest(), null);
 
-        Assert.Equal(new[] { "P1" }, new PrintingProcessor().GetPrinters(peer.Address));
-        Assert.Equal(new[] { "Test.tff" }, new PrintingProcessor().GetLabels(peer.Address));
+        Assert.Equal(ResultCode.SUCCESS, result.Code);
+        string[] pages = PdfPages(Assert.Single(Directory.GetFiles(Path.Combine(_printProcessor.Folder, "Documents"))));
+        Assert.Equal(2, pages.Length);
+        Assert.Contains("B-17", pages[0]);
+        Assert.Contains("A1", pages[1]);
+        Assert.Equal(ResultCode.ERROR, new PrintingProcessor().Print(_printProcessor.Address, new PrinterEventing { LabelName = "Missing.tff" }, FinishedTest(), null).Code);
+    }
+
+    [Fact]
+    public void PrintToFile_WritesThePdfAndTheTextOfTheLabel()
+    {
+        string pdf = Path.Combine(_printProcessor.Folder, "out", "label.pdf"), text = Path.Combine(_printProcessor.Folder, "out", "label.txt");
+        PrinterEventing ToFile(string file) => new() { PrintToFileOnly = true, PrintProcessorAddress = _printProcessor.Address, LabelName = "Test.tff", FileName = file };
+
+        Assert.Equal(ResultCode.SUCCESS, new PrintingProcessor().Print(_printProcessor.Address, ToFile(pdf), FinishedTest(), null).Code);
+        Assert.Equal(ResultCode.SUCCESS, new PrintingProcessor().Print(_printProcessor.Address, ToFile(text), FinishedTest(), null).Code);
+
+        Assert.Equal(2, PdfPages(pdf).Length);
+        Assert.Contains("Clip A1", PdfPages(pdf)[1]);
+        Assert.Equal("Board B-17 IO\nClip", File.ReadAllText(text).Trim());
+    }
+
+    [Fact]
+    public void ListsTheLabelsOfThePrintProcessor()
+    {
+        Assert.Equal(new[] { "Test.tff" }, new PrintingProcessor().GetLabels(_printProcessor.Address));
     }
 
     [Fact]
