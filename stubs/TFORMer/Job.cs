@@ -36,8 +36,11 @@ namespace TECIT.TFORMer
                 PrintToPrinter();
                 return;
             }
-            using (FileStream file = File.Create(OutputName))
-                PrintToStream(file);
+            using (MemoryStream output = new MemoryStream()) // no file is left when the job fails
+            {
+                PrintToStream(output);
+                File.WriteAllBytes(OutputName, output.ToArray());
+            }
         }
 
         public void PrintToStream(Stream stream)
