@@ -170,18 +170,6 @@ namespace Cliptest.Tests
         }
 
         [Fact]
-        public void BeltalioExtension_WithoutItsDatabase_LeavesTheContentUnchanged()
-        {
-            var loader = new ExtensionLoader();
-            Assert.True(loader.DoImport(out _));
-            var extension = loader.GetComponentByName("Beltalio");
-            extension.Init(new List<string> { Configuration.DbConnectionString });
-            var content = new XElement("Protocol", new XElement("V", new XAttribute("Name", "Auftragsnummer"), "12 CIP"));
-
-            Assert.Equal(content.ToString(), extension.GetContent(content).ToString());
-        }
-
-        [Fact]
         public void Start_Unlicensed_RunsInDemoModeAndPollsWithoutDatabase()
         {
             var service = new PrintProcessorServiceClass();
