@@ -188,13 +188,14 @@ public partial class Processor : IDisposable
                 return resultMessage;
             }
 
+            // The components come first: a purge at start runs against the configured backend.
+            RefreshComponents();
+
             // Purge settings change only while background tasks are suspended. The earlier state
             // is passed back, so tasks resume only if they were active before.
             var wasActive = SuspendBackgroundTasks();
             AEHACFMFKIAEKEALPADKMKGHHNONDENLFNKA.UpdateSettings(OCKFBEPPEHOPOIAOPNCKDFOALDPFJJLIHHCA.PurgeSettings);
             ResumeBackgroundTasks(wasActive);
-
-            RefreshComponents();
             JNLHIJJFPBGCKGMHBDHDLBENCPNCJHDGIFMK?.UpdateSettings(OCKFBEPPEHOPOIAOPNCKDFOALDPFJJLIHHCA.Receivers);
             var scannerProcessor = FOKFDDOGGELEIDADBKBDPKCKBBLPHGJBBNOE;
             if (scannerProcessor != null)
