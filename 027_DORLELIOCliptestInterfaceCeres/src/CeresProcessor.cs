@@ -93,8 +93,8 @@ namespace DORLELIO.Cliptest.Interface.Ceres
 		public void UnregisterAllClients()
 		{
 			// Each id is passed to UnregisterClient, which removes entries from
-			// _workplaceHandlers.
-			foreach (string item in _workplaceHandlers.Select((CeresWorkplaceHandler wph) => wph.ClientId))
+			// _workplaceHandlers, so the ids are taken first.
+			foreach (string item in _workplaceHandlers.Select((CeresWorkplaceHandler wph) => wph.ClientId).ToList())
 			{
 				UnregisterClient(item);
 			}
