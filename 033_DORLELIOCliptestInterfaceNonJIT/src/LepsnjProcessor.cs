@@ -753,7 +753,7 @@ namespace DORLELIO.Cliptest.Interface.NonJIT {
                 _settings = readResult.CurrentSettings ?? Settings.GetDefaults();
                 _settings.InitInterfaceParametersIfEmpty();
                 // With version directories off, a missing settings file is created on first load.
-                if (!SettingsBase.UseVersionDirectories && !File.Exists(path)) {
+                if (!SettingsBase.UseVersionDirectories && !File.Exists(Path.Combine(SettingsBase.DefaultFolder, path))) {
                     SaveSettings(path);
                 }
             } catch (Exception ex) {

@@ -937,7 +937,7 @@ namespace DORLELIO.Cliptest.Interface.R2D2
                 _settings = result.CurrentSettings ?? Settings.GetDefaults();
 
                 // save initial version if no version directories are used and no settings file exists
-                if (!SettingsBase.UseVersionDirectories && !File.Exists(settingsFileName))
+                if (!SettingsBase.UseVersionDirectories && !File.Exists(Path.Combine(SettingsBase.DefaultFolder, settingsFileName)))
                 {
                     SaveSettings(settingsFileName);
                 }
