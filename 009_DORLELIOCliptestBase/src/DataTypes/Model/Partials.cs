@@ -69,6 +69,10 @@ namespace DORLELIO.Cliptest.Base.DataTypes.Configs.Sql
 {
     public partial class InterfaceParameterGroup
     {
+        public InterfaceParameterGroup()
+        {
+        }
+
         public InterfaceParameterGroup(string name)
         {
             Name = name;
