@@ -1,7 +1,5 @@
-// Stand-in for the OPC UA .NET stack (OPC Foundation, not served): the client side. A session reaches the server of this
-// process that listens at its endpoint URL's port (see Server.cs); notifications are delivered on a thread-pool thread.
-using ServerSession = Opc.Ua.Server.Session;
-using StandardServer = Opc.Ua.Server.StandardServer;
+// Stand-in for the OPC UA .NET stack (OPC Foundation, not served): the client side. A session reaches the server that
+// listens at its endpoint URL (this or another process) over TCP (Wire.cs); notifications are delivered on a thread-pool thread.
 
 namespace Opc.Ua
 {
@@ -32,8 +30,8 @@ namespace Opc.Ua.Client
 
     public class Session : SessionClient, ISession
     {
-        private readonly StandardServer _server;
-        private readonly ServerSession _serverSession;
+        private readonly ClientChannel _channel;
+        private readonly NodeId _sessionId;
         private readonly ApplicationConfiguration _configuration;
         private readonly List<Subscription> _subscriptions = new List<Subscription>();
         private readonly Timer _keepAliveTimer;
@@ -46,10 +44,20 @@ namespace Opc.Ua.Client
             ConfiguredEndpoint = endpoint;
             SessionName = sessionName;
             Identity = identity ?? new UserIdentity();
-            _server = StandardServer.Find(endpoint.EndpointUrl.ToString());
-            _serverSession = _server.CreateSession(sessionName, Identity, configuration, endpoint.Description.EndpointUrl);
-            Endpoint = updateBeforeConnect ? new EndpointDescription(endpoint.Description.EndpointUrl) { Server = _server.Description } : endpoint.Description;
-            NamespaceUris = new NamespaceTable(_server.NamespaceUris.ToArray());
+            _channel = ClientChannel.Open(endpoint.EndpointUrl.ToString(), endpoint.Configuration.OperationTimeout);
+            try
+            {
+                var created = (object[])_channel.Request(Operation.CreateSession, sessionName, Identity.DisplayName, (int)Identity.TokenType,
+                    configuration?.ApplicationName, configuration?.ApplicationUri, endpoint.Description.EndpointUrl);
+                _sessionId = (NodeId)created[0];
+                Endpoint = updateBeforeConnect ? new EndpointDescription(endpoint.Description.EndpointUrl) { Server = (ApplicationDescription)created[1] } : endpoint.Description;
+                NamespaceUris = new NamespaceTable((string[])created[2]);
+            }
+            catch (Exception)
+            {
+                _channel.Dispose();
+                throw;
+            }
             _keepAliveTimer = new Timer(_ => OnKeepAlive(), null, KeepAliveInterval, KeepAliveInterval);
         }
 
@@ -65,9 +73,9 @@ namespace Opc.Ua.Client
         public string SessionName { get; }
         public IUserIdentity Identity { get; }
         public NamespaceTable NamespaceUris { get; }
-        public NodeId SessionId => _serverSession.Id;
+        public NodeId SessionId => _sessionId;
         public int KeepAliveInterval { get; } = 5000;
-        public override bool Connected => !_closed && !_serverSession.Closed && _server.IsRunning;
+        public override bool Connected => !_closed && _channel.IsOpen;
         public Subscription DefaultSubscription { get; } = new Subscription { PublishingInterval = 1000, PublishingEnabled = true };
         public IEnumerable<Subscription> Subscriptions { get { lock (_subscriptions) return _subscriptions.ToList(); } }
         public int SubscriptionCount { get { lock (_subscriptions) return _subscriptions.Count; } }
@@ -77,7 +85,16 @@ namespace Opc.Ua.Client
 
         private void OnKeepAlive()
         {
-            var running = Connected;
+            bool running;
+            try
+            {
+                _channel.Request(Operation.KeepAlive, _sessionId);
+                running = !_closed;
+            }
+            catch (ServiceResultException)
+            {
+                running = false;
+            }
             KeepAlive?.Invoke(this, new KeepAliveEventArgs(running ? ServiceResult.Good : new ServiceResult(StatusCodes.BadNotConnected), running ? ServerState.Running : ServerState.Unknown, DateTime.UtcNow));
         }
 
@@ -90,7 +107,9 @@ namespace Opc.Ua.Client
             foreach (var subscription in Subscriptions) subscription.Delete(true);
             _closed = true;
             _keepAliveTimer.Dispose();
-            _server.SessionManager?.Remove(_serverSession);
+            try { _channel.Request(Operation.CloseSession, _sessionId); }
+            catch (ServiceResultException) { /* the server or the connection is gone */ }
+            _channel.Dispose();
             return StatusCodes.Good;
         }
 
@@ -114,7 +133,7 @@ namespace Opc.Ua.Client
         }
 
         internal uint NextSubscriptionId() => Interlocked.Increment(ref _lastSubscriptionId);
-        internal Action Monitor(NodeId nodeId, Action<DataValue> publish) => _server.Monitor(_serverSession, nodeId, publish);
+        internal Action Monitor(NodeId nodeId, Action<DataValue> publish) => _channel.Monitor(_sessionId, nodeId, publish);
 
         private void Check()
         {
@@ -125,7 +144,8 @@ namespace Opc.Ua.Client
             NodeId referenceTypeId, bool includeSubtypes, uint nodeClassMask, out byte[] continuationPoint, out ReferenceDescriptionCollection references)
         {
             Check();
-            references = _server.Browse(_serverSession, nodeToBrowse, browseDirection, referenceTypeId, includeSubtypes, nodeClassMask);
+            references = new ReferenceDescriptionCollection();
+            references.AddRange(((Array)_channel.Request(Operation.Browse, _sessionId, nodeToBrowse, (int)browseDirection, referenceTypeId, includeSubtypes, nodeClassMask)).Cast<ReferenceDescription>());
             continuationPoint = null;
             return new ResponseHeader();
         }
@@ -137,13 +157,13 @@ namespace Opc.Ua.Client
         public Node ReadNode(NodeId nodeId)
         {
             Check();
-            return _server.ReadNode(_serverSession, nodeId);
+            return (Node)_channel.Request(Operation.ReadNode, _sessionId, nodeId);
         }
 
         public DataValue ReadValue(NodeId nodeId)
         {
             Check();
-            var value = _server.ReadValue(_serverSession, nodeId);
+            var value = (DataValue)_channel.Request(Operation.ReadValue, _sessionId, nodeId);
             if (StatusCode.IsBad(value.StatusCode)) throw new ServiceResultException(value.StatusCode.Code);
             return value;
         }
@@ -155,7 +175,7 @@ namespace Opc.Ua.Client
             errors = new List<ServiceResult>();
             foreach (var nodeId in variableIds)
             {
-                var value = _server.ReadValue(_serverSession, nodeId);
+                var value = (DataValue)_channel.Request(Operation.ReadValue, _sessionId, nodeId);
                 values.Add(StatusCode.IsBad(value.StatusCode) ? null : value.Value);
                 errors.Add(new ServiceResult(value.StatusCode));
             }
@@ -170,7 +190,7 @@ namespace Opc.Ua.Client
             {
                 try
                 {
-                    displayNames.Add(_server.ReadNode(_serverSession, nodeId).DisplayName?.Text);
+                    displayNames.Add(((Node)_channel.Request(Operation.ReadNode, _sessionId, nodeId)).DisplayName?.Text);
                     errors.Add(ServiceResult.Good);
                 }
                 catch (ServiceResultException e)
@@ -185,7 +205,7 @@ namespace Opc.Ua.Client
         {
             Check();
             results = new StatusCodeCollection();
-            results.AddRange(nodesToWrite.Select(writeValue => _server.Write(_serverSession, writeValue)));
+            results.AddRange(((Array)_channel.Request(Operation.Write, _sessionId, nodesToWrite.ToArray())).Cast<StatusCode>());
             diagnosticInfos = new DiagnosticInfoCollection();
             return new ResponseHeader();
         }
@@ -193,7 +213,7 @@ namespace Opc.Ua.Client
         public IList<object> Call(NodeId objectId, NodeId methodId, params object[] args)
         {
             Check();
-            return _server.Call(_serverSession, objectId, methodId, args);
+            return ((Array)_channel.Request(Operation.Call, _sessionId, objectId, methodId, args)).Cast<object>().ToList();
         }
     }
 

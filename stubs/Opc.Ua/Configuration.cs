@@ -2,7 +2,6 @@
 // No security: certificates are neither made nor checked; every endpoint is SecurityPolicy None.
 using System.Security.Cryptography.X509Certificates;
 using System.Xml.Linq;
-using Opc.Ua.Server;
 
 namespace Opc.Ua
 {
@@ -116,21 +115,30 @@ namespace Opc.Ua
         public UserIdentity(string username, string password) { DisplayName = username; TokenType = UserTokenType.UserName; }
     }
 
-    /// <summary>Asks the server that listens at the URL's port in this process.</summary>
+    /// <summary>Asks the server that listens at the URL (this or another process) over the stand-in's wire.</summary>
     public class DiscoveryClient : IDisposable
     {
         private readonly Uri _url;
         private DiscoveryClient(Uri url) { _url = url; }
         public static DiscoveryClient Create(Uri discoveryUrl) => new DiscoveryClient(discoveryUrl);
 
+        private Array Ask(Operation operation)
+        {
+            using var channel = ClientChannel.Open(_url.ToString());
+            return (Array)channel.Request(operation);
+        }
+
         public ApplicationDescriptionCollection FindServers(StringCollection serverUris)
-            => new ApplicationDescriptionCollection { StandardServer.Find(_url.ToString()).Description };
+        {
+            var servers = new ApplicationDescriptionCollection();
+            servers.AddRange(Ask(Operation.FindServers).Cast<ApplicationDescription>());
+            return servers;
+        }
 
         public EndpointDescriptionCollection GetEndpoints(StringCollection profileUris)
         {
-            var server = StandardServer.Find(_url.ToString());
             var endpoints = new EndpointDescriptionCollection();
-            endpoints.AddRange(server.Description.DiscoveryUrls.Select(url => new EndpointDescription(url) { Server = server.Description }));
+            endpoints.AddRange(Ask(Operation.GetEndpoints).Cast<EndpointDescription>());
             return endpoints;
         }
 

@@ -172,6 +172,9 @@ namespace Opc.Ua
         public const uint Good = 0;
         public const uint Bad = 0x80000000;
         public const uint BadUnexpectedError = 0x80010000;
+        public const uint BadEncodingError = 0x80060000;
+        public const uint BadTimeout = 0x800A0000;
+        public const uint BadNotSupported = 0x803D0000;
         public const uint BadServerNotConnected = 0x800D0000;
         public const uint BadSessionIdInvalid = 0x80250000;
         public const uint BadSessionClosed = 0x80260000;

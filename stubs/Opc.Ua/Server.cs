@@ -1,6 +1,6 @@
 // Stand-in for the OPC UA .NET stack (OPC Foundation, not served): the server side.
-// A started server holds its address space in memory and listens (accept only) on 127.0.0.1 at the ports of its base
-// addresses, so a port check finds it; client sessions of the same process reach it by the port of their endpoint URL.
+// A started server holds its address space in memory and listens on 127.0.0.1 at the ports of its base addresses; client
+// sessions of this or another process reach it over TCP by the stand-in's own wire (Wire.cs).
 using System.Net;
 using System.Net.Sockets;
 
@@ -76,9 +76,9 @@ namespace Opc.Ua.Server
 
     public class StandardServer : IServerInternal, IDisposable
     {
-        private static readonly Dictionary<int, StandardServer> Servers = new Dictionary<int, StandardServer>();
         private readonly Dictionary<NodeId, NodeState> _nodes = new Dictionary<NodeId, NodeState>();
         private readonly List<TcpListener> _listeners = new List<TcpListener>();
+        private readonly List<Connection> _connections = new List<Connection>();
         private MasterNodeManager _masterNodeManager;
         internal readonly object Lock = new object();
 
@@ -117,14 +117,13 @@ namespace Opc.Ua.Server
                 foreach (var reference in pair.Value)
                     FindNode(pair.Key)?.AddReference(reference.ReferenceTypeId, reference.IsInverse, reference.TargetId);
 
-            lock (Servers)
+            lock (_listeners)
             {
                 foreach (var port in urls.Select(url => new Uri(url).Port).Distinct())
                 {
                     var listener = new TcpListener(IPAddress.Loopback, port);
                     listener.Start();
                     _listeners.Add(listener);
-                    Servers[port] = this;
                     _ = AcceptAsync(listener);
                 }
             }
@@ -134,14 +133,11 @@ namespace Opc.Ua.Server
         public void Stop()
         {
             IsRunning = false;
-            lock (Servers)
+            lock (_listeners)
             {
-                foreach (var listener in _listeners)
-                {
-                    Servers.Remove(((IPEndPoint)listener.LocalEndpoint).Port);
-                    listener.Stop();
-                }
+                foreach (var listener in _listeners) listener.Stop();
                 _listeners.Clear();
+                foreach (var connection in _connections) connection.Dispose();
             }
             foreach (var session in SessionManager?.GetSessions() ?? new List<Session>()) SessionManager.Remove(session);
             foreach (var nodeManager in _masterNodeManager?.NodeManagers ?? new List<INodeManager>()) nodeManager.DeleteAddressSpace();
@@ -150,11 +146,11 @@ namespace Opc.Ua.Server
 
         public void Dispose() => Stop();
 
-        private static async Task AcceptAsync(TcpListener listener)
+        private async Task AcceptAsync(TcpListener listener)
         {
             try
             {
-                while (true) (await listener.AcceptTcpClientAsync()).Dispose();
+                while (true) _ = ServeAsync(new Connection(await listener.AcceptTcpClientAsync()));
             }
             catch (Exception)
             {
@@ -162,13 +158,86 @@ namespace Opc.Ua.Server
             }
         }
 
-        /// <summary>The running server of this process that listens at the URL's port on this machine.</summary>
-        internal static StandardServer Find(string url)
+        /// <summary>Answers one client's requests in turn; its sessions and monitored items end with its connection.</summary>
+        private async Task ServeAsync(Connection connection)
         {
-            if (Uri.TryCreate(url, UriKind.Absolute, out var uri) && (uri.IsLoopback || string.Equals(uri.Host, Environment.MachineName, StringComparison.OrdinalIgnoreCase)))
-                lock (Servers)
-                    if (Servers.TryGetValue(uri.Port, out var server)) return server;
-            throw new ServiceResultException(StatusCodes.BadNotConnected, $"No server answers at {url}");
+            lock (_listeners) _connections.Add(connection);
+            var sessions = new List<Session>();
+            var monitors = new Dictionary<uint, Action>();
+            await connection.ReadAsync((kind, id, reader) =>
+            {
+                object result = null;
+                uint status = StatusCodes.Good;
+                string text = null;
+                try
+                {
+                    result = Answer((Operation)reader.Read<byte>(), reader.Read<object[]>(), connection, sessions, monitors);
+                }
+                catch (ServiceResultException e)
+                {
+                    status = e.StatusCode.Code;
+                    text = e.Message;
+                }
+                catch (Exception e)
+                {
+                    status = StatusCodes.BadUnexpectedError;
+                    text = e.Message;
+                }
+                connection.Send(MessageKind.Response, id, status, text, result);
+            });
+            lock (_listeners) _connections.Remove(connection);
+            lock (monitors) foreach (var stop in monitors.Values) stop();
+            foreach (var session in sessions) SessionManager.Remove(session);
+        }
+
+        private object Answer(Operation operation, object[] args, Connection connection, List<Session> sessions, Dictionary<uint, Action> monitors)
+        {
+            Session SessionOf(object id) => sessions.FirstOrDefault(s => s.Id == (NodeId)id) ?? throw new ServiceResultException(StatusCodes.BadSessionIdInvalid);
+            switch (operation)
+            {
+                case Operation.CreateSession:
+                    var identity = (UserTokenType)args[2] == UserTokenType.Anonymous ? new UserIdentity() : new UserIdentity((string)args[1], null);
+                    var session = CreateSession((string)args[0], identity, new ApplicationConfiguration { ApplicationName = (string)args[3], ApplicationUri = (string)args[4] }, (string)args[5]);
+                    sessions.Add(session);
+                    return new object[] { session.Id, Description, NamespaceUris.ToArray() };
+                case Operation.CloseSession:
+                    session = SessionOf(args[0]);
+                    sessions.Remove(session);
+                    SessionManager.Remove(session);
+                    return null;
+                case Operation.Browse:
+                    return Browse(SessionOf(args[0]), (NodeId)args[1], (BrowseDirection)args[2], (NodeId)args[3], (bool)args[4], (uint)args[5]);
+                case Operation.ReadNode:
+                    return ReadNode(SessionOf(args[0]), (NodeId)args[1]);
+                case Operation.ReadValue:
+                    return ReadValue(SessionOf(args[0]), (NodeId)args[1]);
+                case Operation.Write:
+                    session = SessionOf(args[0]);
+                    return ((Array)args[1]).Cast<WriteValue>().Select(writeValue => Write(session, writeValue)).ToArray();
+                case Operation.Call:
+                    return Call(SessionOf(args[0]), (NodeId)args[1], (NodeId)args[2], ((Array)args[3])?.Cast<object>().ToArray());
+                case Operation.Monitor:
+                    var monitorId = (uint)args[2];
+                    var stop = Monitor(SessionOf(args[0]), (NodeId)args[1], value =>
+                    {
+                        try { connection.Send(MessageKind.Notification, monitorId, value); }
+                        catch (ServiceResultException) { /* the client is gone; its monitors stop with its connection */ }
+                    });
+                    lock (monitors) monitors[monitorId] = stop;
+                    return null;
+                case Operation.StopMonitor:
+                    lock (monitors) if (monitors.Remove((uint)args[0], out stop)) stop();
+                    return null;
+                case Operation.KeepAlive:
+                    Check(SessionOf(args[0]));
+                    return DateTime.UtcNow;
+                case Operation.FindServers:
+                    return new object[] { Description };
+                case Operation.GetEndpoints:
+                    return Description.DiscoveryUrls.Select(url => (object)new EndpointDescription(url) { Server = Description }).ToArray();
+                default:
+                    throw new ServiceResultException(StatusCodes.BadNotSupported);
+            }
         }
 
         internal void AddNode(NodeState node)
@@ -202,7 +271,7 @@ namespace Opc.Ua.Server
             return session;
         }
 
-        private void Check(Session session)
+        internal void Check(Session session)
         {
             if (!IsRunning) throw new ServiceResultException(StatusCodes.BadServerNotConnected);
             if (session.Closed) throw new ServiceResultException(StatusCodes.BadSessionClosed);
