@@ -141,7 +141,8 @@ namespace DORLELIO.Cliptest.Service.Runtime
 				return;
 			}
 
-			ClientProcessor clientProcessor = this.LMNKNBNOLPJMPGNCJELNPHICPOIHIFLGFHID.FirstOrDefault(clientProcessor1 => clientProcessor1.ClientId == e.Request.ClientID);
+			// The interfaces build their requests with the workplace only: the client is found by its id or its workplace.
+			ClientProcessor clientProcessor = this.LMNKNBNOLPJMPGNCJELNPHICPOIHIFLGFHID.FirstOrDefault(clientProcessor1 => clientProcessor1.ClientId == e.Request.ClientID || clientProcessor1.Workplace == e.Request.WorkPlace);
 			// A null board becomes empty, so every reset below gets a non-null board.
 			string board = !string.IsNullOrEmpty(e.Request.Board) ? e.Request.Board : string.Empty;
 
