@@ -113,6 +113,7 @@ namespace DORLELIO.Cliptest.Base.DataTypes
         public static implicit operator string(Scan scan) => scan?.Data;
         public static explicit operator Scan(string data) => new Scan(data, data);
         public static Scan Empty => new Scan(string.Empty, string.Empty);
+        public override string ToString() => Data;
     }
 
     /// <summary>
