@@ -1,5 +1,5 @@
 // Stand-in for the OPC UA facility server (the production line's server that 030/034 reach through 064's FacilityClient):
-// serves the "Facility" object and its "Facility.Get" method on the OPC UA stand-in, to clients in this process.
+// serves the "Facility" object and its "Facility.Get" method on the OPC UA stand-in, to clients of any process (Program.cs).
 using System.Xml.Linq;
 using DORLELIO.UA;
 using DORLELIO.UA.Facility.Client;
@@ -11,12 +11,19 @@ namespace FacilityServer
     /// <summary>
     /// Facility.Get takes the request XML (064's Request) and answers [0] error code, [1] error text and [2] the response
     /// XML (064's Response): the request's transaction id, request name and facility, and a Result. What a request asks
-    /// for beyond that is added by a derived server in Answer.
+    /// for beyond that is added in Answer, from the processes file and into the results file.
     /// </summary>
     public class FacilityOpcServer : StandardServer
     {
         public const string NamespaceUri = "urn:DORLELIO:UA:Facility";
         public const int ErrorCode_InvalidRequest = 1;
+        public const int ErrorCode_NoProcess = 2;
+
+        /// <summary>One process a line: "BoardCode;OrderNumber;TestType;LED,LED,..."; Process_Start names the board among its scans.</summary>
+        public string ProcessesFile { get; set; } = "processes.csv";
+
+        /// <summary>Each Process_Complete request is appended to it, one a line.</summary>
+        public string ResultsFile { get; set; } = "results.xml";
 
         public void Start(params string[] urls)
         {
@@ -32,9 +39,54 @@ namespace FacilityServer
         protected override MasterNodeManager CreateMasterNodeManager(IServerInternal server, ApplicationConfiguration configuration)
             => new MasterNodeManager(server, configuration, null, new FacilityNodeManager(server, configuration, this));
 
-        /// <summary>Adds the content that the request asks for to the response (nothing here).</summary>
+        /// <summary>
+        /// Process_Start: the process of the first line of the processes file whose board is among the request's scans, with
+        /// its order, its board and clips (as 030 reads them) and its programs 1 = test type and 2 = board (as 034 reads
+        /// them). Process_Complete: the request is appended to the results file.
+        /// </summary>
         protected virtual void Answer(Request request, Response response)
         {
+            switch (request.RequestName)
+            {
+                case "Process_Start":
+                    var scans = request.GetElements("Scan", request.GetElement("Scans")).Select(scan => request.GetAttribute(scan, "ScanData")).ToList();
+                    var line = File.Exists(ProcessesFile) ? File.ReadLines(ProcessesFile).Select(l => l.Split(';')).FirstOrDefault(p => p.Length > 3 && scans.Contains(p[0])) : null;
+                    if (line == null)
+                    {
+                        SetError(response, ErrorCode_NoProcess, $"No process for the scans {string.Join(", ", scans)}");
+                        return;
+                    }
+                    var process = response.AddElement("Process");
+                    response.SetAttribute(process, "ProcessId", Guid.NewGuid().ToString());
+                    response.SetAttribute(process, "ProcessType", line[2]);
+                    var order = response.AddElement("Order", process);
+                    response.SetAttribute(order, "ScanCode", line[1]);
+                    var programs = response.AddElement("Programs", order);
+                    foreach (var (index, number) in new[] { ("1", line[2]), ("2", line[0]) })
+                    {
+                        var program = response.AddElement("Program", programs);
+                        response.SetAttribute(program, "ProgramIndex", index);
+                        response.SetAttribute(program, "ProgramNumber", number);
+                    }
+                    var board = response.AddElement("Board", process);
+                    response.SetAttribute(board, "ScanCode", line[0]);
+                    var clips = response.AddElement("Clips", board);
+                    foreach (var led in line[3].Split(',', StringSplitOptions.RemoveEmptyEntries)) response.SetAttribute(response.AddElement("Clip", clips), "Led", led);
+                    break;
+                case "Process_Complete":
+                    lock (ResultsFile) File.AppendAllText(ResultsFile, request.Document.ToString(SaveOptions.DisableFormatting) + Environment.NewLine);
+                    break;
+                default:
+                    SetError(response, ErrorCode_InvalidRequest, $"Request {request.RequestName} unknown");
+                    break;
+            }
+        }
+
+        private static void SetError(Response response, int errorCode, string errorText)
+        {
+            response.SetAttribute(response.ResultElement, Response.Attribute_ErrorCode, $"{errorCode}");
+            response.SetAttribute(response.ResultElement, Response.Attribute_ErrorType, $"{errorCode}");
+            response.SetAttribute(response.ResultElement, Response.Attribute_ErrorText, errorText);
         }
 
         internal void Get(string requestXml, out int errorCode, out string errorText, out string responseXml)
@@ -69,6 +121,7 @@ namespace FacilityServer
             errorCode = 0;
             errorText = null;
             responseXml = response.Document.ToString();
+            Console.WriteLine($"{request.RequestName} {request.FacilityName}: {document.ToString(SaveOptions.DisableFormatting)} -> {response.Document.ToString(SaveOptions.DisableFormatting)}");
         }
     }
 

@@ -235,7 +235,9 @@ namespace Opc.Ua
             try
             {
                 var uri = new Uri(url);
-                if (!client.ConnectAsync(uri.Host, uri.Port).Wait(5000)) throw new TimeoutException();
+                // this machine's name is reached on its loopback, where the servers listen
+                var host = string.Equals(uri.Host, Environment.MachineName, StringComparison.OrdinalIgnoreCase) ? "127.0.0.1" : uri.Host;
+                if (!client.ConnectAsync(host, uri.Port).Wait(5000)) throw new TimeoutException();
                 return new ClientChannel(new Connection(client), timeout);
             }
             catch (Exception)
