@@ -243,7 +243,7 @@ public partial class Processor
         if (IsMaintainanceMode)
             return new ReturnContainer(ResultCode.Error, "Maintainance mode is set");
         e.Request.Operator = operatorString;
-        return _testProcessor.StartTestAsync(e).Result;
+        return _testProcessor.StartTestAsync(e, _productionServer).Result;
     }
 
     private void HandleClipChange(XElement data)
@@ -293,8 +293,18 @@ public partial class Processor
 
     private void SendDataToClient(string clientId, ScannerMessage message)
     {
-        RaiseScanReceived(clientId, _clientProcessors.FirstOrDefault(c => c.ClientId == clientId)?.Workplace, null, message);
-        _clientProcessors.FirstOrDefault(c => c.ClientId == clientId)?.SendDataToClient(ProcessActions.ScanReceived, Helper.Serialize(message, false));
+        var client = _clientProcessors.FirstOrDefault(c => c.ClientId == clientId);
+        RaiseScanReceived(clientId, client?.Workplace, null, message);
+        client?.SendDataToClient(ProcessActions.ScanReceived, Helper.Serialize(message, false));
+        // The production interface gets the scan with the client's workplace (in order where its setting enforces
+        // the sequence); its result, and the scan it expects next, go back to that client.
+        var result = client == null ? null : _productionServer?.HandleScanMessage(clientId, message, client.Workplace,
+            client.ClientSettings.ScannerMessageConfiguration.Required.FirstOrDefault(s => s.Id == message.MessageSettingId)?.EnforceSequence == true);
+        if (result == null)
+            return;
+        client.SendClientMessage(result.Result, result.Message, result.Result == ResultCode.Ok ? ProcessActions.setstatusline : ProcessActions.ErrorMessage);
+        if (result.Object is ScannerMessageSetting next)
+            client.SendDataToClient(ProcessActions.scannerMessageToShow, Helper.Serialize(next, false));
     }
 
     private void SendDataToClient(string clientId, XElement data)

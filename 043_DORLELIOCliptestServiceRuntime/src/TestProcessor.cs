@@ -6,6 +6,7 @@ using DORLELIO.Cliptest.Base.DataTypes.Messages;
 using DORLELIO.Cliptest.Base.Events;
 using DORLELIO.Cliptest.Base.Interfaces;
 using DORLELIO.Cliptest.Base.Misc;
+using DORLELIO.Cliptest.Interfaces;
 
 namespace DORLELIO.Cliptest.Service.Runtime;
 
@@ -33,9 +34,9 @@ public partial class TestProcessor : IDisposable
 
     /// <summary>
     /// Starts the test the production interface asked for: the request names the client, the board and the
-    /// kind of test.
+    /// kind of test. A test the production interface requested tests the clips that interface names for it.
     /// </summary>
-    public Task<ReturnContainer> StartTestAsync(ProductionInterfaceRequestEventArgs e)
+    public Task<ReturnContainer> StartTestAsync(ProductionInterfaceRequestEventArgs e, IProductionServer productionServer = null)
     {
         var request = e?.Request;
         if (request == null)
@@ -57,6 +58,7 @@ public partial class TestProcessor : IDisposable
             Workplace = client.Workplace,
             Operator = request.Operator,
             OrderNumber = request.OrderNumber,
+            KSK = new KSK { Name = request.OrderNumber },
             OrderType = request.OrderType,
             Type = request.ProcessStatus == TestType.Unknown ? TestType.ClipTest : request.ProcessStatus,
             Board = Helper.Deserialize<Board>(Helper.Serialize(board, false)),
@@ -64,6 +66,11 @@ public partial class TestProcessor : IDisposable
             Result = TestResult.NIO,
             StartTime = DateTime.UtcNow,
         };
+        var leds = productionServer?.GetClipsToTest(board.Title, request.OrderNumber, client.Workplace, true)?.ToList();
+        if (leds != null)
+            test.Board.Clips.RemoveAll(c => !leds.Contains(c.LED));
+        if (leds != null && test.Clips.Count == 0)
+            return Task.FromResult(new ReturnContainer(ResultCode.Error, $"No clips to test on board '{board.Title}' from {productionServer.Name}"));
         foreach (var clip in test.Clips)
         {
             clip.TestState = ClipTestState.ClipNotPressedInTest;
