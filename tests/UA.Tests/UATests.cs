@@ -71,7 +71,8 @@ namespace Cliptest.Tests
             var result = client.Get(request);
 
             Assert.Equal(0, result.ErrorCode);
-            Assert.Equal(0, result.Response.ErrorCode);
+            // the request names no board: the facility knows no process for it
+            Assert.Equal(FacilityOpcServer.ErrorCode_NoProcess, result.Response.ErrorCode);
             Assert.Equal((request.TransactionId, "Process_Start", "WP1", "OGC"),
                 (result.Response.TransactionId, result.Response.RequestName, result.Response.FacilityName, result.Response.Operation));
             Assert.Equal(0, client.Disconnect().ErrorCode);
