@@ -85,6 +85,7 @@ namespace Opc.Ua.Client
 
         private void OnKeepAlive()
         {
+            if (_closed) return;
             bool running;
             try
             {

@@ -183,7 +183,14 @@ namespace Opc.Ua.Server
                     status = StatusCodes.BadUnexpectedError;
                     text = e.Message;
                 }
-                connection.Send(MessageKind.Response, id, status, text, result);
+                try
+                {
+                    connection.Send(MessageKind.Response, id, status, text, result);
+                }
+                catch (ServiceResultException e) when (connection.IsOpen)
+                {
+                    connection.Send(MessageKind.Response, id, e.StatusCode.Code, e.Message, null);
+                }
             });
             lock (_listeners) _connections.Remove(connection);
             lock (monitors) foreach (var stop in monitors.Values) stop();
