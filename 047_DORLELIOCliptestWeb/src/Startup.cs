@@ -23,6 +23,8 @@ public class Startup
         // _Host.cshtml lies in src/Pages; the pages assembly is not the host's entry assembly
         services.AddRazorPages(options => options.RootDirectory = "/src/Pages").AddApplicationPart(typeof(Startup).Assembly);
         services.AddServerSideBlazor();
+        // the clients send whole master data and settings in one message, as over the project's WCF bindings (100 MB)
+        services.AddSignalR().AddHubOptions<ControlHub>(options => options.MaximumReceiveMessageSize = 100 * 1024 * 1024);
         services.AddStorageIdentity();
         services.ConfigureApplicationCookie(options => options.LoginPath = "/login");
         services.AddScoped<MouseService>();

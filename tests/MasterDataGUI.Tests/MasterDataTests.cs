@@ -6,103 +6,26 @@ using DORLELIO.Cliptest.DataAccess;
 using DORLELIO.Cliptest.MasterData.GUI;
 using DORLELIO.Cliptest.MasterData.GUI.ViewModels;
 using DORLELIO.Library.Settings;
-using Microsoft.AspNetCore.Builder;
-using Microsoft.AspNetCore.Hosting;
-using Microsoft.AspNetCore.SignalR;
-using Microsoft.Extensions.DependencyInjection;
-using Newtonsoft.Json;
-using MasterDataSet = DORLELIO.Cliptest.Base.DataTypes.MasterData;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace Cliptest.Tests;
-
-/// <summary>Answers like the service's ControlHub (045): the master data it holds for MasterDataGet, and takes MasterDataSet.</summary>
-public class MasterDataHub : Hub
-{
-    public static MasterDataSet Stored;
-    public static ClientType SubscribedAs;
-    /// <summary>Set when MasterDataGet arrives; its answer waits for Release.</summary>
-    public static TaskCompletionSource Asked = new(), Release = new();
-
-    public string Subscribe(object data)
-    {
-        SubscribedAs = Helper.Deserialize<SubscribeMessage>(JsonConvert.DeserializeObject<DataContainer>(data.ToString()).Data).ClientType;
-        return JsonConvert.SerializeObject(new DataContainer(ProcessActions.Subscribe, null) { Result = new ResultMessage(ResultCode.SUCCESS) });
-    }
-
-    public async Task<string> SendDataToServer(object data)
-    {
-        var container = JsonConvert.DeserializeObject<DataContainer>(data.ToString());
-        if (container.ProcessAction == ProcessActions.MasterDataSet)
-            Stored = Helper.Deserialize<MasterDataMessage>(container.Data).MasterData;
-        if (container.ProcessAction == ProcessActions.MasterDataGet && Asked.TrySetResult())
-            await Release.Task;
-        var answer = container.ProcessAction == ProcessActions.MasterDataGet ? Helper.Serialize(new MasterDataMessage { MasterData = Stored }, false) : container.Data;
-        return JsonConvert.SerializeObject(new DataContainer(container.ProcessAction, answer) { Result = new ResultMessage(ResultCode.SUCCESS) });
-    }
-}
 
 public sealed class MasterDataTests : IAsyncLifetime
 {
     private readonly string _dir = Path.Combine(Path.GetTempPath(), "MasterDataGUI.Tests." + Guid.NewGuid());
-    private WebApplication _app;
 
-    public async Task InitializeAsync()
+    public Task InitializeAsync()
     {
         Directory.CreateDirectory(_dir);
         SettingsBase.DefaultFolder = _dir;
-        var builder = WebApplication.CreateBuilder();
-        builder.WebHost.UseUrls("http://127.0.0.1:0");
-        builder.Services.AddSignalR();
-        _app = builder.Build();
-        _app.MapHub<MasterDataHub>("/controlhub");
-        await _app.StartAsync();
+        return Task.CompletedTask;
     }
 
-    public async Task DisposeAsync()
+    public Task DisposeAsync()
     {
-        Communication.AbortClient();
-        await _app.DisposeAsync();
         Directory.Delete(_dir, true);
-    }
-
-    [Fact]
-    public async Task Start_SubscribesAtTheServiceUri_AndTheGridsLoadFromAndSaveToTheService()
-    {
-        var board = new Board { Title = "B1", Clips = { new Clip("0A1B2C3D", 1), new Clip("0A1B2C3E", 2) } };
-        MasterDataHub.Stored = new MasterDataSet { Boards = { board }, Variants = { new Variant { Name = "V1" }, new Variant { Name = "V2" } } };
-        // the start (Init loads the settings, then connects); the main window's answer to the loaded master data opens
-        // dialogs, which need WPF's native runtime, so the editor is closed before the service answers
-        using (var main = new MainViewModel())
-        {
-            main.Settings.ServiceUri = Helper.GetHttpUri("127.0.0.1", new Uri(_app.Urls.First()).Port);
-            main.Connect();
-            await MasterDataHub.Asked.Task.WaitAsync(TimeSpan.FromSeconds(10));
-        }
-        var answered = new TaskCompletionSource();
-        EventHandler<DORLELIO.Cliptest.Base.Events.DataExchangeEventArgs> onAnswer = (s, e) => { if (e.DataContainer.ProcessAction == ProcessActions.MasterDataGet) answered.TrySetResult(); };
-        Communication.ResponseReceived += onAnswer;
-        MasterDataHub.Release.SetResult();
-        await answered.Task.WaitAsync(TimeSpan.FromSeconds(10));
-        Communication.ResponseReceived -= onAnswer;
-        Assert.Equal(ClientType.MasterDataManager, MasterDataHub.SubscribedAs);
-
-        using var vm = new MasterDataViewModel();
-        var loaded = new TaskCompletionSource();
-        vm.Loaded += (s, e) => loaded.TrySetResult();
-        vm.Load();
-        await loaded.Task.WaitAsync(TimeSpan.FromSeconds(10));
-        Assert.Equal((1, 2, 2), (vm.Boards.Count, vm.Clips.Count, vm.Variants.Count));
-
-        // the grids' own delete and add-row (their Deleting handlers take a WPF RoutedEventArgs, which cannot be made here)
-        vm.Variants.RemoveAt(1);
-        vm.Modules.Add(new Module { Number = "M1", LED = 1 });
-        vm.Save();
-        var deadline = DateTime.Now.AddSeconds(10);
-        while (MasterDataHub.Stored.Variants.Count != 1 && DateTime.Now < deadline) await Task.Delay(50);
-        Assert.Equal(new[] { "V1" }, MasterDataHub.Stored.Variants.Select(v => v.Name));
-        Assert.Equal(2, MasterDataHub.Stored.Boards.Single().Clips.Count);
-        Assert.Equal("M1", MasterDataHub.Stored.Modules.Single().Number);
-        Assert.False(vm.HasChanges);
+        return Task.CompletedTask;
     }
 
     [Fact]

@@ -40,19 +40,20 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
         /// <summary>Raised when the service's master data has been taken into the collections.</summary>
         public event EventHandler Loaded;
 
-        /// <summary>Asks the service for its master data; the answer fills the collections.</summary>
+        /// <summary>Asks the service for its master data; the service answers the request at once and pushes the data
+        /// afterwards (SendDataToClient), which fills the collections.</summary>
         public void Load()
         {
             _context = SynchronizationContext.Current;
-            Communication.ResponseReceived -= Communication_ResponseReceived;
-            Communication.ResponseReceived += Communication_ResponseReceived;
+            Communication.DataChanged -= Communication_DataChanged;
+            Communication.DataChanged += Communication_DataChanged;
             Communication.GetMasterData();
         }
 
         /// <summary>Sends the collections to the service as its new master data.</summary>
         public void Save()
         {
-            Communication.SendData(new DataContainer(ProcessActions.MasterDataSet, Helper.Serialize(new MasterDataMessage { MasterData = ToMasterData() }, false)));
+            Communication.SendData(new DataContainer(ProcessActions.MasterDataSet, Helper.Serialize(new MasterDataMessage { Type = MessageType.ApplyMasterData, MasterData = ToMasterData() }, false)));
             HasChanges = false;
         }
 
@@ -80,11 +81,11 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
             Modules = Modules.ToList(),
         };
 
-        private void Communication_ResponseReceived(object sender, DataExchangeEventArgs e)
+        private void Communication_DataChanged(object sender, ClientCallbackEventArgs e)
         {
             if (e.DataContainer.ProcessAction != ProcessActions.MasterDataGet) return;
 
-            Communication.ResponseReceived -= Communication_ResponseReceived;
+            Communication.DataChanged -= Communication_DataChanged;
             var message = Helper.Deserialize<MasterDataMessage>(e.DataContainer.Data);
             // The grids' collections change on the thread that asked (the window's).
             if (_context != null) _context.Send(state => Take(message.MasterData), null); else Take(message.MasterData);
@@ -114,7 +115,7 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
 
         protected override void Dispose(bool disposing)
         {
-            Communication.ResponseReceived -= Communication_ResponseReceived;
+            Communication.DataChanged -= Communication_DataChanged;
             base.Dispose(disposing);
         }
     }
