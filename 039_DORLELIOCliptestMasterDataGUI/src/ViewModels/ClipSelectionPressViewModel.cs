@@ -7,6 +7,7 @@ using System.Windows.Input;
 using DORLELIO.Cliptest.Base.DataTypes;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
 using DORLELIO.Cliptest.Base.Events;
+using DORLELIO.Cliptest.Base.GUI.MvvmLib.DataTypes;
 using DORLELIO.Cliptest.Base.GUI.ViewModels;
 using DORLELIO.Cliptest.Base.Misc;
 using DORLELIO.Cliptest.DataAccess;
@@ -56,6 +57,9 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
         /// </summary>
         public ClipSelectionPressViewModel()
         {
+            this.Addresses = new ObservableCollection<KeyValuePair<string, string>>();
+            this.StartClipPressingCommand = new RelayCommand(this.StartClipPressingCommandExecute, this.StartClipPressingCanExecute);
+            this.StopClipPressingCommand = new RelayCommand(this.StopClipPressingCommandExecute, this.StopClipPressingCommandCanExecute);
         }
 
         /// <summary>

@@ -30,7 +30,7 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
             LoadCommand = new RelayCommand(o => MasterData.Load(), o => true);
             SaveCommand = new RelayCommand(o => MasterData.Save(), o => true);
             ImportCommand = new RelayCommand(async o => { await Import(); Base.GUI.Dialogs.DialogManager.ShowDialog(new GridDialogViewModel(Resources.ImportResultDialogMessage, false, ImportResult), MainWindow, null, null); }, o => true);
-            ClipExchangeCommand = new RelayCommand(o => ClipExchange = new ClipExchangeViewModel(new System.Collections.ObjectModel.ObservableCollection<Base.DataTypes.Clip>(MasterData.Clips), Settings), o => ExpertView);
+            ClipExchangeCommand = new RelayCommand(o => { ClipExchange = new ClipExchangeViewModel(new System.Collections.ObjectModel.ObservableCollection<Base.DataTypes.Clip>(MasterData.Clips), Settings); RaisePropertyChanged(nameof(ClipExchange)); }, o => ExpertView);
             CloseCommand = new RelayCommand(o => RaiseRequestClose(), o => true);
             SAPImportFiles = new List<SAPImportFileViewModel> { new(Settings.SAPImport, SAPImportFileTypes.ZCrea), new(Settings.SAPImport, SAPImportFileTypes.ZCreaModule), new(Settings.SAPImport, SAPImportFileTypes.OGC) };
             SAPImportCommand = new RelayCommand(o => SAPImport(), o => true);
