@@ -25,6 +25,8 @@ namespace DORLELIO.Library.BlazorComponents.Identity.EncryptedXmlFile
             {
                 int i = Users.FindIndex(u => u.Id == user.Id);
                 if (i < 0) return Task.FromResult(IdentityResult.Failed(new IdentityError { Code = "NotFound", Description = "User not found" }));
+                // the stored hash stays: an edited copy (Administration's grid masks it) changes no password
+                user.PasswordHash = Users[i].PasswordHash;
                 Users[i] = user;
             }
             return Task.FromResult(IdentityResult.Success);
@@ -48,7 +50,17 @@ namespace DORLELIO.Library.BlazorComponents.Identity.EncryptedXmlFile
         public Task<string> GetNormalizedUserNameAsync(ApplicationUser user, CancellationToken cancellationToken) => Task.FromResult(user.UserName?.ToUpperInvariant());
         public Task SetNormalizedUserNameAsync(ApplicationUser user, string normalizedName, CancellationToken cancellationToken) => Task.CompletedTask;
 
-        public Task SetPasswordHashAsync(ApplicationUser user, string passwordHash, CancellationToken cancellationToken) { user.PasswordHash = passwordHash; return Task.CompletedTask; }
+        public Task SetPasswordHashAsync(ApplicationUser user, string passwordHash, CancellationToken cancellationToken)
+        {
+            // the password's own path: the stored user takes the new hash too
+            user.PasswordHash = passwordHash;
+            lock (Users)
+            {
+                ApplicationUser stored = Users.FirstOrDefault(u => u.Id == user.Id);
+                if (stored != null) stored.PasswordHash = passwordHash;
+            }
+            return Task.CompletedTask;
+        }
         public Task<string> GetPasswordHashAsync(ApplicationUser user, CancellationToken cancellationToken) => Task.FromResult(user.PasswordHash);
         public Task<bool> HasPasswordAsync(ApplicationUser user, CancellationToken cancellationToken) => Task.FromResult(!string.IsNullOrEmpty(user.PasswordHash));
 
