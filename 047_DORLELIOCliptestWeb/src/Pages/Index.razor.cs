@@ -354,7 +354,7 @@ public class Index : ComponentBase
     {
         StatusMessages = new ObservableCollection<StatusMessage>(StaticProcessor.GetInstance().GetServiceStatus().StatusMessages);
 
-        StatusMessage systemMessage = StatusMessages.FirstOrDefault(m => m.Description == StatusMessageDescriptions.System);
+        StatusMessage systemMessage = StatusMessages.FirstOrDefault(m => m?.Description == StatusMessageDescriptions.System);
 
         if (systemMessage != null)
         {
