@@ -174,7 +174,7 @@ public partial class Processor : IDisposable
     public LicenseMessage GetLicenseInformation()
     {
         // Only Windows clients count toward license usage.
-        return EIKDOGHDHIHHBPLKINKMHGOKDJKDEBHNNICN.GetLicenseInformation(LMNKNBNOLPJMPGNCJELNPHICPOIHIFLGFHID.Count(_ => _.ClientType == ClientType.Windows));
+        return EIKDOGHDHIHHBPLKINKMHGOKDJKDEBHNNICN?.GetLicenseInformation(LMNKNBNOLPJMPGNCJELNPHICPOIHIFLGFHID.Count(_ => _.ClientType == ClientType.Windows));
     }
 
     /// <summary>
