@@ -122,6 +122,14 @@ def tsql_to_pg(sql, variables):
     out = out.replace("%", "%%").replace("CURRENT_TIMESTAMP", "LOCALTIMESTAMP")
     return re.sub(r'"?__prm_(\w+)"?', lambda v: "%%(%s)s" % v.group(1), out)
 
+def trace(*what):
+    """Errors go to stderr; with SQLSERVER_STANDIN_TRACE=<file>, every statement as PostgreSQL runs it goes there too."""
+    path = os.environ.get("SQLSERVER_STANDIN_TRACE")
+    if path:
+        with open(path, "a") as f: print(*what, file=f)
+    elif what[0].startswith("error"):
+        print(*what, file=sys.stderr, flush=True)
+
 # ---------------------------------------------------------------- TDS values
 COLLATION = b"\x09\x04\xd0\x00\x34"
 def bvar(s): return bytes([len(s)]) + s.encode("utf-16-le")
@@ -273,6 +281,7 @@ class Session:
             m = (getattr(e, "pgerror", None) or str(e)).strip().splitlines()[0].replace("ERROR:  ", "")
             n = {"23505": 2627, "23503": 547, "42P01": 208, "42703": 207, "23502": 515}.get(getattr(e, "pgcode", None), 50000)
             c, s = 16, 1
+        trace("error %d: %s" % (n, m))
         body = struct.pack("<iBB", n, s, c) + usvar(m) + bvar("SQLSERVER-STANDIN") + bvar("") + struct.pack("<i", 1)
         return b"\xaa" + struct.pack("<H", len(body)) + body
 
@@ -344,6 +353,7 @@ class Session:
         s = re.sub(r"@@VERSION", "N'Microsoft SQL Server stand-in (PostgreSQL)'", s, flags=re.I)
         s = re.sub(r"@@SPID", str(os.getpid() & 0x7FFF), s, flags=re.I)
         pg = tsql_to_pg(s, params)
+        trace(pg, params)
         cur.execute(pg, params)
         cmd = {"INSERT": 0xC3, "DELETE": 0xC4, "UPDATE": 0xC5}.get(word, 0xC1)
         if cur.description is not None:

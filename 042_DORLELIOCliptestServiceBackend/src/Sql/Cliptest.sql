@@ -61,7 +61,7 @@ GO
 
 CREATE TABLE [CFG_OGC].[ClientSettings] (
     [ClientId] nvarchar(100) NOT NULL,
-    [Settings] nvarchar(max) NULL,
+    [Settings] nvarchar(max) NOT NULL,
     [TimeStamp] datetime2 NOT NULL,
     CONSTRAINT [PK_ClientSettings] PRIMARY KEY ([ClientId])
 );
@@ -69,7 +69,7 @@ GO
 
 CREATE TABLE [SYS_OGC].[ClipGroup] (
     [Id] uniqueidentifier NOT NULL,
-    [Name] nvarchar(20) NULL,
+    [Name] nvarchar(20) NOT NULL,
     [Description] nvarchar(max) NULL,
     [CreateTime] datetime2 NULL,
     CONSTRAINT [PK_ClipGroup] PRIMARY KEY ([Id])
@@ -117,7 +117,7 @@ GO
 
 CREATE TABLE [SYS_OGC].[Images] (
     [Id] uniqueidentifier NOT NULL,
-    [Data] varbinary(max) NULL,
+    [Data] varbinary(max) NOT NULL,
     [Comment] nvarchar(max) NULL,
     [CreateTime] datetime2 NULL,
     CONSTRAINT [PK_Images] PRIMARY KEY ([Id])
@@ -126,7 +126,7 @@ GO
 
 CREATE TABLE [SYS_OGC].[KSKTypes] (
     [Id] uniqueidentifier NOT NULL,
-    [Name] nvarchar(100) NULL,
+    [Name] nvarchar(100) NOT NULL,
     [Comment] nvarchar(max) NULL,
     [CreateTime] datetime2 NULL,
     CONSTRAINT [PK_KSKTypes] PRIMARY KEY ([Id])
@@ -135,7 +135,7 @@ GO
 
 CREATE TABLE [SYS_OGC].[MatrixLayouts] (
     [Id] uniqueidentifier NOT NULL,
-    [Layout] nvarchar(max) NULL,
+    [Layout] nvarchar(max) NOT NULL,
     [Comment] nvarchar(max) NULL,
     [CreateTime] datetime2 NULL,
     CONSTRAINT [PK_MatrixLayouts] PRIMARY KEY ([Id])
@@ -144,7 +144,7 @@ GO
 
 CREATE TABLE [SYS_OGC].[Modules] (
     [Id] uniqueidentifier NOT NULL,
-    [Number] nvarchar(100) NULL,
+    [Number] nvarchar(100) NOT NULL,
     [LED] int NOT NULL,
     [Deleted] bit NOT NULL,
     [CreateTime] datetime2 NULL,
@@ -154,11 +154,11 @@ GO
 
 CREATE TABLE [SYS_OGC].[Clips] (
     [Id] uniqueidentifier NOT NULL,
-    [Address] nvarchar(10) NULL,
+    [Address] nvarchar(10) NOT NULL,
     [LED] int NOT NULL,
     [Description] nvarchar(max) NULL,
-    [X] nvarchar(max) NULL,
-    [Y] nvarchar(max) NULL,
+    [X] nvarchar(max) NOT NULL,
+    [Y] nvarchar(max) NOT NULL,
     [Left] float NOT NULL,
     [Top] float NOT NULL,
     [Board_Id] uniqueidentifier NOT NULL,
@@ -173,7 +173,7 @@ GO
 
 CREATE TABLE [SYS_OGC].[Variants] (
     [Id] uniqueidentifier NOT NULL,
-    [Name] nvarchar(20) NULL,
+    [Name] nvarchar(20) NOT NULL,
     [Comment] nvarchar(max) NULL,
     [KSKType_Id] uniqueidentifier NULL,
     [CreateTime] datetime2 NULL,
@@ -230,7 +230,7 @@ GO
 
 CREATE TABLE [SYS_OGC].[VariantParameters] (
     [Id] uniqueidentifier NOT NULL,
-    [Value] nvarchar(200) NULL,
+    [Value] nvarchar(200) NOT NULL,
     [Variant_Id] uniqueidentifier NOT NULL,
     [CreateTime] datetime2 NULL,
     CONSTRAINT [PK_VariantParameters] PRIMARY KEY ([Id]),
@@ -244,7 +244,7 @@ GO
 CREATE UNIQUE INDEX [IX_Unique] ON [SYS_OGC].[Cameras] ([Name], [IP], [Deleted]);
 GO
 
-CREATE UNIQUE INDEX [IX_Unique] ON [SYS_OGC].[ClipGroup] ([Name]) WHERE [Name] IS NOT NULL;
+CREATE UNIQUE INDEX [IX_Unique] ON [SYS_OGC].[ClipGroup] ([Name]);
 GO
 
 CREATE INDEX [IX_ClipGroupMapping_ClipGroup_Id] ON [CFG_OGC].[ClipGroupMapping] ([ClipGroup_Id]);
@@ -274,19 +274,19 @@ GO
 CREATE UNIQUE INDEX [IX_Unique] ON [SYS_OGC].[Counter] ([ClientId], [OperatorName]);
 GO
 
-CREATE UNIQUE INDEX [IX_Unique] ON [SYS_OGC].[KSKTypes] ([Name]) WHERE [Name] IS NOT NULL;
+CREATE UNIQUE INDEX [IX_Unique] ON [SYS_OGC].[KSKTypes] ([Name]);
 GO
 
-CREATE UNIQUE INDEX [IX_Unique] ON [SYS_OGC].[Modules] ([Number], [LED], [Deleted]) WHERE [Number] IS NOT NULL;
+CREATE UNIQUE INDEX [IX_Unique] ON [SYS_OGC].[Modules] ([Number], [LED], [Deleted]);
 GO
 
-CREATE UNIQUE INDEX [IX_Unique] ON [SYS_OGC].[VariantParameters] ([Value], [Variant_Id]) WHERE [Value] IS NOT NULL;
+CREATE UNIQUE INDEX [IX_Unique] ON [SYS_OGC].[VariantParameters] ([Value], [Variant_Id]);
 GO
 
 CREATE INDEX [IX_VariantParameters_Variant_Id] ON [SYS_OGC].[VariantParameters] ([Variant_Id]);
 GO
 
-CREATE UNIQUE INDEX [IX_Unique] ON [SYS_OGC].[Variants] ([Name]) WHERE [Name] IS NOT NULL;
+CREATE UNIQUE INDEX [IX_Unique] ON [SYS_OGC].[Variants] ([Name]);
 GO
 
 CREATE INDEX [IX_Variants_KSKType_Id] ON [SYS_OGC].[Variants] ([KSKType_Id]);

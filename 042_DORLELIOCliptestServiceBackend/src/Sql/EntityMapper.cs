@@ -107,7 +107,7 @@ namespace DORLELIO.Cliptest.Service.Backend.Sql
 
         /// <summary>
         /// Uses the given Ksktype as it is, so the variant refers to an entity the caller already
-        /// holds. The parameters are not mapped by either Variant overload.
+        /// holds. Its parameters are mapped with it, as SetMasterData stores them through this overload.
         /// </summary>
         public static Model.Variant ToBackendEntity(Base.DataTypes.Variant instance, Model.Ksktype kskType)
         {
@@ -117,7 +117,7 @@ namespace DORLELIO.Cliptest.Service.Backend.Sql
             }
             else
             {
-                return new Model.Variant()
+                var variant = new Model.Variant()
                 {
                     Id = instance.Id,
                     Comment = instance.Comment,
@@ -125,6 +125,8 @@ namespace DORLELIO.Cliptest.Service.Backend.Sql
                     Name = instance.Name,
                     CreateTime = instance.CreateTime,
                 };
+                foreach (var parameter in instance.Parameters) variant.VariantParameters.Add(ToBackendEntity(parameter));
+                return variant;
             }
         }
 

@@ -274,9 +274,8 @@ namespace DORLELIO.Cliptest.Service.Backend.Sql
                 var list = new List<int>();
                 foreach (ClipsToTest clipToTest in clips)
                 {
-                    // Clips already assigned to the board are excluded. Only clips not listed on
-                    // the board contribute their LED.
-                    if (b.Clips.All(c => c.Id != clipToTest.ClipId))
+                    // Entries whose clip is not on the chosen board are skipped (as in BackendBase).
+                    if (b.Clips.Any(c => c.Id == clipToTest.ClipId))
                     {
                         list.Add(clipToTest.Clip.Led);
                     }

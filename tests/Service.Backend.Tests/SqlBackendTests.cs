@@ -1,0 +1,105 @@
+using System.Diagnostics;
+using System.Net;
+using System.Net.Sockets;
+using DORLELIO.Cliptest.Base.DataTypes;
+using DORLELIO.Cliptest.Base.DataTypes.Enums;
+using DORLELIO.Cliptest.Base.XMLExport;
+using DORLELIO.Cliptest.Interfaces;
+using DORLELIO.Library.Settings;
+using SqlSettings = DORLELIO.Cliptest.Service.Backend.Settings;
+
+namespace Cliptest.Tests;
+
+// The SqlBackend as the service takes it (038's BackendLoader, by name), its connection string at the SQL Server
+// stand-in (stubs/SqlServer) that loads 042's Cliptest.sql, started as the README says.
+public sealed class SqlServerStandIn : IDisposable
+{
+    public const string Password = "Cliptest_1";
+    private readonly Process _process;
+    public int Port { get; }
+
+    public SqlServerStandIn()
+    {
+        var root = AppContext.BaseDirectory;
+        while (!File.Exists(Path.Combine(root, "Cliptest.sln"))) root = Path.GetDirectoryName(root)!;
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        Port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        var start = new ProcessStartInfo("/usr/bin/python3", $"stubs/SqlServer/sqlserver.py {Port} --user sa --password {Password} --load Cliptest=042_DORLELIOCliptestServiceBackend/src/Sql/Cliptest.sql")
+        { WorkingDirectory = root, RedirectStandardOutput = true };
+        _process = Process.Start(start)!;
+        var line = _process.StandardOutput.ReadLine();
+        Assert.True(line?.Contains("listening") == true, "the SQL Server stand-in did not start");
+    }
+
+    public string ConnectionString(string password = Password) =>
+        $"data source=tcp:127.0.0.1,{Port};initial catalog=Cliptest;user id=sa;password={password};Encrypt=False";
+
+    public void Dispose()
+    {
+        _process.Kill();
+        _process.WaitForExit();
+    }
+}
+
+public class SqlBackendTests : IClassFixture<SqlServerStandIn>, IDisposable
+{
+    private const string SettingsFolder = "DORLELIO.Cliptest/DORLELIO.Cliptest.Service";
+    private readonly string _folder = Directory.CreateTempSubdirectory("sqlbackend").FullName;
+
+    public SqlBackendTests(SqlServerStandIn server)
+    {
+        SettingsBase.DefaultFolder = _folder;
+        SettingsBase.Write(new SqlSettings { ConnectionString = server.ConnectionString() }, $"{SettingsFolder}/DORLELIO.Cliptest.Service.Backend.Sql.settings");
+    }
+
+    public void Dispose() => Directory.Delete(_folder, true);
+
+    private static IBackend Load()
+    {
+        var loader = new BackendLoader();
+        Assert.True(loader.DoImport(out var error), error);
+        var backend = loader.GetComponentByName("SqlBackend");
+        Assert.True(backend.Init(true, true));
+        return backend;
+    }
+
+    [Fact]
+    public async Task MasterDataTestResultsAndCountersAreStoredInTheDatabase()
+    {
+        var orderType = new OrderType("ORDER", "comment");
+        var board = new Board("SB1");
+        board.Clips.Add(new Clip("A1", 1) { KSKType = orderType, X = "1", Y = "1" });
+        board.Clips.Add(new Clip("A2", 2) { KSKType = orderType, X = "2", Y = "1" });
+        var variant = new Variant("SV1", "comment", orderType);
+        variant.Parameters.Add(new VariantParameter("P1"));
+        var masterData = new MasterData { Boards = { board }, Variants = { variant }, KSKTypes = { orderType } };
+        masterData.ClipsToTest.Add(new ClipToTest(board.Clips[1], variant, null, null));
+
+        using (var backend = Load())
+        {
+            Assert.Equal(ResultCode.Success, backend.SetMasterData(masterData).Result);
+            var counter = backend.GetUserCounter("C1", "Op1");
+            counter.ClipTestsIO++;
+            backend.UpdateCounter(counter);
+        }
+
+        using var reloaded = Load();
+        var readBoard = reloaded.GetBoard("SB1");
+        Assert.Equal(new[] { "A1", "A2" }, readBoard.Clips.Select(c => c.Address).OrderBy(a => a));
+        Assert.Equal(("SV1", "P1"), (reloaded.GetVariant("SV1").Name, reloaded.GetVariant("SV1").Parameters.Single().Value));
+        Assert.Equal(new[] { 2 }, reloaded.GetClipsToTest("SV1", "SB1", "WP1", false));
+        Assert.Equal(1, reloaded.GetUserCounter("C1", "Op1").ClipTestsIO);
+
+        var tested = reloaded.GetBoard("SB1");
+        tested.Clips[0].State = ClipState.Pressed; tested.Clips[0].TestState = ClipTestState.Ok; tested.Clips[0].PressCount = 1;
+        var test = new Test { Board = tested, KSK = new KSK { Name = "KSK1" }, Workplace = "WP1", StartTime = DateTime.UtcNow.AddSeconds(-10), FinishTime = DateTime.UtcNow.AddSeconds(-1) };
+        reloaded.WriteClipLog(new ExportTest(test));
+        reloaded.WriteClipsToTest(new ExportTest(test));
+        var log = await reloaded.GetClipLog(null, null, CancellationToken.None, null);
+        Assert.Contains(log, l => l.ID == test.Id && l.Board == "SB1");
+        var data = await reloaded.GetAdatTestData(null, null, CancellationToken.None, null);
+        Assert.Contains(data, d => d.KSK == "KSK1" && d.Board == "SB1");
+    }
+}
