@@ -30,7 +30,7 @@ namespace Cliptest.Tests
         private string Log => string.Concat(Directory.GetFiles(dir, "*ErrorLogFile.txt", SearchOption.AllDirectories).Select(File.ReadAllText));
 
         // Answers the next modal dialog (LoginForm, MessageBox) once it is shown.
-        private static void Answer(Action<Form> user)
+        internal static void Answer(Action<Form> user)
         {
             var timer = new System.Windows.Forms.Timer { Interval = 50 };
             timer.Tick += (s, e) =>

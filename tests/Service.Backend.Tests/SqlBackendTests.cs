@@ -1,6 +1,3 @@
-using System.Diagnostics;
-using System.Net;
-using System.Net.Sockets;
 using DORLELIO.Cliptest.Base.DataTypes;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
 using DORLELIO.Cliptest.Base.XMLExport;
@@ -11,38 +8,7 @@ using SqlSettings = DORLELIO.Cliptest.Service.Backend.Settings;
 namespace Cliptest.Tests;
 
 // The SqlBackend as the service takes it (038's BackendLoader, by name), its connection string at the SQL Server
-// stand-in (stubs/SqlServer) that loads 042's Cliptest.sql, started as the README says.
-public sealed class SqlServerStandIn : IDisposable
-{
-    public const string Password = "Cliptest_1";
-    private readonly Process _process;
-    public int Port { get; }
-
-    public SqlServerStandIn()
-    {
-        var root = AppContext.BaseDirectory;
-        while (!File.Exists(Path.Combine(root, "Cliptest.sln"))) root = Path.GetDirectoryName(root)!;
-        var listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        Port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-        var start = new ProcessStartInfo("/usr/bin/python3", $"stubs/SqlServer/sqlserver.py {Port} --user sa --password {Password} --load Cliptest=042_DORLELIOCliptestServiceBackend/src/Sql/Cliptest.sql")
-        { WorkingDirectory = root, RedirectStandardOutput = true };
-        _process = Process.Start(start)!;
-        var line = _process.StandardOutput.ReadLine();
-        Assert.True(line?.Contains("listening") == true, "the SQL Server stand-in did not start");
-    }
-
-    public string ConnectionString(string password = Password) =>
-        $"data source=tcp:127.0.0.1,{Port};initial catalog=Cliptest;user id=sa;password={password};Encrypt=False";
-
-    public void Dispose()
-    {
-        _process.Kill();
-        _process.WaitForExit();
-    }
-}
-
+// stand-in (stubs/SqlServer), which loads 042's Cliptest.sql.
 public class SqlBackendTests : IClassFixture<SqlServerStandIn>, IDisposable
 {
     private const string SettingsFolder = "DORLELIO.Cliptest/DORLELIO.Cliptest.Service";

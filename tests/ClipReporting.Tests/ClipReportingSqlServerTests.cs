@@ -1,0 +1,99 @@
+using System;
+using System.Data;
+using System.Data.SqlClient;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using DORLELIO.Cliptest.ClipReporting;
+using DORLELIO.Cliptest.ClipReporting.My.Resources;
+using DORLELIO.Library.Settings;
+
+// Both test classes set 001's static configuration (Frm_Main.Config, SettingsBase.DefaultFolder): they run one after the other.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Cliptest.Tests
+{
+    // 001 under Mono against the SQL Server stand-in (stubs/SqlServer) with 042's Cliptest database:
+    // the connection test and both reports, computed from COM_OGC.ClipLog rows that the test writes.
+    public sealed class ClipReportingSqlServerTests : IClassFixture<SqlServerStandIn>, IDisposable
+    {
+        private readonly SqlServerStandIn server;
+        private readonly string dir = Path.Combine(Path.GetTempPath(), "cliprep-" + Guid.NewGuid().ToString("N"));
+
+        public ClipReportingSqlServerTests(SqlServerStandIn server)
+        {
+            this.server = server;
+            Directory.CreateDirectory(dir);
+            SettingsBase.DefaultFolder = dir;
+            Frm_Main.Config = Settings.GetDefaults();
+            Frm_Main.Config.generalErrorlogPath = Directory.CreateDirectory(Path.Combine(dir, "log")).FullName;
+            Frm_Main._GlobalDataSet = new GlobalDataSet();
+        }
+
+        public void Dispose() => Directory.Delete(dir, true);
+
+        [Fact]
+        public void ConnectionTestSucceedsAndAWrongPasswordShowsTheLoginError()
+        {
+            using (var form = new LoginForm { ConnectionName = "Line 1", ServerName = "127.0.0.1," + server.Port, Database = "Cliptest", Username = "sa", Password = SqlServerStandIn.Password })
+            {
+                form.Show();
+                string caption = null;
+                ClipReportingTests.Answer(d => { caption = d.Text; d.Close(); });
+                form.btn_testconnection.PerformClick();
+                Assert.Equal(Global_Resource.FrmLogin_DatabaseConTextOKHead, caption);
+
+                form.tbx_password.Text = "wrong";
+                ClipReportingTests.Answer(d => { caption = d.Text; d.Close(); });
+                form.btn_testconnection.PerformClick();
+                Assert.Equal(Global_Resource.FrmLogin_DatabaseConTextFailedHead, caption);
+                Assert.Contains("Login failed for user 'sa'", string.Concat(Directory.GetFiles(dir, "*ErrorLogFile.txt", SearchOption.AllDirectories).Select(File.ReadAllText)));
+            }
+        }
+
+        [Fact]
+        public void ReportsAreComputedFromTheClipLogOfTwoBoards()
+        {
+            var rows = new[] { ("WP1", "BoardA", "KSK1", "A1", 3), ("WP1", "BoardA", "KSK2", "A1", 4), ("WP1", "BoardA", "KSK2", "A2", 1), ("WP2", "BoardB", "KSK3", "B1", 2) };
+            using (var connection = new SqlConnection($"Server=127.0.0.1,{server.Port};Database=Cliptest;UID=sa;PWD={SqlServerStandIn.Password}"))
+            {
+                connection.Open();
+                foreach (var (workplace, board, ksk, key, triggers) in rows)
+                {
+                    var insert = new SqlCommand("INSERT INTO COM_OGC.ClipLog (ID, SwitchKey_Number, Workplace, Board, KSK, KSKType, LED, TriggerCount, X_Axis, Y_Axis, ProcessStatus, TestDuration, CreateTime) VALUES (@id, @key, @wp, @board, @ksk, 'ORDER', 1, @triggers, '1', '2', 'OK', 5, @time)", connection);
+                    insert.Parameters.Add("@id", SqlDbType.UniqueIdentifier).Value = Guid.NewGuid();
+                    insert.Parameters.Add("@key", SqlDbType.NVarChar).Value = key;
+                    insert.Parameters.Add("@wp", SqlDbType.NVarChar).Value = workplace;
+                    insert.Parameters.Add("@board", SqlDbType.NVarChar).Value = board;
+                    insert.Parameters.Add("@ksk", SqlDbType.NVarChar).Value = ksk;
+                    insert.Parameters.Add("@triggers", SqlDbType.Int).Value = triggers;
+                    insert.Parameters.Add("@time", SqlDbType.DateTime2).Value = DateTime.Now;
+                    insert.ExecuteNonQuery();
+                }
+            }
+            Frm_Main.Config.ProductionServerDBConnectionString = $"Server=127.0.0.1,{server.Port};Database=Cliptest;UID=sa;PWD={SqlServerStandIn.Password}";
+
+            using (var form = new Form())
+            {
+                var ranking = new ctr_clipranking();
+                var totals = new ctr_totalnumbers();
+                form.Controls.Add(ranking);
+                form.Controls.Add(totals);
+                form.Show();
+                foreach (var control in new UserControl[] { ranking, totals })
+                {
+                    ((DateTimePicker)control.Controls.Find("dtp_begin", true).Single()).Value = DateTime.Now.AddDays(-1);
+                    ((DateTimePicker)control.Controls.Find("dtp_end", true).Single()).Value = DateTime.Now.AddDays(1);
+                    ((Button)control.Controls.Find("btn_generatereport", true).Single()).PerformClick();
+                }
+
+                var ranked = ((DataGridView)ranking.Controls.Find("dgv", true).Single()).Rows.Cast<DataGridViewRow>()
+                    .Select(r => ($"{r.Cells["Board"].Value}/{r.Cells["SwitchKey_Number"].Value}", Convert.ToInt32(r.Cells["SumOfTriggerCount"].Value), Convert.ToInt32(r.Cells["TestCount"].Value))).ToList();
+                Assert.Equal(new[] { ("BoardA/A1", 7, 2), ("BoardB/B1", 2, 1), ("BoardA/A2", 1, 1) }, ranked);
+                var boards = ((DataGridView)totals.Controls.Find("dgvBoards", true).Single()).Rows.Cast<DataGridViewRow>()
+                    .Select(r => ($"{r.Cells["Board"].Value}", Convert.ToInt32(r.Cells["KSKCount"].Value))).ToList();
+                Assert.Equal(new[] { ("BoardA", 2), ("BoardB", 1) }, boards);
+            }
+        }
+    }
+}
