@@ -104,6 +104,12 @@ def tsql_to_pg(sql, variables):
     if m and re.match(r"\s*(INSERT|UPDATE|DELETE)\b", sql, re.I):
         returning = re.sub(r"\b(INSERTED|DELETED)\.", "", m.group(1), flags=re.I)
         sql = sql[:m.start()] + sql[m.end():]
+    paging = ""
+    m = re.search(r"\bOFFSET\s+(@?\w+)\s+ROWS?(?:\s+FETCH\s+(?:NEXT|FIRST)\s+(@?\w+)\s+ROWS?\s+ONLY)?\s*$", sql, re.I)
+    if m:                         # sqlglot 10 takes only numbers there: the trailing paging is put back as LIMIT/OFFSET
+        paging = (" LIMIT %s" % m.group(2) if m.group(2) else "") + " OFFSET %s" % m.group(1)
+        paging = re.sub(r"@(\w+)", lambda v: "__prm_" + v.group(1).lower(), paging)
+        sql = sql[:m.start()]
     sql = outside_strings(sql, lambda s: re.sub(r"(?<![@\w])@(\w+)", lambda v: "__prm_" + v.group(1).lower(), s))
     tree = sqlglot.parse_one(sql, read="tsql")
     if returning:
@@ -113,10 +119,12 @@ def tsql_to_pg(sql, variables):
             if not i.this.startswith("__prm_"):
                 CASE.setdefault(i.this.lower(), i.this)
                 i.set("this", i.this.lower()); i.set("quoted", True)
+        for c in list(t.find_all(exp.Count)):          # T-SQL's COUNT is int, PostgreSQL's bigint
+            c.replace(exp.Cast(this=c.copy(), to=exp.DataType.build("int")))
         for f in t.find_all(exp.Anonymous):
             if str(f.this).upper() in ("NEWID", "NEWSEQUENTIALID"):
                 f.replace(exp.Anonymous(this="gen_random_uuid", expressions=[]))
-    out = tree.sql("postgres")
+    out = tree.sql("postgres") + paging
     if returning:
         out += " RETURNING " + ret.sql("postgres")[len("SELECT "):]
     out = out.replace("%", "%%").replace("CURRENT_TIMESTAMP", "LOCALTIMESTAMP")

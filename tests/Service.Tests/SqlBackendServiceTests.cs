@@ -1,0 +1,79 @@
+using DORLELIO.Cliptest.Base.ClientSettings;
+using DORLELIO.Cliptest.Base.DataTypes;
+using DORLELIO.Cliptest.Base.DataTypes.Configs.Service;
+using DORLELIO.Cliptest.Base.DataTypes.Enums;
+using DORLELIO.Cliptest.Base.Events;
+using DORLELIO.Cliptest.Base.Interfaces;
+using DORLELIO.Cliptest.Service.Runtime;
+using DORLELIO.Library.Settings;
+using DORLELIO.Licensing.Core;
+using Microsoft.Data.SqlClient;
+
+namespace Cliptest.Tests;
+
+/// <summary>
+/// The service runtime with BackendName SqlBackend, its connection string at the SQL Server stand-in (stubs/SqlServer).
+/// </summary>
+public class SqlBackendServiceTests : IClassFixture<SqlServerStandIn>, IDisposable
+{
+    private readonly SqlServerStandIn _server;
+    private readonly string _folder = Path.Combine(Path.GetTempPath(), "cliptest-sqlservice-" + Guid.NewGuid().ToString("N"));
+
+    public SqlBackendServiceTests(SqlServerStandIn server)
+    {
+        _server = server;
+        SettingsBase.DefaultFolder = _folder;
+        BELTEZALicenseProvider.LicenseDirectory = Path.Combine(_folder, "Licenses");
+        SettingsBase.Write(new DORLELIO.Cliptest.Service.Backend.Settings { ConnectionString = server.ConnectionString() },
+            Path.Combine("DORLELIO.Cliptest", "DORLELIO.Cliptest.Service", "DORLELIO.Cliptest.Service.Backend.Sql.settings"));
+    }
+
+    public void Dispose() => Directory.Delete(_folder, true);
+
+    private static Processor Start()
+    {
+        var processor = new Processor();
+        Assert.True(Processor.LoadSettings(out AppConfigService config, out _));
+        config.BackendName = "SqlBackend";
+        config.Save();
+        Assert.True(processor.Init(config, out var error), error);
+        return processor;
+    }
+
+    [Fact]
+    public void MasterDataAndATestRunLandInTheDatabase_AndAreReadBackAfterARestart()
+    {
+        using (var processor = Start())
+        {
+            var data = processor.GetMasterData();
+            data.Boards.Add(new Board("B-Sql") { Clips = { new Clip { Address = "11", X = "1", Y = "1" }, new Clip { Address = "12", X = "2", Y = "1" } } });
+            Assert.Equal(ResultCode.Ok, processor.SetMasterData(data).Result);
+        }
+
+        using var restarted = Start();
+        Assert.Contains(restarted.GetMasterData().Boards, b => b.Title == "B-Sql" && b.Clips.Count == 2);
+        var backendStatus = restarted.GetServiceStatus().StatusMessages.Single(m => m?.Description == StatusMessageDescriptions.PmsserviceBackendStatus);
+        Assert.True(backendStatus.Status, string.Join("; ", backendStatus.StatusDetails.Select(d => $"{d.Key}={d.Value}")));
+        Assert.Contains(backendStatus.StatusDetails, d => d.Key == StatusDetailKeys.BackendBoardsAndClips && d.Value.Contains("Clips:2"));
+
+        // A test run, its client joined the way Subscribe joins it after its licence check.
+        var settings = ClientSettings.GetDefaults();
+        settings.Processing.Workplace = "WP-Sql";
+        settings.Processing.TestParameter.TestdataDestination = ExportDestinations.Backend;
+        ((List<ClientProcessor>)restarted.GetClients()).Add(new ClientProcessor("WP-Sql", settings, restarted, ClientType.ViewClient));
+        var finished = new ManualResetEventSlim();
+        restarted.SubscribeTestProcessorTestChanged((s, e) => { if (e.Test.Status == TestStatus.Finished) finished.Set(); });
+        restarted.HandleActionTestStart(new ProductionInterfaceRequestEventArgs(new ProductionInterfaceRequest { ClientID = "WP-Sql", WorkPlace = "WP-Sql", Board = "B-Sql", ProcessStatus = TestType.ClipTest }));
+        SpinWait.SpinUntil(() => restarted.GetTest("WP-Sql") != null, 5000);
+        foreach (var address in new[] { "11", "12" })
+            restarted.GetReceiverProcessor().Clip_received(this, new ClipReceivedEventArgs(new ClipStatus { Address = address, State = ClipState.Pressed }));
+        Assert.True(finished.Wait(5000));
+
+        using var connection = new SqlConnection(_server.ConnectionString());
+        connection.Open();
+        var count = new SqlCommand("SELECT COUNT(*) FROM COM_OGC.ADAT_TestData WHERE Board = @board AND Workplace = @workplace", connection);
+        count.Parameters.AddWithValue("@board", "B-Sql");
+        count.Parameters.AddWithValue("@workplace", "WP-Sql");
+        Assert.True(SpinWait.SpinUntil(() => (int)count.ExecuteScalar() == 2, 5000));
+    }
+}
