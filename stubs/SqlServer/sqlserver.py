@@ -67,18 +67,44 @@ def outside_strings(sql, fn):
     parts = re.split("(%s)" % STRINGS, sql)
     return "".join(p if i % 2 else fn(p) for i, p in enumerate(parts))
 
+TOKENS = re.compile(r"(N?'(?:[^']|'')*')|(--[^\n]*)|\b(BEGIN\s+TRAN\w*|END\s+TRAN\w*)\b|\b(BEGIN|CASE)\b|\b(END)\b|(\()|(\))|(;)|\b(\w+)\b", re.I)
+
+def scan(sql):
+    """(match, depth before it) for the words, brackets and semicolons of sql outside strings and comments;
+    BEGIN...END and CASE...END nest like brackets."""
+    depth = 0
+    for m in TOKENS.finditer(sql):
+        if m.group(1) or m.group(2): continue
+        if m.group(5) or m.group(7): depth -= 1
+        yield m, depth
+        if m.group(4) or m.group(6): depth += 1
+
 def split_statements(sql):
-    out, cur = [], []
-    for i, p in enumerate(re.split("(%s)" % STRINGS, sql)):
-        if i % 2:
-            cur.append(p)
-            continue
-        pieces = p.split(";")
-        cur.append(pieces[0])
-        for q in pieces[1:]:
-            out.append("".join(cur)); cur = [q]
-    out.append("".join(cur))
+    out, start = [], 0
+    for m, depth in scan(sql):
+        if m.group(8) and depth == 0:
+            out.append(sql[start:m.start()]); start = m.end()
+    out.append(sql[start:])
     return [s.strip() for s in out if s.strip()]
+
+STATEMENT = {"BEGIN", "RETURN", "SET", "SELECT", "INSERT", "UPDATE", "DELETE", "EXEC", "EXECUTE", "RAISERROR", "THROW", "IF", "DECLARE", "PRINT", "WITH"}
+
+def split_if(s):
+    """IF <condition> <statement or BEGIN...END> [ELSE <...>] -> (condition, then, else)."""
+    cond_end = then_end = None
+    for m, depth in scan(s):
+        if m.start() == 0: continue
+        w = (m.group(4) or m.group(9) or "").upper()
+        if cond_end is None:
+            if depth == 0 and (w in STATEMENT or m.group(3)): cond_end = m.start()
+        elif depth == 0 and w == "ELSE":
+            then_end = m.start(); break
+    then = s[cond_end:then_end].strip()
+    return s[2:cond_end].strip(), then, (s[then_end + 4:].strip() if then_end else None)
+
+def block(s):
+    m = re.match(r"BEGIN\b(?!\s+TRAN)(.*)\bEND\s*$", s, re.I | re.S)
+    return m.group(1) if m else s
 
 TYPES = [(r"\bn?varchar\s*\(\s*max\s*\)", "text"), (r"\bvarbinary\s*\(\s*max\s*\)|\bvarbinary\s*\(\s*\d+\s*\)|\bimage\b", "bytea"),
          (r"\bnvarchar\b", "varchar"), (r"\bnchar\b", "char"), (r"\bntext\b", "text"), (r"\buniqueidentifier\b", "uuid"),
@@ -96,6 +122,11 @@ def ddl(sql):
             s = re.sub(a, b, s, flags=re.I)
         return s
     return outside_strings(sql, fix).replace("N'", "'")
+
+def stringy(e):
+    while isinstance(e, (exp.Add, exp.DPipe, exp.Paren)): e = e.this
+    return (isinstance(e, exp.Literal) and e.is_string) or \
+        (isinstance(e, exp.Cast) and e.to.this in (exp.DataType.Type.NVARCHAR, exp.DataType.Type.VARCHAR, exp.DataType.Type.TEXT, exp.DataType.Type.NCHAR, exp.DataType.Type.CHAR))
 
 def tsql_to_pg(sql, variables):
     """One T-SQL DML statement to PostgreSQL; @names become psycopg2 placeholders, OUTPUT becomes RETURNING."""
@@ -119,6 +150,11 @@ def tsql_to_pg(sql, variables):
             if not i.this.startswith("__prm_"):
                 CASE.setdefault(i.this.lower(), i.this)
                 i.set("this", i.this.lower()); i.set("quoted", True)
+        for n in list(t.find_all(exp.National)):      # N'..' is text, not PostgreSQL's blank-padded char
+            n.replace(n.this)
+        for a in list(t.find_all(exp.Add)):            # '+' on strings is PostgreSQL's '||'
+            if any(stringy(x) for x in (a.this, a.expression)):
+                a.replace(exp.DPipe(this=a.this, expression=a.expression))
         for c in list(t.find_all(exp.Count)):          # T-SQL's COUNT is int, PostgreSQL's bigint
             c.replace(exp.Cast(this=c.copy(), to=exp.DataType.build("int")))
         for f in t.find_all(exp.Anonymous):
@@ -380,7 +416,8 @@ class Session:
     def batch(self, sql, params, tds, final=0xFD):
         out = bytearray()
         try:
-            for s in split_statements(sql):
+            # CREATE PROCEDURE is a batch of its own, semicolons included
+            for s in [sql] if re.match(r"\s*CREATE\s+PROC", sql, re.I) else split_statements(sql):
                 self.statement(s, params, tds, out)
             if not out:
                 out += self.done(0xFD, 0x01)
@@ -408,9 +445,9 @@ class Session:
         for i, (pname, ptype, default, is_out) in enumerate(plist):
             if is_out and pname in outputs:
                 v = env.get(pname)
-                oid = outputs[pname]
+                oid, raw = outputs[pname]
                 ti, w = column_type(oid, [v], tds)
-                out += b"\xac" + struct.pack("<H", i) + bvar("@" + CASE.get(pname, pname)) + b"\x01" + struct.pack("<IH", 0, 0x0001) + ti + w(v)
+                out += b"\xac" + struct.pack("<H", i) + bvar(raw) + b"\x01" + struct.pack("<IH", 0, 0x0001) + ti + w(v)
         return out
 
 def split_args(s):
@@ -440,7 +477,9 @@ def parse_procedure(s):
     return name, plist, (mb.group(1) if mb else body)
 
 def run_body(session, body, env, tds, out):
-    """A stored procedure's body: DECLARE, SET @v = ..., SELECT @v = ..., RETURN, IF ... and plain statements."""
+    """A stored procedure's body: DECLARE, SET @v = ..., SELECT @v = ..., RETURN, IF/ELSE, BEGIN...END and plain
+    statements, each ended by a semicolon."""
+    last_if = None
     for s in split_statements(body):
         m = re.match(r"DECLARE\s+@(\w+)\s+[\w]+(?:\s*\([^)]*\))?(?:\s*=\s*(.+))?$", s, re.I | re.S)
         if m:
@@ -461,16 +500,25 @@ def run_body(session, body, env, tds, out):
             if row is not None:
                 for n, v in zip(names, row): env[n.lower()] = v
             continue
-        m = re.match(r"IF\s+(.+?)\s+(?:BEGIN\s+)?(RETURN\b.*|.+?)(?:\s+END)?$", s, re.I | re.S)
-        if m and word(s) == "IF":
-            if session.scalar("CASE WHEN %s THEN 1 ELSE 0 END" % m.group(1), env):
-                r = run_body(session, m.group(2), env, tds, out)
-                if r is not None: return r
+        if word(s) in ("IF", "ELSE"):
+            if word(s) == "ELSE":       # the ELSE of an IF ended by its own semicolon
+                part, last_if = (None if last_if else s[4:].strip()), None
+            else:
+                cond, then, other = split_if(s)
+                taken = bool(session.scalar("CASE WHEN %s THEN 1 ELSE 0 END" % cond, env))
+                part, last_if = (then if taken else other), (taken if other is None else None)
+            r = run_body(session, block(part), env, tds, out) if part else None
+            if r is not None: return r
+            continue
+        last_if = None
+        if word(s) == "BEGIN" and not re.match(r"BEGIN\s+TRAN", s, re.I):
+            r = run_body(session, block(s), env, tds, out)
+            if r is not None: return r
             continue
         session.statement(s, env, tds, out)
     return None
 
-def word(s): return s.split(None, 1)[0].upper()
+def word(s): return re.match(r"\w*", s).group(0).upper()
 
 # ---------------------------------------------------------------- the TDS connection
 class Handler(socketserver.BaseRequestHandler):
@@ -626,16 +674,16 @@ class Handler(socketserver.BaseRequestHandler):
         r.u16()
         params = []
         while r.p < len(r.b) and r.b[r.p] not in (0x80, 0xFF, 0xFE):
-            pname = r.bvar().lstrip("@").lower(); status = r.u8(); info = r.typeinfo(); v = r.value(info)
-            params.append((pname, status, info, v))
+            raw = r.bvar(); status = r.u8(); info = r.typeinfo(); v = r.value(info)
+            params.append((raw.lstrip("@").lower(), status, info, v, raw))
         if name.lower() == "sp_executesql":
             sql = params[0][3]
             values = {p[0]: p[3] for p in params[2:]}
             return self.in_proc(lambda: s.batch(sql, values, self.tds))
         values, outputs = {}, {}
-        for i, (pname, status, info, v) in enumerate(params):
+        for i, (pname, status, info, v, raw) in enumerate(params):
             values[pname or i] = v
-            if status & 1: outputs[pname] = OID_OF_TYPE.get(info["t"], 25) if info["t"] != 0x26 else {1: 21, 2: 21, 4: 23, 8: 20}[info["len"]]
+            if status & 1: outputs[pname] = (OID_OF_TYPE.get(info["t"], 25) if info["t"] != 0x26 else {1: 21, 2: 21, 4: 23, 8: 20}[info["len"]], raw)
         return self.in_proc(lambda: s.call(name, values, outputs, self.tds))
 
     def in_proc(self, run):
