@@ -26,21 +26,30 @@ LOCK = threading.Lock()
 
 # ---------------------------------------------------------------- PostgreSQL
 def start_cluster():
+    """A private PostgreSQL cluster in a temp folder, on a Unix socket there; it ends with the stand-in (as root it runs
+    as the postgres user; PR_SET_PDEATHSIG stops it too if the stand-in is killed)."""
+    import atexit, ctypes, pwd, signal, time
     root = tempfile.mkdtemp(prefix="sqlserver-standin-")
-    data, sock = os.path.join(root, "data"), root
-    bindir = "/usr/lib/postgresql/15/bin"
-    if not os.path.isdir(bindir):
-        bindir = sorted(d for d in (os.path.join("/usr/lib/postgresql", v, "bin") for v in os.listdir("/usr/lib/postgresql")))[-1]
-    run = []
-    if os.geteuid() == 0:
-        shutil.chown(root, "postgres")
-        run = ["runuser", "-u", "postgres", "--"]
-    subprocess.run(run + [bindir + "/initdb", "-D", data, "-A", "trust", "-U", "postgres", "-E", "UTF8"], check=True, stdout=subprocess.DEVNULL)
-    subprocess.run(run + [bindir + "/pg_ctl", "-D", data, "-s", "-w", "-l", os.path.join(root, "log"), "-o",
-                          "-c listen_addresses='' -c unix_socket_directories='%s' -c fsync=off" % sock, "start"], check=True)
-    import atexit
-    atexit.register(lambda: (subprocess.run(run + [bindir + "/pg_ctl", "-D", data, "-s", "-m", "immediate", "stop"]), shutil.rmtree(root, True)))
-    return "host=%s user=postgres" % sock
+    data = os.path.join(root, "data")
+    bindir = sorted(os.path.join("/usr/lib/postgresql", v, "bin") for v in os.listdir("/usr/lib/postgresql"))[-1]
+    user = pwd.getpwnam("postgres") if os.geteuid() == 0 else None
+    if user: os.chown(root, user.pw_uid, user.pw_gid)
+    def child():
+        if user: os.setgid(user.pw_gid); os.setuid(user.pw_uid)
+        ctypes.CDLL(None).prctl(1, signal.SIGTERM)
+    subprocess.run([bindir + "/initdb", "-D", data, "-A", "trust", "-U", "postgres", "-E", "UTF8"], check=True,
+                   stdout=subprocess.DEVNULL, preexec_fn=child, cwd=root)
+    log = open(os.path.join(root, "log"), "w")
+    server = subprocess.Popen([bindir + "/postgres", "-D", data, "-c", "listen_addresses=", "-c", "unix_socket_directories=" + root,
+                               "-c", "fsync=off"], stdout=log, stderr=log, preexec_fn=child, cwd=root)
+    def stop():
+        server.send_signal(signal.SIGINT); server.wait(); shutil.rmtree(root, True)
+    atexit.register(stop)
+    while not os.path.exists(os.path.join(root, ".s.PGSQL.5432")):
+        if server.poll() is not None: sys.exit("PostgreSQL did not start: " + open(os.path.join(root, "log")).read())
+        time.sleep(0.1)
+    time.sleep(0.3)
+    return "host=%s user=postgres" % root
 
 def pg_connect(database):
     dsn = "%s dbname=%s" % (ARGS.pg, database.lower())

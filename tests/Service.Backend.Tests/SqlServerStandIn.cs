@@ -31,9 +31,10 @@ public sealed class SqlServerStandIn : IDisposable
     public string ConnectionString(string password = Password) =>
         $"data source=tcp:127.0.0.1,{Port};initial catalog=Cliptest;user id=sa;password={password};Encrypt=False";
 
+    // SIGTERM: the stand-in stops its PostgreSQL cluster and removes its folder.
     public void Dispose()
     {
-        _process.Kill();
+        Process.Start("kill", _process.Id.ToString())!.WaitForExit();
         _process.WaitForExit();
     }
 }
