@@ -51,11 +51,14 @@ def start_cluster():
     time.sleep(0.3)
     return "host=%s user=postgres" % root
 
-def pg_connect(database):
+def pg_connect(database, create=False):
+    """A connection to the database of that name; only --load and --database create one, as logins to other
+    databases fail (error 4060)."""
     dsn = "%s dbname=%s" % (ARGS.pg, database.lower())
     try:
         con = psycopg2.connect(dsn)
     except psycopg2.OperationalError:
+        if not create: raise
         admin = psycopg2.connect("%s dbname=postgres" % ARGS.pg)
         admin.autocommit = True
         with LOCK:
@@ -65,7 +68,10 @@ def pg_connect(database):
                 pass
         admin.close()
         con = psycopg2.connect(dsn)
+        con.cursor().execute("CREATE SCHEMA IF NOT EXISTS dbo")
+        con.commit()
     con.autocommit = True
+    con.cursor().execute("SET search_path TO dbo, public")      # unqualified names are dbo's, as in SQL Server
     return con
 
 # ---------------------------------------------------------------- T-SQL -> PostgreSQL
@@ -88,11 +94,25 @@ def scan(sql):
         yield m, depth
         if m.group(4) or m.group(6): depth += 1
 
+OPENERS = {"SELECT", "INSERT", "UPDATE", "DELETE", "DECLARE", "SET", "EXEC", "EXECUTE", "IF", "RETURN", "COMMIT", "ROLLBACK", "BEGIN", "MERGE"}
+
 def split_statements(sql):
+    """Statements end at a semicolon, or where a line starts with another statement (T-SQL needs no semicolons:
+    EF6 sends 'INSERT ... VALUES (...)' and 'SELECT ... scope_identity()' on separate lines)."""
     out, start = [], 0
     for m, depth in scan(sql):
-        if m.group(8) and depth == 0:
-            out.append(sql[start:m.start()]); start = m.end()
+        if depth: continue
+        if m.group(8):
+            out.append(sql[start:m.start()]); start = m.end(); continue
+        w = (m.group(3) or m.group(4) or m.group(9) or "").split()[0].upper() if (m.group(3) or m.group(4) or m.group(9)) else ""
+        cur = sql[start:m.start()]
+        if w not in OPENERS or not cur.strip() or not re.search(r"\n[ \t]*$", cur): continue
+        head = word(cur.strip())
+        if w == "SELECT" and (head == "INSERT" and not re.search(r"\bVALUES\b", cur, re.I) or head == "WITH"
+                              or re.search(r"\b(UNION|ALL|EXCEPT|INTERSECT)\s*$", cur, re.I)): continue
+        if w == "SET" and not re.match(r"SET\s+(@|NOCOUNT|XACT_ABORT|ANSI_|TRANSACTION|IMPLICIT_|QUOTED_|ARITHABORT|CONCAT_|LANGUAGE|DATEFORMAT|LOCK_TIMEOUT|TEXTSIZE|NUMERIC_)", sql[m.start():], re.I): continue
+        if head in ("IF", "ELSE", "WHILE"): continue      # an IF's statement follows it on the next line
+        out.append(cur); start = m.start()
     out.append(sql[start:])
     return [s.strip() for s in out if s.strip()]
 
@@ -401,11 +421,7 @@ class Session:
         cur = self.con.cursor()
         if re.match(r"CREATE\s+(SCHEMA|TABLE|UNIQUE|INDEX|NONCLUSTERED|CLUSTERED)\b|ALTER\s+TABLE\b", s, re.I):
             cur.execute(ddl(s)); out += self.done(0xFD, 0x01); return
-        s = re.sub(r"@@ROWCOUNT", str(self.rowcount), s, flags=re.I)
-        s = re.sub(r"@@TRANCOUNT", str(self.tran), s, flags=re.I)
-        s = re.sub(r"@@VERSION", "N'Microsoft SQL Server stand-in (PostgreSQL)'", s, flags=re.I)
-        s = re.sub(r"@@SPID", str(os.getpid() & 0x7FFF), s, flags=re.I)
-        pg = tsql_to_pg(s, params)
+        pg = self.pg(s, params)
         trace(pg, params)
         cur.execute(pg, params)
         cmd = {"INSERT": 0xC3, "DELETE": 0xC4, "UPDATE": 0xC5}.get(word, 0xC1)
@@ -417,9 +433,19 @@ class Session:
             self.rowcount = max(cur.rowcount, 0)
             out += self.done(0xFD, 0x01, self.rowcount, cmd)
 
+    def pg(self, s, params):
+        """The session's values in place of @@ROWCOUNT, @@TRANCOUNT, DB_NAME() ..., then tsql_to_pg."""
+        s = re.sub(r"@@ROWCOUNT", str(self.rowcount), s, flags=re.I)
+        s = re.sub(r"@@TRANCOUNT", str(self.tran), s, flags=re.I)
+        s = re.sub(r"@@VERSION", "N'Microsoft SQL Server stand-in (PostgreSQL)'", s, flags=re.I)
+        s = re.sub(r"@@SPID", str(os.getpid() & 0x7FFF), s, flags=re.I)
+        s = re.sub(r"\bDB_NAME\s*\(\s*\)", "N'%s'" % self.database, s, flags=re.I)
+        s = re.sub(r"(\bSCOPE_IDENTITY\s*\(\s*\)|@@IDENTITY)", "LASTVAL()", s, flags=re.I)
+        return tsql_to_pg(s, params)
+
     def scalar(self, expr, params):
         cur = self.con.cursor()
-        cur.execute(tsql_to_pg("SELECT " + expr, params), params)
+        cur.execute(self.pg("SELECT " + expr, params), params)
         return cur.fetchone()[0]
 
     def batch(self, sql, params, tds, final=0xFD):
@@ -504,7 +530,7 @@ def run_body(session, body, env, tds, out):
             names = re.findall(r"@(\w+)\s*=", m.group(1))
             exprs = re.sub(r"@\w+\s*=\s*", "", m.group(1))
             cur = session.con.cursor()
-            cur.execute(tsql_to_pg("SELECT " + exprs + (m.group(2) or ""), env), env)
+            cur.execute(session.pg("SELECT " + exprs + (m.group(2) or ""), env), env)
             row = cur.fetchone()
             if row is not None:
                 for n, v in zip(names, row): env[n.lower()] = v
@@ -711,7 +737,7 @@ OID_OF_TYPE = {0x68: 16, 0x32: 16, 0x6d: 701, 0x3e: 701, 0x3b: 700, 0x6a: 1700, 
                0x2a: 1114, 0x28: 1082, 0xa5: 17, 0xad: 17, 0x30: 21, 0x34: 21, 0x38: 23, 0x7f: 20}
 
 def load(database, path):
-    con = pg_connect(database)
+    con = pg_connect(database, True)
     s = Session(con, database)
     text = open(path, encoding="utf-8-sig").read()
     for b in re.split(r"^\s*GO\s*$", text, flags=re.M | re.I):
@@ -737,6 +763,7 @@ def main():
     ap.add_argument("--pg", help="libpq DSN of a PostgreSQL server to use instead of a private cluster")
     ARGS = ap.parse_args()
     if not ARGS.pg: ARGS.pg = start_cluster()
+    pg_connect(ARGS.database, True).close()
     for item in ARGS.load:
         db, path = item.split("=", 1)
         load(db, path)
