@@ -157,7 +157,7 @@ def stringy(e):
     return (isinstance(e, exp.Literal) and e.is_string) or \
         (isinstance(e, exp.Cast) and e.to.this in (exp.DataType.Type.NVARCHAR, exp.DataType.Type.VARCHAR, exp.DataType.Type.TEXT, exp.DataType.Type.NCHAR, exp.DataType.Type.CHAR))
 
-def tsql_to_pg(sql, variables):
+def tsql_to_pg(sql):
     """One T-SQL DML statement to PostgreSQL; @names become psycopg2 placeholders, OUTPUT becomes RETURNING."""
     returning = None
     m = re.search(r"\bOUTPUT\s+(.+?)(?=\s+(VALUES|WHERE|SELECT|FROM|DEFAULT)\b|\s*$)", sql, re.I | re.S)
@@ -260,10 +260,6 @@ def plp(b):
     if b is None: return b"\xff" * 8
     return struct.pack("<Q", len(b)) + (struct.pack("<I", len(b)) + b if b else b"") + b"\x00\x00\x00\x00"
 
-def python_type_oid(v):
-    return {bool: 16, int: 20, float: 701, decimal.Decimal: 1700, uuid.UUID: 2950, datetime.datetime: 1114,
-            datetime.date: 1082, bytes: 17}.get(type(v), 25)
-
 class Reader:
     def __init__(self, b, pos=0): self.b, self.p = b, pos
     def take(self, n):
@@ -350,6 +346,7 @@ class Session:
 
     def error(self, e):
         if isinstance(e, SqlError): n, c, s, m = e.number, e.cls, e.state, str(e)
+        elif isinstance(e, KeyError): n, c, s, m = 137, 15, 2, 'Must declare the scalar variable "@%s".' % e.args[0]
         else:
             m = (getattr(e, "pgerror", None) or str(e)).strip().splitlines()[0].replace("ERROR:  ", "")
             n = {"23505": 2627, "23503": 547, "42P01": 208, "42703": 207, "23502": 515}.get(getattr(e, "pgcode", None), 50000)
@@ -417,7 +414,7 @@ class Session:
             for n, a in enumerate(args):
                 mm = re.match(r"@(\w+)\s*=\s*(.+)$", a, re.S)
                 values[mm.group(1).lower() if mm else n] = self.scalar(mm.group(2) if mm else a, params)
-            out += self.call(m.group(1), values, {}, tds, inner=True); return
+            out += self.call(m.group(1), values, {}, tds); return
         cur = self.con.cursor()
         if re.match(r"CREATE\s+(SCHEMA|TABLE|UNIQUE|INDEX|NONCLUSTERED|CLUSTERED)\b|ALTER\s+TABLE\b", s, re.I):
             cur.execute(ddl(s)); out += self.done(0xFD, 0x01); return
@@ -441,14 +438,14 @@ class Session:
         s = re.sub(r"@@SPID", str(os.getpid() & 0x7FFF), s, flags=re.I)
         s = re.sub(r"\bDB_NAME\s*\(\s*\)", "N'%s'" % self.database, s, flags=re.I)
         s = re.sub(r"(\bSCOPE_IDENTITY\s*\(\s*\)|@@IDENTITY)", "LASTVAL()", s, flags=re.I)
-        return tsql_to_pg(s, params)
+        return tsql_to_pg(s)
 
     def scalar(self, expr, params):
         cur = self.con.cursor()
         cur.execute(self.pg("SELECT " + expr, params), params)
         return cur.fetchone()[0]
 
-    def batch(self, sql, params, tds, final=0xFD):
+    def batch(self, sql, params, tds):
         out = bytearray()
         try:
             # CREATE PROCEDURE is a batch of its own, semicolons included
@@ -463,7 +460,7 @@ class Session:
             out += self.done(0xFD, 0x02)
         return out
 
-    def call(self, name, values, outputs, tds, inner=False):
+    def call(self, name, values, outputs, tds):
         """Runs a stored procedure from a T-SQL script: its body is a batch over its parameters; OUTPUT parameters
         and RETURN are read back from the session's variables."""
         key = (self.database.lower(), re.sub(r"[\[\]]", "", name).lower().replace("dbo.", "", 1) if name.lower().startswith(("dbo.", "[dbo].")) else re.sub(r"[\[\]]", "", name).lower())
