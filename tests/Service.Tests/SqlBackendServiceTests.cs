@@ -75,5 +75,8 @@ public class SqlBackendServiceTests : IClassFixture<SqlServerStandIn>, IDisposab
         count.Parameters.AddWithValue("@board", "B-Sql");
         count.Parameters.AddWithValue("@workplace", "WP-Sql");
         Assert.True(SpinWait.SpinUntil(() => (int)count.ExecuteScalar() == 2, 5000));
+        // The clip log is written only with the reporting licence, which this service does not have.
+        count.CommandText = "SELECT COUNT(*) FROM COM_OGC.ClipLog WHERE Board = @board AND Workplace = @workplace";
+        Assert.Equal(0, (int)count.ExecuteScalar());
     }
 }
