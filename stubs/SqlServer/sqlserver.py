@@ -608,7 +608,7 @@ class Handler(socketserver.BaseRequestHandler):
             if not self.mars:
                 while True:
                     typ, payload, status = self.read_message()
-                    self.send(self.dispatch(typ, payload))
+                    self.send(self.dispatch(typ, payload, status))
             while True:
                 h = self.recv_exact(16)
                 _, flags, sid, length, seq, window = struct.unpack("<BBHIII", h)
@@ -629,7 +629,7 @@ class Handler(socketserver.BaseRequestHandler):
                         payload, p = bytearray(), 0
                         while p < len(msg):
                             n = struct.unpack(">H", msg[p + 2:p + 4])[0]; payload += msg[p + 8:p + n]; p += n
-                        self.send(self.dispatch(msg[0], bytes(payload)), sid)
+                        self.send(self.dispatch(msg[0], bytes(payload), msg[1]), sid)
                     elif s["recv"] + 2 >= s["announced"]:
                         self.smp(0x02, sid)
                 self.flush()
@@ -679,9 +679,12 @@ class Handler(socketserver.BaseRequestHandler):
         self.request.sendall(b"".join(self.packets(4, out)))
         return True
 
-    def dispatch(self, typ, payload):
+    def dispatch(self, typ, payload, status):
         s = self.session
         try:
+            if status & 0x18 and typ != 0x06:       # RESETCONNECTION(SKIPTRAN): a pooled connection starts anew
+                if s.tran and not status & 0x10: s.tran = 1; s.tran_token("rollback")
+                s.nocount = False
             if typ == 0x06: return s.done(0xFD, 0x20)
             r = Reader(payload)
             if self.tds >= 0x72000000 and typ in (0x01, 0x03, 0x0E) and len(payload) >= 4:
