@@ -53,7 +53,7 @@ namespace FacilityServer
                     var line = File.Exists(ProcessesFile) ? File.ReadLines(ProcessesFile).Select(l => l.Split(';')).FirstOrDefault(p => p.Length > 3 && scans.Contains(p[0])) : null;
                     if (line == null)
                     {
-                        SetError(response, ErrorCode_NoProcess, $"No process for the scans {string.Join(", ", scans)}");
+                        SetResult(response, response.ResultElement, ErrorCode_NoProcess, $"No process for the scans {string.Join(", ", scans)}");
                         return;
                     }
                     var process = response.AddElement("Process");
@@ -77,16 +77,17 @@ namespace FacilityServer
                     lock (ResultsFile) File.AppendAllText(ResultsFile, request.Document.ToString(SaveOptions.DisableFormatting) + Environment.NewLine);
                     break;
                 default:
-                    SetError(response, ErrorCode_InvalidRequest, $"Request {request.RequestName} unknown");
+                    SetResult(response, response.ResultElement, ErrorCode_InvalidRequest, $"Request {request.RequestName} unknown");
                     break;
             }
         }
 
-        private static void SetError(Response response, int errorCode, string errorText)
+        /// <summary>The response's Result: its error code (also its error type; 0 for none) and error text.</summary>
+        private static void SetResult(Response response, XElement result, int errorCode, string errorText)
         {
-            response.SetAttribute(response.ResultElement, Response.Attribute_ErrorCode, $"{errorCode}");
-            response.SetAttribute(response.ResultElement, Response.Attribute_ErrorType, $"{errorCode}");
-            response.SetAttribute(response.ResultElement, Response.Attribute_ErrorText, errorText);
+            response.SetAttribute(result, Response.Attribute_ErrorCode, $"{errorCode}");
+            response.SetAttribute(result, Response.Attribute_ErrorType, $"{errorCode}");
+            response.SetAttribute(result, Response.Attribute_ErrorText, errorText);
         }
 
         internal void Get(string requestXml, out int errorCode, out string errorText, out string responseXml)
@@ -109,10 +110,7 @@ namespace FacilityServer
             response.SetAttribute(facility, Transaction.Attribute_Operation, request.Operation);
 
             var complete = request.TransactionId != null && request.RequestName != null && request.FacilityName != null;
-            var result = response.AddElement(Response.Element_Result);
-            response.SetAttribute(result, Response.Attribute_ErrorCode, complete ? "0" : $"{ErrorCode_InvalidRequest}");
-            response.SetAttribute(result, Response.Attribute_ErrorType, complete ? "0" : $"{ErrorCode_InvalidRequest}");
-            response.SetAttribute(result, Response.Attribute_ErrorText, complete ? string.Empty : "TransactionId, RequestName or FacilityName missing");
+            SetResult(response, response.AddElement(Response.Element_Result), complete ? 0 : ErrorCode_InvalidRequest, complete ? string.Empty : "TransactionId, RequestName or FacilityName missing");
             if (complete)
             {
                 Answer(request, response);
