@@ -278,7 +278,7 @@ namespace Opc.Ua.Server
             return session;
         }
 
-        internal void Check(Session session)
+        private void Check(Session session)
         {
             if (!IsRunning) throw new ServiceResultException(StatusCodes.BadServerNotConnected);
             if (session.Closed) throw new ServiceResultException(StatusCodes.BadSessionClosed);
