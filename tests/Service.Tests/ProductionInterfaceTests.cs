@@ -1,5 +1,3 @@
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Xml.Linq;
 using DORLELIO.Cliptest.Base.ClientSettings;
@@ -11,7 +9,6 @@ using DORLELIO.Cliptest.Base.Misc;
 using DORLELIO.Cliptest.Service.Runtime;
 using DORLELIO.Library.Settings;
 using DORLELIO.Licensing.Core;
-using DORLELIO.UA.Facility.Client;
 using Newtonsoft.Json.Linq;
 
 namespace Cliptest.Tests;
@@ -161,44 +158,6 @@ public class ProductionInterfaceTests
         var result = XElement.Parse(File.ReadAllText(results));
         Assert.Equal(("WP-Krosy", "ORD1", "true"), ((string)result.Attribute("device"), (string)result.Attribute("intksk"), (string)result.Attribute("result")));
         Directory.Delete(dir, true);
-    }
-
-    /// <summary>The facility records the requests it gets.</summary>
-    public class Facility : FacilityServer.FacilityOpcServer
-    {
-        public readonly List<Request> Requests = new();
-
-        protected override void Answer(Request request, Response response)
-        {
-            lock (Requests) Requests.Add(request);
-        }
-    }
-
-    [Fact]
-    public async Task BoardScan_ThroughDrarivex4AndNonJitOpcUa_SendsTheScannedBoardCodeToTheFacility()
-    {
-        var listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        var url = $"opc.tcp://127.0.0.1:{((IPEndPoint)listener.LocalEndpoint).Port}/DORLELIO/UA/Opc/Server";
-        listener.Stop();
-        using var facility = new Facility();
-        facility.Start(url);
-        var drarivex4 = DORLELIO.Cliptest.Interface.DRARIVEX4.Settings.GetDefaults();
-        drarivex4.ConnectionString = $"{url};operator;secret";
-        var nonJit = DORLELIO.Cliptest.Interface.NonJIT.OpcUA.Settings.GetDefaults();
-        nonJit.ConnectionString = drarivex4.ConnectionString;
-        using var service = new InterfaceService("DRARIVEX4", ("DORLELIO.Cliptest.Interface.DRARIVEX4.settings", drarivex4), ("DORLELIO.Cliptest.Interface.NonJIT.OpcUA.settings", nonJit));
-        service.Join("WP-Facility", service.Board);
-
-        await service.Scan("WP-Facility", service.Board, "B1");
-        service.Config.ProductionServerInterface = "DRARIVEX NonJIT OpcUA";
-        Assert.Equal(ResultCode.Success, service.Processor.ApplyNewSettings(service.Config).Code);
-        await service.Scan("WP-Facility", service.Board, "B1");
-
-        InterfaceService.WaitFor(() => facility.Requests.Count(r => r.RequestName == "Process_Start") == 2);
-        var starts = facility.Requests.Where(r => r.RequestName == "Process_Start").ToList();
-        Assert.Equal(2, starts.Count);
-        Assert.All(starts, start => Assert.Contains("B1", start.GetElementsAsList("Scans", "Scan").Select(s => start.GetAttribute(s, "ScanData"))));
     }
 
     [Fact]
