@@ -2,7 +2,6 @@ using System.IO;
 using DORLELIO.Cliptest.Base.DataTypes;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
 using DORLELIO.Cliptest.Base.Misc;
-using DORLELIO.Cliptest.DataAccess;
 using DORLELIO.Cliptest.MasterData.GUI;
 using DORLELIO.Cliptest.MasterData.GUI.ViewModels;
 using DORLELIO.Library.Settings;
@@ -11,22 +10,17 @@ using DORLELIO.Library.Settings;
 
 namespace Cliptest.Tests;
 
-public sealed class MasterDataTests : IAsyncLifetime
+public sealed class MasterDataTests : IDisposable
 {
     private readonly string _dir = Path.Combine(Path.GetTempPath(), "MasterDataGUI.Tests." + Guid.NewGuid());
 
-    public Task InitializeAsync()
+    public MasterDataTests()
     {
         Directory.CreateDirectory(_dir);
         SettingsBase.DefaultFolder = _dir;
-        return Task.CompletedTask;
     }
 
-    public Task DisposeAsync()
-    {
-        Directory.Delete(_dir, true);
-        return Task.CompletedTask;
-    }
+    public void Dispose() => Directory.Delete(_dir, true);
 
     [Fact]
     public void ClipPositioning_LaysTheUnplacedClipsOutInTheStripAPageAtATime()
