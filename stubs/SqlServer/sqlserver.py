@@ -56,7 +56,10 @@ def pg_connect(database):
                 pass
         admin.close()
         con = psycopg2.connect(dsn)
+        con.autocommit = True
+        con.cursor().execute("CREATE SCHEMA IF NOT EXISTS dbo")   # SQL Server's default schema
     con.autocommit = True
+    con.cursor().execute("SET search_path = dbo, public")
     return con
 
 # ---------------------------------------------------------------- T-SQL -> PostgreSQL
@@ -340,11 +343,14 @@ class Session:
         m = re.match(r"EXEC(?:UTE)?\s+(?:@\w+\s*=\s*)?([\w.\[\]]+)\s*(.*)$", s, re.I | re.S)
         if m and not m.group(1).startswith("("):
             args = [a.strip() for a in split_args(m.group(2))]
-            values = {}
+            values, back = {}, {}
             for n, a in enumerate(args):
                 mm = re.match(r"@(\w+)\s*=\s*(.+)$", a, re.S)
-                values[mm.group(1).lower() if mm else n] = self.scalar(mm.group(2) if mm else a, params)
-            out += self.call(m.group(1), values, {}, tds, inner=True); return
+                a = mm.group(2) if mm else a
+                mo = re.match(r"@(\w+)\s+OUT(?:PUT)?$", a, re.I)
+                if mo: back[mm.group(1).lower() if mm else n] = mo.group(1).lower(); a = "@" + mo.group(1)
+                values[mm.group(1).lower() if mm else n] = self.scalar(a, params)
+            out += self.call(m.group(1), values, {}, tds, inner=True, back=(back, params)); return
         cur = self.con.cursor()
         if re.match(r"CREATE\s+(SCHEMA|TABLE|UNIQUE|INDEX|NONCLUSTERED|CLUSTERED)\b|ALTER\s+TABLE\b", s, re.I):
             cur.execute(ddl(s)); out += self.done(0xFD, 0x01); return
@@ -383,7 +389,7 @@ class Session:
             out += self.done(0xFD, 0x02)
         return out
 
-    def call(self, name, values, outputs, tds, inner=False):
+    def call(self, name, values, outputs, tds, inner=False, back=None):
         """Runs a stored procedure from a T-SQL script: its body is a batch over its parameters; OUTPUT parameters
         and RETURN are read back from the session's variables."""
         key = (self.database.lower(), re.sub(r"[\[\]]", "", name).lower().replace("dbo.", "", 1) if name.lower().startswith(("dbo.", "[dbo].")) else re.sub(r"[\[\]]", "", name).lower())
@@ -397,6 +403,10 @@ class Session:
         out = bytearray()
         ret = run_body(self, body, env, tds, out)
         out += b"\x79" + struct.pack("<i", ret or 0)
+        if back:                  # EXEC ... @v OUTPUT: the caller's variable takes the parameter's value
+            for i, (pname, ptype, default, is_out) in enumerate(plist):
+                var = back[0].get(pname, back[0].get(i))
+                if is_out and var: back[1][var] = env.get(pname)
         for i, (pname, ptype, default, is_out) in enumerate(plist):
             if is_out and pname in outputs:
                 v = env.get(pname)
@@ -623,7 +633,14 @@ class Handler(socketserver.BaseRequestHandler):
         if name.lower() == "sp_executesql":
             sql = params[0][3]
             values = {p[0]: p[3] for p in params[2:]}
-            return self.in_proc(lambda: s.batch(sql, values, self.tds))
+            def batch():          # the batch's OUTPUT parameters go back as RETURNVALUE tokens
+                out = s.batch(sql, values, self.tds)
+                for i, (pname, status, info, v) in enumerate(params):
+                    if i >= 2 and status & 1:
+                        ti, w = column_type(OID_OF_TYPE.get(info["t"], 25) if info["t"] != 0x26 else {1: 21, 2: 21, 4: 23, 8: 20}[info["len"]], [values.get(pname)], self.tds)
+                        out += b"\xac" + struct.pack("<H", i) + bvar("@" + pname) + b"\x01" + struct.pack("<IH", 0, 0x0001) + ti + w(values.get(pname))
+                return out
+            return self.in_proc(batch)
         values, outputs = {}, {}
         for i, (pname, status, info, v) in enumerate(params):
             values[pname or i] = v
@@ -650,6 +667,7 @@ def load(database, path):
     s = Session(con, database)
     text = open(path, encoding="utf-8-sig").read()
     for b in re.split(r"^\s*GO\s*$", text, flags=re.M | re.I):
+        b = re.sub(r"^\s*--.*$", "", b, flags=re.M)      # whole-line comments
         if not b.strip(): continue
         parts = [b] if re.match(r"\s*CREATE\s+PROC", b, re.I) else split_statements(b)
         for st in parts:
