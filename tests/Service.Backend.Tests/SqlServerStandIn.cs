@@ -6,14 +6,14 @@ using System.Net.Sockets;
 
 namespace Cliptest.Tests;
 
-// The SQL Server stand-in (stubs/SqlServer) started as the README says, on a free port, with 042's Cliptest.sql loaded.
+// The SQL Server stand-in (stubs/SqlServer) started as the README says, on a free port, with 042's Cliptest.sql (or the given database scripts) loaded.
 public sealed class SqlServerStandIn : IDisposable
 {
     public const string Password = "Cliptest_1";
     private readonly Process _process;
     public int Port { get; }
 
-    public SqlServerStandIn()
+    public SqlServerStandIn(string load = "Cliptest=042_DORLELIOCliptestServiceBackend/src/Sql/Cliptest.sql")
     {
         var root = AppContext.BaseDirectory;
         while (!File.Exists(Path.Combine(root, "Cliptest.sln"))) root = Path.GetDirectoryName(root)!;
@@ -21,7 +21,7 @@ public sealed class SqlServerStandIn : IDisposable
         listener.Start();
         Port = ((IPEndPoint)listener.LocalEndpoint).Port;
         listener.Stop();
-        var start = new ProcessStartInfo("/usr/bin/python3", $"stubs/SqlServer/sqlserver.py {Port} --user sa --password {Password} --load Cliptest=042_DORLELIOCliptestServiceBackend/src/Sql/Cliptest.sql")
+        var start = new ProcessStartInfo("/usr/bin/python3", $"stubs/SqlServer/sqlserver.py {Port} --user sa --password {Password} --load {load}")
         { WorkingDirectory = root, RedirectStandardOutput = true, UseShellExecute = false };
         _process = Process.Start(start)!;
         var line = _process.StandardOutput.ReadLine();
