@@ -22,6 +22,7 @@ psycopg2.extras.register_uuid()
 ARGS = None
 CASE = {}                 # lower-case identifier -> spelling in the scripts and statements, for result column names
 PROCS = {}                # (database, lower-case procedure name) -> (parameters, body)
+FUNCS = {}                # (database, lower-case inline table function name) -> (parameter names, SELECT)
 LOCK = threading.Lock()
 
 # ---------------------------------------------------------------- PostgreSQL
@@ -340,6 +341,11 @@ class Session:
             name, plist, body = parse_procedure(s)
             PROCS[(self.database.lower(), name.lower())] = (plist, body)
             out += self.done(0xFD, 0x01); return
+        m = re.match(r"CREATE\s+FUNCTION\s+([\w.\[\]]+)\s*\((.*?)\)\s*RETURNS\s+TABLE\s+AS\s+RETURN\s*(.*)$", s, re.I | re.S)
+        if m:                     # an inline table function: its SELECT takes the place of its calls
+            FUNCS[(self.database.lower(), re.sub(r"[\[\]]", "", m.group(1)).lower())] = (re.findall(r"@(\w+)", m.group(2)), m.group(3))
+            out += self.done(0xFD, 0x01); return
+        s = self.inline_functions(s)
         m = re.match(r"EXEC(?:UTE)?\s+(?:@\w+\s*=\s*)?([\w.\[\]]+)\s*(.*)$", s, re.I | re.S)
         if m and not m.group(1).startswith("("):
             args = [a.strip() for a in split_args(m.group(2))]
@@ -369,6 +375,16 @@ class Session:
         else:
             self.rowcount = max(cur.rowcount, 0)
             out += self.done(0xFD, 0x01, self.rowcount, cmd)
+
+    def inline_functions(self, sql):
+        """Calls of inline table functions become their SELECT, with the call's arguments for the parameters."""
+        def call(m):
+            f = FUNCS.get((self.database.lower(), re.sub(r"[\[\]]", "", m.group(1)).lower()))
+            if f is None: return m.group(0)
+            args = dict(zip((n.lower() for n in f[0]), split_args(m.group(2))))
+            body = outside_strings(f[1], lambda t: re.sub(r"@(\w+)", lambda v: "(%s)" % args.get(v.group(1).lower(), "NULL"), t))
+            return "%s AS %s" % (body if body.strip().startswith("(") else "(%s)" % body, re.sub(r"[\[\]]", "", m.group(1)).split(".")[-1])
+        return outside_strings(sql, lambda t: re.sub(r"([\w\[\]]+\.[\w\[\]]+)\s*\(([^()]*)\)", call, t)) if FUNCS else sql
 
     def scalar(self, expr, params):
         cur = self.con.cursor()
