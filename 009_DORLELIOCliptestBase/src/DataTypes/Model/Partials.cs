@@ -69,6 +69,11 @@ namespace DORLELIO.Cliptest.Base.DataTypes.Configs.Sql
 {
     public partial class InterfaceParameterGroup
     {
+        /// <summary>For the settings reader, as 032's copy of the class has it.</summary>
+        public InterfaceParameterGroup()
+        {
+        }
+
         public InterfaceParameterGroup(string name)
         {
             Name = name;
