@@ -13,7 +13,9 @@ public sealed class SqlServerStandIn : IDisposable
     private readonly Process _process;
     public int Port { get; }
 
-    public SqlServerStandIn(string load = "Cliptest=042_DORLELIOCliptestServiceBackend/src/Sql/Cliptest.sql")
+    public SqlServerStandIn() : this("Cliptest=042_DORLELIOCliptestServiceBackend/src/Sql/Cliptest.sql") { }
+
+    public SqlServerStandIn(string load)
     {
         var root = AppContext.BaseDirectory;
         while (!File.Exists(Path.Combine(root, "Cliptest.sln"))) root = Path.GetDirectoryName(root)!;
