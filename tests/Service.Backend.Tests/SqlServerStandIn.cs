@@ -15,7 +15,7 @@ public sealed class SqlServerStandIn : IDisposable
 
     public SqlServerStandIn() : this("Cliptest=042_DORLELIOCliptestServiceBackend/src/Sql/Cliptest.sql") { }
 
-    public SqlServerStandIn(string load)
+    internal SqlServerStandIn(string load)
     {
         var root = AppContext.BaseDirectory;
         while (!File.Exists(Path.Combine(root, "Cliptest.sln"))) root = Path.GetDirectoryName(root)!;
