@@ -126,6 +126,10 @@ def tsql_to_pg(sql, variables):
     out = out.replace("%", "%%").replace("CURRENT_TIMESTAMP", "LOCALTIMESTAMP")
     return re.sub(r'"?__prm_(\w+)"?', lambda v: "%%(%s)s" % v.group(1), out)
 
+def pg_name(name):
+    """[Schema].[Table] as PostgreSQL's quoted lower-case name."""
+    return ".".join('"%s"' % p.strip("[]").lower() for p in name.split("."))
+
 def trace(*what):
     """Errors go to stderr; with SQLSERVER_STANDIN_TRACE=<file>, every statement as PostgreSQL runs it goes there too."""
     path = os.environ.get("SQLSERVER_STANDIN_TRACE")
@@ -376,6 +380,40 @@ class Session:
             self.rowcount = max(cur.rowcount, 0)
             out += self.done(0xFD, 0x01, self.rowcount, cmd)
 
+    def bulk_metadata(self, table, tds):
+        """SqlBulkCopy's metadata batch: @@TRANCOUNT, the table's columns (no rows), their collations (none) and
+        column aliases (none), as the batch's result sets."""
+        out, cur = bytearray(), self.con.cursor()
+        name = pg_name(table)
+        for q in ("SELECT %d" % self.tran, "SELECT * FROM %s WHERE false" % name,
+                  "SELECT ordinal_position::int AS colid, column_name::text AS name, NULL::text AS tds_collation_28, NULL::text AS tds_collation_90, "
+                  "NULL::text AS tds_collation_100, NULL::text AS collation_28, NULL::text AS collation_90, NULL::text AS collation_100 "
+                  "FROM information_schema.columns WHERE table_schema || '.' || table_name = '%s' ORDER BY ordinal_position" % name.replace('"', ""),
+                  "SELECT NULL::text AS \"Canonical_Column_Name\", NULL::text AS \"Aliased_Column_Name\" WHERE false"):
+            cur.execute(q)
+            tokens, n = self.result(cur, tds)
+            out += tokens + self.done(0xFD, 0x01, n)
+        out[-12] &= 0xFE
+        return out
+
+    def bulk_load(self, r, tds):
+        """A BULKLOAD message after "insert bulk <table>": COLMETADATA, then a ROW token per row, inserted as sent."""
+        out = bytearray()
+        try:
+            assert r.u8() == 0x81
+            cols = []
+            for _ in range(r.u16()):
+                r.take(6); info = r.typeinfo(); cols.append((r.bvar(), info))
+            rows = []
+            while r.p < len(r.b) and r.b[r.p] == 0xD1:
+                r.p += 1; rows.append([r.value(info) for _, info in cols])
+            cur = self.con.cursor()
+            for row in rows:
+                cur.execute("INSERT INTO %s (%s) VALUES (%s)" % (pg_name(self.bulk_table), ", ".join('"%s"' % c.lower() for c, _ in cols), ", ".join(["%s"] * len(cols))), row)
+            return self.done(0xFD, 0, len(rows))
+        except Exception as e:
+            return self.error(e) + self.done(0xFD, 0x02)
+
     def inline_functions(self, sql):
         """Calls of inline table functions become their SELECT, with the call's arguments for the parameters."""
         def call(m):
@@ -625,7 +663,14 @@ class Handler(socketserver.BaseRequestHandler):
             if self.tds >= 0x72000000 and typ in (0x01, 0x03, 0x0E) and len(payload) >= 4:
                 r.p = struct.unpack("<I", payload[:4])[0]
             if typ == 0x01:
-                return s.batch(payload[r.p:].decode("utf-16-le"), {}, self.tds)
+                sql = payload[r.p:].decode("utf-16-le")
+                m = re.search(r"EXEC\s+\S*sp_tablecollations_100\s+N'([^']+)'", sql, re.I)
+                if m: return s.bulk_metadata(m.group(1), self.tds)
+                m = re.match(r"\s*insert\s+bulk\s+([\w.\[\]]+)", sql, re.I)
+                if m: s.bulk_table = m.group(1); return s.done(0xFD, 0)
+                return s.batch(sql, {}, self.tds)
+            if typ == 0x07:
+                return s.bulk_load(r, self.tds)
             if typ == 0x0E:
                 kind = r.u16()
                 word = {5: "begin", 7: "commit", 8: "rollback"}.get(kind)
