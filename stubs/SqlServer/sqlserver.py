@@ -27,27 +27,39 @@ LOCK = threading.Lock()
 
 # ---------------------------------------------------------------- PostgreSQL
 def start_cluster():
+    """A private PostgreSQL cluster in a temp folder, on a Unix socket there; it ends with the stand-in (as root it runs
+    as the postgres user; PR_SET_PDEATHSIG stops it too if the stand-in is killed)."""
+    import atexit, ctypes, pwd, signal, time
     root = tempfile.mkdtemp(prefix="sqlserver-standin-")
-    data, sock = os.path.join(root, "data"), root
-    bindir = "/usr/lib/postgresql/15/bin"
-    if not os.path.isdir(bindir):
-        bindir = sorted(d for d in (os.path.join("/usr/lib/postgresql", v, "bin") for v in os.listdir("/usr/lib/postgresql")))[-1]
-    run = []
-    if os.geteuid() == 0:
-        shutil.chown(root, "postgres")
-        run = ["runuser", "-u", "postgres", "--"]
-    subprocess.run(run + [bindir + "/initdb", "-D", data, "-A", "trust", "-U", "postgres", "-E", "UTF8"], check=True, stdout=subprocess.DEVNULL)
-    subprocess.run(run + [bindir + "/pg_ctl", "-D", data, "-s", "-w", "-l", os.path.join(root, "log"), "-o",
-                          "-c listen_addresses='' -c unix_socket_directories='%s' -c fsync=off" % sock, "start"], check=True)
-    import atexit
-    atexit.register(lambda: (subprocess.run(run + [bindir + "/pg_ctl", "-D", data, "-s", "-m", "immediate", "stop"]), shutil.rmtree(root, True)))
-    return "host=%s user=postgres" % sock
+    data = os.path.join(root, "data")
+    bindir = sorted(os.path.join("/usr/lib/postgresql", v, "bin") for v in os.listdir("/usr/lib/postgresql"))[-1]
+    user = pwd.getpwnam("postgres") if os.geteuid() == 0 else None
+    if user: os.chown(root, user.pw_uid, user.pw_gid)
+    def child():
+        if user: os.setgid(user.pw_gid); os.setuid(user.pw_uid)
+        ctypes.CDLL(None).prctl(1, signal.SIGTERM)
+    subprocess.run([bindir + "/initdb", "-D", data, "-A", "trust", "-U", "postgres", "-E", "UTF8"], check=True,
+                   stdout=subprocess.DEVNULL, preexec_fn=child, cwd=root)
+    log = open(os.path.join(root, "log"), "w")
+    server = subprocess.Popen([bindir + "/postgres", "-D", data, "-c", "listen_addresses=", "-c", "unix_socket_directories=" + root,
+                               "-c", "fsync=off"], stdout=log, stderr=log, preexec_fn=child, cwd=root)
+    def stop():
+        server.send_signal(signal.SIGINT); server.wait(); shutil.rmtree(root, True)
+    atexit.register(stop)
+    while not os.path.exists(os.path.join(root, ".s.PGSQL.5432")):
+        if server.poll() is not None: sys.exit("PostgreSQL did not start: " + open(os.path.join(root, "log")).read())
+        time.sleep(0.1)
+    time.sleep(0.3)
+    return "host=%s user=postgres" % root
 
-def pg_connect(database):
+def pg_connect(database, create=False):
+    """A connection to the database of that name; only --load and --database create one, as logins to other
+    databases fail (error 4060)."""
     dsn = "%s dbname=%s" % (ARGS.pg, database.lower())
     try:
         con = psycopg2.connect(dsn)
     except psycopg2.OperationalError:
+        if not create: raise
         admin = psycopg2.connect("%s dbname=postgres" % ARGS.pg)
         admin.autocommit = True
         with LOCK:
@@ -57,10 +69,10 @@ def pg_connect(database):
                 pass
         admin.close()
         con = psycopg2.connect(dsn)
-        con.autocommit = True
-        con.cursor().execute("CREATE SCHEMA IF NOT EXISTS dbo")   # SQL Server's default schema
+        con.cursor().execute("CREATE SCHEMA IF NOT EXISTS dbo")
+        con.commit()
     con.autocommit = True
-    con.cursor().execute("SET search_path = dbo, public")
+    con.cursor().execute("SET search_path TO dbo, public")      # unqualified names are dbo's, as in SQL Server
     return con
 
 # ---------------------------------------------------------------- T-SQL -> PostgreSQL
@@ -71,18 +83,58 @@ def outside_strings(sql, fn):
     parts = re.split("(%s)" % STRINGS, sql)
     return "".join(p if i % 2 else fn(p) for i, p in enumerate(parts))
 
+TOKENS = re.compile(r"(N?'(?:[^']|'')*')|(--[^\n]*)|\b(BEGIN\s+TRAN\w*|END\s+TRAN\w*)\b|\b(BEGIN|CASE)\b|\b(END)\b|(\()|(\))|(;)|\b(\w+)\b", re.I)
+
+def scan(sql):
+    """(match, depth before it) for the words, brackets and semicolons of sql outside strings and comments;
+    BEGIN...END and CASE...END nest like brackets."""
+    depth = 0
+    for m in TOKENS.finditer(sql):
+        if m.group(1) or m.group(2): continue
+        if m.group(5) or m.group(7): depth -= 1
+        yield m, depth
+        if m.group(4) or m.group(6): depth += 1
+
+OPENERS = {"SELECT", "INSERT", "UPDATE", "DELETE", "DECLARE", "SET", "EXEC", "EXECUTE", "IF", "RETURN", "COMMIT", "ROLLBACK", "BEGIN", "MERGE"}
+
 def split_statements(sql):
-    out, cur = [], []
-    for i, p in enumerate(re.split("(%s)" % STRINGS, sql)):
-        if i % 2:
-            cur.append(p)
-            continue
-        pieces = p.split(";")
-        cur.append(pieces[0])
-        for q in pieces[1:]:
-            out.append("".join(cur)); cur = [q]
-    out.append("".join(cur))
+    """Statements end at a semicolon, or where a line starts with another statement (T-SQL needs no semicolons:
+    EF6 sends 'INSERT ... VALUES (...)' and 'SELECT ... scope_identity()' on separate lines)."""
+    out, start = [], 0
+    for m, depth in scan(sql):
+        if depth: continue
+        if m.group(8):
+            out.append(sql[start:m.start()]); start = m.end(); continue
+        w = (m.group(3) or m.group(4) or m.group(9) or "").split()[0].upper() if (m.group(3) or m.group(4) or m.group(9)) else ""
+        cur = sql[start:m.start()]
+        if w not in OPENERS or not cur.strip() or not re.search(r"\n[ \t]*$", cur): continue
+        head = word(cur.strip())
+        if w == "SELECT" and (head == "INSERT" and not re.search(r"\bVALUES\b", cur, re.I) or head == "WITH"
+                              or re.search(r"\b(UNION|ALL|EXCEPT|INTERSECT)\s*$", cur, re.I)): continue
+        if w == "SET" and not re.match(r"SET\s+(@|NOCOUNT|XACT_ABORT|ANSI_|TRANSACTION|IMPLICIT_|QUOTED_|ARITHABORT|CONCAT_|LANGUAGE|DATEFORMAT|LOCK_TIMEOUT|TEXTSIZE|NUMERIC_)", sql[m.start():], re.I): continue
+        if head in ("IF", "ELSE", "WHILE"): continue      # an IF's statement follows it on the next line
+        out.append(cur); start = m.start()
+    out.append(sql[start:])
     return [s.strip() for s in out if s.strip()]
+
+STATEMENT = {"BEGIN", "RETURN", "SET", "SELECT", "INSERT", "UPDATE", "DELETE", "EXEC", "EXECUTE", "RAISERROR", "THROW", "IF", "DECLARE", "PRINT", "WITH"}
+
+def split_if(s):
+    """IF <condition> <statement or BEGIN...END> [ELSE <...>] -> (condition, then, else)."""
+    cond_end = then_end = None
+    for m, depth in scan(s):
+        if m.start() == 0: continue
+        w = (m.group(4) or m.group(9) or "").upper()
+        if cond_end is None:
+            if depth == 0 and (w in STATEMENT or m.group(3)): cond_end = m.start()
+        elif depth == 0 and w == "ELSE":
+            then_end = m.start(); break
+    then = s[cond_end:then_end].strip()
+    return s[2:cond_end].strip(), then, (s[then_end + 4:].strip() if then_end else None)
+
+def block(s):
+    m = re.match(r"BEGIN\b(?!\s+TRAN)(.*)\bEND\s*$", s, re.I | re.S)
+    return m.group(1) if m else s
 
 TYPES = [(r"\bn?varchar\s*\(\s*max\s*\)", "text"), (r"\bvarbinary\s*\(\s*max\s*\)|\bvarbinary\s*\(\s*\d+\s*\)|\bimage\b", "bytea"),
          (r"\bnvarchar\b", "varchar"), (r"\bnchar\b", "char"), (r"\bntext\b", "text"), (r"\buniqueidentifier\b", "uuid"),
@@ -101,13 +153,24 @@ def ddl(sql):
         return s
     return outside_strings(sql, fix).replace("N'", "'")
 
-def tsql_to_pg(sql, variables):
+def stringy(e):
+    while isinstance(e, (exp.Add, exp.DPipe, exp.Paren)): e = e.this
+    return (isinstance(e, exp.Literal) and e.is_string) or \
+        (isinstance(e, exp.Cast) and e.to.this in (exp.DataType.Type.NVARCHAR, exp.DataType.Type.VARCHAR, exp.DataType.Type.TEXT, exp.DataType.Type.NCHAR, exp.DataType.Type.CHAR))
+
+def tsql_to_pg(sql):
     """One T-SQL DML statement to PostgreSQL; @names become psycopg2 placeholders, OUTPUT becomes RETURNING."""
     returning = None
     m = re.search(r"\bOUTPUT\s+(.+?)(?=\s+(VALUES|WHERE|SELECT|FROM|DEFAULT)\b|\s*$)", sql, re.I | re.S)
     if m and re.match(r"\s*(INSERT|UPDATE|DELETE)\b", sql, re.I):
         returning = re.sub(r"\b(INSERTED|DELETED)\.", "", m.group(1), flags=re.I)
         sql = sql[:m.start()] + sql[m.end():]
+    paging = ""
+    m = re.search(r"\bOFFSET\s+(@?\w+)\s+ROWS?(?:\s+FETCH\s+(?:NEXT|FIRST)\s+(@?\w+)\s+ROWS?\s+ONLY)?\s*$", sql, re.I)
+    if m:                         # sqlglot 10 takes only numbers there: the trailing paging is put back as LIMIT/OFFSET
+        paging = (" LIMIT %s" % m.group(2) if m.group(2) else "") + " OFFSET %s" % m.group(1)
+        paging = re.sub(r"@(\w+)", lambda v: "__prm_" + v.group(1).lower(), paging)
+        sql = sql[:m.start()]
     sql = outside_strings(sql, lambda s: re.sub(r"(?<![@\w])@(\w+)", lambda v: "__prm_" + v.group(1).lower(), s))
     tree = sqlglot.parse_one(sql, read="tsql")
     if returning:
@@ -117,10 +180,17 @@ def tsql_to_pg(sql, variables):
             if not i.this.startswith("__prm_"):
                 CASE.setdefault(i.this.lower(), i.this)
                 i.set("this", i.this.lower()); i.set("quoted", True)
+        for n in list(t.find_all(exp.National)):      # N'..' is text, not PostgreSQL's blank-padded char
+            n.replace(n.this)
+        for a in list(t.find_all(exp.Add)):            # '+' on strings is PostgreSQL's '||'
+            if any(stringy(x) for x in (a.this, a.expression)):
+                a.replace(exp.DPipe(this=a.this, expression=a.expression))
+        for c in list(t.find_all(exp.Count)):          # T-SQL's COUNT is int, PostgreSQL's bigint
+            c.replace(exp.Cast(this=c.copy(), to=exp.DataType.build("int")))
         for f in t.find_all(exp.Anonymous):
             if str(f.this).upper() in ("NEWID", "NEWSEQUENTIALID"):
                 f.replace(exp.Anonymous(this="gen_random_uuid", expressions=[]))
-    out = tree.sql("postgres")
+    out = tree.sql("postgres") + paging
     if returning:
         out += " RETURNING " + ret.sql("postgres")[len("SELECT "):]
     out = out.replace("%", "%%").replace("CURRENT_TIMESTAMP", "LOCALTIMESTAMP")
@@ -194,10 +264,6 @@ def varbytes(b): return struct.pack("<H", len(b)) + b
 def plp(b):
     if b is None: return b"\xff" * 8
     return struct.pack("<Q", len(b)) + (struct.pack("<I", len(b)) + b if b else b"") + b"\x00\x00\x00\x00"
-
-def python_type_oid(v):
-    return {bool: 16, int: 20, float: 701, decimal.Decimal: 1700, uuid.UUID: 2950, datetime.datetime: 1114,
-            datetime.date: 1082, bytes: 17}.get(type(v), 25)
 
 class Reader:
     def __init__(self, b, pos=0): self.b, self.p = b, pos
@@ -285,6 +351,7 @@ class Session:
 
     def error(self, e):
         if isinstance(e, SqlError): n, c, s, m = e.number, e.cls, e.state, str(e)
+        elif isinstance(e, KeyError): n, c, s, m = 137, 15, 2, 'Must declare the scalar variable "@%s".' % e.args[0]
         else:
             m = (getattr(e, "pgerror", None) or str(e)).strip().splitlines()[0].replace("ERROR:  ", "")
             n = {"23505": 2627, "23503": 547, "42P01": 208, "42703": 207, "23502": 515}.get(getattr(e, "pgcode", None), 50000)
@@ -347,7 +414,7 @@ class Session:
             out += self.done(0xFD, 0x01); return
         m = re.match(r"CREATE\s+FUNCTION\s+([\w.\[\]]+)\s*\((.*?)\)\s*RETURNS\s+TABLE\s+AS\s+RETURN\s*(.*)$", s, re.I | re.S)
         if m:                     # an inline table function: its SELECT takes the place of its calls
-            FUNCS[(self.database.lower(), re.sub(r"[\[\]]", "", m.group(1)).lower())] = (re.findall(r"@(\w+)", m.group(2)), m.group(3))
+            FUNCS[(self.database.lower(), re.sub(r"[\[\]]", "", m.group(1)).lower())] = (re.findall(r"@(\w+)", m.group(2)), m.group(3).strip().rstrip(";"))
             out += self.done(0xFD, 0x01); return
         s = self.inline_functions(s)
         m = re.match(r"EXEC(?:UTE)?\s+(?:@\w+\s*=\s*)?([\w.\[\]]+)\s*(.*)$", s, re.I | re.S)
@@ -360,15 +427,11 @@ class Session:
                 mo = re.match(r"@(\w+)\s+OUT(?:PUT)?$", a, re.I)
                 if mo: back[mm.group(1).lower() if mm else n] = mo.group(1).lower(); a = "@" + mo.group(1)
                 values[mm.group(1).lower() if mm else n] = self.scalar(a, params)
-            out += self.call(m.group(1), values, {}, tds, inner=True, back=(back, params)); return
+            out += self.call(m.group(1), values, {}, tds, back=(back, params)); return
         cur = self.con.cursor()
         if re.match(r"CREATE\s+(SCHEMA|TABLE|UNIQUE|INDEX|NONCLUSTERED|CLUSTERED)\b|ALTER\s+TABLE\b", s, re.I):
             cur.execute(ddl(s)); out += self.done(0xFD, 0x01); return
-        s = re.sub(r"@@ROWCOUNT", str(self.rowcount), s, flags=re.I)
-        s = re.sub(r"@@TRANCOUNT", str(self.tran), s, flags=re.I)
-        s = re.sub(r"@@VERSION", "N'Microsoft SQL Server stand-in (PostgreSQL)'", s, flags=re.I)
-        s = re.sub(r"@@SPID", str(os.getpid() & 0x7FFF), s, flags=re.I)
-        pg = tsql_to_pg(s, params)
+        pg = self.pg(s, params)
         trace(pg, params)
         cur.execute(pg, params)
         cmd = {"INSERT": 0xC3, "DELETE": 0xC4, "UPDATE": 0xC5}.get(word, 0xC1)
@@ -424,15 +487,26 @@ class Session:
             return "%s AS %s" % (body if body.strip().startswith("(") else "(%s)" % body, re.sub(r"[\[\]]", "", m.group(1)).split(".")[-1])
         return outside_strings(sql, lambda t: re.sub(r"([\w\[\]]+\.[\w\[\]]+)\s*\(([^()]*)\)", call, t)) if FUNCS else sql
 
+    def pg(self, s, params):
+        """The session's values in place of @@ROWCOUNT, @@TRANCOUNT, DB_NAME() ..., then tsql_to_pg."""
+        s = re.sub(r"@@ROWCOUNT", str(self.rowcount), s, flags=re.I)
+        s = re.sub(r"@@TRANCOUNT", str(self.tran), s, flags=re.I)
+        s = re.sub(r"@@VERSION", "N'Microsoft SQL Server stand-in (PostgreSQL)'", s, flags=re.I)
+        s = re.sub(r"@@SPID", str(os.getpid() & 0x7FFF), s, flags=re.I)
+        s = re.sub(r"\bDB_NAME\s*\(\s*\)", "N'%s'" % self.database, s, flags=re.I)
+        s = re.sub(r"(\bSCOPE_IDENTITY\s*\(\s*\)|@@IDENTITY)", "LASTVAL()", s, flags=re.I)
+        return tsql_to_pg(s)
+
     def scalar(self, expr, params):
         cur = self.con.cursor()
-        cur.execute(tsql_to_pg("SELECT " + expr, params), params)
+        cur.execute(self.pg("SELECT " + expr, params), params)
         return cur.fetchone()[0]
 
-    def batch(self, sql, params, tds, final=0xFD):
+    def batch(self, sql, params, tds):
         out = bytearray()
         try:
-            for s in split_statements(sql):
+            # CREATE PROCEDURE is a batch of its own, semicolons included
+            for s in [sql] if re.match(r"\s*CREATE\s+(PROC|FUNCTION)", sql, re.I) else split_statements(sql):
                 self.statement(s, params, tds, out)
             if not out:
                 out += self.done(0xFD, 0x01)
@@ -443,7 +517,7 @@ class Session:
             out += self.done(0xFD, 0x02)
         return out
 
-    def call(self, name, values, outputs, tds, inner=False, back=None):
+    def call(self, name, values, outputs, tds, back=None):
         """Runs a stored procedure from a T-SQL script: its body is a batch over its parameters; OUTPUT parameters
         and RETURN are read back from the session's variables."""
         key = (self.database.lower(), re.sub(r"[\[\]]", "", name).lower().replace("dbo.", "", 1) if name.lower().startswith(("dbo.", "[dbo].")) else re.sub(r"[\[\]]", "", name).lower())
@@ -464,9 +538,9 @@ class Session:
         for i, (pname, ptype, default, is_out) in enumerate(plist):
             if is_out and pname in outputs:
                 v = env.get(pname)
-                oid = outputs[pname]
+                oid, raw = outputs[pname]
                 ti, w = column_type(oid, [v], tds)
-                out += b"\xac" + struct.pack("<H", i) + bvar("@" + CASE.get(pname, pname)) + b"\x01" + struct.pack("<IH", 0, 0x0001) + ti + w(v)
+                out += b"\xac" + struct.pack("<H", i) + bvar(raw) + b"\x01" + struct.pack("<IH", 0, 0x0001) + ti + w(v)
         return out
 
 def split_args(s):
@@ -496,7 +570,9 @@ def parse_procedure(s):
     return name, plist, (mb.group(1) if mb else body)
 
 def run_body(session, body, env, tds, out):
-    """A stored procedure's body: DECLARE, SET @v = ..., SELECT @v = ..., RETURN, IF ... and plain statements."""
+    """A stored procedure's body: DECLARE, SET @v = ..., SELECT @v = ..., RETURN, IF/ELSE, BEGIN...END and plain
+    statements, each ended by a semicolon."""
+    last_if = None
     for s in split_statements(body):
         m = re.match(r"DECLARE\s+@(\w+)\s+[\w]+(?:\s*\([^)]*\))?(?:\s*=\s*(.+))?$", s, re.I | re.S)
         if m:
@@ -512,21 +588,30 @@ def run_body(session, body, env, tds, out):
             names = re.findall(r"@(\w+)\s*=", m.group(1))
             exprs = re.sub(r"@\w+\s*=\s*", "", m.group(1))
             cur = session.con.cursor()
-            cur.execute(tsql_to_pg("SELECT " + exprs + (m.group(2) or ""), env), env)
+            cur.execute(session.pg("SELECT " + exprs + (m.group(2) or ""), env), env)
             row = cur.fetchone()
             if row is not None:
                 for n, v in zip(names, row): env[n.lower()] = v
             continue
-        m = re.match(r"IF\s+(.+?)\s+(?:BEGIN\s+)?(RETURN\b.*|.+?)(?:\s+END)?$", s, re.I | re.S)
-        if m and word(s) == "IF":
-            if session.scalar("CASE WHEN %s THEN 1 ELSE 0 END" % m.group(1), env):
-                r = run_body(session, m.group(2), env, tds, out)
-                if r is not None: return r
+        if word(s) in ("IF", "ELSE"):
+            if word(s) == "ELSE":       # the ELSE of an IF ended by its own semicolon
+                part, last_if = (None if last_if else s[4:].strip()), None
+            else:
+                cond, then, other = split_if(s)
+                taken = bool(session.scalar("CASE WHEN %s THEN 1 ELSE 0 END" % cond, env))
+                part, last_if = (then if taken else other), (taken if other is None else None)
+            r = run_body(session, block(part), env, tds, out) if part else None
+            if r is not None: return r
+            continue
+        last_if = None
+        if word(s) == "BEGIN" and not re.match(r"BEGIN\s+TRAN", s, re.I):
+            r = run_body(session, block(s), env, tds, out)
+            if r is not None: return r
             continue
         session.statement(s, env, tds, out)
     return None
 
-def word(s): return s.split(None, 1)[0].upper()
+def word(s): return re.match(r"\w*", s).group(0).upper()
 
 # ---------------------------------------------------------------- the TDS connection
 class Handler(socketserver.BaseRequestHandler):
@@ -689,23 +774,23 @@ class Handler(socketserver.BaseRequestHandler):
         r.u16()
         params = []
         while r.p < len(r.b) and r.b[r.p] not in (0x80, 0xFF, 0xFE):
-            pname = r.bvar().lstrip("@").lower(); status = r.u8(); info = r.typeinfo(); v = r.value(info)
-            params.append((pname, status, info, v))
+            raw = r.bvar(); status = r.u8(); info = r.typeinfo(); v = r.value(info)
+            params.append((raw.lstrip("@").lower(), status, info, v, raw))
         if name.lower() == "sp_executesql":
             sql = params[0][3]
             values = {p[0]: p[3] for p in params[2:]}
             def batch():          # the batch's OUTPUT parameters go back as RETURNVALUE tokens
                 out = s.batch(sql, values, self.tds)
-                for i, (pname, status, info, v) in enumerate(params):
+                for i, (pname, status, info, v, raw) in enumerate(params):
                     if i >= 2 and status & 1:
                         ti, w = column_type(OID_OF_TYPE.get(info["t"], 25) if info["t"] != 0x26 else {1: 21, 2: 21, 4: 23, 8: 20}[info["len"]], [values.get(pname)], self.tds)
-                        out += b"\xac" + struct.pack("<H", i) + bvar("@" + pname) + b"\x01" + struct.pack("<IH", 0, 0x0001) + ti + w(values.get(pname))
+                        out += b"\xac" + struct.pack("<H", i) + bvar(raw) + b"\x01" + struct.pack("<IH", 0, 0x0001) + ti + w(values.get(pname))
                 return out
             return self.in_proc(batch)
         values, outputs = {}, {}
-        for i, (pname, status, info, v) in enumerate(params):
+        for i, (pname, status, info, v, raw) in enumerate(params):
             values[pname or i] = v
-            if status & 1: outputs[pname] = OID_OF_TYPE.get(info["t"], 25) if info["t"] != 0x26 else {1: 21, 2: 21, 4: 23, 8: 20}[info["len"]]
+            if status & 1: outputs[pname] = (OID_OF_TYPE.get(info["t"], 25) if info["t"] != 0x26 else {1: 21, 2: 21, 4: 23, 8: 20}[info["len"]], raw)
         return self.in_proc(lambda: s.call(name, values, outputs, self.tds))
 
     def in_proc(self, run):
@@ -724,13 +809,13 @@ OID_OF_TYPE = {0x68: 16, 0x32: 16, 0x6d: 701, 0x3e: 701, 0x3b: 700, 0x6a: 1700, 
                0x2a: 1114, 0x28: 1082, 0xa5: 17, 0xad: 17, 0x30: 21, 0x34: 21, 0x38: 23, 0x7f: 20}
 
 def load(database, path):
-    con = pg_connect(database)
+    con = pg_connect(database, True)
     s = Session(con, database)
     text = open(path, encoding="utf-8-sig").read()
     for b in re.split(r"^\s*GO\s*$", text, flags=re.M | re.I):
         b = re.sub(r"^\s*--.*$", "", b, flags=re.M)      # whole-line comments
         if not b.strip(): continue
-        parts = [b] if re.match(r"\s*CREATE\s+PROC", b, re.I) else split_statements(b)
+        parts = [b] if re.match(r"\s*CREATE\s+(PROC|FUNCTION)", b, re.I) else split_statements(b)
         for st in parts:
             out = bytearray()
             s.statement(st, {}, 0x74000004, out)
@@ -751,6 +836,7 @@ def main():
     ap.add_argument("--pg", help="libpq DSN of a PostgreSQL server to use instead of a private cluster")
     ARGS = ap.parse_args()
     if not ARGS.pg: ARGS.pg = start_cluster()
+    pg_connect(ARGS.database, True).close()
     for item in ARGS.load:
         db, path = item.split("=", 1)
         load(db, path)
