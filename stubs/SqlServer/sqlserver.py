@@ -22,6 +22,7 @@ psycopg2.extras.register_uuid()
 ARGS = None
 CASE = {}                 # lower-case identifier -> spelling in the scripts and statements, for result column names
 PROCS = {}                # (database, lower-case procedure name) -> (parameters, body)
+FUNCS = {}                # (database, lower-case inline table function name) -> (parameter names, SELECT)
 LOCK = threading.Lock()
 
 # ---------------------------------------------------------------- PostgreSQL
@@ -194,6 +195,10 @@ def tsql_to_pg(sql):
         out += " RETURNING " + ret.sql("postgres")[len("SELECT "):]
     out = out.replace("%", "%%").replace("CURRENT_TIMESTAMP", "LOCALTIMESTAMP")
     return re.sub(r'"?__prm_(\w+)"?', lambda v: "%%(%s)s" % v.group(1), out)
+
+def pg_name(name):
+    """[Schema].[Table] as PostgreSQL's quoted lower-case name."""
+    return ".".join('"%s"' % p.strip("[]").lower() for p in name.split("."))
 
 def trace(*what):
     """Errors go to stderr; with SQLSERVER_STANDIN_TRACE=<file>, every statement as PostgreSQL runs it goes there too."""
@@ -407,14 +412,22 @@ class Session:
             name, plist, body = parse_procedure(s)
             PROCS[(self.database.lower(), name.lower())] = (plist, body)
             out += self.done(0xFD, 0x01); return
+        m = re.match(r"CREATE\s+FUNCTION\s+([\w.\[\]]+)\s*\((.*?)\)\s*RETURNS\s+TABLE\s+AS\s+RETURN\s*(.*)$", s, re.I | re.S)
+        if m:                     # an inline table function: its SELECT takes the place of its calls
+            FUNCS[(self.database.lower(), re.sub(r"[\[\]]", "", m.group(1)).lower())] = (re.findall(r"@(\w+)", m.group(2)), m.group(3).strip().rstrip(";"))
+            out += self.done(0xFD, 0x01); return
+        s = self.inline_functions(s)
         m = re.match(r"EXEC(?:UTE)?\s+(?:@\w+\s*=\s*)?([\w.\[\]]+)\s*(.*)$", s, re.I | re.S)
         if m and not m.group(1).startswith("("):
             args = [a.strip() for a in split_args(m.group(2))]
-            values = {}
+            values, back = {}, {}
             for n, a in enumerate(args):
                 mm = re.match(r"@(\w+)\s*=\s*(.+)$", a, re.S)
-                values[mm.group(1).lower() if mm else n] = self.scalar(mm.group(2) if mm else a, params)
-            out += self.call(m.group(1), values, {}, tds); return
+                a = mm.group(2) if mm else a
+                mo = re.match(r"@(\w+)\s+OUT(?:PUT)?$", a, re.I)
+                if mo: back[mm.group(1).lower() if mm else n] = mo.group(1).lower(); a = "@" + mo.group(1)
+                values[mm.group(1).lower() if mm else n] = self.scalar(a, params)
+            out += self.call(m.group(1), values, {}, tds, back=(back, params)); return
         cur = self.con.cursor()
         if re.match(r"CREATE\s+(SCHEMA|TABLE|UNIQUE|INDEX|NONCLUSTERED|CLUSTERED)\b|ALTER\s+TABLE\b", s, re.I):
             cur.execute(ddl(s)); out += self.done(0xFD, 0x01); return
@@ -429,6 +442,50 @@ class Session:
         else:
             self.rowcount = max(cur.rowcount, 0)
             out += self.done(0xFD, 0x01, self.rowcount, cmd)
+
+    def bulk_metadata(self, table, tds):
+        """SqlBulkCopy's metadata batch: @@TRANCOUNT, the table's columns (no rows), their collations (none) and
+        column aliases (none), as the batch's result sets."""
+        out, cur = bytearray(), self.con.cursor()
+        name = pg_name(table)
+        for q in ("SELECT %d" % self.tran, "SELECT * FROM %s WHERE false" % name,
+                  "SELECT ordinal_position::int AS colid, column_name::text AS name, NULL::text AS tds_collation_28, NULL::text AS tds_collation_90, "
+                  "NULL::text AS tds_collation_100, NULL::text AS collation_28, NULL::text AS collation_90, NULL::text AS collation_100 "
+                  "FROM information_schema.columns WHERE table_schema || '.' || table_name = '%s' ORDER BY ordinal_position" % name.replace('"', ""),
+                  "SELECT NULL::text AS \"Canonical_Column_Name\", NULL::text AS \"Aliased_Column_Name\" WHERE false"):
+            cur.execute(q)
+            tokens, n = self.result(cur, tds)
+            out += tokens + self.done(0xFD, 0x01, n)
+        out[-12] &= 0xFE
+        return out
+
+    def bulk_load(self, r, tds):
+        """A BULKLOAD message after "insert bulk <table>": COLMETADATA, then a ROW token per row, inserted as sent."""
+        out = bytearray()
+        try:
+            assert r.u8() == 0x81
+            cols = []
+            for _ in range(r.u16()):
+                r.take(6); info = r.typeinfo(); cols.append((r.bvar(), info))
+            rows = []
+            while r.p < len(r.b) and r.b[r.p] == 0xD1:
+                r.p += 1; rows.append([r.value(info) for _, info in cols])
+            cur = self.con.cursor()
+            for row in rows:
+                cur.execute("INSERT INTO %s (%s) VALUES (%s)" % (pg_name(self.bulk_table), ", ".join('"%s"' % c.lower() for c, _ in cols), ", ".join(["%s"] * len(cols))), row)
+            return self.done(0xFD, 0, len(rows))
+        except Exception as e:
+            return self.error(e) + self.done(0xFD, 0x02)
+
+    def inline_functions(self, sql):
+        """Calls of inline table functions become their SELECT, with the call's arguments for the parameters."""
+        def call(m):
+            f = FUNCS.get((self.database.lower(), re.sub(r"[\[\]]", "", m.group(1)).lower()))
+            if f is None: return m.group(0)
+            args = dict(zip((n.lower() for n in f[0]), split_args(m.group(2))))
+            body = outside_strings(f[1], lambda t: re.sub(r"@(\w+)", lambda v: "(%s)" % args.get(v.group(1).lower(), "NULL"), t))
+            return "%s AS %s" % (body if body.strip().startswith("(") else "(%s)" % body, re.sub(r"[\[\]]", "", m.group(1)).split(".")[-1])
+        return outside_strings(sql, lambda t: re.sub(r"([\w\[\]]+\.[\w\[\]]+)\s*\(([^()]*)\)", call, t)) if FUNCS else sql
 
     def pg(self, s, params):
         """The session's values in place of @@ROWCOUNT, @@TRANCOUNT, DB_NAME() ..., then tsql_to_pg."""
@@ -449,7 +506,7 @@ class Session:
         out = bytearray()
         try:
             # CREATE PROCEDURE is a batch of its own, semicolons included
-            for s in [sql] if re.match(r"\s*CREATE\s+PROC", sql, re.I) else split_statements(sql):
+            for s in [sql] if re.match(r"\s*CREATE\s+(PROC|FUNCTION)", sql, re.I) else split_statements(sql):
                 self.statement(s, params, tds, out)
             if not out:
                 out += self.done(0xFD, 0x01)
@@ -460,7 +517,7 @@ class Session:
             out += self.done(0xFD, 0x02)
         return out
 
-    def call(self, name, values, outputs, tds):
+    def call(self, name, values, outputs, tds, back=None):
         """Runs a stored procedure from a T-SQL script: its body is a batch over its parameters; OUTPUT parameters
         and RETURN are read back from the session's variables."""
         key = (self.database.lower(), re.sub(r"[\[\]]", "", name).lower().replace("dbo.", "", 1) if name.lower().startswith(("dbo.", "[dbo].")) else re.sub(r"[\[\]]", "", name).lower())
@@ -474,6 +531,10 @@ class Session:
         out = bytearray()
         ret = run_body(self, body, env, tds, out)
         out += b"\x79" + struct.pack("<i", ret or 0)
+        if back:                  # EXEC ... @v OUTPUT: the caller's variable takes the parameter's value
+            for i, (pname, ptype, default, is_out) in enumerate(plist):
+                var = back[0].get(pname, back[0].get(i))
+                if is_out and var: back[1][var] = env.get(pname)
         for i, (pname, ptype, default, is_out) in enumerate(plist):
             if is_out and pname in outputs:
                 v = env.get(pname)
@@ -690,7 +751,14 @@ class Handler(socketserver.BaseRequestHandler):
             if self.tds >= 0x72000000 and typ in (0x01, 0x03, 0x0E) and len(payload) >= 4:
                 r.p = struct.unpack("<I", payload[:4])[0]
             if typ == 0x01:
-                return s.batch(payload[r.p:].decode("utf-16-le"), {}, self.tds)
+                sql = payload[r.p:].decode("utf-16-le")
+                m = re.search(r"EXEC\s+\S*sp_tablecollations_100\s+N'([^']+)'", sql, re.I)
+                if m: return s.bulk_metadata(m.group(1), self.tds)
+                m = re.match(r"\s*insert\s+bulk\s+([\w.\[\]]+)", sql, re.I)
+                if m: s.bulk_table = m.group(1); return s.done(0xFD, 0)
+                return s.batch(sql, {}, self.tds)
+            if typ == 0x07:
+                return s.bulk_load(r, self.tds)
             if typ == 0x0E:
                 kind = r.u16()
                 word = {5: "begin", 7: "commit", 8: "rollback"}.get(kind)
@@ -714,7 +782,14 @@ class Handler(socketserver.BaseRequestHandler):
         if name.lower() == "sp_executesql":
             sql = params[0][3]
             values = {p[0]: p[3] for p in params[2:]}
-            return self.in_proc(lambda: s.batch(sql, values, self.tds))
+            def batch():          # the batch's OUTPUT parameters go back as RETURNVALUE tokens
+                out = s.batch(sql, values, self.tds)
+                for i, (pname, status, info, v, raw) in enumerate(params):
+                    if i >= 2 and status & 1:
+                        ti, w = column_type(OID_OF_TYPE.get(info["t"], 25) if info["t"] != 0x26 else {1: 21, 2: 21, 4: 23, 8: 20}[info["len"]], [values.get(pname)], self.tds)
+                        out += b"\xac" + struct.pack("<H", i) + bvar(raw) + b"\x01" + struct.pack("<IH", 0, 0x0001) + ti + w(values.get(pname))
+                return out
+            return self.in_proc(batch)
         values, outputs = {}, {}
         for i, (pname, status, info, v, raw) in enumerate(params):
             values[pname or i] = v
@@ -741,8 +816,9 @@ def load(database, path):
     s = Session(con, database)
     text = open(path, encoding="utf-8-sig").read()
     for b in re.split(r"^\s*GO\s*$", text, flags=re.M | re.I):
+        b = re.sub(r"^\s*--.*$", "", b, flags=re.M)      # whole-line comments
         if not b.strip(): continue
-        parts = [b] if re.match(r"\s*CREATE\s+PROC", b, re.I) else split_statements(b)
+        parts = [b] if re.match(r"\s*CREATE\s+(PROC|FUNCTION)", b, re.I) else split_statements(b)
         for st in parts:
             out = bytearray()
             s.statement(st, {}, 0x74000004, out)
