@@ -6,7 +6,8 @@ PostgreSQL's dialect by sqlglot (Debian's python3-sqlglot), plus the few rewrite
 (OUTPUT clauses, T-SQL DDL types). It speaks what Microsoft.Data.SqlClient (EF Core), System.Data.SqlClient and
 Mono's System.Data.SqlClient need: PRELOGIN without encryption, LOGIN7 checked against the user and password it is
 started with, SQL batches, RPC (sp_executesql and stored procedures by name with output parameters and a return
-value), result sets, errors as ERROR tokens, transactions, and MARS (SMP) framing. Every result comes from the data
+value; inline table functions), bulk copy (SqlBulkCopy), result sets, errors as ERROR tokens, transactions, and
+MARS (SMP) framing. Every result comes from the data
 in PostgreSQL; nothing is canned.
 
 Start:  /usr/bin/python3 stubs/SqlServer/sqlserver.py [port] --user sa --password <pw>

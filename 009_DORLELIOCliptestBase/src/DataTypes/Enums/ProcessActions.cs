@@ -98,7 +98,7 @@ public enum ProcessActions : int
     SetMatrixConfiguration = MatrixConfigurationSet, GetModules = ModulesGet, SetModules = ModulesSet, CreateBackup = BackupCreate, RestoreBackup = BackupRestore,
     GetServiceStatus = ServiceStatus, CopySettings = 1100, SetImage, DeleteImage, SetManufacturer, CloseConnection, ReleaseMaintenanceConnection,
     // names used by the ViewClient (002)
-    TEST_STARTED = TestStarted, TEST_RUNNING = TestChanged, TEST_FINISHED = TestFinished, CLIP_DATA = ClipStatusReceived, Get = GetSettings, Load = GetSettings, GetClientSettings = GetSettings, Set = SetSettings, UserInteractionResults = ServiceUserInteractionRequired, ScannerMessageReceived = ScanReceived, ProcessBarcodeScanned = ScanReceived, TEST_STOPPED = 5000, CGnRequest, PositionBoard, PrintConfirmBarcode, RequestBoardPosition, SetClipResult, SyncRequest,
+    TEST_STARTED = TestStarted, TEST_RUNNING = TestChanged, TEST_FINISHED = TestFinished, CLIP_DATA = ClipStatusReceived, Get = GetSettings, Load = GetSettings, GetClientSettings = GetSettings, Set = SetSettings, UserInteractionResults = ServiceUserInteractionRequired, ScannerMessageReceived = ScanReceived, ProcessBarcodeScanned = ScanReceived, TEST_STOPPED = 5000, CGnRequest, PositionBoard, PrintConfirmBarcode, RequestBoardPosition, SetClipResult, SyncRequest = TestSync,
     // names used by the web layout views (047), another protocol's names without a counterpart here as new values
     Test = ConnectionTest, SubscribeClient = ClientSubscribe, TestMessage = TestChanged, WarningMessage = ServiceInfo, ClipStatusResponse = ClipStatusReceived,
     StartNewTest = TestStarted, FinishTest = TestFinished, CommandMessage = TestChanged, InformationMessage = ServiceInfo, TestForceTerminated = 6000, TestTerminated,
