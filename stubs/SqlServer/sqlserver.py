@@ -47,11 +47,13 @@ def start_cluster():
     def stop():
         server.send_signal(signal.SIGINT); server.wait(); shutil.rmtree(root, True)
     atexit.register(stop)
-    while not os.path.exists(os.path.join(root, ".s.PGSQL.5432")):
-        if server.poll() is not None: sys.exit("PostgreSQL did not start: " + open(os.path.join(root, "log")).read())
-        time.sleep(0.1)
-    time.sleep(0.3)
-    return "host=%s user=postgres" % root
+    dsn = "host=%s user=postgres" % root
+    while True:                   # ready when it takes a connection (its socket is there before it is ready)
+        try:
+            psycopg2.connect(dsn + " dbname=postgres").close(); return dsn
+        except psycopg2.OperationalError:
+            if server.poll() is not None: sys.exit("PostgreSQL did not start: " + open(os.path.join(root, "log")).read())
+            time.sleep(0.1)
 
 def pg_connect(database, create=False):
     """A connection to the database of that name; only --load and --database create one, as logins to other
