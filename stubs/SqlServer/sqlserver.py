@@ -22,8 +22,8 @@ from sqlglot import exp
 psycopg2.extras.register_uuid()
 ARGS = None
 CASE = {}                 # lower-case identifier -> spelling in the scripts and statements, for result column names
-PROCS = {}                # (database, lower-case procedure name) -> (parameters, body)
-FUNCS = {}                # (database, lower-case inline table function name) -> (parameter names, SELECT)
+PROCS = {}                # object_key of a procedure -> (parameters, body)
+FUNCS = {}                # object_key of an inline table function -> (parameter names, SELECT)
 LOCK = threading.Lock()
 
 # ---------------------------------------------------------------- PostgreSQL
@@ -198,6 +198,12 @@ def tsql_to_pg(sql):
         out += " RETURNING " + ret.sql("postgres")[len("SELECT "):]
     out = out.replace("%", "%%").replace("CURRENT_TIMESTAMP", "LOCALTIMESTAMP")
     return re.sub(r'"?__prm_(\w+)"?', lambda v: "%%(%s)s" % v.group(1), out)
+
+def object_key(database, name):
+    """A procedure's or function's key: (database, schema.name) in lower case without brackets; an unqualified name
+    is dbo's, as in SQL Server."""
+    name = re.sub(r"[\[\]]", "", name).lower()
+    return database.lower(), name if "." in name else "dbo." + name
 
 def pg_name(name):
     """[Schema].[Table] as PostgreSQL's quoted lower-case name."""
@@ -413,11 +419,11 @@ class Session:
             out += self.tran_token(word.lower()); out += self.done(0xFD, 0x01, None, 0xD4 if word == "BEGIN" else 0xD5); return
         if re.match(r"CREATE\s+(PROC|PROCEDURE)\b", s, re.I):
             name, plist, body = parse_procedure(s)
-            PROCS[(self.database.lower(), name.lower())] = (plist, body)
+            PROCS[object_key(self.database, name)] = (plist, body)
             out += self.done(0xFD, 0x01); return
         m = re.match(r"CREATE\s+FUNCTION\s+([\w.\[\]]+)\s*\((.*?)\)\s*RETURNS\s+TABLE\s+AS\s+RETURN\s*(.*)$", s, re.I | re.S)
         if m:                     # an inline table function: its SELECT takes the place of its calls
-            FUNCS[(self.database.lower(), re.sub(r"[\[\]]", "", m.group(1)).lower())] = (re.findall(r"@(\w+)", m.group(2)), m.group(3).strip().rstrip(";"))
+            FUNCS[object_key(self.database, m.group(1))] = (re.findall(r"@(\w+)", m.group(2)), m.group(3).strip().rstrip(";"))
             out += self.done(0xFD, 0x01); return
         s = self.inline_functions(s)
         m = re.match(r"EXEC(?:UTE)?\s+(?:@\w+\s*=\s*)?([\w.\[\]]+)\s*(.*)$", s, re.I | re.S)
@@ -483,7 +489,7 @@ class Session:
     def inline_functions(self, sql):
         """Calls of inline table functions become their SELECT, with the call's arguments for the parameters."""
         def call(m):
-            f = FUNCS.get((self.database.lower(), re.sub(r"[\[\]]", "", m.group(1)).lower()))
+            f = FUNCS.get(object_key(self.database, m.group(1)))
             if f is None: return m.group(0)
             args = dict(zip((n.lower() for n in f[0]), split_args(m.group(2))))
             body = outside_strings(f[1], lambda t: re.sub(r"@(\w+)", lambda v: "(%s)" % args.get(v.group(1).lower(), "NULL"), t))
@@ -523,8 +529,7 @@ class Session:
     def call(self, name, values, outputs, tds, back=None):
         """Runs a stored procedure from a T-SQL script: its body is a batch over its parameters; OUTPUT parameters
         and RETURN are read back from the session's variables."""
-        key = (self.database.lower(), re.sub(r"[\[\]]", "", name).lower().replace("dbo.", "", 1) if name.lower().startswith(("dbo.", "[dbo].")) else re.sub(r"[\[\]]", "", name).lower())
-        proc = PROCS.get(key) or PROCS.get((self.database.lower(), "dbo." + key[1]))
+        proc = PROCS.get(object_key(self.database, name))
         if proc is None:
             raise SqlError("Could not find stored procedure '%s'." % name, 2812)
         plist, body = proc
@@ -560,7 +565,7 @@ def split_args(s):
 
 def parse_procedure(s):
     m = re.match(r"CREATE\s+PROC(?:EDURE)?\s+([\w.\[\]]+)\s*(.*?)\bAS\b\s*(.*)$", s, re.I | re.S)
-    name = re.sub(r"[\[\]]", "", m.group(1))
+    name = m.group(1)
     plist = []
     for a in split_args(m.group(2).strip().strip("()")):
         mm = re.match(r"\s*@(\w+)\s+([\w]+(?:\s*\([^)]*\))?)\s*(?:=\s*(\S+))?\s*(OUT|OUTPUT)?\s*$", a, re.I)
