@@ -268,6 +268,15 @@ def column_type(oid, values, tds):
         return b"\xe7\x40\x1f" + COLLATION, lambda v: b"\xff\xff" if v is None else varbytes(conv(v).encode("utf-16-le"))
     return b"\xe7\xff\xff" + COLLATION, lambda v: plp(None if v is None else conv(v).encode("utf-16-le"))
 
+OID_OF_TYPE = {0x68: 16, 0x32: 16, 0x6d: 701, 0x3e: 701, 0x3b: 700, 0x6a: 1700, 0x6c: 1700, 0x24: 2950, 0x6f: 1114, 0x3d: 1114,
+               0x2a: 1114, 0x28: 1082, 0xa5: 17, 0xad: 17, 0x30: 21, 0x34: 21, 0x38: 23, 0x7f: 20}
+
+def return_value(ordinal, name, info, v, tds):
+    """A RETURNVALUE token: an OUTPUT parameter's value, typed as the caller declared the parameter."""
+    oid = {1: 21, 2: 21, 4: 23, 8: 20}[info["len"]] if info["t"] == 0x26 else OID_OF_TYPE.get(info["t"], 25)
+    ti, w = column_type(oid, [v], tds)
+    return b"\xac" + struct.pack("<H", ordinal) + bvar(name) + b"\x01" + struct.pack("<IH", 0, 0x0001) + ti + w(v)
+
 def varbytes(b): return struct.pack("<H", len(b)) + b
 
 def plp(b):
@@ -545,10 +554,7 @@ class Session:
                 if is_out and var: back[1][var] = env.get(pname)
         for i, (pname, ptype, default, is_out) in enumerate(plist):
             if is_out and pname in outputs:
-                v = env.get(pname)
-                oid, raw = outputs[pname]
-                ti, w = column_type(oid, [v], tds)
-                out += b"\xac" + struct.pack("<H", i) + bvar(raw) + b"\x01" + struct.pack("<IH", 0, 0x0001) + ti + w(v)
+                out += return_value(i, *outputs[pname], env.get(pname), tds)
         return out
 
 def split_args(s):
@@ -794,14 +800,13 @@ class Handler(socketserver.BaseRequestHandler):
                 out = s.batch(sql, values, self.tds)
                 for i, (pname, status, info, v, raw) in enumerate(params):
                     if i >= 2 and status & 1:
-                        ti, w = column_type(OID_OF_TYPE.get(info["t"], 25) if info["t"] != 0x26 else {1: 21, 2: 21, 4: 23, 8: 20}[info["len"]], [values.get(pname)], self.tds)
-                        out += b"\xac" + struct.pack("<H", i) + bvar(raw) + b"\x01" + struct.pack("<IH", 0, 0x0001) + ti + w(values.get(pname))
+                        out += return_value(i, raw, info, values.get(pname), self.tds)
                 return out
             return self.in_proc(batch)
         values, outputs = {}, {}
         for i, (pname, status, info, v, raw) in enumerate(params):
             values[pname or i] = v
-            if status & 1: outputs[pname] = (OID_OF_TYPE.get(info["t"], 25) if info["t"] != 0x26 else {1: 21, 2: 21, 4: 23, 8: 20}[info["len"]], raw)
+            if status & 1: outputs[pname] = (raw, info)
         return self.in_proc(lambda: s.call(name, values, outputs, self.tds))
 
     def in_proc(self, run):
@@ -815,9 +820,6 @@ class Handler(socketserver.BaseRequestHandler):
         finally:
             s.inproc = False
         return bytes(out) + s.done(0xFE, 0x02 if s.failed else 0)
-
-OID_OF_TYPE = {0x68: 16, 0x32: 16, 0x6d: 701, 0x3e: 701, 0x3b: 700, 0x6a: 1700, 0x6c: 1700, 0x24: 2950, 0x6f: 1114, 0x3d: 1114,
-               0x2a: 1114, 0x28: 1082, 0xa5: 17, 0xad: 17, 0x30: 21, 0x34: 21, 0x38: 23, 0x7f: 20}
 
 def load(database, path):
     con = pg_connect(database, True)
