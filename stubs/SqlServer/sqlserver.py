@@ -120,6 +120,10 @@ def split_statements(sql):
     out.append(sql[start:])
     return [s.strip() for s in out if s.strip()]
 
+def batch_statements(sql):
+    """A batch's statements; CREATE PROCEDURE or FUNCTION is a batch of its own, semicolons included."""
+    return [sql] if re.match(r"\s*CREATE\s+(PROC|FUNCTION)", sql, re.I) else split_statements(sql)
+
 STATEMENT = {"BEGIN", "RETURN", "SET", "SELECT", "INSERT", "UPDATE", "DELETE", "EXEC", "EXECUTE", "RAISERROR", "THROW", "IF", "DECLARE", "PRINT", "WITH"}
 
 def split_if(s):
@@ -523,8 +527,7 @@ class Session:
     def batch(self, sql, params, tds):
         out = bytearray()
         try:
-            # CREATE PROCEDURE is a batch of its own, semicolons included
-            for s in [sql] if re.match(r"\s*CREATE\s+(PROC|FUNCTION)", sql, re.I) else split_statements(sql):
+            for s in batch_statements(sql):
                 self.statement(s, params, tds, out)
             if not out:
                 out += self.done(0xFD, 0x01)
@@ -826,12 +829,8 @@ def load(database, path):
     s = Session(con, database)
     text = open(path, encoding="utf-8-sig").read()
     for b in re.split(r"^\s*GO\s*$", text, flags=re.M | re.I):
-        b = re.sub(r"^\s*--.*$", "", b, flags=re.M)      # whole-line comments
-        if not b.strip(): continue
-        parts = [b] if re.match(r"\s*CREATE\s+(PROC|FUNCTION)", b, re.I) else split_statements(b)
-        for st in parts:
-            out = bytearray()
-            s.statement(st, {}, 0x74000004, out)
+        for st in batch_statements(re.sub(r"^\s*--.*$", "", b, flags=re.M)):      # whole-line comments dropped
+            s.statement(st, {}, 0x74000004, bytearray())
     con.close()
 
 class Server(socketserver.ThreadingTCPServer):
