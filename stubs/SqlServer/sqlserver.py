@@ -295,7 +295,6 @@ class Reader:
     def u16(self): return struct.unpack("<H", self.take(2))[0]
     def u32(self): return struct.unpack("<I", self.take(4))[0]
     def bvar(self): return self.take(self.u8() * 2).decode("utf-16-le")
-    def usvar(self): return self.take(self.u16() * 2).decode("utf-16-le")
     def plp(self):
         total = struct.unpack("<Q", self.take(8))[0]
         if total == 0xFFFFFFFFFFFFFFFF: return None
@@ -727,10 +726,9 @@ class Handler(socketserver.BaseRequestHandler):
         head, body = bytearray(), bytearray()
         for t, v in reply:
             head += struct.pack(">BHH", t, head_len + len(body), len(v)); body += v
-        self.request.sendall(b"".join(self.packets(4, bytes(head + b"\xff" + body))))
+        self.send(bytes(head + b"\xff" + body))
 
     def login(self, payload):
-        r = Reader(payload)
         self.tds = min(struct.unpack("<I", payload[4:8])[0], 0x74000004)
         self.packet_size = max(512, min(struct.unpack("<I", payload[8:12])[0] or 4096, 32767))
         def field(off):
@@ -738,23 +736,23 @@ class Handler(socketserver.BaseRequestHandler):
         user = field(40).decode("utf-16-le")
         pw = bytes(((b ^ 0xA5) << 4 & 0xF0) | ((b ^ 0xA5) >> 4) for b in field(44)).decode("utf-16-le")
         database = field(68).decode("utf-16-le") or ARGS.database
-        if user != ARGS.user or pw != ARGS.password:
+        def refuse(error):
             s = Session(None, database)
-            self.request.sendall(b"".join(self.packets(4, s.error(SqlError("Login failed for user '%s'." % user, 18456, 14)) + s.done(0xFD, 0x02))))
+            self.send(s.error(error) + s.done(0xFD, 0x02))
             return False
+        if user != ARGS.user or pw != ARGS.password:
+            return refuse(SqlError("Login failed for user '%s'." % user, 18456, 14))
         try:
             con = pg_connect(database)
-        except Exception as e:
-            s = Session(None, database)
-            self.request.sendall(b"".join(self.packets(4, s.error(SqlError("Cannot open database \"%s\" requested by the login. The login failed." % database, 4060, 11)) + s.done(0xFD, 0x02))))
-            return False
+        except Exception:
+            return refuse(SqlError("Cannot open database \"%s\" requested by the login. The login failed." % database, 4060, 11))
         self.session = s = Session(con, database)
         prog = bvar("Microsoft SQL Server")
         ack = b"\x01" + struct.pack(">I", self.tds) + prog + b"\x0f\x00\x07\xd0"
         out = s.envchange(1, bvar(database), bvar("master")) + s.envchange(7, b"\x05" + COLLATION, b"\x00")
         out += s.envchange(2, bvar("us_english"), bvar("")) + s.envchange(4, bvar(str(self.packet_size)), bvar("4096"))
         out += b"\xad" + struct.pack("<H", len(ack)) + ack + s.done(0xFD, 0)
-        self.request.sendall(b"".join(self.packets(4, out)))
+        self.send(out)
         return True
 
     def dispatch(self, typ, payload, status):
