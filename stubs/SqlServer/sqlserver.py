@@ -165,6 +165,10 @@ def stringy(e):
     return (isinstance(e, exp.Literal) and e.is_string) or \
         (isinstance(e, exp.Cast) and e.to.this in (exp.DataType.Type.NVARCHAR, exp.DataType.Type.VARCHAR, exp.DataType.Type.TEXT, exp.DataType.Type.NCHAR, exp.DataType.Type.CHAR))
 
+def placeholders(sql):
+    """@names outside strings as __prm_ names, which sqlglot keeps as identifiers (psycopg2 placeholders at the end)."""
+    return outside_strings(sql, lambda s: re.sub(r"(?<![@\w])@(\w+)", lambda v: "__prm_" + v.group(1).lower(), s))
+
 def tsql_to_pg(sql):
     """One T-SQL DML statement to PostgreSQL; @names become psycopg2 placeholders, OUTPUT becomes RETURNING."""
     returning = None
@@ -176,12 +180,12 @@ def tsql_to_pg(sql):
     m = re.search(r"\bOFFSET\s+(@?\w+)\s+ROWS?(?:\s+FETCH\s+(?:NEXT|FIRST)\s+(@?\w+)\s+ROWS?\s+ONLY)?\s*$", sql, re.I)
     if m:                         # sqlglot 10 takes only numbers there: the trailing paging is put back as LIMIT/OFFSET
         paging = (" LIMIT %s" % m.group(2) if m.group(2) else "") + " OFFSET %s" % m.group(1)
-        paging = re.sub(r"@(\w+)", lambda v: "__prm_" + v.group(1).lower(), paging)
+        paging = placeholders(paging)
         sql = sql[:m.start()]
-    sql = outside_strings(sql, lambda s: re.sub(r"(?<![@\w])@(\w+)", lambda v: "__prm_" + v.group(1).lower(), s))
+    sql = placeholders(sql)
     tree = sqlglot.parse_one(sql, read="tsql")
     if returning:
-        ret = sqlglot.parse_one("SELECT " + outside_strings(returning, lambda s: re.sub(r"(?<![@\w])@(\w+)", lambda v: "__prm_" + v.group(1).lower(), s)), read="tsql")
+        ret = sqlglot.parse_one("SELECT " + placeholders(returning), read="tsql")
     for t in [tree] + ([ret] if returning else []):
         for i in t.find_all(exp.Identifier):
             if not i.this.startswith("__prm_"):
