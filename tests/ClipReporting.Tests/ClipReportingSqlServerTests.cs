@@ -1,6 +1,4 @@
 using System;
-using System.Data;
-using System.Data.SqlClient;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -55,22 +53,9 @@ namespace Cliptest.Tests
         public void ReportsAreComputedFromTheClipLogOfTwoBoards()
         {
             var rows = new[] { ("WP1", "BoardA", "KSK1", "A1", 3), ("WP1", "BoardA", "KSK2", "A1", 4), ("WP1", "BoardA", "KSK2", "A2", 1), ("WP2", "BoardB", "KSK3", "B1", 2) };
-            using (var connection = new SqlConnection($"Server=127.0.0.1,{server.Port};Database=Cliptest;UID=sa;PWD={SqlServerStandIn.Password}"))
-            {
-                connection.Open();
-                foreach (var (workplace, board, ksk, key, triggers) in rows)
-                {
-                    var insert = new SqlCommand("INSERT INTO COM_OGC.ClipLog (ID, SwitchKey_Number, Workplace, Board, KSK, KSKType, LED, TriggerCount, X_Axis, Y_Axis, ProcessStatus, TestDuration, CreateTime) VALUES (@id, @key, @wp, @board, @ksk, 'ORDER', 1, @triggers, '1', '2', 'OK', 5, @time)", connection);
-                    insert.Parameters.Add("@id", SqlDbType.UniqueIdentifier).Value = Guid.NewGuid();
-                    insert.Parameters.Add("@key", SqlDbType.NVarChar).Value = key;
-                    insert.Parameters.Add("@wp", SqlDbType.NVarChar).Value = workplace;
-                    insert.Parameters.Add("@board", SqlDbType.NVarChar).Value = board;
-                    insert.Parameters.Add("@ksk", SqlDbType.NVarChar).Value = ksk;
-                    insert.Parameters.Add("@triggers", SqlDbType.Int).Value = triggers;
-                    insert.Parameters.Add("@time", SqlDbType.DateTime2).Value = DateTime.Now;
-                    insert.ExecuteNonQuery();
-                }
-            }
+            foreach (var (workplace, board, ksk, key, triggers) in rows)
+                server.Query("Cliptest", "INSERT INTO COM_OGC.ClipLog (ID, SwitchKey_Number, Workplace, Board, KSK, KSKType, LED, TriggerCount, X_Axis, Y_Axis, ProcessStatus, TestDuration, CreateTime) VALUES (@p0, @p1, @p2, @p3, @p4, 'ORDER', 1, @p5, '1', '2', 'OK', 5, @p6)",
+                    Guid.NewGuid(), key, workplace, board, ksk, triggers, DateTime.Now);
             Frm_Main.Config.ProductionServerDBConnectionString = $"Server=127.0.0.1,{server.Port};Database=Cliptest;UID=sa;PWD={SqlServerStandIn.Password}";
 
             using (var form = new Form())

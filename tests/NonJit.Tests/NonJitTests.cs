@@ -9,7 +9,6 @@ using DORLELIO.Cliptest.Base.Misc;
 using DORLELIO.Cliptest.Service.Runtime;
 using DORLELIO.Library.Settings;
 using DORLELIO.Licensing.Core;
-using Microsoft.Data.SqlClient;
 
 namespace Cliptest.Tests;
 
@@ -23,8 +22,6 @@ public sealed class NonJitTests : IDisposable
     private readonly SqlServerStandIn _sqlServer = new("FAC=stubs/SqlServer/Facility.sql");
     private readonly Processor _processor = new();
 
-    private string ConnectionString => $"data source=127.0.0.1,{_sqlServer.Port};initial catalog=FAC;user id=sa;password={SqlServerStandIn.Password};Encrypt=False";
-
     public void Dispose()
     {
         _processor.Dispose();
@@ -32,23 +29,7 @@ public sealed class NonJitTests : IDisposable
         Directory.Delete(_folder, true);
     }
 
-    private List<object[]> Query(string sql, params object[] values)
-    {
-        using var connection = new SqlConnection(ConnectionString);
-        using var command = new SqlCommand(sql, connection);
-        connection.Open();
-        for (int i = 0; i < values.Length; i++)
-            command.Parameters.AddWithValue("@p" + i, values[i]);
-        var rows = new List<object[]>();
-        using var reader = command.ExecuteReader();
-        while (reader.Read())
-        {
-            var row = new object[reader.FieldCount];
-            reader.GetValues(row);
-            rows.Add(row);
-        }
-        return rows;
-    }
+    private List<object[]> Query(string sql, params object[] values) => _sqlServer.Query("FAC", sql, values);
 
     [Fact]
     public void FacilityRequest_StartsTheTestOfItsWorkplace_TheResultGoesBack_AndErrorsAreLoggedInTheFacility()
@@ -58,7 +39,7 @@ public sealed class NonJitTests : IDisposable
         SettingsBase.Write(new DORLELIO.Cliptest.Service.Backend.Demo.Settings { Path = Path.Combine(_folder, "DemoBackend") },
             Path.Combine("DORLELIO.Cliptest", "DORLELIO.Cliptest.Service", "DORLELIO.Cliptest.Service.Backend.Demo.settings"));
         var settings = DORLELIO.Cliptest.Interface.NonJIT.Settings.GetDefaults();
-        settings.ConnectionString = ConnectionString;
+        settings.ConnectionString = _sqlServer.ConnectionString("FAC");
         settings.AddCliptestLogMessagesToDatabase = true;
         SettingsBase.Write(settings, Path.Combine("DORLELIO.Cliptest", "DORLELIO.Cliptest.Service", "DORLELIO.Cliptest.Interface.NonJIT.settings"));
         Assert.True(Processor.LoadSettings(out var config, out _));

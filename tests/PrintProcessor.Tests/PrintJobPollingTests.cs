@@ -1,4 +1,3 @@
-using System.Data.SqlClient;
 using System.IO;
 using System.Text;
 using System.Threading;
@@ -36,7 +35,7 @@ namespace Cliptest.Tests
         private void StartService(string layoutScript)
         {
             _sqlServer = new SqlServerStandIn("DORLELIO_PrintProcessor=058_DORLELIOPrintProcessorBase/src/Data/" + layoutScript);
-            Configuration.DbConnectionString = $"Data Source=127.0.0.1,{_sqlServer.Port};Initial Catalog=DORLELIO_PrintProcessor;User ID=sa;Password={SqlServerStandIn.Password};Encrypt=False";
+            Configuration.DbConnectionString = _sqlServer.ConnectionString("DORLELIO_PrintProcessor");
             Configuration.PrintProcessorName = "PP-Line1";
             Configuration.PrintProcessorPollCycleInSec = 1;
             Configuration.PrintProcessorStandaloneMode = false;
@@ -61,25 +60,7 @@ namespace Cliptest.Tests
                     new XElement("Record", new XElement("V", new XAttribute("Name", "Board"), "B-1"), new XElement("V", new XAttribute("Name", "Result"), "OK")),
                     new XElement("Record", new XElement("V", new XAttribute("Name", "Board"), "B-2"), new XElement("V", new XAttribute("Name", "Result"), "NOK"))))))).ToString();
 
-        private List<object[]> Query(string sql, params object[] values)
-        {
-            using (var connection = new SqlConnection(Configuration.DbConnectionString))
-            using (var command = new SqlCommand(sql, connection))
-            {
-                connection.Open();
-                for (int i = 0; i < values.Length; i++)
-                    command.Parameters.AddWithValue("@p" + i, values[i]);
-                var rows = new List<object[]>();
-                using (var reader = command.ExecuteReader())
-                    while (reader.Read())
-                    {
-                        var row = new object[reader.FieldCount];
-                        reader.GetValues(row);
-                        rows.Add(row);
-                    }
-                return rows;
-            }
-        }
+        private List<object[]> Query(string sql, params object[] values) => _sqlServer.Query("DORLELIO_PrintProcessor", sql, values);
 
         private List<object[]> WaitFor(string sql, int count)
         {

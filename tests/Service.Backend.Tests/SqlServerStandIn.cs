@@ -1,8 +1,14 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+#if NETFRAMEWORK
+using System.Data.SqlClient;
+#else
+using Microsoft.Data.SqlClient;
+#endif
 
 namespace Cliptest.Tests;
 
@@ -30,8 +36,29 @@ public sealed class SqlServerStandIn : IDisposable
         Assert.True(line?.Contains("listening") == true, "the SQL Server stand-in did not start");
     }
 
-    public string ConnectionString(string password = Password) =>
-        $"data source=tcp:127.0.0.1,{Port};initial catalog=Cliptest;user id=sa;password={password};Encrypt=False";
+    public string ConnectionString(string database = "Cliptest") =>
+        $"data source=tcp:127.0.0.1,{Port};initial catalog={database};user id=sa;password={Password};Encrypt=False";
+
+    // The rows of a statement on the given database, its values as @p0, @p1, ...: what a line or a test puts in, and reads back.
+    public List<object[]> Query(string database, string sql, params object[] values)
+    {
+        using (var connection = new SqlConnection(ConnectionString(database)))
+        using (var command = new SqlCommand(sql, connection))
+        {
+            connection.Open();
+            for (int i = 0; i < values.Length; i++)
+                command.Parameters.AddWithValue("@p" + i, values[i]);
+            var rows = new List<object[]>();
+            using (var reader = command.ExecuteReader())
+                while (reader.Read())
+                {
+                    var row = new object[reader.FieldCount];
+                    reader.GetValues(row);
+                    rows.Add(row);
+                }
+            return rows;
+        }
+    }
 
     // SIGTERM: the stand-in stops its PostgreSQL cluster and removes its folder.
     public void Dispose()

@@ -7,7 +7,6 @@ using DORLELIO.Cliptest.Base.Interfaces;
 using DORLELIO.Cliptest.Service.Runtime;
 using DORLELIO.Library.Settings;
 using DORLELIO.Licensing.Core;
-using Microsoft.Data.SqlClient;
 
 namespace Cliptest.Tests;
 
@@ -69,14 +68,9 @@ public class SqlBackendServiceTests : IClassFixture<SqlServerStandIn>, IDisposab
             restarted.GetReceiverProcessor().Clip_received(this, new ClipReceivedEventArgs(new ClipStatus { Address = address, State = ClipState.Pressed }));
         Assert.True(finished.Wait(5000));
 
-        using var connection = new SqlConnection(_server.ConnectionString());
-        connection.Open();
-        var count = new SqlCommand("SELECT COUNT(*) FROM COM_OGC.ADAT_TestData WHERE Board = @board AND Workplace = @workplace", connection);
-        count.Parameters.AddWithValue("@board", "B-Sql");
-        count.Parameters.AddWithValue("@workplace", "WP-Sql");
-        Assert.True(SpinWait.SpinUntil(() => (int)count.ExecuteScalar() == 2, 5000));
+        int Count(string table) => (int)_server.Query("Cliptest", $"SELECT COUNT(*) FROM COM_OGC.{table} WHERE Board = @p0 AND Workplace = @p1", "B-Sql", "WP-Sql")[0][0];
+        Assert.True(SpinWait.SpinUntil(() => Count("ADAT_TestData") == 2, 5000));
         // The clip log is written only with the reporting licence, which this service does not have.
-        count.CommandText = "SELECT COUNT(*) FROM COM_OGC.ClipLog WHERE Board = @board AND Workplace = @workplace";
-        Assert.Equal(0, (int)count.ExecuteScalar());
+        Assert.Equal(0, Count("ClipLog"));
     }
 }
