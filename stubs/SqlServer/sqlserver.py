@@ -12,6 +12,7 @@ in PostgreSQL; nothing is canned.
 
 Start:  /usr/bin/python3 stubs/SqlServer/sqlserver.py [port] --user sa --password <pw>
             [--load <Database>=<T-SQL script>]... [--pg <libpq DSN>]
+Port 0 takes a free port; the line "listening on 127.0.0.1:<port>" names the port it listens on.
 Without --pg it runs a private PostgreSQL cluster (initdb in a temp folder, Unix socket only; as root it runs
 the cluster as the postgres user). T-SQL scripts are split on GO lines.
 """
@@ -855,7 +856,7 @@ def main():
         db, path = item.split("=", 1)
         load(db, path)
     srv = Server(("127.0.0.1", ARGS.port), Handler)
-    print("SQL Server stand-in listening on 127.0.0.1:%d" % ARGS.port, flush=True)
+    print("SQL Server stand-in listening on 127.0.0.1:%d" % srv.server_address[1], flush=True)
     try:
         srv.serve_forever()
     except KeyboardInterrupt:

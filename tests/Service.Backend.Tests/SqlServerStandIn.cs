@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 #if NETFRAMEWORK
 using System.Data.SqlClient;
 #else
@@ -12,7 +10,7 @@ using Microsoft.Data.SqlClient;
 
 namespace Cliptest.Tests;
 
-// The SQL Server stand-in (stubs/SqlServer) started as the README says, on a free port, with 042's Cliptest.sql (or the given database scripts) loaded.
+// The SQL Server stand-in (stubs/SqlServer) started as the README says, on a free port that it takes itself (port 0), with 042's Cliptest.sql (or the given database scripts) loaded.
 public sealed class SqlServerStandIn : IDisposable
 {
     public const string Password = "Cliptest_1";
@@ -25,15 +23,12 @@ public sealed class SqlServerStandIn : IDisposable
     {
         var root = AppContext.BaseDirectory;
         while (!File.Exists(Path.Combine(root, "Cliptest.sln"))) root = Path.GetDirectoryName(root)!;
-        var listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        Port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-        var start = new ProcessStartInfo("/usr/bin/python3", $"stubs/SqlServer/sqlserver.py {Port} --user sa --password {Password} --load {load}")
+        var start = new ProcessStartInfo("/usr/bin/python3", $"stubs/SqlServer/sqlserver.py 0 --user sa --password {Password} --load {load}")
         { WorkingDirectory = root, RedirectStandardOutput = true, UseShellExecute = false };
         _process = Process.Start(start)!;
         var line = _process.StandardOutput.ReadLine();
         Assert.True(line?.Contains("listening") == true, "the SQL Server stand-in did not start");
+        Port = int.Parse(line.Substring(line.LastIndexOf(':') + 1));
     }
 
     public string ConnectionString(string database = "Cliptest") =>
