@@ -430,7 +430,7 @@ class Session:
         word = s.split(None, 1)[0].upper() if s else ""
         m = re.match(r"SET\s+NOCOUNT\s+(ON|OFF)", s, re.I)
         if m: self.nocount = m.group(1).upper() == "ON"; return
-        if word in ("SET", "USE", "PRINT", "GO") or re.match(r"IF\s+SCHEMA_ID", s, re.I): return
+        if word == "SET": return        # the session options the clients set (SET NOCOUNT above)
         m = re.match(r"(BEGIN|COMMIT|ROLLBACK)(\s+(TRAN|TRANSACTION|WORK)\b.*)?$", s, re.I | re.S)
         if m and (m.group(2) or word != "BEGIN"):
             out += self.tran_token(word.lower()); out += self.done(0xFD, 0x01, None, 0xD4 if word == "BEGIN" else 0xD5); return
