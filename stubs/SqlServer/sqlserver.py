@@ -444,15 +444,15 @@ class Session:
             out += self.done(0xFD, 0x01); return
         s = self.inline_functions(s)
         m = re.match(r"EXEC(?:UTE)?\s+(?:@\w+\s*=\s*)?([\w.\[\]]+)\s*(.*)$", s, re.I | re.S)
-        if m and not m.group(1).startswith("("):
+        if m:
             args = [a.strip() for a in split_args(m.group(2))]
             values, back = {}, {}
             for n, a in enumerate(args):
                 mm = re.match(r"@(\w+)\s*=\s*(.+)$", a, re.S)
-                a = mm.group(2) if mm else a
+                key, a = (mm.group(1).lower(), mm.group(2)) if mm else (n, a)
                 mo = re.match(r"@(\w+)\s+OUT(?:PUT)?$", a, re.I)
-                if mo: back[mm.group(1).lower() if mm else n] = mo.group(1).lower(); a = "@" + mo.group(1)
-                values[mm.group(1).lower() if mm else n] = self.scalar(a, params)
+                if mo: back[key] = mo.group(1).lower(); a = "@" + mo.group(1)
+                values[key] = self.scalar(a, params)
             out += self.call(m.group(1), values, {}, tds, back=(back, params)); return
         cur = self.con.cursor()
         if re.match(r"CREATE\s+(SCHEMA|TABLE|UNIQUE|INDEX|NONCLUSTERED|CLUSTERED)\b|ALTER\s+TABLE\b", s, re.I):
