@@ -5,6 +5,9 @@ using DORLELIO.Cliptest.Interfaces;
 using DORLELIO.Library.Settings;
 using SqlSettings = DORLELIO.Cliptest.Service.Backend.Settings;
 
+// Both test classes set the static SettingsBase.DefaultFolder that the backends read their settings from: they run one after the other.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Cliptest.Tests;
 
 // The SqlBackend as the service takes it (038's BackendLoader, by name), its connection string at the SQL Server
