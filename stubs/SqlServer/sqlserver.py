@@ -109,7 +109,8 @@ def split_statements(sql):
         if depth: continue
         if m.group(8):
             out.append(sql[start:m.start()]); start = m.end(); continue
-        w = (m.group(3) or m.group(4) or m.group(9) or "").split()[0].upper() if (m.group(3) or m.group(4) or m.group(9)) else ""
+        w = m.group(3) or m.group(4) or m.group(9)
+        w = w.split()[0].upper() if w else ""
         cur = sql[start:m.start()]
         if w not in OPENERS or not cur.strip() or not re.search(r"\n[ \t]*$", cur): continue
         head = word(cur.strip())
