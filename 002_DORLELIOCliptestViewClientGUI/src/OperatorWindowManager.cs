@@ -229,25 +229,25 @@ namespace DORLELIO.Cliptest.ViewClient.GUI
                                 ILayoutViewModel newMonitorLayout;
                                 switch (uiTemplate)
                                 {
-                                    case UserInterfaceTypes.ExtendedList:
+                                    case UserInterfaceTypes.ListInterface:
                                         // The "as" casts give null when the layout or settings
                                         // object does not match the UI type, and the null is
                                         // passed on to the layout view model unchanged.
                                         newMonitorLayout = new ListLayoutViewModel(currentLayout as ListMonitorLayout, monitor.ConfiguredLayout.LayoutSettings as ListLayoutSettings);
                                         break;
-                                    case UserInterfaceTypes.Marbin:
+                                    case UserInterfaceTypes.BELTEZAInterface:
                                         newMonitorLayout = new BELTEZALayoutViewModel(currentLayout as BELTEZAMonitorLayout, monitor.ConfiguredLayout.LayoutSettings as BELTEZALayoutSettings);
                                         break;
-                                    case UserInterfaceTypes.ClipState:
+                                    case UserInterfaceTypes.ClipStateClipTestInterface:
                                         newMonitorLayout = new ClipStateGridViewModel(currentLayout as ClipStateMonitorLayout, monitor.ConfiguredLayout.LayoutSettings as ClipStateLayoutSettings);
                                         break;
-                                    case UserInterfaceTypes.ClipStateEmptyTest:
+                                    case UserInterfaceTypes.ClipStateEmptyTestInterface:
                                         newMonitorLayout = new ClipStateEmptyTestGridViewModel(currentLayout as ClipStateEmptyTestMonitorLayout, monitor.ConfiguredLayout.LayoutSettings as ClipStateEmptyTestLayoutSettings);
                                         break;
-                                    case UserInterfaceTypes.ClipInspect:
+                                    case UserInterfaceTypes.MatrixInterface:
                                         newMonitorLayout = new MatrixLayoutViewModel(currentLayout as MatrixMonitorLayout, monitor.ConfiguredLayout.LayoutSettings as MatrixLayoutSettings);
                                         break;
-                                    case UserInterfaceTypes.ClipImage:
+                                    case UserInterfaceTypes.ImageInterface:
                                         newMonitorLayout = new ImageLayoutViewModel(currentLayout as ImageMonitorLayout, monitor.ConfiguredLayout.LayoutSettings as ImageLayoutSettings);
                                         break;
                                     case UserInterfaceTypes.Default:

@@ -77,8 +77,8 @@ namespace DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Configuration
                 ScannerMessageType.CARRIER_IN,
                 ScannerMessageType.COMMENT_DELETE,
                 ScannerMessageType.COMMENT_NEW,
-                ScannerMessageType.LOGIN,
-                ScannerMessageType.LOGOUT,
+                ScannerMessageType.Login,
+                ScannerMessageType.Logout,
                 ScannerMessageType.CARRIER_READY
             };
         }

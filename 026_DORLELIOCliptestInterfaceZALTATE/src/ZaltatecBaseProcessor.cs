@@ -379,7 +379,7 @@ namespace DORLELIO.Cliptest.Interface.ZALTATEC
             var retVal = new StatusMessage()
             {
                 Name = Name,
-                Description = StatusMessageDescriptions.ProductionServerInterface
+                Description = StatusMessageDescriptions.ProductionInterface
             };
 
             try
@@ -417,7 +417,7 @@ namespace DORLELIO.Cliptest.Interface.ZALTATEC
             catch (Exception ex)
             {
                 retVal.Status = false;
-                retVal.StatusDetails.Add(new StatusDetail { Key = StatusDetailKeys.Error, Value = $"{ex}" });
+                retVal.StatusDetails.Add(new StatusDetail { Key = StatusDetailKeys.ErrorMessage, Value = $"{ex}" });
                 return retVal;
             }
         }

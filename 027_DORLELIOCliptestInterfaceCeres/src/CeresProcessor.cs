@@ -243,7 +243,7 @@ namespace DORLELIO.Cliptest.Interface.Ceres
 			DORLELIO.Cliptest.Base.DataTypes.Messages.StatusMessage statusMessage = new DORLELIO.Cliptest.Base.DataTypes.Messages.StatusMessage
 			{
 				Name = Name,
-				Description = StatusMessageDescriptions.ProductionServerInterfaceStatus
+				Description = StatusMessageDescriptions.ProductionInterface
 			};
 			try
 			{

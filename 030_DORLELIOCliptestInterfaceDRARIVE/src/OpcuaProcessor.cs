@@ -288,7 +288,7 @@ public class OpcuaProcessor : IProductionServer, IDisposable
         var ret = new StatusMessage() 
         {
             Name = Name,
-            Description = StatusMessageDescriptions.ProductionInterfaceStatus,
+            Description = StatusMessageDescriptions.ProductionInterface,
         };
 
         try

@@ -679,11 +679,11 @@ namespace DORLELIO.Cliptest.Interface.NonJIT {
         /// </summary>
         /// <returns>The <see cref="StatusMessage"/></returns>
         public StatusMessage GetStatus() {
-            var result = new StatusMessage() { Name = Name, Description = StatusMessageDescriptions.Testinterface };
+            var result = new StatusMessage() { Name = Name, Description = StatusMessageDescriptions.ProductionInterface };
             try {
                 result.Status = IsConnected;
                 var connectionStringBuilder = new SqlConnectionStringBuilder(_settings.ConnectionString);
-                result.StatusDetails.Add(new StatusDetail() { Key = StatusDetailKeys.ConnectionString, Value = $"Data Source = {connectionStringBuilder.DataSource}; " +
+                result.StatusDetails.Add(new StatusDetail() { Key = StatusDetailKeys.ProductionInterfaceConnectionString, Value = $"Data Source = {connectionStringBuilder.DataSource}; " +
                         $"Initial Catalog = {connectionStringBuilder.InitialCatalog}; " +
                         $"User ID={connectionStringBuilder.UserID}" });
                 result.StatusDetails.Add(new StatusDetail() { Key = StatusDetailKeys.ClientID, Value = string.Join("|", _workplaceHandlers.Select(wph => wph.ClientId)) ?? "" });

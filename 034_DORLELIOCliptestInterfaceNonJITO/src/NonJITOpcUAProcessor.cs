@@ -259,7 +259,7 @@ namespace DORLELIO.Cliptest.Interface.NonJIT.OpcUA
                 healthResult.Status = this.IsConnected;
                 var connInfo = NonJitWorkplaceHandler.GetConnectionInfo(_settings.ConnectionString, _settings.SimulateCommunication);
                 // Only the first two parts of the connection info are reported here.
-                healthResult.StatusDetails.Add(new StatusDetail(StatusDetailKeys.ConnectionString, $"{connInfo[0]};{connInfo[1]};") { Description = "Opc Ua Connection" });
+                healthResult.StatusDetails.Add(new StatusDetail(StatusDetailKeys.ProductionInterfaceConnectionString, $"{connInfo[0]};{connInfo[1]};") { Description = "Opc Ua Connection" });
                 healthResult.StatusDetails.Add(new StatusDetail() { Key = StatusDetailKeys.Description, Value = string.Join("|", _workplaceHandlers.Select(wph => wph.Settings.Processing.Workplace)) ?? "" });
 
                 foreach (var workplaceHandler in _workplaceHandlers)

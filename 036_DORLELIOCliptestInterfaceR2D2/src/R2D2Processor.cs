@@ -293,7 +293,7 @@ namespace DORLELIO.Cliptest.Interface.R2D2
                 status.Status = IsConnected;
 
                 // Handling Workplaces
-                status.StatusDetails.Add(new StatusDetail { Key = StatusDetailKeys.R2D2Workplaces, Value = string.Join("|", _workplaceHandlers.Select(wph => wph.Settings.Processing.Workplace)) ?? ""});
+                status.StatusDetails.Add(new StatusDetail { Key = StatusDetailKeys.Workplaces, Value = string.Join("|", _workplaceHandlers.Select(wph => wph.Settings.Processing.Workplace)) ?? ""});
 
                 foreach (R2D2WorkplaceHandler wph in _workplaceHandlers)
                 {
@@ -314,7 +314,7 @@ namespace DORLELIO.Cliptest.Interface.R2D2
             {
                 Logger.Log(LogLevels.Fatal, e);
                 status.Status = false;
-                status.StatusDetails.Add(new StatusDetail { Key = StatusDetailKeys.Error, Value = $"{e}" });
+                status.StatusDetails.Add(new StatusDetail { Key = StatusDetailKeys.ErrorMessage, Value = $"{e}" });
                 return status;
             }
         }

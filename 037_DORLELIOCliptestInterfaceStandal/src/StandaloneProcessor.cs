@@ -184,13 +184,13 @@ namespace DORLELIO.Cliptest.Interface.Standalone
 
         public StatusMessage GetStatus()
         {
-            var statusMessage = new StatusMessage { Name = Name, Description = StatusMessageDescriptions.StandaloneProductionInterface };
+            var statusMessage = new StatusMessage { Name = Name, Description = StatusMessageDescriptions.ProductionInterface };
             try
             {
                 statusMessage.Status = _backend != null && !_backend.Name.Equals("EmptyBackend") && TestConnection(out string _);
                 // Client ids and workplaces are listed "|"-separated, in registration order.
-                statusMessage.StatusDetails.Add(new StatusDetail { Key = StatusDetailKeys.postqiInterfaceClientIDs, Value = string.Join("|", _workplaceHandlers.Select(wph => wph.ClientId)) ?? "" });
-                statusMessage.StatusDetails.Add(new StatusDetail { Key = StatusDetailKeys.postqiInterfaceWorkplaces, Value = string.Join("|", _workplaceHandlers.Select(wph => wph.Settings.Processing.Workplace)) ?? "" });
+                statusMessage.StatusDetails.Add(new StatusDetail { Key = StatusDetailKeys.ProductionInterfaceClients, Value = string.Join("|", _workplaceHandlers.Select(wph => wph.ClientId)) ?? "" });
+                statusMessage.StatusDetails.Add(new StatusDetail { Key = StatusDetailKeys.ProductionInterfaceWorkplaces, Value = string.Join("|", _workplaceHandlers.Select(wph => wph.Settings.Processing.Workplace)) ?? "" });
 
                 foreach (var workplaceHandler in _workplaceHandlers)
                 {

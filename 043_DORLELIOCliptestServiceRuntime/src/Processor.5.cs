@@ -29,15 +29,15 @@ namespace DORLELIO.Cliptest.Service.Runtime
 
             try
             {
-                var serviceStatusMessage = new StatusMessage(true, "", StatusMessageDescriptions.ServiceDetails);
+                var serviceStatusMessage = new StatusMessage(true, "", StatusMessageDescriptions.Service);
 
                 // An empty string is reported when the assembly or its version cannot be obtained
                 // through the null-conditional chain.
-                serviceStatusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.VersionNumber, Assembly.GetAssembly(typeof(Processor))?.GetName().Version.ToString() ?? ""));
+                serviceStatusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.ServiceVersion, Assembly.GetAssembly(typeof(Processor))?.GetName().Version.ToString() ?? ""));
                 // Uptime is the difference between UTC now and CreationTimeStamp, written in
                 // TimeSpan's default format, e.g. "1.02:03:04.5" for one day, two hours, three
                 // minutes, 4.5 seconds. This assumes CreationTimeStamp is also UTC.
-                serviceStatusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.CreationTimestamp, $"{DateTime.UtcNow - CreationTimeStamp}"));
+                serviceStatusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.ServiceUptime, $"{DateTime.UtcNow - CreationTimeStamp}"));
 
                 if (EIKDOGHDHIHHBPLKINKMHGOKDJKDEBHNNICN != null)
                 {
@@ -47,49 +47,49 @@ namespace DORLELIO.Cliptest.Service.Runtime
                     // The status flag above is read before this Refresh, so it can reflect older
                     // licence state than the details added below it.
                     EIKDOGHDHIHHBPLKINKMHGOKDJKDEBHNNICN.Refresh(TimeSpan.FromSeconds(5));
-                    serviceStatusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.Licensed, $"{EIKDOGHDHIHHBPLKINKMHGOKDJKDEBHNNICN.IsServiceLicensed}"));
-                    serviceStatusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.LicenseClientCount, $"{EIKDOGHDHIHHBPLKINKMHGOKDJKDEBHNNICN.ViewClientLicenseCount}"));
+                    serviceStatusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.ServiceLicenseService, $"{EIKDOGHDHIHHBPLKINKMHGOKDJKDEBHNNICN.IsServiceLicensed}"));
+                    serviceStatusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.ServiceLicenseViewClients, $"{EIKDOGHDHIHHBPLKINKMHGOKDJKDEBHNNICN.ViewClientLicenseCount}"));
 
-                    serviceStatusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.IsDemo, $"{EIKDOGHDHIHHBPLKINKMHGOKDJKDEBHNNICN.IsDemo}"));
+                    serviceStatusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.ServiceLicenseDemo, $"{EIKDOGHDHIHHBPLKINKMHGOKDJKDEBHNNICN.IsDemo}"));
                     // The demo expiry is only added for demo licences, so readers must not expect
                     // that key otherwise.
                     if (EIKDOGHDHIHHBPLKINKMHGOKDJKDEBHNNICN.IsDemo)
                     {
-                        serviceStatusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.DemoValidUntil, $"{EIKDOGHDHIHHBPLKINKMHGOKDJKDEBHNNICN.DemoValidUntil}"));
+                        serviceStatusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.ServiceLicenseDemoValidUntil, $"{EIKDOGHDHIHHBPLKINKMHGOKDJKDEBHNNICN.DemoValidUntil}"));
                     }
 
-                    serviceStatusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.EventingLicensed, $"{EIKDOGHDHIHHBPLKINKMHGOKDJKDEBHNNICN.IsEventingLicensed}"));
-                    serviceStatusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.ReportingLicensed, $"{EIKDOGHDHIHHBPLKINKMHGOKDJKDEBHNNICN.IsReportingLicensed}"));
-                    serviceStatusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.MasterDataExtensionLicensed, $"{EIKDOGHDHIHHBPLKINKMHGOKDJKDEBHNNICN.IsMasterDataExtensionLicensed}"));
-                    serviceStatusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.DashboardsLicensed, $"{EIKDOGHDHIHHBPLKINKMHGOKDJKDEBHNNICN.IsDashboardsLicensed}"));
-                    serviceStatusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.LicensedClips, $"{EIKDOGHDHIHHBPLKINKMHGOKDJKDEBHNNICN.ClipsLicenseCount}"));
+                    serviceStatusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.ServiceLicenseEventing, $"{EIKDOGHDHIHHBPLKINKMHGOKDJKDEBHNNICN.IsEventingLicensed}"));
+                    serviceStatusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.ServiceLicenseReporting, $"{EIKDOGHDHIHHBPLKINKMHGOKDJKDEBHNNICN.IsReportingLicensed}"));
+                    serviceStatusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.ServiceLicenseMasterdataManagerExtensions, $"{EIKDOGHDHIHHBPLKINKMHGOKDJKDEBHNNICN.IsMasterDataExtensionLicensed}"));
+                    serviceStatusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.ServiceLicenseDashboards, $"{EIKDOGHDHIHHBPLKINKMHGOKDJKDEBHNNICN.IsDashboardsLicensed}"));
+                    serviceStatusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.ServiceClipLicenseCount, $"{EIKDOGHDHIHHBPLKINKMHGOKDJKDEBHNNICN.ClipsLicenseCount}"));
 
-                    serviceStatusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.LicenseTolerated, $"{EIKDOGHDHIHHBPLKINKMHGOKDJKDEBHNNICN.LicenseTolerated}"));
+                    serviceStatusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.ServiceLicenseTolerated, $"{EIKDOGHDHIHHBPLKINKMHGOKDJKDEBHNNICN.LicenseTolerated}"));
 
                     // The tolerated-until key is likewise only present when the licence is
                     // tolerated.
                     if (EIKDOGHDHIHHBPLKINKMHGOKDJKDEBHNNICN.LicenseTolerated)
                     {
-                        serviceStatusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.LicenseToleratedUntil, $"{EIKDOGHDHIHHBPLKINKMHGOKDJKDEBHNNICN.LicenseToleratedUntil}"));
+                        serviceStatusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.ServiceLicenseToleratedUntil, $"{EIKDOGHDHIHHBPLKINKMHGOKDJKDEBHNNICN.LicenseToleratedUntil}"));
                     }
 
                     // The serials detail is omitted entirely when the list is null or empty,
                     // rather than being added with an empty value.
                     if (EIKDOGHDHIHHBPLKINKMHGOKDJKDEBHNNICN.DongleSerials != null && EIKDOGHDHIHHBPLKINKMHGOKDJKDEBHNNICN.DongleSerials.Any())
                     {
-                        serviceStatusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.DongleSerials, String.Join("; ", EIKDOGHDHIHHBPLKINKMHGOKDJKDEBHNNICN.DongleSerials) ?? ""));
+                        serviceStatusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.ServiceLicenseDongleSerial, String.Join("; ", EIKDOGHDHIHHBPLKINKMHGOKDJKDEBHNNICN.DongleSerials) ?? ""));
                     }
                 }
 
                 result.StatusMessages.Add(serviceStatusMessage);
 
-                var initiatedClientsStatusMessage = new StatusMessage(true, "", StatusMessageDescriptions.AllInitiatedClients);
+                var initiatedClientsStatusMessage = new StatusMessage(true, "", StatusMessageDescriptions.Clients);
 
                 // All client IDs are joined with "; ". An empty collection yields an empty string.
-                initiatedClientsStatusMessage.StatusDetails.Add(new StatusDetail { Key = StatusDetailKeys.CurrentClients, Value = String.Join("; ", LMNKNBNOLPJMPGNCJELNPHICPOIHIFLGFHID.Select(cp => cp.ClientId)) ?? "" });
+                initiatedClientsStatusMessage.StatusDetails.Add(new StatusDetail { Key = StatusDetailKeys.ClientsCreated, Value = String.Join("; ", LMNKNBNOLPJMPGNCJELNPHICPOIHIFLGFHID.Select(cp => cp.ClientId)) ?? "" });
                 // Tracked clients are the subset whose session is initiated, e.g. "A; B; C" above
                 // could give "B" here.
-                initiatedClientsStatusMessage.StatusDetails.Add(new StatusDetail { Key = StatusDetailKeys.TrackedClients, Value = String.Join("; ", LMNKNBNOLPJMPGNCJELNPHICPOIHIFLGFHID.Where(cp => cp.IsSessionInitiated).Select(cp => cp.ClientId)) ?? "" });
+                initiatedClientsStatusMessage.StatusDetails.Add(new StatusDetail { Key = StatusDetailKeys.ClientsConnected, Value = String.Join("; ", LMNKNBNOLPJMPGNCJELNPHICPOIHIFLGFHID.Where(cp => cp.IsSessionInitiated).Select(cp => cp.ClientId)) ?? "" });
 
                 result.StatusMessages.Add(initiatedClientsStatusMessage);
 
@@ -102,46 +102,46 @@ namespace DORLELIO.Cliptest.Service.Runtime
                     // operator switches which counter is reported.
                     statusCounter = KPFMBGCKKINPNCAODEIHPEPDECNPGMMMNAHK?.GetUserCounter(clientProcessor.ClientId, clientProcessor.Operator);
 
-                    var statusMessageClient = new StatusMessage(true, clientProcessor.ClientId, StatusMessageDescriptions.ClientDetails);
+                    var statusMessageClient = new StatusMessage(true, clientProcessor.ClientId, StatusMessageDescriptions.Client);
                     statusMessage = statusMessageClient;
 
-                    statusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.Tests, $"{clientCounter?.Tests}"));
-                    statusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.TestsIO, $"{clientCounter?.TestsIO}"));
-                    statusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.TestsNIO, $"{clientCounter?.TestsNIO}"));
-                    statusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.EmptyTests, $"{clientCounter?.EmptyTests}"));
-                    statusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.EmptyTestsIO, $"{clientCounter?.EmptyTestsIO}"));
-                    statusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.EmptyTestsNIO, $"{clientCounter?.EmptyTestsNIO}"));
-                    statusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.ClipTests, $"{clientCounter?.ClipTests}"));
-                    statusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.ClipTestsIO, $"{clientCounter?.ClipTestsIO}"));
-                    statusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.ClipTestsNIO, $"{clientCounter?.ClipTestsNIO}"));
+                    statusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.ClientTestsFinished, $"{clientCounter?.Tests}"));
+                    statusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.ClientTestsFinishedIo, $"{clientCounter?.TestsIO}"));
+                    statusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.ClientTestsFinishedNio, $"{clientCounter?.TestsNIO}"));
+                    statusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.ClientEmptyTestsFinished, $"{clientCounter?.EmptyTests}"));
+                    statusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.ClientEmptyTestsFinishedIo, $"{clientCounter?.EmptyTestsIO}"));
+                    statusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.ClientEmptyTestsFinishedNio, $"{clientCounter?.EmptyTestsNIO}"));
+                    statusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.ClientClipTestsFinished, $"{clientCounter?.ClipTests}"));
+                    statusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.ClientClipTestsFinishedIo, $"{clientCounter?.ClipTestsIO}"));
+                    statusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.ClientClipTestsFinishedNio, $"{clientCounter?.ClipTestsNIO}"));
 
-                    statusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.UserTests, $"{statusCounter?.Tests}"));
-                    statusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.UserTestsIO, $"{statusCounter?.TestsIO}"));
-                    statusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.UserTestsNIO, $"{statusCounter?.TestsNIO}"));
-                    statusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.UserEmptyTests, $"{statusCounter?.EmptyTests}"));
-                    statusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.UserEmptyTestsIO, $"{statusCounter?.EmptyTestsIO}"));
-                    statusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.UserEmptyTestsNIO, $"{statusCounter?.EmptyTestsNIO}"));
-                    statusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.UserClipTests, $"{statusCounter?.ClipTests}"));
-                    statusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.UserClipTestsIO, $"{statusCounter?.ClipTestsIO}"));
-                    statusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.UserClipTestsNIO, $"{statusCounter?.ClipTestsNIO}"));
+                    statusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.ClientUserTestsFinished, $"{statusCounter?.Tests}"));
+                    statusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.ClientUserTestsFinishedIo, $"{statusCounter?.TestsIO}"));
+                    statusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.ClientUserTestsFinishedNio, $"{statusCounter?.TestsNIO}"));
+                    statusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.ClientUserEmptyTestsFinished, $"{statusCounter?.EmptyTests}"));
+                    statusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.ClientUserEmptyTestsFinishedIo, $"{statusCounter?.EmptyTestsIO}"));
+                    statusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.ClientUserEmptyTestsFinishedNio, $"{statusCounter?.EmptyTestsNIO}"));
+                    statusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.ClientUserClipTestsFinished, $"{statusCounter?.ClipTests}"));
+                    statusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.ClientUserClipTestsFinishedIo, $"{statusCounter?.ClipTestsIO}"));
+                    statusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.ClientUserClipTestsFinishedNio, $"{statusCounter?.ClipTestsNIO}"));
 
                     // A null SessionCounter also produces empty strings rather than zeros.
-                    statusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.SessionTests, $"{clientProcessor.SessionCounter?.Tests}"));
-                    statusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.SessionTestsIO, $"{clientProcessor.SessionCounter?.TestsIO}"));
-                    statusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.SessionTestsNIO, $"{clientProcessor.SessionCounter?.TestsNIO}"));
-                    statusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.SessionEmptyTests, $"{clientProcessor.SessionCounter?.EmptyTests}"));
-                    statusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.SessionEmptyTestsIO, $"{clientProcessor.SessionCounter?.EmptyTestsIO}"));
-                    statusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.SessionEmptyTestsNIO, $"{clientProcessor.SessionCounter?.EmptyTestsNIO}"));
-                    statusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.SessionClipTests, $"{clientProcessor.SessionCounter?.ClipTests}"));
-                    statusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.SessionClipTestsIO, $"{clientProcessor.SessionCounter?.ClipTestsIO}"));
-                    statusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.SessionClipTestsNIO, $"{clientProcessor.SessionCounter?.ClipTestsNIO}"));
-                    statusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.SessionCount, $"{clientProcessor.SessionCount}"));
-                    statusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.Operator, (clientProcessor.Operator ?? "")));
+                    statusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.ClientSessionTestsFinished, $"{clientProcessor.SessionCounter?.Tests}"));
+                    statusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.ClientSessionTestsFinishedIo, $"{clientProcessor.SessionCounter?.TestsIO}"));
+                    statusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.ClientSessionTestsFinishedNio, $"{clientProcessor.SessionCounter?.TestsNIO}"));
+                    statusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.ClientSessionEmptyTestsFinished, $"{clientProcessor.SessionCounter?.EmptyTests}"));
+                    statusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.ClientSessionEmptyTestsFinishedIo, $"{clientProcessor.SessionCounter?.EmptyTestsIO}"));
+                    statusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.ClientSessionEmptyTestsFinishedNio, $"{clientProcessor.SessionCounter?.EmptyTestsNIO}"));
+                    statusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.ClientSessionClipTestsFinished, $"{clientProcessor.SessionCounter?.ClipTests}"));
+                    statusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.ClientSessionClipTestsFinishedIo, $"{clientProcessor.SessionCounter?.ClipTestsIO}"));
+                    statusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.ClientSessionClipTestsFinishedNio, $"{clientProcessor.SessionCounter?.ClipTestsNIO}"));
+                    statusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.ClientSessionCount, $"{clientProcessor.SessionCount}"));
+                    statusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.ClientOperator, (clientProcessor.Operator ?? "")));
                     // Unlike the other members, DKAIDEDDAEJBDHAEJNOJFHJNKLPGAJPEMJLF is accessed
                     // with ?. here, but the call below dereferences it directly. If it is null,
                     // that call throws and the report ends before the sub-processor and log
                     // sections.
-                    statusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.LastTest, $"{DKAIDEDDAEJBDHAEJNOJFHJNKLPGAJPEMJLF?.GetLastFinishedTestDateTime(clientProcessor.ClientId)}"));
+                    statusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.ClientLastFinishedTestTime, $"{DKAIDEDDAEJBDHAEJNOJFHJNKLPGAJPEMJLF?.GetLastFinishedTestDateTime(clientProcessor.ClientId)}"));
 
                     result.StatusMessages.Add(statusMessage);
                 }
@@ -154,7 +154,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
                 result.StatusMessages.Add(JNLHIJJFPBGCKGMHBDHDLBENCPNCJHDGIFMK?.GetStatus());
 
 
-                var statusMessageLog = new StatusMessage(true, "", StatusMessageDescriptions.LogDetails);
+                var statusMessageLog = new StatusMessage(true, "", StatusMessageDescriptions.Errors);
 
                 // LatestLogs is copied with ToList before filtering, so the query runs over a
                 // snapshot rather than the live collection. Only Debug and Error entries are kept,
@@ -164,7 +164,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
                 {
                     // The timestamp is formatted with the current culture, so its text differs
                     // between machines with different regional settings.
-                    statusMessageLog.StatusDetails.Add(new StatusDetail(StatusDetailKeys.LastMessages, $"{logMessage.LogMessage.LogLevel}: {logMessage.LogMessage.Message}", logMessage.LogMessage.Timestamp.ToString(CultureInfo.CurrentCulture)));
+                    statusMessageLog.StatusDetails.Add(new StatusDetail(StatusDetailKeys.ServiceLatestErrors, $"{logMessage.LogMessage.LogLevel}: {logMessage.LogMessage.Message}", logMessage.LogMessage.Timestamp.ToString(CultureInfo.CurrentCulture)));
                 }
 
                 result.StatusMessages.Add(statusMessageLog);

@@ -94,7 +94,7 @@ public class ServiceTests : IClassFixture<ServiceFixture>
 
         var master = Processor.Subscribe("Configurator", ClientType.Master, null, out error);
         var service = master.GetServiceStatus().StatusMessages.First(m => m?.Description == StatusMessageDescriptions.Service);
-        Assert.Equal("False", service.StatusDetails.First(d => d.Key == StatusDetailKeys.Licensed).Value);
+        Assert.Equal("False", service.StatusDetails.First(d => d.Key == StatusDetailKeys.ServiceLicenseService).Value);
     }
 
     [Fact]

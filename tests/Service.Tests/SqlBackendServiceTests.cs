@@ -51,9 +51,9 @@ public class SqlBackendServiceTests : IClassFixture<SqlServerStandIn>, IDisposab
 
         using var restarted = Start();
         Assert.Contains(restarted.GetMasterData().Boards, b => b.Title == "B-Sql" && b.Clips.Count == 2);
-        var backendStatus = restarted.GetServiceStatus().StatusMessages.Single(m => m?.Description == StatusMessageDescriptions.PmsserviceBackendStatus);
+        var backendStatus = restarted.GetServiceStatus().StatusMessages.Single(m => m?.Description == StatusMessageDescriptions.Backend);
         Assert.True(backendStatus.Status, string.Join("; ", backendStatus.StatusDetails.Select(d => $"{d.Key}={d.Value}")));
-        Assert.Contains(backendStatus.StatusDetails, d => d.Key == StatusDetailKeys.BackendBoardsAndClips && d.Value.Contains("Clips:2"));
+        Assert.Contains(backendStatus.StatusDetails, d => d.Key == StatusDetailKeys.BackendMasterdata && d.Value.Contains("Clips:2"));
 
         // A test run, its client joined the way Subscribe joins it after its licence check.
         var settings = ClientSettings.GetDefaults();

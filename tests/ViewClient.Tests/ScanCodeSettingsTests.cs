@@ -18,7 +18,7 @@ public class ScanCodeSettingsTests
         var settings = new ScanCodeSettingsViewModel(configuration);
 
         Assert.Equal(new[] { "Login", "Part" }, settings.ScanCodeSequences.Select(s => s.Name));
-        Assert.Equal(ScanCodeSequenceTypes.SessionStart, settings.ScanCodeSequences[0].SequenceType);
+        Assert.Equal(ScanCodeSequenceTypes.Cliptest, settings.ScanCodeSequences[0].SequenceType);
         var saved = settings.Save().Required;
         Assert.Equal(new[] { "A*", "B*", "C*" }, saved.Select(s => s.MatchPattern));
         Assert.Equal(new[] { login, login, content }, saved.Select(s => s.SequenceId));

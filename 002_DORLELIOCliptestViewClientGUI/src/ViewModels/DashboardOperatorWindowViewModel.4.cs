@@ -130,7 +130,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
             var layoutSettings = new DashboardLayoutSettings()
             {
                 Id = _partnerId,
-                UIType = UserInterfaceTypes.Dashboard,
+                UIType = UserInterfaceTypes.DashboardInterface,
                 DashboardSettings = SerializeLayout(),
             };
 

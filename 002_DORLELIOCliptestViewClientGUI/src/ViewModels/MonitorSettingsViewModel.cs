@@ -390,32 +390,32 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
                 // type arrives as null in the layout view model constructor.
                 switch (layout.UIType)
                 {
-                    case UserInterfaceTypes.List:
+                    case UserInterfaceTypes.ListInterface:
                         viewModel.SelectedLayout = new ListLayoutViewModel(layout as
                             ListMonitorLayout, window.LayoutSettings as ListLayoutSettings);
                         break;
 
-                    case UserInterfaceTypes.Grid:
+                    case UserInterfaceTypes.MatrixInterface:
                         viewModel.SelectedLayout = new MatrixLayoutViewModel(layout as
                             MatrixMonitorLayout, window.LayoutSettings as MatrixLayoutSettings);
                         break;
 
-                    case UserInterfaceTypes.Image:
+                    case UserInterfaceTypes.ImageInterface:
                         viewModel.SelectedLayout = new ImageLayoutViewModel(layout as
                             ImageMonitorLayout, window.LayoutSettings as ImageLayoutSettings);
                         break;
 
-                    case UserInterfaceTypes.BELTEZA:
+                    case UserInterfaceTypes.BELTEZAInterface:
                         viewModel.SelectedLayout = new BELTEZALayoutViewModel(layout as
                             BELTEZAMonitorLayout, window.LayoutSettings as BELTEZALayoutSettings);
                         break;
 
-                    case UserInterfaceTypes.ClipStateGrid:
+                    case UserInterfaceTypes.ClipStateClipTestInterface:
                         viewModel.SelectedLayout = new ClipStateGridViewModel(layout as
                             ClipStateMonitorLayout, window.LayoutSettings as ClipStateLayoutSettings);
                         break;
 
-                    case UserInterfaceTypes.ClipStateEmptyTestGrid:
+                    case UserInterfaceTypes.ClipStateEmptyTestInterface:
                         viewModel.SelectedLayout = new ClipStateEmptyTestGridViewModel(layout as
                             ClipStateEmptyTestMonitorLayout, window.LayoutSettings as ClipStateEmptyTestLayoutSettings);
                         break;

@@ -191,19 +191,18 @@ public partial class ScanCodeConfigurationViewModel : ViewModelBase
         // shown as Custom.
         switch (setting.MessageType)
         {
-            case ScannerMessageType.LoginStart: MessageType = ConfigurableScannerMessageType.Login; break;
-            case ScannerMessageType.LogoutStart: MessageType = ConfigurableScannerMessageType.Logout; break;
+            case ScannerMessageType.Login: MessageType = ConfigurableScannerMessageType.Login; break;
+            case ScannerMessageType.Logout: MessageType = ConfigurableScannerMessageType.Logout; break;
             case ScannerMessageType.Abort: MessageType = ConfigurableScannerMessageType.Abort; break;
             case ScannerMessageType.Skip: MessageType = ConfigurableScannerMessageType.Skip; break;
+            case ScannerMessageType.Modules: MessageType = ConfigurableScannerMessageType.Modules; break;
             case ScannerMessageType.Board:
-            case ScannerMessageType.Modul: MessageType = ConfigurableScannerMessageType.Modules; break;
-            case ScannerMessageType.Board2DCode:
             case ScannerMessageType.Board2DCode_PartInfo:
             case ScannerMessageType.Board2DCode_Results:
                 MessageType = ConfigurableScannerMessageType.Board; break;
             case ScannerMessageType.ASCII:
-            case ScannerMessageType.CustomCode: MessageType = ConfigurableScannerMessageType.Custom; break;
-            case ScannerMessageType.OrderNr: MessageType = ConfigurableScannerMessageType.Order; break;
+            case ScannerMessageType.Custom: MessageType = ConfigurableScannerMessageType.Custom; break;
+            case ScannerMessageType.Order: MessageType = ConfigurableScannerMessageType.Order; break;
             default: MessageType = ConfigurableScannerMessageType.Custom; break;
         }
 

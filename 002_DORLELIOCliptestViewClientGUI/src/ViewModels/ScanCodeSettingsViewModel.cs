@@ -108,14 +108,14 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
             {
                 var requiredList = grouped.ToList();
 
-                // Session start takes precedence over empty test: one entry flagged for the clip
-                // test makes the whole group a session start sequence, and a group with neither
-                // flag is content.
+                // The clip test takes precedence over the empty test: one entry flagged for the
+                // clip test makes the whole group a Cliptest sequence, and a group with neither
+                // flag is Optional.
                 var scanCodeSequenceType = requiredList.Any(scanCode => scanCode.RequiredForCliptest)
-                ? ScanCodeSequenceTypes.SessionStart
+                ? ScanCodeSequenceTypes.Cliptest
                 : requiredList.Any(scanCode => scanCode.RequiredForEmptytest)
-                    ? ScanCodeSequenceTypes.EmptytestStart
-                    : ScanCodeSequenceTypes.Content;
+                    ? ScanCodeSequenceTypes.Emptytest
+                    : ScanCodeSequenceTypes.Optional;
 
                 // Sequence text and EnforceSequence are taken from the first entry of the group
                 // only; a group is never empty here, but the null fallbacks give null and false.

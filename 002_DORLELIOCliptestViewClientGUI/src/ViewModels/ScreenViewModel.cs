@@ -93,7 +93,7 @@ public class ScreenViewModel : PageViewModelBase
                 case OperatorWindowType.MonitorView:
                     // Only MonitorView gets this filtered copy; automation board layouts are left
                     // out so they can't be picked for a plain monitor window.
-                    PossibleMonitorLayouts = new ExtendedObservableCollection<MonitorLayoutBase>(MonitorSettings.PossibleMonitorLayouts.Where(layout => layout.UIType != UserInterfaceTypes.AutomationModuleBoard));
+                    PossibleMonitorLayouts = new ExtendedObservableCollection<MonitorLayoutBase>(MonitorSettings.PossibleMonitorLayouts.Where(layout => layout.UIType != UserInterfaceTypes.DashboardInterface));
                     ConfiguredLayout = PossibleMonitorLayouts?.FirstOrDefault(layout => layout.UIType == UserInterfaceTypes.Monitor);
                     // ConfiguredHeader is null until Update assigns one, so a window type change
                     // before the first Update skips the header reset.
@@ -106,7 +106,7 @@ public class ScreenViewModel : PageViewModelBase
                 case OperatorWindowType.AMBOperatorView:
                     // we want to display all layouts, for all user interfaces
                     PossibleMonitorLayouts = new ExtendedObservableCollection<MonitorLayoutBase>(MonitorSettings.PossibleMonitorLayouts);
-                    var dashboardLayout = PossibleMonitorLayouts?.FirstOrDefault(layout => layout.UIType == UserInterfaceTypes.AutomationModuleBoard);
+                    var dashboardLayout = PossibleMonitorLayouts?.FirstOrDefault(layout => layout.UIType == UserInterfaceTypes.DashboardInterface);
                     if (dashboardLayout is not null)
                     {
                         // A new DashboardMonitorLayout is built from the found layout's

@@ -82,7 +82,7 @@ namespace DORLELIO.Cliptest.Base.ClientSettings
     [Serializable]
     public partial class ImageLayoutSettings : LayoutSettingsBase
     {
-        public static ImageLayoutSettings GetDefaults() => new ImageLayoutSettings { UIType = UserInterfaceTypes.ClipImage };
+        public static ImageLayoutSettings GetDefaults() => new ImageLayoutSettings { UIType = UserInterfaceTypes.ImageInterface };
     }
 
     [Serializable]
@@ -257,7 +257,7 @@ namespace DORLELIO.Cliptest.Base.ClientSettings
     [Serializable]
     public partial class DashboardMonitorLayout : MonitorLayoutBase
     {
-        public DashboardMonitorLayout() => UIType = UserInterfaceTypes.Dashboard;
+        public DashboardMonitorLayout() => UIType = UserInterfaceTypes.DashboardInterface;
         public DashboardMonitorLayout(string description, Guid id) : this()
         {
             Description = description;
@@ -330,12 +330,12 @@ namespace DORLELIO.Cliptest.Base.ClientSettings
         // the layouts a monitor can show, one per user interface; their ids are what saved window layouts refer to
         public static List<MonitorLayoutBase> PossibleMonitorLayouts { get; } = new List<MonitorLayoutBase>
         {
-            new ListMonitorLayout { Id = new Guid("00000000-0000-0000-0000-000000000001"), Description = "List", UIType = UserInterfaceTypes.ExtendedList },
-            new MatrixMonitorLayout { Id = new Guid("00000000-0000-0000-0000-000000000002"), Description = "Matrix", UIType = UserInterfaceTypes.ClipInspect },
-            new ImageMonitorLayout { Id = new Guid("00000000-0000-0000-0000-000000000003"), Description = "Image", UIType = UserInterfaceTypes.ClipImage },
-            new BELTEZAMonitorLayout { Id = new Guid("00000000-0000-0000-0000-000000000004"), Description = "BELTEZA", UIType = UserInterfaceTypes.Marbin },
-            new ClipStateMonitorLayout { Id = new Guid("00000000-0000-0000-0000-000000000005"), Description = "Clip states", UIType = UserInterfaceTypes.ClipState },
-            new ClipStateEmptyTestMonitorLayout { Id = new Guid("00000000-0000-0000-0000-000000000006"), Description = "Empty test", UIType = UserInterfaceTypes.ClipStateEmptyTest },
+            new ListMonitorLayout { Id = new Guid("00000000-0000-0000-0000-000000000001"), Description = "List", UIType = UserInterfaceTypes.ListInterface },
+            new MatrixMonitorLayout { Id = new Guid("00000000-0000-0000-0000-000000000002"), Description = "Matrix", UIType = UserInterfaceTypes.MatrixInterface },
+            new ImageMonitorLayout { Id = new Guid("00000000-0000-0000-0000-000000000003"), Description = "Image", UIType = UserInterfaceTypes.ImageInterface },
+            new BELTEZAMonitorLayout { Id = new Guid("00000000-0000-0000-0000-000000000004"), Description = "BELTEZA", UIType = UserInterfaceTypes.BELTEZAInterface },
+            new ClipStateMonitorLayout { Id = new Guid("00000000-0000-0000-0000-000000000005"), Description = "Clip states", UIType = UserInterfaceTypes.ClipStateClipTestInterface },
+            new ClipStateEmptyTestMonitorLayout { Id = new Guid("00000000-0000-0000-0000-000000000006"), Description = "Empty test", UIType = UserInterfaceTypes.ClipStateEmptyTestInterface },
             new DashboardMonitorLayout("Dashboard", new Guid("00000000-0000-0000-0000-000000000007")),
         };
 

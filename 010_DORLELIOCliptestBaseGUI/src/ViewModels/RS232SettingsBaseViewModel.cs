@@ -208,7 +208,7 @@ namespace DORLELIO.Cliptest.Base.GUI.ViewModels
 
             PortName = "PortName";
             Name = "Name";
-            BaudRate = BaudRates._9600;
+            BaudRate = BaudRates.BR_009600;
             Parity = Parity.None;
             StopBits = StopBits.One;
             DataBits = DataBits._8;

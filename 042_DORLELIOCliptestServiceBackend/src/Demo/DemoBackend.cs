@@ -431,7 +431,7 @@ namespace DORLELIO.Cliptest.Service.Backend.Demo
             var ret = new StatusMessage
             {
                 Name = Name,
-                Description = StatusMessageDescriptions.PmsserviceBackendStatus
+                Description = StatusMessageDescriptions.Backend
             };
             try
             {
@@ -442,13 +442,13 @@ namespace DORLELIO.Cliptest.Service.Backend.Demo
                 if (ret.Status)  // If no connection available, dont count boards and clips
                     ret.StatusDetails.Add(new StatusDetail
                     {
-                        Key = StatusDetailKeys.BackendBoardsAndClips,
+                        Key = StatusDetailKeys.BackendMasterdata,
                         Value = $"Boards:{GetBoardCount()} Clips:{GetClipsCount()}"
                     });
 
                 ret.StatusDetails.Add(new StatusDetail
                 {
-                    Key = StatusDetailKeys.BackendSettings,
+                    Key = StatusDetailKeys.BackendConnectionString,
                     Value = BackendFolderPath
                 });
 

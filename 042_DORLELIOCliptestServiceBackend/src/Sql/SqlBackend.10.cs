@@ -211,7 +211,7 @@ namespace DORLELIO.Cliptest.Service.Backend.Sql
             var ret = new StatusMessage
             {
                 Name = Name,
-                Description = StatusMessageDescriptions.PmsserviceBackendStatus
+                Description = StatusMessageDescriptions.Backend
             };
             try
             {
@@ -221,14 +221,14 @@ namespace DORLELIO.Cliptest.Service.Backend.Sql
                     using var context = new Model.CliptestContext(_options);
                     ret.StatusDetails.Add(new StatusDetail
                     {
-                        Key = StatusDetailKeys.BackendBoardsAndClips,
+                        Key = StatusDetailKeys.BackendMasterdata,
                         Value = $"Boards:{context.Boards.Count()} Clips:{context.Clips.Count()}"
                     });
                 }
 
                 ret.StatusDetails.Add(new StatusDetail
                 {
-                    Key = StatusDetailKeys.BackendSettings,
+                    Key = StatusDetailKeys.BackendConnectionString,
                     Value = DatabaseName
                 });
             }

@@ -51,7 +51,7 @@ namespace DORLELIO.Cliptest.Web.Pages {
                     case CommandEnum.uptime:
                         var uptimeInfo = StaticProcessor.GetInstance().GetServiceStatus().StatusMessages
                                                                        .SelectMany(sm => sm.StatusDetails)
-                                                                       .FirstOrDefault(sd => sd.Key == StatusDetailKeys.Uptime)?.Value;
+                                                                       .FirstOrDefault(sd => sd.Key == StatusDetailKeys.ServiceUptime)?.Value;
                         Response = System.Text.Json.JsonSerializer.Serialize(uptimeInfo??"Not available");
                         break;
                     default:

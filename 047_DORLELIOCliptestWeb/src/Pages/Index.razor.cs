@@ -129,7 +129,7 @@ public class Index : ComponentBase
         // Every other status message becomes one tile, in the order the collection holds them.
         foreach (StatusMessage status in StatusMessages.Where(s => s != null
                      && s.Description != StatusMessageDescriptions.Eventing
-                     && s.Description != StatusMessageDescriptions.Receiver
+                     && s.Description != StatusMessageDescriptions.Receivers
                      && s.Description != StatusMessageDescriptions.Reporting))
         {
             builder.OpenComponent<TileLayoutItem>(11);
@@ -358,8 +358,8 @@ public class Index : ComponentBase
 
         if (systemMessage != null)
         {
-            systemMessage.StatusDetails.Remove(systemMessage.StatusDetails.FirstOrDefault(s => s.Key == StatusDetailKeys.RegisteredReceivingPort));
-            systemMessage.StatusDetails.Remove(systemMessage.StatusDetails.FirstOrDefault(s => s.Key == StatusDetailKeys.FaultedReceivingPort));
+            systemMessage.StatusDetails.Remove(systemMessage.StatusDetails.FirstOrDefault(s => s.Key == StatusDetailKeys.ReceiverReceivingPorts));
+            systemMessage.StatusDetails.Remove(systemMessage.StatusDetails.FirstOrDefault(s => s.Key == StatusDetailKeys.ReceiverFaultedPorts));
         }
     }
 
@@ -377,45 +377,45 @@ public class Index : ComponentBase
 
         switch (statusDetail.Key)
         {
-            case StatusDetailKeys.ClientCount:
+            case StatusDetailKeys.ServiceLicenseViewClients:
                 return "ViewClients";
-            case StatusDetailKeys.DashboardCount:
+            case StatusDetailKeys.ServiceLicenseDashboards:
                 return "Dashboards";
-            case StatusDetailKeys.EventingCount:
+            case StatusDetailKeys.ServiceLicenseEventing:
                 return "Eventing";
-            case StatusDetailKeys.ExtMasterdataCount:
+            case StatusDetailKeys.ServiceLicenseMasterdataManagerExtensions:
                 return "MasterdataManager Ext.";
-            case StatusDetailKeys.ReportingCount:
+            case StatusDetailKeys.ServiceLicenseReporting:
                 return "Reporting";
-            case StatusDetailKeys.ServiceCount:
+            case StatusDetailKeys.ServiceLicenseService:
                 return "Service";
-            case StatusDetailKeys.LicenseDevelopment:
-            case StatusDetailKeys.LicenseInfo:
-            case StatusDetailKeys.LicenseDongle:
+            case StatusDetailKeys.ServiceLicenseDemo:
+            case StatusDetailKeys.ServiceLicenseDemoValidUntil:
+            case StatusDetailKeys.ServiceLicenseDongleSerial:
             case StatusDetailKeys.FaultedLicenseKeys:
             case StatusDetailKeys.FaultedLicense:
                 return string.Empty;
-            case StatusDetailKeys.ClipCount:
+            case StatusDetailKeys.ServiceClipLicenseCount:
                 return "ClipCount";
-            case StatusDetailKeys.RegisteredReceivingPorts:
+            case StatusDetailKeys.ReceiverReceivingPorts:
                 return "Receiving Ports";
-            case StatusDetailKeys.FaultedReceivingPorts:
+            case StatusDetailKeys.ReceiverFaultedPorts:
                 return "Faulted Ports";
-            case StatusDetailKeys.IsClientAuthorized:
+            case StatusDetailKeys.ProductionInterfaceClients:
                 return "Clients";
-            case StatusDetailKeys.IsWorkplaceAuthorized:
+            case StatusDetailKeys.ProductionInterfaceWorkplaces:
                 return "Workplaces";
-            case StatusDetailKeys.MasterdataConnection:
+            case StatusDetailKeys.BackendConnectionString:
                 return "Connection";
             case StatusDetailKeys.MasterdataInfo1:
                 return "Info1";
-            case StatusDetailKeys.MasterdataType:
+            case StatusDetailKeys.BackendMasterdata:
                 return "Masterdata";
             case StatusDetailKeys.MasterdataDestination:
                 return "Destination";
-            case StatusDetailKeys.CreationUtcTimestamp:
+            case StatusDetailKeys.ClientsCreated:
                 return "Created";
-            case StatusDetailKeys.ConnectionTestUtcTimestamp:
+            case StatusDetailKeys.ClientsConnected:
                 return "Connected";
         }
 
@@ -430,13 +430,13 @@ public class Index : ComponentBase
     {
         switch (statusDetail.Key)
         {
-            case StatusDetailKeys.ClipCount:
+            case StatusDetailKeys.ServiceClipLicenseCount:
                 // int.MaxValue is the marker for no clip limit. For example, "2147483647" is shown
                 // as "Unlimited", while "500" stays "500".
                 return int.Parse(statusDetail.Value) == int.MaxValue ? "Unlimited" : statusDetail.Value;
-            case StatusDetailKeys.LicenseDevelopment:
-            case StatusDetailKeys.LicenseInfo:
-            case StatusDetailKeys.LicenseDongle:
+            case StatusDetailKeys.ServiceLicenseDemo:
+            case StatusDetailKeys.ServiceLicenseDemoValidUntil:
+            case StatusDetailKeys.ServiceLicenseDongleSerial:
             case StatusDetailKeys.FaultedLicenseKeys:
             case StatusDetailKeys.FaultedLicense:
                 return string.Empty;
@@ -461,13 +461,13 @@ public class Index : ComponentBase
             if (message.Description == StatusMessageDescriptions.System)
             {
                 headerText = $"License";
-                var isDemoLicense = message.StatusDetails.FirstOrDefault(sd => sd.Key == StatusDetailKeys.LicenseDevelopment);
+                var isDemoLicense = message.StatusDetails.FirstOrDefault(sd => sd.Key == StatusDetailKeys.ServiceLicenseDemo);
                 var hasDemoLicenseValue = false;
                 // The flag counts only when the detail exists and its value parses as true. Text
                 // that is not a boolean leaves the flag false.
                 if (isDemoLicense is not null && bool.TryParse(isDemoLicense.Value, out hasDemoLicenseValue) && hasDemoLicenseValue == true)
                 {
-                    headerText = headerText + $" : Demo (expires {message.StatusDetails.FirstOrDefault(sd => sd.Key == StatusDetailKeys.LicenseInfo)?.Value})";
+                    headerText = headerText + $" : Demo (expires {message.StatusDetails.FirstOrDefault(sd => sd.Key == StatusDetailKeys.ServiceLicenseDemoValidUntil)?.Value})";
                 }
                 var isNoLicense = message.StatusDetails.FirstOrDefault(sd => sd.Key == StatusDetailKeys.FaultedLicenseKeys);
                 var isNoLicenseValue = false;
@@ -480,7 +480,7 @@ public class Index : ComponentBase
                 if(message.StatusDetails.Any() && (!hasDemoLicenseValue && !isNoLicenseValue))
                 {
                     headerText += $" : Dongle";
-                    var dongledetail = message.StatusDetails.FirstOrDefault(sd => sd.Key == StatusDetailKeys.LicenseDongle);
+                    var dongledetail = message.StatusDetails.FirstOrDefault(sd => sd.Key == StatusDetailKeys.ServiceLicenseDongleSerial);
                     if(dongledetail != null)
                     {
                         headerText += $" ({dongledetail.Value})";
@@ -510,7 +510,7 @@ public class Index : ComponentBase
         {
             switch (message.Description)
             {
-                case StatusMessageDescriptions.Masterdata:
+                case StatusMessageDescriptions.Backend:
                     return "data";
                 case StatusMessageDescriptions.System:
                     return "pencil";

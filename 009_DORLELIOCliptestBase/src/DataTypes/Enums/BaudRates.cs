@@ -24,7 +24,5 @@ public enum BaudRates : int
     [Description("256000")] BR_256000 = 256000,
     [Description("460800")] BR_460800 = 460800,
     [Description("921600")] BR_921600 = 921600,
-    [Description("1000000")] BR_1000000 = 1000000,
-    // names used by the GUIs (010)
-    _9600 = BR_009600,
+    [Description("1000000")] BR_1000000 = 1000000
 }

@@ -8,6 +8,4 @@ public enum ScanCodeSequenceTypes
 	Cliptest,
 	Emptytest,
 	Optional,
-    // names used by the ViewClient (002)
-    Content = 100, EmptytestStart, SessionStart,
 }

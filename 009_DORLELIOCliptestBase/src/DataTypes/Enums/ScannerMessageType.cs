@@ -28,9 +28,8 @@ public enum ScannerMessageType
 	[Description("CommentNew")] COMMENT_NEW,
 	[Description("CarrierIn")] CARRIER_IN,
 	[Description("CarrierReady")] CARRIER_READY,
-	LOGIN = Login, LOGOUT = Logout,
 	// label scan of the R2D2 interface (036)
 	[Description("LabelEt")] LabelEt,
     // names used by the ViewClient (002)
-    ASCII = 1000, Admin, Any, Authentication, Board2DCode, Board2DCode_PartInfo, Board2DCode_Results, CustomCode, DebugScanner, LoginStart, LogoutStart, Modul, OrderNr, Request, Scan,
+    ASCII = 1000, Admin, Any, Authentication, Board2DCode_PartInfo, Board2DCode_Results, DebugScanner, Request, Scan,
 }

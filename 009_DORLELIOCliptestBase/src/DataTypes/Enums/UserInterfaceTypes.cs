@@ -22,9 +22,5 @@ public enum UserInterfaceTypes
     DashboardInterface = 7,
 
     // names used by the ViewClient (002)
-    List = ListInterface, ExtendedList = ListInterface, ClipInspect = MatrixInterface, Image = ImageInterface, ClipImage = ImageInterface,
-    BELTEZA = BELTEZAInterface, Marbin = BELTEZAInterface, ClipStateEmptyTest = ClipStateEmptyTestInterface,
-    ClipStateEmptyTestGrid = ClipStateEmptyTestInterface, ClipState = ClipStateClipTestInterface, ClipStateGrid = ClipStateClipTestInterface,
-    Grid = MatrixInterface, Dashboard = DashboardInterface, AutomationModuleBoard = DashboardInterface,
     Default = 8, Cliptest = 9, BELTEZADowntime = 10, Monitor = 11,
 }

@@ -595,7 +595,7 @@ namespace DORLELIO.Cliptest.Interface.Zallalor
             var status = new StatusMessage
             {
                 Name = Name,
-                Description = StatusMessageDescriptions.Cliptest
+                Description = StatusMessageDescriptions.ProductionInterface
             };
 
             try
@@ -616,7 +616,7 @@ namespace DORLELIO.Cliptest.Interface.Zallalor
                 status.Status = false;
                 status.StatusDetails.Add(new StatusDetail
                 {
-                    Key = StatusDetailKeys.Error,
+                    Key = StatusDetailKeys.ErrorMessage,
                     Value = $"{e}"
                 });
 

@@ -245,7 +245,7 @@ public class AutomationProcessor : IProductionServer, IDisposable
 		StatusMessage status = new StatusMessage
 		{
 			Name = Name,
-			Description = StatusMessageDescriptions.ProductionServerInterface
+			Description = StatusMessageDescriptions.ProductionInterface
 		};
 		try
 		{
