@@ -368,10 +368,10 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
         // the shared styles start at the defaults CliptestViewModel uses (nothing else creates them); Update(settings) overwrites them
         static DisplaySettingsViewModel()
         {
-            SharedOk = new ClipStateStyleViewModel($"{ClipTestState.OK}", $"{ClipTestState.OK}", RowStyle.GetOkDefaults(), ClipTestState.OK);
-            SharedGroupOk = new ClipStateStyleViewModel($"{ClipTestState.GroupOK}", $"{ClipTestState.GroupOK}", RowStyle.GetGroupOkDefaults(), ClipTestState.GroupOK);
+            SharedOk = new ClipStateStyleViewModel($"{ClipTestState.Ok}", $"{ClipTestState.Ok}", RowStyle.GetOkDefaults(), ClipTestState.Ok);
+            SharedGroupOk = new ClipStateStyleViewModel($"{ClipTestState.GroupOk}", $"{ClipTestState.GroupOk}", RowStyle.GetGroupOkDefaults(), ClipTestState.GroupOk);
             SharedMissing = new ClipStateStyleViewModel($"{ClipTestState.Missing}", $"{ClipTestState.Missing}", RowStyle.GetMissingDefaults(), ClipTestState.Missing);
-            SharedNeedless = new ClipStateStyleViewModel($"{ClipTestState.Needless}", $"{ClipTestState.Needless}", RowStyle.GetNeedlessDefaults(), ClipTestState.Needless);
+            SharedNeedless = new ClipStateStyleViewModel($"{ClipTestState.NeedlessPressed}", $"{ClipTestState.NeedlessPressed}", RowStyle.GetNeedlessDefaults(), ClipTestState.NeedlessPressed);
             SharedUnconfigured = new ClipStateStyleViewModel($"{ClipTestState.Unconfigured}", $"{ClipTestState.Unconfigured}", RowStyle.GetUnconfiguredDefaults(), ClipTestState.Unconfigured);
         }
 

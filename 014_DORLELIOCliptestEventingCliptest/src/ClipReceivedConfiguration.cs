@@ -20,7 +20,7 @@ namespace DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Configuration
         [Setting("00000001")]
         public string ClipAddress { get; set; }
 
-        [Setting(ClipState.OPEN)]
+        [Setting(ClipState.NotPressed)]
         public ClipState ClipState { get; set; }
     }
 
@@ -77,9 +77,9 @@ namespace DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Configuration
 
         public ClipReceivedConfigurationViewModel() : base()
         {
-            // Only OPEN and CLOSED are offered for selection, whatever other values ClipState may
+            // Only NotPressed and Pressed are offered for selection, whatever other values ClipState may
             // define.
-            AvailableClipStates = new List<ClipState>() { ClipState.OPEN, ClipState.CLOSED };
+            AvailableClipStates = new List<ClipState>() { ClipState.NotPressed, ClipState.Pressed };
         }
 
         /// <summary>

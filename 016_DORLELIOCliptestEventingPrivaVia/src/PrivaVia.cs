@@ -215,7 +215,7 @@ public class PrivaVia : FeatureProviderBase
         // closed clip reopen.
         foreach (var bcAdr in _doneBindingClipAddresses)
         {
-            var clipStatus = new ClipStatus(bcAdr, ClipState.Open);
+            var clipStatus = new ClipStatus(bcAdr, ClipState.NotPressed);
             foreach (var eventBindingClipReceived in Capabilities.OfType<EventBindingClipReceived>())
             {
                 eventBindingClipReceived.ClipReceived(clipStatus);
@@ -486,7 +486,7 @@ public class PrivaVia : FeatureProviderBase
 
                 // Listeners are told before the lists change, so the clip is still in the
                 // requested list while they run.
-                var clipStatus = new ClipStatus(nextBindingClip, ClipState.Closed);
+                var clipStatus = new ClipStatus(nextBindingClip, ClipState.Pressed);
 
                 foreach (var eventBindingClipReceived in Capabilities.OfType<EventBindingClipReceived>())
                 {

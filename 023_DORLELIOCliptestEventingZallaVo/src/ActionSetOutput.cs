@@ -164,7 +164,7 @@ public class ActionSetOutput : ActionBase
                             {
                                 // A NotOk test drives every channel to the same level as a passed
                                 // clip: Low, or High when the output is inverted.
-                                if (test!.Status == TestStatus.NotOk)
+                                if (test!.Status == TestStatus.Error)
                                 {
                                     channelStates.Add(new ChannelInfo(channel.Channel, channel.IsInput, channel.InvertOutput ? ChannelState.High : ChannelState.Low, channel.IsInput));
                                     continue;
@@ -181,7 +181,7 @@ public class ActionSetOutput : ActionBase
 
                                 // Skipped clips count as passed. Every other test state drives the
                                 // failure level: High, or Low when inverted.
-                                if (testClip.TestState == ClipTestState.Passed 
+                                if (testClip.TestState == ClipTestState.Ok 
                                     || testClip.TestState == ClipTestState.SkipClip 
                                     || testClip.TestState == ClipTestState.SkipClipSerialNumber)
                                 {
@@ -232,7 +232,7 @@ public class ActionSetOutput : ActionBase
 
                         // On drives the active level: High, or Low when inverted. Any other state
                         // drives the opposite level.
-                        this.OnWriteOutput(clipStatus.State == ClipState.On
+                        this.OnWriteOutput(clipStatus.State == ClipState.Pressed
                             ? new WriteOutputEventArgs(selectedChannel.Channel, selectedChannel.InvertOutput ? ChannelState.Low : ChannelState.High, selectedNode!.Serialnumber)
                             : new WriteOutputEventArgs(selectedChannel.Channel, selectedChannel.InvertOutput ? ChannelState.High : ChannelState.Low, selectedNode!.Serialnumber));
                     }

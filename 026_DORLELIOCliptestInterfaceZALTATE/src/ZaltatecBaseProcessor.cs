@@ -619,11 +619,11 @@ namespace DORLELIO.Cliptest.Interface.ZALTATEC
                     case ReportBookmarks.Result:
                         if (emptyTest != null)
                         {
-                            retVal = emptyTest.Result == TestResult.OK ? "OK" : "NOK";
+                            retVal = emptyTest.Result == TestResult.IO ? "OK" : "NOK";
                         }
                         else
                         {
-                            retVal = cliptest.Result == TestResult.OK ? "OK" : "NOK";
+                            retVal = cliptest.Result == TestResult.IO ? "OK" : "NOK";
                         }
                         break;
                     case ReportBookmarks.TestType:
@@ -762,7 +762,7 @@ namespace DORLELIO.Cliptest.Interface.ZALTATEC
                     case ReportBookmarks.BodyClipsBadHolded:
                         if (emptyTest != null)
                         {
-                            retVal = string.Join(",", emptyTest.Board.Clips.Where(c => c.TestState == ClipTestState.Failed).Select(c => c.LED));
+                            retVal = string.Join(",", emptyTest.Board.Clips.Where(c => c.TestState == ClipTestState.Missing).Select(c => c.LED));
                         }
                         break;
                     case ReportBookmarks.BodyClipsBadUnholded:
@@ -792,23 +792,23 @@ namespace DORLELIO.Cliptest.Interface.ZALTATEC
                     case ReportBookmarks.StartListBcBadHolded:
                         if (cliptest != null)
                         {
-                            retVal = string.Join(",", cliptest.Board.Clips.Where(c => c.InitialTestState == ClipTestState.Failed).Select(c => c.LED));
+                            retVal = string.Join(",", cliptest.Board.Clips.Where(c => c.InitialTestState == ClipTestState.Missing).Select(c => c.LED));
                         }
                         break;
                     case ReportBookmarks.StartListBcBadHoldedCount:
                         if (cliptest != null)
                         {
-                            retVal = $"{cliptest.Board.Clips.Count(c => c.InitialTestState == ClipTestState.Failed)}";
+                            retVal = $"{cliptest.Board.Clips.Count(c => c.InitialTestState == ClipTestState.Missing)}";
                         }
                         else
                         {
-                            retVal = $"{emptyTest.Board.Clips.Count(c => c.InitialTestState == ClipTestState.Failed)}";
+                            retVal = $"{emptyTest.Board.Clips.Count(c => c.InitialTestState == ClipTestState.Missing)}";
                         }
                         break;
                     case ReportBookmarks.StartListBcBadUnholded:
                         if (emptyTest != null)
                         {
-                            retVal = string.Join(",", emptyTest.Board.Clips.Where(c => c.InitialTestState == ClipTestState.Failed).Select(c => c.LED));
+                            retVal = string.Join(",", emptyTest.Board.Clips.Where(c => c.InitialTestState == ClipTestState.Missing).Select(c => c.LED));
                         }
                         break;
                     case ReportBookmarks.StartListBcGoodHolded:
@@ -826,11 +826,11 @@ namespace DORLELIO.Cliptest.Interface.ZALTATEC
                     case ReportBookmarks.NumberBcTested:
                         if (cliptest != null)
                         {
-                            retVal = $"{cliptest.Board.Clips.Count(c => c.InitialTestState == ClipTestState.Clear || c.InitialTestState == ClipTestState.Bypassed || c.InitialTestState == ClipTestState.Failed || c.InitialTestState == ClipTestState.NeedsRetest)}";
+                            retVal = $"{cliptest.Board.Clips.Count(c => c.InitialTestState == ClipTestState.Clear || c.InitialTestState == ClipTestState.Bypassed || c.InitialTestState == ClipTestState.Missing || c.InitialTestState == ClipTestState.NeedsRetest)}";
                         }
                         else
                         {
-                            retVal = $"{emptyTest.Board.Clips.Count(c => c.InitialTestState == ClipTestState.Clear || c.InitialTestState == ClipTestState.Bypassed || c.InitialTestState == ClipTestState.Failed || c.InitialTestState == ClipTestState.NeedsRetest)}";
+                            retVal = $"{emptyTest.Board.Clips.Count(c => c.InitialTestState == ClipTestState.Clear || c.InitialTestState == ClipTestState.Bypassed || c.InitialTestState == ClipTestState.Missing || c.InitialTestState == ClipTestState.NeedsRetest)}";
                         }
                         break;
                     case ReportBookmarks.NumberAllBc:
@@ -842,7 +842,7 @@ namespace DORLELIO.Cliptest.Interface.ZALTATEC
                     case ReportBookmarks.BodyClipsRemainingToUnplug:
                         if (emptyTest != null)
                         {
-                            retVal = string.Join(",", emptyTest.Board.Clips.Where(c => c.TestState == ClipTestState.Failed).Select(c => c.LED));
+                            retVal = string.Join(",", emptyTest.Board.Clips.Where(c => c.TestState == ClipTestState.Missing).Select(c => c.LED));
                         }
                         break;
                 }
@@ -1074,7 +1074,7 @@ namespace DORLELIO.Cliptest.Interface.ZALTATEC
                 // types, which leave it unchanged.
                 if (test.Type == TestType.Labeling && !_settings.CountEmptytestsOnly)
                 {
-                    if (test.Result == TestResult.OK)
+                    if (test.Result == TestResult.IO)
                     {
                         counter.ClipTestsIO++;
                     }
@@ -1086,7 +1086,7 @@ namespace DORLELIO.Cliptest.Interface.ZALTATEC
 
                 if (test.Type == TestType.Verify)
                 {
-                    if (test.Result == TestResult.OK)
+                    if (test.Result == TestResult.IO)
                     {
                         counter.EmptyTestsIO++;
                     }

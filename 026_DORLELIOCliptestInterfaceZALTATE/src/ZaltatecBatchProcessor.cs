@@ -85,7 +85,7 @@ namespace DORLELIO.Cliptest.Interface.ZALTATEC
                 {
                     case TestStatus.Running:
                         // calculate test idle time
-                        if (test.Type == TestType.CliptestOnBoard && workplaceHandler.LatestEmptyTest is not null)
+                        if (test.Type == TestType.ClipTest && workplaceHandler.LatestEmptyTest is not null)
                         {
                             // Idle time is the gap from the end of this workplace's last empty
                             // test to the start of this clip test, rounded to whole seconds. For
@@ -110,7 +110,7 @@ namespace DORLELIO.Cliptest.Interface.ZALTATEC
 
                         // Do not create a log file if auto report is disabled; only strip text is created in workplace handler
                         // do not crate strip text report (cleanup) in live mode
-                        if (_settings.EnableReporting && test.Type == TestType.EmptytestNoBoard && !test.LiveMode)
+                        if (_settings.EnableReporting && test.Type == TestType.EmptyTest && !test.LiveMode)
                         {
                             // A report is written only when a clip test preceded this empty test
                             // on the workplace, because its KSK name forms the file name.
@@ -132,7 +132,7 @@ namespace DORLELIO.Cliptest.Interface.ZALTATEC
                         updateProjectCounter(test);
 
                         // set the last test run
-                        if (test.Type == TestType.CliptestOnBoard)
+                        if (test.Type == TestType.ClipTest)
                         {
                             // A clone is stored so that later changes to the live test object do
                             // not alter the stored reference used for idle time and reports.
@@ -144,11 +144,11 @@ namespace DORLELIO.Cliptest.Interface.ZALTATEC
                         }
 
                         // always prepare a next test in case the clip test fileded or was successful
-                        if (test.Type == TestType.CliptestOnBoard && workplaceHandler.Settings.Processing.TestSetting.StartEmptyTestAfterCliptest)
+                        if (test.Type == TestType.ClipTest && workplaceHandler.Settings.Processing.TestSetting.StartEmptyTestAfterCliptest)
                         {
                             // When NoEmptytestIfCliptestFailed is set, the follow-up empty test
                             // starts only for an OK result. Otherwise it starts for any result.
-                            if (!_settings.NoEmptytestIfCliptestFailed || (_settings.NoEmptytestIfCliptestFailed && test.Result == TestResult.OK))
+                            if (!_settings.NoEmptytestIfCliptestFailed || (_settings.NoEmptytestIfCliptestFailed && test.Result == TestResult.IO))
                             {
                                 // The empty test starts in the background so that this status
                                 // update returns without waiting. Exceptions inside this task are
@@ -156,12 +156,12 @@ namespace DORLELIO.Cliptest.Interface.ZALTATEC
                                 Task.Factory.StartNew(async () =>
                                 {
                                     // preload the scancontainer for the empty test
-                                    workplaceHandler.ScanContainer.TestType = TestType.EmptytestNoBoard;
+                                    workplaceHandler.ScanContainer.TestType = TestType.EmptyTest;
 
                                     // The request reuses the KSK name, board title and KSK type of
                                     // the finished clip test, so the empty test runs against the
                                     // same harness.
-                                    ProductionInterfaceRequest request = new ProductionInterfaceRequest(workplaceHandler.Workplace, test.KSK?.Name, test.Board.Title, test.KSK?.Variant?.KSKType?.Name, TestType.EmptytestNoBoard, null);
+                                    ProductionInterfaceRequest request = new ProductionInterfaceRequest(workplaceHandler.Workplace, test.KSK?.Name, test.Board.Title, test.KSK?.Variant?.KSKType?.Name, TestType.EmptyTest, null);
 
                                     // This one second delay lets the finished clip test settle
                                     // before the next test start is raised.

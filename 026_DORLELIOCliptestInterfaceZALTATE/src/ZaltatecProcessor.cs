@@ -95,11 +95,11 @@ namespace DORLELIO.Cliptest.Interface.ZALTATEC
 
                 switch (test.Status)
                 {
-                    case TestStatus.Starting:
+                    case TestStatus.Running:
                         // Idle time is only measured for a clip test that follows an earlier empty
                         // test on the same workplace. For example, an empty test finishing at
                         // 10:00:00 and a clip test starting at 10:02:30 give 150 seconds.
-                        if (test.Type == TestType.Cliptest && workplaceHandler.LatestEmptyTest != null)
+                        if (test.Type == TestType.ClipTest && workplaceHandler.LatestEmptyTest != null)
                         {
                             workplaceHandler.TimeIdleSeconds = (int)Math.Round((test.StartTime - workplaceHandler.LatestEmptyTest.FinishTime).TotalSeconds);
                         }
@@ -156,7 +156,7 @@ namespace DORLELIO.Cliptest.Interface.ZALTATEC
                         }
 
                         break;
-                    case TestStatus.WaitCompleteCheck:
+                    case TestStatus.Finishing:
                         workplaceHandler.HandleTestFinishing(test);
                         break;
                     case TestStatus.Finished:
@@ -167,7 +167,7 @@ namespace DORLELIO.Cliptest.Interface.ZALTATEC
                         // A report is written only after a non-live empty test that follows a clip
                         // test on the same workplace. It is named after that clip test's KSK and
                         // carries a minute timestamp, for example "K123_202401011530.txt".
-                        if (_settings.EnableReporting && test.Type == TestType.Empty && ! test.LiveMode && workplaceHandler.LatestClipTest != null)
+                        if (_settings.EnableReporting && test.Type == TestType.EmptyTest && ! test.LiveMode && workplaceHandler.LatestClipTest != null)
                         {
                             var path = _settings.PathForReport;
                             // With a null KSK, the name starts with just the underscore.
@@ -185,7 +185,7 @@ namespace DORLELIO.Cliptest.Interface.ZALTATEC
                         // test is stored.
                         updateProjectCounter(test);
 
-                        if (test.Type == TestType.Cliptest)
+                        if (test.Type == TestType.ClipTest)
                         {
                             // A clone is stored so that later changes to the live test object do
                             // not alter the idle time or report data.
@@ -199,10 +199,10 @@ namespace DORLELIO.Cliptest.Interface.ZALTATEC
                         // An empty test is chained after a clip test when the workplace enables
                         // it, unless NoEmptytestIfCliptestFailed is set and the clip test did not
                         // succeed.
-                        if (test.Type == TestType.Cliptest
+                        if (test.Type == TestType.ClipTest
                             && workplaceHandler.Settings.Processing.TestSetting.StartEmptyTestAfterCliptest
                             && (!_settings.NoEmptytestIfCliptestFailed
-                                || (_settings.NoEmptytestIfCliptestFailed && test.Result == TestResult.Success)))
+                                || (_settings.NoEmptytestIfCliptestFailed && test.Result == TestResult.IO)))
                         {
                             // Runs on a worker task so the status update returns immediately. The
                             // delay is inside the task, so it never blocks the caller.
@@ -210,14 +210,14 @@ namespace DORLELIO.Cliptest.Interface.ZALTATEC
                             {
                                 // The scan container is switched to empty test before the request
                                 // is raised, so the following start is treated as an empty test.
-                                workplaceHandler.ScanContainer.TestType = TestType.Empty;
+                                workplaceHandler.ScanContainer.TestType = TestType.EmptyTest;
 
                                 var request = new ProductionInterfaceRequest(
                                     workplaceHandler.Workplace,
                                     test.KSK?.Name,
                                     test.Board.Title,
                                     test.KSK?.Variant?.KSKType?.Name,
-                                    TestType.Empty,
+                                    TestType.EmptyTest,
                                     null,
                                     string.Empty,
                                     string.Empty);
@@ -251,7 +251,7 @@ namespace DORLELIO.Cliptest.Interface.ZALTATEC
                             switch (boardInformation.Status)
                             {
                                 case BoardInformationStatus.RoutingTransmitterTest:
-                                    if (test.Result == TestResult.Success)
+                                    if (test.Result == TestResult.IO)
                                     {
                                         boardInformation.ActivateNextState();
                                     }

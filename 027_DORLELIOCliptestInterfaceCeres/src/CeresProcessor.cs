@@ -930,7 +930,7 @@ namespace DORLELIO.Cliptest.Interface.Ceres
 				}
 				// An aborted or unsubmitted test only marks the handler Ready. Nothing is
 				// forwarded to Ceres.
-				if (test.Status == TestStatus.Aborted || test.Status == TestStatus.NotSubmitted)
+				if (test.Status == TestStatus.Canceled || test.Status == TestStatus.NotSubmitted)
 				{
 					if (ceresWorkplaceHandler.State != ProcessStates.Ready)
 					{

@@ -171,7 +171,7 @@ namespace DORLELIO.Cliptest.Interface.Ceres
 
                 // License details go into the machine attributes only for normal tests, never for
                 // empty or other test types.
-                if ((licenseInformation is not null) && test.Type == TestType.Normal)
+                if ((licenseInformation is not null) && test.Type == TestType.ClipTest)
                 {
                     ret.Machine.Attributes = JsonConvert.SerializeObject(licenseInformation);
                 }
@@ -193,8 +193,8 @@ namespace DORLELIO.Cliptest.Interface.Ceres
                 // failure gives -1.
                 ret.Process = new()
                 {
-                    ErrorCode = test.Result ==  TestResult.Success ? 0 : test.Canceled ? -2 : test.TimedOut ? -3 : -1,
-                    ErrorText = test.Canceled ? "Canceled" : test.TimedOut ? $"Timeout ('{test.Timeout}s')" : test.Result == TestResult.Failed ? $"Failed ({test.GetNioClips().Count()} clips)" : string.Empty
+                    ErrorCode = test.Result ==  TestResult.IO ? 0 : test.Canceled ? -2 : test.TimedOut ? -3 : -1,
+                    ErrorText = test.Canceled ? "Canceled" : test.TimedOut ? $"Timeout ('{test.Timeout}s')" : test.Result == TestResult.NIO ? $"Failed ({test.GetNioClips().Count()} clips)" : string.Empty
                 };
 
                 // Export data is sent only when this test is the one held in ExportTest, matched
@@ -271,7 +271,7 @@ namespace DORLELIO.Cliptest.Interface.Ceres
 
             switch (update.Test.Status)
             {
-                case TestStatus.Registered:
+                case TestStatus.Created:
                 case TestStatus.Canceled:
                     State = ProcessStates.ReadyToTest;
                     break;
@@ -315,7 +315,7 @@ namespace DORLELIO.Cliptest.Interface.Ceres
 
                     // Only normal tests can trigger a follow-up empty test, which stops an empty
                     // test from starting another.
-                    if (update.Test.Type != TestType.Normal)
+                    if (update.Test.Type != TestType.ClipTest)
                     {
                         return true;
                     }
@@ -327,7 +327,7 @@ namespace DORLELIO.Cliptest.Interface.Ceres
                             ScanContainer.OrderNumber = order;
                         }
 
-                        ScanContainer.TestType = TestType.Empty;
+                        ScanContainer.TestType = TestType.EmptyTest;
 
                         var delay = TimeSpan.FromSeconds(1);
 
@@ -347,7 +347,7 @@ namespace DORLELIO.Cliptest.Interface.Ceres
                         // without waiting for the delay. Exceptions inside the task are not
                         // observed here.
                         Task.Factory.StartNew(async () => { 
-                            var requestEt = new ProductionInterfaceRequest(Workplace, update.Test.KSK?.Name, update.Test.Board.Title, update.Test.KSK?.Variant?.KSKType?.Name, TestType.Empty, null, "", "")
+                            var requestEt = new ProductionInterfaceRequest(Workplace, update.Test.KSK?.Name, update.Test.Board.Title, update.Test.KSK?.Variant?.KSKType?.Name, TestType.EmptyTest, null, "", "")
                             {
                                 Operator = update.Test.Operator
                             };

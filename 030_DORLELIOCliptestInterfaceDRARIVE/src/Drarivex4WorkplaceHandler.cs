@@ -326,11 +326,11 @@ public class Drarivex4WorkplaceHandler : WorkplaceHandler
         disconnected = false;
         switch (update.Test.Status)
         {
-            case TestStatus.NotTested:
-            case TestStatus.TestStopped:
+            case TestStatus.Idle:
+            case TestStatus.Stopped:
                 State = ProcessStates.Testing;
                 break;
-            case TestStatus.TestFinished:
+            case TestStatus.Finished:
                 State = ProcessStates.Updating;
                 var request = CreateFinishTestRequest(update.Test, this, _licenseInformation);
                 var result = ExecuteRequest(request);
@@ -381,7 +381,7 @@ public class Drarivex4WorkplaceHandler : WorkplaceHandler
                     // Waits 1 second normally and 10 seconds when clips are left unconfigured,
                     // giving the operator time to see the error first.
                     var delay = TimeSpan.FromSeconds(1);
-                    var firstNio = update.Test.GetNioClips().Where(c => c.TestState == ClipTestState.NotConfigured).ToList();
+                    var firstNio = update.Test.GetNioClips().Where(c => c.TestState == ClipTestState.Unconfigured).ToList();
                     if (firstNio.Any())
                     {
                         this.OnErrorOccured(new ProductionInterfaceErrorEventArgs(this.ClientId,

@@ -753,11 +753,11 @@ public class OpcuaProcessor : IProductionServer, IDisposable
 
             workplaceHandler.ProcessId = drarivexResponse.GetAttribute(process, "ProcessId");
             var processType = drarivexResponse.GetAttribute(process, "ProcessType");
-            // An unknown or missing ProcessType is logged and treated as Normal.
+            // An unknown or missing ProcessType is logged and treated as ClipTest.
             if (!Enum.TryParse<TestType>(processType, out var testType))
             {
                 Logger.Log(LogLevels.Warning, $"Error interpreting ProcessType = {processType}.");
-                testType = TestType.Normal;
+                testType = TestType.ClipTest;
             }
 
             var board = drarivexResponse.GetAttribute(boardElement, "ScanCode");
@@ -1005,7 +1005,7 @@ public class OpcuaProcessor : IProductionServer, IDisposable
             }
 
             // check if test was cancelled or deleted
-            if (test.Status == TestStatus.Cancelled || test.Status == TestStatus.Deleted)
+            if (test.Status == TestStatus.Canceled || test.Status == TestStatus.Deleted)
             {
                 // send test was Unknown
                 if (workplaceHandler.State != ProcessStates.Unknown)

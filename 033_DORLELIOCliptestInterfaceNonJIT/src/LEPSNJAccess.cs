@@ -371,7 +371,7 @@ public class LEPSNJAccess(Settings settings)
     /// reads. It returns true only when ErrorCode and ErrorID are both present and 0, and isDone,
     /// if configured, is true.
     /// </summary>
-    private static bool CallProcedure(string connectionString, InterfaceParameterGroup settings, string workplace, out string error, string scanCode = null, TestResult testResult = TestResult.OK)
+    private static bool CallProcedure(string connectionString, InterfaceParameterGroup settings, string workplace, out string error, string scanCode = null, TestResult testResult = TestResult.IO)
     {
         error = string.Empty;
         try
@@ -569,7 +569,7 @@ public class LEPSNJAccess(Settings settings)
                             $"startEmptyTestAfterCliptest={startEmptyTestAfterCliptest}, testResult={update.Test.Result}");
             switch (update.Test.Status)
             {
-                case TestStatus.Started:
+                case TestStatus.Running:
                     {
                         if (workplaceHandler.Request.HeadProcessStatus != ProductionInterfaceProcessStatus.TestStarted)
                         {
@@ -625,7 +625,7 @@ public class LEPSNJAccess(Settings settings)
                         if (workplaceHandler.Request.HeadProcessStatus != ProductionInterfaceProcessStatus.CliptestFinished)
                         {
                             if (CallProcedure(connectionString, settings.SetStatusResultProcedureSettings, workplaceHandler.Workplace, out error, workplaceHandler.ScanCode
-                                , update.Test.Canceled ? TestResult.OK : update.Test.Result))
+                                , update.Test.Canceled ? TestResult.IO : update.Test.Result))
                             {
                                 workplaceHandler.Request.HeadProcessStatus = ProductionInterfaceProcessStatus.CliptestFinished;
                             }
@@ -638,7 +638,7 @@ public class LEPSNJAccess(Settings settings)
                         // after a production test when no empty test follows. Otherwise it is kept
                         // so the empty test reports against the same request. This happens even if
                         // the result call failed.
-                        if (update.Test.Type == TestType.EmptyTest || (update.Test.Type == TestType.ProductionTest && !startEmptyTestAfterCliptest))
+                        if (update.Test.Type == TestType.EmptyTest || (update.Test.Type == TestType.ClipTest && !startEmptyTestAfterCliptest))
                         {
                             workplaceHandler.ScanCode = string.Empty;
                         }

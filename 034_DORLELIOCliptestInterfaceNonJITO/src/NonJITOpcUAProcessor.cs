@@ -947,7 +947,7 @@ namespace DORLELIO.Cliptest.Interface.NonJIT.OpcUA
                             // After the last test of a series, or after any failed series test,
                             // the shared request is cleared at every group member. Processed then
                             // still falls through to Update.
-                            if (test.IsLastOfSeries || test.Result == TestResult.NOK)
+                            if (test.IsLastOfSeries || test.Result == TestResult.NIO)
                             {
                                 //Last test in group or series test failed, reset DRARIVEX requests, not needed anymore.
                                 foreach (var seriesWorkplace in _settings.GroupMembers.Select(g => g.Workplace))

@@ -436,7 +436,7 @@ namespace DORLELIO.Cliptest.Interface.NonJIT.OpcUA
                 finishRequest.SetAttribute(applicationElement, "ApplicationVersion", $"{assemblyName.Version}");
 
                 // add license(s)
-                if (licenseInformation != null && test.Type == TestType.Cliptest)
+                if (licenseInformation != null && test.Type == TestType.ClipTest)
                 {
                     var licensesElement = finishRequest.AddElement("Licenses", processElement);
                     foreach (var license in licenseInformation.Licenses)
@@ -462,7 +462,7 @@ namespace DORLELIO.Cliptest.Interface.NonJIT.OpcUA
                 {
                     // The same rule as updateDrarivex applies here, so the statistics of all series
                     // entries go out exactly once, with the reporting request.
-                    if (test.IsLastOfSeries || test.Result == TestResult.Error)
+                    if (test.IsLastOfSeries || test.Result == TestResult.NIO)
                     {
                         var testSerieStatisticsElement = finishRequest.AddElement("TestSerieStatistics", processElement);
                         foreach (var testSerie in test.TestSerieInformations)
@@ -508,7 +508,7 @@ namespace DORLELIO.Cliptest.Interface.NonJIT.OpcUA
             {
                 // Aborted and Created tests send nothing to the server; the state just goes back
                 // to Testing.
-                case TestStatus.Aborted:
+                case TestStatus.Canceled:
                 case TestStatus.Created:
                     State = ProcessStates.Testing;
                     break;
@@ -529,7 +529,7 @@ namespace DORLELIO.Cliptest.Interface.NonJIT.OpcUA
                         // Only the last test of a series, or a test that ended in error, is
                         // reported to the server. Other series tests finish locally without a
                         // request.
-                        if (update.Test.IsLastOfSeries || update.Test.Result == TestResult.Error)
+                        if (update.Test.IsLastOfSeries || update.Test.Result == TestResult.NIO)
                         {
                             return finishTest(update.Test, true, out disconnected, out error);
                         }
@@ -585,7 +585,7 @@ namespace DORLELIO.Cliptest.Interface.NonJIT.OpcUA
             }
 
             // start empty-test after successful cliptest
-            if (test.Type == TestType.Cliptest && test.Result == TestResult.Success && Settings.Processing.TestSetting.StartEmptyTestAfterCliptest)
+            if (test.Type == TestType.ClipTest && test.Result == TestResult.IO && Settings.Processing.TestSetting.StartEmptyTestAfterCliptest)
             {
                 // An empty order number is not restored, so the reset state stays as it is.
                 if (!string.IsNullOrEmpty(scannedOrderNumber))
@@ -626,7 +626,7 @@ namespace DORLELIO.Cliptest.Interface.NonJIT.OpcUA
             }
 
             // start the remaining tests of the series
-            if (test.IsSeriesTest && !test.IsLastOfSeries && test.Result == TestResult.Success)
+            if (test.IsSeriesTest && !test.IsLastOfSeries && test.Result == TestResult.IO)
             {
                 async Task newTest()
                 {

@@ -367,9 +367,9 @@ namespace DORLELIO.Cliptest.Interface.SOLVIVIA
                             return false;
                         }
 
-                        if (test.Type == TestType.Cliptest && wph.Settings.Processing.TestSetting.StartEmptyTestAfterCliptest)
+                        if (test.Type == TestType.ClipTest && wph.Settings.Processing.TestSetting.StartEmptyTestAfterCliptest)
                         {
-                            wph.ScanContainer.TestType = TestType.Empty;
+                            wph.ScanContainer.TestType = TestType.EmptyTest;
                             var req = new ProductionInterfaceRequest(wph.Workplace, wph.ScanContainer.OrderNumber, wph.ScanContainer.Board, wph.ScanContainer.OrderNumber, wph.ScanContainer.TestType, null);
                             OnTestStart(new ProductionInterfaceRequestEventArgs(req, true, test.SequenceId, test.CustomScans?.Select(cs => new Scan(cs, cs))));
 
@@ -747,7 +747,7 @@ namespace DORLELIO.Cliptest.Interface.SOLVIVIA
         public Variant GetVariant(string clientId, string variantName, string kskType, TestType testType)
         {
             var variant = new Variant();
-            if (testType == TestType.Cliptest)
+            if (testType == TestType.ClipTest)
             {
                 variant.Name = variantName;
             }

@@ -571,7 +571,7 @@ namespace DORLELIO.Cliptest.Interface.R2D2
                     return false;
                 }
 
-                if (test.Status == TestStatus.NoTest || test.Status == TestStatus.Failed)
+                if (test.Status == TestStatus.Idle || test.Status == TestStatus.Error)
                 {
                     // Setting the state only on a change prevents a status reset on every NoTest
                     // or Failed update.

@@ -48,7 +48,7 @@ namespace DORLELIO.Cliptest.Interface.R2D2
             {
                 switch (update.Test.Status)
                 {
-                    case (TestStatus.COMPLETED):
+                    case (TestStatus.Finished):
                         // The file is written only when a trigger is set and events exist; a
                         // failed write raises an error event but does not stop the label report.
                         if (update.Test.CriticalEventTrigger != CriticalEventTrigger.None && update.Test.CriticalEvents.Any() && !CriticalEvent.WriteCriticalEventsFile(_settings.CriticalEventsFileSettings, update.Test))
@@ -104,7 +104,7 @@ namespace DORLELIO.Cliptest.Interface.R2D2
                                     {
                                         // Any test result other than OK is reported to R2D2 as
                                         // NOT_OK.
-                                        LORLEDOR.R2D2.ElectricalTester.TestResult result = update.Test.Result == Base.DataTypes.Enums.TestResult.OK ? LORLEDOR.R2D2.ElectricalTester.TestResult.OK : LORLEDOR.R2D2.ElectricalTester.TestResult.NOT_OK;
+                                        LORLEDOR.R2D2.ElectricalTester.TestResult result = update.Test.Result == Base.DataTypes.Enums.TestResult.IO ? LORLEDOR.R2D2.ElectricalTester.TestResult.OK : LORLEDOR.R2D2.ElectricalTester.TestResult.NOT_OK;
                                         Logger.Log(LogLevels.Info, $"Test finished. Calling registerLabelET with LabelId: {LabelEt} EmployeeId: {usernameScan} TestResult: {result}");
                                         registerResult = R2D2Access.Instance.registerLabelET(LabelEt, (string)usernameScan, result, update.Test.Board.Title);
                                     }
@@ -143,14 +143,14 @@ namespace DORLELIO.Cliptest.Interface.R2D2
                         // After a KSK test the empty test is started in the background instead of
                         // resetting the scan container; that task is not awaited, so its errors do
                         // not reach the catch below.
-                        if (update.Test.Type == TestType.KSK && Settings.Processing.TestSetting.StartEmptyTestAfterCliptest)
+                        if (update.Test.Type == TestType.ClipTest && Settings.Processing.TestSetting.StartEmptyTestAfterCliptest)
                         {
                             _ = Task.Factory.StartNew(async () =>
                             {
-                                ScanContainer.TestType = (TestType.EMPTY);
+                                ScanContainer.TestType = (TestType.EmptyTest);
                                 // KSK, variant and type names may be null here; the request is
                                 // built with whatever is present.
-                                Base.DataTypes.ProductionInterfaceRequest request = new Base.DataTypes.ProductionInterfaceRequest(Workplace, update.Test.KSK?.Name, update.Test.Board.Title, update.Test.KSK?.Variant?.KSKType?.Name, TestType.EMPTY);
+                                Base.DataTypes.ProductionInterfaceRequest request = new Base.DataTypes.ProductionInterfaceRequest(Workplace, update.Test.KSK?.Name, update.Test.Board.Title, update.Test.KSK?.Variant?.KSKType?.Name, TestType.EmptyTest);
 
                                 //give clients some time to reset
                                 await Task.Delay(1000);
@@ -165,14 +165,14 @@ namespace DORLELIO.Cliptest.Interface.R2D2
                             ScanContainer.Reset(update.Test.SequenceId, false);
                         break;
                     // Statuses other than COMPLETED leave the result as OK and trigger nothing.
-                    case TestStatus.ABORTED:
+                    case TestStatus.Canceled:
                         break;
-                    case (TestStatus.STARTED):
+                    case (TestStatus.Running):
 
                         break;
-                    case (TestStatus.STOPED):
+                    case (TestStatus.Stopped):
                         break;
-                    case (TestStatus.ERROR):
+                    case (TestStatus.Error):
                         break;
                     default:
                         break;

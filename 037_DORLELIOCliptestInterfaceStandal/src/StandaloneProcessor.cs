@@ -366,7 +366,7 @@ namespace DORLELIO.Cliptest.Interface.Standalone
 
                 // Registered and queued tests only return the handler to Idle. Every other status
                 // is forwarded to the handler as an update.
-                if (test.Status == TestStatus.Registered || test.Status == TestStatus.Queued)
+                if (test.Status == TestStatus.Created || test.Status == TestStatus.Created)
                 {
                     if (workplaceHandler.State != ProcessStates.Idle)
                     {
@@ -665,7 +665,7 @@ namespace DORLELIO.Cliptest.Interface.Standalone
                 var fileName = Path.Combine(_settings.Path, $"{"ErrorLog"}_{DateTime.UtcNow:yyyyMMddHHmmss}.csv");
                 // Failing clips are those not OK, not untestable and not duplicate. Only the first
                 // clip per address is kept, so each address appears once in the log.
-                var clips = test.Board.Clips.Where(c => c.TestState != ClipTestState.OK && c.TestState != ClipTestState.UntestableClip && c.TestState != ClipTestState.DuplicateClip).GroupBy(c => c.Address).Select(g => g.First()).ToList();
+                var clips = test.Board.Clips.Where(c => c.TestState != ClipTestState.Ok && c.TestState != ClipTestState.UntestableClip && c.TestState != ClipTestState.DuplicateClip).GroupBy(c => c.Address).Select(g => g.First()).ToList();
 
                 // When no clip failed, no file is written at all.
                 if (!clips.Any()) return;
@@ -690,7 +690,7 @@ namespace DORLELIO.Cliptest.Interface.Standalone
         public Variant GetVariant(string clientId, string variantName, string kskType, TestType testType)
         {
             // Any test type other than a series test always gets an empty Variant.
-            if (testType != TestType.SeriesTest)
+            if (testType != TestType.SeriesCliptest)
             {
                 // Get variant of rework kind is not supported
                 return new Variant();

@@ -22,22 +22,22 @@ namespace DORLELIO.Cliptest.Interface.Standalone {
             try {
                 switch (update.Test.Status) {
                     case TestStatus.Finished:
-                        if (update.Test.Type == TestType.Cliptest) {
+                        if (update.Test.Type == TestType.ClipTest) {
                             LatestClipTest = update.Test.Clone() as Test;
                         } else {
                             LatestEmptyTest = update.Test.Clone() as Test;
                         }
 
-                        if (update.Test.Type == TestType.Empty) {
+                        if (update.Test.Type == TestType.EmptyTest) {
                             ScanContainer.Reset(update.Test.SequenceId);
                         } else {
                             if (Settings.Processing.TestSetting.StartEmptyTestAfterCliptest) {
                                 // With a follow-up empty test the scan container is switched to
                                 // Empty rather than reset, so its state carries into that test.
-                                ScanContainer.TestType = TestType.Empty;
+                                ScanContainer.TestType = TestType.EmptyTest;
                                 var delay = TimeSpan.FromSeconds(1);
 
-                                var nios = update.Test.GetNioClips().Where(c => c.TestState == ClipTestState.NotConfigured).ToList();
+                                var nios = update.Test.GetNioClips().Where(c => c.TestState == ClipTestState.Unconfigured).ToList();
 
                                 if (nios.Any()) {
                                     OnErrorOccured(new ProductionInterfaceErrorEventArgs(ClientId, DateTime.UtcNow, LogLevels.Error, "Test finished with unconfigured clips: " + string.Join(",", nios.Select(c => c.LED))));
@@ -50,7 +50,7 @@ namespace DORLELIO.Cliptest.Interface.Standalone {
                                 // DoUpdate returns true at once and the catch below never sees
                                 // exceptions thrown inside it.
                                 Task.Factory.StartNew(async () => {
-                                    var request = new ProductionInterfaceRequest(Workplace, update.Test.KSK?.Name, update.Test.Board.Title, update.Test.KSK?.Variant?.KSKType?.Name, TestType.Empty, null, "", "") { Operator = update.Test.Operator };
+                                    var request = new ProductionInterfaceRequest(Workplace, update.Test.KSK?.Name, update.Test.Board.Title, update.Test.KSK?.Variant?.KSKType?.Name, TestType.EmptyTest, null, "", "") { Operator = update.Test.Operator };
 
                                     await Task.Delay(delay);
 
@@ -64,9 +64,9 @@ namespace DORLELIO.Cliptest.Interface.Standalone {
                         }
 
                         break;
-                    case TestStatus.Started:
+                    case TestStatus.Running:
                         break;
-                    case TestStatus.Aborted:
+                    case TestStatus.Canceled:
                         break;
                 }
                 return true;

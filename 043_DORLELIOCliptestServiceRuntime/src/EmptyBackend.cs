@@ -179,8 +179,8 @@ namespace DORLELIO.Cliptest.Service.Runtime
 
         public BoardStatus ReadBoardStatus(string board)
         {
-            // Undefined is the only status ever reported, because WriteBoardStatus keeps nothing.
-            return BoardStatus.Undefined;
+            // Unknown is the only status ever reported, because WriteBoardStatus keeps nothing.
+            return BoardStatus.Unknown;
         }
 
         public Variant GetVariant(string variant)

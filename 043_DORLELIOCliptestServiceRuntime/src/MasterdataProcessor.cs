@@ -443,7 +443,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
 
 						itemInfo.LastPressTimeStamp = clipStatus.TimeStamp;
 					}
-					else if (clipStatus.State == ClipState.Released)
+					else if (clipStatus.State == ClipState.NotPressed)
 					{
 						// Press length is the time from the latest press to this release, and both
 						// bounds are exclusive. For example, with MinPressDuration 0.1 and
@@ -767,11 +767,11 @@ namespace DORLELIO.Cliptest.Service.Runtime
 
 				var clipAddresses = board.Clips.Select(clip => clip.Address).ToList();
 				var clips = _backend.GetClipStatusList(clipAddresses);
-				// Only statuses not already Released are kept, switched to Released and written,
+				// Only statuses not already NotPressed are kept, switched to NotPressed and written,
 				// so the result lists exactly the clips that changed. For example, 5 clips with 2
 				// pressed gives 2 written and returned.
-				clips.RemoveAll(cs => cs.State == ClipState.Released);
-				clips.ForEach(cs => cs.State = ClipState.Released);
+				clips.RemoveAll(cs => cs.State == ClipState.NotPressed);
+				clips.ForEach(cs => cs.State = ClipState.NotPressed);
 				_backend.WriteClipStatus(clips);
 				return clips;
 			}

@@ -156,7 +156,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
 				// dashboards are unlicensed and the test passed. This runs before the IsReported
 				// check.
 				bool dashboardsNotLicensed = value != null && value.ClientSettings.Monitor.SelectedWindowLayouts.Any((WindowLayout cmc) => cmc.IsDashboard) && !this.EIKDOGHDHIHHBPLKINKMHGOKDJKDEBHNNICN.IsDashboardsLicensed;
-				if (dashboardsNotLicensed && test.Result == TestResult.Passed)
+				if (dashboardsNotLicensed && test.Result == TestResult.IO)
 				{
 					this.EIKDOGHDHIHHBPLKINKMHGOKDJKDEBHNNICN.AddDashboardsTestingDuration(test.FinishTime - test.StartTime);
 				}
@@ -217,7 +217,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
 						}
 					}
 				}
-				if (value != null && test.Result == TestResult.Failed)
+				if (value != null && test.Result == TestResult.NIO)
 				{
 					this.PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC?.WriteErrorLog(test);
 				}
@@ -228,21 +228,21 @@ namespace DORLELIO.Cliptest.Service.Runtime
 					return;
 				}
 				Counter counter = KPFMBGCKKINPNCAODEIHPEPDECNPGMMMNAHK.GetUserCounter(value.ClientId, value.Operator);
-				// TestType.None stays counted and logs nothing. Results other than passed or
+				// TestType.Unknown stays counted and logs nothing. Results other than passed or
 				// failed, and unknown types, are logged. In every case the counter is still saved
 				// and sent.
 				bool counted = true;
 				switch (runningTest.Type)
 				{
-				case TestType.None:
+				case TestType.Unknown:
 					break;
-				case TestType.Clip:
-					if (runningTest.Result == TestResult.Passed)
+				case TestType.ClipTest:
+					if (runningTest.Result == TestResult.IO)
 					{
 						counter.ClipTestsIO++;
 						value.SessionCounter.ClipTestsIO++;
 					}
-					else if (runningTest.Result == TestResult.Failed)
+					else if (runningTest.Result == TestResult.NIO)
 					{
 						counter.ClipTestsNIO++;
 						value.SessionCounter.ClipTestsNIO++;
@@ -252,13 +252,13 @@ namespace DORLELIO.Cliptest.Service.Runtime
 						counted = false;
 					}
 					break;
-				case TestType.Empty:
-					if (runningTest.Result == TestResult.Passed)
+				case TestType.EmptyTest:
+					if (runningTest.Result == TestResult.IO)
 					{
 						counter.EmptyTestsIO++;
 						value.SessionCounter.EmptyTestsIO++;
 					}
-					else if (runningTest.Result == TestResult.Failed)
+					else if (runningTest.Result == TestResult.NIO)
 					{
 						counter.EmptyTestsNIO++;
 						value.SessionCounter.EmptyTestsNIO++;
@@ -346,7 +346,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
 			case TestStatus.Running:
 				this.CPJACJDAJAIHILBAKIDABNKICMPGFFNCCBKL(e.Test);
 				break;
-			case TestStatus.Ended:
+			case TestStatus.Finished:
 				this.ProcessEndedTest(e.Test);
 				break;
 			}

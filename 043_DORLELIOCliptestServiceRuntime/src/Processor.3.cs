@@ -171,7 +171,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
                         }
                         // The result is set from IsConfirmed before the finish check, so a test
                         // that is not finished still keeps this result.
-                        currentTest.Result = ceMessage.IsConfirmed ? TestResult.Succeeded : TestResult.Failed;
+                        currentTest.Result = ceMessage.IsConfirmed ? TestResult.IO : TestResult.NIO;
 
                         // Finishing needs both the production interface and the client to agree.
                         // Without a production interface, the test is never finished here.

@@ -146,18 +146,18 @@ namespace DORLELIO.Cliptest.Service.Runtime
 			// A null board becomes empty, so every reset below gets a non-null board.
 			string board = !string.IsNullOrEmpty(e.Request.Board) ? e.Request.Board : string.Empty;
 
-			// Any process status other than the two start requests maps to TestType.NONE.
+			// Any process status other than the two start requests maps to TestType.Unknown.
 			TestType product;
 			switch (e.Request.ProcessStatus)
 			{
-				case TestType.PRODUCTION:
-					product = TestType.PRODUCTION;
+				case TestType.ClipTest:
+					product = TestType.ClipTest;
 					break;
-				case TestType.CALIBRATION:
-					product = TestType.CALIBRATION;
+				case TestType.EmptyTest:
+					product = TestType.EmptyTest;
 					break;
 				default:
-					product = TestType.NONE;
+					product = TestType.Unknown;
 					break;
 			}
 
@@ -171,11 +171,11 @@ namespace DORLELIO.Cliptest.Service.Runtime
 			}
 
 			// The wait is bounded by the configured timeout. On timeout the status is reset with
-			// TestType.NONE instead of the requested test type.
+			// TestType.Unknown instead of the requested test type.
 			if (!Monitor.TryEnter(this.IFBHLMDBGPHCEAIHEMFFLEEHOEOILKMDIGMB, this.INOEGLEIPDDGLBFMIEPLFHEBMNLEDDPOHAKL))
 			{
 				Logger.Log(LogLevels.ERROR, $"{ProtectedStrings.Instance.GetString(12290)}{e.Request.ProcessStatus}");
-				this.PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC?.ResetProcessStatus(e.Request.WorkPlace, TestType.NONE, board);
+				this.PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC?.ResetProcessStatus(e.Request.WorkPlace, TestType.Unknown, board);
 				return;
 			}
 

@@ -50,7 +50,7 @@ namespace DORLELIO.Cliptest.TestLogic
             // Out test flips the meaning of each clip: a non-reference clip swaps
             // ClipPressedInTest and NotTested by signal, and a reference clip does the opposite
             // swap.
-            if (testType == TestType.OutTest)
+            if (testType == TestType.EmptyTest)
             {
                 // "should not be pressed", action to be done at out test start (no reference clip = good clip)
                 // from "A" to "F", means must be pressed
@@ -62,7 +62,7 @@ namespace DORLELIO.Cliptest.TestLogic
                     {
                         ret = ClipTestState.NotTested;
                     }
-                    else if (state == ClipState.UnPressed && clip.TestState == ClipTestState.NotTested)
+                    else if (state == ClipState.NotPressed && clip.TestState == ClipTestState.NotTested)
                     {
                         ret = ClipTestState.ClipPressedInTest;
                     }
@@ -73,7 +73,7 @@ namespace DORLELIO.Cliptest.TestLogic
                 {
                     // For a reference clip the rule is the mirror image: a released signal undoes
                     // ClipPressedInTest and a pressed signal sets it.
-                    if (state == ClipState.UnPressed && clip.TestState == ClipTestState.ClipPressedInTest)
+                    if (state == ClipState.NotPressed && clip.TestState == ClipTestState.ClipPressedInTest)
                     {
                         ret = ClipTestState.NotTested;
                     }
@@ -83,10 +83,10 @@ namespace DORLELIO.Cliptest.TestLogic
                     }
                 }
             }
-            else if (testType == TestType.InTest)
+            else if (testType == TestType.ClipTest)
             {
                 // in test
-                if (state == ClipState.UnPressed)
+                if (state == ClipState.NotPressed)
                 {
                     // earlier pressed clip is not pressed anymore, means must be pressed
                     if (clip.TestState == ClipTestState.ClipPressedInTest)
@@ -117,7 +117,7 @@ namespace DORLELIO.Cliptest.TestLogic
             // tested clip is raised, the clip is not pressed anymore
             if (clip.TestState == ClipTestState.Tested || clip.TestState == ClipTestState.ClipPressedInTestNotTested)
             {
-                if (state == ClipState.UnPressed)
+                if (state == ClipState.NotPressed)
                 {
                     ret = ClipTestState.ClipNotPressedInTest;
                 }

@@ -49,7 +49,7 @@ namespace DORLELIO.Cliptest.TestLogic
 
             // Same swapping as the pressed-once mode, except ClipReleasedInTest is also turned
             // back into ClipPressedInTest by the signal that counts as good for the clip.
-            if (testType == TestType.OutTest)
+            if (testType == TestType.EmptyTest)
             {
                 // "should not be pressed", action to be done at out test start (no reference clip = good clip)
                 // from "A" to "F", means must be pressed
@@ -59,11 +59,11 @@ namespace DORLELIO.Cliptest.TestLogic
                     {
                         ret = ClipTestState.NotTested;
                     }
-                    else if (state == ClipState.UnPressed && clip.TestState == ClipTestState.NotTested)
+                    else if (state == ClipState.NotPressed && clip.TestState == ClipTestState.NotTested)
                     {
                         ret = ClipTestState.ClipPressedInTest;
                     }
-                    else if (state == ClipState.UnPressed && clip.TestState == ClipTestState.ClipReleasedInTest)
+                    else if (state == ClipState.NotPressed && clip.TestState == ClipTestState.ClipReleasedInTest)
                     {
                         ret = ClipTestState.ClipPressedInTest;
                     }
@@ -72,7 +72,7 @@ namespace DORLELIO.Cliptest.TestLogic
                 // from "E" to "B", means must be pressed
                 else
                 {
-                    if (state == ClipState.UnPressed && clip.TestState == ClipTestState.ClipPressedInTest)
+                    if (state == ClipState.NotPressed && clip.TestState == ClipTestState.ClipPressedInTest)
                     {
                         ret = ClipTestState.NotTested;
                     }
@@ -86,10 +86,10 @@ namespace DORLELIO.Cliptest.TestLogic
                     }
                 }
             }
-            else if (testType == TestType.InTest)
+            else if (testType == TestType.ClipTest)
             {
                 // in test
-                if (state == ClipState.UnPressed)
+                if (state == ClipState.NotPressed)
                 {
                     // earlier pressed clip is not pressed anymore, means must be pressed
                     if (clip.TestState == ClipTestState.ClipPressedInTest)
@@ -124,7 +124,7 @@ namespace DORLELIO.Cliptest.TestLogic
             // tested clip is raised, the clip is not pressed anymore
             if (clip.TestState == ClipTestState.Tested || clip.TestState == ClipTestState.ClipPressedInTestNotTested)
             {
-                if (state == ClipState.UnPressed)
+                if (state == ClipState.NotPressed)
                 {
                     ret = ClipTestState.ClipNotPressedInTest;
                 }

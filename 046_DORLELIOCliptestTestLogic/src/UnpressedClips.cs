@@ -51,7 +51,7 @@ namespace DORLELIO.Cliptest.TestLogic
 
             // GetNextState matches the pressed-once mode; the difference in this mode is in
             // GetInitialState.
-            if (testType == TestType.OutTest)
+            if (testType == TestType.EmptyTest)
             {
                 // "should not be pressed", action to be done at out test start (no reference clip = good clip)
                 // from "A" to "F", means must be pressed
@@ -61,7 +61,7 @@ namespace DORLELIO.Cliptest.TestLogic
                     {
                         ret = ClipTestState.NotTested;
                     }
-                    else if (state == ClipState.UnPressed && clip.TestState == ClipTestState.NotTested)
+                    else if (state == ClipState.NotPressed && clip.TestState == ClipTestState.NotTested)
                     {
                         ret = ClipTestState.ClipPressedInTest;
                     }
@@ -70,7 +70,7 @@ namespace DORLELIO.Cliptest.TestLogic
                 // from "E" to "B", means must be pressed
                 else
                 {
-                    if (state == ClipState.UnPressed && clip.TestState == ClipTestState.ClipPressedInTest)
+                    if (state == ClipState.NotPressed && clip.TestState == ClipTestState.ClipPressedInTest)
                     {
                         ret = ClipTestState.NotTested;
                     }
@@ -80,10 +80,10 @@ namespace DORLELIO.Cliptest.TestLogic
                     }
                 }
             }
-            else if (testType == TestType.InTest)
+            else if (testType == TestType.ClipTest)
             {
                 // in test
-                if (state == ClipState.UnPressed)
+                if (state == ClipState.NotPressed)
                 {
                     // earlier pressed clip is not pressed anymore, means must be pressed
                     if (clip.TestState == ClipTestState.ClipPressedInTest)
@@ -114,7 +114,7 @@ namespace DORLELIO.Cliptest.TestLogic
             // tested clip is raised, the clip is not pressed anymore
             if (clip.TestState == ClipTestState.Tested || clip.TestState == ClipTestState.ClipPressedInTestNotTested)
             {
-                if (state == ClipState.UnPressed)
+                if (state == ClipState.NotPressed)
                 {
                     ret = ClipTestState.ClipNotPressedInTest;
                 }

@@ -33,12 +33,12 @@ public class TestModeAndLoaderTests
     public void ClipsPressedOnce()
     {
         var mode = Mode("Clips Pressed Once");
-        Assert.Equal(ClipTestState.ClipPressedInTest, Next(mode, ClipTestState.NotTested, ClipState.Pressed, TestType.InTest, forceTest: true));
-        Assert.Equal(ClipTestState.NotTested, Next(mode, ClipTestState.NotTested, ClipState.Pressed, TestType.InTest));
-        Assert.Equal(ClipTestState.NotTested, Next(mode, ClipTestState.ClipPressedInTest, ClipState.UnPressed, TestType.InTest));
-        Assert.Equal(ClipTestState.ClipPressedInTest, Next(mode, ClipTestState.NotTested, ClipState.UnPressed, TestType.OutTest));
-        Assert.Equal(ClipTestState.ClipPressedInTest, Next(mode, ClipTestState.NotTested, ClipState.Pressed, TestType.OutTest, reference: true));
-        Assert.Equal(ClipTestState.Tested, Next(mode, ClipTestState.ClipNotPressedInTest, ClipState.Pressed, TestType.InTest));
+        Assert.Equal(ClipTestState.ClipPressedInTest, Next(mode, ClipTestState.NotTested, ClipState.Pressed, TestType.ClipTest, forceTest: true));
+        Assert.Equal(ClipTestState.NotTested, Next(mode, ClipTestState.NotTested, ClipState.Pressed, TestType.ClipTest));
+        Assert.Equal(ClipTestState.NotTested, Next(mode, ClipTestState.ClipPressedInTest, ClipState.NotPressed, TestType.ClipTest));
+        Assert.Equal(ClipTestState.ClipPressedInTest, Next(mode, ClipTestState.NotTested, ClipState.NotPressed, TestType.EmptyTest));
+        Assert.Equal(ClipTestState.ClipPressedInTest, Next(mode, ClipTestState.NotTested, ClipState.Pressed, TestType.EmptyTest, reference: true));
+        Assert.Equal(ClipTestState.Tested, Next(mode, ClipTestState.ClipNotPressedInTest, ClipState.Pressed, TestType.ClipTest));
         Assert.Equal(ClipTestState.ClipPressedInTest, mode.GetInitialState(new Clip { TestState = ClipTestState.NotTested }, 0));
         Assert.Equal(ClipTestState.NotTested, mode.GetInitialState(new Clip { TestState = ClipTestState.ClipNotPressedInTest }, 0));
     }
@@ -47,10 +47,10 @@ public class TestModeAndLoaderTests
     public void ClipsRemainPressed()
     {
         var mode = Mode("Clips Remain Pressed");
-        Assert.Equal(ClipTestState.ClipPressedInTest, Next(mode, ClipTestState.NotTested, ClipState.Pressed, TestType.InTest));
-        Assert.Equal(ClipTestState.ClipPressedInTest, Next(mode, ClipTestState.ClipReleasedInTest, ClipState.Pressed, TestType.InTest));
-        Assert.Equal(ClipTestState.ClipPressedInTest, Next(mode, ClipTestState.ClipReleasedInTest, ClipState.UnPressed, TestType.OutTest));
-        Assert.Equal(ClipTestState.ClipNotPressedInTest, Next(mode, ClipTestState.Tested, ClipState.UnPressed, TestType.InTest));
+        Assert.Equal(ClipTestState.ClipPressedInTest, Next(mode, ClipTestState.NotTested, ClipState.Pressed, TestType.ClipTest));
+        Assert.Equal(ClipTestState.ClipPressedInTest, Next(mode, ClipTestState.ClipReleasedInTest, ClipState.Pressed, TestType.ClipTest));
+        Assert.Equal(ClipTestState.ClipPressedInTest, Next(mode, ClipTestState.ClipReleasedInTest, ClipState.NotPressed, TestType.EmptyTest));
+        Assert.Equal(ClipTestState.ClipNotPressedInTest, Next(mode, ClipTestState.Tested, ClipState.NotPressed, TestType.ClipTest));
         Assert.Equal(ClipTestState.NotTested, mode.GetInitialState(new Clip { TestState = ClipTestState.NotTested }, 0));
         Assert.Equal(ClipTestState.ClipPressedInTest, mode.GetInitialState(new Clip { TestState = ClipTestState.Tested }, 0));
     }
@@ -64,7 +64,7 @@ public class TestModeAndLoaderTests
         Assert.Equal(ClipTestState.ClipPressedInTest, mode.GetInitialState(new Clip { TestState = ClipTestState.Ok, ClipStatusLogInfoPre = pressedBefore, ForceTest = true }, 3));
         Assert.Equal(ClipTestState.ClipPressedInTest, mode.GetInitialState(new Clip { TestState = ClipTestState.Ok, ClipStatusLogInfoPre = pressedBefore }, 10));
         Assert.Equal(ClipTestState.OutOfGauge, mode.GetInitialState(new Clip { TestState = ClipTestState.OutOfGauge }, 3));
-        Assert.Equal(ClipTestState.ClipPressedInTest, Next(mode, ClipTestState.NotTested, ClipState.Pressed, TestType.InTest, forceTest: true));
+        Assert.Equal(ClipTestState.ClipPressedInTest, Next(mode, ClipTestState.NotTested, ClipState.Pressed, TestType.ClipTest, forceTest: true));
     }
 
     public static TheoryData<string, Type, string> Loaders => new()

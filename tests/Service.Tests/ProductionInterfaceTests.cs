@@ -105,7 +105,7 @@ public class ProductionInterfaceTests
 
         var (running, finished) = service.PressAllClips("WP-None");
         Assert.Equal(new[] { "5", "7" }, running.Clips.Select(c => c.Address));
-        Assert.Equal(TestResult.Passed, finished.Result);
+        Assert.Equal(TestResult.IO, finished.Result);
         Assert.Contains(service.Session.Received, c => c.ProcessAction == ProcessActions.setstatusline);
     }
 

@@ -196,7 +196,7 @@ public class ClipTestTests : IClassFixture<ServiceFixture>
 
         Assert.True(finished.Wait(5000));
         var test = Processor.GetHistoryTests("WP-Clip").Single();
-        Assert.Equal(TestResult.Passed, test.Result);
+        Assert.Equal(TestResult.IO, test.Result);
         Assert.Contains(session.Received, c => c.ProcessAction == ProcessActions.TestFinished);
         Assert.Equal(test.Id, Helper.Deserialize<Test>(session.Received.First(c => c.ProcessAction == ProcessActions.ServiceStartTest).Data).Id);
         Assert.Contains(session.Received, c => c.ProcessAction == ProcessActions.TestChanged && Helper.Deserialize<TestUpdate>(c.Data).Clips.Single(k => k.Address == "11").TestState == ClipTestState.Tested);

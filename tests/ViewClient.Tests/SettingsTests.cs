@@ -141,7 +141,7 @@ public sealed class SettingsTests : IDisposable
         var finish = new DateTime(2026, 12, 14, 4, 30, 0, DateTimeKind.Utc);
         var test = new ExportTest
         {
-            Information = new ExportInformation { KSKName = "KSK7", BoardName = "B1", Workplace = "W1", Result = TestResult.OK, TestFinishTime = finish },
+            Information = new ExportInformation { KSKName = "KSK7", BoardName = "B1", Workplace = "W1", Result = TestResult.IO, TestFinishTime = finish },
             ClipsToTest = new ExportClipsToTest { Clips = new List<ExportClip> { new ExportClip { Address = "0A1B", LED = 3 } } },
         };
         // as 043 sends it (Processor: SendClientMessage(Success, Zip(Serialize(exportTest)), TestExport)) and OnServiceData reads it
@@ -154,7 +154,7 @@ public sealed class SettingsTests : IDisposable
         Assert.Contains("W1,B1,KSK7,0A1B,", csv[1]);
         var local = finish.ToLocalTime();
         var xml = Assert.Single(Directory.GetFiles(Path.Combine(_dir, "xml")));
-        Assert.Equal($"{local:yyyyMMdd}_{local:HHmmss}_KSK7_{TestResult.OK}.xml", Path.GetFileName(xml));
+        Assert.Equal($"{local:yyyyMMdd}_{local:HHmmss}_KSK7_{TestResult.IO}.xml", Path.GetFileName(xml));
         Assert.Equal("KSK7", Helper.Deserialize<ExportTest>(XElement.Load(xml)).Information.KSKName);
     }
 

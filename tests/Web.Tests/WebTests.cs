@@ -233,7 +233,7 @@ public class LayoutViewTests : IClassFixture<WebFixture>
         Assert.True(SpinWait.SpinUntil(() => received.Contains(ProcessActions.FinishTest), 5000));
         Assert.Contains(ProcessActions.StartNewTest, received);
         Assert.True(SpinWait.SpinUntil(() => processor.GetHistoryTests("WP-Layout").Any(), 5000));
-        Assert.Equal(TestResult.Ok, processor.GetHistoryTests("WP-Layout").Single().Result);
+        Assert.Equal(TestResult.IO, processor.GetHistoryTests("WP-Layout").Single().Result);
         Assert.Single(received, ProcessActions.FinishTest);
     }
 }

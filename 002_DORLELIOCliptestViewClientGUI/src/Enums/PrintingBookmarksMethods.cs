@@ -18,10 +18,10 @@ case PrintingBookmarks.ClipsCount:e=$"{test.Clips.Count()}";break;
 case PrintingBookmarks.Date:e=$"{dateTime:yyyy-MM-dd HH:mm:ss}";break;
 case PrintingBookmarks.StartTime:e=test.State.StartTime.ToString(CultureInfo.InvariantCulture);break;
 // Counts clips in None, Prepared or Passed state; clips still testing or ended badly are excluded.
-case PrintingBookmarks.DoneClipsCount:e=$"{test.Clips.Count(c=>(c.TestState is ClipTestState.None||c.TestState is ClipTestState.Prepared||c.TestState is ClipTestState.Passed))}";break;
+case PrintingBookmarks.DoneClipsCount:e=$"{test.Clips.Count(c=>(c.TestState is ClipTestState.None||c.TestState is ClipTestState.Prepared||c.TestState is ClipTestState.Ok))}";break;
 case PrintingBookmarks.ElapsedTime:e=test.State.ElapsedTime.ToString(@"hh\:mm\:ss");break;
 // Counts clips in Testing, Failed, Canceled or Error state, not a percentage.
-case PrintingBookmarks.TestProgress:e=$"{test.Clips.Count(c=>c.TestState is ClipTestState.Testing||c.TestState is ClipTestState.Failed||c.TestState is ClipTestState.Canceled||c.TestState is ClipTestState.Error)}";break;
+case PrintingBookmarks.TestProgress:e=$"{test.Clips.Count(c=>c.TestState is ClipTestState.Testing||c.TestState is ClipTestState.Missing||c.TestState is ClipTestState.Canceled||c.TestState is ClipTestState.NotTested)}";break;
 case PrintingBookmarks.RemainingTime:e=$"{test.State.RemainingTime}";break;
 case PrintingBookmarks.OrderNumber:e=test.OrderNumber;break;
 case PrintingBookmarks.OrderType:e=test.OrderType;break;
@@ -35,7 +35,7 @@ case PrintingBookmarks.Date_Hour:e=$"{dateTime.Hour:00}";break;
 case PrintingBookmarks.Date_Minute:e=$"{dateTime.Minute:00}";break;
 case PrintingBookmarks.Date_Second:e=$"{dateTime.Second:00}";break;
 // Any result other than Passed, including undecided ones, prints "false".
-case PrintingBookmarks.TestResult:e=test.Result==TestResult.Passed?"true":"false";break;
+case PrintingBookmarks.TestResult:e=test.Result==TestResult.IO?"true":"false";break;
 // Unhandled bookmarks print their own name in brackets, e.g. "[ScannerData]", so gaps show up on
 // the printout.
 default:e=$"[{bm}]";break;}

@@ -58,7 +58,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
                         // Items that are not ClipStatusViewModel instances are excluded rather
                         // than throwing.
                         var clip = x as ClipStatusViewModel;
-                        var result = clip != null && clip.TestState == ClipTestState.IO;
+                        var result = clip != null && clip.TestState == ClipTestState.Ok;
 
                         return result;
                     };
@@ -81,7 +81,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
                     _SourceNIOGridView.Filter = delegate (object x)
                     {
                         var clip = x as ClipStatusViewModel;
-                        var result = clip != null && clip.TestState == ClipTestState.NIO;
+                        var result = clip != null && clip.TestState == ClipTestState.Missing;
 
                         return result;
                     };

@@ -281,7 +281,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
                     Logger.Log(LogLevels.Trace, $"SyncStart {test.Type} at {test.StartTime} with Board: {test.Board.Title} Variant: {test.KSK?.Variant?.Name}");
                     break;
                 case TestStatus.Finished:
-                case TestStatus.Aborted:
+                case TestStatus.Canceled:
                     // Outside live mode the view may not have the test loaded yet. Starting it
                     // with elapsed equal to Timeout loads board and clips with zero remaining time
                     // before the finish is applied.
@@ -584,7 +584,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
                         State.TestState = TestStatus.Running;
                     }
                     //With first message of clips set TestState from aborted to finished
-                    else if (State.TestState == TestStatus.Aborted)
+                    else if (State.TestState == TestStatus.Canceled)
                     {
                         State.TestState = TestStatus.Finished;
                     }
@@ -701,7 +701,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
                         State.TestState = TestStatus.Running;
                     }
                     //on first clip message, reset state from aborted to finished
-                    if (State.TestState == TestStatus.Aborted)
+                    if (State.TestState == TestStatus.Canceled)
                     {
                         State.TestState = TestStatus.Finished;
                     }
@@ -804,10 +804,10 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
                 }
                 else
                 {
-                    BoardStatus = BoardStatus.None;
+                    BoardStatus = BoardStatus.Unknown;
                 }
 
-                State.TestState = TestStatus.Aborted;
+                State.TestState = TestStatus.Canceled;
                 State.RemainingTime = TimeSpan.Zero;
             };
             Application.Current.Dispatcher.Invoke(DispatcherPriority.Send, action);

@@ -272,7 +272,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static Brush GetBrushFinished(TestResult result) =>
-            result == TestResult.Pass ? ThemeManager.EmeraldBrush : ThemeManager.RedBrush;
+            result == TestResult.IO ? ThemeManager.EmeraldBrush : ThemeManager.RedBrush;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static Brush GetBrushStarted() => ThemeManager.OrangeBrush;

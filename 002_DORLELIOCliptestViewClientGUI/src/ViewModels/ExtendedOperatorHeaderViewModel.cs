@@ -185,7 +185,7 @@ public partial class ExtendedOperatorHeaderViewModel : PageViewModelBase, IOpera
         }
     }
 
-    private TestResult _result = TestResult.None;
+    private TestResult _result = TestResult.NotSpecified;
     public TestResult Result
     {
         get => _result;
@@ -521,7 +521,7 @@ public partial class ExtendedOperatorHeaderViewModel : PageViewModelBase, IOpera
     public void UpdateBoardStatus(BoardStatus boardStatus)
     {
         LastBoardStatus = boardStatus;
-        ShowClipAnimation = LastBoardStatus == BoardStatus.None  ? Visibility.Collapsed : Visibility.Visible;
+        ShowClipAnimation = LastBoardStatus == BoardStatus.Unknown  ? Visibility.Collapsed : Visibility.Visible;
 
         // Both animations are stopped first so that at most one runs after a status change. Ready
         // and Idle end with neither animation running.
@@ -537,7 +537,7 @@ public partial class ExtendedOperatorHeaderViewModel : PageViewModelBase, IOpera
                     break;
                 case BoardStatus.Ready:
                     break;
-                case BoardStatus.Running:
+                case BoardStatus.EmptyTestRunning:
                     OnStartCliptestAnimation();
                     break;
                 case BoardStatus.Idle:
@@ -561,7 +561,7 @@ public partial class ExtendedOperatorHeaderViewModel : PageViewModelBase, IOpera
                 UpdateVariantSelectionIsEnabled();
                 return;
             case BoardStatus.Draw:
-            case BoardStatus.Running:
+            case BoardStatus.EmptyTestRunning:
                 VariantSelectionIsEnabled = false;
                 return;
         }
@@ -588,12 +588,12 @@ public partial class ExtendedOperatorHeaderViewModel : PageViewModelBase, IOpera
             // board drops to Idle, and any other status is shown as Ready.
             UpdateBoardStatus(currentBoard?.Status switch
             {
-                null => BoardStatus.None,
-                BoardStatus.Running => BoardStatus.Idle,
+                null => BoardStatus.Unknown,
+                BoardStatus.EmptyTestRunning => BoardStatus.Idle,
                 _ => BoardStatus.Ready
             });
 
-            Result = TestResult.None;
+            Result = TestResult.NotSpecified;
             // An abort always paints the header red, regardless of the previous result.
             BackgroundBrush = ThemeManager.RedBrush;
         }));
@@ -673,19 +673,19 @@ public partial class ExtendedOperatorHeaderViewModel : PageViewModelBase, IOpera
             // counted. Without a board the count is 0.
             switch (test.CurrentBoard?.Status)
             {
-                case BoardStatus.Running:
+                case BoardStatus.EmptyTestRunning:
                 case BoardStatus.Idle:
                     // The clips are copied first, so that a change to the collection during
                     // counting does not break the enumeration.
                     var finishedClips = test.Clips.ToList();
-                    ClipCount = finishedClips.Count(clip => clip.TestState == ClipTestState.Fail || clip.TestState == ClipTestState.Error || clip.TestState == ClipTestState.Unknown);
+                    ClipCount = finishedClips.Count(clip => clip.TestState == ClipTestState.Missing || clip.TestState == ClipTestState.NotTested || clip.TestState == ClipTestState.NotTested);
                     break;
                 case BoardStatus.Draw:
                 case BoardStatus.Ready:
                     var runnigClips = test.Clips.ToList();
-                    ClipCount = runnigClips.Count(clip => clip.TestState == ClipTestState.Pass || clip.TestState == ClipTestState.Unknown);
+                    ClipCount = runnigClips.Count(clip => clip.TestState == ClipTestState.Ok || clip.TestState == ClipTestState.NotTested);
                     break;
-                case BoardStatus.None:
+                case BoardStatus.Unknown:
                 default:
                     ClipCount = 0;
                     break;
@@ -751,7 +751,7 @@ public partial class ExtendedOperatorHeaderViewModel : PageViewModelBase, IOpera
         {
             // A running or drawing board always locks selection. Otherwise selection is open when
             // no login is required, or when a user is logged in.
-            if (LastBoardStatus is BoardStatus.Running or BoardStatus.Draw)
+            if (LastBoardStatus is BoardStatus.EmptyTestRunning or BoardStatus.Draw)
             {
                 VariantSelectionIsEnabled = false;
             }
@@ -776,14 +776,14 @@ public partial class ExtendedOperatorHeaderViewModel : PageViewModelBase, IOpera
     {
         // This goes through UpdateBoardStatus so the animations stop and the clip animation hides.
         // With None, the variant lock is left as it is.
-        UpdateBoardStatus(BoardStatus.None);
+        UpdateBoardStatus(BoardStatus.Unknown);
         OrderNumber = string.Empty;
         // Clearing the variants does not clear SelectedVariant or the last scanned name, because a
         // null selection is never accepted.
         Variants?.Clear();
         BoardName = string.Empty;
         KSKTypeName = string.Empty;
-        Result = TestResult.None;
+        Result = TestResult.NotSpecified;
         // Unlike an abort, a reset returns the header to the accent colour.
         BackgroundBrush = ThemeManager.AccentBrush;
     }

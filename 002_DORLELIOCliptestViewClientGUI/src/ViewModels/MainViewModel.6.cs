@@ -62,7 +62,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
             {
                 // Only running, stopped or paused tests are aborted; a test in any other state is
                 // left as it is.
-                if (CurrentTest.State.TestState == TestStatus.RUNNING || CurrentTest.State.TestState == TestStatus.STOPPED || CurrentTest.State.TestState == TestStatus.PAUSED)
+                if (CurrentTest.State.TestState == TestStatus.Running || CurrentTest.State.TestState == TestStatus.Stopped || CurrentTest.State.TestState == TestStatus.PAUSED)
                 {
                     CurrentTest.AbortTest();
                 }
@@ -173,7 +173,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
                     {
                         CurrentTest.AddTestMessage(data);
                     }
-                    CurrentTest.State.TestState = TestStatus.FINISHED;
+                    CurrentTest.State.TestState = TestStatus.Finished;
                     break;
             }
         }

@@ -267,7 +267,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
             // A test counts as in progress when its board status is Paused or Running. Only then
             // is the board title included in the log.
             if (CurrentTest != null && (CurrentTest.BoardStatus == BoardStatus.Paused ||
-                 CurrentTest.BoardStatus == BoardStatus.Running))
+                 CurrentTest.BoardStatus == BoardStatus.EmptyTestRunning))
             {
                 Logger.Log(LogLevels.Error, string.Format(Resources.ErrorCodesServiceShutdownTestRunning, 
                                                CurrentTest.CurrentBoard.Title));

@@ -72,7 +72,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
                 {
                     // Every state other than Pass and InProgress counts as open, including
                     // Unconfigured, Warning, Needless, Nla and Group.
-                    missing = _items.Count(clp => clp.TestState != ClipTestState.Pass && clp.TestState != ClipTestState.InProgress);
+                    missing = _items.Count(clp => clp.TestState != ClipTestState.Ok && clp.TestState != ClipTestState.InProgress);
                 }
 
                 // A count of zero is returned as null, so a column with every clip passed or in
@@ -198,7 +198,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
                 {
                     CurrentStyle = DisplaySettingsViewModel.SharedUnconfigured.GetStyle(testType);
                 }
-                else if (Items.Any(clp => clp.TestState == ClipTestState.Warning || clp.TestState == ClipTestState.Needless))
+                else if (Items.Any(clp => clp.TestState == ClipTestState.Warning || clp.TestState == ClipTestState.NeedlessPressed))
                 {
                     CurrentStyle = DisplaySettingsViewModel.SharedNeedless.GetStyle(testType);
                 }
@@ -233,7 +233,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
             {
                 return clip.TestState == ClipTestState.Nla
                        || clip.TestState == ClipTestState.Warning
-                       || clip.TestState == ClipTestState.Needless;
+                       || clip.TestState == ClipTestState.NeedlessPressed;
             }
 
             return false;
@@ -290,7 +290,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
             {
                 // The LED comes from the first clip in Items order that is neither Pass nor
                 // InProgress. These are the same clips MissingCount counts.
-                led = this.Items.FirstOrDefault(clp => clp.TestState != ClipTestState.Pass && clp.TestState != ClipTestState.InProgress);
+                led = this.Items.FirstOrDefault(clp => clp.TestState != ClipTestState.Ok && clp.TestState != ClipTestState.InProgress);
             }
 
             // Later layout settings overwrite earlier ones: description wins over LED, and LED
@@ -303,7 +303,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
 
             if (MatrixLayoutShowDescription)
             {
-                var des = this.Items.FirstOrDefault(clp => clp.TestState != ClipTestState.Pass && clp.TestState != ClipTestState.InProgress);
+                var des = this.Items.FirstOrDefault(clp => clp.TestState != ClipTestState.Ok && clp.TestState != ClipTestState.InProgress);
 
                 if (des != null && !string.IsNullOrEmpty(des.Description))
                 {

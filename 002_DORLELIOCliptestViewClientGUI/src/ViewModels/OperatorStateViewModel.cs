@@ -135,14 +135,14 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
         /// </summary>
         public OperatorStateViewModel(bool init)
         {
-            TestState = TestStatus.Cancelled;
+            TestState = TestStatus.Canceled;
             RemainingTime = TimeSpan.Zero;
             Timeout = TimeSpan.Zero;
         }
 
         public void AbortTest()
         {
-            TestState = TestStatus.Cancelled;
+            TestState = TestStatus.Canceled;
             RemainingTime = TimeSpan.Zero;
             Timeout = TimeSpan.Zero;
         }

@@ -436,7 +436,7 @@ public partial class OperatorWindowViewModel : OperatorWindowViewModelBase
             // just like a non-pass result.
             var result = sender is CliptestViewModel cliptestViewModel ? (TestResult?)cliptestViewModel.Result : null;
 
-            Header.Update(sender as CliptestViewModel, result == TestResult.Pass ? ThemeManager.EmeraldBrush : ThemeManager.RedBrush);
+            Header.Update(sender as CliptestViewModel, result == TestResult.IO ? ThemeManager.EmeraldBrush : ThemeManager.RedBrush);
             Header.UpdateCounter(sender as CliptestViewModel);
 
             SelectedLayout?.Finish(sender as CliptestViewModel);

@@ -55,7 +55,7 @@ public partial class ScanCodeConfigurationViewModel : ViewModelBase
             // ConfigurableScannerMessageType member needs a same-named ScannerMessageType member,
             // or Enum.Parse throws. The defaults are loaded before the field is stored, and every
             // setter they run marks the settings as changed.
-            SetDataFromMessageType(ScannerMessageSetting.GetDefault((ScannerMessageType)Enum.Parse(typeof(ScannerMessageType), value.ToString()), 0, TestType.Standard));
+            SetDataFromMessageType(ScannerMessageSetting.GetDefault((ScannerMessageType)Enum.Parse(typeof(ScannerMessageType), value.ToString()), 0, TestType.ClipTest));
 
             _messageType = value;
             RaisePropertyChanged(nameof(MessageType));

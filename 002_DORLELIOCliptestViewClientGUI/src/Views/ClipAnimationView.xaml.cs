@@ -72,7 +72,7 @@ public partial class ClipAnimationView : UserControl
 
         // Falls back to the idle animation only when the board is inactive once the empty test
         // ends.
-        if (DataContext is IOperatorHeaderViewModel viewModel && viewModel.LastBoardStatus == Base.DataTypes.Enums.BoardStatus.Inactive)
+        if (DataContext is IOperatorHeaderViewModel viewModel && viewModel.LastBoardStatus == Base.DataTypes.Enums.BoardStatus.INACTIVE)
         {
             var inactiveStoryboard = TryFindResource("InactiveStoryboard") as Storyboard;
 

@@ -12,7 +12,7 @@ namespace DORLELIO.Cliptest.Base.DataTypes
         public TimeSpan MaxPressTime { get; set; }  //!< Maximale Presszeit die gemessen wurde
         public DateTime MaxPressTimestamp { get; set; }
         public DateTime FirstPressLatencyOkTimestamp { get; set; }
-        public ClipState LastClipState { get; set; } = ClipState.Unknown;   //!< Clipstatus zum Zeitpunkt, wo der Bericht geschrieben wird
+        public ClipState LastClipState { get; set; } = ClipState.Undefined;   //!< Clipstatus zum Zeitpunkt, wo der Bericht geschrieben wird
 
         /// <summary>
         /// Shallow copy. Every member is a number, a time or a ClipState value, so the copy does

@@ -8,7 +8,7 @@ using DORLELIO.Cliptest.Base.Misc;
 namespace DORLELIO.Cliptest.Base.GUI.Converters
 {
     /// <summary>
-    /// Maps a test result to a theme brush. Only OK gets the lime brush.
+    /// Maps a test result to a theme brush. Only Finished gets the lime brush.
     /// </summary>
     public class TestStateToBrushConverter : IValueConverter
     {
@@ -18,12 +18,12 @@ namespace DORLELIO.Cliptest.Base.GUI.Converters
                 // handles both.
                 var status = (TestStatus)value;
                 switch(status) {
-                    case TestStatus.OK:
+                    case TestStatus.Finished:
                         return ThemeManager.LimeBrush;
-                    case TestStatus.NOK:
+                    case TestStatus.Error:
                         return ThemeManager.AccentBrush;
                     default:
-                        // Any status other than OK is shown like NOK.
+                        // Any status other than Finished is shown like Error.
                         return ThemeManager.AccentBrush;
                 }
             }

@@ -53,7 +53,7 @@ namespace DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Conditions
         public override EventActionTypes SupportedDataTypes => EventActionTypes.All;
 
         public override bool Check(FeatureProviderEventArgs args) =>
-            StaticProcessor.GetInstance().IsTestRunningForWorkplace(_configuration.Workplace, TestType.Cliptest);
+            StaticProcessor.GetInstance().IsTestRunningForWorkplace(_configuration.Workplace, TestType.ClipTest);
 
         public override void SaveSettings(SettingsBase configuration) =>
             CliptestConditionSettings.Save((configuration as ProviderConfiguration)?.CliptestRunningForWorkplaceConfigurations, _configuration, Id, Name);
@@ -77,7 +77,7 @@ namespace DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Conditions
         public override EventActionTypes SupportedDataTypes => EventActionTypes.All;
 
         public override bool Check(FeatureProviderEventArgs args) =>
-            StaticProcessor.GetInstance().IsTestRunningForWorkplace(_configuration.Workplace, TestType.Emptytest);
+            StaticProcessor.GetInstance().IsTestRunningForWorkplace(_configuration.Workplace, TestType.EmptyTest);
 
         public override void SaveSettings(SettingsBase configuration) =>
             CliptestConditionSettings.Save((configuration as ProviderConfiguration)?.EmptytestRunningForWorkplaceConfigurations, _configuration, Id, Name);

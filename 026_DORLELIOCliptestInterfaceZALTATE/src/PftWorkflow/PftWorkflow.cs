@@ -241,13 +241,13 @@ namespace DORLELIO.Cliptest.Interface.ZALTATEC.PftWorkflow
             // The finish time is stored in local time to match TimestampStarted, which is set from
             // DateTime.Now.
             actualStationStatus.TimestampFinished = test.FinishTime.ToLocalTime();
-            actualStationStatus.Status = test.Result == TestResult.Pass ? PftWorkflowStationStatusCode.OK : PftWorkflowStationStatusCode.NOK;
+            actualStationStatus.Status = test.Result == TestResult.IO ? PftWorkflowStationStatusCode.OK : PftWorkflowStationStatusCode.NOK;
             UpdateLocalIniFile(actualStationStatus, _uniqueNumber);
 
             if (!UpdateNetworkIniFile(actualStationStatus, _uniqueNumber))
             {
                 // Empty tests are still tested -> do not stop 
-                if (test.Type == TestType.Normal && countEmptyTestsOnly)
+                if (test.Type == TestType.ClipTest && countEmptyTestsOnly)
                     return false;
 
                 // This point is reached only when the network update failed and the first
@@ -957,7 +957,7 @@ namespace DORLELIO.Cliptest.Interface.ZALTATEC.PftWorkflow
 
             // If countEmptyTestsOnly is set, only empty tests raise the repetition counter.
             // Otherwise every test does.
-            if (!countEmptyTestsOnly || testType == TestType.Empty)
+            if (!countEmptyTestsOnly || testType == TestType.EmptyTest)
             {
                 actualStationStatus.RepetitionCounter++;
             }

@@ -81,32 +81,32 @@ public abstract partial class BackendBase : IBackend, IDisposable
                 var tempClip = clip.Clone() as Clip;
                 if(tempClip != null)
                 {
-                    tempClip.TestState = ClipTestState.NotFinished;
+                    tempClip.TestState = ClipTestState.NotTested;
 
                     // check if we have status information for the clip
                     var clipState = clipStatus.FirstOrDefault(x => x.Address.Equals(tempClip.Address));
 
                     if(clipState != null)
                     {
-                        // Only_Test_Successful alone counts as Error, and a successful display
-                        // test counts as Successful; every other state, and a missing state, stays
-                        // NotFinished.
+                        // Pressed alone counts as NotTested, and NotPressed
+                        // counts as Ok; every other state, and a missing state, stays
+                        // NotTested.
                         switch((ClipState)clipState.State)
                         {
-                            case ClipState.NotUsed:
-                                tempClip.TestState = ClipTestState.NotFinished;
+                            case ClipState.Undefined:
+                                tempClip.TestState = ClipTestState.NotTested;
                                 break;
 
-                            case ClipState.Only_Test_Successful:
-                                tempClip.TestState = ClipTestState.Error;
+                            case ClipState.Pressed:
+                                tempClip.TestState = ClipTestState.NotTested;
                                 break;
 
-                            case ClipState.Only_Displaytest_Successful:
-                                tempClip.TestState = ClipTestState.Successful;
+                            case ClipState.NotPressed:
+                                tempClip.TestState = ClipTestState.Ok;
                                 break;
 
                             default:
-                                tempClip.TestState = ClipTestState.NotFinished;
+                                tempClip.TestState = ClipTestState.NotTested;
                                 break;
                         }
                     }
@@ -136,10 +136,10 @@ public abstract partial class BackendBase : IBackend, IDisposable
             {
                 try
                 {
-                    // Addresses not yet in ClipStatus are added as NotUsed, so the returned list
+                    // Addresses not yet in ClipStatus are added as Undefined, so the returned list
                     // has one entry per requested address that is present or newly added.
                     var newClips = addresses.Except(ClipStatus.Select(cs => cs.Address)).ToList();
-                    ClipStatus.AddRange(newClips.Select(address => new ClipStatus(address, ClipState.NotUsed)));
+                    ClipStatus.AddRange(newClips.Select(address => new ClipStatus(address, ClipState.Undefined)));
                     clipStatus = ClipStatus.Where(c => addresses.Contains(c.Address)).ToList();
                 }
                 catch(Exception e)
@@ -292,21 +292,21 @@ public abstract partial class BackendBase : IBackend, IDisposable
                 // never produces an event.
                 for(var i = 0; i < clipStatusLogs.Count - 1; i++)
                 {
-                    // A critical event is an Only_Test_Successful entry followed directly by
-                    // Only_Displaytest_Successful; the event time is the second entry, converted
+                    // A critical event is a Pressed entry followed directly by
+                    // NotPressed; the event time is the second entry, converted
                     // to local time.
-                    if(clipStatusLogs.ElementAt(i).State != ClipState.Only_Test_Successful ||
-                       clipStatusLogs.ElementAt(i + 1).State != ClipState.Only_Displaytest_Successful)
+                    if(clipStatusLogs.ElementAt(i).State != ClipState.Pressed ||
+                       clipStatusLogs.ElementAt(i + 1).State != ClipState.NotPressed)
                     {
                         continue;
                     }
 
                     // These four states add the event, so a clip whose InitialTestState is any
                     // other value never gets an event.
-                    if(clip.InitialTestState == ClipTestState.Error ||
-                       clip.InitialTestState == ClipTestState.Unknown ||
-                       clip.InitialTestState == ClipTestState.NotFinished ||
-                       clip.InitialTestState == ClipTestState.Successful)
+                    if(clip.InitialTestState == ClipTestState.NotTested ||
+                       clip.InitialTestState == ClipTestState.NotTested ||
+                       clip.InitialTestState == ClipTestState.NotTested ||
+                       clip.InitialTestState == ClipTestState.Ok)
                     {
                         criticalEvents.Add(new CriticalEvent(clip,
                             clipStatusLogs.ElementAt(i + 1).TimeStamp.ToLocalTime()));
@@ -404,16 +404,16 @@ public abstract partial class BackendBase : IBackend, IDisposable
                         {
                             switch((ClipState)clipState.State)
                             {
-                                case ClipState.NotUsed:
-                                    tmpClip.TestState = ClipTestState.NotFinished;
+                                case ClipState.Undefined:
+                                    tmpClip.TestState = ClipTestState.NotTested;
                                     break;
 
-                                case ClipState.Only_Test_Successful:
-                                    tmpClip.TestState = ClipTestState.Error;
+                                case ClipState.Pressed:
+                                    tmpClip.TestState = ClipTestState.NotTested;
                                     break;
 
-                                case ClipState.Only_Displaytest_Successful:
-                                    tmpClip.TestState = ClipTestState.Successful;
+                                case ClipState.NotPressed:
+                                    tmpClip.TestState = ClipTestState.Ok;
                                     break;
 
                                 // Unlike GetClipsOnBoard, other states keep the TestState the

@@ -177,17 +177,17 @@ namespace DORLELIO.Cliptest.Service.Backend.Base
         {
             try
             {
-                // This runs after a restart: Running becomes AutomaticStop and ManualStop becomes
-                // ReplaceRequired. All other statuses are left unchanged.
-                foreach (var b in Boards.Where(b => b.Status == BoardStatus.Running || b.Status == BoardStatus.ManualStop))
+                // This runs after a restart: EmptyTestRunning becomes EmptyTestFinished and ClipTestRunning becomes
+                // ClipTestFinished. All other statuses are left unchanged.
+                foreach (var b in Boards.Where(b => b.Status == BoardStatus.EmptyTestRunning || b.Status == BoardStatus.ClipTestRunning))
                 {
-                    if (b.Status == BoardStatus.Running)
+                    if (b.Status == BoardStatus.EmptyTestRunning)
                     {
-                        b.Status = BoardStatus.AutomaticStop;
+                        b.Status = BoardStatus.EmptyTestFinished;
                     }
-                    else if ((b.Status == BoardStatus.ManualStop))
+                    else if ((b.Status == BoardStatus.ClipTestRunning))
                     {
-                        b.Status = BoardStatus.ReplaceRequired;
+                        b.Status = BoardStatus.ClipTestFinished;
                     }
                 }
                 return true;
@@ -272,19 +272,19 @@ namespace DORLELIO.Cliptest.Service.Backend.Base
             try
             {
                 // An empty or null title selects the only board when exactly one exists. Otherwise
-                // the title must match exactly, and an unknown board yields NotUsed.
+                // the title must match exactly, and an unknown board yields Unknown.
                 var myboard = (String.IsNullOrEmpty(board) && Boards.Count == 1) ? Boards.FirstOrDefault() : Boards.FirstOrDefault(b => b.Title == board);
 
                 if (myboard != null) return myboard.Status;
                 var e = "Board=" + board + " not found in Masterdata";
                 Logger.Log(LogLevels.Warn, e);
 
-                return BoardStatus.NotUsed;
+                return BoardStatus.Unknown;
             }
             catch (Exception e)
             {
                 Logger.Log(LogLevels.Error, e);
-                return BoardStatus.NotUsed;
+                return BoardStatus.Unknown;
             }
         }
 

@@ -186,19 +186,19 @@ namespace DORLELIO.Cliptest.Service.Backend.Base
                                 // TestState is only a fallback. If the address already has a
                                 // runtime status, that state replaces it below, so values set by
                                 // the PLC and ALDialog survive a master data update.
-                                var newState = ClipState.N_A;
+                                var newState = ClipState.Undefined;
                                 switch (c.TestState)
                                 {
-                                    case ClipTestState.Error:
-                                        newState = ClipState.N_A;
+                                    case ClipTestState.NotTested:
+                                        newState = ClipState.Undefined;
                                         break;
 
-                                    case ClipTestState.Defekt:
-                                        newState = ClipState.Low;
+                                    case ClipTestState.Missing:
+                                        newState = ClipState.Bad;
                                         break;
 
                                     case ClipTestState.Ok:
-                                        newState = ClipState.Ok;
+                                        newState = ClipState.Good;
                                         break;
                                 }
                                 ClipStatus newCS = new ClipStatus()

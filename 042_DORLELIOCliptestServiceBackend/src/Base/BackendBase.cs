@@ -381,9 +381,9 @@ public abstract partial class BackendBase : IBackend, IDisposable
                 }
 
                 //count number of presses
-                clipStatusInfo.PressCount = clipStatusLogs.Count(csl => csl.State == ClipState.Press);
+                clipStatusInfo.PressCount = clipStatusLogs.Count(csl => csl.State == ClipState.Pressed);
                 //count number of releases
-                clipStatusInfo.ReleaseCount = clipStatusLogs.Count(csl => csl.State == ClipState.Release);
+                clipStatusInfo.ReleaseCount = clipStatusLogs.Count(csl => csl.State == ClipState.NotPressed);
 
                 // Walks the log in time order and only pairs a Press directly followed by a
                 // Release; Press-Press or Release-Release neighbours add nothing to the max or
@@ -397,7 +397,7 @@ public abstract partial class BackendBase : IBackend, IDisposable
                         // The last entry is handled here and the loop then exits, which is why the
                         // pair check below can read element i + 1 without running past the end.
                         clipStatusInfo.LastClipState = clipStatusLogs.ElementAt(i).State;
-                        if (clipStatusInfo.LastClipState != ClipState.Press) break;
+                        if (clipStatusInfo.LastClipState != ClipState.Pressed) break;
 
                         // A press still open at the end of the log is measured against the current
                         // UTC time, so log timestamps are expected in UTC; a local timestamp would
@@ -419,8 +419,8 @@ public abstract partial class BackendBase : IBackend, IDisposable
                         break;
                     }
                     //2 log entries in succession? -> press held at least until the next log
-                    if (clipStatusLogs.ElementAt(i).State == ClipState.Press &&
-                        clipStatusLogs.ElementAt(i + 1).State == ClipState.Release)
+                    if (clipStatusLogs.ElementAt(i).State == ClipState.Pressed &&
+                        clipStatusLogs.ElementAt(i + 1).State == ClipState.NotPressed)
                     {
                         //check value for latency exceeded here, also the max value
                         var multiPress = clipStatusLogs.ElementAt(i + 1).TimeStamp - clipStatusLogs.ElementAt(i).TimeStamp;
@@ -471,9 +471,9 @@ public abstract partial class BackendBase : IBackend, IDisposable
                 }
 
                 //count number of presses
-                clipStatusInfo.PressCount = clipStatusLogs.Count(csl => csl.State == ClipState.Press);
+                clipStatusInfo.PressCount = clipStatusLogs.Count(csl => csl.State == ClipState.Pressed);
                 //count number of releases
-                clipStatusInfo.ReleaseCount = clipStatusLogs.Count(csl => csl.State == ClipState.Release);
+                clipStatusInfo.ReleaseCount = clipStatusLogs.Count(csl => csl.State == ClipState.NotPressed);
                 
                 for (int i = 0; i < clipStatusLogs.Count; i++)
                 {
@@ -481,7 +481,7 @@ public abstract partial class BackendBase : IBackend, IDisposable
                     if (i == clipStatusLogs.Count - 1)
                     {
                         clipStatusInfo.LastClipState = clipStatusLogs.ElementAt(i).State;
-                        if (clipStatusInfo.LastClipState != ClipState.Press) break;
+                        if (clipStatusInfo.LastClipState != ClipState.Pressed) break;
 
                         // Unlike the pre check, an open press at the end is measured from the
                         // process start to the press timestamp, not to the current time. Example:
@@ -500,8 +500,8 @@ public abstract partial class BackendBase : IBackend, IDisposable
                         break;
                     }
                     //2 log entries in succession? -> press held at least until the next log
-                    if (clipStatusLogs.ElementAt(i).State == ClipState.Press &&
-                        clipStatusLogs.ElementAt(i + 1).State == ClipState.Release)
+                    if (clipStatusLogs.ElementAt(i).State == ClipState.Pressed &&
+                        clipStatusLogs.ElementAt(i + 1).State == ClipState.NotPressed)
                     {
                         //check value for latency exceeded here, also the max value
                         var multiPress = clipStatusLogs.ElementAt(i + 1).TimeStamp - clipStatusLogs.ElementAt(i).TimeStamp;

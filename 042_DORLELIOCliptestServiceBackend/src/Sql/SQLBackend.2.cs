@@ -305,7 +305,7 @@ namespace DORLELIO.Cliptest.Service.Backend.Sql
                     }
 
                     csli.PressCount = clipLogEntries.Count(csl => csl.State == (int) ClipState.Pressed);
-                    csli.ReleaseCount = clipLogEntries.Count(csl => csl.State == (int) ClipState.Released);
+                    csli.ReleaseCount = clipLogEntries.Count(csl => csl.State == (int) ClipState.NotPressed);
 
                     for (var i = 0; i < clipLogEntries.Count; i++)
                     {
@@ -346,7 +346,7 @@ namespace DORLELIO.Cliptest.Service.Backend.Sql
                         // 5 s; with latencyPeriod 3 that Pressed time becomes
                         // FirstPressLatencyOkTimestamp.
                         if (clipLogEntries.ElementAt(i).State == (int) ClipState.Pressed &&
-                            clipLogEntries.ElementAt(i + 1).State == (int) ClipState.Released)
+                            clipLogEntries.ElementAt(i + 1).State == (int) ClipState.NotPressed)
                         {
                             var pressDuration = clipLogEntries.ElementAt(i + 1).TimeStamp -
                                                 clipLogEntries.ElementAt(i).TimeStamp;

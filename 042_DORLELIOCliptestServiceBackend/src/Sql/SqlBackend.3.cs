@@ -179,8 +179,8 @@ namespace DORLELIO.Cliptest.Service.Backend.Sql
                     {
                         if (clipLogs.ElementAt(i).State == 0 && clipLogs.ElementAt(i + 1).State == 1)
                         {
-                            if (clip.InitialTestState is ClipTestState.Init or ClipTestState.Ok ||
-                                clip.InitialTestState is not ClipTestState.Error)
+                            if (clip.InitialTestState is ClipTestState.NotTested or ClipTestState.Ok ||
+                                clip.InitialTestState is not ClipTestState.NotTested)
                             {
                                 criticalEvents.Add(new CriticalEvent(clip, clipLogs.ElementAt(i + 1).TimeStamp.ToLocalTime()));
                             }

@@ -54,28 +54,28 @@ namespace DORLELIO.Cliptest.Service.Backend.Sql
                         var cBase = EntityMapper.ToBaseEntity( clip );
                         // Default for clips with no cache entry, so a clip never tested yet is
                         // reported as testable.
-                        cBase.TestState = ClipTestState.Allowed;
+                        cBase.TestState = ClipTestState.NotTested;
                         if ( _clipStatusCache.ContainsKey( cBase.Address ) )
                         {
                             // The cached state is compared as an int: -1 busy, 0 failed, 1 ok. A
-                            // busy clip and any unknown value both stay Allowed, so only a
+                            // busy clip and any unknown value both stay NotTested, so only a
                             // finished test changes the state shown.
                             switch ( (int)_clipStatusCache[cBase.Address].State )
                             {
                                 // busy
                                 case -1:
-                                    cBase.TestState = ClipTestState.Allowed;
+                                    cBase.TestState = ClipTestState.NotTested;
                                     break;
                                 // failed
                                 case 0:
-                                    cBase.TestState = ClipTestState.Failed;
+                                    cBase.TestState = ClipTestState.Missing;
                                     break;
                                 // ok
                                 case 1:
                                 cBase.TestState = ClipTestState.Ok;
                                     break;
                                 default:
-                                    cBase.TestState = ClipTestState.Allowed;
+                                    cBase.TestState = ClipTestState.NotTested;
                                     break;
                             }
                         }
@@ -171,9 +171,9 @@ namespace DORLELIO.Cliptest.Service.Backend.Sql
                     {
                         var msg = $"Board={board} not found in Masterdata";
                         Logger.Log( LogLevels.Warning, msg, LogDestination.All );
-                        // Invalid doubles as the result for "not found" and for any database
+                        // Unknown doubles as the result for "not found" and for any database
                         // error, so callers cannot tell the two apart.
-                        return BoardStatus.Invalid;
+                        return BoardStatus.Unknown;
                     }
 
                     // The stored short is cast back without checking it is a defined BoardStatus
@@ -184,7 +184,7 @@ namespace DORLELIO.Cliptest.Service.Backend.Sql
             catch ( Exception _e )
             {
                 Logger.Log( LogLevels.Error, _e, LogDestination.All );
-                return BoardStatus.Invalid;
+                return BoardStatus.Unknown;
 
             }
             finally

@@ -79,7 +79,7 @@ namespace DORLELIO.Cliptest.Service.Backend.Sql
 								switch (tmpClipStatus.State)
 								{
 									case -1:
-										tmpClip.TestState = ClipTestState.Invalid;
+										tmpClip.TestState = ClipTestState.NotTested;
 										break;
 									case 0:
 										tmpClip.TestState = ClipTestState.NotTested;

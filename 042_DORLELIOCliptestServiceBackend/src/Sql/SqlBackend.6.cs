@@ -165,11 +165,11 @@ namespace DORLELIO.Cliptest.Service.Backend.Sql
                                 ClipState pimsState = ClipState.Undefined;
                                 switch (clip.TestState)
                                 {
-                                    case ClipTestState.OK:
+                                    case ClipTestState.Ok:
                                         pimsState = ClipState.Good;
                                         break;
 
-                                    case ClipTestState.Bad:
+                                    case ClipTestState.Missing:
                                         pimsState = ClipState.Bad;
                                         break;
 

@@ -236,7 +236,7 @@ namespace DORLELIO.Cliptest.Service.Runtime.FeatureProvider
             {
                 switch (e.Test.Type)
                 {
-                    case TestType.Cliptest:
+                    case TestType.ClipTest:
                         // Only Created and Finished statuses reach the specific events. Finished
                         // tests in live mode are left out. Any other status or test type reaches
                         // only the generic EventTestChanged capabilities below.
@@ -256,7 +256,7 @@ namespace DORLELIO.Cliptest.Service.Runtime.FeatureProvider
                         }
                         break;
 
-                    case TestType.Emptytest:
+                    case TestType.EmptyTest:
                         if (e.Test.Status == TestStatus.Created)
                         {
                             foreach (var testEvent in Capabilities.OfType<EventEmptytestStarted>())

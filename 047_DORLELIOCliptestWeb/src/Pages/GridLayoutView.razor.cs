@@ -153,7 +153,7 @@ public partial class GridlayoutView : ComponentBase, IDisposable
         {
             // The header turns green for an OK result and red for any other result. The animation
             // stops.
-            var accent = CurrentTest.Result == TestResult.OK ? ThemeManager.EmeraldColor : ThemeManager.RedColor;
+            var accent = CurrentTest.Result == TestResult.IO ? ThemeManager.EmeraldColor : ThemeManager.RedColor;
             _header = $"background: rgba({accent.R.ToString()}, {accent.G.ToString()}, {accent.B.ToString()}, {accent.A.ToString()})";
             _animate = false;
             UpdateUi();
@@ -201,7 +201,7 @@ public partial class GridlayoutView : ComponentBase, IDisposable
 
     private async Task SimulateRelease(string address)
     {
-        ClipStatus data = new ClipStatus(address, ClipState.Released);
+        ClipStatus data = new ClipStatus(address, ClipState.NotPressed);
         StaticProcessor.GetInstance().HandleActionClipChange(Helper.Serialize(data, false));
     }
 
@@ -318,10 +318,10 @@ public partial class GridlayoutView : ComponentBase, IDisposable
                         ClipTestState.Missing);
 
                     var needlessStyle = new ClipStateStyleViewModel(
-                        $"{ClipTestState.Needless}",
-                        $"{ClipTestState.Needless}",
+                        $"{ClipTestState.NeedlessPressed}",
+                        $"{ClipTestState.NeedlessPressed}",
                         RowStyle.GetNeedlessDefaults(),
-                        ClipTestState.Needless);
+                        ClipTestState.NeedlessPressed);
 
                     var unconfiguredStyle = new ClipStateStyleViewModel(
                         $"{ClipTestState.Unconfigured}",
@@ -440,9 +440,9 @@ public partial class GridlayoutView : ComponentBase, IDisposable
 
             case ProcessActions.TestTerminated:
                 CurrentTest.AddTestMessage(container);
-                // After forwarding the message, the state is set to Terminated explicitly, so
+                // After forwarding the message, the state is set to Canceled explicitly, so
                 // IsTestRunning and RestartTest no longer see Running.
-                CurrentTest.State.TestState = TestStatus.Terminated;
+                CurrentTest.State.TestState = TestStatus.Canceled;
                 break;
         }
     }

@@ -195,21 +195,21 @@ public partial class ImageLayoutView : ComponentBase, IDisposable
 
                     ClientSettings? settings = StaticProcessor.GetInstance().GetClientSettings(username);
 
-                    ClipStateStyleViewModel ok = new ClipStateStyleViewModel(styleName: ClipTestState.OK.ToString(),
-                        previewText: ClipTestState.OK.ToString(),
-                        defaultStyle: RowStyle.GetOkDefaults(), styleState: ClipTestState.OK);
+                    ClipStateStyleViewModel ok = new ClipStateStyleViewModel(styleName: ClipTestState.Ok.ToString(),
+                        previewText: ClipTestState.Ok.ToString(),
+                        defaultStyle: RowStyle.GetOkDefaults(), styleState: ClipTestState.Ok);
 
-                    ClipStateStyleViewModel groupOk = new ClipStateStyleViewModel(styleName: ClipTestState.GROUP_OK.ToString(),
-                        previewText: ClipTestState.GROUP_OK.ToString(),
-                        defaultStyle: RowStyle.GetGroupOkDefaults(), styleState: ClipTestState.GROUP_OK);
+                    ClipStateStyleViewModel groupOk = new ClipStateStyleViewModel(styleName: ClipTestState.GroupOk.ToString(),
+                        previewText: ClipTestState.GroupOk.ToString(),
+                        defaultStyle: RowStyle.GetGroupOkDefaults(), styleState: ClipTestState.GroupOk);
 
                     ClipStateStyleViewModel missing = new ClipStateStyleViewModel(styleName: ClipTestState.Missing.ToString(),
                         previewText: ClipTestState.Missing.ToString(),
                         defaultStyle: RowStyle.GetMissingDefaults(), styleState: ClipTestState.Missing);
 
-                    ClipStateStyleViewModel needless = new ClipStateStyleViewModel(styleName: ClipTestState.NEEDLESS.ToString(),
-                        previewText: ClipTestState.NEEDLESS.ToString(),
-                        defaultStyle: RowStyle.GetNeedlessDefaults(), styleState: ClipTestState.NEEDLESS);
+                    ClipStateStyleViewModel needless = new ClipStateStyleViewModel(styleName: ClipTestState.NeedlessPressed.ToString(),
+                        previewText: ClipTestState.NeedlessPressed.ToString(),
+                        defaultStyle: RowStyle.GetNeedlessDefaults(), styleState: ClipTestState.NeedlessPressed);
 
                     ClipStateStyleViewModel unconfigured = new ClipStateStyleViewModel(styleName: ClipTestState.Unconfigured.ToString(),
                         previewText: ClipTestState.Unconfigured.ToString(),
@@ -338,8 +338,8 @@ public partial class ImageLayoutView : ComponentBase, IDisposable
             case ProcessActions.DisableTest:
                 CurrentTest.AddTestMessage(container);
                 // Set after the message is added, so a disabled test always ends in the
-                // Interrupted state.
-                CurrentTest.State.TestState = TestStatus.Interrupted;
+                // Canceled state.
+                CurrentTest.State.TestState = TestStatus.Canceled;
                 break;
             default: break;
         }
@@ -441,7 +441,7 @@ public partial class ImageLayoutView : ComponentBase, IDisposable
             }
             
             // Any result other than Ok shows red.
-            Color color = CurrentTest.Result == TestResult.Ok ? ThemeManager.EmeraldColor : ThemeManager.RedColor;
+            Color color = CurrentTest.Result == TestResult.IO ? ThemeManager.EmeraldColor : ThemeManager.RedColor;
           
             _header = $"background: rgba({color.R}, {color.G}, {color.B}, {color.A})";
             _animate = false;

@@ -189,7 +189,7 @@ namespace DORLELIO.Cliptest.Web.Pages
 						// Ok, the same filter getMaxClipsForProgressbar uses, so it is not the
 						// total clip count once every clip is settled.
 						var openClips = test.Test.Board.Clips.Count(c =>
-							c.TestState != ClipTestState.Fail &&
+							c.TestState != ClipTestState.Missing &&
 							c.TestState != ClipTestState.OkOnRetest &&
 							c.TestState != ClipTestState.Ok);
 
@@ -531,7 +531,7 @@ namespace DORLELIO.Cliptest.Web.Pages
 			try
 			{
 				var count = test.Test.Board.Clips.Count(c =>
-					c.TestState != ClipTestState.Fail &&
+					c.TestState != ClipTestState.Missing &&
 					c.TestState != ClipTestState.OkOnRetest &&
 					c.TestState != ClipTestState.Ok);
 
@@ -553,7 +553,7 @@ namespace DORLELIO.Cliptest.Web.Pages
 		{
 			try
 			{
-				var backgroundColor = test.Test.Result == TestResult.OK
+				var backgroundColor = test.Test.Result == TestResult.IO
 					? ThemeManager.EmeraldColor
 					: ThemeManager.RedColor;
 

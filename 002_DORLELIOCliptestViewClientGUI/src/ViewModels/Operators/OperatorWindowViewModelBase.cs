@@ -271,7 +271,7 @@ public abstract partial class OperatorWindowViewModelBase : PageViewModelBase
 		// Only clips that failed, were aborted, need checking or were skipped are taken, lowest
 		// LED first, at most five.
 		var data = CurrentTest!.Clips
-			.Where(c => c.TestState == ClipTestState.Failed || c.TestState == ClipTestState.Aborted || c.TestState == ClipTestState.Check || c.TestState == ClipTestState.Skipped)
+			.Where(c => c.TestState == ClipTestState.Missing || c.TestState == ClipTestState.Aborted || c.TestState == ClipTestState.Check || c.TestState == ClipTestState.SkipClip)
 			.OrderBy(c => c.LED)
 			.Take(5)
 			.ToList();
@@ -285,7 +285,7 @@ public abstract partial class OperatorWindowViewModelBase : PageViewModelBase
 	{
 		// This can run only after the board has aborted or finished. With no current test the
 		// pattern match is false.
-		return CurrentTest?.BoardStatus is BoardStatus.Aborted or BoardStatus.Finished;
+		return CurrentTest?.BoardStatus is BoardStatus.Aborted or BoardStatus.FINISHED;
 	}
 
 	public void HideInformation()

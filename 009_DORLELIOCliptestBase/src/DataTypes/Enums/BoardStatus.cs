@@ -13,12 +13,10 @@ public enum BoardStatus : short
 	[Description("ClipTest Running")] ClipTestRunning,
 	[Description("ClipTest Finished")] ClipTestFinished,
 	// names used by the backends (042)
-	Invalid = Unknown, NotUsed = Unknown, Running = EmptyTestRunning, AutomaticStop = EmptyTestFinished, ManualStop = ClipTestRunning, ReplaceRequired = ClipTestFinished,
 	ACTIVE,
 	INACTIVE,
-	Undefined = Unknown,
     // names used by the GUIs (010)
-    Unkown = Unknown, Tested = ClipTestFinished, NA = Unknown, OK = INACTIVE + 1,
+    OK,
     // names used by the ViewClient (002)
-    Aborted = 100, Delivered, Draw, Empty, Error, FINISHED, Finished = FINISHED, Idle, InProduction, Inactive = INACTIVE, NEW, None = Unknown, NotOk, Passed, PassedFromCache, Paused, Ready, Warn,
+    Aborted = 100, Delivered, Draw, Empty, Error, FINISHED, Idle, InProduction, NEW, NotOk, Passed, PassedFromCache, Paused, Ready, Warn,
 }

@@ -13,11 +13,6 @@ public enum TestResult
 
     [Description("NIO")]
     NIO = 0,
-    Passed = IO, Succeeded = IO, Failed = NIO,
-    Success = IO, OK = IO, Pass = IO,
-    // names used by the production interfaces II (030-036)
-    Error = NIO, NOK = NIO, None = -1,
-    // names used by the ViewClient (002)
-    NotSpecified = None,
-    Ok = IO,
+    // no result yet (ViewClient 002)
+    NotSpecified = -1,
 }

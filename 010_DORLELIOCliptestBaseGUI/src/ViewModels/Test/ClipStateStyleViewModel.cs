@@ -97,7 +97,7 @@ namespace DORLELIO.Cliptest.Base.GUI.ViewModels.Test
         public RowStyleViewModel GetStyle(TestType testType)
         {
             return UseDifferentStyles
-                ? testType == TestType.Emptytest ? EmptytestStyle : CliptestStyle
+                ? testType == TestType.EmptyTest ? EmptytestStyle : CliptestStyle
                 : CliptestStyle;
         }
 

@@ -337,13 +337,13 @@ namespace DORLELIO.Cliptest.Base.GUI.ViewModels.Test
 
             // In a clip test a faulted clip is toggled on and any other state off. In an empty
             // test this is reversed.
-            if (TestType == TestType.Cliptest)
+            if (TestType == TestType.ClipTest)
             {
-                SimulateClipChange(TestState == ClipTestState.Fault || TestState == ClipTestState.TestFault ? ClipState.On : ClipState.Off);
+                SimulateClipChange(TestState == ClipTestState.Missing || TestState == ClipTestState.TestFault ? ClipState.Pressed : ClipState.NotPressed);
             }
             else
             {
-                SimulateClipChange(TestState == ClipTestState.Fault || TestState == ClipTestState.TestFault ? ClipState.Off : ClipState.On);
+                SimulateClipChange(TestState == ClipTestState.Missing || TestState == ClipTestState.TestFault ? ClipState.NotPressed : ClipState.Pressed);
             }
         }
 
@@ -427,13 +427,13 @@ namespace DORLELIO.Cliptest.Base.GUI.ViewModels.Test
                         CurrentStyle = _styles.FirstOrDefault(s => s.StyleState == ClipTestState.Ok)?.GetStyle(TestType);
                         break;
                     }
-                case (ClipTestState.Fault):
+                case (ClipTestState.Missing):
                     {
-                        CurrentStyle = _styles.FirstOrDefault(s => s.StyleState == ClipTestState.Fault)?.GetStyle(TestType);
+                        CurrentStyle = _styles.FirstOrDefault(s => s.StyleState == ClipTestState.Missing)?.GetStyle(TestType);
                         break;
                     }
                 // Unknown and TestingFault both use the style stored for Testing.
-                case (ClipTestState.Unknown):
+                case (ClipTestState.NotTested):
                     {
                         CurrentStyle = _styles.FirstOrDefault(s => s.StyleState == ClipTestState.Testing)?.GetStyle(TestType);
                         break;

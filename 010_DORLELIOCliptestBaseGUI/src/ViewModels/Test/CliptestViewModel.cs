@@ -379,10 +379,10 @@ namespace DORLELIO.Cliptest.Base.GUI.ViewModels.Test
             _testMessages = new BlockingCollection<DataContainer>();
             _styles = new List<ClipStateStyleViewModel>
             {
-                new ClipStateStyleViewModel( $"{ClipTestState.OK}", $"{ClipTestState.OK}", RowStyle.GetOkDefaults(),  ClipTestState.OK),
-                new ClipStateStyleViewModel( $"{ClipTestState.GroupOK}", $"{ClipTestState.GroupOK}", RowStyle.GetGroupOkDefaults(),  ClipTestState.GroupOK),
+                new ClipStateStyleViewModel( $"{ClipTestState.Ok}", $"{ClipTestState.Ok}", RowStyle.GetOkDefaults(),  ClipTestState.Ok),
+                new ClipStateStyleViewModel( $"{ClipTestState.GroupOk}", $"{ClipTestState.GroupOk}", RowStyle.GetGroupOkDefaults(),  ClipTestState.GroupOk),
                 new ClipStateStyleViewModel( $"{ClipTestState.Missing}", $"{ClipTestState.Missing}", RowStyle.GetMissingDefaults(),  ClipTestState.Missing),
-                new ClipStateStyleViewModel( $"{ClipTestState.Needless}", $"{ClipTestState.Needless}", RowStyle.GetNeedlessDefaults(),  ClipTestState.Needless),
+                new ClipStateStyleViewModel( $"{ClipTestState.NeedlessPressed}", $"{ClipTestState.NeedlessPressed}", RowStyle.GetNeedlessDefaults(),  ClipTestState.NeedlessPressed),
                 new ClipStateStyleViewModel( $"{ClipTestState.Unconfigured}", $"{ClipTestState.Unconfigured}", RowStyle.GetUnconfiguredDefaults(),  ClipTestState.Unconfigured)
             };
             SimulationEnabled = false;
@@ -414,8 +414,8 @@ namespace DORLELIO.Cliptest.Base.GUI.ViewModels.Test
             Test test = syncMessage.Test;
             switch (test.Status)
             {
-                case TestStatus.Started:
-                case TestStatus.Loading:
+                case TestStatus.Running:
+                case TestStatus.Created:
                     {
                         // Elapsed time is measured on the service clock. For example, a start at
                         // 10:00:00, a sync stamp of 10:00:45 and a timeout of 120 give 45 seconds
@@ -426,7 +426,7 @@ namespace DORLELIO.Cliptest.Base.GUI.ViewModels.Test
                         break;
                     }
                 case TestStatus.Finished:
-                case TestStatus.Aborted:
+                case TestStatus.Canceled:
                     {
                         // For a test that is already over and not in live mode, the board is
                         // loaded first. Passing the full timeout as elapsed time makes the
@@ -765,15 +765,15 @@ namespace DORLELIO.Cliptest.Base.GUI.ViewModels.Test
                         c.TestState == ClipTestState.Missing || c.TestState == ClipTestState.Dangerous ||
                         c.TestState == ClipTestState.NotMachanical);
 
-                    // Receiving clip data means the test is live: Loading becomes Started. Aborted
+                    // Receiving clip data means the test is live: Created becomes Running. Canceled
                     // becomes Finished so the display leaves the aborted state.
                     switch (State.TestState)
                     {
-                        case TestStatus.Loading:
-                            State.TestState = TestStatus.Started;
+                        case TestStatus.Created:
+                            State.TestState = TestStatus.Running;
                             break;
                         
-                        case TestStatus.Aborted:
+                        case TestStatus.Canceled:
                             State.TestState = TestStatus.Finished;
                             break;
                         
@@ -873,21 +873,21 @@ namespace DORLELIO.Cliptest.Base.GUI.ViewModels.Test
                                 }
                                 else
                                 {
-                                    if (newOldClip.TestState == ClipTestState.OK &&
-                                        newClip.TestState == ClipTestState.GroupOK)
+                                    if (newOldClip.TestState == ClipTestState.Ok &&
+                                        newClip.TestState == ClipTestState.GroupOk)
                                     {
                                         //do nothing - bridge logic
                                     }
                                     else
                                     {
-                                        if (newOldClip.TestState == ClipTestState.GroupOK &&
-                                            newClip.TestState == ClipTestState.OK)
+                                        if (newOldClip.TestState == ClipTestState.GroupOk &&
+                                            newClip.TestState == ClipTestState.Ok)
                                         {
                                             //do nothing - bridge logic
                                         }
                                         else
                                         {
-                                            if (newClip.TestState != ClipTestState.GroupOK)
+                                            if (newClip.TestState != ClipTestState.GroupOk)
                                                 ClipCountNio--;
                                         }
                                     }
@@ -913,7 +913,7 @@ namespace DORLELIO.Cliptest.Base.GUI.ViewModels.Test
                                     }
                                     else
                                     {
-                                        if (newClip.TestState != ClipTestState.GroupOK)
+                                        if (newClip.TestState != ClipTestState.GroupOk)
                                             ClipCountNio--;
                                     }
                                 
@@ -923,11 +923,11 @@ namespace DORLELIO.Cliptest.Base.GUI.ViewModels.Test
 
                     switch (State.TestState)
                     {
-                        case TestStatus.Loading:
-                            State.TestState = TestStatus.Started;
+                        case TestStatus.Created:
+                            State.TestState = TestStatus.Running;
                             break;
                         
-                        case TestStatus.Aborted:
+                        case TestStatus.Canceled:
                             State.TestState = TestStatus.Finished;
                             break;
                         
@@ -937,7 +937,7 @@ namespace DORLELIO.Cliptest.Base.GUI.ViewModels.Test
 
                     // Only updates for a running test are checked, and only when the check is
                     // enabled.
-                    if (status == TestStatus.Started && !_syncCheckDisabled)
+                    if (status == TestStatus.Running && !_syncCheckDisabled)
                     {
                         // && binds tighter than ||. A resync is requested when the state differs
                         // and is not Finished, when the test id differs, or when no faulty clip is
@@ -1069,15 +1069,15 @@ namespace DORLELIO.Cliptest.Base.GUI.ViewModels.Test
             {
                 if (CurrentBoard != null)
                 {
-                    // A board that was Tested is shown as OK, any other as NA; with no board the
+                    // A board that was ClipTestFinished is shown as OK, any other as Unknown; with no board the
                     // status is unknown.
-                    BoardStatus = CurrentBoard.Status == BoardStatus.Tested ? BoardStatus.OK : BoardStatus.NA;
+                    BoardStatus = CurrentBoard.Status == BoardStatus.ClipTestFinished ? BoardStatus.OK : BoardStatus.Unknown;
                 }
                 else
                 {
-                    BoardStatus = BoardStatus.Unkown;
+                    BoardStatus = BoardStatus.Unknown;
                 }
-                State.TestState = TestStatus.Aborted;
+                State.TestState = TestStatus.Canceled;
                 State.RemainingTime = TimeSpan.Zero;
             }; 
             if (Application.Current?.Dispatcher == null)

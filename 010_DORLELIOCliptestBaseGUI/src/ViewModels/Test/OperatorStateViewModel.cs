@@ -90,7 +90,7 @@ namespace DORLELIO.Cliptest.Base.GUI.ViewModels.Test
             Timeout = TimeSpan.FromSeconds(60);
             RemainingTime = TimeSpan.FromSeconds(30);
             StartTime = DateTime.UtcNow;
-            TestState = DataTypes.Enums.TestStatus.Waiting;
+            TestState = DataTypes.Enums.TestStatus.Created;
 
         }
         
@@ -100,7 +100,7 @@ namespace DORLELIO.Cliptest.Base.GUI.ViewModels.Test
         /// </summary>
         public OperatorStateViewModel(bool init)
         {
-            TestState = DataTypes.Enums.TestStatus.Unknown;
+            TestState = DataTypes.Enums.TestStatus.Idle;
             RemainingTime = TimeSpan.Zero;
             Timeout = TimeSpan.Zero;
         }
@@ -110,7 +110,7 @@ namespace DORLELIO.Cliptest.Base.GUI.ViewModels.Test
         /// </summary>
         public void AbortTest()
         {
-            TestState = DataTypes.Enums.TestStatus.Unknown;
+            TestState = DataTypes.Enums.TestStatus.Idle;
             RemainingTime = TimeSpan.Zero;
             Timeout = TimeSpan.Zero;
         }

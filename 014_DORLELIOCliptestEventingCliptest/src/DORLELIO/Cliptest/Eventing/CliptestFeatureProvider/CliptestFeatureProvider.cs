@@ -252,16 +252,16 @@ namespace DORLELIO.Cliptest.Eventing.CliptestFeatureProvider
                 {
                     // Test started fires for any run. Test finished fires only when LiveMode is
                     // false, so live runs never raise the finished events.
-                    case TestType.CliptestRunning:
+                    case TestType.ClipTest:
                         {
-                            if (e.Test.Status == TestStatus.TestStarted)
+                            if (e.Test.Status == TestStatus.Created)
                             {
                                 foreach (var cliptestStartedEvent in Capabilities.OfType<EventCliptestStarted>())
                                 {
                                     cliptestStartedEvent.TestChanged(e.Test);
                                 }
                             }
-                            else if (e.Test.Status == TestStatus.TestFinished && e.Test.LiveMode == false)
+                            else if (e.Test.Status == TestStatus.Finished && e.Test.LiveMode == false)
                             {
                                 foreach (var cliptestFinished in Capabilities.OfType<EventCliptestFinished>())
                                 {
@@ -270,16 +270,16 @@ namespace DORLELIO.Cliptest.Eventing.CliptestFeatureProvider
                             }
                         }
                         break;
-                    case TestType.Emptytest:
+                    case TestType.EmptyTest:
                         {
-                            if (e.Test.Status == TestStatus.TestStarted)
+                            if (e.Test.Status == TestStatus.Created)
                             {
                                 foreach (var cliptestStartedEvent in Capabilities.OfType<EventEmptytestStarted>())
                                 {
                                     cliptestStartedEvent.TestChanged(e.Test);
                                 }
                             }
-                            else if (e.Test.Status == TestStatus.TestFinished && e.Test.LiveMode == false)
+                            else if (e.Test.Status == TestStatus.Finished && e.Test.LiveMode == false)
                             {
                                 foreach (var cliptestFinished in Capabilities.OfType<EventEmptytestFinished>())
                                 {

@@ -335,7 +335,7 @@ namespace DORLELIO.Cliptest.Interface.Zallalor
             {
                 switch (test.Status)
                 {
-                    case TestStatus.Done:
+                    case TestStatus.Finished:
                         var workplaceHandler = _workplaceHandlers.FirstOrDefault(wph => wph.Workplace.Equals(test.Workplace));
                         if (workplaceHandler == null)
                         {
@@ -344,11 +344,11 @@ namespace DORLELIO.Cliptest.Interface.Zallalor
                         }
 
                         // synchronize the send of the clip test result to krosy (signal sent in method WorkplaceHandler_ReadyStartTest via event ReadyStartTest)
-                        if (test.Type == TestType.Clip && workplaceHandler.Settings.Processing.TestSetting.StartEmptyTestAfterCliptest)
+                        if (test.Type == TestType.ClipTest && workplaceHandler.Settings.Processing.TestSetting.StartEmptyTestAfterCliptest)
                         {
                             workplaceHandler.PreviousClipTest = test; // clip test result is stored till empty test arrives
 
-                            workplaceHandler.ScanContainer.TestType = TestType.Empty;
+                            workplaceHandler.ScanContainer.TestType = TestType.EmptyTest;
 
                             var request = new ProductionInterfaceRequest(workplaceHandler.Workplace, (string)workplaceHandler.ScanContainer.OrderNumber, test.Board.Title, (string)workplaceHandler.ScanContainer.OrderNumber, workplaceHandler.ScanContainer.TestType);
                             OnTestStart(new ProductionInterfaceRequestEventArgs(request, true, test.SequenceId, test.CustomScans?.Select(cs => new Scan(cs, cs))));
@@ -361,7 +361,7 @@ namespace DORLELIO.Cliptest.Interface.Zallalor
                             // An empty test with a stored clip test is sent as a pair, and the
                             // stored test is then cleared. Any other finished test is sent alone
                             // in the clipTest slot, with no second segment.
-                            if (workplaceHandler.PreviousClipTest != null && test.Type == TestType.Empty)
+                            if (workplaceHandler.PreviousClipTest != null && test.Type == TestType.EmptyTest)
                             {
                                 // The send is not awaited, so this method returns true before the
                                 // message goes out. Send failures are only logged inside
@@ -375,9 +375,9 @@ namespace DORLELIO.Cliptest.Interface.Zallalor
                             }
                         }
                         break;
-                    case TestStatus.Undefined:
+                    case TestStatus.Idle:
                         break;
-                    case TestStatus.Waiting:
+                    case TestStatus.Created:
                         break;
                     case TestStatus.Running:
                         break;
@@ -696,7 +696,7 @@ namespace DORLELIO.Cliptest.Interface.Zallalor
             var result = new Variant();
 
             // Only clip tests get the variant name; other types get an empty Variant.
-            if (testType == TestType.Clip)
+            if (testType == TestType.ClipTest)
             {
                 result.Name = variantName;
             }
@@ -826,7 +826,7 @@ namespace DORLELIO.Cliptest.Interface.Zallalor
                 {
                     index = index,
                     ident = clip.Description,
-                    result = clip.TestState == ClipTestState.Passed || clip.TestState == ClipTestState.False || clip.TestState == ClipTestState.Disabled
+                    result = clip.TestState == ClipTestState.Ok || clip.TestState == ClipTestState.False || clip.TestState == ClipTestState.Disabled
                 };
                 clipResults.Add(clipResult);
                 index++;
@@ -852,7 +852,7 @@ namespace DORLELIO.Cliptest.Interface.Zallalor
                 device = clipTest.Workplace,
                 intksk = clipTest.KSK?.Name,
                 scanned = clipTest.StartTime,
-                result = clipTest.Result == TestResult.OK,
+                result = clipTest.Result == TestResult.IO,
                 resultTime = clipTest.FinishTime,
                 resultTimeSpecified = true,
                 sequencerResult = new sequencerResult()
@@ -889,8 +889,8 @@ namespace DORLELIO.Cliptest.Interface.Zallalor
                     objPos = clip.Description, // do not use uuid as this is not processed correctly on krosys side: this is the identifier of a real product and not from a test system
                     index = index,
                     reference = index.ToString(),
-                    measType = test.Type == TestType.Empty ? "empty" : "default", // not supported measTypes: odd|even|single
-                    result = clip.TestState == ClipTestState.Passed || clip.TestState == ClipTestState.False || clip.TestState == ClipTestState.Disabled
+                    measType = test.Type == TestType.EmptyTest ? "empty" : "default", // not supported measTypes: odd|even|single
+                    result = clip.TestState == ClipTestState.Ok || clip.TestState == ClipTestState.False || clip.TestState == ClipTestState.Disabled
                 };
                 clipSequenceResults.Add(clipSequenceResult);
                 index++;
@@ -909,7 +909,7 @@ namespace DORLELIO.Cliptest.Interface.Zallalor
             {
                 index = 1,
                 name = "1", // currently only one slot available
-                result = test.Result == TestResult.OK,
+                result = test.Result == TestResult.IO,
                 resultTime = test.FinishTime,
                 resultTimeSpecified = true,
                 sequenceResultList = sequenceResultLists.ToArray()

@@ -298,7 +298,7 @@ namespace DORLELIO.Cliptest.Interface.AlbeRel
                 // The combined result is used only when combining is enabled, a clip test has been
                 // stored, and this test is an empty test. Every other case reports the test's own
                 // result.
-                if (!combined || this.LatestClipTest == null || test.Type != TestType.Emptytest)
+                if (!combined || this.LatestClipTest == null || test.Type != TestType.EmptyTest)
                 {
                     AlbeRelReturnContainer retval = MESReportProduction(this.BecWcfClient, this.Settings.Processing.Workplace, _settings.IdProductionLine, test.KSK.Name, test.Result).Result;
                     if (retval.ReconnectRequired)
@@ -309,10 +309,10 @@ namespace DORLELIO.Cliptest.Interface.AlbeRel
                     return retval;
                 }
 
-                TestResult result = TestResult.NOK;
-                if (this.LatestClipTest.Result == DORLELIO.Cliptest.Base.DataTypes.Enums.TestResult.OK && test.Result == DORLELIO.Cliptest.Base.DataTypes.Enums.TestResult.OK)
+                TestResult result = TestResult.NIO;
+                if (this.LatestClipTest.Result == DORLELIO.Cliptest.Base.DataTypes.Enums.TestResult.IO && test.Result == DORLELIO.Cliptest.Base.DataTypes.Enums.TestResult.IO)
                 {
-                    result = TestResult.OK;
+                    result = TestResult.IO;
                 }
 
                 AlbeRelReturnContainer retval1 = MESReportProduction(this.BecWcfClient, this.Settings.Processing.Workplace, _settings.IdProductionLine,  test.KSK.Name, result).Result;
@@ -907,7 +907,7 @@ namespace DORLELIO.Cliptest.Interface.AlbeRel
                     return result;
                 }
 
-                var response = await client.MESReportProductionAsync(idProductionLine, idProductionCapacity, 0, 0, serialNumber, testResult == DORLELIO.Cliptest.Base.DataTypes.Enums.TestResult.OK ? 1 : -803);
+                var response = await client.MESReportProductionAsync(idProductionLine, idProductionCapacity, 0, 0, serialNumber, testResult == DORLELIO.Cliptest.Base.DataTypes.Enums.TestResult.IO ? 1 : -803);
                 var retval = Returncodes.Error_Value_Out_Of_Range;
                 Enum.TryParse($"{response}", true, out retval);
 
@@ -977,7 +977,7 @@ namespace DORLELIO.Cliptest.Interface.AlbeRel
                         IdProcessData = clip.LED.ToString(),
                         LocationProcessData = clip.LED.ToString(),
                         TolProcessData = string.Empty,
-                        ResultProcessData = (clip.TestState == ClipTestState.OK || clip.TestState == ClipTestState.Forced || clip.TestState == ClipTestState.Skipped ? 1 : -1),
+                        ResultProcessData = (clip.TestState == ClipTestState.Ok || clip.TestState == ClipTestState.Forced || clip.TestState == ClipTestState.SkipClip ? 1 : -1),
                         ValueProcessData = clip.TestState.ToString(),
                         UnitProcessData = test.Type.ToString(),
                         MinProcessData = clip.ReleaseTime == DateTime.MinValue ? string.Empty : clip.ReleaseTime.ToString("yyyy-MM-dd HH:mm:ss"),
@@ -1054,7 +1054,7 @@ namespace DORLELIO.Cliptest.Interface.AlbeRel
                 #region NEW
 
                 var datas = new List<ReportFailure>();
-                foreach (var clip in test.Board.Clips.Where( c => c.TestState == ClipTestState.NOK || c.TestState == ClipTestState.Isolation ||  c.TestState == ClipTestState.BatteryLow || c.TestState == ClipTestState.MissComp))
+                foreach (var clip in test.Board.Clips.Where( c => c.TestState == ClipTestState.Missing || c.TestState == ClipTestState.Isolation ||  c.TestState == ClipTestState.Batterie_schwach || c.TestState == ClipTestState.MissComp))
                 {
                     datas.Add(new BECWCFServiceDLL.ReportFailure
                     {
@@ -1210,7 +1210,7 @@ namespace DORLELIO.Cliptest.Interface.AlbeRel
 
                 switch (update.Test?.Status)
                 {
-                    case TestStatus.NoTest:
+                    case TestStatus.Idle:
                     {
                         // The result of the state change is ignored, so a failed report does not
                         // fail the update.
@@ -1222,7 +1222,7 @@ namespace DORLELIO.Cliptest.Interface.AlbeRel
                         // The tests are cloned so that later changes to update.Test do not alter
                         // the stored test. ReportProduction reads LatestClipTest when it builds a
                         // combined result.
-                        if (update.Test.Type == TestType.Cliptest)
+                        if (update.Test.Type == TestType.ClipTest)
                         {
                             this.LatestClipTest = update.Test.Clone() as Test;
                         }
@@ -1234,7 +1234,7 @@ namespace DORLELIO.Cliptest.Interface.AlbeRel
                             // The final report is sent only for empty tests or when combining is
                             // off. When combining is on, a clip test is only stored, and it is
                             // reported later together with the following empty test.
-                            if (update.Test.Type == TestType.Emptytest || !_settings.CombineTestResultForMESReport)
+                            if (update.Test.Type == TestType.EmptyTest || !_settings.CombineTestResultForMESReport)
                             {
                                 var reportProductionResult = ReportProduction(update.Test, _settings.CombineTestResultForMESReport);
                                 disconnected = reportProductionResult.Disconnected;
@@ -1286,7 +1286,7 @@ namespace DORLELIO.Cliptest.Interface.AlbeRel
                                 MESReportStateChange(OperationMode.Paused);
                                 this.RemoveDataFromRequest(update.Test.KSK.Name);
 
-                                if (update.Test.Type == TestType.Emptytest)
+                                if (update.Test.Type == TestType.EmptyTest)
                                 {
                                     this.ScanContainer.Reset(update.Test.SequenceId, false);
                                 }
@@ -1303,9 +1303,9 @@ namespace DORLELIO.Cliptest.Interface.AlbeRel
                                             // delay of 1000 ms, and update returns true
                                             // immediately. The scan container is not reset on this
                                             // path, because the empty test reuses it.
-                                            this.ScanContainer.TestType = TestType.Emptytest;
+                                            this.ScanContainer.TestType = TestType.EmptyTest;
 
-                                            var request = new ProductionInterfaceRequest(this.Workplace, update.Test.KSK?.Name, update.Test.Board.Title, update.Test.KSK?.Variant?.KSKType?.Name, TestType.Emptytest, null, "", "");
+                                            var request = new ProductionInterfaceRequest(this.Workplace, update.Test.KSK?.Name, update.Test.Board.Title, update.Test.KSK?.Variant?.KSKType?.Name, TestType.EmptyTest, null, "", "");
 
                                             await Task.Delay(1000);
                                             OnTestStart(new ProductionInterfaceRequestEventArgs(request, true, update.Test.SequenceId, update.Test.CustomScans?.Select(cs => new Scan((string)cs, (string)cs))));
