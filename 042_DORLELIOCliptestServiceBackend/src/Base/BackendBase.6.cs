@@ -194,11 +194,11 @@ namespace DORLELIO.Cliptest.Service.Backend.Base
                                         break;
 
                                     case ClipTestState.Missing:
-                                        newState = ClipState.Bad;
+                                        newState = ClipState.Pressed;
                                         break;
 
                                     case ClipTestState.Ok:
-                                        newState = ClipState.Good;
+                                        newState = ClipState.NotPressed;
                                         break;
                                 }
                                 ClipStatus newCS = new ClipStatus()

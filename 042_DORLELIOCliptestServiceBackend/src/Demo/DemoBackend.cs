@@ -154,7 +154,7 @@ namespace DORLELIO.Cliptest.Service.Backend.Demo
                 // A status is only added for an address not yet present, so lock states kept from
                 // earlier runs are left alone.
                 if (ClipStatus.All(cs => !cs.Address.Equals(clip.Address)))
-                    ClipStatus.Add(new ClipStatus(clip.Address, ClipState.Locked));
+                    ClipStatus.Add(new ClipStatus(clip.Address, ClipState.Pressed));
 
                 ClipsToTest.Add(new ClipToTest
                 {

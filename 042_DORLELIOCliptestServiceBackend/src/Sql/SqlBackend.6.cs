@@ -166,11 +166,11 @@ namespace DORLELIO.Cliptest.Service.Backend.Sql
                                 switch (clip.TestState)
                                 {
                                     case ClipTestState.Ok:
-                                        pimsState = ClipState.Good;
+                                        pimsState = ClipState.NotPressed;
                                         break;
 
                                     case ClipTestState.Missing:
-                                        pimsState = ClipState.Bad;
+                                        pimsState = ClipState.Pressed;
                                         break;
 
                                     case ClipTestState.NotTested:

@@ -11,6 +11,4 @@ public enum ClipState : short
 	[Description("NotPressed")] NotPressed = 1,
 	// state of a routing transmitter (026)
 	BATTERY_CHARGE_OK = 2,
-	// a clip's lock and condition as the backends (042) keep them
-	Locked, Good, Bad,
 }
