@@ -35,6 +35,7 @@ namespace DORLELIO.Cliptest.Base.DataTypes
         public TestResult Result { get; set; }
         public BoardStatus BoardStatus { get; set; }
         public Board Board { get; set; }
+        [System.Xml.Serialization.XmlIgnore] // Board's other name, serialized as Board
         public Board CurrentBoard { get => Board; set => Board = value; }
         public KSK KSK { get; set; }
         public string OrderNumber { get; set; }
@@ -55,6 +56,7 @@ namespace DORLELIO.Cliptest.Base.DataTypes
         public CriticalEventTrigger CriticalEventTrigger { get; set; }
         public List<TestSerieInformation> TestSerieInformations { get; set; } = new List<TestSerieInformation>();
         public List<DataContainer> TestMessages { get; set; } = new List<DataContainer>();
+        [System.Xml.Serialization.XmlIgnore] // the board's clips, serialized with the board
         public List<Clip> Clips => Board?.Clips ?? new List<Clip>();
 
         public static Test CreateEmpty() => new Test { Board = new Board(string.Empty), KSK = new KSK() };
