@@ -150,19 +150,24 @@ namespace DORLELIO.Cliptest.Base.DataTypes
         public void UpdateConfiguration(Base.ClientSettings.ScannerMessageConfiguration configuration) => _configuration = configuration;
 
         /// <summary>
-        /// The required scan of the message's sequence that has not been received yet, first by Sequence; null when all are in.
+        /// The required scan of the message's sequence that has not been received yet, first by Sequence; once all are in
+        /// (a test was requested), the sequence starts over with its first scan.
         /// </summary>
-        public Base.ClientSettings.ScannerMessageSetting GetNextScanInSequence(ScannerMessage scanMessage)
+        public Base.ClientSettings.ScannerMessageSetting GetNextScanInSequence(ScannerMessage scanMessage) => GetNextScan(scanMessage, true);
+
+        private Base.ClientSettings.ScannerMessageSetting GetNextScan(ScannerMessage scanMessage, bool startOver)
         {
             var required = _configuration?.Required ?? new List<Base.ClientSettings.ScannerMessageSetting>();
             var sequenceId = required.FirstOrDefault(s => s.Id == scanMessage?.MessageSettingId)?.SequenceId ?? SequenceId;
-            return required.Where(s => sequenceId == null || s.SequenceId == sequenceId)
-                .OrderBy(s => s.Sequence)
-                .FirstOrDefault(s => !_received.Any(r => r.MessageSettingId == s.Id));
+            var sequence = required.Where(s => sequenceId == null || s.SequenceId == sequenceId).OrderBy(s => s.Sequence).ToList();
+            return sequence.FirstOrDefault(s => !_received.Any(r => r.MessageSettingId == s.Id)) ?? (startOver ? sequence.FirstOrDefault() : null);
         }
 
         public void HandleScannerMessage(ScannerMessage scanMessage)
         {
+            // a complete sequence whose test did not reset it (a refused start) starts over with this scan
+            if (_configuration?.Required.Count > 0 && GetNextScan(scanMessage, false) == null)
+                Reset();
             var scan = new Scan(scanMessage.Data, scanMessage.RawData);
             switch (scanMessage.MessageType)
             {
@@ -179,7 +184,7 @@ namespace DORLELIO.Cliptest.Base.DataTypes
 
             _received.Add(scanMessage);
             SequenceId = _configuration?.Required.FirstOrDefault(s => s.Id == scanMessage.MessageSettingId)?.SequenceId ?? SequenceId;
-            if (_configuration?.Required.Count > 0 && GetNextScanInSequence(scanMessage) == null)
+            if (_configuration?.Required.Count > 0 && GetNextScan(scanMessage, false) == null)
             {
                 ReadyStartTest?.Invoke(this, new Events.ReadyStartTestEventArgs { SequenceId = SequenceId, CustomScans = CustomScans.ToList() });
             }
