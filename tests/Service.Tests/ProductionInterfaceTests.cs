@@ -167,12 +167,16 @@ public class ProductionInterfaceTests
         nonJit.ConnectionString = "data source=127.0.0.1,1;initial catalog=facility";
         var r2d2 = DORLELIO.Cliptest.Interface.R2D2.Settings.GetDefaults();
         r2d2.SimulationEnabled = true;
+        r2d2.CriticalEventsFileSettings = new() { Enabled = true, FilePath = "ce", FileNamePattern = "[ID].txt", LinePattern = "[CriticalEventClipLED]", MaxFiles = 3 };
         using var service = new InterfaceService("DRARIVEX NonJIT", ("DORLELIO.Cliptest.Interface.NonJIT.settings", nonJit), ("DORLELIO.Cliptest.Interface.R2D2.settings", r2d2));
         service.Config.ProductionServerInterface = "R2D2";
         Assert.Equal(ResultCode.Success, (await Task.Run(() => service.Processor.ApplyNewSettings(service.Config))).Code);
 
         Assert.Equal(nonJit.ConnectionString, SettingsBase.Read<DORLELIO.Cliptest.Interface.NonJIT.Settings>(InterfaceService.ServiceFile("DORLELIO.Cliptest.Interface.NonJIT.settings")).CurrentSettings.ConnectionString);
-        Assert.True(SettingsBase.Read<DORLELIO.Cliptest.Interface.R2D2.Settings>(InterfaceService.ServiceFile("DORLELIO.Cliptest.Interface.R2D2.settings")).CurrentSettings.SimulationEnabled);
+        var r2d2Read = SettingsBase.Read<DORLELIO.Cliptest.Interface.R2D2.Settings>(InterfaceService.ServiceFile("DORLELIO.Cliptest.Interface.R2D2.settings")).CurrentSettings;
+        Assert.True(r2d2Read.SimulationEnabled);
+        var ce = r2d2Read.CriticalEventsFileSettings;
+        Assert.Equal((true, "ce", "[ID].txt", "[CriticalEventClipLED]", 3), (ce.Enabled, ce.FilePath, ce.FileNamePattern, ce.LinePattern, ce.MaxFiles));
     }
 
     [Fact]

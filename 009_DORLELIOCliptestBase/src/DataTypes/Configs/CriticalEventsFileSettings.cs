@@ -2,6 +2,7 @@ using System.Text;
 using DORLELIO.Cliptest.Base.DataTypes.Configs;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
 using DORLELIO.Cliptest.Base.Misc;
+using DORLELIO.Library.Settings;
 
 namespace DORLELIO.Cliptest.Base.DataTypes.Configs
 {
@@ -11,10 +12,15 @@ namespace DORLELIO.Cliptest.Base.DataTypes.Configs
     [Serializable]
     public partial class CriticalEventsFileSettings : Library.Settings.SettingsBase
     {
+        [Setting(false)]
         public bool Enabled { get; set; }
+        [Setting("")]
         public string FilePath { get; set; }
+        [Setting("")]
         public string FileNamePattern { get; set; }
+        [Setting("")]
         public string LinePattern { get; set; }
+        [Setting(0)]
         public int MaxFiles { get; set; }
     }
 }
