@@ -67,6 +67,7 @@ public sealed class NonJitTests : IDisposable
             nameof(ProductionInterfaceProcessStatus.OrderComing));
 
         Assert.True(SpinWait.SpinUntil(() => _processor.GetTest("C-NJ")?.Status == TestStatus.Running, 15000));
+        Assert.Equal(TestType.ClipTest, _processor.GetTest("C-NJ").Type);
         var receiver = _processor.GetReceiverProcessor();
         receiver.Clip_received(this, new ClipReceivedEventArgs(new ClipStatus { Address = "11", State = ClipState.Pressed }));
         receiver.Clip_received(this, new ClipReceivedEventArgs(new ClipStatus { Address = "12", State = ClipState.Pressed }));

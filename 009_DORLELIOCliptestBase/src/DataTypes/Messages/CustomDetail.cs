@@ -33,10 +33,11 @@ namespace DORLELIO.Cliptest.Base.DataTypes
     public partial class ProductionInterfaceRequest
     {
         /// <summary>
-        /// Request whose test type is given as the interface's process status (clip test or the other test).
+        /// Request whose test type is given as the interface's process status: the empty-test statuses start an empty test,
+        /// every other status (the clip-test statuses, a DRARIVEX head state such as OrderComing) the clip test.
         /// </summary>
         public ProductionInterfaceRequest(string workPlace, string orderNumber, string board, string orderType, ProductionInterfaceProcessStatus processStatus, List<string> subBoards = null, string anlie = "", string steering = "")
-            : this(workPlace, orderNumber, board, orderType, processStatus is >= ProductionInterfaceProcessStatus.ClipTestStart and <= ProductionInterfaceProcessStatus.ClipTestFinishedCompleted ? TestType.ClipTest : TestType.EmptyTest, subBoards, anlie, steering)
+            : this(workPlace, orderNumber, board, orderType, processStatus is >= ProductionInterfaceProcessStatus.EmptyTestStart and <= ProductionInterfaceProcessStatus.EmptyTestFinishedCompleted ? TestType.EmptyTest : TestType.ClipTest, subBoards, anlie, steering)
         {
             HeadProcessStatus = processStatus;
         }
