@@ -65,6 +65,8 @@ public partial class TestProcessor : IDisposable
             Status = TestStatus.Running,
             Result = TestResult.NIO,
             StartTime = DateTime.UtcNow,
+            // the interface's details of the request (e.g. 034's ProcessId) go with the test to its end
+            Notes = request.CustomDetails.Select(d => new TestNote { Name = d.Key, Content = d.Value }).ToList(),
         };
         var leds = productionServer?.GetClipsToTest(board.Title, request.OrderNumber, client.Workplace, true)?.ToList();
         if (leds != null)

@@ -75,8 +75,11 @@ namespace Cliptest.Tests
             var complete = new DORLELIO.UA.Facility.Client.Request(XDocument.Parse(File.ReadLines(results).Single()));
             Assert.Equal(("Process_Complete", "WP-Fac"), (complete.RequestName, complete.FacilityName));
             Assert.Equal("0", complete.GetAttribute(complete.GetElement("Process"), "ErrorCode"));
-            Assert.True(SpinWait.SpinUntil(() => _facilityOutput.Any(line => line.StartsWith("Process_Start WP-Fac") && line.Contains("<ScanData>B-Fac</ScanData>")), 5000),
+            string start = null;
+            Assert.True(SpinWait.SpinUntil(() => (start = _facilityOutput.FirstOrDefault(line => line.StartsWith("Process_Start WP-Fac") && line.Contains("<ScanData>B-Fac</ScanData>"))) != null, 5000),
                 "the facility did not see the scanned board code");
+            var started = new DORLELIO.UA.Facility.Client.Response(XDocument.Parse(start[(start.IndexOf(" -> ") + 4)..]));
+            Assert.Equal(started.GetAttribute(started.GetElement("Process"), "ProcessId"), complete.GetAttribute(complete.GetElement("Process"), "ProcessId"));
         }
 
         private Processor StartService(string productionInterface, string settingsFile, SettingsBase interfaceSettings)
