@@ -770,12 +770,17 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
 
 namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
 {
+    using DORLELIO.Cliptest.DataAccess;
+
     public partial class ImageLayoutDockViewModel
     {
         public ImageLayoutDockViewModel(DashboardControlSettingsBase settings) : base(settings)
         {
             ViewSettings = new ImageLayoutSettingsViewModel();
             ViewSettings.Update((settings as ImageLayoutControlSettings)?.Settings);
+            CurrentClips = new ExtendedObservableCollection<ClipStatusViewModel>();
+            Communication.ResponseReceived += OnResponseReceived;
+            Communication.ExceptionOccured += OnExceptionOccured;
         }
     }
 }
