@@ -1,5 +1,6 @@
 using System.Windows;
 using DORLELIO.Cliptest.Base.Misc;
+using DORLELIO.Cliptest.DataAccess;
 using DORLELIO.Cliptest.Base.GUI.Dialogs;
 using DORLELIO.Cliptest.Base.GUI.Enums;
 using DORLELIO.Cliptest.ViewClient.GUI.Localization;
@@ -170,6 +171,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
             HandleUserChanged(group);
             ReprintButtonCommand = new RelayCommand(ExecuteReprint, CanExecuteReprint);
             NegativeButtonCommand = new RelayCommand(ExecuteNegative, CanExecuteNegative);
+            Communication.ResponseReceived += OnDataReceived;
         }
     }
 
