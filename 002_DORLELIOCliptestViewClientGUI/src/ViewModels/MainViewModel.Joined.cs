@@ -114,7 +114,10 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
                 case ProcessActions.ServiceVariantList: HandleVariantList(Helper.Deserialize<VariantList>(data.Data)); break;
                 case ProcessActions.ServicePrintingError: HandlePrintError(Helper.Deserialize<ServerMessage>(data.Data)); break;
                 case ProcessActions.ServiceInfo:
-                case ProcessActions.ServiceAlert: ShowServerMessage(Helper.Deserialize<ServerMessage>(data.Data)); break;
+                case ProcessActions.setstatusline:
+                case ProcessActions.ServiceAlert:
+                case ProcessActions.PC_INTERFACE_REQUEST:
+                case ProcessActions.PC_INTERFACE_ERROR_RECEIVED: ShowServerMessage(Helper.Deserialize<ServerMessage>(data.Data)); break;
                 // a push is the service's request; a reply with this action answers the client's UserInteractionResults
                 case ProcessActions.ServiceUserInteractionRequired: if (isPush) AddUserInteractionMessage(Helper.Deserialize<UserInteractionMessage>(data.Data)); break;
                 case ProcessActions.ServiceCounterChanged: HandleReceivedCounter(data); break;
