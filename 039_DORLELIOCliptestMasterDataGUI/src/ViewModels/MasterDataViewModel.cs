@@ -85,7 +85,6 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
         {
             if (e.DataContainer.ProcessAction != ProcessActions.MasterDataGet) return;
 
-            Communication.DataChanged -= Communication_DataChanged;
             var message = Helper.Deserialize<MasterDataMessage>(e.DataContainer.Data);
             // The grids' collections change on the thread that asked (the window's).
             if (_context != null) _context.Send(state => Take(message.MasterData), null); else Take(message.MasterData);
@@ -94,6 +93,8 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
         private void Take(Base.DataTypes.MasterData masterData)
         {
             Update(masterData);
+            // the reload after a clip exchange (ClipExchangeConfirmViewModel) shows a progress dialog until the data is taken
+            CloseCurrentProgressDialog();
             Loaded?.Invoke(this, EventArgs.Empty);
         }
 
