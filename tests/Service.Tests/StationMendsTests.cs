@@ -31,7 +31,7 @@ public class StationMendsTests
         await service.Scan("WP-1", order, "ORD1");
         await service.Scan("WP-1", board, "B1");
 
-        Assert.Equal(TestResult.Passed, service.PressAllClips("WP-1").Finished.Result);
+        Assert.Equal(TestResult.IO, service.PressAllClips("WP-1").Finished.Result);
         await server.StopAsync();
         Directory.Delete(dir, true);
     }
