@@ -264,6 +264,8 @@ public partial class Processor
 
     private Task<ExportTest> GetExportTestAsync(Test test, DateTime? startTime)
     {
+        // The backend sums up each clip's status log since the test's start (its presses, their time and count).
+        _masterdataProcessor.GetClipStatusLog(test.Clips, _clientProcessors.FirstOrDefault(c => c.ClientId == test.ClientId)?.ClientSettings.Processing.TestParameter.LatencyPeriod ?? 0, startTime);
         return Task.FromResult(new ExportTest(test));
     }
 

@@ -56,9 +56,10 @@ public partial class ReceiverProcessor : IDisposable
         var known = e.Clips.Where(c => _addresses.Contains(c.Address)).ToList();
         if (!known.Any())
             return;
-        FilteredClipReceived?.Invoke(sender, new ClipReceivedEventArgs(known));
+        // the status log gets them before a test takes them in: the press that ends a test is in its test data
         foreach (var clipStatus in known)
             WriteClipStatus?.Invoke(this, new ClipStatusEventArgs(clipStatus));
+        FilteredClipReceived?.Invoke(sender, new ClipReceivedEventArgs(known));
     }
 
     public StatusMessage GetStatus()

@@ -13,7 +13,7 @@ public class ExportAndPatternTests
     public void TestIsExportedToXmlAndBack()
     {
         var board = new Board("B1");
-        board.Clips.Add(new Clip("1", "A1", "B1", "true") { TestState = ClipTestState.Ok, PressCount = 2, PressTime = DateTime.UtcNow });
+        board.Clips.Add(new Clip("1", "A1", "B1", "true") { TestState = ClipTestState.Ok, ClipStatusLogInfo = new ClipStatusLogInfo { PressCount = 2 } });
         board.Clips.Add(new Clip("2", "A2", "B1", "false") { TestState = ClipTestState.Missing });
         var test = new Test { Board = board, KSK = new KSK { Name = "ORDER1" }, Workplace = "WP1", Result = TestResult.NIO, FinishTime = DateTime.UtcNow };
 

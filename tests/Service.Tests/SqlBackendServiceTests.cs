@@ -2,8 +2,12 @@ using DORLELIO.Cliptest.Base.ClientSettings;
 using DORLELIO.Cliptest.Base.DataTypes;
 using DORLELIO.Cliptest.Base.DataTypes.Configs.Service;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
+using DORLELIO.Cliptest.Base.DataTypes.Messages;
 using DORLELIO.Cliptest.Base.Events;
 using DORLELIO.Cliptest.Base.Interfaces;
+using DORLELIO.Cliptest.Base.Misc;
+using DORLELIO.Cliptest.Base.XMLExport;
+using System.Xml.Linq;
 using DORLELIO.Cliptest.Service.Runtime;
 using DORLELIO.Library.Settings;
 using DORLELIO.Licensing.Core;
@@ -59,17 +63,33 @@ public class SqlBackendServiceTests : IClassFixture<SqlServerStandIn>, IDisposab
         var settings = ClientSettings.GetDefaults();
         settings.Processing.Workplace = "WP-Sql";
         settings.Processing.TestParameter.TestdataDestination = ExportDestinations.Backend;
-        ((List<ClientProcessor>)restarted.GetClients()).Add(new ClientProcessor("WP-Sql", settings, restarted, ClientType.ViewClient));
+        settings.Processing.TestParameter.EnableExportToXMLFile = true;
+        // a test mode that records clip status: the station's settings switch the backend's status log on
+        settings.Processing.TestParameter.TestMode = "Unpressed Clips";
+        Assert.True(restarted.SetClientSettings("WP-Sql", ClientType.ViewClient, settings, out var error), error);
+        var client = new ClientProcessor("WP-Sql", settings, restarted, ClientType.ViewClient);
+        var session = new ServiceTests.Session();
+        client.Add(session);
+        ((List<ClientProcessor>)restarted.GetClients()).Add(client);
         var finished = new ManualResetEventSlim();
         restarted.SubscribeTestProcessorTestChanged((s, e) => { if (e.Test.Status == TestStatus.Finished) finished.Set(); });
         restarted.HandleActionTestStart(new ProductionInterfaceRequestEventArgs(new ProductionInterfaceRequest { ClientID = "WP-Sql", WorkPlace = "WP-Sql", Board = "B-Sql", ProcessStatus = TestType.ClipTest }));
         SpinWait.SpinUntil(() => restarted.GetTest("WP-Sql") != null, 5000);
-        foreach (var address in new[] { "11", "12" })
-            restarted.GetReceiverProcessor().Clip_received(this, new ClipReceivedEventArgs(new ClipStatus { Address = address, State = ClipState.Pressed }));
+        foreach (var (address, state) in new[] { ("11", ClipState.Pressed), ("11", ClipState.Released), ("11", ClipState.Pressed), ("12", ClipState.Pressed) })
+        {
+            Thread.Sleep(50);
+            restarted.GetReceiverProcessor().Clip_received(this, new ClipReceivedEventArgs(new ClipStatus { Address = address, State = state }));
+        }
         Assert.True(finished.Wait(5000));
 
         int Count(string table) => (int)_server.Query("Cliptest", $"SELECT COUNT(*) FROM COM_OGC.{table} WHERE Board = @p0 AND Workplace = @p1", "B-Sql", "WP-Sql")[0][0];
         Assert.True(SpinWait.SpinUntil(() => Count("ADAT_TestData") == 2, 5000));
+        // each clip pressed in the test, with the time and duration of its longest press
+        var rows = _server.Query("Cliptest", "SELECT ClipTest_Pressed, ClipTest_PressTime, ClipTest_Duration FROM COM_OGC.ADAT_TestData WHERE Board = @p0 ORDER BY SwitchKey_Number", "B-Sql");
+        Assert.All(rows, r => Assert.True((bool)r[0] && r[1] is DateTime && (int)r[2] > 0));
+        // the same export, as the station gets it, counts the presses
+        var export = Helper.Deserialize<ExportTest>(XElement.Parse(Helper.Unzip(Helper.Deserialize<ServerMessage>(session.Received.Single(c => c.ProcessAction == ProcessActions.TestExport).Data).Message)));
+        Assert.Equal(new[] { 2, 1 }, export.ClipsToTest.Clips.OrderBy(c => c.Address).Select(c => c.CliptestTriggerCount));
         // The clip log is written only with the reporting licence, which this service does not have.
         Assert.Equal(0, Count("ClipLog"));
     }

@@ -95,11 +95,15 @@ namespace DORLELIO.Cliptest.Base.XMLExport
             StateForTest = clip.TestState;
             Configured = true;
             Requested = clip.ForceTest;
-            CliptestPressed = clip.PressCount > 0;
-            CliptestPressTime = clip.PressCount > 0 ? clip.PressTime : null;
-            CliptestDuration = clip.PressCount > 0 && clip.ReleaseTime > clip.PressTime ? (int)(clip.ReleaseTime - clip.PressTime).TotalMilliseconds : null;
+            (PreProcessPressed, PreProcessPressTime, PreProcessDuration, PreProcessTriggerCount) = Presses(clip.ClipStatusLogInfoPre);
+            (CliptestPressed, CliptestPressTime, CliptestDuration, CliptestTriggerCount) = Presses(clip.ClipStatusLogInfo);
             CliptestStatus = clip.TestState;
-            CliptestTriggerCount = clip.PressCount;
         }
+
+        // The backend's status log summary (before the test, during it): pressed, the longest press's time and duration (ms), the presses.
+        private static (bool, DateTime?, int?, int) Presses(ClipStatusLogInfo log) =>
+            log == null || log.PressCount == 0 ? (false, null, null, 0)
+            : log.MaxPressTime < TimeSpan.Zero ? (true, null, null, log.PressCount)
+            : (true, log.MaxPressTimestamp, (int)log.MaxPressTime.TotalMilliseconds, log.PressCount);
     }
 }

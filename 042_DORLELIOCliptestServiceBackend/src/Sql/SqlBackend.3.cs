@@ -134,6 +134,8 @@ namespace DORLELIO.Cliptest.Service.Backend.Sql
         {
             try
             {
+                // the statuses still queued belong to the log (the press that ends a test is written on the queue's task)
+                SpinWait.SpinUntil(() => Volatile.Read(ref _clipStatusPending) == 0, 5000);
                 if (!startDateTime.HasValue)
                 {
                     GetClipStatusLogPre(clips, latencyPeriod);

@@ -27,6 +27,8 @@ namespace DORLELIO.Cliptest.Service.Backend.Sql
         private readonly object _lock = new object();
         private Dictionary<string, ClipStatus> _clipStatusCache = new Dictionary<string, ClipStatus>();
         private BlockingCollection<ClipStatus> _clipStatusForDb = new BlockingCollection<ClipStatus>();
+        // statuses queued for the database and not yet written (GetClipStatusLog waits for them)
+        private int _clipStatusPending;
         private int _maximumClipStatusLogEntries = 500000;
 
         /// <summary>

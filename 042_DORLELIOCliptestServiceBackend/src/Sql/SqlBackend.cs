@@ -252,6 +252,7 @@ namespace DORLELIO.Cliptest.Service.Backend.Sql
                             // A failed write is logged inside WriteClipStatusToDb and the item is
                             // dropped. The consumer keeps running with the next status.
                             WriteClipStatusToDb(status);
+                            Interlocked.Decrement(ref _clipStatusPending);
                         }
                         catch (InvalidOperationException)
                         {
@@ -408,6 +409,7 @@ namespace DORLELIO.Cliptest.Service.Backend.Sql
                 // Add throws once adding to the collection has been completed. That exception is
                 // not caught here; it reaches the caller after the finally block logs the
                 // duration.
+                Interlocked.Increment(ref _clipStatusPending);
                 _clipStatusForDb.Add(clipStatus);
             }
             finally
@@ -433,6 +435,7 @@ namespace DORLELIO.Cliptest.Service.Backend.Sql
                         _clipStatusCache[clipStatus.Address] = clipStatus;
                     else _clipStatusCache.Add(clipStatus.Address, clipStatus);
 
+                    Interlocked.Increment(ref _clipStatusPending);
                     _clipStatusForDb.Add(clipStatus);
                 }
             }
