@@ -1,5 +1,6 @@
 using DORLELIO.Cliptest.Base.ClientSettings;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
+using DORLELIO.Cliptest.Base.DataTypes.Receiver;
 using DORLELIO.Cliptest.Base.Events;
 using DORLELIO.Cliptest.Base.Interfaces;
 using DORLELIO.Cliptest.Base.Misc;
@@ -22,10 +23,20 @@ public partial class ScannerProcessor : IDisposable
         _scanners.Add(scanner);
     }
 
-    public void UpdateSettings<T>(IEnumerable<T> scanners, ScannerMessageConfiguration configuration)
+    /// <summary>
+    /// Closes the scanners and opens one per enabled setting.
+    /// </summary>
+    public void UpdateSettings(IEnumerable<ScannerSetting> scanners, ScannerMessageConfiguration configuration)
     {
         _configuration = configuration;
-        Logger.Log(LogLevels.Debug, $"{scanners?.Count() ?? 0} scanners configured, {_scanners.Count} connected");
+        Dispose();
+        foreach (var setting in (scanners ?? Enumerable.Empty<ScannerSetting>()).Where(s => s.IsEnabled))
+        {
+            var scanner = new RS232Scanner(setting, configuration) { Name = setting.Name };
+            Add(scanner);
+            scanner.Connect();
+        }
+        Logger.Log(LogLevels.Debug, $"{scanners?.Count() ?? 0} scanners configured, {_scanners.Count(s => s.IsConnected)} connected");
     }
 
     private void Scanner_DataReceived(object sender, ScannerReceivedEventArgs e)
