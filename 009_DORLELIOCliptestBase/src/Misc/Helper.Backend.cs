@@ -97,7 +97,8 @@ namespace DORLELIO.Cliptest.Base.Misc
 
         public static string BuildConnectionString(string servername, string database, bool useIntegratedSecurity, string username, string password, int? connectTimeout = null)
         {
-            var builder = new DbConnectionStringBuilder { ["data source"] = servername, ["initial catalog"] = database };
+            // the settings pages have no encryption field: no encryption demanded (Microsoft.Data.SqlClient demands it by default since version 4)
+            var builder = new DbConnectionStringBuilder { ["data source"] = servername, ["initial catalog"] = database, ["encrypt"] = false };
             if (useIntegratedSecurity)
             {
                 builder["integrated security"] = true;
