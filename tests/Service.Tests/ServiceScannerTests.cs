@@ -34,7 +34,9 @@ public class ServiceScannerTests : IClassFixture<ServiceFixture>
         _service.Config.ScannerMessageConfiguration = new() { Required = new() { new ScannerMessageSetting { MessageType = ScannerMessageType.Login, MatchPattern = "^OP-" } } };
         try
         {
-            Assert.Equal(ResultCode.Success, _service.Processor.ApplyNewSettings(_service.Config, true).Code);
+            // the service reads its configuration file (as at its start) and opens the scanner
+            _service.Config.Save();
+            Assert.Equal(ResultCode.Success, _service.Processor.ApplyNewSettings(null, true).Code);
             using (var port = new FileStream(tool, FileMode.Open, FileAccess.Write))
                 port.Write("OP-0815\r"u8);
 

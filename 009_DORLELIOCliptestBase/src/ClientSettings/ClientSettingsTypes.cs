@@ -20,13 +20,20 @@ namespace DORLELIO.Cliptest.Base.ClientSettings
     [Serializable]
     public partial class ScannerMessageSetting
     {
+        [Setting]
         public Guid Id { get; set; } = Guid.NewGuid();
+        [Setting]
         public ScannerMessageType MessageType { get; set; }
+        [Setting]
         public string MatchPattern { get; set; }
+        [Setting]
         public string ReplacePattern { get; set; }
+        [Setting]
         public string TransformPattern { get; set; }
+        [Setting]
         public string Comment { get; set; }
         public string SequenceId { get; set; }
+        [Setting]
         public int Sequence { get; set; }
         // index of the custom scan this setting fills (036)
         public int Index { get; set; }

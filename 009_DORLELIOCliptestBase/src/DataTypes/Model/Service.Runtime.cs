@@ -154,8 +154,11 @@ namespace DORLELIO.Cliptest.Base.ClientSettings
     [Serializable]
     public partial class ScannerSetting
     {
+        [Setting]
         public string Name { get; set; }
+        [Setting]
         public RS232SettingsBase ComPort { get; set; }
+        [Setting]
         public int AddressStampingLength { get; set; }
     }
 

@@ -5,13 +5,16 @@ using DORLELIO.Cliptest.Base.ClientSettings;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
 using DORLELIO.Cliptest.Base.Events;
 using DORLELIO.Cliptest.Base.Misc;
+using DORLELIO.Library.Settings;
 
 namespace DORLELIO.Cliptest.Base.ClientSettings
 {
     /// <summary>The scanner's escape sequence is kept as its character codes, e.g. "13,10" for CR LF.</summary>
     public partial class ScannerSetting
     {
+        [Setting]
         public string EscapeSequence { get; set; }
+        [Setting]
         public bool IsEnabled { get; set; }
 
         public string GetEscapeSequenceASCII() =>
