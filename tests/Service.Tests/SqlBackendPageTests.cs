@@ -50,7 +50,7 @@ public class SqlBackendPageTests : IClassFixture<SqlServerStandIn>, IDisposable
         config.BackendName = "SqlBackend";
         config.Save();
         Assert.True(processor.Init(config, out var error), error);
-        var backendStatus = processor.GetServiceStatus().StatusMessages.Single(m => m?.Description == StatusMessageDescriptions.PmsserviceBackendStatus);
+        var backendStatus = processor.GetServiceStatus().StatusMessages.Single(m => m?.Description == StatusMessageDescriptions.Backend);
         Assert.True(backendStatus.Status, string.Join("; ", backendStatus.StatusDetails.Select(d => $"{d.Key}={d.Value}")));
     }
 }

@@ -75,7 +75,7 @@ public class SqlBackendServiceTests : IClassFixture<SqlServerStandIn>, IDisposab
         restarted.SubscribeTestProcessorTestChanged((s, e) => { if (e.Test.Status == TestStatus.Finished) finished.Set(); });
         restarted.HandleActionTestStart(new ProductionInterfaceRequestEventArgs(new ProductionInterfaceRequest { ClientID = "WP-Sql", WorkPlace = "WP-Sql", Board = "B-Sql", ProcessStatus = TestType.ClipTest }));
         SpinWait.SpinUntil(() => restarted.GetTest("WP-Sql") != null, 5000);
-        foreach (var (address, state) in new[] { ("11", ClipState.Pressed), ("11", ClipState.Released), ("11", ClipState.Pressed), ("12", ClipState.Pressed) })
+        foreach (var (address, state) in new[] { ("11", ClipState.Pressed), ("11", ClipState.NotPressed), ("11", ClipState.Pressed), ("12", ClipState.Pressed) })
         {
             Thread.Sleep(50);
             restarted.GetReceiverProcessor().Clip_received(this, new ClipReceivedEventArgs(new ClipStatus { Address = address, State = state }));
