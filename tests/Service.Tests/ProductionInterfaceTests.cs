@@ -139,6 +139,39 @@ public class ProductionInterfaceTests
     }
 
     [Fact]
+    public async Task ClipNamedByCeresNotInTheMasterData_AsksTheStation_AndItsAnswerStartsTheTestAndWritesTheFile()
+    {
+        var dir = Directory.CreateTempSubdirectory("ceres").FullName;
+        var options = new CeresServer.CeresOptions { OrdersFile = Path.Combine(dir, "orders.csv"), ResultsFile = Path.Combine(dir, "results.jsonl") };
+        File.WriteAllText(options.OrdersFile, "ORD1;B1;cliptest;5,7,11\n");
+        await using var server = CeresServer.Program.Build(0, options);
+        await server.StartAsync();
+        var settings = DORLELIO.Cliptest.Interface.Ceres.Settings.GetDefaults();
+        (settings.Host, settings.Port) = ("127.0.0.1", new Uri(server.Urls.First()).Port);
+        settings.UnconfiguredClipsSettings = new DORLELIO.Cliptest.Base.DataTypes.Configs.UnconfiguredClipsSettings
+            { CheckUnconfiguredClipsEnabled = true, CreateFileEnabled = true, FilePath = dir, FileNamePattern = "[Order]_[Board].txt" };
+        using var service = new InterfaceService("Ceres", ("DORLELIO.Cliptest.Interface.Ceres.settings", settings));
+        service.SetBoard();
+        var clipTest = new ScannerMessageSetting { MessageType = ScannerMessageType.ClipTest };
+        service.Join("WP-Ceres", service.Order, service.Board, clipTest);
+
+        await service.Scan("WP-Ceres", service.Order, "ORD1");
+        await service.Scan("WP-Ceres", service.Board, "B1");
+        await service.Scan("WP-Ceres", clipTest, "CT");
+        InterfaceService.WaitFor(() => service.Session.Received.ToList().Any(c => c.ProcessAction == ProcessActions.ServiceUserInteractionRequired));
+        var question = service.Session.Received.ToList().Single(c => c.ProcessAction == ProcessActions.ServiceUserInteractionRequired);
+        Assert.Equal(RequestActions.ContinueOrEndTest, Helper.Deserialize<UserInteractionMessage>(question.Data).Action);
+        var answer = Helper.Serialize(new DialogMessage { Result = false, Username = "op" }, false);
+        await Task.Run(() => service.Session.Send(new DataContainer(ProcessActions.UserInteractionAction,
+            Helper.Serialize(new UserInteractionMessage(RequestActions.ContinueOrEndTest, answer), false))));
+
+        Assert.Equal(new[] { "5", "7" }, service.PressAllClips("WP-Ceres").Running.Clips.Select(c => c.Address));
+        Assert.Equal("11", File.ReadAllText(Path.Combine(dir, "ORD1_B1.txt")).Trim());
+        await server.StopAsync();
+        Directory.Delete(dir, true);
+    }
+
+    [Fact]
     public async Task OrderScan_ThroughZallalor_StartsTheTestWithTheWorkList_AndTheResultGoesToKrosy()
     {
         var dir = Directory.CreateTempSubdirectory("krosy").FullName;

@@ -26,11 +26,17 @@ namespace DORLELIO.Cliptest.Base.DataTypes.Configs
     [Serializable]
     public partial class UnconfiguredClipsSettings : SettingsBase
     {
+        [Setting(false)]
         public bool CheckUnconfiguredClipsEnabled { get; set; }
+        [Setting(false)]
         public bool CreateFileEnabled { get; set; }
+        [Setting("")]
         public string FilePath { get; set; }
+        [Setting("")]
         public string FileNamePattern { get; set; }
+        [Setting("")]
         public string LinePattern { get; set; }
+        [Setting(0)]
         public int MaxFiles { get; set; }
     }
 
