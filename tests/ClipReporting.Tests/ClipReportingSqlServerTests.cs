@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows.Forms;
 using DORLELIO.Cliptest.ClipReporting;
 using DORLELIO.Cliptest.ClipReporting.My.Resources;
-using DORLELIO.Library.Settings;
 
 // Both test classes set 001's static configuration (Frm_Main.Config, SettingsBase.DefaultFolder): they run one after the other.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -21,11 +20,7 @@ namespace Cliptest.Tests
         public ClipReportingSqlServerTests(SqlServerStandIn server)
         {
             this.server = server;
-            Directory.CreateDirectory(dir);
-            SettingsBase.DefaultFolder = dir;
-            Frm_Main.Config = Settings.GetDefaults();
-            Frm_Main.Config.generalErrorlogPath = Directory.CreateDirectory(Path.Combine(dir, "log")).FullName;
-            Frm_Main._GlobalDataSet = new GlobalDataSet();
+            ClipReportingTests.UseFolder(dir);
         }
 
         public void Dispose() => Directory.Delete(dir, true);

@@ -16,7 +16,10 @@ namespace Cliptest.Tests
         private const string NoServer = "Server=127.0.0.1,1;Database=Cliptest;UID=u;PWD=p;Connect Timeout=2";
         private readonly string dir = Path.Combine(Path.GetTempPath(), "cliprep-" + Guid.NewGuid().ToString("N"));
 
-        public ClipReportingTests()
+        public ClipReportingTests() => UseFolder(dir);
+
+        // The program's settings and data set, on a folder of the test's own with the error log in its "log" folder.
+        internal static void UseFolder(string dir)
         {
             Directory.CreateDirectory(dir);
             SettingsBase.DefaultFolder = dir;

@@ -91,6 +91,40 @@ internal sealed class InterfaceService : IDisposable
     }
 }
 
+/// <summary>
+/// stubs/CeresServer on a port of its own, answering the orders given (ItemCode;BoardCode;TestType;LED,...) from a folder
+/// of its own, and Ceres' default settings pointed at it.
+/// </summary>
+internal sealed class CeresStandIn : IAsyncDisposable
+{
+    public string Folder { get; } = Directory.CreateTempSubdirectory("ceres").FullName;
+    public CeresServer.CeresOptions Options { get; }
+    public DORLELIO.Cliptest.Interface.Ceres.Settings Settings { get; } = DORLELIO.Cliptest.Interface.Ceres.Settings.GetDefaults();
+    private readonly Microsoft.AspNetCore.Builder.WebApplication _server;
+
+    private CeresStandIn(string orders)
+    {
+        Options = new CeresServer.CeresOptions { OrdersFile = Path.Combine(Folder, "orders.csv"), ResultsFile = Path.Combine(Folder, "results.jsonl") };
+        File.WriteAllText(Options.OrdersFile, orders);
+        _server = CeresServer.Program.Build(0, Options);
+    }
+
+    public static async Task<CeresStandIn> Start(string orders)
+    {
+        var ceres = new CeresStandIn(orders);
+        await ceres._server.StartAsync();
+        (ceres.Settings.Host, ceres.Settings.Port) = ("127.0.0.1", new Uri(ceres._server.Urls.First()).Port);
+        return ceres;
+    }
+
+    public async ValueTask DisposeAsync()
+    {
+        await _server.StopAsync();
+        await _server.DisposeAsync();
+        Directory.Delete(Folder, true);
+    }
+}
+
 public class ProductionInterfaceTests
 {
     [Fact]
@@ -112,14 +146,8 @@ public class ProductionInterfaceTests
     [Fact]
     public async Task BoardScan_ThroughCeres_StartsTheTestWithTheOrdersLeds_TheResultIsCompletedAtCeres_AndSettingsApplyWithTheClientRegistered()
     {
-        var dir = Directory.CreateTempSubdirectory("ceres").FullName;
-        var options = new CeresServer.CeresOptions { OrdersFile = Path.Combine(dir, "orders.csv"), ResultsFile = Path.Combine(dir, "results.jsonl") };
-        File.WriteAllText(options.OrdersFile, "ORD1;B1;cliptest;5,7\n");
-        await using var server = CeresServer.Program.Build(0, options);
-        await server.StartAsync();
-        var settings = DORLELIO.Cliptest.Interface.Ceres.Settings.GetDefaults();
-        (settings.Host, settings.Port) = ("127.0.0.1", new Uri(server.Urls.First()).Port);
-        using var service = new InterfaceService("Ceres", ("DORLELIO.Cliptest.Interface.Ceres.settings", settings));
+        await using var ceres = await CeresStandIn.Start("ORD1;B1;cliptest;5,7\n");
+        using var service = new InterfaceService("Ceres", ("DORLELIO.Cliptest.Interface.Ceres.settings", ceres.Settings));
         service.SetBoard();
         service.Join("WP-Ceres", service.Order, service.Board);
 
@@ -128,29 +156,21 @@ public class ProductionInterfaceTests
 
         var (running, _) = service.PressAllClips("WP-Ceres");
         Assert.Equal(new[] { "5", "7" }, running.Clips.Select(c => c.Address));
-        InterfaceService.WaitFor(() => File.Exists(options.ResultsFile));
-        var completed = JObject.Parse(Assert.Single(File.ReadAllLines(options.ResultsFile)));
+        InterfaceService.WaitFor(() => File.Exists(ceres.Options.ResultsFile));
+        var completed = JObject.Parse(Assert.Single(File.ReadAllLines(ceres.Options.ResultsFile)));
         Assert.Equal(("ORD1", 0), ((string)completed.SelectToken("Item.ItemCode"), (int)completed.SelectToken("Process.ErrorCode")));
 
         var applied = await Task.Run(() => service.Processor.ApplyNewSettings(service.Config));
         Assert.True(applied.Code == ResultCode.Success, applied.Message);
-        await server.StopAsync();
-        Directory.Delete(dir, true);
     }
 
     [Fact]
     public async Task ClipNamedByCeresNotInTheMasterData_AsksTheStation_AndItsAnswerStartsTheTestAndWritesTheFile()
     {
-        var dir = Directory.CreateTempSubdirectory("ceres").FullName;
-        var options = new CeresServer.CeresOptions { OrdersFile = Path.Combine(dir, "orders.csv"), ResultsFile = Path.Combine(dir, "results.jsonl") };
-        File.WriteAllText(options.OrdersFile, "ORD1;B1;cliptest;5,7,11\n");
-        await using var server = CeresServer.Program.Build(0, options);
-        await server.StartAsync();
-        var settings = DORLELIO.Cliptest.Interface.Ceres.Settings.GetDefaults();
-        (settings.Host, settings.Port) = ("127.0.0.1", new Uri(server.Urls.First()).Port);
-        settings.UnconfiguredClipsSettings = new DORLELIO.Cliptest.Base.DataTypes.Configs.UnconfiguredClipsSettings
-            { CheckUnconfiguredClipsEnabled = true, CreateFileEnabled = true, FilePath = dir, FileNamePattern = "[Order]_[Board].txt" };
-        using var service = new InterfaceService("Ceres", ("DORLELIO.Cliptest.Interface.Ceres.settings", settings));
+        await using var ceres = await CeresStandIn.Start("ORD1;B1;cliptest;5,7,11\n");
+        ceres.Settings.UnconfiguredClipsSettings = new DORLELIO.Cliptest.Base.DataTypes.Configs.UnconfiguredClipsSettings
+            { CheckUnconfiguredClipsEnabled = true, CreateFileEnabled = true, FilePath = ceres.Folder, FileNamePattern = "[Order]_[Board].txt" };
+        using var service = new InterfaceService("Ceres", ("DORLELIO.Cliptest.Interface.Ceres.settings", ceres.Settings));
         service.SetBoard();
         var clipTest = new ScannerMessageSetting { MessageType = ScannerMessageType.ClipTest };
         service.Join("WP-Ceres", service.Order, service.Board, clipTest);
@@ -166,9 +186,7 @@ public class ProductionInterfaceTests
             Helper.Serialize(new UserInteractionMessage(RequestActions.ContinueOrEndTest, answer), false))));
 
         Assert.Equal(new[] { "5", "7" }, service.PressAllClips("WP-Ceres").Running.Clips.Select(c => c.Address));
-        Assert.Equal("11", File.ReadAllText(Path.Combine(dir, "ORD1_B1.txt")).Trim());
-        await server.StopAsync();
-        Directory.Delete(dir, true);
+        Assert.Equal("11", File.ReadAllText(Path.Combine(ceres.Folder, "ORD1_B1.txt")).Trim());
     }
 
     [Fact]

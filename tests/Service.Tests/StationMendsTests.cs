@@ -12,14 +12,8 @@ public class StationMendsTests
     [InlineData("Ceres")]
     public async Task AfterARefusedStart_TheStationsNextScansStartATest(string productionInterface)
     {
-        var dir = Directory.CreateTempSubdirectory("ceres").FullName;
-        var options = new CeresServer.CeresOptions { OrdersFile = Path.Combine(dir, "orders.csv"), ResultsFile = Path.Combine(dir, "results.jsonl") };
-        File.WriteAllText(options.OrdersFile, "ORD1;B1;cliptest;5,7\nORD2;B2;cliptest;5\n");
-        await using var server = CeresServer.Program.Build(0, options);
-        await server.StartAsync();
-        var ceres = DORLELIO.Cliptest.Interface.Ceres.Settings.GetDefaults();
-        (ceres.Host, ceres.Port) = ("127.0.0.1", new Uri(server.Urls.First()).Port);
-        using var service = new InterfaceService(productionInterface, ("DORLELIO.Cliptest.Interface.Ceres.settings", ceres));
+        await using var ceres = await CeresStandIn.Start("ORD1;B1;cliptest;5,7\nORD2;B2;cliptest;5\n");
+        using var service = new InterfaceService(productionInterface, ("DORLELIO.Cliptest.Interface.Ceres.settings", ceres.Settings));
         service.SetBoard((clips, variant) => clips.Select(c => new ClipToTest(c, variant, string.Empty, new string[0]) { ClipId = c.Id, VariantId = variant.Id }));
         var order = new ScannerMessageSetting { MessageType = ScannerMessageType.Order, Sequence = 1, EnforceSequence = true };
         var board = new ScannerMessageSetting { MessageType = ScannerMessageType.Board, Sequence = 2, EnforceSequence = true };
@@ -32,7 +26,5 @@ public class StationMendsTests
         await service.Scan("WP-1", board, "B1");
 
         Assert.Equal(TestResult.IO, service.PressAllClips("WP-1").Finished.Result);
-        await server.StopAsync();
-        Directory.Delete(dir, true);
     }
 }
