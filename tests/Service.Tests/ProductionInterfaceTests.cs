@@ -84,6 +84,17 @@ internal sealed class InterfaceService : IDisposable
 
     public static void WaitFor(Func<bool> condition) => SpinWait.SpinUntil(condition, 10000);
 
+    /// <summary>Waits for the interface's question to the station and answers it as the ViewClient does, with the dialog's result.</summary>
+    public async Task Answer(RequestActions question, bool result)
+    {
+        WaitFor(() => Session.Received.ToList().Any(c => c.ProcessAction == ProcessActions.ServiceUserInteractionRequired));
+        var asked = Session.Received.ToList().Single(c => c.ProcessAction == ProcessActions.ServiceUserInteractionRequired);
+        Assert.Equal(question, Helper.Deserialize<UserInteractionMessage>(asked.Data).Action);
+        var answer = Helper.Serialize(new DialogMessage { Result = result, Username = "op" }, false);
+        await Task.Run(() => Session.Send(new DataContainer(ProcessActions.UserInteractionAction,
+            Helper.Serialize(new UserInteractionMessage(question, answer), false))));
+    }
+
     public void Dispose()
     {
         Processor.Dispose();
@@ -178,15 +189,36 @@ public class ProductionInterfaceTests
         await service.Scan("WP-Ceres", service.Order, "ORD1");
         await service.Scan("WP-Ceres", service.Board, "B1");
         await service.Scan("WP-Ceres", clipTest, "CT");
-        InterfaceService.WaitFor(() => service.Session.Received.ToList().Any(c => c.ProcessAction == ProcessActions.ServiceUserInteractionRequired));
-        var question = service.Session.Received.ToList().Single(c => c.ProcessAction == ProcessActions.ServiceUserInteractionRequired);
-        Assert.Equal(RequestActions.ContinueOrEndTest, Helper.Deserialize<UserInteractionMessage>(question.Data).Action);
-        var answer = Helper.Serialize(new DialogMessage { Result = false, Username = "op" }, false);
-        await Task.Run(() => service.Session.Send(new DataContainer(ProcessActions.UserInteractionAction,
-            Helper.Serialize(new UserInteractionMessage(RequestActions.ContinueOrEndTest, answer), false))));
+        await service.Answer(RequestActions.ContinueOrEndTest, false);
 
         Assert.Equal(new[] { "5", "7" }, service.PressAllClips("WP-Ceres").Running.Clips.Select(c => c.Address));
         Assert.Equal("11", File.ReadAllText(Path.Combine(ceres.Folder, "ORD1_B1.txt")).Trim());
+    }
+
+    // DRARIVEX4 (030) on stubs/FacilityServer, whose process for B1 names clip 11, which the master data lacks
+    [Fact]
+    public async Task ClipNamedByTheFacilityNotInTheMasterData_AsksTheStation_AndItsAnswerStartsTheTestAndWritesTheFile()
+    {
+        var folder = Directory.CreateTempSubdirectory("facility").FullName;
+        var port = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        port.Start();
+        var url = $"opc.tcp://127.0.0.1:{((System.Net.IPEndPoint)port.LocalEndpoint).Port}";
+        port.Stop();
+        using var facility = new FacilityServer.FacilityOpcServer { ProcessesFile = Path.Combine(folder, "processes.csv"), ResultsFile = Path.Combine(folder, "results.xml") };
+        File.WriteAllText(facility.ProcessesFile, "B1;ORD1;ClipTest;5,7,11\n");
+        facility.Start(url);
+        var settings = new DORLELIO.Cliptest.Interface.DRARIVEX4.Settings { ConnectionString = $"{url};operator;secret", CriticalEventsFileSettings = new(),
+            UnconfiguredClipsSettings = new() { CheckUnconfiguredClipsEnabled = true, CreateFileEnabled = true, FilePath = folder, FileNamePattern = "[Order]_[Board].txt" } };
+        using var service = new InterfaceService("DRARIVEX4", ("DORLELIO.Cliptest.Interface.DRARIVEX4.settings", settings));
+        service.SetBoard();
+        service.Join("WP-D4", service.Board);
+
+        await service.Scan("WP-D4", service.Board, "B1");
+        await service.Answer(RequestActions.RequestUserInteraction, false);
+
+        Assert.Equal(new[] { "5", "7" }, service.PressAllClips("WP-D4").Running.Clips.Select(c => c.Address));
+        Assert.Equal("11", File.ReadAllText(Path.Combine(folder, "ORD1_B1.txt")).Trim());
+        Directory.Delete(folder, true);
     }
 
     [Fact]

@@ -53,6 +53,11 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
                     case RequestActions.ShowDialog:
                     case RequestActions.ShowPassword:
                     case RequestActions.ShowMultilineDialog:
+                    // the production interfaces' questions that ask for a value: 026's CRC and PFT label scan, and the
+                    // unconfigured-clips question of 027 and 030, whose value 026's kit scan shares; OK answers true
+                    case RequestActions.EnterCrc:
+                    case RequestActions.EnterPftLabelScan:
+                    case RequestActions.ShowUnconfiguredClips:
 
                         DialogMessage inputDialog = message.Data.Deserialize<DialogMessage>();
                         InputDialogViewModel inputDialogViewModel = new InputDialogViewModel(inputDialog.Question,
@@ -64,6 +69,9 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
                     case RequestActions.ShowDialogContinueStation:
                     case RequestActions.ShowRetestDialog:
                     case RequestActions.ShowConfirmDialog:
+                    // 026's PFT label reprint and its CRC code of the station
+                    case RequestActions.ReprintPftLabel:
+                    case RequestActions.ShowCrcCodeActualStation:
                         DialogMessage confirmMessage = message.Data.Deserialize<DialogMessage>();
                         ConfirmDialogViewModel confirmDialog = new ConfirmDialogViewModel(confirmMessage.Question, confirmMessage.CancelationEnabled, LoginDialogSources.RequestOperator, message.Action) { Title = confirmMessage.Title };
                         DialogManager.ShowDialog(confirmDialog, opWindowManager.Windows, UserInteractionMessageHandler_Confirm, UserInteractionMessageHandler_Confirm, DialogSize.Auto);

@@ -18,10 +18,10 @@ public enum RequestActions : int
     ContinueOrEndTest = ShowUnconfiguredClips,
     EnterCrc = InputCrc, EnterPassword = InputPassword, EnterPftLabelScan = InputPftLabelScan, ReprintPftLabel = ConfirmPrintLabel,
     ShowCrcCodeActualStation = ShowCrc, LineStopRequest = LineStop, DialogQuestion = ShowUnconfiguredClips,
+    // the unconfigured-clips question of the production interfaces II (030), as 027 asks it
+    RequestUserInteraction = ShowUnconfiguredClips,
     // names used by the GUIs (010)
     DisconnectAndClose = LineStop + 1,
-    // names used by the production interfaces II (030, 034)
-    RequestUserInteraction = DisconnectAndClose + 1,
     // names used by the ViewClient (002)
     None = 100, NONE = None, Unknown = None, Login, ShowConfirmDialog, ShowDialog, ShowDialogContinueStation, ShowMultilineDialog, ShowRetestDialog,
     ShowCriticalEvent = ConfirmCriticalEvents, ShowPassword = InputPassword,
