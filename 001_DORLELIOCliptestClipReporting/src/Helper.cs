@@ -116,7 +116,7 @@ namespace DORLELIO.Cliptest.ClipReporting
                 {
                     // Each decrypted entry is split on '|' and fills the columns above in order. A
                     // failed decrypt gives an empty string, so the row gets only an empty ID.
-                    result.Rows.Add(Helper.Decrypt(item).Split('|'));
+                    result.Rows.Add(Helper.Decrypt(item).Split(new[] { '|' }, result.Columns.Count));
                 }
             }
 
@@ -132,7 +132,7 @@ namespace DORLELIO.Cliptest.ClipReporting
                 foreach (DataRow row in table.Rows)
                 {
                     // Fields are joined with '|' in column order, so a value containing '|' will
-                    // split into extra fields when read back.
+                    // shift the later fields when read back (the rest lands in the last column).
                     result.Add(Helper.Encrypt(string.Join("|", row.ItemArray)));
                 }
             }
