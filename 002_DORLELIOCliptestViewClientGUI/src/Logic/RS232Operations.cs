@@ -178,10 +178,8 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.Logic
 				}
 				catch (Exception ex)
 				{
-					// Any other failure ends this task, so no further scans are raised until the
-					// scanners are started again.
+					// Any other failure is logged and the loop goes on with the next scan.
 					Logger.Log(LogLevels.LOGLEV_ERROR, ex.Message, ex);
-					break;
 				}
 
 				// The token is also checked after each delivered message, so a cancel between
@@ -288,7 +286,6 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.Logic
 				catch (Exception ex)
 				{
 					Logger.Log(LogLevels.LOGLEV_ERROR, ex.Message, ex);
-					break;
 				}
 
 				isCancellationRequested = _receiverCTS.IsCancellationRequested;
