@@ -56,8 +56,9 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.Logic
             if (null == m_receiver || !m_receiver.IsReceiving)
             {
                 // Subscribing before starting means results that arrive as soon as reception
-                // begins are already forwarded. The guard above keeps this to one subscription per
-                // run, so repeated Start calls do not attach the handler twice.
+                // begins are already forwarded. Any earlier subscription is removed first, so
+                // repeated Start calls do not attach the handler twice.
+                m_receiver.DataReceived -= m_receiver_DataReceived;
                 m_receiver.DataReceived += m_receiver_DataReceived;
                 m_receiver.StartReceiving();
             }
