@@ -24,14 +24,15 @@ public partial class ScannerOperations : IDisposable
 
     public bool Start()
     {
-        if (scanner == null || !scanner.IsConnected)
+        if (scanner != null && !scanner.IsConnected)
         {
+            scanner.DataReceived -= OnScannerDataReceived;
             scanner.DataReceived += OnScannerDataReceived;
             scanner.Connect();
         }
-        // Returns the state after the attempt, so false means Connect did not establish a
-        // connection.
-        return scanner.IsConnected;
+        // Returns the state after the attempt, so false means no connection was
+        // established.
+        return scanner != null && scanner.IsConnected;
     }
 
     public void Stop()
