@@ -677,13 +677,19 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
                             // Only TestState is copied. The existing view model object is kept and
                             // written back to its slot so the collection reports a replace at that
                             // index.
-                            oldClip.TestState = newClip.TestState;
-                            Clips[index] = oldClip;
+                            Application.Current.Dispatcher.Invoke(() =>
+                            {
+                                oldClip.TestState = newClip.TestState;
+                                Clips[index] = oldClip;
+                            });
                             continue;
                         }
 
                         //Clip wasn't found in Clips.. Add new clip
-                        Clips.Add(newClip);
+                        Application.Current.Dispatcher.Invoke(() =>
+                        {
+                            Clips.Add(newClip);
+                        });
 
                         if (newClip.TestState == ClipTestState.TestOk || newClip.TestState == ClipTestState.TestNok || newClip.TestState == ClipTestState.Aborted)
                         {
@@ -754,8 +760,8 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
 
         /// <summary>
         /// Delays resuming notifications by VisuRefreshRate ms so bursts of clip updates reach the
-        /// UI as one refresh. The lock is taken on the UI thread so it does not overlap a running
-        /// update of Clips.
+        /// UI as one refresh. The lock is taken before dispatching to the UI thread so it does not
+        /// overlap a running update of Clips.
         /// </summary>
         private async void Notify()
         {
@@ -763,13 +769,15 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
 
             await Task.Delay(VisuRefreshRate);
 
-            Application.Current.Dispatcher.Invoke(() =>
             {
                 if (Monitor.TryEnter(Clips, 5000))
                 {
                     try
                     {
-                        Clips.ResumeNotifications();
+                        Application.Current.Dispatcher.Invoke(() =>
+                        {
+                            Clips.ResumeNotifications();
+                        });
                     }
                     catch (Exception ex)
                     {
@@ -787,7 +795,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
                 {
                     Logger.Log(LogLevels.Error,"Lock timeout in Notify");
                 }
-            });
+            }
         }
 
         public void AbortTest()
