@@ -23,7 +23,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
         /// <summary>
         /// Defines the selectedItem
         /// </summary>
-        private CounterSettingListViewModel selectedItem;
+        private CounterSettingViewModel selectedItem;
 
         /// <summary>
         /// Defines the hasDefaultValues
@@ -94,7 +94,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
         /// <summary>
         /// Gets or sets the SelectedItem
         /// </summary>
-        public CounterSettingListViewModel SelectedItem
+        public CounterSettingViewModel SelectedItem
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
