@@ -161,10 +161,10 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels {
                     return;
                 }
 
-                // Unlike the other setters, this one writes the field on the UI thread and raises
-                // no PropertyChanged, so bindings to LogoVisible are not told of the change by
-                // this setter.
+                // Unlike the other setters, this one writes the field on the UI thread before
+                // raising PropertyChanged.
                 Application.Current.Dispatcher.Invoke(() => DGJMJMLAJKPCGJFAPIOHLJJLILPFKIBDMDAH = value);
+                RaisePropertyChanged("LogoVisible");
                 
             }
         }
