@@ -120,9 +120,8 @@ public partial class DashboardOperatorWindowViewModel : OperatorWindowViewModelB
             // on the same tree. An element found in more than one list is adjusted more than once.
             BeautifySplitter(dashboards, newSplitterSensitivity);
 
-            // This filters the DockAreaDockingPane matches, so it finds an element only if its
-            // local name ends with both suffixes; the list can be empty.
-            List<XElement> containerPaneElements = dockAreaDockingPanes
+            // This filters all descendants whose local name ends with DockContainerPane.
+            List<XElement> containerPaneElements = dashboardElement.DescendantsAndSelf()
                 .Where(d => d.Name.LocalName.EndsWith("DockContainerPane")).ToList();
             containerPaneElements.AddRange(
                 containerPaneElements
@@ -134,7 +133,7 @@ public partial class DashboardOperatorWindowViewModel : OperatorWindowViewModelB
 
             // Only the children of the nested panes are adjusted, never the splitter container
             // itself.
-            List<XElement> splitterDockContainers = dockAreaDockingPanes
+            List<XElement> splitterDockContainers = dashboardElement.DescendantsAndSelf()
                 .Where(d => d.Name.LocalName.EndsWith("DockAreaDockSplitterContainer"))
                 .Elements("DockAreaDockingPane").Elements().ToList();
             Logger.Log(LogLevels.Debug, $"{Localize.Trbpn_Action_OperatorWindow_DashboardSetting_BeautifySplitter} - Found {splitterDockContainers.Count} Splitter Element(s)", LogDestination.File);
