@@ -104,10 +104,10 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
         {
             try
             {
-                // Only the parent groups of hidden panes are marked, and grouping by parent marks
-                // each group once. Those groups are left out of the saved layout, so a hidden
-                // pane's group is not restored.
-                foreach (var paneGroup in DashboardControl.Panes.Where(pane => pane.IsHidden).GroupBy(pane => pane.Parent as RadPaneGroup).Select(group => group.Key))
+                // Only parent groups whose panes are all hidden are marked, and grouping by parent
+                // marks each group once. Those groups are left out of the saved layout, so a group
+                // holding only hidden panes is not restored.
+                foreach (var paneGroup in DashboardControl.Panes.GroupBy(pane => pane.Parent as RadPaneGroup).Where(group => group.All(pane => pane.IsHidden)).Select(group => group.Key))
                 {
                     RadDocking.SetExcludedFromLayoutSave(paneGroup, true);
                 }
