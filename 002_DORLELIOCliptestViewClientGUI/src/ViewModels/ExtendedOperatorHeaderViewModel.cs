@@ -574,6 +574,10 @@ public partial class ExtendedOperatorHeaderViewModel : PageViewModelBase, IOpera
         MainViewModel.UserLoggedIn += OnUserLoggedIn;
         MainViewModel.UserLoggedOut += OnUserLoggedOut;
         SettingsViewModel.SettingsLoaded += OnSettingsLoaded;
+
+        _updateTimer = new Timer();
+        _updateTimer.Elapsed += OnUpdateTimeElapsed;
+        _updateTimer.Start();
     }
 
     public async void Abort(Board currentBoard)
@@ -624,6 +628,7 @@ public partial class ExtendedOperatorHeaderViewModel : PageViewModelBase, IOpera
                     // SelectedVariant setter ignores null, so the previous selection stays in
                     // place.
                     SelectedVariant = Variants.FirstOrDefault(v => v.Name == test.OrderNumber);
+                    _lastVariant = SelectedVariant?.Name;
                     SimulateScanDisabled = false;
                 }
 
