@@ -225,6 +225,8 @@ public partial class GeneralSettingsViewModel : ViewModelBase
                     SignalRIsEnabled = LocalSettings.SignalREnable,
                     LanguageKey = LanguageKey,
                     AutostartIsEnabled = AutostartIsEnabled,
+                    MatrixLayoutShowLED = MatrixColumnViewModel.MatrixLayoutShowLED,
+                    MatrixLayoutShowDescription = MatrixColumnViewModel.MatrixLayoutShowDescription,
                 };
 
                 // The language is applied before the config is written, so the interface already
