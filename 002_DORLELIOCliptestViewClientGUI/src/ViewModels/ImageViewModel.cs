@@ -181,9 +181,8 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
           Logger.Log(LogLevels.Warning, $"CliptestViewClient: Widget Image: ClientSettings is empty or invalid: Id={Id}");
         }
 
-        // IsLogo is read before any new settings apply, so a logo tile keeps a null Path and
-        // Source.
-        Path = IsLogo ? null : _imageModel.Path;
+        // Source starts as the unfilled Path; a logo tile keeps it that way.
+        Path = _imageModel.Path;
         Source = Path;
         SetPicGuiImage();
         Application.Current.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Send, new Action(() =>
