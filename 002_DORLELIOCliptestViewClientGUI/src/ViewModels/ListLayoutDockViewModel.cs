@@ -155,8 +155,9 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
                         Logger.Log(LogLevels.Error, $"New layout not applicable. Fallback to default", tx);
                         try
                         {
-                            // The stream is reused here and is not cleared first, so the default
-                            // layout is written after whatever the first attempt already wrote.
+                            // The stream is reused here and is cleared first, so only the default
+                            // layout is read back.
+                            memStream.SetLength(0);
                             var writer = new StreamWriter(memStream);
                             writer.Write(Helper.Unzip(_startViewLayout));
                             writer.Flush();
