@@ -416,7 +416,16 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
             TestFailed = false;
             TestConnectionInProgress = true;
             Error = "";
-            var succeeded = await Communication.TestConnection(Host, Port);
+            bool succeeded;
+            try
+            {
+                succeeded = await Communication.TestConnection(Host, Port);
+            }
+            catch (Exception exc)
+            {
+                Logger.Log(LogLevels.Error, exc, LogDestination.Default);
+                succeeded = false;
+            }
             // The in-progress flag is cleared before the outcome flags are set, so the page moves
             // from busy to a result without showing both states at once.
             TestConnectionInProgress = false;
