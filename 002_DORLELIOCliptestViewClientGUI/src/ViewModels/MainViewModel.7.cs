@@ -104,7 +104,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
 			}
 			else
 			{
-				Logger.Log(LogLevels.WARNING, $"Can't get service status{Environment.NewLine}{d.Result!.Message}");
+				Logger.Log(LogLevels.WARNING, $"Can't get service status{Environment.NewLine}{d.Result?.Message}");
 			}
 		}
 
