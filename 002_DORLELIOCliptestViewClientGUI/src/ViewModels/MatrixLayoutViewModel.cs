@@ -345,11 +345,12 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
         public override void Update(IEnumerable<ClipStatusViewModel> clips, CliptestViewModel currentTest)
         {
             base.Update(clips, currentTest);
-            // Clips are grouped by Y and routed to the row with that key. Groups without a
-            // matching row, including clips with an empty Y, are dropped here.
+            // Clips are grouped by Y and routed to the row with that key. Clips with an empty Y
+            // go to the unconfigured row. Groups without a matching row are dropped here.
             foreach (var rowClips in clips.GroupBy(c => c.Y))
             {
-                var row = Rows.FirstOrDefault(r => r.RowKey.Equals(rowClips.Key));
+                var key = string.IsNullOrEmpty((string)rowClips.Key) ? (SortableString)UnconfiguredRowKey : rowClips.Key;
+                var row = Rows.FirstOrDefault(r => r.RowKey.Equals(key));
                 row?.Update(rowClips, CurrentTestType);
             }
         }
