@@ -435,10 +435,15 @@ public partial class PrintingSettingViewModel : EventingSettingBaseViewModel, Sy
             FileName = "unique.pdf";
         }
 
-        // The address is kept in the field, not resolved to a service here.
+        // The address is kept in the field and resolved here only if the service list is loaded.
         // UpdateAvailablePrintProcessor performs the lookup once the service list is known, so the
         // two may be called in either order.
         printProcessorAddress = settings.PrintProcessorAddress;
+        if (this.availablePrintProcessors != null)
+        {
+            this.SelectedPrintProcessor = string.IsNullOrEmpty(printProcessorAddress) ?
+                this.AvailablePrintProcessors.FirstOrDefault() : this.AvailablePrintProcessors.FirstOrDefault(pp => pp.Address.Equals(printProcessorAddress));
+        }
         // Printer and label are assigned after the address. If the list is already loaded, they
         // are still checked against whichever service is currently selected.
         this.PrinterName = settings.PrinterName;
