@@ -163,9 +163,10 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
             catch (Exception err)
             {
                 Base.Misc.Logger.Log(Base.DataTypes.Enums.LogLevels.Error, err);
-                // A thrown error is only logged, so the binding shows no validation message for
-                // that property.
-                return string.Empty;
+                // A thrown error is logged, the earlier result is cleared and the error message is
+                // shown as the validation message for that property.
+                this.MatchResult = string.Empty;
+                return err.Message;
             }
         }
     }
