@@ -30,7 +30,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
             {
                 // The decoder gets the text collected before this keystroke, so the end sequence
                 // itself never reaches it. The value must not be null here.
-                if( value.EndsWith(UsbScanner.EscapeSequence))
+                if( !String.IsNullOrEmpty(UsbScanner.EscapeSequence) && value.EndsWith(UsbScanner.EscapeSequence))
                 {
                     var data = RS232Scanner.DecodeMessage(_scanInput, DecoderConfiguration,
                         UsbScanner.AddressStampingLength);
