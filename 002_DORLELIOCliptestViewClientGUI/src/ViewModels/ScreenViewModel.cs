@@ -243,10 +243,10 @@ public class ScreenViewModel : PageViewModelBase
         }
         else
         {
-            // If WindowType is already Monitor, the setter returns early and
+            // If WindowType is already MonitorView, the setter returns early and
             // PossibleMonitorLayouts is not rebuilt; the Monitor layout is then looked up in the
             // existing list, which throws if it was never assigned.
-            WindowType = OperatorWindowType.Monitor;
+            WindowType = OperatorWindowType.MonitorView;
             ConfiguredLayout = PossibleMonitorLayouts.FirstOrDefault(layout => layout.UIType == UserInterfaceTypes.Monitor);
             ConfiguredHeader = new OperatorHeaderSettingsViewModel();
         }
