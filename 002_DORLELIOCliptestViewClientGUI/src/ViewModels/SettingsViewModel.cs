@@ -929,6 +929,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
                 // ignored here, and the progress dialog is left open.
                 if (e.ProcessAction == ProcessActions.Get)
                 {
+                    _ = CloseCurrentProgressDialog();
                     GetSettingsIsInProgress = false;
 
                     Logger.Log(LogLevels.Error, e.Exception.Message, e.Exception);
@@ -937,7 +938,9 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
 
                 if (e.ProcessAction == ProcessActions.Set)
                 {
+                    _ = CloseCurrentProgressDialog();
                     SetSettingsIsInProgress = false;
+                    OnRequestShowOperatorViews();
 
                     Logger.Log(LogLevels.Error, e.Exception.Message, e.Exception);
                 }
