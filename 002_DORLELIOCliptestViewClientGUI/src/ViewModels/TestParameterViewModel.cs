@@ -213,7 +213,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
                 return this.groupCanGetNioEnabled;
             }
 
-            // Unlike the timing values, toggling this option does not set
+            // Like the timing values, toggling this option sets
             // SettingsViewModel.SettingsChanged.
             set
             {
@@ -221,6 +221,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
                 if (raise) return;
                 this.groupCanGetNioEnabled = value;
                 RaisePropertyChanged("GroupCanGetNioEnabled");
+                SettingsViewModel.SettingsChanged = true;
             }
         }
 
