@@ -330,9 +330,9 @@ public partial class TextViewModel : DashboardViewModelBase
             System.Windows.Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Send, (Action)(() =>
             {
                 var text = Type == DashboardControlType.Counter ? $"{config.Text}{counter}" : config.Text;
-                // The text is set before the brush below, so the background passed here is
-                // replaced straight after by the static colour or the accent brush.
-                Update(ReplaceBookmarks(text, null), BackgroundBrush);
+                // The text is set directly on the dispatcher before the brush below is set from the
+                // static colour or the accent brush.
+                Text = ReplaceBookmarks(text, null);
 
                 if (config.UseStaticBackgroundColor)
                 {
