@@ -227,6 +227,8 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
                                     {
                                         usernameValid = true;
                                         a = String.Empty;
+                                        if (selectedOperator != op)
+                                            passwordValid = false;
                                         selectedOperator = op;
                                     }
                                     else
