@@ -171,7 +171,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
             var webView = eventArgs?.OriginalSource as WebView;
 
 			WebBrowser = webView?.WebBrowser;
-			UpdateWebBrowserSource(Path);
+			UpdateWebBrowserSource(ReplaceBookmarks(Path, _currentTest, _receivedScan));
         }
 
         private bool CanControlLoadedExecute(object par)
