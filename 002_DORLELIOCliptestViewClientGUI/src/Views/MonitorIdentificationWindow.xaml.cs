@@ -30,6 +30,9 @@ public partial class MonitorIdentificationWindow : Window
             pageViewModelBase.Dispose();
         }
 
-        base.Close();
+        if (e is not System.ComponentModel.CancelEventArgs)
+        {
+            base.Close();
+        }
     }
 }
