@@ -56,6 +56,11 @@ namespace DORLELIO.Library.BusCommunication.CAN
         private Socket _receiverSocket;
 
         /// <summary>
+        /// Guards replacing and resetting the <see cref="_receiverSocket"/>.
+        /// </summary>
+        private readonly object _receiverLock = new object();
+
+        /// <summary>
         /// The sending socket.
         /// </summary>
         private Socket _senderSocket;
@@ -255,7 +260,7 @@ namespace DORLELIO.Library.BusCommunication.CAN
         public void Send(CANMessage canMessage)
         {
             // Frame layout: length 2, type 2, timestamp 8, reserved 8, channel 1, DLC 1, reserved
-            // 2, ID 4, data up to 8 bytes.
+            // 2, ID 4, data 8 bytes (zero padded).
             try
             {
                 // We use PCanTcp => so a CAN message can take 35 bytes!
@@ -304,6 +309,9 @@ namespace DORLELIO.Library.BusCommunication.CAN
                 // The message (0..8 bytes)
                 message.AddRange(canMessage.Data.Take(8));
 
+                // Pad the data field to 8 bytes so the frame matches its declared length
+                message.AddRange(new byte[36 - message.Count]);
+
                 // Send
                 _senderSocket.Send(message.ToArray());
                 // The array is built a second time only for logging; the bytes logged equal those
@@ -332,17 +340,29 @@ namespace DORLELIO.Library.BusCommunication.CAN
             // The list holds at most one message per call, and is empty when nothing was read or
             // an error occurred.
             List<CANMessage> receivedMessages = new List<CANMessage>();
+            Socket receiver = _receiverSocket;
             try
             {
                 // We read the entire PCanTcp message => so a CAN message can take 36 bytes!
                 // Please see the document: https://www.peak-system.com/produktcd/Pdf/English/PCANGateway-EN.pdf
                 // Page: 16
                 byte[] rawMessages = new byte[36];
-                // A single Receive is taken as one whole frame; a short or merged TCP read is not
-                // reassembled.
-                if (_receiverSocket.Receive(rawMessages) > 0)
+                // Reads are repeated until the whole 36-byte frame has arrived.
+                int received = receiver.Receive(rawMessages);
+                while (received > 0 && received < rawMessages.Length)
                 {
-                    // The whole 36-byte buffer is logged, including bytes the read did not fill.
+                    int count = receiver.Receive(rawMessages, received, rawMessages.Length - received, SocketFlags.None);
+                    if (count == 0)
+                    {
+                        throw new SocketException((int)SocketError.ConnectionReset);
+                    }
+
+                    received += count;
+                }
+
+                if (received > 0)
+                {
+                    // The whole 36-byte frame is logged.
                     Logger.Log(LogLevels.Debug, "Receiving: " + rawMessages.ToFormattedString());
 
                     // We parse the frame type
@@ -375,10 +395,16 @@ namespace DORLELIO.Library.BusCommunication.CAN
             }
             catch (Exception e)
             {
-                // The receiver is reset, so the next Receive waits for the gateway to connect
-                // again.
+                // The receiver is reset if it is still the current one, so the next Receive waits
+                // for the gateway to connect again.
                 Logger.Log(LogLevels.Error, "Exception receiving data", e);
-                this.ResetReceiverSocket();
+                lock (_receiverLock)
+                {
+                    if (receiver == _receiverSocket)
+                    {
+                        this.ResetReceiverSocket();
+                    }
+                }
             }
 
             return receivedMessages;
@@ -399,18 +425,21 @@ namespace DORLELIO.Library.BusCommunication.CAN
 
                 // Only one receiving connection is kept; a newer connection replaces the older
                 // one.
-                if (_receiverExistsSignal.IsSet)
+                lock (_receiverLock)
                 {
-                    // We already got a connection, so we reset it
-                    this.ResetReceiverSocket();
+                    if (_receiverExistsSignal.IsSet)
+                    {
+                        // We already got a connection, so we reset it
+                        this.ResetReceiverSocket();
+                    }
+
+                    // The field is assigned after the reset, so the reset does not close this new
+                    // socket.
+                    _receiverSocket = accept;
+
+                    // Set flag
+                    _receiverExistsSignal.Set();
                 }
-
-                // The field is assigned after the reset, so the reset does not close this new
-                // socket.
-                _receiverSocket = accept;
-
-                // Set flag
-                _receiverExistsSignal.Set();
 
                 // We have accepted this connection
                 Logger.Log(LogLevels.Info, "Connection attempt accepted!");
