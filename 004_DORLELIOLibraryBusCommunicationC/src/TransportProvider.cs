@@ -191,12 +191,14 @@ namespace DORLELIO.Library.BusCommunication.CAN
         /// </summary>
         private void SendingWorker()
         {
+            var token = _stopSendingTokenSource.Token;
+            var sendingQueue = _sendingQueue;
             try
             {
-                while (!_stopSendingTokenSource.Token.IsCancellationRequested)
+                while (!token.IsCancellationRequested)
                 {
                     // Wait for queue to receive a package (or cancel)
-                    CANMessage message = _sendingQueue.Take(_stopSendingTokenSource.Token);
+                    CANMessage message = sendingQueue.Take(token);
 
                     if (message != null)
                     {
@@ -226,9 +228,11 @@ namespace DORLELIO.Library.BusCommunication.CAN
         /// </summary>
         private void ReceivingWorker()
         {
+            var token = _stopReceivingTokenSource.Token;
+            var receivingQueue = _receivingQueue;
             try
             {
-                while (!_stopReceivingTokenSource.Token.IsCancellationRequested)
+                while (!token.IsCancellationRequested)
                 {
                     // Blocks until the back-end returns; an empty result simply loops again.
                     foreach (CANMessage message in _transportProviderBackend.Receive())
@@ -236,7 +240,7 @@ namespace DORLELIO.Library.BusCommunication.CAN
                         Logger.Log(LogLevels.Debug, $"{this} -> Receiving CAN Message: {message}");
                         // Nothing in this class takes from this queue, so it grows by one entry
                         // for every received frame.
-                        _receivingQueue.Add(message, _stopReceivingTokenSource.Token);
+                        receivingQueue.Add(message, token);
                         // The handler runs on the receiving thread; a slow handler delays further
                         // reads.
                         this.OnReceived(new ReceivedEventArgs(message));
