@@ -120,6 +120,10 @@ namespace DORLELIO.Cliptest.Service.WebAPI
         {            
             try
             {
+                if (Context != null && connectionId != Context.ConnectionId)
+                {
+                    return;
+                }
                 var sessionProc = _sessions.FirstOrDefault(sp => sp.SessionId == connectionId);
 
                 if (sessionProc == null)
