@@ -427,6 +427,15 @@ namespace DORLELIO.Cliptest.Service.WebAPI
 
                     dataContainer.Result = _client.SetClientSettings(settingsMsg.ClientId, settingsMsg.Settings);
                     break;
+
+                case ProcessActions.ExistsSettings:
+                    if (!_client.ClientSettingsExistsInDatabase(settingsMsg.ClientId))
+                    {
+                        string msg = "Settings for clientId=" + settingsMsg.ClientId + " not found in database";
+                        DORLELIO.Cliptest.Base.Misc.Logger.Log(LogLevels.Verbose, msg);
+                        dataContainer.Result = new ResultMessage(ResultCode.Error, msg, ErrorCode.Settings_not_found_in_db);
+                    }
+                    break;
             }
 
             return dataContainer;
