@@ -220,7 +220,14 @@ namespace LORLEDOR.Db.Collections
                     case ParameterType.BigInt:
                         return OracleDbType.Int64;
                     case ParameterType.Binary:
-                        return OracleDbType.BFile;
+                    case ParameterType.VarBinary:
+                    case ParameterType.UniqueIdentifier:
+                        return OracleDbType.Raw;
+                    case ParameterType.Image:
+                        return OracleDbType.Blob;
+                    case ParameterType.Money:
+                    case ParameterType.SmallMoney:
+                        return OracleDbType.Decimal;
                     case ParameterType.Bit:
                         return OracleDbType.Byte;
                     case ParameterType.Int:
