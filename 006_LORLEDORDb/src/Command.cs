@@ -395,11 +395,12 @@ namespace LORLEDOR.Db
 
             try
             {
-                nReturnValue = (int)ExecuteScalar(sQuery, null);
+                object oValue = ExecuteScalar(sQuery, null);
+                nReturnValue = (oValue == null || oValue is DBNull) ? 0 : Convert.ToInt32(oValue);
             }
             catch
             {
-                nReturnValue = 0;
+                throw;
             }
 
             return nReturnValue;
@@ -417,11 +418,12 @@ namespace LORLEDOR.Db
 
             try
             {
-                nReturnValue = (int)ExecuteScalar(sQuery, SPP);
+                object oValue = ExecuteScalar(sQuery, SPP);
+                nReturnValue = (oValue == null || oValue is DBNull) ? 0 : Convert.ToInt32(oValue);
             }
             catch
             {
-                nReturnValue = 0;
+                throw;
             }
 
             return nReturnValue;
