@@ -218,7 +218,7 @@ namespace LORLEDOR.Db
         /// </summary>
         internal void CloseConnection()
         {
-            if (dbTransaction != null)
+            if (dbTransaction == null)
                 if (dbConnection.State != ConnectionState.Closed)
                     dbConnection.Close();
         }
@@ -279,9 +279,12 @@ namespace LORLEDOR.Db
         {
             try
             {
-                CreateConnection();
-                OpenConnection();
-                CloseConnection();
+                using (DbConnection testConnection = df.CreateConnection())
+                {
+                    testConnection.ConnectionString = ConnectionString;
+                    testConnection.Open();
+                    testConnection.Close();
+                }
                 return true;
             }
             catch (Exception exc)
