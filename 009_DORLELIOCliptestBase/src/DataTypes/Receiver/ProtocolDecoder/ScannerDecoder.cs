@@ -274,6 +274,12 @@ namespace DORLELIO.Cliptest.Base.DataTypes.Receiver.ProtocolDecoder
 
           messageFiltersApplied.Add(s);
 
+          // only the first matching setting determines type and data
+          if (messageFiltersApplied.Count > 1)
+          {
+            continue;
+          }
+
           message.MessageType = s.MessageType;
           message.Data = string.IsNullOrEmpty(s.ReplacePattern) ? msg : Regex.Replace(msg, @"{(?<expr>.*?)}" + s.ReplacePattern, string.Empty);
 
