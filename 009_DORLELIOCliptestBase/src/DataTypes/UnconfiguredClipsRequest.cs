@@ -60,7 +60,8 @@ public class UnconfiguredClipsRequest
             if (File.Exists(filePath))
             {
                 Logger.Log(LogLevels.Warn, $"{filePath} already exists. Clips will be appended with date and time", LogDestination.ProductionServer);
-                fileName = fileName + $"{DateTime.Now}";
+                fileName = Path.GetFileNameWithoutExtension(fileName) + $"_{DateTime.Now:yyyyMMdd_HHmmss}" + Path.GetExtension(fileName);
+                filePath = Path.Combine(settings.FilePath!, fileName);
             }
 
             var text = new StringBuilder();
