@@ -97,7 +97,7 @@ public static class MasterDataReader
                     Board = boardTitle,
                     Description = description,
                     ClipGroupName = groupName,
-                    Name = clipName,
+                    Name = name,
                     KSKTypeName = kskTypeName,
                     IsReferenceClip = isRef,
                 };
