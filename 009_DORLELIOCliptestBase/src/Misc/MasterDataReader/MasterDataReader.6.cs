@@ -255,6 +255,7 @@ namespace DORLELIO.Cliptest.Base.Misc.MasterDataReader
                         Logger.Log(LogLevels.Error, ex, LogDestination.Backend);
                     }
                 });
+                result.ImportedModule.AddRange(localResult);
             }
             catch (FileNotFoundException ex)
             {
@@ -268,6 +269,7 @@ namespace DORLELIO.Cliptest.Base.Misc.MasterDataReader
             }
 
             // The database replace runs only after every line has been handled.
+            result.ImportedInformation.AddRange(importedInfos);
             await MSSQLHelper.MSSQLHelper.ReplaceModules(result.ImportedModule);
 
             return result;
