@@ -197,6 +197,11 @@ namespace DORLELIO.Cliptest.Base.GUI.Controls.UnconfiguredClipsConfiguration
         /// </summary>
         public void Update(UnconfiguredClipsSettings? settings)
 		{
+            if (settings == null)
+            {
+                return;
+            }
+
             EnableExportToFile = settings.CreateFileEnabled;
             EnableCheckForUnconfiguredClips = settings.CheckUnconfiguredClipsEnabled;
             FilePath = settings.FilePath;
