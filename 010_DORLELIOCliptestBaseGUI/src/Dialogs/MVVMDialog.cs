@@ -28,12 +28,12 @@ namespace DORLELIO.Cliptest.Base.GUI.Dialogs
             // Unsubscribe first so a repeated close request cannot hide a second dialog.
             this.ViewModel.RequestClose -= ViewModel_RequestClose;
 
-            // Closes whatever dialog is currently on top of the window, which may not be this one
-            // if another dialog was shown over it.
+            // Closes this dialog, even if another dialog
+            // was shown over it.
             var dialog = await DialogManager.GetCurrentDialogAsync<BaseMetroDialog>(this._metroWindow);
             if (dialog != null)
             {
-                await DialogManager.HideMetroDialogAsync(this._metroWindow, dialog);
+                await DialogManager.HideMetroDialogAsync(this._metroWindow, this);
             }
       
         }
