@@ -118,6 +118,7 @@ namespace DORLELIO.Cliptest.Base.GUI.ViewModels.Test
                 _testState = value;
                 SelectStyle();
                 RaisePropertyChanged("TestState");
+                RaisePropertyChanged("TestStateString");
             }
         }
         public string TestStateString => TestState.ToString();
