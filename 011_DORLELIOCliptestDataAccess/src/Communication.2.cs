@@ -75,7 +75,7 @@ namespace DORLELIO.Cliptest.DataAccess
         public static async void Communicate(ProcessActions processAction, ServiceSettingsMessage serviceSettingsMessage)
         {
             Logger.Log(Enums.LogLevels.Debug, "Entering Communicate...", Enums.LogDestination.Both);
-            ServiceSettingsMessage data = new ServiceSettingsMessage();
+            ServiceSettingsMessage data = serviceSettingsMessage;
             try
             {
                 DataContainer result = new DataContainer(processAction, Helper.Serialize(data));
