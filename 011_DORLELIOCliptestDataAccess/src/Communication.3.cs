@@ -121,8 +121,8 @@ namespace DORLELIO.Cliptest.DataAccess
                 hubConnection.Closed += OnConnectionClosed;
                 hubConnection.Reconnected += OnReconnected;
 
-                // A failed start is only logged, and the built but unstarted connection is still
-                // returned, so callers get no null on this path.
+                // A failed start is logged, IsSubscribed is reset and null is returned instead of
+                // the unstarted connection.
                 try
                 {
                     await hubConnection.StartAsync();
@@ -130,14 +130,18 @@ namespace DORLELIO.Cliptest.DataAccess
                 catch (Exception ex)
                 {
                     Logger.Log(LogLevels.Fatal, ex);
+
+                    IsSubscribed = false;
+
+                    return null;
                 }
 
                 return hubConnection;
             }
             catch (Exception ex)
             {
-                // Reached when the address cannot be parsed or the builder throws; only then is
-                // IsSubscribed reset and null returned.
+                // Reached when the address cannot be parsed or the builder throws; IsSubscribed is
+                // then reset and null returned.
                 if (ex.InnerException is HttpRequestException)
                 {
                     Logger.Log(LogLevels.Error, "<connect-failed-prefix>" + address + "<connect-failed-suffix>", (object)ex.InnerException.Message);
