@@ -20,6 +20,7 @@ public partial class Communication
     // Held apart from the direct enum use below so the catch block records the same action.
     ProcessActions procType = ProcessActions.SignalrClientConnect;
     IsSubscribed = false;
+    bool attached = false;
 
     // The method is async void, so callers cannot await it and only this catch sees failures.
     try
@@ -29,14 +30,15 @@ public partial class Communication
       if (SignalrClient != null)
       {
         await SignalrClient.InvokeAsync<string>("AttachClientToUpdates", SignalrClient.ConnectionId);
+        attached = true;
+
+        Logger.Log(LogLevels.logINFO, LanguageHandler.GetWording(10002), LogDestination.All);
+        OnDataChanged(new DataContainer(ProcessActions.SignalrClientConnect, null, new ResultMessage(ResultCode.OK)));
       }
       else
       {
         Logger.Log(LogLevels.logDEBUG, LanguageHandler.GetWording(10001), LogDestination.All);
       }
-
-      Logger.Log(LogLevels.logINFO, LanguageHandler.GetWording(10002), LogDestination.All);
-      OnDataChanged(new DataContainer(ProcessActions.SignalrClientConnect, null, new ResultMessage(ResultCode.OK)));
     }
     catch (Exception? ex)
     {
@@ -45,8 +47,11 @@ public partial class Communication
     }
     finally
     {
-      // The client is aborted after every attempt, whether the subscription succeeded or failed.
-      AbortClient();
+      // The client is aborted when the attempt did not attach it to updates.
+      if (!attached)
+      {
+        AbortClient();
+      }
     }
   }
   /// <summary>
