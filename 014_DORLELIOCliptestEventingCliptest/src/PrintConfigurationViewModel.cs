@@ -492,9 +492,13 @@ namespace DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Configuration
 
             CopiesCount = printerEvent.CopiesCount;
 
-            // The Uri constructor throws on a malformed stored address, and this throw is not
-            // caught.
-            Uri printerUri = new Uri(printerEvent.PrintProcessorAddress);
+            // A malformed stored address falls back to the default address on the local machine.
+            Uri printerUri;
+            if (!Uri.TryCreate(printerEvent.PrintProcessorAddress, UriKind.Absolute, out printerUri))
+            {
+                Logger.Log(LogLevels.ERROR, "Invalid print processor address in PrintConfiguration, using default", LogDestination.FILE);
+                printerUri = new Uri($"net.tcp://{Environment.MachineName}:{55002}");
+            }
             Host = printerUri.Host;
             Port = printerUri.Port;
             
