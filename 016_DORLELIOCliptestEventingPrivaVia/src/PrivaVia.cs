@@ -282,9 +282,8 @@ public class PrivaVia : FeatureProviderBase
 
         if (_serialPort is null)
         {
-            // Start opens the port on a worker thread, so the port can still be null when written
-            // to just below.
-            Start();// restart to re-init port
+            // The port is rebuilt on this thread, so it exists before it is written to just below.
+            RestartSerialPort();// restart to re-init port
         }
 
         byte[] cmd = Encoding.ASCII.GetBytes(command);
@@ -342,6 +341,7 @@ public class PrivaVia : FeatureProviderBase
                 // the caller gets no partial data.
                 _serialPort?.Close();
                 _serialPort?.Dispose();
+                _serialPort = null;
                 IsReceiving = false;
                 _busyReading = false;
                 Logger.Log(LogLevels.Fatal, $"{e}", e, LogDestination.Global);
@@ -533,8 +533,8 @@ public class PrivaVia : FeatureProviderBase
     }
 
     /// <summary>
-    /// Clones the source capability type with this instance's identity and a new Guid; only send
-    /// and set actions get handlers here, reset actions do not.
+    /// Clones the source capability type with this instance's identity and a new Guid; send, set
+    /// and reset actions get handlers here.
     /// </summary>
     public override CapabilityBase? AddCapability(CapabilityBase source)
     {
@@ -560,6 +560,10 @@ public class PrivaVia : FeatureProviderBase
 
                 case ActionSetBindingClips setBindingClipsAction:
                     setBindingClipsAction.SetBindingClips += SetBindingClipsAction_SetBindingClips;
+                    break;
+
+                case ActionResetBindingClips resetBindingClipsAction:
+                    resetBindingClipsAction.ResetBindingClips += ResetBindingClipsAction_ResetBindingClips;
                     break;
             }
 
