@@ -219,12 +219,16 @@ namespace DORLELIO.Cliptest.Eventing.MqttServerFeatureProvider.Web
             if(this.FeatureProvider != null)
             {
                 IList<MqttClientStatus> clients = await this.FeatureProvider.GetSubscribedClients();
-                // The null checks cover an event that arrives before initialization has assigned
-                // Clients. In that case the fetched list is discarded.
-                this.Clients?.Clear();
-                // The collection is refilled by Clear followed by AddRange, not by assigning a new
-                // one, so bound views see changes on the existing instance.
-                this.Clients?.AddRange(clients);
+                await InvokeAsync(() =>
+                {
+                    // The null checks cover an event that arrives before initialization has assigned
+                    // Clients. In that case the fetched list is discarded.
+                    this.Clients?.Clear();
+                    // The collection is refilled by Clear followed by AddRange, not by assigning a new
+                    // one, so bound views see changes on the existing instance.
+                    this.Clients?.AddRange(clients);
+                    StateHasChanged();
+                });
             }
         }
         #endregion PRIVATE METHODS
