@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
@@ -32,6 +33,7 @@ namespace DORLELIO.Cliptest.Eventing.OpcUaClientFeatureProvider.Configuration.Op
         /// </summary>
         private OpcClient _client;
         private bool _disposed;
+        private readonly CancellationTokenSource _connectCts = new CancellationTokenSource();
         private ObservableItemCollection<NodeViewModel> _nodes;
         private ObservableItemCollection<NodeViewModel> _selectedNodes;
         private bool _monitoringEnabled;
@@ -237,7 +239,7 @@ namespace DORLELIO.Cliptest.Eventing.OpcUaClientFeatureProvider.Configuration.Op
                 // Success; there is no limit on attempts.
                 Task.Factory.StartNew(async () =>
                 {
-                    while (!_client.IsConnected)
+                    while (!_connectCts.IsCancellationRequested && !_client.IsConnected)
                     {
                         var result = _client?.Connect(Endpoint, User, Password);
 
@@ -246,8 +248,18 @@ namespace DORLELIO.Cliptest.Eventing.OpcUaClientFeatureProvider.Configuration.Op
                             break;
                         }
 
-                        await Task.Delay(TimeSpan.FromSeconds(10));
+                        try
+                        {
+                            await Task.Delay(TimeSpan.FromSeconds(10), _connectCts.Token);
+                        }
+                        catch (OperationCanceledException)
+                        {
+                            return;
+                        }
                     }
+
+                    if (_connectCts.IsCancellationRequested)
+                        return;
 
                     // The collections are bound to the view, so they are touched only on the UI
                     // thread. Root nodes are loaded only into an empty tree, so a later call keeps
@@ -547,6 +559,8 @@ namespace DORLELIO.Cliptest.Eventing.OpcUaClientFeatureProvider.Configuration.Op
 
             if (disposing)
             {
+                _connectCts.Cancel();
+
                 if(SelectedNodes is not null)
                     SelectedNodes.CollectionChanged -= SelectedNodes_CollectionChanged;
 
