@@ -313,7 +313,14 @@ namespace DORLELIO.Cliptest.Eventing.OpcUaClientFeatureProvider.Configuration
                 // discovery itself is not cancelled and may still finish later.
                 var completedInTime = Task.Factory.StartNew(() =>
                 {
-                    endpoints = new OpcClient().DiscoverEndpoints(Host, Port).ToList();
+                    try
+                    {
+                        endpoints = new OpcClient().DiscoverEndpoints(Host, Port).ToList();
+                    }
+                    catch (Exception ex)
+                    {
+                        Logger.Log(LogLevels.Error, ex);
+                    }
                 }).Wait(timeout);
                 // The results are applied on the UI thread because these properties are bound to
                 // the view.
