@@ -125,27 +125,37 @@ namespace DORLELIO.Cliptest.Eventing.OpcUaClientFeatureProvider
                     _client.ConnectionChanged += _client_ConnectionChanged;
                 }
 
+                foreach (var outputWriteValue in Capabilities.OfType<ActionWriteValue>())
+                {
+                    outputWriteValue.WriteValue -= OutputAction_WriteValue;
+                    outputWriteValue.WriteValue += OutputAction_WriteValue;
+                }
+
+                var client = _client;
+
                 // Start returns at once. The connect loop runs in the background, outside this try
                 // block.
                 Task.Factory.StartNew(async () => // Connect in Task to prevent freezing the application if endpoint is not available
                 {
                     // The loop ends when the client is connected or Connect returns Good. It also
-                    // ends if _client becomes null, because null == false is false.
-                    while (_client?.IsConnected == false &&
-                           _client?.Connect(_configuration.Endpoint, _configuration.User, _configuration.Passwd)?.OperationStatus != OperationStatus.Good) // Connect must be called continuously until connection is established
+                    // ends if _client no longer refers to the client created for this Start.
+                    while (_client == client && client.IsConnected == false &&
+                           client.Connect(_configuration.Endpoint, _configuration.User, _configuration.Passwd)?.OperationStatus != OperationStatus.Good) // Connect must be called continuously until connection is established
                     {
                         await Task.Delay(TimeSpan.FromSeconds(10)); // As defined in the OPCUA Standard (DS_Sessions / OPC 10000-4)
                     }
+
+                    if (_client != client) return;
 
                     // Once connected: start listening to capabilities
                     foreach (var item in Capabilities.OfType<EventItemChanged>())
                     {
                         // The change handler is attached for every ItemChanged event, but only
                         // items with a non-empty name are monitored.
-                        _client.MonitoredItemChanged += item.ItemChanged;
+                        client.MonitoredItemChanged += item.ItemChanged;
                         if (!string.IsNullOrEmpty(((ItemChangedConfiguration)item.Configuration).Item))
                         {
-                            _client.AddMonitoredItem(((ItemChangedConfiguration)item.Configuration).Item);
+                            client.AddMonitoredItem(((ItemChangedConfiguration)item.Configuration).Item);
                         }
                     }
                 });
@@ -338,6 +348,16 @@ namespace DORLELIO.Cliptest.Eventing.OpcUaClientFeatureProvider
                         break;
                     case ActionReadValue actionReadValue:
                         actionReadValue.ReadValue -= ReadAction_ReadValue;
+                        break;
+                    case EventItemChanged itemChanged:
+                        if (_client != null)
+                        {
+                            _client.MonitoredItemChanged -= itemChanged.ItemChanged;
+                            if (!string.IsNullOrEmpty(((ItemChangedConfiguration)itemChanged.Configuration).Item))
+                            {
+                                _client.RemoveMonitoredItem(((ItemChangedConfiguration)itemChanged.Configuration).Item);
+                            }
+                        }
                         break;
                 }
 
