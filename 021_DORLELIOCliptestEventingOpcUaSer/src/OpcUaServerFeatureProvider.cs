@@ -191,6 +191,11 @@ namespace DORLELIO.Cliptest.Eventing.OpcUaServerFeatureProvider
                     {
                         actionUpdateValues.UpdateValues += Cap_UpdateValues;
                     }
+                    foreach (var actionWriteValue in Capabilities.OfType<ActionWriteValue>())
+                    {
+                        actionWriteValue.WriteValue -= OutputAction_WriteValue;
+                        actionWriteValue.WriteValue += OutputAction_WriteValue;
+                    }
 
                     // Without AutoStart, the server runs only after an ActionStart raises
                     // StartServer.
