@@ -30,19 +30,18 @@ public class TimerElapsedConfigurationViewModel : ProviderConfigurationViewModel
         get => Interval * (int)TimeUnit * 1000;
         set
         {
-            // Picks the largest unit the value reaches, then keeps whole units only. For example,
-            // 90000 ms is 90 s, which gives Minutes and an Interval of 1; the remaining 30 s are
-            // dropped.
+            // Picks the largest unit that divides the value into whole units. For example,
+            // 90000 ms is 90 s, which gives Seconds and an Interval of 90.
             var sec = value / 1000;
 
-            if (sec < 60)
-                TimeUnit = TimeUnit.Seconds;
-            else if (sec >= 60 && sec < 3600)
-                TimeUnit = TimeUnit.Minutes;
-            else if (sec >= 3600 && sec < 86400)
-                TimeUnit = TimeUnit.Hours;
-            else if (sec >= 86400)
+            if (sec >= 86400 && sec % 86400 == 0)
                 TimeUnit = TimeUnit.Days;
+            else if (sec >= 3600 && sec % 3600 == 0)
+                TimeUnit = TimeUnit.Hours;
+            else if (sec >= 60 && sec % 60 == 0)
+                TimeUnit = TimeUnit.Minutes;
+            else
+                TimeUnit = TimeUnit.Seconds;
 
             // This must run after TimeUnit is set, because it divides by the unit just chosen.
             Interval = (int)sec / (int)TimeUnit;
