@@ -21,7 +21,7 @@ namespace DORLELIO.Cliptest.Interface.ZALTATEC
         public bool EnableReporting { get; set; }
 
         /// <summary>
-        /// Defaults to true here, while GetDefaults does not set it and leaves the property false.
+        /// Defaults to true here, and GetDefaults sets it to true as well.
         /// </summary>
         [Setting(true, false)]
         public bool CountEmptytestsOnly { get; set; }
@@ -72,6 +72,7 @@ namespace DORLELIO.Cliptest.Interface.ZALTATEC
                 PathForReport = "C:\\Temp\\Zaltatec",
                 PathForBoardInformation = "C:\\Temp\\Zaltatec",
                 EnableReporting = false,
+                CountEmptytestsOnly = true,
                 EnableBoardTypeValidation = false,
                 EnableRoutingTransmitters = false,
                 PftWorkflowSettings = PftWorkflowSettings.GetDefaults(),
