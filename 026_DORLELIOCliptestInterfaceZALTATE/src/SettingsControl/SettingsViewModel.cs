@@ -430,8 +430,8 @@ namespace DORLELIO.Cliptest.Interface.ZALTATEC.SettingsControl
 
         /// <summary>
         /// Replaces the whole settings object and pushes its workflow part into the existing nested
-        /// view model. No PropertyChanged or SettingsChanged is raised, so bound views are not told
-        /// about the new values.
+        /// view model. PropertyChanged is raised for all properties so bound views show the new
+        /// values; no SettingsChanged is raised.
         /// </summary>
         public void Update(Settings settings)
         {
@@ -448,6 +448,8 @@ namespace DORLELIO.Cliptest.Interface.ZALTATEC.SettingsControl
                 // failed.
                 Logger.Log(Base.DataTypes.Enums.LogLevels.Error, ex);
             }
+
+            NotifyPropertyChanged(string.Empty);
         }
     }
 }
