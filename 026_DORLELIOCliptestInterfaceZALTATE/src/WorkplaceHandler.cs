@@ -169,9 +169,9 @@ namespace DORLELIO.Cliptest.Interface.ZALTATEC
             }
 
             var fileContent = new List<string>(File.ReadAllLines(_settings.PathToKitMappingFile));
-            // Lines are matched by prefix only, so an order number that is a prefix of a longer
-            // one also matches that line and can trigger the multiple-lines error.
-            var lines = fileContent.Where(line => line.StartsWith(ScanContainer.OrderNumber)).ToList();
+            // Lines are matched on the whole first comma-separated field, so an order number that
+            // is a prefix of a longer one does not match that line.
+            var lines = fileContent.Where(line => line == ScanContainer.OrderNumber || line.StartsWith(ScanContainer.OrderNumber + ",")).ToList();
 
             // Ambiguous mapping stops here without starting the test; the operator only gets the
             // error.
