@@ -166,7 +166,7 @@ namespace DORLELIO.Cliptest.Interface.ZALTATEC
 
         public void UnregisterAllClients()
         {
-            foreach (string id in _workplaceHandlers.Select(wph => wph.ClientId))
+            foreach (string id in _workplaceHandlers.Select(wph => wph.ClientId).ToList())
             {
                 UnregisterClient(id);
             }
