@@ -382,7 +382,7 @@ namespace DORLELIO.Cliptest.Interface.ZALTATEC
                     }
                 }
 
-                var request = new ProductionInterfaceRequest(workplaceHandler.Workplace, workplaceHandler.ScanContainer.OrderNumber, workplaceHandler.ScanContainer.Board, workplaceHandler.ScanContainer.OrderNumber, workplaceHandler.ScanContainer.TestType, null, string.Empty, string.Empty);
+                var request = new ProductionInterfaceRequest(workplaceHandler.Workplace, boardInformation.OrderNumber, workplaceHandler.ScanContainer.Board, boardInformation.OrderNumber, workplaceHandler.ScanContainer.TestType, null, string.Empty, string.Empty);
                 OnTestStart(new ProductionInterfaceRequestEventArgs(request, workplaceHandler.Settings.Processing.TestSetting.StartEmptyTestAfterCliptest, e.SequenceId, e.CustomScans), false);
             }
             finally
