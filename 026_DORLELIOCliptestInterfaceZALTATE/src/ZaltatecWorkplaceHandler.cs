@@ -210,10 +210,9 @@ namespace DORLELIO.Cliptest.Interface.ZALTATEC
                 return;
             }
 
-            // Only lines whose text begins with the current order number count, so an order that
-            // is a prefix of a longer one also matches that line; more than one match stops
-            // validation with a warning.
-            var orders = new List<string>(File.ReadAllLines(_settings.PathToKitMappingFile)).Where(line => line.StartsWith(ScanContainer.OrderNumber)).ToList();
+            // Only lines whose first field is the current order number count; more than one
+            // match stops validation with a warning.
+            var orders = new List<string>(File.ReadAllLines(_settings.PathToKitMappingFile)).Where(line => line == ScanContainer.OrderNumber || line.StartsWith(ScanContainer.OrderNumber + ",")).ToList();
 
             if (orders.Count > 1)
             {
