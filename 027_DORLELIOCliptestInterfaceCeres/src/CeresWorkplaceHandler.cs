@@ -54,6 +54,7 @@ namespace DORLELIO.Cliptest.Interface.Ceres
             {
                 if (RpcClient != null)
                 {
+                    RpcClient.Dispose();
                     RpcClient = null;
                 }
 
@@ -254,6 +255,7 @@ namespace DORLELIO.Cliptest.Interface.Ceres
         {
             if (RpcClient != null)
             {
+                RpcClient.Dispose();
                 RpcClient = null;
             }
 
