@@ -122,7 +122,7 @@ namespace DORLELIO.Cliptest.Interface.Zallalor.SampleTcpServer
 			// probably would be wiser to handle all responses in the same continuation...
 			// but whatever
 			acceptTask.ContinueWith((ant) => { Log(LogLevels.Error, ant.Exception.ToString()); }, TaskContinuationOptions.OnlyOnFaulted)
-				.ContinueWith((task) => { AcceptClient(); }, _stopExec.Token); // restart accepting client
+				.ContinueWith((task) => { AcceptClient(); }, _stopExec.Token, TaskContinuationOptions.OnlyOnRanToCompletion, TaskScheduler.Current); // restart accepting client
 			// On success, the accepted client is handled and accepting restarts; on failure, the
 			// chain above logs and restarts instead. Cancelling _stopExec ends both chains.
 			acceptTask.ContinueWith((task) => { OnAcceptConnection((task as Task<TcpClient>).Result); AcceptClient(); }, _stopExec.Token, TaskContinuationOptions.OnlyOnRanToCompletion, TaskScheduler.Current)
@@ -161,7 +161,7 @@ namespace DORLELIO.Cliptest.Interface.Zallalor.SampleTcpServer
 				// Whether the read fails or succeeds, one of these chains calls Read again, so
 				// reading continues until the client disconnects or _stopRead is cancelled.
 				readTask.ContinueWith((ant) => { Log(LogLevels.Error, ant.Exception.ToString()); }, TaskContinuationOptions.OnlyOnFaulted) // on success or failure, recursivly call read again until client disconnects
-					.ContinueWith((task) => { Read(tcpClient); }, _stopRead.Token);
+					.ContinueWith((task) => { Read(tcpClient); }, _stopRead.Token, TaskContinuationOptions.OnlyOnRanToCompletion, TaskScheduler.Current);
 				readTask.ContinueWith((task) => { Read(tcpClient); }, _stopRead.Token, TaskContinuationOptions.OnlyOnRanToCompletion, TaskScheduler.Current)
 					.ContinueWith((ant) => { Log(LogLevels.Error, ant.Exception.ToString()); }, TaskContinuationOptions.OnlyOnFaulted);
 			}
