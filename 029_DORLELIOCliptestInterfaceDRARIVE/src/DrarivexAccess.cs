@@ -533,10 +533,10 @@ namespace DORLELIO.Cliptest.Interface.DRARIVEX
 
                     foreach (var log in logs)
                     {
-                        // Both time columns receive the local time, formatted with the invariant
-                        // culture as text, and the database converts it. Each row gets its own
-                        // moment, so the timestamps within one batch can differ slightly.
-                        var createTime = DateTime.Now.ToString(CultureInfo.InvariantCulture);
+                        // Both time columns receive the UTC time as a typed date parameter. Each
+                        // row gets its own moment, so the timestamps within one batch can differ
+                        // slightly.
+                        var createTime = DateTime.UtcNow;
                         var commandText =
                             "INSERT INTO [COM_OGC].[Error] ([KSK],[Board],[LED],[ErrorText],[CreateTime],[ProcessTime],[ErrorCode]) " +
                             "VALUES ({0},{1},{2},{3},{4},{5},{6})";
