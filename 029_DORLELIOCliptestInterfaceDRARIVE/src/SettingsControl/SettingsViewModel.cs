@@ -195,6 +195,9 @@ namespace DORLELIO.Cliptest.Interface.DRARIVEX.SettingsControl
 				{
 					_useIntegratedSecurity = value;
 					NotifyPropertyChanged();
+					validate(nameof(Username));
+					TestSucceeded = false;
+					NotifySettingsChanged();
 				}
 			}
 		}
