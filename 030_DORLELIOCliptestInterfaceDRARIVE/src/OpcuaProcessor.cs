@@ -112,7 +112,7 @@ public class OpcuaProcessor : IProductionServer, IDisposable
     /// </summary>
     public void UnregisterAllClients()
     {
-        foreach (var clientId in _workplaceHandlers!.Select(wph => wph.ClientId))
+        foreach (var clientId in _workplaceHandlers!.Select(wph => wph.ClientId).ToList())
         {
             UnregisterClient(clientId);
         }
@@ -765,6 +765,7 @@ public class OpcuaProcessor : IProductionServer, IDisposable
             {
                 errorMessage = "Board data from DRARIVEX is missing";
                 Logger.Log(LogLevels.Error, errorMessage);
+                return false;
             }
 
             // An AccessPanel process maps to NioScan and every other type to OkScan.
@@ -965,6 +966,7 @@ public class OpcuaProcessor : IProductionServer, IDisposable
                 wPHandler.RequestAction -= WorkplaceHandler_RequestAction;
 
                 _workplaceHandlers.Remove(wPHandler);
+                wPHandler.Dispose();
             }
 
             return;
