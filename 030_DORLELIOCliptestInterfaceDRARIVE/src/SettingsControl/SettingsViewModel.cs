@@ -409,11 +409,10 @@ namespace DORLELIO.Cliptest.Interface.DRARIVEX4.SettingsControl
                 else
                 {
 
-                    var pieces = connectionString.Split(';');
+                    var pieces = connectionString.Split(new[] { ';' }, 3);
 
                     // Expects exactly URI;user;password, the format BuildConnectionString writes.
-                    // A username or password containing ';' yields more pieces and falls back to
-                    // defaults.
+                    // Any ';' after the second separator stays part of the password.
                     if (pieces.Length == 3)
                     {
                         // A malformed URI throws, is logged below, and leaves the connection
