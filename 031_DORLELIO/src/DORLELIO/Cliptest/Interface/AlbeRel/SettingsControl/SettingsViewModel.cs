@@ -501,9 +501,8 @@ public class SettingsViewModel : INotifyPropertyChanged
             string connectionString = settings?.ConnectionString;
 
             // An empty or unparseable string falls back to this machine on port 5600. A string
-            // that parses only as a relative URI reaches the else branch, where reading Host
-            // throws.
-            if (string.IsNullOrEmpty(connectionString) || !Uri.TryCreate(connectionString, UriKind.RelativeOrAbsolute, out Uri uri))
+            // that parses only as a relative URI falls back the same way.
+            if (string.IsNullOrEmpty(connectionString) || !Uri.TryCreate(connectionString, UriKind.Absolute, out Uri uri))
             {
                 Host = Environment.MachineName;
                 Port = 5600;
