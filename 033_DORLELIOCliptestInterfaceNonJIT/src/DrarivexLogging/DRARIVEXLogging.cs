@@ -125,7 +125,7 @@ namespace DORLELIO.Cliptest.Interface.NonJIT.DrarivexLogging
         private string? truncateString(string? value, int maxLength)
         {
             // Keeps the first maxLength characters, e.g. "MachineName01" with 7 gives "Machine".
-            return new string(value.Take(maxLength).ToArray());
+            return value == null ? null : new string(value.Take(maxLength).ToArray());
         }
 
         public async Task<bool> AddLogToDatabase(LogMessage logMessage)
