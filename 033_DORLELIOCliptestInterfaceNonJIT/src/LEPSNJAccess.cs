@@ -84,8 +84,8 @@ public class LEPSNJAccess(Settings settings)
                         {
                             //DRARIVEX changes the process status to started directly after a board is loaded, so it doesn't indicate the test is running.
                             //Reading the program state table gives more information about the running state.
-                            var programStates = GetParameters(settings.GetParametersFunctionSettings, settings.ConnectionString, workplaceHandler.Workplace, workplaceHandler.ScanCode).OrderBy(f => f.Key); //First value should be process status
-                            if (programStates is null)
+                            var programStates = GetParameters(settings.GetParametersFunctionSettings, settings.ConnectionString, workplaceHandler.Workplace, workplaceHandler.ScanCode)?.OrderBy(f => f.Key); //First value should be process status
+                            if (programStates is null || !programStates.Any())
                             {
                                 var errorMessage = "No parameter for workplace=" + workplaceHandler.Workplace + " - process request will be ignored.";
                                 error = errorMessage;
@@ -158,7 +158,7 @@ public class LEPSNJAccess(Settings settings)
 
 
                     //Obtain parameters via parameter function
-                    var programStates = GetParameters(settings.GetParametersFunctionSettings, settings.ConnectionString, workplaceHandler.Workplace, scanCode).OrderBy(f => f.Key).ToList();
+                    var programStates = GetParameters(settings.GetParametersFunctionSettings, settings.ConnectionString, workplaceHandler.Workplace, scanCode)?.OrderBy(f => f.Key).ToList();
                     if (programStates is null || !programStates.Any())
                     {
                         var errorMessage = "No parameter for workplace=" + workplaceHandler.Workplace + " - process request will be ignored.";
