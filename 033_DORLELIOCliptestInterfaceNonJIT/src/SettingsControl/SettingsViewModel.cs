@@ -178,6 +178,8 @@ namespace DORLELIO.Cliptest.Interface.NonJIT.SettingsControl
                 {
                     _useIntegratedSecurity = value;
                     NotifyPropertyChanged(nameof(UseIntegratedSecurity));
+                    validate(nameof(Username));
+                    NotifyPropertyChanged(nameof(Username));
                 }
             }
         }
