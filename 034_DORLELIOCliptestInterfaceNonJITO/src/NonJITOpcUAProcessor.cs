@@ -90,7 +90,7 @@ namespace DORLELIO.Cliptest.Interface.NonJIT.OpcUA
 
         public void UnregisterAllClients()
         {
-            foreach (var clientId in _workplaceHandlers.Select(wph => wph.ClientId))
+            foreach (var clientId in _workplaceHandlers.Select(wph => wph.ClientId).ToList())
             {
                 this.UnregisterClient(clientId);
             }
