@@ -58,9 +58,8 @@ namespace DORLELIO.Cliptest.Interface.NonJIT.OpcUA
                 return;
             }
 
-            // The client is rebuilt only when the connection string changes. Changing only
-            // SimulateCommunication keeps the old client.
-            if (ConnectionString != opcSettings.ConnectionString)
+            // The client is rebuilt when the connection string or SimulateCommunication changes.
+            if (ConnectionString != opcSettings.ConnectionString || SimulateCommunication != opcSettings.SimulateCommunication)
             {
                 if (OpcClient != null)
                 {
