@@ -495,11 +495,10 @@ namespace DORLELIO.Cliptest.Interface.NonJIT.OpcUA.SettingsControl
                 else
                 {
                     var parts = connectionString.Split(';');
-                    if (parts.Length == 3)
+                    // A malformed address gets the default connection values, like a string
+                    // without three parts.
+                    if (parts.Length == 3 && Uri.TryCreate(parts[0], UriKind.Absolute, out var uri))
                     {
-                        // A malformed address makes Uri throw. The catch below logs it and leaves
-                        // the values set before that point unchanged.
-                        var uri = new Uri(parts[0]);
                         Host = uri.Host;
                         Port = uri.Port;
                         Username = parts[1];
