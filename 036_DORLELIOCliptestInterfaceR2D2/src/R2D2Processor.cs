@@ -716,7 +716,7 @@ namespace DORLELIO.Cliptest.Interface.R2D2
                 }
 
                 // ToList snapshots the matches so that Remove inside the loop does not break the
-                // enumeration. Handlers removed here are not disposed, because Dispose only walks
+                // enumeration. Handlers removed here are disposed here, because Dispose only walks
                 // the handlers still in the list.
                 var list = _workplaceHandlers.Where(wph => wph.ClientId.Equals(clientId)).ToList();
                 foreach (R2D2WorkplaceHandler workplaceHandler in list)
@@ -727,6 +727,7 @@ namespace DORLELIO.Cliptest.Interface.R2D2
                     workplaceHandler.ConnectionEstablishedChanged -= WorkplaceHandler_ConnectionEstablishedChanged;
                     workplaceHandler.RequestAction -= WorkplaceHandler_RequestAction;
                     _workplaceHandlers.Remove(workplaceHandler);
+                    workplaceHandler.Dispose();
                 }
             }
             finally
