@@ -232,6 +232,8 @@ namespace DORLELIO.Cliptest.Interface.R2D2.SettingsControl
                     TestSucceeded = false;
                     TestFailed = false;
                     Error = $"Please Wait (up to {timeout} seconds)..";
+                    var gate = new object();
+                    var timedOut = false;
                     // The lookup runs on its own task so the wait below can give up after the
                     // timeout.
                     var task = Task.Factory.StartNew(async () =>
@@ -240,16 +242,26 @@ namespace DORLELIO.Cliptest.Interface.R2D2.SettingsControl
                         {
                             // A null or empty LabelId falls back to 1234567 for the lookup.
                             var result = R2D2Access.Instance.getLabelPartId(string.IsNullOrEmpty(this.LabelId) ? "1234567" : this.LabelId);
-                            Error = $"Test for GetLabelPartId for labelid {this.LabelId} returned '{result}'";
-                            TestSucceeded = true;
-                            TestConnectionInProgress = false;
+                            lock (gate)
+                            {
+                                if (timedOut)
+                                    return;
+                                Error = $"Test for GetLabelPartId for labelid {this.LabelId} returned '{result}'";
+                                TestSucceeded = true;
+                                TestConnectionInProgress = false;
+                            }
                         }
                         catch (Exception e)
                         {
                             // Uses the inner exception's message when there is one.
-                            Error = $"Connection failed{Environment.NewLine}{((e.InnerException == null) ? e.Message : e.InnerException.Message)}";
-                            TestFailed = true;
-                            TestConnectionInProgress = false;
+                            lock (gate)
+                            {
+                                if (timedOut)
+                                    return;
+                                Error = $"Connection failed{Environment.NewLine}{((e.InnerException == null) ? e.Message : e.InnerException.Message)}";
+                                TestFailed = true;
+                                TestConnectionInProgress = false;
+                            }
                         }
                     });
 
@@ -259,10 +271,14 @@ namespace DORLELIO.Cliptest.Interface.R2D2.SettingsControl
                     {
                         // The wait takes milliseconds, so a timeout of 5 waits 5000 ms. The lookup
                         // itself is not cancelled.
-                        TestConnectionInProgress = false;
-                        TestFailed = true;
-                        TestSucceeded = false;
-                        Error = "Connection test timed out";
+                        lock (gate)
+                        {
+                            timedOut = true;
+                            TestConnectionInProgress = false;
+                            TestFailed = true;
+                            TestSucceeded = false;
+                            Error = "Connection test timed out";
+                        }
                     }
 
                     return Error;
