@@ -34,11 +34,12 @@ namespace DORLELIO.Cliptest.MasterData.GUI.Scanner
             // connected scanner does not subscribe twice.
             if (rs232Scanner != null && !rs232Scanner.IsConnected)
             {
+                rs232Scanner.DataReceived -= OnScannerDataReceived;
                 rs232Scanner.DataReceived += OnScannerDataReceived;
                 rs232Scanner.Connect();
             }
 
-            return rs232Scanner.IsConnected;
+            return rs232Scanner != null && rs232Scanner.IsConnected;
         }
 
         /// <summary>
