@@ -45,7 +45,7 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
                 return;
             }
 
-            var visibleClipsCount = AvailableClips.Where(c => c.IsVisible).Count();
+            var visibleClipsCount = AvailableClips.Where(c => c.Top < 0).Count();
             // Per-page count from the free width after margins, one clip each of Diameter plus a
             // 5-unit gap. For example, a width of 1000 and Diameter 40 give (1000 - 260) / 45 =
             // 16.44, truncated to 16.
@@ -67,7 +67,7 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
             i = 0;
 
             // Steps back one page when the current page starts exactly past the last clip. For
-            // example, 32 visible clips at 16 per page leave page 2 empty, so it becomes page 1.
+            // example, 32 strip clips at 16 per page leave page 2 empty, so it becomes page 1.
             // This only happens when the count is an exact multiple.
             if (_currentPage > 0
                 && visibleClipsCount / _clipsPerPage == _currentPage
@@ -312,9 +312,11 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
             // as a damaged file.
             try
             {
-                var img = System.Drawing.Image.FromFile(filename);
-                System.Drawing.Graphics graph = System.Drawing.Graphics.FromImage(img);
-                var formate = img.RawFormat;
+                using (var img = System.Drawing.Image.FromFile(filename))
+                using (System.Drawing.Graphics graph = System.Drawing.Graphics.FromImage(img))
+                {
+                    var formate = img.RawFormat;
+                }
             }
             catch (Exception)
             {
