@@ -25,9 +25,16 @@ public partial class ClipPositioningViewModel : PageViewModelBase
          // Notifications are held back while the message is deserialized so that filling its
          // entities raises no change events; resume must follow on both paths, including when
          // deserialization throws.
+         BoardPositioningMessage message;
          EntityBase.SuspendPropertyChangedNotification();
-         var message = Helper.Deserialize<BoardPositioningMessage>(dataContainer.Data);
-         EntityBase.ResumePropertyChangedNotification();
+         try
+         {
+            message = Helper.Deserialize<BoardPositioningMessage>(dataContainer.Data);
+         }
+         finally
+         {
+            EntityBase.ResumePropertyChangedNotification();
+         }
 
          var base64 = message.BackgroundImage;
          
