@@ -193,11 +193,6 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
 
             // Column lookups go by the item property names, so renaming a property on
             // EndpointItemViewModel breaks these lines at run time.
-            i.Columns[nameof(EndpointItemViewModel.Address)].ColumnFilterDescriptor
-                .DistinctFilter.AddDistinctValue("Endpoint");
-
-            i.Columns[nameof(EndpointItemViewModel.ContractNames)].ColumnFilterDescriptor
-                .DistinctFilter.AddDistinctValue("Contracts");
 
             // Preselects the version filter with this assembly's version, so by default only
             // services whose Version equals it stay visible.
