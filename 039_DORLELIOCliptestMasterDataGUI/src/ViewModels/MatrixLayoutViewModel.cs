@@ -468,12 +468,25 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
 
 
         /// <summary>
-        /// Recomputes which add and delete actions are allowed. Min, Max, First and Last throw on
-        /// empty sequences, so this runs only while at least one row and one column key exist;
-        /// Clear sets the flags directly instead.
+        /// Recomputes which add and delete actions are allowed. Min, Max, First and Last cannot
+        /// give an edge key on empty sequences, so every action is disabled while no row or no
+        /// column key exists; Clear sets the flags directly instead.
         /// </summary>
         private void ActualizeButtons()
         {
+            if (!this.RowKeys.Any() || !this.ColumnKeys.Any())
+            {
+                this.CanAddRowAbove = false;
+                this.CanAddRowBelow = false;
+                this.CanDeleteFirstRow = false;
+                this.CanDeleteLastRow = false;
+                this.CanAddColumnBefore = false;
+                this.CanAddColumnAfter = false;
+                this.CanDeleteFirstColumn = false;
+                this.CanDeleteLastColumn = false;
+                return;
+            }
+
             // Add Row
             SortableString minRowKey = this.RowKeys.Min();
             SortableString maxRowKey = this.RowKeys.Max();
@@ -529,8 +542,7 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
         }
 
         /// <summary>
-        /// Empties the grid and disables every action. The flags are set directly because
-        /// ActualizeButtons cannot run on empty collections.
+        /// Empties the grid and disables every action. The flags are set directly.
         /// </summary>
         public void Clear()
         {
