@@ -264,17 +264,15 @@ public class ModuleManagementViewModel : PageViewModelBase
         // Add listener to instances from new items
         if (e.NewItems is not null)
         {
-            // Only the newly added items are validated here, so the duplicate check sees just
-            // these items and not the rest of the collection.
-            var items = new List<ModuleViewModel>();
+            // The whole collection is validated here, so the duplicate check compares the new
+            // items with the rest of the collection.
             foreach (var obj in e.NewItems)
             {
                 var s = (ModuleViewModel)obj;
                 s.ValidationRequested += this.Module_ValidationRequested;
-                items.Add(s);
             }
 
-            this.ValidateItems(items);
+            this.ValidateItems(this.Modules);
         }
     }
 
@@ -283,7 +281,7 @@ public class ModuleManagementViewModel : PageViewModelBase
     /// </summary>
     /// <param name="sender">Sender of the event.</param>
     /// <param name="e">Event arguments.</param>
-    private void Module_ValidationRequested(object? sender, EventArgs e) => this.ValidateItems(new List<ModuleViewModel>() { sender as ModuleViewModel });
+    private void Module_ValidationRequested(object? sender, EventArgs e) => this.ValidateItems(this.Modules);
 
     /// <summary>
     /// Validates the input of all given items.
@@ -341,8 +339,8 @@ public class ModuleManagementViewModel : PageViewModelBase
         }
 
         // Set final error state
-        this.ErrorOccured = modules.Any((m) => m.ErrorOccured);
-        this.HintAvailable = modules.Any((m) => m.HintAvailable);
+        this.ErrorOccured = this.Modules.Any((m) => m.ErrorOccured);
+        this.HintAvailable = this.Modules.Any((m) => m.HintAvailable);
     }
 
     /// <summary>
