@@ -64,6 +64,7 @@ public partial class PositioningClipViewModel : ViewModelBase
             {
                 _led = value;
                 RaisePropertyChanged(nameof(LED));
+                RaisePropertyChanged(nameof(ImageLayoutContent));
             }
         }
     }
@@ -82,6 +83,7 @@ public partial class PositioningClipViewModel : ViewModelBase
             {
                 _description = value;
                 RaisePropertyChanged(nameof(Description));
+                RaisePropertyChanged(nameof(ImageLayoutContent));
             }
         }
     }
@@ -100,6 +102,7 @@ public partial class PositioningClipViewModel : ViewModelBase
             {
                 _clipGroupName = value;
                 RaisePropertyChanged(nameof(ClipGroupName));
+                RaisePropertyChanged(nameof(ImageLayoutContent));
             }
         }
     }
@@ -248,8 +251,8 @@ public partial class PositioningClipViewModel : ViewModelBase
                 _imageLayoutContentType = value;
                 RaisePropertyChanged(nameof(ImageLayoutContentType));
                 // ImageLayoutContent has no backing field, so bindings only re-read it when a
-                // change event is raised for it; the content type is the one input here that
-                // raises it.
+                // change event is raised for it; the content type and each value it can select
+                // raise it.
                 RaisePropertyChanged(nameof(ImageLayoutContent));
             }
         }
