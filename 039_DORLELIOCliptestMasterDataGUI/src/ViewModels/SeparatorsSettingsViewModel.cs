@@ -144,6 +144,7 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
                     // Toggling the custom option changes whether CSVSeparator is validated at all,
                     // so its error display must be refreshed too.
                     this.RaisePropertyChanged("CSVSeparator");
+                    this.IsValid = this.checkSeparatorsAreValid();
                     SettingsViewModel.SettingsChanged = true;
                 }
             }
