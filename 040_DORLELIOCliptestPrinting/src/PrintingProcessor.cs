@@ -36,6 +36,22 @@ namespace DORLELIO.Cliptest.Printing {
             }
         }
 
+        private static void closeChannel(IClient printService) {
+            ICommunicationObject channel = printService as ICommunicationObject;
+            if (channel == null) {
+                return;
+            }
+            try {
+                if (channel.State == CommunicationState.Faulted) {
+                    channel.Abort();
+                } else {
+                    channel.Close();
+                }
+            } catch (Exception) {
+                channel.Abort();
+            }
+        }
+
         private PrinterDataContainer sendDataToPrintProcessor(string printProcessor, PrintProcessActions processAction, XElement message) {
             Logger.Log(LogLevels.INFO, $"Sending data to {printProcessor} with action {processAction} and content {message}", LogDestination.FILE);
 
@@ -65,6 +81,8 @@ namespace DORLELIO.Cliptest.Printing {
                 string errorMessage = "No connection to DORLELIO.PrintProcessor.Service: " + ex.Message;
                 result.Result = new ResultMessage(ResultCode.ERROR, errorMessage, ErrorCode.NOCONNECTTOPRINTER);
                 return result;
+            } finally {
+                closeChannel(printService);
             }
 
             result = Helper.Deserialize<PrinterDataContainer>(resultData);
