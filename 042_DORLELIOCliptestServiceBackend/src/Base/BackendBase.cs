@@ -483,10 +483,9 @@ public abstract partial class BackendBase : IBackend, IDisposable
                         clipStatusInfo.LastClipState = clipStatusLogs.ElementAt(i).State;
                         if (clipStatusInfo.LastClipState != ClipState.Pressed) break;
 
-                        // Unlike the pre check, an open press at the end is measured from the
-                        // process start to the press timestamp, not to the current time. Example:
-                        // start 08:00:00, final Press at 08:00:05 gives 5 s.
-                        var multiPress = clipStatusLogs.ElementAt(i).TimeStamp - startDateTime;
+                        // As in the pre check, an open press at the end is measured from the
+                        // press timestamp to the current UTC time.
+                        var multiPress = DateTime.UtcNow - clipStatusLogs.ElementAt(i).TimeStamp;
                         if (multiPress > clipStatusInfo.MaxPressTime)
                         {
                             clipStatusInfo.MaxPressTimestamp = clipStatusLogs.ElementAt(i).TimeStamp;
