@@ -441,16 +441,16 @@ namespace DORLELIO.Cliptest.Service.Backend.Sql
             }
             else
             {
-                // Board is dereferenced without a null check in the lines after BoardName, so a
-                // configuration loaded without its Board throws NullReferenceException. Image_Id
+                // A configuration loaded without its Board gets Guid.Empty for the ids read from
+                // the board. Image_Id
                 // and MatrixLayout_Id are both filled from the board id.
                 return new Base.DataTypes.ViewConfiguration()
                 {
                     Id = instance.Id,
                     BoardName = instance.Board?.Title,
-                    Board_Id = instance.Board.Id,
-                    Image_Id = instance.Board.Id,
-                    MatrixLayout_Id = instance.Board.Id,
+                    Board_Id = instance.Board?.Id ?? Guid.Empty,
+                    Image_Id = instance.Board?.Id ?? Guid.Empty,
+                    MatrixLayout_Id = instance.Board?.Id ?? Guid.Empty,
                     CreateTime = instance.CreateTime ?? DateTime.UtcNow,
                 };
             }
