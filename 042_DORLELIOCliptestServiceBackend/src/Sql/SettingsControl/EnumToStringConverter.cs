@@ -27,8 +27,8 @@ namespace DORLELIO.Cliptest.Service.Backend.Sql.SettingsControl
                 return enumObj.ToString();
             }
 
-			// Only the first custom attribute on the field is read.
-			object[] attArray = fi.GetCustomAttributes(false);
+			// Only the first description attribute on the field is read.
+			object[] attArray = fi.GetCustomAttributes(typeof(System.ComponentModel.DescriptionAttribute), false);
 
 			if(attArray.Length == 0)
             {
