@@ -155,6 +155,7 @@ namespace DORLELIO.Cliptest.Service.Backend.Sql.SettingsControl
                 if (value == _useIntegratedSecurity) return;
                 _useIntegratedSecurity = value;
                 NotifyPropertyChanged();
+                validate(nameof(Username));
             }
         }
         
