@@ -26,6 +26,7 @@ namespace DORLELIO.Cliptest.Service.Backend.Sql
             try
             {
                 using (CliptestContext context = new CliptestContext(_options))
+                using (var transaction = context.Database.BeginTransaction())
                 {
                     // Mark existing modules as deleted
                     foreach (Model.Module module in context.Modules)
@@ -46,6 +47,7 @@ namespace DORLELIO.Cliptest.Service.Backend.Sql
                     context.Modules.RemoveRange(deleteList);
                     
                     context.SaveChanges();
+                    transaction.Commit();
                 }
                 
                 return new ReturnContainer(ResultCode.Success);
