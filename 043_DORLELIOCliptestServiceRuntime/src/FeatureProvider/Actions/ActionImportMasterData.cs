@@ -9,6 +9,7 @@ using DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Configuration.ProviderC
 using DORLELIO.Library.Settings;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Windows;
@@ -351,9 +352,9 @@ namespace DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Actions
                 }
 
                 // The archived name is the original name, an underscore, and DateTime.Now
-                // formatted with the current culture. If the move fails, the file stays where it
+                // formatted as a sortable timestamp. If the move fails, the file stays where it
                 // was and only the error is logged.
-                File.Move(filename, Path.Combine(directory, string.Format("{0}_{1}", fileinfo.Name, DateTime.Now)));
+                File.Move(filename, Path.Combine(directory, string.Format("{0}_{1}", fileinfo.Name, DateTime.Now.ToString("yyyyMMddHHmmssfff", CultureInfo.InvariantCulture))));
             }
             catch (Exception ex)
             {
