@@ -82,7 +82,7 @@ namespace DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Actions
 			{
 				// Only a payload whose root element is named "Test" is tried as a test. Any other
 				// payload prints the configured workplace.
-				if (args?.Data.Name.LocalName == "Test")
+				if (args?.Data?.Name.LocalName == "Test")
 				{
 					Test workplace;
 					if (Helper.TryDeserialize(args.Data, out workplace))
