@@ -62,7 +62,7 @@ namespace DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Actions
         }
 
         /// <summary />
-        public override EventActionTypes SupportedDataTypes => EventActionTypes.ActionStart | EventActionTypes.ActionStop;
+        public override EventActionTypes SupportedDataTypes => EventActionTypes.ClipStatus | EventActionTypes.TestInformation;
 
         /// <summary />
         public override ActionResult Execute(FeatureProviderEventArgs args)
