@@ -119,6 +119,7 @@ namespace DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Actions
                 switch (testXml?.Name.LocalName)
                 {
                     case "clipStatus":
+                    case "ClipStatus":
                         if (Helper.TryDeserialize(testXml, out ClipStatus cs))
                         {
                             clipStatus = cs;
