@@ -3,7 +3,7 @@ namespace DORLELIO.Cliptest.Service.Runtime.FeatureProvider.Configuration
     /// <summary>
     /// Interaktionslogik für ScanReceivedConfigurationView.xaml
     /// </summary>
-    public class ScanReceivedConfigurationView : System.Windows.Controls.UserControl
+    public partial class ScanReceivedConfigurationView : System.Windows.Controls.UserControl
     {
     }
 }
