@@ -249,12 +249,13 @@ namespace DORLELIO.Cliptest.Service.Runtime.FeatureProvider.Configuration
             SecondsExecutionDelay = configuration.SecondsExecutionDelay;
             FilterName = configuration.FilterName;
             FilterValue = configuration.FilterValue;
-            // Requires ClipStatusFilters to be assigned already and the configuration's list to be
-            // non-null. Either being null throws here, after the scalar settings above have
-            // already changed.
+            // Requires ClipStatusFilters to be assigned already. It being null throws here, after
+            // the scalar settings above have already changed. A configuration without a saved
+            // filter list leaves the filters empty.
             ClipStatusFilters.Clear();
-            ClipStatusFilters.AddRange(configuration.ClipStatusFilters
-                .Select(csf => new TestChangedClipStatusFilterConfigurationViewModel(csf)));
+            if (configuration.ClipStatusFilters != null)
+                ClipStatusFilters.AddRange(configuration.ClipStatusFilters
+                    .Select(csf => new TestChangedClipStatusFilterConfigurationViewModel(csf)));
         }
     }
 }
