@@ -138,8 +138,8 @@ namespace DORLELIO.Cliptest.Service.Runtime
             // Only a combined print needs history; otherwise last stays null.
             if (printerEventing.CombinedTestResult)
             {
-                List<Test> source = this.GetHistoryTests(test.ClientId).ToList();
-                // Combined printing needs at least one history entry, else the call stops.
+                List<Test> source = this.GetHistoryTests(test.ClientId).Where(historyTest => historyTest.Id != test.Id).ToList();
+                // Combined printing needs at least one history entry other than this test, else the call stops.
                 if (!source.Any())
                 {
                     Logger.Log(LogLevels.LOG_LEVEL_WARNING, FFMGBLPLHCFAIEGJMGOENGACIKNLKCMMMMNF.COBPOEJDOJKNKNPENCNCBJLFPGOIBDIHLEEN.EBMKGLMPHJOFJCALLNLOADCFCNBEHIJPPNKH(19774), LogDestination.Default);
