@@ -139,7 +139,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
                     // case-insensitively.
                     if (
 	client.ClientSettings.ScannerMessageConfiguration.Required.Any(
-	p => p.Extension.ToLower() == "violet"))
+	p => p.Extension != null && p.Extension.ToLower() == "violet"))
                     {
                         List<Variant> variants = _prodSrvVariants(clientId);
                         if (variants != null && variants.Any())
