@@ -170,8 +170,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
                                 .Select(bui => bui.BoardLabel)
                                 .Contains(board.Label)
                             );
-                    // These labels decide which usage map keys survive the cleanup. Every key not
-                    // in this list is removed.
+                    // Labels of the boards without usage info.
                     var boardLabelsWithoutUsageInfo =
                         boardsWithoutUsageInfo
                             .Select(board => board.Label)
@@ -181,7 +180,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
                     foreach (
                         string boardNameFileNameStringWithoutExstension in
                         usageMapKeysSet.Except(
-                            boardLabelsWithoutUsageInfo
+                            workingSetOfBoardsList.Select(board => board?.Label)
                             ))
                     {
                         Logger.Log(LStart.information,
