@@ -127,6 +127,8 @@ namespace DORLELIO.Cliptest.Service.Runtime
                 {
                     case ProcessActions.UserInteractionAction:
                         var msg = Helper.Deserialize<UserInteractionMessage>(e.DataContainer.Data);
+                        if (msg == null)
+                            return;
                         cp.ActionResponseReceived(msg.Action);
                         var currentTest = DKAIDEDDAEJBDHAEJNOJFHJNKLPGAJPEMJLF.GetTest(cp.ClientId);
 
