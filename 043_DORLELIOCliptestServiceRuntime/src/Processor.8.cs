@@ -90,7 +90,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
 
             // Entries of the client being changed are left out. Its part is the test mode from the
             // new settings, so the stored old mode never counts.
-            var testModeNames = LMNKNBNOLPJMPGNCJELNPHICPOIHIFLGFHID.Where(o => o.ClientId != clientId).Select(o => o.ClientId).Distinct().ToList();
+            var testModeNames = LMNKNBNOLPJMPGNCJELNPHICPOIHIFLGFHID.Where(o => o.ClientId != clientId).Select(o => KPFMBGCKKINPNCAODEIHPEPDECNPGMMMNAHK.GetClientSettings(o.ClientId)?.Processing.TestParameter.TestMode).Distinct().ToList();
             testModeNames.Add(settings.Processing.TestParameter.TestMode);
 
             var availableTestModes = NHGNIDIIAEAFANIFCPPOMILNENJDKJGLMLMA.Where(m => testModeNames.Contains(m.Name));
