@@ -1027,8 +1027,9 @@ namespace DORLELIO.Cliptest.Service.Runtime
 
                 if (!Enum.TryParse(command, true, out InfoCommands type))
                 {
-                    string resultImageFilePath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Config", command);
-                    if (File.Exists(resultImageFilePath))
+                    string configFolder = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Config")) + Path.DirectorySeparatorChar;
+                    string resultImageFilePath = Path.GetFullPath(Path.Combine(configFolder, command));
+                    if (resultImageFilePath.StartsWith(configFolder, StringComparison.OrdinalIgnoreCase) && File.Exists(resultImageFilePath))
                     {
                         return new MemoryStream(File.ReadAllBytes(resultImageFilePath));
                     }
