@@ -357,7 +357,20 @@ namespace DORLELIO.Cliptest.Service.GUI.ViewModels
             Error = "Trying to ping the host...";
             // The await resumes on the WPF dispatcher thread, so the property changes below raise
             // their notifications on the UI thread that the bindings expect.
-            bool result = await Communication.TestConnection(Host, Port);
+            bool result;
+            try
+            {
+                result = await Communication.TestConnection(Host, Port);
+            }
+            catch (Exception exception)
+            {
+                TestConnectionInProgress = false;
+                TestSucceeded = false;
+                TestFailed = true;
+                Error = exception.Message;
+                Logger.Log(LogLevels.Error, exception, LogDestination.All);
+                return;
+            }
             // The progress flag is cleared before the outcome is set, on both the success and
             // failure paths.
             TestConnectionInProgress = false;
