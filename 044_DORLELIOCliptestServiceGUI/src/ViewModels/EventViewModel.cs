@@ -158,6 +158,8 @@ namespace DORLELIO.Cliptest.Service.GUI.ViewModels
             // Selecting the new link also makes DeleteSelectedCommand executable, since that check
             // only tests for a selection.
             SelectedActionLink = actionLink;
+
+            SettingsViewModel.SettingsChanged = true;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -173,8 +175,7 @@ namespace DORLELIO.Cliptest.Service.GUI.ViewModels
             // which disables DeleteSelectedCommand.
             SelectedActionLink = ActionLinks.LastOrDefault();
 
-            // Deleting marks the settings as changed here; adding a link does not set this flag in
-            // this method.
+            // Deleting marks the settings as changed here.
             SettingsViewModel.SettingsChanged = true;
         }
 
