@@ -137,6 +137,7 @@ public partial class ReceiverSettingViewModel : PageViewModelBase
         // sets SettingsChanged.
         ComPort = new RS232SettingsBaseViewModel(receiver.ComPort);
         // Each load builds a new test object bound to this page.
+        _receiverTest?.Dispose();
         ReceiverTest = new ReceiverSettingTestViewModel(this);
         Protocol = receiver.Protocol;
         IsEnabled = receiver.IsEnabled;
