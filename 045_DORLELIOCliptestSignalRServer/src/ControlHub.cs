@@ -122,8 +122,20 @@ namespace DORLELIO.Cliptest.SignalR.Server
 
             try
             {
-                // This lookup does not take the list lock.
-                SignalrSessionProcessor sessionProc = _sessions.FirstOrDefault(sp => sp.SessionId == Context.ConnectionId);
+                // This lookup takes the list lock only for the search itself; on a lock timeout the
+                // session counts as not found.
+                SignalrSessionProcessor sessionProc = null;
+                if (Monitor.TryEnter(_sessions, ListLockTimeoutMs))
+                {
+                    try
+                    {
+                        sessionProc = _sessions.FirstOrDefault(sp => sp.SessionId == Context.ConnectionId);
+                    }
+                    finally
+                    {
+                        Monitor.Exit(_sessions);
+                    }
+                }
 
                 if (sessionProc == null)
                 {
