@@ -522,6 +522,7 @@ namespace DORLELIO.Cliptest.SignalR.Server
                         return container;
                     }
                 default:
+                    container.Result = new ResultMessage(ResultCode.ERROR, $"Unknown process action: {processAction}");
                     break;
             }
 
