@@ -97,7 +97,7 @@ namespace DORLELIO.Cliptest.TestLogic
                 else if (state == ClipState.Pressed)
                 {
                     // in test, clip should be pressed
-                    if (clip.TestState == ClipTestState.NotTested && clip.ForceTest)
+                    if (clip.TestState == ClipTestState.NotTested)
                     {
                         // must be pressed and has not been yet tested
                         ret = ClipTestState.ClipPressedInTest;
@@ -140,15 +140,14 @@ namespace DORLELIO.Cliptest.TestLogic
             // everytime a new test is started, the clip test state is recalculated
             switch (clip.TestState)
             {
-                // NotTested is grouped with the pressed states, so a clip never seen pressed in
-                // the last test still starts the next one as ClipPressedInTest.
-                case ClipTestState.NotTested:
+                // A clip that ended pressed starts the next test as ClipPressedInTest.
                 case ClipTestState.Tested:
                 case ClipTestState.ClipPressedInTestNotTested:
                     ret = ClipTestState.ClipPressedInTest;
                     break;
 
-                // Only a clip that ended released starts over as NotTested.
+                // A clip that ended released or was never pressed starts over as NotTested.
+                case ClipTestState.NotTested:
                 case ClipTestState.ClipNotPressedInTest:
                     ret = ClipTestState.NotTested;
                     break;
