@@ -279,7 +279,7 @@ namespace DORLELIO.Cliptest.Web.Data
                 // input was read.
                 result.Result = new ResultMessage(ResultCode.Failed, $"Error processing data from session {SessionId} in ProcessAction {result.ProcessAction}", ErrorCode.ProcessRequestFailed);
                 data = result.Serialize(false);
-                Logger.Log(LogLevels.Trace, $"[{_client.ClientId}] Sending message: {data}", LogDestination.AuditTrail);
+                Logger.Log(LogLevels.Trace, $"[{_client?.ClientId}] Sending message: {data}", LogDestination.AuditTrail);
                 return data;
             }
         }
