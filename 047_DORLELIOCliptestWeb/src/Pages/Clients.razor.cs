@@ -160,7 +160,7 @@ namespace DORLELIO.Cliptest.Web.Pages {
             {
                 return;
             }
-            await Task.Factory.StartNew(() =>
+            await InvokeAsync(() =>
             {
                 if (args.Item is not ClientViewModel clientViewModel)
                 {
