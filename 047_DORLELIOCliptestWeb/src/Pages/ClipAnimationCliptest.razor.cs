@@ -74,6 +74,7 @@ namespace DORLELIO.Cliptest.Web.Pages
                         }
 
                         await Task.Delay(AnimationDelay);
+                        await Task.Yield();
 
                         StateHasChanged();
                     }
