@@ -10,7 +10,7 @@ namespace DORLELIO.Cliptest.Web.Pages
     /// Draws a clip holding a cable as inline SVG. While Animate is true, it moves the cable along
     /// one axis by re-rendering with a new offset each step.
     /// </summary>
-    public class ClipAnimationEmptytest : ComponentBase
+    public class ClipAnimationEmptytest : ComponentBase, IDisposable
     {
         private bool animate;
         private int animationDelay;
@@ -67,6 +67,14 @@ namespace DORLELIO.Cliptest.Web.Pages
         {
             get { return width ?? "150px"; }
             set { width = value; }
+        }
+
+        /// <summary>
+        /// Ends any running loop when the component is removed from the page.
+        /// </summary>
+        public void Dispose()
+        {
+            _isAnimating = false;
         }
 
         /// <summary>
