@@ -291,9 +291,9 @@ namespace DORLELIO.Cliptest.Web.Pages
 
                 this.StateHasChanged();
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                MainLayout?.ShowError(ex.ToString());
             }
         }
 
