@@ -484,7 +484,7 @@ public partial class GridlayoutView : ComponentBase, IDisposable
 
     public void Enter(KeyboardEventArgs e)
     {
-        if (e.Code == "Enter" || e.Code == "NumpadEnter" && _isSubscribed)
+        if ((e.Code == "Enter" || e.Code == "NumpadEnter") && _isSubscribed)
         {
             // Sends the scan with Workplace, then clears the input field for the next scan.
             StaticProcessor.GetInstance().HandleActionExecuteScan(ScanInput.Clone().ToString(), Workplace);
