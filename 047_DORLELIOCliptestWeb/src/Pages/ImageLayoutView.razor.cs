@@ -124,11 +124,12 @@ public partial class ImageLayoutView : ComponentBase, IDisposable
            
             // The image may not be laid out yet right after setImage, so a height below 1 is
             // polled again up to five times, 100 ms apart, giving at most about half a second of
-            // extra wait. Width is taken from the first read only.
+            // extra wait. Width is read again along with it.
             for (int i = 0; ImageHeight < 1 && i < 5; i++)
             {
                 await Task.Delay(100);
                 height = await JS.InvokeAsync<object>("BlazorJSFunctions.GetElementHeight", elementId);
+                width = await JS.InvokeAsync<object>("BlazorJSFunctions.GetElementWidth", elementId);
                 ImageHeight = ((JsonElement)height).GetInt32();
             }
 
