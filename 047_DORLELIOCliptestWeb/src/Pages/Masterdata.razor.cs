@@ -34,7 +34,9 @@ public partial class Masterdata
     {
         IsLoading = true;
 
-        await Task.Factory.StartNew(async () =>
+        try
+        {
+        await Task.Run(async () =>
         {
             _masterdata = StaticProcessor.GetInstance().GetMasterData();
 
@@ -76,6 +78,12 @@ public partial class Masterdata
 
             UpdateUi();
         });
+        }
+        catch (Exception)
+        {
+            IsLoading = false;
+            UpdateUi();
+        }
     }
 
     /// <summary>
