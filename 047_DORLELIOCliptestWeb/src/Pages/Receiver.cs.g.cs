@@ -371,20 +371,23 @@ namespace DORLELIO.Cliptest.Web.Pages
 
         public void receiver_ClipReceived(object? sender, ClipReceivedEventArgs e)
         {
-            try
+            _ = InvokeAsync(() =>
             {
-                if(ClipEvents.Count > 100)
+                try
                 {
-                    ClipEvents.Clear();
-                }
-                ClipEvents.AddRange(e.Clips);
+                    if(ClipEvents.Count > 100)
+                    {
+                        ClipEvents.Clear();
+                    }
+                    ClipEvents.AddRange(e.Clips);
 
-                InvokeAsync(StateHasChanged);
-            }
-            catch (Exception ex)
-            {
-                MainLayout?.ShowError(ex.ToString());
-            }
+                    StateHasChanged();
+                }
+                catch (Exception ex)
+                {
+                    MainLayout?.ShowError(ex.ToString());
+                }
+            });
         }
 
         public void Dispose()
