@@ -596,7 +596,7 @@ namespace DORLELIO.Cliptest.Web.Pages
 		/// </summary>
 		private async Task ShowDetailsCommandHandler(GridCommandEventArgs args)
 		{
-			await Task.Factory.StartNew(() =>
+			await InvokeAsync(() =>
 			{
 
 				// Rows that are not TestViewModel report an error and leave the dialog closed.
@@ -611,12 +611,14 @@ namespace DORLELIO.Cliptest.Web.Pages
 				List<PrinterEventing> printerEventings =
 					StaticProcessor.GetInstance().GetClientSettings(SelectedTest.ClientId)?.PrintingEvents;
 
-				// When the client has no printing events, the previous test's list and selection
-				// stay as they were and are not cleared.
+				// The previous test's list and selection are cleared first, so a client with no
+				// printing events leaves the list empty and nothing selected.
+				_printerEventings.Clear();
+				AvailablePrintingEvents.Clear();
+				SelectedPrintingEventId = default(Guid);
+
 				if (printerEventings is not null && printerEventings.Any())
 				{
-					_printerEventings.Clear();
-					AvailablePrintingEvents.Clear();
 
 					foreach (var selectedTestEventing in printerEventings)
 					{
