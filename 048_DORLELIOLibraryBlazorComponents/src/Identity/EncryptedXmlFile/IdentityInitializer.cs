@@ -81,15 +81,26 @@ namespace DORLELIO.Library.BlazorComponents.Identity.EncryptedXmlFile
                     buildInUsers = new List<ApplicationUser> { su };
                 }
 
-                // Every given user gets its RoleNames assigned before the existence check below,
-                // so this pass runs on users the store may not hold yet.
+                // Given users the store already holds get any RoleNames they still lack; users the
+                // store does not hold yet get their roles when created below.
                 foreach (ApplicationUser user in buildInUsers)
                 {
+                    ApplicationUser storedUser = await userManager.FindByNameAsync(user.UserName);
+                    if (storedUser == null)
+                    {
+                        continue;
+                    }
+
                     // ToList takes a copy, so the loop keeps going if adding a role changes
                     // RoleNames.
                     foreach(string roleName in user.RoleNames.ToList())
                     {
-                        IdentityResult userAddedToRoleResult = await userManager.AddToRoleAsync(user, roleName);
+                        if (await userManager.IsInRoleAsync(storedUser, roleName))
+                        {
+                            continue;
+                        }
+
+                        IdentityResult userAddedToRoleResult = await userManager.AddToRoleAsync(storedUser, roleName);
                         if (userAddedToRoleResult != null && !userAddedToRoleResult.Succeeded)
                         {
                             return userAddedToRoleResult;
