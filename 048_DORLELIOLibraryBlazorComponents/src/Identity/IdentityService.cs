@@ -43,9 +43,9 @@ namespace DORLELIO.Library.BlazorComponents.Identity
             else
             {
                 using var principalContext = string.IsNullOrEmpty(domain) ? new PrincipalContext(ContextType.Machine) : new PrincipalContext(ContextType.Domain, domain);
-                // The machine store is checked with a simple bind, while a domain is checked with
+                // The machine store is checked with negotiated authentication, while a domain is checked with
                 // negotiated, sealed authentication.
-                bool result = string.IsNullOrEmpty(domain) ? principalContext.ValidateCredentials(user, password, ContextOptions.SimpleBind) : principalContext.ValidateCredentials(user, password, ContextOptions.Negotiate | ContextOptions.Sealing);
+                bool result = string.IsNullOrEmpty(domain) ? principalContext.ValidateCredentials(user, password, ContextOptions.Negotiate) : principalContext.ValidateCredentials(user, password, ContextOptions.Negotiate | ContextOptions.Sealing);
                 if (!result) throw new Exception("User or password wrong!");
                 var userPrincipal = UserPrincipal.FindByIdentity(principalContext, user);
                 if (userPrincipal == null) throw new Exception("User not found!");
