@@ -76,9 +76,11 @@ namespace DORLELIO.Library.BlazorComponents.Identity
                     await _next.Invoke(context);
                 }
             }
-            catch (Exception)
+            catch (Exception) when (!context.Response.HasStarted)
             {
-                // Any failure, including a bad key, redirects instead of returning an error page.
+                // Any failure, including a bad key, redirects instead of returning an error page,
+                // unless the response has started: then the redirect would throw, and the error is
+                // passed on.
                 Redirect(context);
             }
         }
