@@ -38,7 +38,10 @@ static public class DataService
     static public async Task SeedData(ICollection<DataViewModel> data)
     {
         _data.Clear();
-        // Replaces the collection; copies already returned by Read keep the old, emptied list.
-        _data = new(data);
+        // Refills the same collection, so references already returned by Read see the new items.
+        foreach (var item in data)
+        {
+            _data.Add(item);
+        }
     }
 }
