@@ -127,7 +127,7 @@ namespace DORLELIO.Library.BlazorComponents.Misc
                 emptyNs.Add("", "");
                 xmlSerializer.Serialize(streamWriter, input, emptyNs);
 
-                encoding ??= Encoding.ASCII;
+                encoding ??= Encoding.UTF8;
                 xElem = XElement.Parse(encoding.GetString(memStream.ToArray()));
 
                 return xElem;
@@ -155,7 +155,7 @@ namespace DORLELIO.Library.BlazorComponents.Misc
                         emptyNs.Add("", "");
                         xmlSerializer.Serialize(streamWriter, input, emptyNs);
 
-                        encoding ??= Encoding.ASCII;
+                        encoding ??= Encoding.UTF8;
                         output = XElement.Parse(encoding.GetString(memStream.ToArray()));
                     }
                 }
@@ -243,7 +243,7 @@ namespace DORLELIO.Library.BlazorComponents.Misc
 
             foreach (char c in asciiString)
             {
-                ret.Append(Convert.ToInt32(c).ToString("X"));
+                ret.Append(Convert.ToInt32(c).ToString("X2"));
             }
 
             return ret.ToString();
@@ -263,9 +263,9 @@ namespace DORLELIO.Library.BlazorComponents.Misc
 
         public static bool IsHostAndPortOnline(string host, int port, int timeOutMs = 3000)
         {
-            if (!Ping(host)) return false;
             try
             {
+                if (!Ping(host)) return false;
                 using (var client = new TcpClient())
                 {
                     var result = client.ConnectAsync(host, port).Wait(timeOutMs);
