@@ -35,6 +35,7 @@ namespace DORLELIO.Library.BlazorComponents.OPCUA.OpcUaBrowser
         private IEnumerable<NodeViewModel> RootNodes { get; set; }
 
         private ObservableCollection<BrowseNodeValuePair> _nodeValues;
+        private int _detailsRequest;
         /// <summary>
         /// The setter compares references only, so assigning the same collection is a no-op.
         /// </summary>
@@ -121,12 +122,15 @@ namespace DORLELIO.Library.BlazorComponents.OPCUA.OpcUaBrowser
                     });
 
                     // This is reached only when the callback completes without throwing. The
-                    // exception is caught below and the state is not touched there.
+                    // exception is caught below, where the loader is hidden and its message shown.
                     IsLoading = false;
                     InvokeAsync(StateHasChanged);
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    IsLoading = false;
+                    ErrorText = ex.Message;
+                    InvokeAsync(StateHasChanged);
                 }
             }
 
@@ -313,12 +317,12 @@ namespace DORLELIO.Library.BlazorComponents.OPCUA.OpcUaBrowser
         }
 
         /// <summary>
-        /// Children are appended to the existing ChildNodes, which must not be null. When no
+        /// Children are loaded only while ChildNodes, which must not be null, is empty. When no
         /// OnLoadChildren callback is supplied, the node is left as it is.
         /// </summary>
         private async Task LoadChildNodes(NodeViewModel node)
         {
-            if (this.OnLoadChildren != null)
+            if (this.OnLoadChildren != null && !node.ChildNodes.Any())
             {
                 var childs = await this.OnLoadChildren(node);
 
@@ -358,10 +362,12 @@ namespace DORLELIO.Library.BlazorComponents.OPCUA.OpcUaBrowser
             {
                 if (node != null)
                 {
+                    var request = ++_detailsRequest;
                     NodeValues.Clear();
                     if (this.OnLoadNodeDetails != null)
                     {
                         var details = await this.OnLoadNodeDetails(node);
+                        if (request != _detailsRequest) return;
 
                         foreach (var item in details)
                         {
