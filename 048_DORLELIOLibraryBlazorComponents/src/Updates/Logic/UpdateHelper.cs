@@ -122,6 +122,8 @@ public static class UpdateHelper
             var process = Process.Start(startInfo);
             Logger?.LogDebug($"Started update process with id {process?.Id}");
 
+            process.BeginOutputReadLine();
+            process.BeginErrorReadLine();
             process.WaitForExit();
             Logger?.LogDebug("Update completed");
         }
