@@ -100,7 +100,7 @@ public class UploadController : Controller
     [Route("{name}")]
     public ActionResult Download(string name)
     {
-        var stream = new FileStream(Path.Combine(UpdateHelper.UpdateFolder, name), FileMode.Open);
+        var stream = new FileStream(Path.Combine(UpdateHelper.UpdateFolder, Path.GetFileName(name)), FileMode.Open);
         var resultUpload = new FileStreamResult(stream, "text/plain")
         {
             FileDownloadName = name
