@@ -23,9 +23,9 @@ namespace DORLELIO.Library.DeviceCommunication.Ret.Enums
         FGL = 0x0201,
 
         [Description("Dual Input Mode")]
-        DualInput = 0x03,
+        DualInput = 0x0300,
 
         [Description("Dual Output Node")]
-        DualOutputInput = 0x04
+        DualOutputInput = 0x0400
     }
 }
