@@ -76,8 +76,9 @@ namespace DORLELIO.Library.DeviceCommunication.Ret.Node
 
         public override bool Equals(object obj)
         {
-            // The cast throws for any object that is not a NodeAddress.
-            NodeAddress address = (NodeAddress)obj;
+            // Any object that is not a NodeAddress compares unequal.
+            NodeAddress address = obj as NodeAddress;
+            if (ReferenceEquals(address, null)) return false;
             return this.Base == address.Base && this.L1 == address.L1 && this.L2 == address.L2 && this.L3 == address.L3;
         }
 
@@ -87,16 +88,18 @@ namespace DORLELIO.Library.DeviceCommunication.Ret.Node
         }
 
         /// <summary>
-        /// Compares fields directly, so passing a null operand throws.
+        /// Compares fields directly; a null operand equals only another null.
         /// </summary>
         public static bool operator ==(NodeAddress a, NodeAddress b)
         {
+            if (ReferenceEquals(a, b)) return true;
+            if (ReferenceEquals(a, null) || ReferenceEquals(b, null)) return false;
             return a.Base == b.Base && a.L1 == b.L1 && a.L2 == b.L2 && a.L3 == b.L3;
         }
 
         public static bool operator !=(NodeAddress a, NodeAddress b)
         {
-            return a.Base != b.Base || a.L1 != b.L1 || a.L2 != b.L2 || a.L3 != b.L3;
+            return !(a == b);
         }
 
         public override int GetHashCode()
