@@ -274,6 +274,7 @@ namespace DORLELIO.Library.QueryNotification
             }
             catch (Exception ex)
             {
+                IsRunning = false;
                 throw new ArgumentException ("Couldn't start a SqlDependency with the given connection string", ex);
             }
             
@@ -324,7 +325,8 @@ namespace DORLELIO.Library.QueryNotification
                 RaiseNotifierFailureEvent(ex);
                 return;
             }
-            RaiseDataChangedEvent(new DependencyDataChangedEventArgs(_currentData, info, firstTime));
+            if (raiseEvent)
+                RaiseDataChangedEvent(new DependencyDataChangedEventArgs(_currentData, info, firstTime));
         }
 
         // Handles notifiers OnChange event
@@ -387,6 +389,7 @@ namespace DORLELIO.Library.QueryNotification
         public void Stop()
         {
             // Detaching the current dependency keeps late notices from being processed after Stop.
+            bool wasRunning = IsRunning;
             IsRunning = false;
 
             if (_currentDependency != null)
@@ -394,7 +397,7 @@ namespace DORLELIO.Library.QueryNotification
                 _currentDependency.OnChange -= DependencyOnChange;
             }
 
-            SqlDependency.Stop(_connectionString);
+            if (wasRunning) SqlDependency.Stop(_connectionString);
             if (_connection != null) _connection.Close();
         }
         #endregion
@@ -434,7 +437,7 @@ namespace DORLELIO.Library.QueryNotification
                     _rwlIsRunning.Dispose();
                     _rwlIsRunning = null;
                 }
-                SqlDependency.Stop(_connectionString);
+                if (_isRunning) SqlDependency.Stop(_connectionString);
                 if (_connection != null)
                 {
                     _connection.Dispose();
