@@ -37,7 +37,7 @@ namespace DORLELIO.Library.Serialization
             var serializedObject = default(XElement);
             var ms = new MemoryStream();
 
-            using (TextWriter tw = new StreamWriter(ms))
+            using (TextWriter tw = new StreamWriter(ms, encoding))
             {
                 var serializer = new XmlSerializer(typeof(T));
                 var xsn = new XmlSerializerNamespaces();
@@ -45,9 +45,9 @@ namespace DORLELIO.Library.Serialization
                 // default xsi and xsd namespace declarations on the root element.
                 xsn.Add("", "");
                 serializer.Serialize(tw, input, xsn);
-                // The StreamWriter always writes UTF-8, so the encoding only decodes these bytes;
-                // any other encoding can garble non-ASCII text or make Parse fail.
-                serializedObject = XElement.Parse(encoding.GetString(ms.ToArray()));
+                // The StreamWriter writes with the given encoding, and the same encoding decodes
+                // these bytes; StreamReader drops any byte order mark before parsing.
+                serializedObject = XElement.Parse(new StreamReader(new MemoryStream(ms.ToArray()), encoding).ReadToEnd());
             }
 
             return serializedObject;
