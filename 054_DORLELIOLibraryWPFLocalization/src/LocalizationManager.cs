@@ -161,7 +161,7 @@ namespace DORLELIO.Library.WPF.Localization
 
         public void SetLanguage(Language language)
         {
-            if (_callerType == null)
+            if (_callerType == null || _application == null)
             {
                 var ex = new ArgumentOutOfRangeException(nameof(_callerType));
                 ErrorAction?.Invoke(ex.Message, ex);
@@ -189,7 +189,7 @@ namespace DORLELIO.Library.WPF.Localization
         public IEnumerable<Language> GetLanguages()
         {
             // Returns a copy, so callers cannot change the application's list.
-            return _application.Languages.ToList();
+            return _application?.Languages.ToList() ?? new List<Language>();
         }
 
         /// <summary>
