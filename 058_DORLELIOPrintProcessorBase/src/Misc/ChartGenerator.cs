@@ -150,7 +150,7 @@ namespace DORLELIO.PrintProcessor.Base.Misc
                     }
 
                     // deserialize xml data into chart
-                    List<XElement> dataPointNodes = chartNode.Descendants("DataPoint").ToList();
+                    List<XElement> dataPointNodes = seriesNode.Descendants("DataPoint").ToList();
 
                     foreach (XElement dataPointNode in dataPointNodes)
                     {
