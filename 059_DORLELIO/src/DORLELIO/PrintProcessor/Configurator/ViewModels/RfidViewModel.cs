@@ -208,7 +208,7 @@ namespace DORLELIO.PrintProcessor.Configurator.ViewModels
                 using var writer = System.Xml.XmlWriter.Create(stringWriter);
                 serializer.Serialize(writer, config);
                 //export as text file
-                File.WriteAllText(filename, stringWriter.ToString());
+                File.WriteAllText(filename, stringWriter.ToString(), System.Text.Encoding.Unicode);
 
                 ExportResult = "The export was successful!";
                 // Hex RGB colour for the result text: dark green on success, dark red on failure.
