@@ -628,9 +628,9 @@ namespace DORLELIO.PrintProcessor.Extension.Beltalio {
                                        && double.TryParse(wfi15Param1Wert.Split('±')[0].Replace(',', '.'), System.Globalization.NumberStyles.Any, System.Globalization.NumberFormatInfo.InvariantInfo, out var param3))
                 {
                     var restValue = (param2 / 100) * param3;
-                    // Split('±')[1] throws when the amount has no ± sign, and the catch then skips
-                    // the rest of the cleanup.
-                    wfi15Param1.Param1Wert = $"{Math.Round(restValue, 0)}±{wfi15Param1.Param1Wert.Split('±')[1]}";
+                    // The tolerance after the ± sign is kept, and an amount without one stays
+                    // without a tolerance.
+                    wfi15Param1.Param1Wert = wfi15Param1.Param1Wert.Contains('±') ? $"{Math.Round(restValue, 0)}±{wfi15Param1.Param1Wert.Split('±')[1]}" : $"{Math.Round(restValue, 0)}";
                 }
 
                 // This reads the step 180 share after line 557 has already changed it, so the
@@ -641,7 +641,7 @@ namespace DORLELIO.PrintProcessor.Extension.Beltalio {
                                        && double.TryParse(wfi15Param1Wert.Split('±')[0].Replace(',', '.'), System.Globalization.NumberStyles.Any, System.Globalization.NumberFormatInfo.InvariantInfo, out var param5))
                 {
                     var restValue = (param4 / 100) * param5;
-                    wfi15Param2.Param1Wert = $"{Math.Round(restValue, 0)}±{wfi15Param2.Param1Wert.Split('±')[1]}";
+                    wfi15Param2.Param1Wert = wfi15Param2.Param1Wert.Contains('±') ? $"{Math.Round(restValue, 0)}±{wfi15Param2.Param1Wert.Split('±')[1]}" : $"{Math.Round(restValue, 0)}";
                 }
 
                 // Step 999 parameters are only a source for ValidateDurations, so they are removed
