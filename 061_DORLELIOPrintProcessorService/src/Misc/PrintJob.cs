@@ -113,6 +113,7 @@ namespace DORLELIO.PrintProcessor.Service.Misc
 
         private string GetTxtStringForFile(string fullFileName)
         {
+            var initialOutputName = _tFormerPrintJob.OutputName;
             _tFormerPrintJob.PrinterType = PrinterType.ASCII;
 
             Logger.Log(LogLevels.Debug, "Create file for generate data. Filename: [" + fullFileName + "]");
@@ -126,6 +127,9 @@ namespace DORLELIO.PrintProcessor.Service.Misc
 
             _tFormerPrintJob.ToPage = 0;
             _tFormerPrintJob.FromPage = 0;
+            // Set Printer Type back to PrinterType in PrintData
+            _tFormerPrintJob.PrinterType = _printData.PrinterType;
+            _tFormerPrintJob.OutputName = initialOutputName;
 
             var myFile = new FileInfo(fullFileName);
             var utcStop = DateTime.UtcNow.AddSeconds(Settings.Configuration.PrintJobCancelAfterXSeconds);
