@@ -44,7 +44,7 @@ namespace DORLELIO.PrintProcessor.Service.Misc
                         // Once a print has timed out, each later job is only marked as cancelled
                         // and is never rendered, until the flag is cleared by a late completion.
                         if (!_timeoutOccurred)
-                            _timeoutOccurred = !ExtractXmlDataAndPrint(printData);
+                            ExtractXmlDataAndPrint(printData);
                         else
                             DatabaseHandler.Database_UpdateLabelID(printData.Id, (int)PrintStatuses.CanceledDueToTimeout);
 
@@ -158,6 +158,9 @@ namespace DORLELIO.PrintProcessor.Service.Misc
                                     DatabaseHandler.Database_AddData(printData.Id, printJob.ReportContent);
 
                                 DatabaseHandler.Database_UpdateLabelID(printData.Id, (int)PrintStatuses.CanceledDueToTimeout);
+
+                                _timeoutOccurred = true;
+                                printTask.ContinueWith(t => _timeoutOccurred = false, TaskContinuationOptions.OnlyOnRanToCompletion);
 
                                 return false;
                             }
