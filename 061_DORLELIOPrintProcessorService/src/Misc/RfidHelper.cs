@@ -139,7 +139,7 @@ namespace DORLELIO.PrintProcessor.Service.Misc
                         Report.Add(new ReportContentEntity(null, "UM", printData.RfidDataAsObject.UserMemoryRawData.RawData));
 
                         //Set UM bit in PC bits
-                        if (printData.RfidDataAsObject?.EpcMem?.EpcMemoryRawData?.Pc.Um != null)
+                        if (printData.RfidDataAsObject?.EpcMem?.EpcMemoryRawData?.Pc != null)
                         {
                             printData.RfidDataAsObject.EpcMem.EpcMemoryRawData.Pc.Um = true;
                         }
@@ -204,6 +204,7 @@ namespace DORLELIO.PrintProcessor.Service.Misc
                             "Could not print label " + printData.LabelFullName + " on printer " + printData.PrinterName +
                             " with the zpl commands " + zplSequenceToLog + " and the document name " +
                             printData.DocumentName + ". An error occured, while printing.", e);
+                        throw;
                     }
                 }
                 catch (Exception exception)
