@@ -295,7 +295,7 @@ namespace DORLELIO.PrintProcessor.Service
             }
 
             Logger.Log(LogLevels.Info, "Service WCF Host Stopped");
-            base.Dispose();
+            _serviceHost = null;
         }
 
         public void ServiceStart()
