@@ -2,6 +2,7 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Security.Principal;
 
 namespace DORLELIO.UA;
@@ -14,7 +15,7 @@ public static class AppInfo
     /// field that reads it.
     /// </summary>
     public static readonly Assembly ApplicationAssembly = Assembly.GetEntryAssembly();
-    public static readonly Guid ApplicationGuid = ApplicationAssembly.GetType().GUID;
+    public static readonly Guid ApplicationGuid = new Guid(ApplicationAssembly.GetCustomAttribute<GuidAttribute>()?.Value ?? Guid.Empty.ToString());
     public static readonly AssemblyName ApplicationAssemblyName = ApplicationAssembly.GetName();
     public static readonly string ApplicationName = ApplicationAssemblyName.Name;
     public static readonly string ApplicationVersion = ApplicationAssemblyName.Version.ToString();
