@@ -75,8 +75,8 @@ public abstract class SqlManager
 
     #region Private-Methods
     /// <summary>
-    /// On an open failure the connection is disposed and null is returned, so callers get a
-    /// null-reference error instead of the SQL error.
+    /// On an open failure the connection is disposed and the original SQL error is rethrown
+    /// to the caller.
     /// </summary>
     private static SqlConnection CreateConnection(string connectionString, bool open = false)
     {
@@ -91,7 +91,7 @@ public abstract class SqlManager
         catch (Exception) 
         {
             connection.Dispose();
-            connection = null;
+            throw;
         }
         return connection; 
     }
