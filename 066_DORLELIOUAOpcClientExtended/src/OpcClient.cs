@@ -307,6 +307,11 @@ namespace DORLELIO.UA.Opc.Client.Extended
                 }
             }).Wait(TimeSpan.FromSeconds(2)) || newSession == null)
             {
+                if (Session != null)
+                {
+                    Session.KeepAlive += Notification_KeepAlive;
+                    Session.SessionClosing += _session_SessionClosing;
+                }
                 return false;
             }
 
@@ -360,7 +365,10 @@ namespace DORLELIO.UA.Opc.Client.Extended
                         OnConnectionChanged(ConnectionState.Connecting);
 
                         Session newSession = null;
-                        var result = Task.Factory.StartNew(() =>
+                        bool result;
+                        try
+                        {
+                        result = Task.Factory.StartNew(() =>
                         {
                             try
                             {
@@ -383,6 +391,11 @@ namespace DORLELIO.UA.Opc.Client.Extended
                                 Logger.Log(LogLevels.Warn, message, e);
                             }
                         }, _tokenSource.Token).Wait(5000, _tokenSource.Token);
+                        }
+                        catch (OperationCanceledException)
+                        {
+                            break;
+                        }
 
                         if (!result || newSession == null)
                         {
@@ -879,7 +892,7 @@ namespace DORLELIO.UA.Opc.Client.Extended
                 // Check if item already exists
                 foreach (var item in Session.Subscriptions.SelectMany(subs => subs.MonitoredItems))
                 {
-                    if (item.DisplayName == name)
+                    if (item.StartNodeId == toBeRead[0])
                     {
                         itemExists = true;
                     }
@@ -1098,7 +1111,7 @@ namespace DORLELIO.UA.Opc.Client.Extended
                             {
                                 resultString += @";" + x;
                             }
-                            resultString = resultString.Remove(0, 1);
+                            resultString = resultString.Length > 0 ? resultString.Remove(0, 1) : resultString;
                             resultList.Add(resultString);
                         }
                         else if (v.ToString() == @"System.Int16[]")
@@ -1108,7 +1121,7 @@ namespace DORLELIO.UA.Opc.Client.Extended
                             {
                                 resultString += @";" + x;
                             }
-                            resultString = resultString.Remove(0, 1);
+                            resultString = resultString.Length > 0 ? resultString.Remove(0, 1) : resultString;
                             resultList.Add(resultString);
                         }
                         else if (v.ToString() == @"System.UInt16[]")
@@ -1118,8 +1131,16 @@ namespace DORLELIO.UA.Opc.Client.Extended
                             {
                                 resultString += @";" + x;
                             }
-                            resultString = resultString.Remove(0, 1);
+                            resultString = resultString.Length > 0 ? resultString.Remove(0, 1) : resultString;
                             resultList.Add(resultString);
+                        }
+                        else if (v.ToString() == @"System.Int32[]")
+                        {
+                            resultList.Add(string.Join(@";", (int[])v));
+                        }
+                        else if (v.ToString() == @"System.UInt32[]")
+                        {
+                            resultList.Add(string.Join(@";", (uint[])v));
                         }
                         else if (v.ToString() == @"System.Int64[]")
                         {
@@ -1128,7 +1149,7 @@ namespace DORLELIO.UA.Opc.Client.Extended
                             {
                                 resultString += @";" + x;
                             }
-                            resultString = resultString.Remove(0, 1);
+                            resultString = resultString.Length > 0 ? resultString.Remove(0, 1) : resultString;
                             resultList.Add(resultString);
                         }
                         else if (v.ToString() == @"System.Single[]")
@@ -1138,7 +1159,7 @@ namespace DORLELIO.UA.Opc.Client.Extended
                             {
                                 resultString += @";" + x;
                             }
-                            resultString = resultString.Remove(0, 1);
+                            resultString = resultString.Length > 0 ? resultString.Remove(0, 1) : resultString;
                             resultList.Add(resultString);
                         }
                         else if (v.ToString() == @"System.Double[]")
@@ -1148,7 +1169,7 @@ namespace DORLELIO.UA.Opc.Client.Extended
                             {
                                 resultString += @";" + x;
                             }
-                            resultString = resultString.Remove(0, 1);
+                            resultString = resultString.Length > 0 ? resultString.Remove(0, 1) : resultString;
                             resultList.Add(resultString);
                         }
                         else
