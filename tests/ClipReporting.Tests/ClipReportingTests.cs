@@ -86,6 +86,14 @@ namespace Cliptest.Tests
         }
 
         [Fact]
+        public void AStoredConnectionWithABarInItsPasswordStillLoads()
+        {
+            var stored = new System.Collections.Generic.List<string> { Helper.Encrypt("1|Line 1|srv|Cliptest|u|p|q|Server=srv;PWD=p|q") };
+            var row = Assert.Single(Helper.ListToDataTable(stored).Rows.Cast<System.Data.DataRow>());
+            Assert.Equal("Line 1", row["Name"]);
+        }
+
+        [Fact]
         public void ConnectionTestMarksAnEmptyServerAndReportsAnUnreachableOne()
         {
             using (var form = new LoginForm { ConnectionName = "Line 1", Database = "Cliptest", Username = "u", Password = "p" })
