@@ -219,6 +219,31 @@ public sealed class SettingsTests : IDisposable
     }
 
     [Fact]
+    public void GeneralSettingsSaveKeepsTheMatrixLayoutFlags()
+    {
+        var folder = SettingsBase.DefaultFolder;
+        SettingsBase.DefaultFolder = _dir;
+        try
+        {
+            var general = new GeneralSettingsViewModel();
+            MatrixColumnViewModel.MatrixLayoutShowLED = true;
+            MatrixColumnViewModel.MatrixLayoutShowDescription = true;
+            general.SaveSettings();
+            MatrixColumnViewModel.MatrixLayoutShowLED = MatrixColumnViewModel.MatrixLayoutShowDescription = false;
+
+            new GeneralSettingsViewModel();
+
+            Assert.True(MatrixColumnViewModel.MatrixLayoutShowLED);
+            Assert.True(MatrixColumnViewModel.MatrixLayoutShowDescription);
+        }
+        finally
+        {
+            MatrixColumnViewModel.MatrixLayoutShowLED = MatrixColumnViewModel.MatrixLayoutShowDescription = false;
+            SettingsBase.DefaultFolder = folder;
+        }
+    }
+
+    [Fact]
     public void InputDialogWithoutScannerEscapeSequenceTakesTheTextAndOneWithItConfirmsOnIt()
     {
         var plain = new InputDialogViewModel("Q?", false, RequestActions.ShowDialog, null);
