@@ -895,13 +895,28 @@ namespace DORLELIO.Cliptest.Base.GUI.ViewModels.Test
 
                                 // The existing view model is kept and only its state replaced; the
                                 // index assignment raises a replace change for that row.
-                                newOldClip.TestState = newClip.TestState;
-                                Clips[index] = newOldClip;
+                                if (Application.Current?.Dispatcher == null)
+                                {
+                                    newOldClip.TestState = newClip.TestState;
+                                    Clips[index] = newOldClip;
+                                }
+                                else
+                                {
+                                    // The collection is bound to the view, so it is changed on the UI thread.
+                                    Application.Current.Dispatcher.Invoke(() =>
+                                    {
+                                        newOldClip.TestState = newClip.TestState;
+                                        Clips[index] = newOldClip;
+                                    });
+                                }
                             }
                             else
                             {
                                
-                                    Clips.Add(newClip);
+                                    if (Application.Current?.Dispatcher == null)
+                                        Clips.Add(newClip);
+                                    else
+                                        Application.Current.Dispatcher.Invoke(() => Clips.Add(newClip));
                                     if (newClip.TestState == ClipTestState.Missing ||
                                         newClip.TestState == ClipTestState.Dangerous ||
                                         newClip.TestState == ClipTestState.NotMachanical)
@@ -1003,13 +1018,18 @@ namespace DORLELIO.Cliptest.Base.GUI.ViewModels.Test
             // themselves.
             _blocking = true;
             await Task.Delay(VisuRefreshRate);
-            if (Application.Current?.Dispatcher == null)
+            // The lock is taken here, off the UI thread, and only the resume runs on the UI
+            // thread: an update holds the lock while it waits for the UI thread, so the UI thread
+            // must never wait for the lock.
             {
                 if (Monitor.TryEnter(Clips, 5000))
                 {
                     try
                     {
-                        Clips.ResumeNotifications();
+                        if (Application.Current?.Dispatcher == null)
+                            Clips.ResumeNotifications();
+                        else
+                            Application.Current.Dispatcher.Invoke(() => Clips.ResumeNotifications());
                     }
                     catch (Exception ex)
                     {
@@ -1027,34 +1047,6 @@ namespace DORLELIO.Cliptest.Base.GUI.ViewModels.Test
                 {
                     Logger.Log(LogLevels.Warning, "Lock timeout in Notify");
                 }
-            }
-            else
-            {
-                Application.Current.Dispatcher.Invoke(() =>
-                {
-                    // Takes the same lock as the update methods so notifications are not resumed
-                    // halfway through a merge.
-                    if (Monitor.TryEnter(Clips, 5000))
-                    {
-                        try
-                        {
-                            Clips.ResumeNotifications();
-                        }
-                        catch (Exception ex)
-                        {
-                            Logger.Log(LogLevels.Fatal, ex);
-                        }
-                        finally
-                        {
-                            Monitor.Exit(Clips);
-                            _blocking = false;
-                        }
-                    }
-                    else
-                    {
-                        Logger.Log(LogLevels.Warning, "Lock timeout in Notify");
-                    }
-                });
             }
         }
 
