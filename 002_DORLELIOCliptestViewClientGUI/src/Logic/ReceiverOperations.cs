@@ -53,7 +53,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.Logic
         /// <returns>The <see cref="bool"/>.</returns>
         public bool Start()
         {
-            if (null == m_receiver || !m_receiver.IsReceiving)
+            if (null != m_receiver && !m_receiver.IsReceiving)
             {
                 // Subscribing before starting means results that arrive as soon as reception
                 // begins are already forwarded. Any earlier subscription is removed first, so
@@ -64,7 +64,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.Logic
             }
             // Reports the receiver's actual state after the attempt, so a caller sees false if
             // reception did not begin.
-            return m_receiver.IsReceiving;
+            return null != m_receiver && m_receiver.IsReceiving;
         }
 
         /// <summary>
