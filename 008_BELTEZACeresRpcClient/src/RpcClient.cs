@@ -10,11 +10,13 @@ using System.Threading;
 
 namespace BELTEZA.Ceres.Rpc.Client;
 
-public class RpcClient
+public class RpcClient : IDisposable
 {
     public readonly string ServerUrl;
 
     private RpcExecute.RpcExecuteClient? RpcExecuteClient;
+
+    private GrpcChannel? Channel;
 
     public ILogger? Logger { get; set; }
 
@@ -104,8 +106,12 @@ public class RpcClient
 
         GrpcChannel channel = GrpcChannel.ForAddress(ServerUrl, channelOptions);
 
+        Channel = channel;
         RpcExecuteClient = new RpcExecute.RpcExecuteClient(channel);
     }
+
+    // Closes the channel and its connections.
+    public void Dispose() => Channel?.Dispose();
 
     public string? Execute(string scope, string request, string? data, int? replyContextMode = null)
     {
