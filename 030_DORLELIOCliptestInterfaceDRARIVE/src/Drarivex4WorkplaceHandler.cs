@@ -107,12 +107,12 @@ public class Drarivex4WorkplaceHandler : WorkplaceHandler
     }
 
     /// <summary>
-    /// Splits "url;user;password"; extra parts after the third are ignored, and fewer than three
-    /// yield three empty strings rather than an exception.
+    /// Splits "url;user;password"; a ';' after the second separator stays part of the password,
+    /// and fewer than three parts yield three empty strings rather than an exception.
     /// </summary>
     public static List<string> GetConnectionInfo(string connectionString)
     {
-        var settings = connectionString.Split(';');
+        var settings = connectionString.Split(new[] { ';' }, 3);
         if (settings.Length < 3)
         {
             Logger.Log(LogLevels.Error, $"Invalid opc connection string: expected 3 parts separated by ';' but found {settings.Length}");
