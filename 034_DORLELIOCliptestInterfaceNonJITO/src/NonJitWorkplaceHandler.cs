@@ -114,7 +114,7 @@ namespace DORLELIO.Cliptest.Interface.NonJIT.OpcUA
             }
 
             // <ConnectionString>opc.tcp://127.0.0.1:48080;user;passwd</ConnectionString>
-            var opcConnection = connectionString.Split(';');
+            var opcConnection = connectionString.Split(new[] { ';' }, 3);
             // If fewer than three parts are given, empty URL, user and password are returned
             // instead of throwing.
             if (opcConnection.Length < 3)
