@@ -494,7 +494,7 @@ namespace DORLELIO.Cliptest.Interface.NonJIT.OpcUA.SettingsControl
                 }
                 else
                 {
-                    var parts = connectionString.Split(';');
+                    var parts = connectionString.Split(new[] { ';' }, 3);
                     // A malformed address gets the default connection values, like a string
                     // without three parts.
                     if (parts.Length == 3 && Uri.TryCreate(parts[0], UriKind.Absolute, out var uri))
