@@ -1005,6 +1005,7 @@ namespace DORLELIO.Cliptest.Interface.NonJIT.OpcUA
                     wph.RequestAction -= WorkplaceHandler_RequestAction;
 
                     _workplaceHandlers.Remove(wph);
+                    wph.Dispose();
                 }
             }
             finally
