@@ -1,5 +1,6 @@
 using System.Net;
 using System.Net.Sockets;
+using System.Xml.Linq;
 using DORLELIO.Cliptest.Base.ClientSettings;
 using DORLELIO.Cliptest.Base.DataTypes;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
@@ -69,5 +70,30 @@ public class Drarivex4Tests
         Assert.Equal(("Process_Complete", "WP1"), (complete.RequestName, complete.FacilityName));
         var process = complete.GetElement("Process");
         Assert.Equal(("P1", "0"), (complete.GetAttribute(process, "ProcessId"), complete.GetAttribute(process, "ErrorCode")));
+    }
+
+    [Fact]
+    public void AProcessWithoutABoardCodeStartsNoTest()
+    {
+        var response = new Response(new XDocument(new XElement(Transaction.Element_Transaction)));
+        var process = response.AddElement("Process");
+        response.SetAttribute(response.AddElement("Order", process), "ScanCode", "ORD1");
+        response.SetAttribute(response.AddElement("Clip", response.AddElement("Clips", response.AddElement("Board", process))), "Led", "5");
+        var client = new ClientSettings();
+        client.Processing.Workplace = "WP1";
+        using var handler = new Drarivex4WorkplaceHandler("c1", client, new Settings { ConnectionString = $"{FreeOpcUrl()};u;p", CriticalEventsFileSettings = new(), UnconfiguredClipsSettings = new() });
+
+        Assert.False(OpcuaProcessor.ParseDrarivexResponse(response, handler, out _, out var error));
+        Assert.Equal("Board data from DRARIVEX is missing", error);
+    }
+
+    [Fact]
+    public void APasswordWithASemicolonSurvivesTheSettingsPageAndReachesTheClient()
+    {
+        var connection = "opc.tcp://127.0.0.1:4840/DORLELIO/UA/Opc/Server;operator;se;cret";
+        var page = new DORLELIO.Cliptest.Interface.DRARIVEX4.SettingsControl.SettingsViewModel(new Settings { ConnectionString = connection, CriticalEventsFileSettings = new(), UnconfiguredClipsSettings = new() });
+
+        Assert.Equal(connection, page.Save().ConnectionString);
+        Assert.Equal(new[] { "opc.tcp://127.0.0.1:4840/DORLELIO/UA/Opc/Server", "operator", "se;cret" }, Drarivex4WorkplaceHandler.GetConnectionInfo(connection));
     }
 }
