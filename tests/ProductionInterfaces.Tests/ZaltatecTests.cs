@@ -136,4 +136,19 @@ public class ZaltatecTests : IDisposable
         Assert.Equal(started, _starts.Count == 1);
         Assert.Equal(started, !_errors.Any(e => e.Message == "Kit scan value X9 is not part of order"));
     }
+
+    [Fact]
+    public void KitValidatorTakesOnlyTheLineOfTheOrderNotOfALongerOrder()
+    {
+        var modules = Directory.CreateDirectory(Path.Combine(_dir, "modules")).FullName;
+        File.WriteAllLines(Path.Combine(modules, "ORD1"), new[] { "ORD1" });
+        File.WriteAllLines(Path.Combine(_dir, "kits.csv"), new[] { "ORD1,Lid:K1", "ORD10,Cap:K9" });
+        var settings = NewSettings(modules);
+        settings.EnableKitValidation = true;
+        using var processor = Start(settings);
+
+        Scan(processor, "ORD1", "B1");
+        Assert.Empty(_errors);
+        Assert.Equal("Please scan Lid", Helper.Deserialize<DialogMessage>(Assert.Single(_actions).Data.Data).Question);
+    }
 }
