@@ -71,10 +71,9 @@ namespace DORLELIO.Cliptest.Service.Backend.Sql
                                 break;
                             }
 
-                            // A clip still held down is measured from startDateTime, not from its
-                            // own press time. For a start of 10:00:00 and a last press at
-                            // 10:00:05, this gives 5 s.
-                            TimeSpan pressTime = clipLogs.ElementAt(i).TimeStamp - startDateTime;
+                            // A clip still held down is measured from its own press time to the
+                            // current UTC time, as in the pre check.
+                            TimeSpan pressTime = DateTime.UtcNow - clipLogs.ElementAt(i).TimeStamp;
                             if (pressTime > clipLog.MaxPressTime)
                             {
                                 clipLog.MaxPressTimestamp = clipLogs.ElementAt(i).TimeStamp;
