@@ -23,7 +23,7 @@ namespace DORLELIO.Cliptest.Base.GUI.Converters
                 return enumObj.ToString();
             }
 
-            object[] attribArray = fieldInfo.GetCustomAttributes(false);
+            object[] attribArray = fieldInfo.GetCustomAttributes(typeof(DescriptionAttribute), false);
 
             if (attribArray.Length == 0)
             {
