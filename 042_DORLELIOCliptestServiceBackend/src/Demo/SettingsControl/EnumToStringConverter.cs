@@ -17,7 +17,7 @@ namespace DORLELIO.Cliptest.Service.Backend.Demo.SettingsControl
             if (fieldInfo == null)
                 return enumObj.ToString();
 
-            object[] attribArray = fieldInfo.GetCustomAttributes(false);
+            object[] attribArray = fieldInfo.GetCustomAttributes(typeof(DescriptionAttribute), false);
 
             if (attribArray.Length == 0)
             {
@@ -25,8 +25,7 @@ namespace DORLELIO.Cliptest.Service.Backend.Demo.SettingsControl
             }
             else
             {
-                // Only the first attribute is checked; if it is not a DescriptionAttribute, attrib
-                // is null.
+                // Only the first description attribute is read.
                 DescriptionAttribute attrib = attribArray[0] as DescriptionAttribute;
                 return attrib.Description;
             }
