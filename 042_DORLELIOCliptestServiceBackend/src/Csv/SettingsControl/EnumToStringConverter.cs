@@ -18,9 +18,9 @@ namespace DORLELIO.Cliptest.Service.Backend.Csv.SettingsControl
             if (fi == null)
                 return enumObj.ToString();
 
-            object[] attrArray = fi.GetCustomAttributes(false);
+            object[] attrArray = fi.GetCustomAttributes(typeof(DescriptionAttribute), false);
 
-            // With no attributes on the field, the member name is shown.
+            // With no description attribute on the field, the member name is shown.
             if (attrArray.Length == 0)
             {
                 return enumObj.ToString();
