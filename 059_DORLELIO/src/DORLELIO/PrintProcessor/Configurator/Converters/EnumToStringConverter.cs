@@ -21,12 +21,11 @@ namespace DORLELIO.PrintProcessor.Configurator.Converters
 
             if (fieldInfo == null) return enumObj.ToString();
 
-            var attribArray = fieldInfo.GetCustomAttributes(false);
+            var attribArray = fieldInfo.GetCustomAttributes(typeof(DescriptionAttribute), false);
 
             if (attribArray.Length == 0) return enumObj.ToString();
             
-            // Only the first attribute is examined. If it is not a DescriptionAttribute, the
-            // result is null rather than the name.
+            // Only the first description attribute is read.
             return (attribArray[0] as DescriptionAttribute)?.Description;
         }
 
