@@ -81,6 +81,23 @@ public class BackendTests : IDisposable
     }
 
     [Fact]
+    public void AClipStillPressedAtTheTestsEndIsHeldFromItsPressUntilNow()
+    {
+        var board = new Board("B1");
+        board.Clips.Add(new Clip("A1", 1));
+        var start = DateTime.UtcNow.AddSeconds(-10);
+        using var backend = Load("DemoBackend");
+        Assert.Equal(ResultCode.Success, backend.SetMasterData(new MasterData { Boards = { board } }).Result);
+        backend.ClipStatusLogEnabled = true;
+        backend.WriteClipStatus(new ClipStatus { Address = "A1", State = ClipState.Pressed, TimeStamp = start.AddSeconds(1) });
+
+        var clips = backend.GetBoard("B1").Clips;
+        backend.GetClipStatusLog(clips, 5, start);
+        Assert.True(clips[0].ClipStatusLogInfo.MaxPressTime >= TimeSpan.FromSeconds(8));
+        Assert.Equal(start.AddSeconds(1), clips[0].ClipStatusLogInfo.FirstPressLatencyOkTimestamp);
+    }
+
+    [Fact]
     public void CountersAreStoredReadAndReset()
     {
         using (var backend = Load("DemoBackend"))
