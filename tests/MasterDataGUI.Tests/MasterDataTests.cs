@@ -156,6 +156,21 @@ public sealed class MasterDataTests : IDisposable
     }
 
     [Fact]
+    public void ModuleManagement_ADuplicateNumberIsAnErrorOfBothModules()
+    {
+        var masterData = new MasterDataViewModel();
+        masterData.Modules.Add(new Module { Number = "M1", LED = 1 });
+        var modules = new ModuleManagementViewModel { CurrentMasterData = masterData, Modules = new() };
+        modules.Modules.Add(new ModuleViewModel(masterData.Modules.GroupBy(m => m.Number).Single(), masterData));
+
+        modules.AddModuleCommand.Execute(null);
+        modules.SelectedModule.Data.Add(new ModuleDataViewModel { LED = 7 });
+        modules.SelectedModule.Number = "M1";
+        Assert.True(modules.Modules.All(m => m.ErrorOccured));
+        Assert.False(modules.SaveCommand.CanExecute(null));
+    }
+
+    [Fact]
     public void Login_WithTheConfiguredPassword_LogsTheUserIn()
     {
         var login = new LoginViewModel();
