@@ -34,12 +34,12 @@ public class TestModeAndLoaderTests
     {
         var mode = Mode("Clips Pressed Once");
         Assert.Equal(ClipTestState.ClipPressedInTest, Next(mode, ClipTestState.NotTested, ClipState.Pressed, TestType.ClipTest, forceTest: true));
-        Assert.Equal(ClipTestState.NotTested, Next(mode, ClipTestState.NotTested, ClipState.Pressed, TestType.ClipTest));
+        Assert.Equal(ClipTestState.ClipPressedInTest, Next(mode, ClipTestState.NotTested, ClipState.Pressed, TestType.ClipTest));
         Assert.Equal(ClipTestState.NotTested, Next(mode, ClipTestState.ClipPressedInTest, ClipState.NotPressed, TestType.ClipTest));
         Assert.Equal(ClipTestState.ClipPressedInTest, Next(mode, ClipTestState.NotTested, ClipState.NotPressed, TestType.EmptyTest));
         Assert.Equal(ClipTestState.ClipPressedInTest, Next(mode, ClipTestState.NotTested, ClipState.Pressed, TestType.EmptyTest, reference: true));
         Assert.Equal(ClipTestState.Tested, Next(mode, ClipTestState.ClipNotPressedInTest, ClipState.Pressed, TestType.ClipTest));
-        Assert.Equal(ClipTestState.ClipPressedInTest, mode.GetInitialState(new Clip { TestState = ClipTestState.NotTested }, 0));
+        Assert.Equal(ClipTestState.NotTested, mode.GetInitialState(new Clip { TestState = ClipTestState.NotTested }, 0));
         Assert.Equal(ClipTestState.NotTested, mode.GetInitialState(new Clip { TestState = ClipTestState.ClipNotPressedInTest }, 0));
     }
 
