@@ -2,7 +2,7 @@ using Microsoft.AspNetCore.Components;
 
 namespace DORLELIO.Cliptest.Web.Pages
 {
-    public partial class ClipAnimationCliptest : ComponentBase
+    public partial class ClipAnimationCliptest : ComponentBase, IDisposable
     {
         private bool animate;
         private int animationDelay;
@@ -48,6 +48,14 @@ namespace DORLELIO.Cliptest.Web.Pages
         {
             get => width ?? "150px";
             set => width = value;
+        }
+
+        /// <summary>
+        /// Ends any running loop when the component is removed from the page.
+        /// </summary>
+        public void Dispose()
+        {
+            _isAnimating = false;
         }
 
         private async Task ToggleAnimation()
