@@ -111,6 +111,7 @@ namespace DORLELIO.Cliptest.Web.Pages
                         // The wait comes before the render, so each new offset is drawn only after
                         // the delay.
                         await Task.Delay(AnimationDelay);
+                        await Task.Yield();
 
                         // Changing a field from this loop does not re-render on its own; this call
                         // shows the new offset.
