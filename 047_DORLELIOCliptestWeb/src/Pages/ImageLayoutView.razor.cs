@@ -383,9 +383,9 @@ public partial class ImageLayoutView : ComponentBase, IDisposable
         
     public void Enter(KeyboardEventArgs e)
     {
-        // Enter always submits a scan; NumpadEnter only does so once subscribed. Without a
-        // session, the workplace passed is null.
-        if (e.Code == "Enter" || (e.Code == "NumpadEnter" && _isSubscribed))
+        // Enter and NumpadEnter submit a scan only once subscribed, so the scan goes to this
+        // session's workplace.
+        if ((e.Code == "Enter" || e.Code == "NumpadEnter") && _isSubscribed)
         {
             StaticProcessor.GetInstance().HandleActionExecuteScan((ScanInput ?? string.Empty).Clone().ToString(), _session?.Workplace);
             // Cleared after handing the scan off, so the next scan starts from an empty box.
