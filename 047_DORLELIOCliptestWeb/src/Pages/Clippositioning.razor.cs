@@ -273,6 +273,7 @@ namespace DORLELIO.Cliptest.Web.Pages
                 {
                     await Task.Delay(100);
                     imageHeight = await JS.InvokeAsync<object>("BlazorJSFunctions.GetElementHeight", elementId);
+                    imageWidth = await JS.InvokeAsync<object>("BlazorJSFunctions.GetElementWidth", elementId);
                     ImageHeight = ((System.Text.Json.JsonElement)imageHeight).GetInt32();
                 }
 
