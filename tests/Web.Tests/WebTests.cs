@@ -173,6 +173,20 @@ public class WebTests : IClassFixture<WebFixture>
     }
 
     [Fact]
+    public async Task SavedUser_KeepsANonAsciiName()
+    {
+        using (var scope = _web.Host.Services.CreateScope())
+        {
+            var users = scope.ServiceProvider.GetRequiredService<UserManager<ApplicationUser>>();
+            Assert.True((await users.CreateAsync(new ApplicationUser { UserName = "juergen", Name = "Jürgen", UserType = ApplicationUserType.LocalUser, Sid = string.Empty }, "Jue#1234")).Succeeded);
+            Assert.True(StaticStorage.Save(out _));
+        }
+        var reloaded = new Storage();
+        Assert.True(reloaded.Load(Path.Combine(Constants.ConfigurationFolder, "storage"), out _));
+        Assert.Equal("Jürgen", reloaded.Users.Single(u => u.UserName == "juergen").Name);
+    }
+
+    [Fact]
     public async Task Hub_SubscribedClient_GetsTheServiceStatus()
     {
         await using var hub = new HubConnectionBuilder().WithUrl(_web.Url + Startup.ControlHubPath).Build();
