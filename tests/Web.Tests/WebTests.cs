@@ -250,4 +250,24 @@ public class LayoutViewTests : IClassFixture<WebFixture>
         Assert.Equal(TestResult.IO, processor.GetHistoryTests("WP-Layout").Single().Result);
         Assert.Single(received, ProcessActions.FinishTest);
     }
+
+    [Fact]
+    public void LayoutViews_EnterWithoutSubscription_SendsNoScan()
+    {
+        var processor = StaticProcessor.GetInstance();
+        var session = new WebSessionProcessor(Guid.NewGuid().ToString(), "127.0.0.1");
+        var web = new ClientProcessor("WP-Enter", DORLELIO.Cliptest.Base.ClientSettings.ClientSettings.GetDefaults(), processor, ClientType.Browser);
+        ((List<ClientProcessor>)processor.GetClients()).Add(web);
+        web.Add(session);
+        var received = new List<ProcessActions>();
+        session.ServiceMessageReceived += (s, e) => received.Add(e.DataContainer.ProcessAction);
+
+        var enter = new Microsoft.AspNetCore.Components.Web.KeyboardEventArgs { Code = "Enter" };
+        new GridlayoutView { ScanInput = "GRID-SCAN" }.Enter(enter);
+        new DORLELIO.Cliptest.Web.Pages.ImageLayoutView { ScanInput = "IMAGE-SCAN" }.Enter(enter);
+        processor.HandleActionExecuteScan("SERVICE-SCAN", null);
+
+        // the service's own scan (no workplace) reaches every client; the pages' scans none
+        Assert.Single(received, ProcessActions.ExecuteScan);
+    }
 }
