@@ -120,11 +120,15 @@ namespace DORLELIO.Cliptest.Web.Pages
                         return;
                     }
 
-                    AvailablePrinters.Clear();
+                    // The bound list is replaced on the renderer's context, not while it renders.
+                    InvokeAsync(() =>
+                    {
+                        AvailablePrinters.Clear();
 
-                    AvailablePrinters.AddRange(availablePrinters);
+                        AvailablePrinters.AddRange(availablePrinters);
 
-                    SelectedPrinter = AvailablePrinters.FirstOrDefault();
+                        SelectedPrinter = AvailablePrinters.FirstOrDefault();
+                    }).Wait();
 
                     var availableLabels = StaticProcessor.GetInstance().GetLabels(printprocessorAddress);
 
@@ -137,11 +141,15 @@ namespace DORLELIO.Cliptest.Web.Pages
                         return;
                     }
 
-                    AvailableLabels.Clear();
+                    // The bound list is replaced on the renderer's context, not while it renders.
+                    InvokeAsync(() =>
+                    {
+                        AvailableLabels.Clear();
 
-                    AvailableLabels.AddRange(availableLabels);
+                        AvailableLabels.AddRange(availableLabels);
 
-                    SelectedLabel = AvailableLabels.FirstOrDefault();
+                        SelectedLabel = AvailableLabels.FirstOrDefault();
+                    }).Wait();
 
                     var configuration = StaticProcessor.GetInstance().GetConfiguration(printprocessorAddress);
 
