@@ -75,6 +75,34 @@ public class AdministrationAndStatusTests : IClassFixture<WebFixture>
 }
 
 /// <summary>
+/// The tests page's details dialog, its handler run on a renderer's dispatcher.
+/// </summary>
+public class TestDetailsTests : IClassFixture<WebFixture>
+{
+    public TestDetailsTests(WebFixture web) { }
+
+    [Fact]
+    public async Task Details_OfAClientWithoutPrintingEvents_LeaveNoEventOfThePreviousTestSelected()
+    {
+        var settings = DORLELIO.Cliptest.Base.ClientSettings.ClientSettings.GetDefaults();
+        settings.PrintingEvents.Add(new DORLELIO.Cliptest.Base.DataTypes.Configs.PrinterEventing { Name = "label", Type = EventingTestType.All });
+        Assert.True(StaticProcessor.GetInstance().SetClientSettings("CL-Print", ClientType.Browser, settings, out var error), error);
+        var page = new DORLELIO.Cliptest.Web.Pages.Tests();
+        AdministrationAndStatusTests.Member(page, "_printerEventings", new Dictionary<Guid, DORLELIO.Cliptest.Base.DataTypes.Configs.PrinterEventing>());
+        AdministrationAndStatusTests.Member(page, "AvailablePrintingEvents", new DORLELIO.Cliptest.Base.GUI.MvvmLib.DataTypes.ExtendedObservableCollection<DORLELIO.Cliptest.Web.Data.ComboBoxModel>());
+        var renderer = new Microsoft.AspNetCore.Components.Web.HtmlRenderer(new ServiceCollection().BuildServiceProvider(), Microsoft.Extensions.Logging.Abstractions.NullLoggerFactory.Instance);
+        typeof(Microsoft.AspNetCore.Components.RenderTree.Renderer).GetMethod("AssignRootComponentId", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(typeof(Microsoft.AspNetCore.Components.Web.HtmlRenderer).GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Single(f => f.FieldType.IsSubclassOf(typeof(Microsoft.AspNetCore.Components.RenderTree.Renderer))).GetValue(renderer), new object[] { page });
+        var show = typeof(DORLELIO.Cliptest.Web.Pages.Tests).GetMethod("ShowDetailsCommandHandler", BindingFlags.Instance | BindingFlags.NonPublic);
+
+        foreach (var (client, selected) in new[] { ("CL-Print", true), ("CL-None", false) })
+        {
+            await (Task)show.Invoke(page, new object[] { new Telerik.Blazor.Components.GridCommandEventArgs { Item = new DORLELIO.Cliptest.Web.Data.TestViewModel(new DORLELIO.Cliptest.Base.DataTypes.Test { ClientId = client }) } });
+            Assert.Equal(selected, !Guid.Empty.Equals(AdministrationAndStatusTests.Member(page, "SelectedPrintingEventId")));
+        }
+    }
+}
+
+/// <summary>
 /// The status page's Stop and Start, on a service of their own (Stop releases the processor).
 /// </summary>
 public class ServiceStopStartTests : IClassFixture<WebFixture>
