@@ -112,9 +112,9 @@ public partial class OperatorWindowViewModel : OperatorWindowViewModelBase
 
         {
 
-            // Text that does not end with the escape sequence is only buffered; a repeated value
-            // raises no change notification.
-            if (!value.EndsWith(_scannerSetting.EscapeSequence))
+            // Text that does not end with the escape sequence, or any text when there is none, is
+            // only buffered; a repeated value raises no change notification.
+            if (string.IsNullOrEmpty(_scannerSetting.EscapeSequence) || !value.EndsWith(_scannerSetting.EscapeSequence))
 
             {
 
