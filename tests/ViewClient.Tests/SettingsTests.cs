@@ -259,6 +259,45 @@ public sealed class SettingsTests : IDisposable
     }
 
     [Fact]
+    public void ScanPanelAndOperatorWindowWithoutScannerEscapeSequenceOnlyBufferTheText()
+    {
+        var setting = ScannerSetting.GetDefaults();
+        setting.EscapeSequence = null;
+        var scanner = new ScannerSettingViewModel(setting);
+        var panel = Bare<ScanViewModel>();
+        panel.UsbScanner = scanner;
+        var window = Bare<OperatorWindowViewModel>();
+        typeof(OperatorWindowViewModel).GetField("_scannerSetting", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(window, scanner);
+        var scans = 0;
+        panel.ScanReceived += (s, e) => scans++;
+        window.ScanReceived += (s, e) => scans++;
+
+        panel.ScanInput = "1";
+        panel.ScanInput = "12";
+        window.ScanInput = "1";
+        window.ScanInput = "12";
+
+        Assert.Equal((0, "12", "12"), (scans, panel.ScanInput, window.ScanInput));
+    }
+
+    [Fact]
+    public void UserInteractionLoginOfAnotherOperatorNeedsItsOwnPassword()
+    {
+        var operators = new System.Collections.ObjectModel.ObservableCollection<OperatorSettingViewModel>
+        {
+            new(new Operator("boss", Helper.Encrypt("pw"), OperatorGroups.Admin, false)),
+            new(new Operator("chief", Helper.Encrypt("other"), OperatorGroups.Admin, false)),
+        };
+        var dialog = new UserInteractionViewModel(operators, null, null) { Username = "boss", Password = "pw" };
+        _ = dialog[nameof(dialog.Username)] + dialog[nameof(dialog.Password)];
+        Assert.True(dialog.LoginValid);
+
+        dialog.Username = "chief";
+        _ = dialog[nameof(dialog.Username)];
+        Assert.False(dialog.LoginValid);
+    }
+
+    [Fact]
     public async Task ScanFromASerialScannerIsRaisedForTheServiceAndAClipFromAReceiverIsSentToIt()
     {
         var (scannerPort, scannerSocat) = PtyPair("scanner");
