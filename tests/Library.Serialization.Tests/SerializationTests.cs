@@ -22,6 +22,14 @@ public class SerializationTests
     }
 
     [Fact]
+    public void ObjectIsSerializedWithTheGivenEncoding()
+    {
+        var element = Serialization.Serialize(new Sample { Name = "Board Ä1" }, System.Text.Encoding.Unicode);
+
+        Assert.Equal("Board Ä1", Serialization.Deserialize<Sample>(element).Name);
+    }
+
+    [Fact]
     public void NullInputIsRefused()
     {
         Assert.Throws<ArgumentNullException>(() => Serialization.Serialize<Sample>(null));
