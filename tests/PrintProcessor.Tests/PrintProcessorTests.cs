@@ -156,6 +156,26 @@ namespace Cliptest.Tests
         }
 
         [Fact]
+        public void RfidLabel_UserMemoryFromItsTemplate_SetsTheUmBitInThePcHeader()
+        {
+            File.WriteAllText(Path.Combine(_dir, "Rfid.tff"), "^XA^FO20,20^FD{Board}^FS^XZ");
+            File.WriteAllText(Path.Combine(_dir, "Rfid_um.tff"), "AB1");
+            using (var zebra = new ZebraPrinter.ZebraPrinter())
+            {
+                Configuration.RawIpPort = zebra.Port;
+                var rfid = new XElement("RfidData", new XElement("EpcMem", new XElement("EpcMemoryRawData", new XElement("RawData", "AB1"),
+                    new XElement("Pc", new XElement("UseProtocolControl", true), new XElement("AfiString", "00")))),
+                    new XElement("UserMemoryRawData", new XElement("GenerateFromFile", true)));
+
+                new Printer("127.0.0.1", new PrintData(8, Job("Rfid.tff", "ZPLPrinter", new XElement("UseRfid", true), rfid).ToString(), DateTime.Now));
+
+                Assert.True(zebra.Jobs.TryTake(out string zpl, 30000));
+                // PC header: a length of 2 words (0x10) with the UM bit (0x04) set, and AFI 00.
+                Assert.Contains("^RFW,H,1,2,1^FD1400^FS", zpl);
+            }
+        }
+
+        [Fact]
         public void WebConfiguration_GetAndSet()
         {
             var controller = new ConfigurationController();
