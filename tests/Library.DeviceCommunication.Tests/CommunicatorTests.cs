@@ -83,4 +83,26 @@ public class CommunicatorTests
         Assert.False(communicator.TestConnection(out var error));
         Assert.Contains($"127.0.0.1:{port}", error);
     }
+
+    [Fact]
+    public void ShortCanFramesAreSentAsWhole36ByteFrames()
+    {
+        int gatewayPort = FreePort();
+        var listener = new TcpListener(IPAddress.Loopback, gatewayPort);
+        listener.Start();
+        using var backend = new DORLELIO.Library.BusCommunication.CAN.PCanTcpTransportProviderBackend(
+            new DORLELIO.Library.BusCommunication.CAN.PCanTcpTransportProviderBackendConfiguration(IPAddress.Loopback, IPAddress.Loopback, gatewayPort, FreePort()));
+        backend.Start();
+        using var gateway = listener.AcceptSocket();
+        listener.Stop();
+        backend.Send(new DORLELIO.Library.BusCommunication.CAN.CANMessage(DORLELIO.Library.BusCommunication.CAN.FrameType.Standard, 0x123, new byte[] { 1, 2 }));
+        backend.Send(new DORLELIO.Library.BusCommunication.CAN.CANMessage(DORLELIO.Library.BusCommunication.CAN.FrameType.Standard, 0x124, new byte[] { 3 }));
+        gateway.ReceiveTimeout = 3000;
+        var frames = new byte[72];
+        for (int n = 0, r = 1; n < frames.Length && r > 0; n += r) r = gateway.Receive(frames, n, frames.Length - n, SocketFlags.None);
+        // The second frame starts right after the first's declared length of 36 bytes.
+        Assert.Equal(new byte[] { 0x00, 0x24, 0x00, 0x80 }, frames[36..40]);
+        Assert.Equal((byte)3, frames[36 + 28]);
+        backend.Stop();
+    }
 }
