@@ -1,5 +1,6 @@
 using System.Text.RegularExpressions;
 using DORLELIO.Cliptest.Base.DataTypes;
+using DORLELIO.Cliptest.Base.DataTypes.Configs;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
 using DORLELIO.Cliptest.Base.Misc;
 using DORLELIO.Cliptest.Base.Misc.RegexBuilder;
@@ -43,5 +44,18 @@ public class ExportAndPatternTests
         Assert.Matches(segment.ToRegex(), "AB12");
         Assert.DoesNotMatch(new Regex(segment.Clone().ToRegex()), "XAB12");
         Assert.Empty(PatternSegmentParser.Parse(null));
+    }
+
+    [Fact]
+    public void UnconfiguredClipsFileOfTheSameNameIsKept()
+    {
+        var folder = Directory.CreateTempSubdirectory().FullName;
+        var settings = new UnconfiguredClipsSettings { FilePath = folder, FileNamePattern = "[Order]_[Board].txt" };
+        Assert.True(UnconfiguredClipsRequest.WriteUnconfiguredClipsFile(settings, new UnconfiguredClipsRequest { Order = "O1", Board = "B1", UnconfiguredLeds = new[] { 5 } }, "op", false));
+        Assert.True(UnconfiguredClipsRequest.WriteUnconfiguredClipsFile(settings, new UnconfiguredClipsRequest { Order = "O1", Board = "B1", UnconfiguredLeds = new[] { 7 } }, "op", false));
+
+        Assert.Equal("5", File.ReadAllText(Path.Combine(folder, "O1_B1.txt")).Trim());
+        Assert.Equal(2, Directory.GetFiles(folder, "*.txt").Length);
+        Directory.Delete(folder, true);
     }
 }
