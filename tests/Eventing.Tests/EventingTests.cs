@@ -123,6 +123,14 @@ public class EventingTests : IDisposable
     }
 
     [Fact]
+    public void TimerIntervalIsSavedUnchanged()
+    {
+        var config = new DORLELIO.Cliptest.Eventing.TimingFeatureProvider.Configuration.TimerElapsedConfiguration { Interval = 90000 };
+        var saved = new DORLELIO.Cliptest.Eventing.TimingFeatureProvider.Configuration.TimerElapsedConfigurationViewModel(config).Save();
+        Assert.Equal(90000d, ((DORLELIO.Cliptest.Eventing.TimingFeatureProvider.Configuration.TimerElapsedConfiguration)saved).Interval);
+    }
+
+    [Fact]
     public void TestStartedFinishedAndClipReceivedRunTheirActions()
     {
         Guid started = Guid.NewGuid(), finished = Guid.NewGuid(), clip = Guid.NewGuid(), log = Guid.NewGuid();
