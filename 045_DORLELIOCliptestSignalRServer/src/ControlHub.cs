@@ -175,6 +175,10 @@ namespace DORLELIO.Cliptest.SignalR.Server
 
         public void Unsubscribe(string connectionId)
         {
+            if (Context != null && connectionId != Context.ConnectionId)
+            {
+                return;
+            }
             if (Monitor.TryEnter(_sessions, ListLockTimeoutMs))
             {
                 try
