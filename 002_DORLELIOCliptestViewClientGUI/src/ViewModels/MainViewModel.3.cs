@@ -26,13 +26,13 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
                 // Lock-free subscribe. It combines the handler into a snapshot and publishes it
                 // with CompareExchange. If another thread changed the field in the meantime, it
                 // retries with the newer value, so concurrent add calls never drop a handler.
-                EventHandler<AuthenticationEventArgs> eventHandler = MainViewModel.IGGNKNDEAGKBFBCIDLDNOCFMMBGJANKPHPJA;
+                EventHandler<AuthenticationEventArgs> eventHandler = MainViewModel.userLoggedIn;
                 EventHandler<AuthenticationEventArgs> eventHandler2;
                 do
                 {
                     eventHandler2 = eventHandler;
                     EventHandler<AuthenticationEventArgs> value2 = (EventHandler<AuthenticationEventArgs>)Delegate.Combine(eventHandler2, value);
-                    eventHandler = Interlocked.CompareExchange(ref MainViewModel.IGGNKNDEAGKBFBCIDLDNOCFMMBGJANKPHPJA, value2, eventHandler2);
+                    eventHandler = Interlocked.CompareExchange(ref MainViewModel.userLoggedIn, value2, eventHandler2);
                 }
                 while (eventHandler != eventHandler2);
             }
@@ -41,13 +41,13 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
             {
                 // Lock-free unsubscribe, using the same retry loop as add. Removing a handler that
                 // was never added leaves the list unchanged.
-                EventHandler<AuthenticationEventArgs> eventHandler = MainViewModel.IGGNKNDEAGKBFBCIDLDNOCFMMBGJANKPHPJA;
+                EventHandler<AuthenticationEventArgs> eventHandler = MainViewModel.userLoggedIn;
                 EventHandler<AuthenticationEventArgs> eventHandler2;
                 do
                 {
                     eventHandler2 = eventHandler;
                     EventHandler<AuthenticationEventArgs> value2 = (EventHandler<AuthenticationEventArgs>)Delegate.Remove(eventHandler2, value);
-                    eventHandler = Interlocked.CompareExchange(ref MainViewModel.IGGNKNDEAGKBFBCIDLDNOCFMMBGJANKPHPJA, value2, eventHandler2);
+                    eventHandler = Interlocked.CompareExchange(ref MainViewModel.userLoggedIn, value2, eventHandler2);
                 }
                 while (eventHandler != eventHandler2);
             }
@@ -58,7 +58,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
         {
             // The event is static and is raised with a null sender. Subscribers must not rely on
             // the sender being this instance.
-            MainViewModel.IGGNKNDEAGKBFBCIDLDNOCFMMBGJANKPHPJA?.Invoke(null, args);
+            MainViewModel.userLoggedIn?.Invoke(null, args);
         }
 
         public static event EventHandler<AuthenticationEventArgs> UserLoggedOut
@@ -66,26 +66,26 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
             [MethodImpl(MethodImplOptions.NoInlining)]
             add
             {
-                EventHandler<AuthenticationEventArgs> eventHandler = MainViewModel.CCJBNAMPHBMNHHLCLLPIEGNNLMPADFKLFHNL;
+                EventHandler<AuthenticationEventArgs> eventHandler = MainViewModel.userLoggedOut;
                 EventHandler<AuthenticationEventArgs> eventHandler2;
                 do
                 {
                     eventHandler2 = eventHandler;
                     EventHandler<AuthenticationEventArgs> value2 = (EventHandler<AuthenticationEventArgs>)Delegate.Combine(eventHandler2, value);
-                    eventHandler = Interlocked.CompareExchange(ref MainViewModel.CCJBNAMPHBMNHHLCLLPIEGNNLMPADFKLFHNL, value2, eventHandler2);
+                    eventHandler = Interlocked.CompareExchange(ref MainViewModel.userLoggedOut, value2, eventHandler2);
                 }
                 while (eventHandler != eventHandler2);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             remove
             {
-                EventHandler<AuthenticationEventArgs> eventHandler = MainViewModel.CCJBNAMPHBMNHHLCLLPIEGNNLMPADFKLFHNL;
+                EventHandler<AuthenticationEventArgs> eventHandler = MainViewModel.userLoggedOut;
                 EventHandler<AuthenticationEventArgs> eventHandler2;
                 do
                 {
                     eventHandler2 = eventHandler;
                     EventHandler<AuthenticationEventArgs> value2 = (EventHandler<AuthenticationEventArgs>)Delegate.Remove(eventHandler2, value);
-                    eventHandler = Interlocked.CompareExchange(ref MainViewModel.CCJBNAMPHBMNHHLCLLPIEGNNLMPADFKLFHNL, value2, eventHandler2);
+                    eventHandler = Interlocked.CompareExchange(ref MainViewModel.userLoggedOut, value2, eventHandler2);
                 }
                 while (eventHandler != eventHandler2);
             }
@@ -96,7 +96,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
         {
             // Logout carries an empty AuthenticationEventArgs, so handlers cannot read a user or
             // source from it.
-            MainViewModel.CCJBNAMPHBMNHHLCLLPIEGNNLMPADFKLFHNL?.Invoke(null, new AuthenticationEventArgs());
+            MainViewModel.userLoggedOut?.Invoke(null, new AuthenticationEventArgs());
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -11,8 +11,8 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
 {
     public partial class MainViewModel
     {
-        private static EventHandler<AuthenticationEventArgs> IGGNKNDEAGKBFBCIDLDNOCFMMBGJANKPHPJA; // UserLoggedIn
-        private static EventHandler<AuthenticationEventArgs> CCJBNAMPHBMNHHLCLLPIEGNNLMPADFKLFHNL; // UserLoggedOut
+        private static EventHandler<AuthenticationEventArgs> userLoggedIn; // UserLoggedIn
+        private static EventHandler<AuthenticationEventArgs> userLoggedOut; // UserLoggedOut
 
         private ICommand CGHDFIJMNMPCPMFAGOADLMAAGNMKBLOPPPJK, KDALHKPFJOEFAOPOCNMDPHGBICNIPMDKHCHC, GELDEKMAPEADJIEGDFKJJILEOGBLCJHHOLNB,
             KGDPPPDKCHDNDKGKOALKFLOJFAKCMMHLEIID, FLKHGFGBNBNFCMBCJDAJAEOCNKEKJIHEFBBI, JEEOCKENMKKBKEDIIGDAALDDNIKIIOMFOMBM,
