@@ -48,82 +48,82 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
         /// </summary>
         public ICommand ShowOverviewViewCommand
         {
-            get => CGHDFIJMNMPCPMFAGOADLMAAGNMKBLOPPPJK;
-            private set => CGHDFIJMNMPCPMFAGOADLMAAGNMKBLOPPPJK = value;
+            get => showOverviewViewCommand;
+            private set => showOverviewViewCommand = value;
         }
         /// <summary>
         /// Shows the Helicoil-Operator window.
         /// </summary>
         public ICommand ShowOperatorViewCommand
         {
-            get => GELDEKMAPEADJIEGDFKJJILEOGBLCJHHOLNB;
-            private set => GELDEKMAPEADJIEGDFKJJILEOGBLCJHHOLNB = value;
+            get => showOperatorViewCommand;
+            private set => showOperatorViewCommand = value;
         }
         /// <summary>
         /// opens the Client Settings window.
         /// </summary>
         public ICommand ShowSettingsViewCommand
         {
-            get => KDALHKPFJOEFAOPOCNMDPHGBICNIPMDKHCHC;
-            private set => KDALHKPFJOEFAOPOCNMDPHGBICNIPMDKHCHC = value;
+            get => showSettingsViewCommand;
+            private set => showSettingsViewCommand = value;
         }
         public ICommand LoginCommand
         {
-            get => PFBIEDKHAEHMFKJPPIPIBLNKHKCBHGNCOKCC;
-            private set => PFBIEDKHAEHMFKJPPIPIBLNKHKCBHGNCOKCC = value;
+            get => loginCommand;
+            private set => loginCommand = value;
         }
         /// <summary>
         /// Logs out from the Hostsystem.
         /// </summary>
         public ICommand LogoutCommand
         {
-            get => LGLDNNEPNGCILBBJFGPBLMGJCABCNJDEOPMG;
-            private set => LGLDNNEPNGCILBBJFGPBLMGJCABCNJDEOPMG = value;
+            get => logoutCommand;
+            private set => logoutCommand = value;
         }
         /// <summary>
         /// Shows the Debugmode window.
         /// </summary>
         public ICommand ShowDebugModeViewCommand
         {
-            get => KGDPPPDKCHDNDKGKOALKFLOJFAKCMMHLEIID;
-            private set => KGDPPPDKCHDNDKGKOALKFLOJFAKCMMHLEIID = value;
+            get => showDebugModeViewCommand;
+            private set => showDebugModeViewCommand = value;
         }
         /// <summary>
         /// Opens the About-Window.
         /// </summary>
         public ICommand ShowAboutViewCommand
         {
-            get => FLKHGFGBNBNFCMBCJDAJAEOCNKEKJIHEFBBI;
-            private set => FLKHGFGBNBNFCMBCJDAJAEOCNKEKJIHEFBBI = value;
+            get => showAboutViewCommand;
+            private set => showAboutViewCommand = value;
         }
         /// <summary>
         /// Aborts the current test.
         /// </summary>
         public ICommand AbortCurrentTestCommand
         {
-            get => JEEOCKENMKKBKEDIIGDAALDDNIKIIOMFOMBM;
-            private set => JEEOCKENMKKBKEDIIGDAALDDNIKIIOMFOMBM = value;
+            get => abortCurrentTestCommand;
+            private set => abortCurrentTestCommand = value;
         }
         /// <summary>
         /// Exits the software.
         /// </summary>
         public ICommand ExitCommand
         {
-            get => NCHGMBLLJAIMKOAEACCDNFBGPPHCPNLIFMLG;
-            private set => NCHGMBLLJAIMKOAEACCDNFBGPPHCPNLIFMLG = value;
+            get => exitCommand;
+            private set => exitCommand = value;
         }
         /// <summary>
         /// suppresses the standart short-cut for Exit.
         /// </summary>
         public ICommand AltF4Command
         {
-            get => HDNONLLBENMFCJDHMHGDOMJHMDNCAACKDOKH;
-            private set => HDNONLLBENMFCJDHMHGDOMJHMDNCAACKDOKH = value;
+            get => altF4Command;
+            private set => altF4Command = value;
         }
         public ICommand F12Command
         {
-            get => OIIJBNOIFMHDLPCDNBACJHCGFEIGEOLFPIKK;
-            private set => OIIJBNOIFMHDLPCDNBACJHCGFEIGEOLFPIKK = value;
+            get => f12Command;
+            private set => f12Command = value;
         }
 
         #endregion

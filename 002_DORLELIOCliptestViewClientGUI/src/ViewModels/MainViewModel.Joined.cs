@@ -14,10 +14,10 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
         private static EventHandler<AuthenticationEventArgs> userLoggedIn; // UserLoggedIn
         private static EventHandler<AuthenticationEventArgs> userLoggedOut; // UserLoggedOut
 
-        private ICommand CGHDFIJMNMPCPMFAGOADLMAAGNMKBLOPPPJK, KDALHKPFJOEFAOPOCNMDPHGBICNIPMDKHCHC, GELDEKMAPEADJIEGDFKJJILEOGBLCJHHOLNB,
-            KGDPPPDKCHDNDKGKOALKFLOJFAKCMMHLEIID, FLKHGFGBNBNFCMBCJDAJAEOCNKEKJIHEFBBI, JEEOCKENMKKBKEDIIGDAALDDNIKIIOMFOMBM,
-            HDNONLLBENMFCJDHMHGDOMJHMDNCAACKDOKH, OIIJBNOIFMHDLPCDNBACJHCGFEIGEOLFPIKK, PFBIEDKHAEHMFKJPPIPIBLNKHKCBHGNCOKCC,
-            LGLDNNEPNGCILBBJFGPBLMGJCABCNJDEOPMG, NCHGMBLLJAIMKOAEACCDNFBGPPHCPNLIFMLG;
+        private ICommand showOverviewViewCommand, showSettingsViewCommand, showOperatorViewCommand,
+            showDebugModeViewCommand, showAboutViewCommand, abortCurrentTestCommand,
+            altF4Command, f12Command, loginCommand,
+            logoutCommand, exitCommand;
 
         private bool CKBGLBCKEECDEDELIBDHMOKINDCNEKHMALPH; // PopupIsShown
         private System.Timers.Timer MPEAABFGNNPGOLPLBLNGLCIFDCBMLDLLONGK = new System.Timers.Timer(1000) { AutoReset = false }; // exit timer (OnExitTimerElapsed)
