@@ -28,12 +28,12 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
         }
         public bool PopupIsShown
         {
-            get => CKBGLBCKEECDEDELIBDHMOKINDCNEKHMALPH;
+            get => popupIsShown;
             set
             {
                 // Equal values raise no change notification, which avoids redundant popup updates.
-                if (value == CKBGLBCKEECDEDELIBDHMOKINDCNEKHMALPH) return;
-                CKBGLBCKEECDEDELIBDHMOKINDCNEKHMALPH = value;
+                if (value == popupIsShown) return;
+                popupIsShown = value;
                 RaisePropertyChanged(nameof(PopupIsShown));
             }
         }

@@ -39,7 +39,7 @@ public partial class MainViewModel : PageViewModelBase
     {
         // The shutdown reason is stored before anything else, so it is already available when
         // later steps read it.
-        GKLGDKPAPGMJIEEAECPIHOPCDMPEHDIMPAAO = info;
+        shutdownReason = info;
 
         Logger.Log(LogLevels.Info, Resources.ErrorCodesShutDownClient + info);
 
@@ -56,11 +56,11 @@ public partial class MainViewModel : PageViewModelBase
 
         // The timer is stopped before PrepareClosing and started again only after unsubscribing,
         // so its Elapsed handler cannot fire while the shutdown steps are still running.
-        MPEAABFGNNPGOLPLBLNGLCIFDCBMLDLLONGK.Stop();
+        exitTimer.Stop();
         PrepareClosing();
 
         Communication.Unsubscribe();
-        MPEAABFGNNPGOLPLBLNGLCIFDCBMLDLLONGK.Start();
+        exitTimer.Start();
     }
 
     /// <summary>
@@ -209,11 +209,11 @@ public partial class MainViewModel : PageViewModelBase
             // a half-released view model.
             Logger.LogMessageAdded -= LogMessageAddedHandler;
 
-            if (MPEAABFGNNPGOLPLBLNGLCIFDCBMLDLLONGK != null)
+            if (exitTimer != null)
             {
-                MPEAABFGNNPGOLPLBLNGLCIFDCBMLDLLONGK.Stop();
-                MPEAABFGNNPGOLPLBLNGLCIFDCBMLDLLONGK.Elapsed -= OnExitTimerElapsed;
-                MPEAABFGNNPGOLPLBLNGLCIFDCBMLDLLONGK.Dispose();
+                exitTimer.Stop();
+                exitTimer.Elapsed -= OnExitTimerElapsed;
+                exitTimer.Dispose();
             }
 
             watchdogTokenSrc?.Cancel();

@@ -19,9 +19,9 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
             altF4Command, f12Command, loginCommand,
             logoutCommand, exitCommand;
 
-        private bool CKBGLBCKEECDEDELIBDHMOKINDCNEKHMALPH; // PopupIsShown
-        private System.Timers.Timer MPEAABFGNNPGOLPLBLNGLCIFDCBMLDLLONGK = new System.Timers.Timer(1000) { AutoReset = false }; // exit timer (OnExitTimerElapsed)
-        private string GKLGDKPAPGMJIEEAECPIHOPCDMPEHDIMPAAO; // reason of the last shutdown
+        private bool popupIsShown; // PopupIsShown
+        private System.Timers.Timer exitTimer = new System.Timers.Timer(1000) { AutoReset = false }; // exit timer (OnExitTimerElapsed)
+        private string shutdownReason; // reason of the last shutdown
         private CancellationTokenSource _licenseCancellationTokenSource;
         private DateTime _licenseExpiryTime;
 
@@ -29,7 +29,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
         {
             Initialize();
             SetCommands();
-            MPEAABFGNNPGOLPLBLNGLCIFDCBMLDLLONGK.Elapsed += OnExitTimerElapsed;
+            exitTimer.Elapsed += OnExitTimerElapsed;
             watchdogTokenSrc = new CancellationTokenSource();
             timerMessagesFromServer = new System.Timers.Timer(1000);
             timerMessagesFromServer.Elapsed += OnRefreshTimerElapsed;
