@@ -100,12 +100,12 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
         private void OnConnectionFaulted(object sender, EventArgs e)
         {
             // A faulted connection and a closed one are handled the same way.
-            BJMLHBEPBPFAHLLKFBNDLOMLEHAHNIHLNKBF();
+            SetDisconnected();
         }
 
         private void OnConnectionClosed(object sender, EventArgs e)
         {
-            BJMLHBEPBPFAHLLKFBNDLOMLEHAHNIHLNKBF();
+            SetDisconnected();
         }
 
         private async void OnResultMessageReceived(ResultMessage resultInfo)
@@ -115,7 +115,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
 
         private async void OnExceptionOccured(object sender, ExceptionOccuredEventArgs e)
         {
-            await BJMLHBEPBPFAHLLKFBNDLOMLEHAHNIHLNKBF();
+            await SetDisconnected();
         }
 
         private void HandleVariantList(VariantList variantList)

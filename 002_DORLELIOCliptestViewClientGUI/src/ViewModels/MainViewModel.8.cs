@@ -277,14 +277,14 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
                 Logger.Log(LogLevels.Error, Resources.ErrorCodesServiceShutdown);
             }
 
-            BJMLHBEPBPFAHLLKFBNDLOMLEHAHNIHLNKBF();
+            SetDisconnected();
         }
 
         private void RequestServerData()
         {
             Logger.Log(LogLevels.Info, "Requesting data from server");
 
-            BOOBILGEONMFADNACIFFKMFNKJBKFBDFKMBP();
+            SetOnline();
 
             // Settings are requested for this client's ID. The result is returned under the
             // GetClientSettings action.

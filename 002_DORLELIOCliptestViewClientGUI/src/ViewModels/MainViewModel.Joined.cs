@@ -52,7 +52,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
         private void ShowNextUserInteractionMessage() => ClientSettings_CriticalEventReceived(serverMessageBuffer.OrderBy(m => m.RequestedAt).First());
 
         // the connection is lost: the watchdog (OnRefreshTimerElapsed -> CheckServerConnection) connects again
-        private Task BJMLHBEPBPFAHLLKFBNDLOMLEHAHNIHLNKBF()
+        private Task SetDisconnected()
         {
             IsSubscribed = false;
             CurrentConnectionState = ConnectionState.Disconnected;
@@ -66,7 +66,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
         }
 
         // the first step of RequestServerData (as BootStrapTasks)
-        private void BOOBILGEONMFADNACIFFKMFNKJBKFBDFKMBP()
+        private void SetOnline()
         {
             CurrentConnectionState = ConnectionState.Online;
             IsSubscribed = true;
