@@ -17,17 +17,17 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels {
         /// <value><c>true</c> if this instance is timeout disabled; otherwise, <c>false</c>.</value>
         public bool TimeoutDisabled
         {
-            get => PNELCFDBMDCCMJDEEGLDGHABAOGOPAMAFICG;
+            get => _timeoutDisabled;
             set
             {
                 // Every setter returns early on an equal value, so a repeated assignment raises no
                 // PropertyChanged and causes no binding churn.
-                if (value == PNELCFDBMDCCMJDEEGLDGHABAOGOPAMAFICG)
+                if (value == _timeoutDisabled)
                 {
                     return;
                 }
 
-                PNELCFDBMDCCMJDEEGLDGHABAOGOPAMAFICG = value;
+                _timeoutDisabled = value;
                 // The name passed here must match the property name exactly, or bound views will
                 // not refresh.
                 RaisePropertyChanged("TimeoutDisabled");
@@ -40,15 +40,15 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels {
         /// <value><c>true</c> if [USB scanner enabled]; otherwise, <c>false</c>.</value>
         public bool UsbScannerEnabled
         {
-            get => HECKKNHFPGNCOAPMLEHNIAPICKFCOEJHIHEJ;
+            get => _usbScannerEnabled;
             set
             {
-                if (value == HECKKNHFPGNCOAPMLEHNIAPICKFCOEJHIHEJ)
+                if (value == _usbScannerEnabled)
                 {
                     return;
                 }
 
-                HECKKNHFPGNCOAPMLEHNIAPICKFCOEJHIHEJ = value;
+                _usbScannerEnabled = value;
                 RaisePropertyChanged("UsbScannerEnabled");
             }
         }
@@ -59,19 +59,19 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels {
         /// <value><c>true</c> if [pane header visible]; otherwise, <c>false</c>.</value>
         public bool PaneHeaderVisible
         {
-            get => CEKPNOCNDOHAPCAIBAOFALMEHGJFPBFBEMDM;
+            get => _paneHeaderVisible;
             set
             {
-                if (value == CEKPNOCNDOHAPCAIBAOFALMEHGJFPBFBEMDM)
+                if (value == _paneHeaderVisible)
                 {
                     return;
                 }
 
-                CEKPNOCNDOHAPCAIBAOFALMEHGJFPBFBEMDM = value;
+                _paneHeaderVisible = value;
                 RaisePropertyChanged("PaneHeaderVisible");
                 // PaneHeaderVisibility is derived from PaneHeaderVisible: true gives Visible,
                 // false gives Collapsed, so a hidden header takes no layout space.
-                PaneHeaderVisibility = CEKPNOCNDOHAPCAIBAOFALMEHGJFPBFBEMDM ? Visibility.Visible : Visibility.Collapsed;
+                PaneHeaderVisibility = _paneHeaderVisible ? Visibility.Visible : Visibility.Collapsed;
             }
         }
 
@@ -81,15 +81,15 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels {
         /// <value>The pane header visibility.</value>
         public Visibility PaneHeaderVisibility
         {
-            get => PLNDEOBKOKHFMDEMECGADBLCABBCKFOEOKAI;
+            get => _paneHeaderVisibility;
             set
             {
-                if (value == PLNDEOBKOKHFMDEMECGADBLCABBCKFOEOKAI)
+                if (value == _paneHeaderVisibility)
                 {
                     return;
                 }
 
-                PLNDEOBKOKHFMDEMECGADBLCABBCKFOEOKAI = value;
+                _paneHeaderVisibility = value;
                 RaisePropertyChanged("PaneHeaderVisibility");
             }
         }
@@ -100,15 +100,15 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels {
         /// <value><c>true</c> if [splitters enabled]; otherwise, <c>false</c>.</value>
         public bool SplittersEnabled
         {
-            get => HFDPELGNIEALIFIMNLECIPOPPNGBJFBLAJNN;
+            get => _splittersEnabled;
             set
             {
-                if (value == HFDPELGNIEALIFIMNLECIPOPPNGBJFBLAJNN)
+                if (value == _splittersEnabled)
                 {
                     return;
                 }
 
-                HFDPELGNIEALIFIMNLECIPOPPNGBJFBLAJNN = value;
+                _splittersEnabled = value;
                 RaisePropertyChanged("SplittersEnabled");
             }
         }
@@ -119,15 +119,15 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels {
         /// <value><c>true</c> if this instance is editable; otherwise, <c>false</c>.</value>
         public bool IsEditable
         {
-            get => BLIJDLPPEEJLIKDGADDLOIAGBHGAANOIKAGN;
+            get => _isEditable;
             set
             {
-                if (value == BLIJDLPPEEJLIKDGADDLOIAGBHGAANOIKAGN)
+                if (value == _isEditable)
                 {
                     return;
                 }
 
-                BLIJDLPPEEJLIKDGADDLOIAGBHGAANOIKAGN = value;
+                _isEditable = value;
                 RaisePropertyChanged("IsEditable");
             }
         }
@@ -138,32 +138,32 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels {
         /// <value><c>true</c> if [window title bar enabled]; otherwise, <c>false</c>.</value>
         public bool WindowTitleBarEnabled
         {
-            get => KLBAPDLLCNIKGHAGFNPFNMPMDGNHMJEIMDJC;
+            get => _windowTitleBarEnabled;
             set
             {
-                if (value == KLBAPDLLCNIKGHAGFNPFNMPMDGNHMJEIMDJC)
+                if (value == _windowTitleBarEnabled)
                 {
                     return;
                 }
 
-                KLBAPDLLCNIKGHAGFNPFNMPMDGNHMJEIMDJC = value;
+                _windowTitleBarEnabled = value;
                 RaisePropertyChanged("WindowTitleBarEnabled");
             }
         }
 
         public bool LogoVisible
         {
-            get => DGJMJMLAJKPCGJFAPIOHLJJLILPFKIBDMDAH;
+            get => _logoVisible;
             set
             {
-                if (value == DGJMJMLAJKPCGJFAPIOHLJJLILPFKIBDMDAH)
+                if (value == _logoVisible)
                 {
                     return;
                 }
 
                 // Unlike the other setters, this one writes the field on the UI thread before
                 // raising PropertyChanged.
-                Application.Current.Dispatcher.Invoke(() => DGJMJMLAJKPCGJFAPIOHLJJLILPFKIBDMDAH = value);
+                Application.Current.Dispatcher.Invoke(() => _logoVisible = value);
                 RaisePropertyChanged("LogoVisible");
                 
             }
@@ -234,15 +234,15 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels {
         /// <value><c>true</c> if [use static background color]; otherwise, <c>false</c>.</value>
         public bool UseStaticBackgroundColor
         {
-            get => NNNCOOJJPKAOBFEOEIFMDKNFPCPOMIFGEMPH;
+            get => _useStaticBackgroundColor;
             set
             {
-                if (value == NNNCOOJJPKAOBFEOEIFMDKNFPCPOMIFGEMPH)
+                if (value == _useStaticBackgroundColor)
                 {
                     return;
                 }
 
-                NNNCOOJJPKAOBFEOEIFMDKNFPCPOMIFGEMPH = value;
+                _useStaticBackgroundColor = value;
                 RaisePropertyChanged("UseStaticBackgroundColor");
             }
         }
