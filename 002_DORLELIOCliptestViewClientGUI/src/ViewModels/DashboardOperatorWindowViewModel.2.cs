@@ -253,10 +253,10 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels {
         /// <value>The save context command.</value>
         public ICommand SaveContextCommand
         {
-            get => DIOGCHFLICBGKBLMAANJBDPDGNGLNIPMBBDM;
+            get => _saveContextCommand;
             // Command properties have private setters so that only this class assigns them and
             // views can only bind to them.
-            private set => DIOGCHFLICBGKBLMAANJBDPDGNGLNIPMBBDM = value;
+            private set => _saveContextCommand = value;
         }
 
         #region commands
@@ -281,8 +281,8 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels {
         /// <value>The default context command.</value>
         public ICommand DefaultContextCommand
         {
-            get => MFLGNMGMMJNCBGFHHBGKOMHDODIFKEJMCNIN;
-            private set => MFLGNMGMMJNCBGFHHBGKOMHDODIFKEJMCNIN = value;
+            get => _defaultContextCommand;
+            private set => _defaultContextCommand = value;
         }
 
         /// <summary>
@@ -302,8 +302,8 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels {
         /// <value>The import context command.</value>
         public ICommand ImportContextCommand
         {
-            get => OBNNPEDEMGDIKOCBAMBBFCLMGDEDHFBGAFOF;
-            private set => OBNNPEDEMGDIKOCBAMBBFCLMGDEDHFBGAFOF = value;
+            get => _importContextCommand;
+            private set => _importContextCommand = value;
         }
 
         /// <summary>
@@ -321,8 +321,8 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels {
         /// <value>The export context command.</value>
         public ICommand ExportContextCommand
         {
-            get => GPDCGKIGEGELMEKCAIPBGGPDFCOENIJELMPC;
-            private set => GPDCGKIGEGELMEKCAIPBGGPDFCOENIJELMPC = value;
+            get => _exportContextCommand;
+            private set => _exportContextCommand = value;
         }
 
         /// <summary>
@@ -340,8 +340,8 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels {
         /// <value>The clear context command.</value>
         public ICommand ClearContextCommand
         {
-            get => BHAKNJJHONMHICIKBFGMDIOJHIAOGKNPACKH;
-            private set => BHAKNJJHONMHICIKBFGMDIOJHIAOGKNPACKH = value;
+            get => _clearContextCommand;
+            private set => _clearContextCommand = value;
         }
 
         /// <summary>
@@ -361,8 +361,8 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels {
         /// <value>The add control context command.</value>
         public ICommand AddControlContextCommand
         {
-            get => NHDNDLDNKIMCPKDOJDKENGPGCBLIFAAHJLLA;
-            private set => NHDNDLDNKIMCPKDOJDKENGPGCBLIFAAHJLLA = value;
+            get => _addControlContextCommand;
+            private set => _addControlContextCommand = value;
         }
 
         /// <summary>
@@ -384,8 +384,8 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels {
         {
             // No handler in this class calls this command property; it is assigned elsewhere in
             // this partial class.
-            get => BFIOIGDHNEJMAAMGPACPKBNDAEBPILPPGEHM;
-            private set => BFIOIGDHNEJMAAMGPACPKBNDAEBPILPPGEHM = value;
+            get => _editFinishContextCommand;
+            private set => _editFinishContextCommand = value;
         }
 
         #endregion

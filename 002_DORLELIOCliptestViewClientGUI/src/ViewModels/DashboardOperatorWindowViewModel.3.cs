@@ -19,26 +19,26 @@ public partial class DashboardOperatorWindowViewModel : OperatorWindowViewModelB
 {
     public ICommand ToggleWindowTitleBarContextCommand
     {
-        get => LIBMEKGOOCKKGIJCMLPPHGLLPOHKPKKCLAJE;
-        private set => LIBMEKGOOCKKGIJCMLPPHGLLPOHKPKKCLAJE = value;
+        get => _toggleWindowTitleBarContextCommand;
+        private set => _toggleWindowTitleBarContextCommand = value;
     }
 
     public ICommand ConfigureControlContextCommand
     {
-        get => BIMLJPKGFLNLFKFKHDHGHNIAECBLIKNOBECL;
-        private set => BIMLJPKGFLNLFKFKHDHGHNIAECBLIKNOBECL = value;
+        get => _configureControlContextCommand;
+        private set => _configureControlContextCommand = value;
     }
 
     public ICommand BeautifySplittersCommand
     {
-        get => CFEGDJAHAOOAPHEJLMADAENHBKAMAHFPINJO;
-        private set => CFEGDJAHAOOAPHEJLMADAENHBKAMAHFPINJO = value;
+        get => _beautifySplittersCommand;
+        private set => _beautifySplittersCommand = value;
     }
 
     public ICommand LogoPositionCommand
     {
-        get => JPADDINLFGEFOMCFNDDOOJMJKNGOHMKABPLG;
-        private set => JPADDINLFGEFOMCFNDDOOJMJKNGOHMKABPLG = value;
+        get => _logoPositionCommand;
+        private set => _logoPositionCommand = value;
     }
 
     private void ToggleEditMode(object b)

@@ -11,10 +11,10 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
             _splittersEnabled, _isEditable, _windowTitleBarEnabled,
             _logoVisible, _useStaticBackgroundColor;
         private Visibility _paneHeaderVisibility;
-        private ICommand DIOGCHFLICBGKBLMAANJBDPDGNGLNIPMBBDM, MFLGNMGMMJNCBGFHHBGKOMHDODIFKEJMCNIN, OBNNPEDEMGDIKOCBAMBBFCLMGDEDHFBGAFOF,
-            GPDCGKIGEGELMEKCAIPBGGPDFCOENIJELMPC, BHAKNJJHONMHICIKBFGMDIOJHIAOGKNPACKH, NHDNDLDNKIMCPKDOJDKENGPGCBLIFAAHJLLA,
-            BFIOIGDHNEJMAAMGPACPKBNDAEBPILPPGEHM, LIBMEKGOOCKKGIJCMLPPHGLLPOHKPKKCLAJE, BIMLJPKGFLNLFKFKHDHGHNIAECBLIKNOBECL,
-            CFEGDJAHAOOAPHEJLMADAENHBKAMAHFPINJO, JPADDINLFGEFOMCFNDDOOJMJKNGOHMKABPLG;
+        private ICommand _saveContextCommand, _defaultContextCommand, _importContextCommand,
+            _exportContextCommand, _clearContextCommand, _addControlContextCommand,
+            _editFinishContextCommand, _toggleWindowTitleBarContextCommand, _configureControlContextCommand,
+            _beautifySplittersCommand, _logoPositionCommand;
         private string BBAMIPGCMNLKAEICGLJJKGNFHPEEFOPLCECJ; // stored docking layout (RestoreLayout on Open)
     }
 }
