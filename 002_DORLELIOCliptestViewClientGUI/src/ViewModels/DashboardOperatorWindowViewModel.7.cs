@@ -30,11 +30,11 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
 
       // With no stored value, only the placeholder state is refreshed; otherwise the value is
       // passed on before the second call runs.
-      if (String.IsNullOrEmpty(BBAMIPGCMNLKAEICGLJJKGNFHPEEFOPLCECJ))
+      if (String.IsNullOrEmpty(_storedLayout))
         UpdateEmptyText();
       else
       {
-        RestoreLayout(BBAMIPGCMNLKAEICGLJJKGNFHPEEFOPLCECJ);
+        RestoreLayout(_storedLayout);
         InitializePanes();
       }
     }

@@ -15,7 +15,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
             _exportContextCommand, _clearContextCommand, _addControlContextCommand,
             _editFinishContextCommand, _toggleWindowTitleBarContextCommand, _configureControlContextCommand,
             _beautifySplittersCommand, _logoPositionCommand;
-        private string BBAMIPGCMNLKAEICGLJJKGNFHPEEFOPLCECJ; // stored docking layout (RestoreLayout on Open)
+        private string _storedLayout; // stored docking layout (RestoreLayout on Open)
     }
 }
 
@@ -28,7 +28,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
             Name = name;
             ScreenNumber = screenNumber;
             _partnerId = layout?.Id ?? Guid.NewGuid();
-            BBAMIPGCMNLKAEICGLJJKGNFHPEEFOPLCECJ = layout?.DashboardSettings;
+            _storedLayout = layout?.DashboardSettings;
             _dashboardSettings = layout?.DashboardControlSettings?.DashboardControlSettingsList ?? new List<DashboardControlSettingsBase>();
             SaveContextCommand = new RelayCommand(SaveContext);
             DefaultContextCommand = new RelayCommand(DefaultContext);
