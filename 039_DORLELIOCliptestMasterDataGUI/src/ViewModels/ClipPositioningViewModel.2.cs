@@ -51,19 +51,19 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
 
 		public bool ZoomIsEnabled
 		{
-			get => HDLFILNAAKFGFAJNLEDNIACJDJGPCOEKMCDJ;
+			get => _zoomIsEnabled;
 			set
 			{
-				if (value != HDLFILNAAKFGFAJNLEDNIACJDJGPCOEKMCDJ)
+				if (value != _zoomIsEnabled)
 				{
-					HDLFILNAAKFGFAJNLEDNIACJDJGPCOEKMCDJ = value;
+					_zoomIsEnabled = value;
 					RaisePropertyChanged(
 						ClassInfo.GetClassName<ClipPositioningViewModel>().GetPropertyName(s => s.ZoomIsEnabled));
 				}
 
 				// This runs even when the value did not change, so setting the same value again
 				// still reapplies the stretch mode and, when zoom is off, the zoom reset.
-				if (HDLFILNAAKFGFAJNLEDNIACJDJGPCOEKMCDJ)
+				if (_zoomIsEnabled)
 				{
 					// With zoom on the image keeps its natural size, so ZoomLevel alone sets its
 					// scale.
@@ -81,31 +81,31 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
 
 		public double ZoomLevel
 		{
-			get => FKPBGAEOMIPMAEPDPACCBDHNAODKFDDNKIOD;
+			get => _zoomLevel;
 			set
 			{
 				// Returning on an equal value also leaves ZoomLevelButtons untouched.
-				if (value == FKPBGAEOMIPMAEPDPACCBDHNAODKFDDNKIOD)
+				if (value == _zoomLevel)
 					return;
 
-				FKPBGAEOMIPMAEPDPACCBDHNAODKFDDNKIOD = value;
+				_zoomLevel = value;
 				RaisePropertyChanged(
 					ClassInfo.GetClassName<ClipPositioningViewModel>().GetPropertyName(s => s.ZoomLevel));
 				// Keeps ZoomLevelButtons the inverse of the zoom so the buttons cancel the zoom,
 				// e.g. zoom 2 gives 0.5 and zoom 0.25 gives 4.
-				ZoomLevelButtons = 1 / FKPBGAEOMIPMAEPDPACCBDHNAODKFDDNKIOD;
+				ZoomLevelButtons = 1 / _zoomLevel;
 			}
 		}
 
 		public double ZoomLevelButtons
 		{
-			get => AOHFFNGKFLLNGGKJHAFNPPMCNMAGMALDBPFJ;
+			get => _zoomLevelButtons;
 			set
 			{
-				if (value == AOHFFNGKFLLNGGKJHAFNPPMCNMAGMALDBPFJ)
+				if (value == _zoomLevelButtons)
 					return;
 
-				AOHFFNGKFLLNGGKJHAFNPPMCNMAGMALDBPFJ = value;
+				_zoomLevelButtons = value;
 				RaisePropertyChanged(
 					ClassInfo.GetClassName<ClipPositioningViewModel>().GetPropertyName(s => s.ZoomLevelButtons));
 			}
@@ -120,12 +120,12 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
 
 		public bool ClipPositioningDataChanged
 		{
-			get => NALMPLDGJNGKOMOGHMCCGBBBIHDLDGCHPMDE;
+			get => _clipPositioningDataChanged;
 			set
 			{
-				if (NALMPLDGJNGKOMOGHMCCGBBBIHDLDGCHPMDE == value)
+				if (_clipPositioningDataChanged == value)
 					return;
-				NALMPLDGJNGKOMOGHMCCGBBBIHDLDGCHPMDE = value;
+				_clipPositioningDataChanged = value;
 				RaisePropertyChanged(
 					ClassInfo.GetClassName<ClipPositioningViewModel>().GetPropertyName(s => s.ClipPositioningDataChanged));
 			}
@@ -188,39 +188,39 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
 
 		public bool ApplyStyleOnQuickPositioning
 		{
-			get => JLEOCJOCCNIGAPDJGGKAAFFIOADEEICCJDMG;
+			get => _applyStyleOnQuickPositioning;
 			set
 			{
-				if(value == JLEOCJOCCNIGAPDJGGKAAFFIOADEEICCJDMG)
+				if(value == _applyStyleOnQuickPositioning)
 				{
 					return;
 				}
 
-				JLEOCJOCCNIGAPDJGGKAAFFIOADEEICCJDMG = value;
+				_applyStyleOnQuickPositioning = value;
 				RaisePropertyChanged(
 					ClassInfo.GetClassName<ClipPositioningViewModel>().GetPropertyName(s => s.ApplyStyleOnQuickPositioning));
 			}
 		}
 		public bool DisplaySettingIsVisible
 		{
-			get => JJBDNCNCFKIEDHFFOLOFEOBPNMMEGIHMDLJP;
+			get => _displaySettingIsVisible;
 			set
 			{
-				if(value == JJBDNCNCFKIEDHFFOLOFEOBPNMMEGIHMDLJP)
+				if(value == _displaySettingIsVisible)
 				{
 					return;
 				}
 
-				JJBDNCNCFKIEDHFFOLOFEOBPNMMEGIHMDLJP = value;
+				_displaySettingIsVisible = value;
 				RaisePropertyChanged(
 					ClassInfo.GetClassName<ClipPositioningViewModel>().GetPropertyName(s => s.DisplaySettingIsVisible));
 			}
 		}
 		public ICommand CtrlCCommand
 		{
-			get => MAGMAPBICPHOAEBJHGMLPCPAJIEMAFLKPEEJ;
+			get => _ctrlCCommand;
 			// The setter is private, so only this class can assign the command.
-			private set => MAGMAPBICPHOAEBJHGMLPCPAJIEMAFLKPEEJ = value;
+			private set => _ctrlCCommand = value;
 		}
 
 		/// <summary>
@@ -251,8 +251,8 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
 
 		public ICommand CtrlVCommand
 		{
-			get => ELLNKMDHHLDNCINKOPEGHIKHJICAANGDCMHH;
-			private set => ELLNKMDHHLDNCINKOPEGHIKHJICAANGDCMHH = value;
+			get => _ctrlVCommand;
+			private set => _ctrlVCommand = value;
 		}
 	}
 }

@@ -96,15 +96,15 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
         private int _clipsPerPage, _currentPage;
         private int _ClipsLoadMissingthreadsCount;
 
-        private bool HDLFILNAAKFGFAJNLEDNIACJDJGPCOEKMCDJ;
-        private double FKPBGAEOMIPMAEPDPACCBDHNAODKFDDNKIOD = 1;
-        private double AOHFFNGKFLLNGGKJHAFNPPMCNMAGMALDBPFJ = 1;
+        private bool _zoomIsEnabled;
+        private double _zoomLevel = 1;
+        private double _zoomLevelButtons = 1;
         private double NJJCGLINPELOMDAECEJALLEIGNCCEMFDHAPN;
-        private bool NALMPLDGJNGKOMOGHMCCGBBBIHDLDGCHPMDE;
-        private bool JLEOCJOCCNIGAPDJGGKAAFFIOADEEICCJDMG;
-        private bool JJBDNCNCFKIEDHFFOLOFEOBPNMMEGIHMDLJP;
-        private ICommand MAGMAPBICPHOAEBJHGMLPCPAJIEMAFLKPEEJ;
-        private ICommand ELLNKMDHHLDNCINKOPEGHIKHJICAANGDCMHH;
+        private bool _clipPositioningDataChanged;
+        private bool _applyStyleOnQuickPositioning;
+        private bool _displaySettingIsVisible;
+        private ICommand _ctrlCCommand;
+        private ICommand _ctrlVCommand;
     }
 
     /// <summary>Entities here raise no change notifications, so there is nothing to suspend while a message is read.</summary>
