@@ -116,7 +116,7 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
 		/// with a minimum of 100 gives 110. Nothing here raises a change notification for this
 		/// value.
 		/// </summary>
-		public double PositioningAreHeight => (Diameter < NJJCGLINPELOMDAECEJALLEIGNCCEMFDHAPN ? NJJCGLINPELOMDAECEJALLEIGNCCEMFDHAPN : Diameter) + 10;
+		public double PositioningAreHeight => (Diameter < _minimumDiameter ? _minimumDiameter : Diameter) + 10;
 
 		public bool ClipPositioningDataChanged
 		{

@@ -99,7 +99,7 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
         private bool _zoomIsEnabled;
         private double _zoomLevel = 1;
         private double _zoomLevelButtons = 1;
-        private double NJJCGLINPELOMDAECEJALLEIGNCCEMFDHAPN;
+        private double _minimumDiameter;
         private bool _clipPositioningDataChanged;
         private bool _applyStyleOnQuickPositioning;
         private bool _displaySettingIsVisible;
