@@ -154,7 +154,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
 
         public async void StartLoginProcess(OperatorGroups minimumGroupLevel, LoginDialogSources source)
         {
-            // the login dialog of .13, shown through 010's DialogManager; OnLoginDialogClosed checks the input
+            // the login dialog of MainViewModel.LoginDialogAndResults.cs, shown through 010's DialogManager; OnLoginDialogClosed checks the input
             LoginButtonClicked(minimumGroupLevel, source);
         }
 
