@@ -10,7 +10,7 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
 {
     /// <summary>
     /// What the pieces of ClipPositioningViewModel use and none declares (written for the build): its construction,
-    /// the service's answers, and fields; the obfuscated names are the backing fields of the properties in .2.
+    /// the service's answers, and fields; the obfuscated names are the backing fields of the properties in ClipPositioningViewModel.PropertiesAndCopy.cs.
     /// </summary>
     public partial class ClipPositioningViewModel
     {
