@@ -1,153 +1,117 @@
-using System;
-using System.Windows.Data;
 using DORLELIO.Cliptest.Base.ClientSettings;
+using DORLELIO.Cliptest.Base.GUI.MvvmLib.DataTypes;
 using DORLELIO.Cliptest.Base.GUI.ViewModels.Test;
-using DORLELIO.Cliptest.ViewClient.GUI.ViewModels.Operators.DashboardControls;
-using Telerik.Windows.Data;
-using System.ComponentModel;
+using DORLELIO.Cliptest.ViewClient.GUI.Events;
+using System.Collections.Generic;
+using System.Linq;
 
-namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels;
-
-/// <summary>
-/// Defines ViewModel <see cref="DataGridLayoutEntryViewModel"/> and <see cref="DataGridLayoutFilterViewModel"/> for GridView rendering with rows filtering.
-/// </summary>
-public class DataGridLayoutEntryViewModel : Base.GUI.ViewModels.PageViewModelBase
+namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
 {
-
-    #region Private Members
-
-    private ObservableItemCollection<ClipStatusViewModel>? _currentClips;
-    private ICollectionView? _clipsView;
-    private DataGridLayoutEntrySetting? _viewSettings;
-    private Guid _layoutId;
-
-    #endregion
-
-    #region Public Members
-
-    public ObservableItemCollection<ClipStatusViewModel>? CurrentClips
+    public class DataGridLayoutViewModel : LayoutViewModelBase
     {
-        get { return _currentClips; }
+        #region Data Members
 
-        set
+        private ExtendedObservableCollection<DataGridLayoutEntryViewModel> _viewEntries;
+
+        #endregion; // Data Members
+
+        #region Properties
+
+        public ExtendedObservableCollection<DataGridLayoutEntryViewModel> ViewEntries
         {
-            // Reference comparison: assigning the same collection raises no change notification.
-            if (value != _currentClips)
+            get { return _viewEntries; }
+            // The change is raised only when the collection instance changes, not when its items
+            // change.
+            set
             {
-                _currentClips = value;
-                RaisePropertyChanged(nameof(CurrentClips));
+                if (!ReferenceEquals(value, _viewEntries))
+                {
+                    _viewEntries = value;
+                    RaisePropertyChanged(nameof(ViewEntries));
+                }
             }
         }
-    }
 
-    public ICollectionView? ClipsView
-    {
-        get
+        private bool _isFilteringAllowed;
+        public bool IsFilteringAllowed
         {
-            if (_clipsView is null && CurrentClips is not null)
+            get { return _isFilteringAllowed; }
+            set
             {
-                // The view is built once, on first read after CurrentClips is set; it stays null
-                // until then. Replacing CurrentClips later does not rebuild it, so the view keeps
-                // the first collection.
-                _clipsView = new CollectionViewSource() { Source = CurrentClips }.View;
-                // The filter runs for every item when the view refreshes; it passes only items
-                // that are ClipStatusViewModel.
-                _clipsView.Filter = ClipFilter;
-            }
-            return _clipsView;
-        }
-    }
-
-    public DataGridLayoutEntrySetting? ViewSettings
-    {
-        get
-        {
-            return _viewSettings;
-        }
-
-        set
-        {
-            // Same rule as CurrentClips: only a different instance raises ViewSettings.
-            if (value != _viewSettings)
-            {
-                _viewSettings = value;
-                RaisePropertyChanged(nameof(ViewSettings));
-            }
-
-        }
-    }
-
-    public Guid LayoutId
-    {
-        get
-        {
-            return _layoutId;
-        }
-
-        set
-        {
-            if (value != _layoutId)
-            {
-                _layoutId = value;
-                RaisePropertyChanged(nameof(LayoutId));
+                if (value != _isFilteringAllowed)
+                {
+                    _isFilteringAllowed = value;
+                    RaisePropertyChanged(nameof(IsFilteringAllowed));
+                }
             }
         }
-    }
-    #endregion
 
-    #region Constructor
-    public DataGridLayoutEntryViewModel()
-    {
-    }
+        #endregion; // Properties
 
-    #endregion
+        #region Methods
 
-    #region Public Input Methods
-
-    public void LoadSettings(bool useDefaults)
-    {
-    }
-
-    public void SaveSettings(bool requestSave = true)
-    {
-    }
-
-    #endregion
-
-    #region Private Core Methods
-
-    /// <summary>
-    /// Returns false for null and for any item of another type, so such entries never show in the
-    /// grid.
-    /// </summary>
-    private bool ClipFilter(object? item)
-    {
-
-
-        var clipItem = (item as ClipStatusViewModel);
-        return clipItem is not null ? true : false;
-    }
-
-    /// <summary>
-    /// The _disposed flag makes repeated calls do nothing after the first.
-    /// </summary>
-    protected override void Dispose(bool disposing)
-    {
-        if (!_disposed)
+        /// <summary>
+        /// Fed by SettingsLoaded, so filtering follows the saved display settings.
+        /// </summary>
+        private void OnDisplaySettingsChanged(object sender, SettingsSavedEventArgs e)
         {
-            if (disposing)
-            {
-            }
-
-            _disposed = true;
+            IsFilteringAllowed = e.Settings.Display.IsFilteringAllowed;
         }
-    }
-    #endregion
 
-}
-public class DataGridLayoutFilterViewModel : Base.GUI.ViewModels.ViewModelBase
-{
-    public DataGridLayoutFilterViewModel()
-    {
+        public override void Create(CliptestViewModel currentTest)
+        {
+            base.Create(currentTest);
+
+            // ViewEntries must be non-null here. Every entry gets the same Clips collection of the
+            // current test.
+            foreach (DataGridLayoutEntryViewModel view in ViewEntries)
+            {
+                view.CurrentClips = currentTest.Clips;
+            }
+        }
+
+        /// <summary>
+        /// The returned list settings are new and carry nothing from the entries.
+        /// </summary>
+        public override LayoutSettingsBase SaveSettings()
+        {
+            ListLayoutSettings listSettings = new ListLayoutSettings();
+
+            return listSettings;
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (!_disposed)
+            {
+                if (disposing)
+                {
+
+                    // Each entry is removed from the collection before it is disposed, so
+                    // observers of ViewEntries never see an entry that is already disposed. An
+                    // empty collection skips the loop.
+                    while (_viewEntries.Any())
+                    {
+                        DataGridLayoutEntryViewModel entry = _viewEntries.First();
+                        _viewEntries.Remove(entry);
+                        entry.Dispose();
+                        entry = null;
+                    }
+
+                    if (!_viewEntries.Any())
+                    {
+                        // This runs only once the loop has emptied the collection, which is always
+                        // true at this point, so the handler is always unsubscribed here.
+                        SettingsViewModel.SettingsLoaded -= OnDisplaySettingsChanged;
+                    }
+                }
+
+                // The flag is set even when disposing is false, so a later call with true does no
+                // cleanup.
+                _disposed = true;
+            }
+        }
+
+        #endregion; //Methods
     }
 }
