@@ -17,7 +17,7 @@ namespace DORLELIO.Cliptest.Service.Runtime {
             // Serialized once, and the same element is sent to every client.
             XElement serviceStatus = Helper.Serialize(GetServiceStatus(), false);
 
-            foreach (var client in LMNKNBNOLPJMPGNCJELNPHICPOIHIFLGFHID) {
+            foreach (var client in _clientProcessors) {
                 if (client == null) {
                     continue;
                 }

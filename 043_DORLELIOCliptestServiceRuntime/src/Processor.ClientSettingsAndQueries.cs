@@ -27,7 +27,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
             }
 
             //get client processor based on client id and production interface request (clip id + workplace)
-            var clientProcessor = LMNKNBNOLPJMPGNCJELNPHICPOIHIFLGFHID.FirstOrDefault(cp =>
+            var clientProcessor = _clientProcessors.FirstOrDefault(cp =>
                     cp.ClientId == requester.Request?.WorkPlace);
             // A client is known only if its ClientId equals the request's workplace. If several
             // match, the first one is used.
@@ -90,7 +90,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
 
             // Entries of the client being changed are left out. Its part is the test mode from the
             // new settings, so the stored old mode never counts.
-            var testModeNames = LMNKNBNOLPJMPGNCJELNPHICPOIHIFLGFHID.Where(o => o.ClientId != clientId).Select(o => KPFMBGCKKINPNCAODEIHPEPDECNPGMMMNAHK.GetClientSettings(o.ClientId)?.Processing.TestParameter.TestMode).Distinct().ToList();
+            var testModeNames = _clientProcessors.Where(o => o.ClientId != clientId).Select(o => KPFMBGCKKINPNCAODEIHPEPDECNPGMMMNAHK.GetClientSettings(o.ClientId)?.Processing.TestParameter.TestMode).Distinct().ToList();
             testModeNames.Add(settings.Processing.TestParameter.TestMode);
 
             var availableTestModes = NHGNIDIIAEAFANIFCPPOMILNENJDKJGLMLMA.Where(m => testModeNames.Contains(m.Name));

@@ -28,11 +28,11 @@ namespace DORLELIO.Cliptest.Service.Runtime
                 if (!string.IsNullOrEmpty(workplace))
                 {
                     // This query is deferred and runs again for the Any check and for the loop.
-                    clientProcessorAlias = this.LMNKNBNOLPJMPGNCJELNPHICPOIHIFLGFHID.Where(client => client.Operator == workplace);
+                    clientProcessorAlias = this._clientProcessors.Where(client => client.Operator == workplace);
                 }
                 else
                 {
-                    clientProcessorAlias = this.LMNKNBNOLPJMPGNCJELNPHICPOIHIFLGFHID;
+                    clientProcessorAlias = this._clientProcessors;
                 }
                 // With no matching client, only a warning is logged and no counter changes.
                 if (!clientProcessorAlias.Any())
@@ -175,7 +175,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
                 // clients.
                 if (!string.IsNullOrEmpty(workplace))
                 {
-                    ClientProcessor client = this.LMNKNBNOLPJMPGNCJELNPHICPOIHIFLGFHID.FirstOrDefault(clientProcessor => clientProcessor.Operator == workplace);
+                    ClientProcessor client = this._clientProcessors.FirstOrDefault(clientProcessor => clientProcessor.Operator == workplace);
                     if (client == null)
                     {
                         Logger.Log(LogLevels.LOG_LEVEL_ERROR, FFMGBLPLHCFAIEGJMGOENGACIKNLKCMMMMNF.COBPOEJDOJKNKNPENCNCBJLFPGOIBDIHLEEN.EBMKGLMPHJOFJCALLNLOADCFCNBEHIJPPNKH(20158) + workplace + FFMGBLPLHCFAIEGJMGOENGACIKNLKCMMMMNF.COBPOEJDOJKNKNPENCNCBJLFPGOIBDIHLEEN.EBMKGLMPHJOFJCALLNLOADCFCNBEHIJPPNKH(20204), LogDestination.Default);
@@ -193,7 +193,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
                     }
                     return;
                 }
-                foreach (ClientProcessor client in this.LMNKNBNOLPJMPGNCJELNPHICPOIHIFLGFHID)
+                foreach (ClientProcessor client in this._clientProcessors)
                 {
                     ScannerSetting scannerSetting = client.ClientSettings.Scanners.FirstOrDefault();
                     // Data is decoded once per client, because each client has its own message

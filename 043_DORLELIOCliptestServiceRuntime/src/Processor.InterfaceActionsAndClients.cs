@@ -42,7 +42,7 @@ public partial class Processor : IDisposable
         // values are ignored, so reordering the enum changes routing.
         if (action > RequestActions.SetLineEnd) return;
         // If several clients share the id, the first match receives the request.
-        var client = LMNKNBNOLPJMPGNCJELNPHICPOIHIFLGFHID.FirstOrDefault(_ => _.ClientId == e.ClientId);
+        var client = _clientProcessors.FirstOrDefault(_ => _.ClientId == e.ClientId);
         if (client is null)
         {
             Logger.Log(LogLevels.Error, "The client '" + e.ClientId + "' is not connected and the ActionRequested event can not be delegated.");
@@ -78,8 +78,8 @@ public partial class Processor : IDisposable
         client.ClientMessageReceived += ClientProcessor_ClientMessageReceived;
         client.UnsubscribeForced += Client_UnsubscribeForced;
         if (sessionProcessor is not null) client.Add(sessionProcessor);
-        LMNKNBNOLPJMPGNCJELNPHICPOIHIFLGFHID.Add(client);
-        Logger.Log(LogLevels.Info, $"ClientId '{client.ClientId}' is connected. Number of connected clients: {LMNKNBNOLPJMPGNCJELNPHICPOIHIFLGFHID.Count}");
+        _clientProcessors.Add(client);
+        Logger.Log(LogLevels.Info, $"ClientId '{client.ClientId}' is connected. Number of connected clients: {_clientProcessors.Count}");
         var enabledTestModes = NHGNIDIIAEAFANIFCPPOMILNENJDKJGLMLMA.Where(_ => _.IsEnabled == true);
         // This is recomputed on every connect. Logging is on when any enabled test mode is named
         // exactly "CLIP" or starts with "CLIP ", so "CLIP 2" counts but "CLIPX" does not.
@@ -103,7 +103,7 @@ public partial class Processor : IDisposable
         }
         try
         {
-            if (!LMNKNBNOLPJMPGNCJELNPHICPOIHIFLGFHID.Contains(client))
+            if (!_clientProcessors.Contains(client))
             {
                 Logger.Log(LogLevels.Warn, "Can not remove the client." + client.ClientId + " from the list because it does not exist.");
                 return;
@@ -116,8 +116,8 @@ public partial class Processor : IDisposable
             client.UnsubscribeForced -= Client_UnsubscribeForced;
             DKAIDEDDAEJBDHAEJNOJFHJNKLPGAJPEMJLF.UnregisterTest(client.ClientId);
             PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC?.UnregisterClient(client.ClientId);
-            LMNKNBNOLPJMPGNCJELNPHICPOIHIFLGFHID.Remove(client);
-            Logger.Log(LogLevels.Info, $"ClientId '{client.ClientId}' has disconnected. Number of connected clients: {LMNKNBNOLPJMPGNCJELNPHICPOIHIFLGFHID.Count}");
+            _clientProcessors.Remove(client);
+            Logger.Log(LogLevels.Info, $"ClientId '{client.ClientId}' has disconnected. Number of connected clients: {_clientProcessors.Count}");
             client.Dispose();
             ApplicationFinalize();
         }
@@ -174,7 +174,7 @@ public partial class Processor : IDisposable
     public LicenseMessage GetLicenseInformation()
     {
         // Only Windows clients count toward license usage.
-        return EIKDOGHDHIHHBPLKINKMHGOKDJKDEBHNNICN?.GetLicenseInformation(LMNKNBNOLPJMPGNCJELNPHICPOIHIFLGFHID.Count(_ => _.ClientType == ClientType.Windows));
+        return EIKDOGHDHIHHBPLKINKMHGOKDJKDEBHNNICN?.GetLicenseInformation(_clientProcessors.Count(_ => _.ClientType == ClientType.Windows));
     }
 
     /// <summary>

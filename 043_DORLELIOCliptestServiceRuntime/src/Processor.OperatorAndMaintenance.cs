@@ -176,11 +176,11 @@ namespace DORLELIO.Cliptest.Service.Runtime
 		{
 			try
 			{
-				Logger.Log(LogLevels.logINFO, $"NotifyAllClients: Sending service notification to {LMNKNBNOLPJMPGNCJELNPHICPOIHIFLGFHID.Count} connected clients.");
+				Logger.Log(LogLevels.logINFO, $"NotifyAllClients: Sending service notification to {_clientProcessors.Count} connected clients.");
 
 				// An exception stops the loop, so later clients get no notice; it is logged, not
 				// rethrown.
-				foreach (ClientProcessor client in LMNKNBNOLPJMPGNCJELNPHICPOIHIFLGFHID)
+				foreach (ClientProcessor client in _clientProcessors)
 				{
 					client.SendClientMessage(ResultCode.rcOK, "Service notification", ProcessActions.paSERVICE_NOTIFICATION);
 				}
@@ -194,7 +194,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private bool InvokeSkipTest(string clientId, string replacementCode)
 		{
-			if (LMNKNBNOLPJMPGNCJELNPHICPOIHIFLGFHID.FirstOrDefault(cli => cli.ClientId.Equals(clientId)) == null)
+			if (_clientProcessors.FirstOrDefault(cli => cli.ClientId.Equals(clientId)) == null)
 			{
 				Logger.Log(LogLevels.logERROR, "InvokeSkipTest: Can't skip unknown client: " + clientId);
 				return false;

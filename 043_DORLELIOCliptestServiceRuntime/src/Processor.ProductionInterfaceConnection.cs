@@ -77,7 +77,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
         }
 
         // Register all online clients on new production interface
-        LMNKNBNOLPJMPGNCJELNPHICPOIHIFLGFHID?.Where(x => x.IsOnline).ToList().ForEach(p =>
+        _clientProcessors?.Where(x => x.IsOnline).ToList().ForEach(p =>
         {
           // Only online clients are registered; offline clients are left out and are not
           // registered by this call.
@@ -118,7 +118,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
         // Unregistering first prevents duplicate registrations when the same interface is
         // reinitialized.
         PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC?.UnregisterAllClients();
-        LMNKNBNOLPJMPGNCJELNPHICPOIHIFLGFHID?.Where(x => x.IsOnline).ToList().ForEach(p =>
+        _clientProcessors?.Where(x => x.IsOnline).ToList().ForEach(p =>
         {
           PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC?.RegisterClient(p.ClientId, p.ClientSettings);
         });
@@ -168,7 +168,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
       HandleAddedClients(KPFMBGCKKINPNCAODEIHPEPDECNPGMMMNAHK.GetClientIds());
 
       // Update all available clients
-      foreach (var client in LMNKNBNOLPJMPGNCJELNPHICPOIHIFLGFHID)
+      foreach (var client in _clientProcessors)
       {
         var configuration = KPFMBGCKKINPNCAODEIHPEPDECNPGMMMNAHK.GetClientSettings(client.ClientId);
         // Settings are reapplied to every known client, online or not, after the backend switch.
@@ -203,12 +203,12 @@ namespace DORLELIO.Cliptest.Service.Runtime
     {
       foreach (var clientId in clientList)
       {
-        var client = LMNKNBNOLPJMPGNCJELNPHICPOIHIFLGFHID.FirstOrDefault(c => c.ClientId == clientId);
+        var client = _clientProcessors.FirstOrDefault(c => c.ClientId == clientId);
 
         if (client == null)
         {
           // Do not add new clients if license is not valid!
-          if (LMNKNBNOLPJMPGNCJELNPHICPOIHIFLGFHID.Count(c => c.IsOnline) >= EIKDOGHDHIHHBPLKINKMHGOKDJKDEBHNNICN.ViewClientLicenseCount)
+          if (_clientProcessors.Count(c => c.IsOnline) >= EIKDOGHDHIHHBPLKINKMHGOKDJKDEBHNNICN.ViewClientLicenseCount)
           {
             Logger.Log(LogLevels.Information, $"Client '{clientId}' cannot be handled due to license restrictions!");
             continue;

@@ -55,7 +55,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
                 // client. This includes the case where the configuration or its mappings are null.
                 if (!matchingClients.Any())
                 {
-                    matchingClients = LMNKNBNOLPJMPGNCJELNPHICPOIHIFLGFHID.Where(x => scanMessage.IsMatchingScannerId(x))
+                    matchingClients = _clientProcessors.Where(x => scanMessage.IsMatchingScannerId(x))
                         .Select(x => x.ClientId)
                         .ToList();
                 }
@@ -64,7 +64,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
                 // replaced by every connected client, whatever else matched.
                 if (matchingClients.Contains(string.Empty))
                 {
-                    matchingClients = LMNKNBNOLPJMPGNCJELNPHICPOIHIFLGFHID.Select(x => x.ClientId).ToList();
+                    matchingClients = _clientProcessors.Select(x => x.ClientId).ToList();
                 }
 
                 foreach (var cid in matchingClients)
@@ -75,7 +75,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
                     {
                         Logger.Log(LogLevels.Debug, $"MIS-MATCH ID - Current_client_id <{clientId}> - matched_client_id <{cid}");
 
-                        var cp = LMNKNBNOLPJMPGNCJELNPHICPOIHIFLGFHID.FirstOrDefault(x => x.ClientId == cid);
+                        var cp = _clientProcessors.FirstOrDefault(x => x.ClientId == cid);
                         var settings = cp?.ClientSettings.ScannerMessageConfiguration;
                         if (settings == null)
                         {
@@ -221,7 +221,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
                 // otherwise Failed. The catch is outside the loop, so a throw while sending ends
                 // notification for the remaining clients.
                 var sm = new ServerMessage(ProcessActions.SendConnectionStateFromServerToClient, e.ConnectionEstablished ? ResultCode.Success : ResultCode.Failed, string.Empty);
-                foreach (var cp in LMNKNBNOLPJMPGNCJELNPHICPOIHIFLGFHID)
+                foreach (var cp in _clientProcessors)
                 {
                     cp.SendDataToClient(ProcessActions.SendConnectionStateFromServerToClient, Helper.Serialize(sm, false));
                 }

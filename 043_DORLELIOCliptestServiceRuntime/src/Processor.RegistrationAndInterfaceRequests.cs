@@ -35,7 +35,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
 
 			// Registration only attaches settings to a processor already in the list. An unknown
 			// id is rejected.
-			ClientProcessor clientProcessor = this.LMNKNBNOLPJMPGNCJELNPHICPOIHIFLGFHID.FirstOrDefault(clientProcessor1 => clientProcessor1.ClientId == clientId);
+			ClientProcessor clientProcessor = this._clientProcessors.FirstOrDefault(clientProcessor1 => clientProcessor1.ClientId == clientId);
 			if (clientProcessor == null)
 			{
 				string unknownClientMessage = ProtectedStrings.Instance.GetString(11286) + clientId + ProtectedStrings.Instance.GetString(11324);
@@ -46,7 +46,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
 
 			// The holder's own id is excluded, so a client registering again for its own workplace
 			// is not a conflict.
-			ClientProcessor registeredProcessor = this.LMNKNBNOLPJMPGNCJELNPHICPOIHIFLGFHID.FirstOrDefault(clientProcessor1 => clientProcessor1.ClientId != clientId && clientProcessor1.Workplace == clientSettings.Processing.Workplace);
+			ClientProcessor registeredProcessor = this._clientProcessors.FirstOrDefault(clientProcessor1 => clientProcessor1.ClientId != clientId && clientProcessor1.Workplace == clientSettings.Processing.Workplace);
 			if (registeredProcessor != null)
 			{
 				string clientProcessorAlreadyRegistredMessage = ProtectedStrings.Instance.GetString(11376) + clientSettings.Processing.Workplace + ProtectedStrings.Instance.GetString(11400) + registeredProcessor.ClientId;
@@ -114,11 +114,11 @@ namespace DORLELIO.Cliptest.Service.Runtime
 			// An error without a client id goes to every registered processor.
 			if (string.IsNullOrEmpty(e.ClientId))
 			{
-				this.LMNKNBNOLPJMPGNCJELNPHICPOIHIFLGFHID.ForEach(clientProcessor1 => clientProcessor1.SendClientMessage(ResultCode.ERROR, e.Message, ProcessActions.PC_INTERFACE_ERROR_RECEIVED));
+				this._clientProcessors.ForEach(clientProcessor1 => clientProcessor1.SendClientMessage(ResultCode.ERROR, e.Message, ProcessActions.PC_INTERFACE_ERROR_RECEIVED));
 				return;
 			}
 
-			ClientProcessor clientProcessor = this.LMNKNBNOLPJMPGNCJELNPHICPOIHIFLGFHID.FirstOrDefault(clientProcessor1 => clientProcessor1.ClientId == e.ClientId);
+			ClientProcessor clientProcessor = this._clientProcessors.FirstOrDefault(clientProcessor1 => clientProcessor1.ClientId == e.ClientId);
 			if (clientProcessor == null)
 			{
 				Logger.Log(LogLevels.ERROR, ProtectedStrings.Instance.GetString(11870) + e.ClientId + ProtectedStrings.Instance.GetString(12008));
@@ -142,7 +142,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
 			}
 
 			// The interfaces build their requests with the workplace only: the client is found by its id or its workplace.
-			ClientProcessor clientProcessor = this.LMNKNBNOLPJMPGNCJELNPHICPOIHIFLGFHID.FirstOrDefault(clientProcessor1 => clientProcessor1.ClientId == e.Request.ClientID || clientProcessor1.Workplace == e.Request.WorkPlace);
+			ClientProcessor clientProcessor = this._clientProcessors.FirstOrDefault(clientProcessor1 => clientProcessor1.ClientId == e.Request.ClientID || clientProcessor1.Workplace == e.Request.WorkPlace);
 			// A null board becomes empty, so every reset below gets a non-null board.
 			string board = !string.IsNullOrEmpty(e.Request.Board) ? e.Request.Board : string.Empty;
 

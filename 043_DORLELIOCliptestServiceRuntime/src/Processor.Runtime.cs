@@ -19,7 +19,6 @@ namespace DORLELIO.Cliptest.Service.Runtime;
 /// </summary>
 public partial class Processor
 {
-    private List<ClientProcessor> LMNKNBNOLPJMPGNCJELNPHICPOIHIFLGFHID { get => _clientProcessors; set => _clientProcessors = value; }
     private List<ClientProcessor> _clients { get => _clientProcessors; set => _clientProcessors = value; }
     private MasterdataProcessor KPFMBGCKKINPNCAODEIHPEPDECNPGMMMNAHK { get => _masterdataProcessor; set => _masterdataProcessor = value; }
     private IProductionServer PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC { get => _productionServer; set => _productionServer = value; }

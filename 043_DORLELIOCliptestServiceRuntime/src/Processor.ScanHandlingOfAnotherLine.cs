@@ -40,7 +40,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
                 // A null message returns before the client lookup and before the usage map update.
                 if (message == null) return;
                 ClientProcessor clientProcessor =
-                    LMNKNBNOLPJMPGNCJELNPHICPOIHIFLGFHID.FirstOrDefault(x => x.ClientId == clientId);
+                    _clientProcessors.FirstOrDefault(x => x.ClientId == clientId);
 
                 // Unknown client IDs are only logged. They never reach the production server or
                 // the usage map.

@@ -86,14 +86,14 @@ namespace DORLELIO.Cliptest.Service.Runtime
                 var initiatedClientsStatusMessage = new StatusMessage(true, "", StatusMessageDescriptions.Clients);
 
                 // All client IDs are joined with "; ". An empty collection yields an empty string.
-                initiatedClientsStatusMessage.StatusDetails.Add(new StatusDetail { Key = StatusDetailKeys.ClientsCreated, Value = String.Join("; ", LMNKNBNOLPJMPGNCJELNPHICPOIHIFLGFHID.Select(cp => cp.ClientId)) ?? "" });
+                initiatedClientsStatusMessage.StatusDetails.Add(new StatusDetail { Key = StatusDetailKeys.ClientsCreated, Value = String.Join("; ", _clientProcessors.Select(cp => cp.ClientId)) ?? "" });
                 // Tracked clients are the subset whose session is initiated, e.g. "A; B; C" above
                 // could give "B" here.
-                initiatedClientsStatusMessage.StatusDetails.Add(new StatusDetail { Key = StatusDetailKeys.ClientsConnected, Value = String.Join("; ", LMNKNBNOLPJMPGNCJELNPHICPOIHIFLGFHID.Where(cp => cp.IsSessionInitiated).Select(cp => cp.ClientId)) ?? "" });
+                initiatedClientsStatusMessage.StatusDetails.Add(new StatusDetail { Key = StatusDetailKeys.ClientsConnected, Value = String.Join("; ", _clientProcessors.Where(cp => cp.IsSessionInitiated).Select(cp => cp.ClientId)) ?? "" });
 
                 result.StatusMessages.Add(initiatedClientsStatusMessage);
 
-                foreach (var clientProcessor in LMNKNBNOLPJMPGNCJELNPHICPOIHIFLGFHID)
+                foreach (var clientProcessor in _clientProcessors)
                 {
                     // Both counters stay null when KPFMBGCKKINPNCAODEIHPEPDECNPGMMMNAHK is null,
                     // and then every count below is written as an empty string.

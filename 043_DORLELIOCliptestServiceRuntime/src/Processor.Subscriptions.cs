@@ -75,7 +75,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
                 return null;
             }
 
-            client = LMNKNBNOLPJMPGNCJELNPHICPOIHIFLGFHID.FirstOrDefault(f => f.ClientId == clientId);
+            client = _clientProcessors.FirstOrDefault(f => f.ClientId == clientId);
 
             try
             {
@@ -84,9 +84,9 @@ namespace DORLELIO.Cliptest.Service.Runtime
                     // The replacement check runs only for a new Client-type id once the number of
                     // registered Clients has reached the licensed count. Viewers and other types
                     // are not counted.
-                    if (clientType == ClientType.Client && EIKDOGHDHIHHBPLKINKMHGOKDJKDEBHNNICN.ViewClientLicenseCount <= LMNKNBNOLPJMPGNCJELNPHICPOIHIFLGFHID.Count(c => c.ClientType == ClientType.Client))
+                    if (clientType == ClientType.Client && EIKDOGHDHIHHBPLKINKMHGOKDJKDEBHNNICN.ViewClientLicenseCount <= _clientProcessors.Count(c => c.ClientType == ClientType.Client))
                     {
-                        ClientProcessor idleClient = LMNKNBNOLPJMPGNCJELNPHICPOIHIFLGFHID
+                        ClientProcessor idleClient = _clientProcessors
                             .Where(c => c.ClientType == ClientType.Client)
                             .Where(c => c.SessionCount == 0)
                             .FirstOrDefault(c => c.ClientId != clientId);
@@ -95,7 +95,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
                         // already exceeds the licence. For example, with a licence of 3 and 3
                         // Clients, one of which has no sessions, that one is replaced; with 4
                         // Clients the request is refused even if one is idle.
-                        if (idleClient == null || EIKDOGHDHIHHBPLKINKMHGOKDJKDEBHNNICN.ViewClientLicenseCount < LMNKNBNOLPJMPGNCJELNPHICPOIHIFLGFHID.Count(c => c.ClientType == ClientType.Client))
+                        if (idleClient == null || EIKDOGHDHIHHBPLKINKMHGOKDJKDEBHNNICN.ViewClientLicenseCount < _clientProcessors.Count(c => c.ClientType == ClientType.Client))
                         {
                             error.Code = ResultCode.Error;
                             error.ErrorCode = ErrorCode.LicenseCountExceeded;
@@ -230,7 +230,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
             {
                 return;
             }
-            ClientProcessor client = LMNKNBNOLPJMPGNCJELNPHICPOIHIFLGFHID.FirstOrDefault(f => f.ClientId == clientId);
+            ClientProcessor client = _clientProcessors.FirstOrDefault(f => f.ClientId == clientId);
             if (client != null)
             {
                 client.Remove(session);
@@ -247,9 +247,9 @@ namespace DORLELIO.Cliptest.Service.Runtime
             {
                 try
                 {
-                    Logger.Log(LogLevels.logInfo, $"Sending shutdown command to {LMNKNBNOLPJMPGNCJELNPHICPOIHIFLGFHID.Count} clients due to: {reason}");
+                    Logger.Log(LogLevels.logInfo, $"Sending shutdown command to {_clientProcessors.Count} clients due to: {reason}");
                     // One failing send ends the loop, and the remaining clients are not told.
-                    foreach (ClientProcessor c in LMNKNBNOLPJMPGNCJELNPHICPOIHIFLGFHID)
+                    foreach (ClientProcessor c in _clientProcessors)
                     {
                         c.SendClientMessage(ResultCode.Error, "Service Shutdown: " + reason, ProcessActions.serviceShutdown);
                     }
@@ -269,8 +269,8 @@ namespace DORLELIO.Cliptest.Service.Runtime
             
             try
             {
-                Logger.Log(LogLevels.logInfo, $"Notifying {LMNKNBNOLPJMPGNCJELNPHICPOIHIFLGFHID.Count} clients of connection change to port {newPort}");
-                foreach (var client in LMNKNBNOLPJMPGNCJELNPHICPOIHIFLGFHID)
+                Logger.Log(LogLevels.logInfo, $"Notifying {_clientProcessors.Count} clients of connection change to port {newPort}");
+                foreach (var client in _clientProcessors)
                     client.SendClientMessage(ResultCode.Ok, $"{newPort}", ProcessActions.serviceConnectionChanged);
             }
             catch (Exception ex)

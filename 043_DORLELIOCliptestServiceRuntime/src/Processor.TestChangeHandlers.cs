@@ -34,7 +34,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
 					// Number of active clients over the licensed view count. For example, 5 active
 					// with 3 licences gives 2, so the loop below asks two clients to leave. The
 					// checked block makes an overflow throw, and the catch below logs it.
-					int num = this.LMNKNBNOLPJMPGNCJELNPHICPOIHIFLGFHID.Count((ClientProcessor client) => client.IsActive) - this.EIKDOGHDHIHHBPLKINKMHGOKDJKDEBHNNICN.ViewClientLicenseCount;
+					int num = this._clientProcessors.Count((ClientProcessor client) => client.IsActive) - this.EIKDOGHDHIHHBPLKINKMHGOKDJKDEBHNNICN.ViewClientLicenseCount;
 					if (num > 0)
 					{
 						checked
@@ -54,7 +54,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
 								// by more sessions first, then by earlier connection first. Taking
 								// Last therefore picks a false-result client with the fewest
 								// sessions that connected most recently.
-								ClientProcessor clientProcessor = LMNKNBNOLPJMPGNCJELNPHICPOIHIFLGFHID.Where((ClientProcessor client) => client.IsActive).OrderByDescending(new Func<ClientProcessor, bool>(LEPEKJOKBCOMHGGJLJGJIPKFFEIFEOHFILBL)).ThenByDescending((ClientProcessor client) => client.SessionCount).ThenBy((ClientProcessor client) => client.ConnectetTime).Last();
+								ClientProcessor clientProcessor = _clientProcessors.Where((ClientProcessor client) => client.IsActive).OrderByDescending(new Func<ClientProcessor, bool>(LEPEKJOKBCOMHGGJLJGJIPKFFEIFEOHFILBL)).ThenByDescending((ClientProcessor client) => client.SessionCount).ThenBy((ClientProcessor client) => client.ConnectetTime).Last();
 								if (clientProcessor != null)
 								{
 									// A client failing this check and holding no sessions is
@@ -87,7 +87,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
 					}
 					// This is reached only when no client is over the licence, so every pending
 					// forced unsubscribe is withdrawn.
-					List<ClientProcessor> list = LMNKNBNOLPJMPGNCJELNPHICPOIHIFLGFHID.Where((ClientProcessor client) => client.ForceUnsubscribe || client.IsWaitingForForceUnsubscribe).ToList();
+					List<ClientProcessor> list = _clientProcessors.Where((ClientProcessor client) => client.ForceUnsubscribe || client.IsWaitingForForceUnsubscribe).ToList();
 					{
 						foreach (ClientProcessor value in list)
 						{
@@ -151,7 +151,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
 					Logger.Log(LogLevels.Error, FFMGBLPLHCFAIEGJMGOENGACIKNLKCMMMMNF.COBPOEJDOJKNKNPENCNCBJLFPGOIBDIHLEEN.EBMKGLMPHJOFJCALLNLOADCFCNBEHIJPPNKH(6134));
 					return;
 				}
-				ClientProcessor value = LMNKNBNOLPJMPGNCJELNPHICPOIHIFLGFHID.FirstOrDefault((ClientProcessor client) => client.ClientId == test.ClientId);
+				ClientProcessor value = _clientProcessors.FirstOrDefault((ClientProcessor client) => client.ClientId == test.ClientId);
 				// Dashboard time is added only for a known client with a dashboard layout, when
 				// dashboards are unlicensed and the test passed. This runs before the IsReported
 				// check.
@@ -330,7 +330,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
 				Logger.Log(LogLevels.Error, FFMGBLPLHCFAIEGJMGOENGACIKNLKCMMMMNF.COBPOEJDOJKNKNPENCNCBJLFPGOIBDIHLEEN.EBMKGLMPHJOFJCALLNLOADCFCNBEHIJPPNKH(6712));
 				return;
 			}
-			ClientProcessor clientProcessor = LMNKNBNOLPJMPGNCJELNPHICPOIHIFLGFHID.FirstOrDefault((ClientProcessor client) => client.ClientId == e.Test.ClientId);
+			ClientProcessor clientProcessor = _clientProcessors.FirstOrDefault((ClientProcessor client) => client.ClientId == e.Test.ClientId);
 			if (clientProcessor != null)
 			{
 				clientProcessor.HandleTestChanged(e.Test);
