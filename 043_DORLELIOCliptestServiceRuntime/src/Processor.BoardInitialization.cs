@@ -32,7 +32,7 @@ namespace DORLELIO.Cliptest.Service.Runtime {
             try {
                 var clipStatuses = new List<ClipStatus>();
                 foreach (var boardId in boardIds) {
-                    var board = KPFMBGCKKINPNCAODEIHPEPDECNPGMMMNAHK.GetBoard(boardId);
+                    var board = _masterdataProcessor.GetBoard(boardId);
                     // An exception from one board is logged and that board is skipped; the loop
                     // continues with the next id.
                     try {
@@ -44,7 +44,7 @@ namespace DORLELIO.Cliptest.Service.Runtime {
 
                         Logger.Log(LogLevels.Notice, "InitializeBoard: ", board.Title);
 
-                        var boardClips = KPFMBGCKKINPNCAODEIHPEPDECNPGMMMNAHK.InitializeBoard(board);
+                        var boardClips = _masterdataProcessor.InitializeBoard(board);
                         if (boardClips == null) {
                             var errorMessage = "InitializeBoard: " + board.Title + " - Config is null";
                             Logger.Log(LogLevels.Error, errorMessage);

@@ -57,7 +57,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
 
         public ClientSettings GetClientSettings(string clientId)
         {
-            return KPFMBGCKKINPNCAODEIHPEPDECNPGMMMNAHK.GetClientSettings(clientId);
+            return _masterdataProcessor.GetClientSettings(clientId);
         }
 
         public bool SetClientSettings(string clientId, ClientType clientType, ClientSettings settings, out string error)
@@ -79,7 +79,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
                 if (!ChangingClientRequired(clientId, clientType, settings, out error)) return false;
             }
 
-            var result = KPFMBGCKKINPNCAODEIHPEPDECNPGMMMNAHK.SetClientSettings(clientId, settings);
+            var result = _masterdataProcessor.SetClientSettings(clientId, settings);
             // On failure the store's message is returned and clip status logging keeps its
             // previous state.
             if (result.Result != ResultCode.Ok)
@@ -90,13 +90,13 @@ namespace DORLELIO.Cliptest.Service.Runtime
 
             // Entries of the client being changed are left out. Its part is the test mode from the
             // new settings, so the stored old mode never counts.
-            var testModeNames = _clientProcessors.Where(o => o.ClientId != clientId).Select(o => KPFMBGCKKINPNCAODEIHPEPDECNPGMMMNAHK.GetClientSettings(o.ClientId)?.Processing.TestParameter.TestMode).Distinct().ToList();
+            var testModeNames = _clientProcessors.Where(o => o.ClientId != clientId).Select(o => _masterdataProcessor.GetClientSettings(o.ClientId)?.Processing.TestParameter.TestMode).Distinct().ToList();
             testModeNames.Add(settings.Processing.TestParameter.TestMode);
 
             var availableTestModes = NHGNIDIIAEAFANIFCPPOMILNENJDKJGLMLMA.Where(m => testModeNames.Contains(m.Name));
             // Clip status logging is switched on when at least one matching test mode records clip
             // status, and off when none match.
-            KPFMBGCKKINPNCAODEIHPEPDECNPGMMMNAHK.UpdateClipStatusLogging(availableTestModes.Any(m => m.RecordClipStatus));
+            _masterdataProcessor.UpdateClipStatusLogging(availableTestModes.Any(m => m.RecordClipStatus));
 
             return true;
         }

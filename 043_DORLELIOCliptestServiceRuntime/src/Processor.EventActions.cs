@@ -57,12 +57,12 @@ namespace DORLELIO.Cliptest.Service.Runtime
                             break;
                         case CounterType.UserCounter:
                             {
-                                Counter userCounter = this.KPFMBGCKKINPNCAODEIHPEPDECNPGMMMNAHK.GetUserCounter(client.ClientId, client.Operator);
+                                Counter userCounter = this._masterdataProcessor.GetUserCounter(client.ClientId, client.Operator);
                                 userCounter.ClipTestsIO = 0;
                                 userCounter.ClipTestsNIO = 0;
                                 userCounter.EmptyTestsIO = 0;
                                 userCounter.EmptyTestsNIO = 0;
-                                this.KPFMBGCKKINPNCAODEIHPEPDECNPGMMMNAHK.UpdateCounter(userCounter);
+                                this._masterdataProcessor.UpdateCounter(userCounter);
                                 break;
                             }
                         // The serial reset clears every stored counter of this client and also its
@@ -71,13 +71,13 @@ namespace DORLELIO.Cliptest.Service.Runtime
                             {
                                 // The list is materialized first, so the updates run over a fixed
                                 // set rather than the live query.
-                                foreach (Counter serialCounter in this.KPFMBGCKKINPNCAODEIHPEPDECNPGMMMNAHK.GetCounter().Where(counter => counter.ClientId == client.ClientId).ToList())
+                                foreach (Counter serialCounter in this._masterdataProcessor.GetCounter().Where(counter => counter.ClientId == client.ClientId).ToList())
                                 {
                                     serialCounter.ClipTestsIO = 0;
                                     serialCounter.ClipTestsNIO = 0;
                                     serialCounter.EmptyTestsIO = 0;
                                     serialCounter.EmptyTestsNIO = 0;
-                                    this.KPFMBGCKKINPNCAODEIHPEPDECNPGMMMNAHK.UpdateCounter(serialCounter);
+                                    this._masterdataProcessor.UpdateCounter(serialCounter);
                                 }
                                 client.SessionCounter.ClipTestsIO = 0;
                                 client.SessionCounter.ClipTestsNIO = 0;
@@ -95,7 +95,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
                     }
                     // Counters are read back after the reset, so the client receives the stored
                     // values, including for a session-only reset.
-                    client.SendCounter(this.KPFMBGCKKINPNCAODEIHPEPDECNPGMMMNAHK.GetUserCounter(client.ClientId, client.Operator), this.KPFMBGCKKINPNCAODEIHPEPDECNPGMMMNAHK.GetClientCounter(client.ClientId));
+                    client.SendCounter(this._masterdataProcessor.GetUserCounter(client.ClientId, client.Operator), this._masterdataProcessor.GetClientCounter(client.ClientId));
                 }
             }
             catch (Exception ex)

@@ -83,7 +83,7 @@ public partial class Processor : IDisposable
         var enabledTestModes = NHGNIDIIAEAFANIFCPPOMILNENJDKJGLMLMA.Where(_ => _.IsEnabled == true);
         // This is recomputed on every connect. Logging is on when any enabled test mode is named
         // exactly "CLIP" or starts with "CLIP ", so "CLIP 2" counts but "CLIPX" does not.
-        KPFMBGCKKINPNCAODEIHPEPDECNPGMMMNAHK.UpdateClipStatusLogging(enabledTestModes.Any(_ => _.Name == "CLIP" || _.Name is not null && _.Name.StartsWith("CLIP ", StringComparison.CurrentCulture)));
+        _masterdataProcessor.UpdateClipStatusLogging(enabledTestModes.Any(_ => _.Name == "CLIP" || _.Name is not null && _.Name.StartsWith("CLIP ", StringComparison.CurrentCulture)));
         return client;
     }
 
@@ -189,12 +189,12 @@ public partial class Processor : IDisposable
 
     public IEnumerable<string> GetClientIds()
     {
-        return KPFMBGCKKINPNCAODEIHPEPDECNPGMMMNAHK.GetClientIds();
+        return _masterdataProcessor.GetClientIds();
     }
 
     public ClientSetting? GetClientSetting(string clientId)
     {
-        return KPFMBGCKKINPNCAODEIHPEPDECNPGMMMNAHK.GetClientSetting(clientId);
+        return _masterdataProcessor.GetClientSetting(clientId);
     }
 
     public Test GetTestForWorkplace(string workplace)

@@ -31,7 +31,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
 		{
 			// Counters are sent before any test check, so the station gets them even with no
 			// matching test or an empty operator.
-			client.SendCounter(KPFMBGCKKINPNCAODEIHPEPDECNPGMMMNAHK.GetUserCounter(client.ClientId, newOperator), KPFMBGCKKINPNCAODEIHPEPDECNPGMMMNAHK.GetClientCounter(client.ClientId));
+			client.SendCounter(_masterdataProcessor.GetUserCounter(client.ClientId, newOperator), _masterdataProcessor.GetClientCounter(client.ClientId));
 
 			var test = DKAIDEDDAEJBDHAEJNOJFHJNKLPGAJPEMJLF.GetTest(client.ClientId);
 
@@ -81,9 +81,9 @@ namespace DORLELIO.Cliptest.Service.Runtime
 				// this processor.
 				JNLHIJJFPBGCKGMHBDHDLBENCPNCJHDGIFMK.FilteredClipReceived -= Receiver_ClipChanged;
 
-				if (KPFMBGCKKINPNCAODEIHPEPDECNPGMMMNAHK != null)
+				if (_masterdataProcessor != null)
 				{
-					JNLHIJJFPBGCKGMHBDHDLBENCPNCJHDGIFMK.WriteClipStatus -= KPFMBGCKKINPNCAODEIHPEPDECNPGMMMNAHK._receiverProcessor_WriteClipStatus;
+					JNLHIJJFPBGCKGMHBDHDLBENCPNCJHDGIFMK.WriteClipStatus -= _masterdataProcessor._receiverProcessor_WriteClipStatus;
 				}
 
 				JNLHIJJFPBGCKGMHBDHDLBENCPNCJHDGIFMK.Dispose();
@@ -113,14 +113,14 @@ namespace DORLELIO.Cliptest.Service.Runtime
 
 				do
 				{
-					if (KPFMBGCKKINPNCAODEIHPEPDECNPGMMMNAHK == null)
+					if (_masterdataProcessor == null)
 					{
 						break;
 					}
 
 					// This hook has the same condition as the unhook in SetMaintainanceMode, which
 					// keeps the two paired.
-					JNLHIJJFPBGCKGMHBDHDLBENCPNCJHDGIFMK.WriteClipStatus += KPFMBGCKKINPNCAODEIHPEPDECNPGMMMNAHK._receiverProcessor_WriteClipStatus;
+					JNLHIJJFPBGCKGMHBDHDLBENCPNCJHDGIFMK.WriteClipStatus += _masterdataProcessor._receiverProcessor_WriteClipStatus;
 				} while (false);
 
 				JNLHIJJFPBGCKGMHBDHDLBENCPNCJHDGIFMK?.UpdateSettings(OCKFBEPPEHOPOIAOPNCKDFOALDPFJJLIHHCA.Receivers);
@@ -152,13 +152,13 @@ namespace DORLELIO.Cliptest.Service.Runtime
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public Task<IEnumerable<ADAT_TestData>> GetAdatTestData(DateTime? from, DateTime? to, CancellationToken cancellationToken, IProgress<(int read, int count)> progress)
 		{
-			return KPFMBGCKKINPNCAODEIHPEPDECNPGMMMNAHK.GetAdatTestData(from, to, cancellationToken, progress);
+			return _masterdataProcessor.GetAdatTestData(from, to, cancellationToken, progress);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public async Task<IEnumerable<ClipLog>> GetClipLog(DateTime from, DateTime to, CancellationToken cancellationToken, IProgress<(int read, int count)> progress)
 		{
-			return await KPFMBGCKKINPNCAODEIHPEPDECNPGMMMNAHK.GetClipLog(from, to, cancellationToken, progress).ConfigureAwait(false);
+			return await _masterdataProcessor.GetClipLog(from, to, cancellationToken, progress).ConfigureAwait(false);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

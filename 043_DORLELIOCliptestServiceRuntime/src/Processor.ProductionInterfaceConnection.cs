@@ -68,7 +68,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
         PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC.RequestAction += ProductionServer_ActionRequested;
 
         // Initialize new connection
-        if (!PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC.Init(KPFMBGCKKINPNCAODEIHPEPDECNPGMMMNAHK.GetBackend(), out string message))
+        if (!PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC.Init(_masterdataProcessor.GetBackend(), out string message))
         {
           // On failed Init the new interface stays attached with its handlers; the next call sees
           // a matching name and takes the reuse path.
@@ -124,7 +124,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
         });
       }
       // Send initial config to server
-      PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC?.CheckSettingsChanged(KPFMBGCKKINPNCAODEIHPEPDECNPGMMMNAHK.GetBackend());
+      PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC?.CheckSettingsChanged(_masterdataProcessor.GetBackend());
     }
 
     /// <summary>
@@ -134,20 +134,20 @@ namespace DORLELIO.Cliptest.Service.Runtime
     bool HandleMasterDataCheckResult()
     {
       // Backend changed?
-      string backendName = KPFMBGCKKINPNCAODEIHPEPDECNPGMMMNAHK.GetBackend()?.Name?.ToString();
+      string backendName = _masterdataProcessor.GetBackend()?.Name?.ToString();
       // An empty or missing backend name counts as a change, so a backend that is not yet loaded
       // is always updated.
       if (string.IsNullOrEmpty(backendName) || backendName != OCKFBEPPEHOPOIAOPNCKDFOALDPFJJLIHHCA.BackendName)
       {
-        KPFMBGCKKINPNCAODEIHPEPDECNPGMMMNAHK.Update(OCKFBEPPEHOPOIAOPNCKDFOALDPFJJLIHHCA.BackendName); // New configured backend
+        _masterdataProcessor.Update(OCKFBEPPEHOPOIAOPNCKDFOALDPFJJLIHHCA.BackendName); // New configured backend
       }
       else
       {
-        KPFMBGCKKINPNCAODEIHPEPDECNPGMMMNAHK.CheckConfigChanged();
+        _masterdataProcessor.CheckConfigChanged();
         return false;
       }
 
-      var boardTitles = KPFMBGCKKINPNCAODEIHPEPDECNPGMMMNAHK.GetMasterData()?.Boards;
+      var boardTitles = _masterdataProcessor.GetMasterData()?.Boards;
       if (boardTitles != null)
       {
         // Update used board list
@@ -165,18 +165,18 @@ namespace DORLELIO.Cliptest.Service.Runtime
       JNLHIJJFPBGCKGMHBDHDLBENCPNCJHDGIFMK.SetNewClipList(clipList);
 
       // Newly added?
-      HandleAddedClients(KPFMBGCKKINPNCAODEIHPEPDECNPGMMMNAHK.GetClientIds());
+      HandleAddedClients(_masterdataProcessor.GetClientIds());
 
       // Update all available clients
       foreach (var client in _clientProcessors)
       {
-        var configuration = KPFMBGCKKINPNCAODEIHPEPDECNPGMMMNAHK.GetClientSettings(client.ClientId);
+        var configuration = _masterdataProcessor.GetClientSettings(client.ClientId);
         // Settings are reapplied to every known client, online or not, after the backend switch.
         client.SetClientSettings(client.ClientId, configuration, true);
       }
 
       // Notify listeners about updated data
-      BMHADJFJFKPKPFNEPNJOKEOEDKDONPNFFDNE?.UpdateMasterdata(KPFMBGCKKINPNCAODEIHPEPDECNPGMMMNAHK.GetMasterData());
+      BMHADJFJFKPKPFNEPNJOKEOEDKDONPNFFDNE?.UpdateMasterdata(_masterdataProcessor.GetMasterData());
 
       return true;
     }

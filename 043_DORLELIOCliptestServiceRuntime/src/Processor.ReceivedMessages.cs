@@ -237,49 +237,49 @@ namespace DORLELIO.Cliptest.Service.Runtime
         #region public methods
 
         /// <summary>
-        /// The public methods below delegate straight to KPFMBGCKKINPNCAODEIHPEPDECNPGMMMNAHK and
+        /// The public methods below delegate straight to _masterdataProcessor and
         /// add no checks of their own.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public MasterData GetMasterData()
         {
-            return KPFMBGCKKINPNCAODEIHPEPDECNPGMMMNAHK.GetMasterData();
+            return _masterdataProcessor.GetMasterData();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public string GetImage(Guid imageId)
         {
-            return KPFMBGCKKINPNCAODEIHPEPDECNPGMMMNAHK.GetImage(imageId);
+            return _masterdataProcessor.GetImage(imageId);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public MatrixConfiguration GetMatrixLayout(Guid layoutId)
         {
-            return KPFMBGCKKINPNCAODEIHPEPDECNPGMMMNAHK.GetMatrixLayout(layoutId);
+            return _masterdataProcessor.GetMatrixLayout(layoutId);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public ReturnContainer SetClipPositions(BoardPositioningMessage msg)
         {
-            return KPFMBGCKKINPNCAODEIHPEPDECNPGMMMNAHK.SetClipPositions(msg);
+            return _masterdataProcessor.SetClipPositions(msg);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public ReturnContainer SetMatrixLayout(MatrixConfigurationMessage msg)
         {
-            return KPFMBGCKKINPNCAODEIHPEPDECNPGMMMNAHK.SetMatrixLayout(msg);
+            return _masterdataProcessor.SetMatrixLayout(msg);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public ReturnContainer SetModules(ModulesMessage msg)
         {
-            return KPFMBGCKKINPNCAODEIHPEPDECNPGMMMNAHK.SetModules(msg);
+            return _masterdataProcessor.SetModules(msg);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public ModulesMessage GetModules()
         {
-            return KPFMBGCKKINPNCAODEIHPEPDECNPGMMMNAHK.GetModules();
+            return _masterdataProcessor.GetModules();
         }
 
         #endregion

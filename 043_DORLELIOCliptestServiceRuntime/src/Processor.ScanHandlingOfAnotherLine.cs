@@ -130,7 +130,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
 
                 // The working set starts as a copy of all master data boards and is narrowed by
                 // the filters below.
-                List<Board> workingSetOfBoardsList = KPFMBGCKKINPNCAODEIHPEPDECNPGMMMNAHK.GetMasterData().Boards.ToList();
+                List<Board> workingSetOfBoardsList = _masterdataProcessor.GetMasterData().Boards.ToList();
                 if (workingSetOfBoardsList == null) // NullpointerException geschichten
                 {
                     Logger.Log(LStart.information, "Keine Masterdaten für workingSetOfBoardsList vorhanden", LogDestination.both);

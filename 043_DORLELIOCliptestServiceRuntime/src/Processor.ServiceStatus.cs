@@ -95,12 +95,12 @@ namespace DORLELIO.Cliptest.Service.Runtime
 
                 foreach (var clientProcessor in _clientProcessors)
                 {
-                    // Both counters stay null when KPFMBGCKKINPNCAODEIHPEPDECNPGMMMNAHK is null,
+                    // Both counters stay null when _masterdataProcessor is null,
                     // and then every count below is written as an empty string.
-                    clientCounter = KPFMBGCKKINPNCAODEIHPEPDECNPGMMMNAHK?.GetClientCounter(clientProcessor.ClientId);
+                    clientCounter = _masterdataProcessor?.GetClientCounter(clientProcessor.ClientId);
                     // The user counter is keyed by client and its current Operator, so a change of
                     // operator switches which counter is reported.
-                    statusCounter = KPFMBGCKKINPNCAODEIHPEPDECNPGMMMNAHK?.GetUserCounter(clientProcessor.ClientId, clientProcessor.Operator);
+                    statusCounter = _masterdataProcessor?.GetUserCounter(clientProcessor.ClientId, clientProcessor.Operator);
 
                     var statusMessageClient = new StatusMessage(true, clientProcessor.ClientId, StatusMessageDescriptions.Client);
                     statusMessage = statusMessageClient;
@@ -149,7 +149,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
                 result.StatusMessages.Add(DKAIDEDDAEJBDHAEJNOJFHJNKLPGAJPEMJLF.GetStatus());
                 // When a sub-processor is null, a null entry is added to the list, so consumers of
                 // StatusMessages must tolerate null items.
-                result.StatusMessages.Add(KPFMBGCKKINPNCAODEIHPEPDECNPGMMMNAHK?.GetStatus());
+                result.StatusMessages.Add(_masterdataProcessor?.GetStatus());
                 result.StatusMessages.Add(PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC?.GetStatus());
                 result.StatusMessages.Add(JNLHIJJFPBGCKGMHBDHDLBENCPNCJHDGIFMK?.GetStatus());
 

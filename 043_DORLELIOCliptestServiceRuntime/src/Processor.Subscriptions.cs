@@ -157,7 +157,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
                 // the existing path.
                 if (clientType == ClientType.Client)
                 {
-	                client.SendCounter(KPFMBGCKKINPNCAODEIHPEPDECNPGMMMNAHK.GetUserCounter(clientId, client.Operator), KPFMBGCKKINPNCAODEIHPEPDECNPGMMMNAHK.GetClientCounter(clientId));
+	                client.SendCounter(_masterdataProcessor.GetUserCounter(clientId, client.Operator), _masterdataProcessor.GetClientCounter(clientId));
                     if (IsScanEnforced(client))
                     {
                         var currentMessage = GetNextScanMessage(client);

@@ -119,7 +119,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
 			Test test = testChangedEventArgs?.Test;
 			if (test != null)
 			{
-				KPFMBGCKKINPNCAODEIHPEPDECNPGMMMNAHK.WriteBoardStatus(testChangedEventArgs.Test.Board.Title, testChangedEventArgs.Test.Board.Status);
+				_masterdataProcessor.WriteBoardStatus(testChangedEventArgs.Test.Board.Title, testChangedEventArgs.Test.Board.Status);
 			}
 			else
 			{
@@ -129,7 +129,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
 
 		private void CleanClipStatusLog(string boardTitle)
 		{
-			KPFMBGCKKINPNCAODEIHPEPDECNPGMMMNAHK.CleanClipStatusLog(boardTitle);
+			_masterdataProcessor.CleanClipStatusLog(boardTitle);
 		}
 
 		private void ProcessEndedTest(Test test)
@@ -198,7 +198,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
 					Logger.Log(LogLevels.Info, FFMGBLPLHCFAIEGJMGOENGACIKNLKCMMMMNF.COBPOEJDOJKNKNPENCNCBJLFPGOIBDIHLEEN.EBMKGLMPHJOFJCALLNLOADCFCNBEHIJPPNKH(6208) + test.ClientId);
 					return;
 				}
-				this.KPFMBGCKKINPNCAODEIHPEPDECNPGMMMNAHK.CleanClipStatusLog(this.OCKFBEPPEHOPOIAOPNCKDFOALDPFJJLIHHCA.ClipStatusLogPurgeDuration);
+				this._masterdataProcessor.CleanClipStatusLog(this.OCKFBEPPEHOPOIAOPNCKDFOALDPFJJLIHHCA.ClipStatusLogPurgeDuration);
 				if (this.EIKDOGHDHIHHBPLKINKMHGOKDJKDEBHNNICN.IsReportingLicensed && !test.Skipped)
 				{
 					ExportTest clipLog = GetExportTestAsync(test, new DateTime?(test.StartTime)).Result;
@@ -209,7 +209,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
 						switch (clipLogDestination.GetValueOrDefault())
 						{
 						case ExportDestinations.Database:
-							this.KPFMBGCKKINPNCAODEIHPEPDECNPGMMMNAHK?.WriteCliplog(clipLog);
+							this._masterdataProcessor?.WriteCliplog(clipLog);
 							break;
 						case ExportDestinations.ProductionServer:
 							this.PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC?.WriteClipLog(test);
@@ -227,7 +227,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
 				{
 					return;
 				}
-				Counter counter = KPFMBGCKKINPNCAODEIHPEPDECNPGMMMNAHK.GetUserCounter(value.ClientId, value.Operator);
+				Counter counter = _masterdataProcessor.GetUserCounter(value.ClientId, value.Operator);
 				// TestType.Unknown stays counted and logs nothing. Results other than passed or
 				// failed, and unknown types, are logged. In every case the counter is still saved
 				// and sent.
@@ -276,8 +276,8 @@ namespace DORLELIO.Cliptest.Service.Runtime
 				{
 					Logger.Log(LogLevels.Info, FFMGBLPLHCFAIEGJMGOENGACIKNLKCMMMMNF.COBPOEJDOJKNKNPENCNCBJLFPGOIBDIHLEEN.EBMKGLMPHJOFJCALLNLOADCFCNBEHIJPPNKH(6262) + runningTest.Type + FFMGBLPLHCFAIEGJMGOENGACIKNLKCMMMMNF.COBPOEJDOJKNKNPENCNCBJLFPGOIBDIHLEEN.EBMKGLMPHJOFJCALLNLOADCFCNBEHIJPPNKH(6354));
 				}
-				this.KPFMBGCKKINPNCAODEIHPEPDECNPGMMMNAHK.UpdateCounter(counter);
-				value.SendCounter(counter, this.KPFMBGCKKINPNCAODEIHPEPDECNPGMMMNAHK.GetClientCounter(value.ClientId));
+				this._masterdataProcessor.UpdateCounter(counter);
+				value.SendCounter(counter, this._masterdataProcessor.GetClientCounter(value.ClientId));
 			}
 			catch (Exception ex)
 			{
