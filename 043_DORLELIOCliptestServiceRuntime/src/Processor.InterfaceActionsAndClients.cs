@@ -115,7 +115,7 @@ public partial class Processor : IDisposable
             client.ClientMessageReceived -= ClientProcessor_ClientMessageReceived;
             client.UnsubscribeForced -= Client_UnsubscribeForced;
             DKAIDEDDAEJBDHAEJNOJFHJNKLPGAJPEMJLF.UnregisterTest(client.ClientId);
-            PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC?.UnregisterClient(client.ClientId);
+            _productionServer?.UnregisterClient(client.ClientId);
             _clientProcessors.Remove(client);
             Logger.Log(LogLevels.Info, $"ClientId '{client.ClientId}' has disconnected. Number of connected clients: {_clientProcessors.Count}");
             client.Dispose();

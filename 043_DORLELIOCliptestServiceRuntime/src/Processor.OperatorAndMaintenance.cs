@@ -50,7 +50,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
 
 			test.Operator = newOperator;
 
-			PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC?.OperatorChanged(client.ClientId, newOperator);
+			_productionServer?.OperatorChanged(client.ClientId, newOperator);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -219,7 +219,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
 			// skipped, yet the method still returns false.
 			if (!string.IsNullOrEmpty(replacementCode))
 			{
-				PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC.QuitHeadRequestNIO(replacementCode, ProductionInterfaceProcessStatus.pisSKIPPED);
+				_productionServer.QuitHeadRequestNIO(replacementCode, ProductionInterfaceProcessStatus.pisSKIPPED);
 			}
 
 			Logger.Log(LogLevels.logWARN, "InvokeSkipTest: Counted skip for " + clientId + " without a running test!");

@@ -29,7 +29,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
     {
       // The attached interface is replaced only when its name differs from the configured one;
       // otherwise the existing connection is reused and only re-registered or refreshed.
-      string name = PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC?.Name?.ToString();
+      string name = _productionServer?.Name?.ToString();
       IProductionServer productionServer = null;
 
       if (string.IsNullOrEmpty(name) || name != OCKFBEPPEHOPOIAOPNCKDFOALDPFJJLIHHCA.ProductionServerInterface)
@@ -44,31 +44,31 @@ namespace DORLELIO.Cliptest.Service.Runtime
         }
 
         // Detach
-        if (PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC != null)
+        if (_productionServer != null)
         {
           // Handlers are removed before Dispose so that no event raised during teardown reaches
           // this processor through the old interface.
-          PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC.ConnectionEstablishedChanged -= productionInterface_ConnectionStateChanged;
-          PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC.TestStart -= productionServer_Request;
-          PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC.TestStop -= productionServer_TestStop;
-          PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC.ErrorOccured -= productionServer_Error;
-          PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC.RequestAction -= ProductionServer_ActionRequested;
-          ((IDisposable)PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC).Dispose();
-          PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC = null;
+          _productionServer.ConnectionEstablishedChanged -= productionInterface_ConnectionStateChanged;
+          _productionServer.TestStart -= productionServer_Request;
+          _productionServer.TestStop -= productionServer_TestStop;
+          _productionServer.ErrorOccured -= productionServer_Error;
+          _productionServer.RequestAction -= ProductionServer_ActionRequested;
+          ((IDisposable)_productionServer).Dispose();
+          _productionServer = null;
         }
 
         // Enable events from Production interface
-        PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC = productionServer;
+        _productionServer = productionServer;
         // Handlers are attached before Init so that connection state changes raised during
         // initialization are not missed.
-        PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC.ConnectionEstablishedChanged += productionInterface_ConnectionStateChanged;
-        PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC.TestStart += productionServer_Request;
-        PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC.TestStop += productionServer_TestStop;
-        PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC.ErrorOccured += productionServer_Error;
-        PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC.RequestAction += ProductionServer_ActionRequested;
+        _productionServer.ConnectionEstablishedChanged += productionInterface_ConnectionStateChanged;
+        _productionServer.TestStart += productionServer_Request;
+        _productionServer.TestStop += productionServer_TestStop;
+        _productionServer.ErrorOccured += productionServer_Error;
+        _productionServer.RequestAction += ProductionServer_ActionRequested;
 
         // Initialize new connection
-        if (!PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC.Init(_masterdataProcessor.GetBackend(), out string message))
+        if (!_productionServer.Init(_masterdataProcessor.GetBackend(), out string message))
         {
           // On failed Init the new interface stays attached with its handlers; the next call sees
           // a matching name and takes the reuse path.
@@ -81,7 +81,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
         {
           // Only online clients are registered; offline clients are left out and are not
           // registered by this call.
-          PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC?.RegisterClient(p.ClientId, p.ClientSettings);
+          _productionServer?.RegisterClient(p.ClientId, p.ClientSettings);
         });
 
         // Send license information to server
@@ -107,7 +107,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
             ValidUntil = license.ValidUntil
           });
         }
-        PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC?.SendAnonymousObject(new DataContainer(ProcessActions.LicenseDetails, Helper.Serialize(licenseDetails, false), new ResultMessage()));
+        _productionServer?.SendAnonymousObject(new DataContainer(ProcessActions.LicenseDetails, Helper.Serialize(licenseDetails, false), new ResultMessage()));
         // A freshly attached interface skips the re-registration and settings check below, because
         // it has just registered clients itself.
         return;
@@ -117,14 +117,14 @@ namespace DORLELIO.Cliptest.Service.Runtime
       {
         // Unregistering first prevents duplicate registrations when the same interface is
         // reinitialized.
-        PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC?.UnregisterAllClients();
+        _productionServer?.UnregisterAllClients();
         _clientProcessors?.Where(x => x.IsOnline).ToList().ForEach(p =>
         {
-          PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC?.RegisterClient(p.ClientId, p.ClientSettings);
+          _productionServer?.RegisterClient(p.ClientId, p.ClientSettings);
         });
       }
       // Send initial config to server
-      PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC?.CheckSettingsChanged(_masterdataProcessor.GetBackend());
+      _productionServer?.CheckSettingsChanged(_masterdataProcessor.GetBackend());
     }
 
     /// <summary>

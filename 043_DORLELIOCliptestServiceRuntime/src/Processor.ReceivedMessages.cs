@@ -21,8 +21,8 @@ namespace DORLELIO.Cliptest.Service.Runtime
             DKAIDEDDAEJBDHAEJNOJFHJNKLPGAJPEMJLF.ReceiverProcessor_ClipChanged(sender, e);
 
             // The production interface is optional. Clip changes reach it only when it is set.
-            if (PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC != null)
-                PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC.ReceiverProcessor_ClipChanged(e);
+            if (_productionServer != null)
+                _productionServer.ReceiverProcessor_ClipChanged(e);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -135,8 +135,8 @@ namespace DORLELIO.Cliptest.Service.Runtime
                         // Every user action is forwarded to the client processor and the
                         // production interface. Only BoardShow continues on to process critical
                         // events.
-                        if (PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC != null)
-                            PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC.ActionResponseReceived(new ProductionInterfaceActionEventArgs(cp.ClientId, msg.Action, currentTest, msg));
+                        if (_productionServer != null)
+                            _productionServer.ActionResponseReceived(new ProductionInterfaceActionEventArgs(cp.ClientId, msg.Action, currentTest, msg));
 
                         if (msg.Action != RequestActions.BoardShow)
                             return;
@@ -177,7 +177,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
 
                         // Finishing needs both the production interface and the client to agree.
                         // Without a production interface, the test is never finished here.
-                        if (PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC != null && PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC.CanTestBeFinished(currentTest))
+                        if (_productionServer != null && _productionServer.CanTestBeFinished(currentTest))
                         {
                             if (cp.CanTestBeFinished())
                                 currentTest.ConfirmFinishTest();

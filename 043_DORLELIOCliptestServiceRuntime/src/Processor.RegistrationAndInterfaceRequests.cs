@@ -79,14 +79,14 @@ namespace DORLELIO.Cliptest.Service.Runtime
 			{
 				// Only automatic controlling clients are registered with the interface. Without
 				// one, this step is skipped.
-				this.PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC?.RegisterClient(clientProcessor.ClientId, clientSettings);
+				this._productionServer?.RegisterClient(clientProcessor.ClientId, clientSettings);
 			}
 
 			// The variant list is sent only if a required scanner message is enabled and the
 			// interface returns at least one variant.
 			if (clientSettings.ScannerMessageConfiguration.Required.Any(scannerMessageSetting => scannerMessageSetting.Enabled))
 			{
-				List<Variant> variants = this.PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC?.GetVariants(clientId)?.ToList();
+				List<Variant> variants = this._productionServer?.GetVariants(clientId)?.ToList();
 				if (variants != null && variants.Any())
 				{
 					clientProcessor.SendDataToClient(ProcessActions.VARIANT_LIST, Helper.Serialize(new VariantList { Variants = variants }, false));
@@ -165,7 +165,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
 			{
 				// The status is reset even for an unknown client, so the interface is not left
 				// waiting on a request nobody handles.
-				this.PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC?.ResetProcessStatus(e.Request.WorkPlace, product, board);
+				this._productionServer?.ResetProcessStatus(e.Request.WorkPlace, product, board);
 				Logger.Log(LogLevels.ERROR, ProtectedStrings.Instance.GetString(12024) + e.Request.WorkPlace + ProtectedStrings.Instance.GetString(12008));
 				return;
 			}
@@ -175,7 +175,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
 			if (!Monitor.TryEnter(this.IFBHLMDBGPHCEAIHEMFFLEEHOEOILKMDIGMB, this.INOEGLEIPDDGLBFMIEPLFHEBMNLEDDPOHAKL))
 			{
 				Logger.Log(LogLevels.ERROR, $"{ProtectedStrings.Instance.GetString(12290)}{e.Request.ProcessStatus}");
-				this.PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC?.ResetProcessStatus(e.Request.WorkPlace, TestType.Unknown, board);
+				this._productionServer?.ResetProcessStatus(e.Request.WorkPlace, TestType.Unknown, board);
 				return;
 			}
 
@@ -188,7 +188,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
 				if (this.HaveClientRegistratedVariantsByClientID(clientProcessor.ClientId))
 				{
 					Logger.Log(LogLevels.WARNING, ProtectedStrings.Instance.GetString(12214) + clientProcessor.ClientId + ProtectedStrings.Instance.GetString(12232));
-					this.PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC?.ResetProcessStatus(e.Request.WorkPlace, product, board);
+					this._productionServer?.ResetProcessStatus(e.Request.WorkPlace, product, board);
 					return;
 				}
 
@@ -217,7 +217,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
 
 				Logger.Log(LogLevels.ERROR, container.Message);
 				clientProcessor.SendClientMessage(container.Result, container.Message, ProcessActions.PC_INTERFACE_REQUEST);
-				this.PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC?.ResetProcessStatus(e.Request.WorkPlace, product, board);
+				this._productionServer?.ResetProcessStatus(e.Request.WorkPlace, product, board);
 			}
 			finally
 			{

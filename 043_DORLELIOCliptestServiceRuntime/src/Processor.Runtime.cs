@@ -20,7 +20,6 @@ namespace DORLELIO.Cliptest.Service.Runtime;
 public partial class Processor
 {
     private List<ClientProcessor> _clients { get => _clientProcessors; set => _clientProcessors = value; }
-    private IProductionServer PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC { get => _productionServer; set => _productionServer = value; }
     private IProductionServer _productionInterface { get => _productionServer; set => _productionServer = value; }
     private IEnumerable<IProductionServer> FLEAGCJCBFKFCOCMKMCAMFAHCCGCJBCECCDF { get => _productionServers; set => _productionServers = value; }
     private AppConfigService OCKFBEPPEHOPOIAOPNCKDFOALDPFJJLIHHCA { get => _appConfig; set => _appConfig = value; }

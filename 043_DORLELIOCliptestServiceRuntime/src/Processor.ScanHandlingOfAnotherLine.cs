@@ -77,7 +77,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
                         // The fast flag decides whether the server result is sent back to the
                         // client.
                         bool isFast = GetIsFastFromClientSetting(clientProcessor, message);
-                        ReturnContainer result = PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC.HandleScanMessage(clientId, message, clientProcessor.ClientSettings.Processing.Workplace, isFast);
+                        ReturnContainer result = _productionServer.HandleScanMessage(clientId, message, clientProcessor.ClientSettings.Processing.Workplace, isFast);
 
                         // In non-fast mode, only manualerrorlog gets a reply. Every other message
                         // ends here after it has been passed on.
@@ -95,12 +95,12 @@ namespace DORLELIO.Cliptest.Service.Runtime
                     // The message is forwarded with the fast flag off and its result is dropped.
                     // Only the notification follows.
                     case ScannerMessageType.masterdatachanged:
-                        PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC.HandleScanMessage(clientId, message, clientProcessor.ClientSettings.Processing.Workplace, false);
+                        _productionServer.HandleScanMessage(clientId, message, clientProcessor.ClientSettings.Processing.Workplace, false);
                         NotifyMasterDataChanged(clientProcessor.ClientId, string.Empty);
                         break;
 
                     case ScannerMessageType.changetestermode:
-                        PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC.HandleScanMessage(clientId, message, clientProcessor.ClientSettings.Processing.Workplace, false);
+                        _productionServer.HandleScanMessage(clientId, message, clientProcessor.ClientSettings.Processing.Workplace, false);
                         NotifyTesterModeChanged(clientProcessor.ClientId, string.Empty);
                         break;
 

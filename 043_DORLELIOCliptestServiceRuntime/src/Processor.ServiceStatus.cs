@@ -150,7 +150,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
                 // When a sub-processor is null, a null entry is added to the list, so consumers of
                 // StatusMessages must tolerate null items.
                 result.StatusMessages.Add(_masterdataProcessor?.GetStatus());
-                result.StatusMessages.Add(PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC?.GetStatus());
+                result.StatusMessages.Add(_productionServer?.GetStatus());
                 result.StatusMessages.Add(JNLHIJJFPBGCKGMHBDHDLBENCPNCJHDGIFMK?.GetStatus());
 
 

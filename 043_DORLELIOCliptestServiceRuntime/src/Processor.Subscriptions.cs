@@ -194,7 +194,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
         {
             // Returns null when there is no provider or it returns no list. The caller checks both
             // null and empty.
-            return PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC?.GetVariants(clientId)?.ToList();
+            return _productionServer?.GetVariants(clientId)?.ToList();
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -225,7 +225,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
         {
             // The session is unregistered with the provider before the null check, so this also
             // runs for a null session.
-            PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC?.UnregisterSession(clientId, session);
+            _productionServer?.UnregisterSession(clientId, session);
             if (session == null)
             {
                 return;

@@ -212,14 +212,14 @@ namespace DORLELIO.Cliptest.Service.Runtime
 							this._masterdataProcessor?.WriteCliplog(clipLog);
 							break;
 						case ExportDestinations.ProductionServer:
-							this.PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC?.WriteClipLog(test);
+							this._productionServer?.WriteClipLog(test);
 							break;
 						}
 					}
 				}
 				if (value != null && test.Result == TestResult.NIO)
 				{
-					this.PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC?.WriteErrorLog(test);
+					this._productionServer?.WriteErrorLog(test);
 				}
 				// Counters use the running test's Skipped, Type and Result, not the ended test
 				// passed in.
@@ -350,7 +350,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
 				this.ProcessEndedTest(e.Test);
 				break;
 			}
-			PKAKJOPKDFFOFBPHNKHFENBPHLEFGIAMFLIC.TestProcessor_TestChangedEvent(e);
+			_productionServer.TestProcessor_TestChangedEvent(e);
 		}
 	}
 }
