@@ -35,7 +35,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
       if (string.IsNullOrEmpty(name) || name != OCKFBEPPEHOPOIAOPNCKDFOALDPFJJLIHHCA.ProductionServerInterface)
       {
         // Search for production interface
-        if ((productionServer = FLEAGCJCBFKFCOCMKMCAMFAHCCGCJBCECCDF.FirstOrDefault(x => x.Name?.ToString() == OCKFBEPPEHOPOIAOPNCKDFOALDPFJJLIHHCA.ProductionServerInterface)) == null)
+        if ((productionServer = _productionServers.FirstOrDefault(x => x.Name?.ToString() == OCKFBEPPEHOPOIAOPNCKDFOALDPFJJLIHHCA.ProductionServerInterface)) == null)
         {
           // Leaving here keeps the previously attached interface and its event handlers active, so
           // a misconfigured name does not drop a working connection.
