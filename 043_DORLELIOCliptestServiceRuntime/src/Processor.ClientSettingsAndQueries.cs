@@ -173,7 +173,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
         public IEnumerable<PrintProcessorMapping> GetAvailablePrintProcessors()
         {
             // Disabled mappings are filtered out, and the result is a list copied at call time.
-            return OCKFBEPPEHOPOIAOPNCKDFOALDPFJJLIHHCA.PrintProcessorMappings.Where(o => o.Enabled).ToList();
+            return _appConfig.PrintProcessorMappings.Where(o => o.Enabled).ToList();
         }
 
         public IEnumerable<ITestMode> GetAvailableTestModes()

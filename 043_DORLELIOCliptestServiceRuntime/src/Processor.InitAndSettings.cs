@@ -155,20 +155,20 @@ public partial class Processor : IDisposable
                     return resultMessage;
                 }
 
-                OCKFBEPPEHOPOIAOPNCKDFOALDPFJJLIHHCA = loadedConfig;
+                _appConfig = loadedConfig;
             }
             else
             {
                 // The port and client-interface fields are compared before the current config is
                 // replaced. After the assignment the old values are gone.
-                var flag1 = OCKFBEPPEHOPOIAOPNCKDFOALDPFJJLIHHCA.WcfTcpPort != appConfig.WcfTcpPort ||
-                            OCKFBEPPEHOPOIAOPNCKDFOALDPFJJLIHHCA.ClientInterfacePort != appConfig.ClientInterfacePort ||
-                            OCKFBEPPEHOPOIAOPNCKDFOALDPFJJLIHHCA.DisableClientInterface != appConfig.DisableClientInterface;
+                var flag1 = _appConfig.WcfTcpPort != appConfig.WcfTcpPort ||
+                            _appConfig.ClientInterfacePort != appConfig.ClientInterfacePort ||
+                            _appConfig.DisableClientInterface != appConfig.DisableClientInterface;
 
-                OCKFBEPPEHOPOIAOPNCKDFOALDPFJJLIHHCA = appConfig;
+                _appConfig = appConfig;
                 // The new config is saved before the logger and components are updated. A later
                 // failure returns an error, but the saved config stays.
-                OCKFBEPPEHOPOIAOPNCKDFOALDPFJJLIHHCA.Save();
+                _appConfig.Save();
                 if (flag1)
                 {
                     OnBasicConfigurationChanged();
@@ -178,7 +178,7 @@ public partial class Processor : IDisposable
             string str1;
             // If ignoreLoggerSettings is true, logging keeps its current configuration. If
             // applying it fails, every step after this one is skipped.
-            if (!ignoreLoggerSettings && !LoggerManager.SetGlobalLoggerConfiguration(OCKFBEPPEHOPOIAOPNCKDFOALDPFJJLIHHCA,
+            if (!ignoreLoggerSettings && !LoggerManager.SetGlobalLoggerConfiguration(_appConfig,
                     out str1))
             {
                 var str3 = $"{LanguageHelper.GetString(28802)}{str1}";
@@ -194,21 +194,21 @@ public partial class Processor : IDisposable
             // Purge settings change only while background tasks are suspended. The earlier state
             // is passed back, so tasks resume only if they were active before.
             var wasActive = SuspendBackgroundTasks();
-            AEHACFMFKIAEKEALPADKMKGHHNONDENLFNKA.UpdateSettings(OCKFBEPPEHOPOIAOPNCKDFOALDPFJJLIHHCA.PurgeSettings);
+            AEHACFMFKIAEKEALPADKMKGHHNONDENLFNKA.UpdateSettings(_appConfig.PurgeSettings);
             ResumeBackgroundTasks(wasActive);
-            JNLHIJJFPBGCKGMHBDHDLBENCPNCJHDGIFMK?.UpdateSettings(OCKFBEPPEHOPOIAOPNCKDFOALDPFJJLIHHCA.Receivers);
+            JNLHIJJFPBGCKGMHBDHDLBENCPNCJHDGIFMK?.UpdateSettings(_appConfig.Receivers);
             var scannerProcessor = FOKFDDOGGELEIDADBKBDPKCKBBLPHGJBBNOE;
             if (scannerProcessor != null)
             {
-                scannerProcessor.UpdateSettings(OCKFBEPPEHOPOIAOPNCKDFOALDPFJJLIHHCA.Scanners, OCKFBEPPEHOPOIAOPNCKDFOALDPFJJLIHHCA.ScannerMessageConfiguration);
+                scannerProcessor.UpdateSettings(_appConfig.Scanners, _appConfig.ScannerMessageConfiguration);
             }
 
             // The licence is updated first, so the eventing check below sees the new licence.
             // Without an eventing licence, the event settings are left unchanged.
-            EIKDOGHDHIHHBPLKINKMHGOKDJKDEBHNNICN?.UpdateLicenseFromSettings(OCKFBEPPEHOPOIAOPNCKDFOALDPFJJLIHHCA.License);
+            EIKDOGHDHIHHBPLKINKMHGOKDJKDEBHNNICN?.UpdateLicenseFromSettings(_appConfig.License);
             if (EIKDOGHDHIHHBPLKINKMHGOKDJKDEBHNNICN != null && EIKDOGHDHIHHBPLKINKMHGOKDJKDEBHNNICN.IsEventingLicensed)
             {
-                BMHADJFJFKPKPFNEPNJOKEOEDKDONPNFFDNE?.UpdateSettings(OCKFBEPPEHOPOIAOPNCKDFOALDPFJJLIHHCA.FeatureProviderConfigurations, OCKFBEPPEHOPOIAOPNCKDFOALDPFJJLIHHCA.EventActionLinkConfigurations);
+                BMHADJFJFKPKPFNEPNJOKEOEDKDONPNFFDNE?.UpdateSettings(_appConfig.FeatureProviderConfigurations, _appConfig.EventActionLinkConfigurations);
             }
 
             BasicApiManager.CloseAllTestApis();

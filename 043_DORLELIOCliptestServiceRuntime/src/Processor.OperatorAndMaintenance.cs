@@ -123,7 +123,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
 					JNLHIJJFPBGCKGMHBDHDLBENCPNCJHDGIFMK.WriteClipStatus += _masterdataProcessor._receiverProcessor_WriteClipStatus;
 				} while (false);
 
-				JNLHIJJFPBGCKGMHBDHDLBENCPNCJHDGIFMK?.UpdateSettings(OCKFBEPPEHOPOIAOPNCKDFOALDPFJJLIHHCA.Receivers);
+				JNLHIJJFPBGCKGMHBDHDLBENCPNCJHDGIFMK?.UpdateSettings(_appConfig.Receivers);
 				JNLHIJJFPBGCKGMHBDHDLBENCPNCJHDGIFMK?.SetNewClipList(GetClipList());
 			} while (false);
 
@@ -142,7 +142,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
 				}
 
 				BMHADJFJFKPKPFNEPNJOKEOEDKDONPNFFDNE = new EventManager();
-				BMHADJFJFKPKPFNEPNJOKEOEDKDONPNFFDNE?.UpdateSettings(OCKFBEPPEHOPOIAOPNCKDFOALDPFJJLIHHCA.FeatureProviderConfigurations, OCKFBEPPEHOPOIAOPNCKDFOALDPFJJLIHHCA.EventActionLinkConfigurations);
+				BMHADJFJFKPKPFNEPNJOKEOEDKDONPNFFDNE?.UpdateSettings(_appConfig.FeatureProviderConfigurations, _appConfig.EventActionLinkConfigurations);
 			} while (false);
 
 			// Cleared only after receiving has been rebuilt.

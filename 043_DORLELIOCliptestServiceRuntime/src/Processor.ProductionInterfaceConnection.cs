@@ -32,14 +32,14 @@ namespace DORLELIO.Cliptest.Service.Runtime
       string name = _productionServer?.Name?.ToString();
       IProductionServer productionServer = null;
 
-      if (string.IsNullOrEmpty(name) || name != OCKFBEPPEHOPOIAOPNCKDFOALDPFJJLIHHCA.ProductionServerInterface)
+      if (string.IsNullOrEmpty(name) || name != _appConfig.ProductionServerInterface)
       {
         // Search for production interface
-        if ((productionServer = _productionServers.FirstOrDefault(x => x.Name?.ToString() == OCKFBEPPEHOPOIAOPNCKDFOALDPFJJLIHHCA.ProductionServerInterface)) == null)
+        if ((productionServer = _productionServers.FirstOrDefault(x => x.Name?.ToString() == _appConfig.ProductionServerInterface)) == null)
         {
           // Leaving here keeps the previously attached interface and its event handlers active, so
           // a misconfigured name does not drop a working connection.
-          Logger.Log(LogLevels.Warning, $"Configured server interface '{OCKFBEPPEHOPOIAOPNCKDFOALDPFJJLIHHCA.ProductionServerInterface}' could not be found");
+          Logger.Log(LogLevels.Warning, $"Configured server interface '{_appConfig.ProductionServerInterface}' could not be found");
           return;
         }
 
@@ -137,9 +137,9 @@ namespace DORLELIO.Cliptest.Service.Runtime
       string backendName = _masterdataProcessor.GetBackend()?.Name?.ToString();
       // An empty or missing backend name counts as a change, so a backend that is not yet loaded
       // is always updated.
-      if (string.IsNullOrEmpty(backendName) || backendName != OCKFBEPPEHOPOIAOPNCKDFOALDPFJJLIHHCA.BackendName)
+      if (string.IsNullOrEmpty(backendName) || backendName != _appConfig.BackendName)
       {
-        _masterdataProcessor.Update(OCKFBEPPEHOPOIAOPNCKDFOALDPFJJLIHHCA.BackendName); // New configured backend
+        _masterdataProcessor.Update(_appConfig.BackendName); // New configured backend
       }
       else
       {
@@ -186,11 +186,11 @@ namespace DORLELIO.Cliptest.Service.Runtime
       // With StartWithEmptyList set, the list stays empty after this call and fills only through
       // later usage.
       PHKKMMDLJDONCDMCIFCMDOEIBDHBLAALNBOP?.Clear(); // Remove all known boards to ensure <n> newest are in this list after applying new configured filter
-      if (!OCKFBEPPEHOPOIAOPNCKDFOALDPFJJLIHHCA.BoardFilterConfiguration.StartWithEmptyList)
+      if (!_appConfig.BoardFilterConfiguration.StartWithEmptyList)
       {
         // Add all filtered boards to usedBoardList to ensure there is enough to be filtered
-        foreach (var item in string.IsNullOrEmpty(OCKFBEPPEHOPOIAOPNCKDFOALDPFJJLIHHCA.BoardFilterConfiguration.BoardTitlePattern) ? titles :
-          titles.Where(x => Regex.IsMatch(x, OCKFBEPPEHOPOIAOPNCKDFOALDPFJJLIHHCA.BoardFilterConfiguration.BoardTitlePattern)))
+        foreach (var item in string.IsNullOrEmpty(_appConfig.BoardFilterConfiguration.BoardTitlePattern) ? titles :
+          titles.Where(x => Regex.IsMatch(x, _appConfig.BoardFilterConfiguration.BoardTitlePattern)))
           PHKKMMDLJDONCDMCIFCMDOEIBDHBLAALNBOP.TryAdd(item, new BoardUsageInfo() { Name = item, LastUsage = DateTime.Now });
       }
     }

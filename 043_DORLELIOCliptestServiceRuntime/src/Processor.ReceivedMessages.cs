@@ -43,9 +43,9 @@ namespace DORLELIO.Cliptest.Service.Runtime
 
                 var matchingClients = new List<string>();
 
-                if (OCKFBEPPEHOPOIAOPNCKDFOALDPFJJLIHHCA != null && OCKFBEPPEHOPOIAOPNCKDFOALDPFJJLIHHCA.ScannerAddressStampMappings != null)
+                if (_appConfig != null && _appConfig.ScannerAddressStampMappings != null)
                 {
-                    matchingClients = OCKFBEPPEHOPOIAOPNCKDFOALDPFJJLIHHCA.ScannerAddressStampMappings
+                    matchingClients = _appConfig.ScannerAddressStampMappings
                         .Where(x => scanMessage.IsMatchingClientAddress(x))
                         .Select(x => x.ClientId)
                         .Distinct().ToList();
@@ -208,8 +208,8 @@ namespace DORLELIO.Cliptest.Service.Runtime
         {
             // A purge trigger switches the start type to ByTrigger and saves it, so the setting
             // persists.
-            OCKFBEPPEHOPOIAOPNCKDFOALDPFJJLIHHCA.PurgeSettings.StartType = PurgeStartTypes.ByTrigger;
-            OCKFBEPPEHOPOIAOPNCKDFOALDPFJJLIHHCA.Save();
+            _appConfig.PurgeSettings.StartType = PurgeStartTypes.ByTrigger;
+            _appConfig.Save();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -21,7 +21,6 @@ public partial class Processor
 {
     private List<ClientProcessor> _clients { get => _clientProcessors; set => _clientProcessors = value; }
     private IProductionServer _productionInterface { get => _productionServer; set => _productionServer = value; }
-    private AppConfigService OCKFBEPPEHOPOIAOPNCKDFOALDPFJJLIHHCA { get => _appConfig; set => _appConfig = value; }
     private AppConfigService _config { get => _appConfig; set => _appConfig = value; }
     private LicenseManager EIKDOGHDHIHHBPLKINKMHGOKDJKDEBHNNICN { get => _licenseManager; set => _licenseManager = value; }
     private TestProcessor DKAIDEDDAEJBDHAEJNOJFHJNKLPGAJPEMJLF { get => _testProcessor; set => _testProcessor = value; }

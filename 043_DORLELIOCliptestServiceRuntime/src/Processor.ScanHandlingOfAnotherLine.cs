@@ -140,19 +140,19 @@ namespace DORLELIO.Cliptest.Service.Runtime
 
 
                 // Regex Blacklist
-                if (!string.IsNullOrEmpty(OCKFBEPPEHOPOIAOPNCKDFOALDPFJJLIHHCA.BoardFilterConfiguration.BoardTitlePattern))
+                if (!string.IsNullOrEmpty(_appConfig.BoardFilterConfiguration.BoardTitlePattern))
                 {
                     // auf workintSetOfBoardsList anwenden
                     workingSetOfBoardsList =
                         workingSetOfBoardsList
                         .Where(b => b.Label != null &&
-                                    System.Text.RegularExpressions.Regex.IsMatch(b.Label, OCKFBEPPEHOPOIAOPNCKDFOALDPFJJLIHHCA.BoardFilterConfiguration.BoardTitlePattern))
+                                    System.Text.RegularExpressions.Regex.IsMatch(b.Label, _appConfig.BoardFilterConfiguration.BoardTitlePattern))
                         .ToList();
                 }
 
                 // Dynamic Board Black List
 
-                if (OCKFBEPPEHOPOIAOPNCKDFOALDPFJJLIHHCA.BoardFilterConfiguration.BlackListMinutes > 0)
+                if (_appConfig.BoardFilterConfiguration.BlackListMinutes > 0)
                 {
                     var usageMapKeysSet = PHKKMMDLJDONCDMCIFCMDOEIBDHBLAALNBOP.Keys;
                     // als List weil boardUsageInfoDictionary threadsicher iterieren und beim Iterieren ändern geht nicht.
@@ -184,7 +184,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
                             ))
                     {
                         Logger.Log(LStart.information,
-                            $"Ausmisten des nun nicht getesteten Boards {boardNameFileNameStringWithoutExstension} vom letzten Test {OCKFBEPPEHOPOIAOPNCKDFOALDPFJJLIHHCA.BoardFilterConfiguration.BlackListMinutes} Minuten",
+                            $"Ausmisten des nun nicht getesteten Boards {boardNameFileNameStringWithoutExstension} vom letzten Test {_appConfig.BoardFilterConfiguration.BlackListMinutes} Minuten",
                             LogDestination.both);
 
                         // TryRemove can still fail if another thread removes the key after this

@@ -46,7 +46,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
 								{
 									ProcessAction = ProcessActions.ForceUnsubscribe,
 									Result = ResultCode.Warning,
-									Message = this.OCKFBEPPEHOPOIAOPNCKDFOALDPFJJLIHHCA.ForceClientUnsubscribeDelay
+									Message = this._appConfig.ForceClientUnsubscribeDelay
 								};
 
 								// Active clients are sorted by the
@@ -71,7 +71,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
 										// minutes. If the text does not parse, 30 minutes is used,
 										// and the message still carries the raw text.
 										TimeSpan t = TimeSpan.FromMinutes(30.0);
-										if (double.TryParse(this.OCKFBEPPEHOPOIAOPNCKDFOALDPFJJLIHHCA.ForceClientUnsubscribeDelay, out var result))
+										if (double.TryParse(this._appConfig.ForceClientUnsubscribeDelay, out var result))
 										{
 											t = TimeSpan.FromMilliseconds(result);
 											t += TimeSpan.FromMinutes(1.0);
@@ -198,7 +198,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
 					Logger.Log(LogLevels.Info, FFMGBLPLHCFAIEGJMGOENGACIKNLKCMMMMNF.COBPOEJDOJKNKNPENCNCBJLFPGOIBDIHLEEN.EBMKGLMPHJOFJCALLNLOADCFCNBEHIJPPNKH(6208) + test.ClientId);
 					return;
 				}
-				this._masterdataProcessor.CleanClipStatusLog(this.OCKFBEPPEHOPOIAOPNCKDFOALDPFJJLIHHCA.ClipStatusLogPurgeDuration);
+				this._masterdataProcessor.CleanClipStatusLog(this._appConfig.ClipStatusLogPurgeDuration);
 				if (this.EIKDOGHDHIHHBPLKINKMHGOKDJKDEBHNNICN.IsReportingLicensed && !test.Skipped)
 				{
 					ExportTest clipLog = GetExportTestAsync(test, new DateTime?(test.StartTime)).Result;
