@@ -68,7 +68,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
             // Other client types go straight to the store.
             if (clientType == ClientType.SIGMA)
             {
-                if (DKAIDEDDAEJBDHAEJNOJFHJNKLPGAJPEMJLF.IsTestRunningForClient(clientId))
+                if (_testProcessor.IsTestRunningForClient(clientId))
                 {
                     error = "Could not modify Sigma settings because a test is currently in progress.";
                     return false;
@@ -162,12 +162,12 @@ namespace DORLELIO.Cliptest.Service.Runtime
 
         public IEnumerable<Test> GetHistoryTests(string clientId)
         {
-            return DKAIDEDDAEJBDHAEJNOJFHJNKLPGAJPEMJLF.GetHistoryTests(clientId);
+            return _testProcessor.GetHistoryTests(clientId);
         }
 
         public IEnumerable<Test> GetAllTests()
         {
-            return DKAIDEDDAEJBDHAEJNOJFHJNKLPGAJPEMJLF.GetAllTests();
+            return _testProcessor.GetAllTests();
         }
 
         public IEnumerable<PrintProcessorMapping> GetAvailablePrintProcessors()
@@ -185,22 +185,22 @@ namespace DORLELIO.Cliptest.Service.Runtime
 
         public Test GetTest(string clientId)
         {
-            return DKAIDEDDAEJBDHAEJNOJFHJNKLPGAJPEMJLF.GetTest(clientId);
+            return _testProcessor.GetTest(clientId);
         }
 
         private bool IsTestRunningForClient(string clientId)
         {
-            return DKAIDEDDAEJBDHAEJNOJFHJNKLPGAJPEMJLF.IsTestRunningForClient(clientId);
+            return _testProcessor.IsTestRunningForClient(clientId);
         }
 
         public bool IsTestRunningForBoard(string board)
         {
-            return DKAIDEDDAEJBDHAEJNOJFHJNKLPGAJPEMJLF.IsTestRunningForBoard(board);
+            return _testProcessor.IsTestRunningForBoard(board);
         }
 
         public bool IsTestRunningForWorkplace(string workplace, TestType testType)
         {
-            return DKAIDEDDAEJBDHAEJNOJFHJNKLPGAJPEMJLF.IsTestRunningForWorkplace(workplace, testType);
+            return _testProcessor.IsTestRunningForWorkplace(workplace, testType);
         }
     }
 }

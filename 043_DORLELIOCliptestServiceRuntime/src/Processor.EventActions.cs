@@ -107,7 +107,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void HandleActionPrint(string workplace, string setting)
         {
-            Test test = this.DKAIDEDDAEJBDHAEJNOJFHJNKLPGAJPEMJLF.GetTestForWorkplace(workplace);
+            Test test = this._testProcessor.GetTestForWorkplace(workplace);
             if (test != null)
             {
                 HandleActionPrint(test, setting);
@@ -224,7 +224,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
             // A null provider is ignored and subscribes to nothing.
             if (sender != null)
             {
-                this.DKAIDEDDAEJBDHAEJNOJFHJNKLPGAJPEMJLF.TestChanged += sender.HandleTestChanged;
+                this._testProcessor.TestChanged += sender.HandleTestChanged;
                 this.JNLHIJJFPBGCKGMHBDHDLBENCPNCJHDGIFMK.FilteredClipReceived += sender.HandleFilteredClipReceived;
                 this.RestMessageReceived += sender.HandleRestMessageReceived;
                 this.ScanReceived += sender.HandleScanReceived;
@@ -236,14 +236,14 @@ namespace DORLELIO.Cliptest.Service.Runtime
         {
             // Removing before adding keeps a handler registered at most once, even if this is
             // called repeatedly.
-            this.DKAIDEDDAEJBDHAEJNOJFHJNKLPGAJPEMJLF.TestChanged -= handler;
-            this.DKAIDEDDAEJBDHAEJNOJFHJNKLPGAJPEMJLF.TestChanged += handler;
+            this._testProcessor.TestChanged -= handler;
+            this._testProcessor.TestChanged += handler;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void UnsubscribeTestProcessorTestChanged(EventHandler<TestChangedEventArgs> handler)
         {
-            this.DKAIDEDDAEJBDHAEJNOJFHJNKLPGAJPEMJLF.TestChanged -= handler;
+            this._testProcessor.TestChanged -= handler;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -251,14 +251,14 @@ namespace DORLELIO.Cliptest.Service.Runtime
         {
             // Removing before adding keeps a handler registered at most once, even if this is
             // called repeatedly.
-            this.DKAIDEDDAEJBDHAEJNOJFHJNKLPGAJPEMJLF.TestsCollectionChanged -= handler;
-            this.DKAIDEDDAEJBDHAEJNOJFHJNKLPGAJPEMJLF.TestsCollectionChanged += handler;
+            this._testProcessor.TestsCollectionChanged -= handler;
+            this._testProcessor.TestsCollectionChanged += handler;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void UnsubscribeTestProcessorTestsCollectionChanged(EventHandler<EventArgs> handler)
         {
-            this.DKAIDEDDAEJBDHAEJNOJFHJNKLPGAJPEMJLF.TestsCollectionChanged -= handler;
+            this._testProcessor.TestsCollectionChanged -= handler;
         }
     }
 }

@@ -132,7 +132,7 @@ public partial class Processor : IDisposable
         {
             // Configuration is rejected while any test is running. Nothing is loaded, saved or
             // applied in that case, and the caller gets an Error result with the count.
-            var num1 = DKAIDEDDAEJBDHAEJNOJFHJNKLPGAJPEMJLF.CountRunningTests();
+            var num1 = _testProcessor.CountRunningTests();
             if (num1 > 0)
             {
                 var str = $"[ConfigService] Configuration message was not processed because there are running tests: {num1}.";

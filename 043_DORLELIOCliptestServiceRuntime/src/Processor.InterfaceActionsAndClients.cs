@@ -31,9 +31,9 @@ public partial class Processor : IDisposable
             var data = Helper.Deserialize<LineStopMessage>(e.Data.Data);
             if (!string.IsNullOrEmpty(data?.Board))
             {
-                if (!DKAIDEDDAEJBDHAEJNOJFHJNKLPGAJPEMJLF.IsTestRunningForBoard(data.Board)) return;
+                if (!_testProcessor.IsTestRunningForBoard(data.Board)) return;
                 Logger.Log(LogLevels.Debug, "There is no test process running on the requested board '" + data.Board + "'");
-                var test = DKAIDEDDAEJBDHAEJNOJFHJNKLPGAJPEMJLF.GetTestForBoard(data.Board);
+                var test = _testProcessor.GetTestForBoard(data.Board);
                 test?.Cancel();
             }
             return;
@@ -114,7 +114,7 @@ public partial class Processor : IDisposable
             client.Stop();
             client.ClientMessageReceived -= ClientProcessor_ClientMessageReceived;
             client.UnsubscribeForced -= Client_UnsubscribeForced;
-            DKAIDEDDAEJBDHAEJNOJFHJNKLPGAJPEMJLF.UnregisterTest(client.ClientId);
+            _testProcessor.UnregisterTest(client.ClientId);
             _productionServer?.UnregisterClient(client.ClientId);
             _clientProcessors.Remove(client);
             Logger.Log(LogLevels.Info, $"ClientId '{client.ClientId}' has disconnected. Number of connected clients: {_clientProcessors.Count}");
@@ -199,7 +199,7 @@ public partial class Processor : IDisposable
 
     public Test GetTestForWorkplace(string workplace)
     {
-        return DKAIDEDDAEJBDHAEJNOJFHJNKLPGAJPEMJLF.GetTestForWorkplace(workplace);
+        return _testProcessor.GetTestForWorkplace(workplace);
     }
     #endregion
 

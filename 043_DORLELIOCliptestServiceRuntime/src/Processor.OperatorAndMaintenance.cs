@@ -33,7 +33,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
 			// matching test or an empty operator.
 			client.SendCounter(_masterdataProcessor.GetUserCounter(client.ClientId, newOperator), _masterdataProcessor.GetClientCounter(client.ClientId));
 
-			var test = DKAIDEDDAEJBDHAEJNOJFHJNKLPGAJPEMJLF.GetTest(client.ClientId);
+			var test = _testProcessor.GetTest(client.ClientId);
 
 			// Only a test owned by this client may have its operator changed.
 			if (test == null || !test.ClientId.Equals(client.ClientId))
@@ -68,7 +68,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
 
 				do
 				{
-					if (DKAIDEDDAEJBDHAEJNOJFHJNKLPGAJPEMJLF.CountRunningTests() <= 0)
+					if (_testProcessor.CountRunningTests() <= 0)
 					{
 						break;
 					}
@@ -201,9 +201,9 @@ namespace DORLELIO.Cliptest.Service.Runtime
 			}
 
 			// Returns true only when a running test was skipped.
-			if (DKAIDEDDAEJBDHAEJNOJFHJNKLPGAJPEMJLF.IsTestRunningForClient(clientId))
+			if (_testProcessor.IsTestRunningForClient(clientId))
 			{
-				var test = DKAIDEDDAEJBDHAEJNOJFHJNKLPGAJPEMJLF.GetTest(clientId);
+				var test = _testProcessor.GetTest(clientId);
 
 				if (test == null)
 				{

@@ -18,7 +18,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void Receiver_ClipChanged(object? sender, ClipReceivedEventArgs e)
         {
-            DKAIDEDDAEJBDHAEJNOJFHJNKLPGAJPEMJLF.ReceiverProcessor_ClipChanged(sender, e);
+            _testProcessor.ReceiverProcessor_ClipChanged(sender, e);
 
             // The production interface is optional. Clip changes reach it only when it is set.
             if (_productionServer != null)
@@ -130,7 +130,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
                         if (msg == null)
                             return;
                         cp.ActionResponseReceived(msg.Action);
-                        var currentTest = DKAIDEDDAEJBDHAEJNOJFHJNKLPGAJPEMJLF.GetTest(cp.ClientId);
+                        var currentTest = _testProcessor.GetTest(cp.ClientId);
 
                         // Every user action is forwarded to the client processor and the
                         // production interface. Only BoardShow continues on to process critical

@@ -66,7 +66,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
                         // The ignored message still falls through to the usage map update after
                         // the switch.
                         if (message.MessageType != ScannerMessageType.manualclip &&
-                            DKAIDEDDAEJBDHAEJNOJFHJNKLPGAJPEMJLF.IsTestRunningForClient(clientProcessor.ClientId))
+                            _testProcessor.IsTestRunningForClient(clientProcessor.ClientId))
                         {
                             Logger.Log(LStart.warning,
                                 $"Meldung ignoriert wegen gestartetem Test, Typ: {message.MessageType}, Daten: {message.Data}, Client: {clientProcessor.ClientId}",

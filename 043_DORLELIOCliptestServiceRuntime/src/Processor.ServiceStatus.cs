@@ -137,16 +137,16 @@ namespace DORLELIO.Cliptest.Service.Runtime
                     statusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.ClientSessionClipTestsFinishedNio, $"{clientProcessor.SessionCounter?.ClipTestsNIO}"));
                     statusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.ClientSessionCount, $"{clientProcessor.SessionCount}"));
                     statusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.ClientOperator, (clientProcessor.Operator ?? "")));
-                    // Unlike the other members, DKAIDEDDAEJBDHAEJNOJFHJNKLPGAJPEMJLF is accessed
+                    // Unlike the other members, _testProcessor is accessed
                     // with ?. here, but the call below dereferences it directly. If it is null,
                     // that call throws and the report ends before the sub-processor and log
                     // sections.
-                    statusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.ClientLastFinishedTestTime, $"{DKAIDEDDAEJBDHAEJNOJFHJNKLPGAJPEMJLF?.GetLastFinishedTestDateTime(clientProcessor.ClientId)}"));
+                    statusMessage.StatusDetails.Add(new StatusDetail(StatusDetailKeys.ClientLastFinishedTestTime, $"{_testProcessor?.GetLastFinishedTestDateTime(clientProcessor.ClientId)}"));
 
                     result.StatusMessages.Add(statusMessage);
                 }
 
-                result.StatusMessages.Add(DKAIDEDDAEJBDHAEJNOJFHJNKLPGAJPEMJLF.GetStatus());
+                result.StatusMessages.Add(_testProcessor.GetStatus());
                 // When a sub-processor is null, a null entry is added to the list, so consumers of
                 // StatusMessages must tolerate null items.
                 result.StatusMessages.Add(_masterdataProcessor?.GetStatus());

@@ -25,8 +25,8 @@ namespace DORLELIO.Cliptest.Service.Runtime
             if (sender == null)
                 return;
 
-            if (DKAIDEDDAEJBDHAEJNOJFHJNKLPGAJPEMJLF != null)
-                DKAIDEDDAEJBDHAEJNOJFHJNKLPGAJPEMJLF.TestChanged -= sender.HandleTestChanged;
+            if (_testProcessor != null)
+                _testProcessor.TestChanged -= sender.HandleTestChanged;
 
             if (JNLHIJJFPBGCKGMHBDHDLBENCPNCJHDGIFMK != null)
                 JNLHIJJFPBGCKGMHBDHDLBENCPNCJHDGIFMK.FilteredClipReceived -= sender.HandleFilteredClipReceived;

@@ -186,7 +186,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
 					}
 				}
 				this.CleanClipStatusLog(test.Board.Title);
-				Test runningTest = this.DKAIDEDDAEJBDHAEJNOJFHJNKLPGAJPEMJLF.GetTest(test.ClientId);
+				Test runningTest = this._testProcessor.GetTest(test.ClientId);
 				if (runningTest != null)
 				{
 					runningTest.IsReported = true;
@@ -296,12 +296,12 @@ namespace DORLELIO.Cliptest.Service.Runtime
 					{
 						foreach (ClipTeachingMessage item in clipTeachingMessages)
 						{
-							DKAIDEDDAEJBDHAEJNOJFHJNKLPGAJPEMJLF.DoClipExchange(item);
+							_testProcessor.DoClipExchange(item);
 						}
 						JNLHIJJFPBGCKGMHBDHDLBENCPNCJHDGIFMK?.SetNewClipList(BNLDEEJPBHHNKJDGGIKEGKEAEJHGDIFOEIBP());
 						GOFDNMCMNOPMOOMEJNJCHHOABNGFNDENPLBI = false;
 					}
-					else if (DKAIDEDDAEJBDHAEJNOJFHJNKLPGAJPEMJLF.CountRunningTests() > 0)
+					else if (_testProcessor.CountRunningTests() > 0)
 					{
 						GOFDNMCMNOPMOOMEJNJCHHOABNGFNDENPLBI = true;
 						Logger.Log(LogLevels.Warning, FFMGBLPLHCFAIEGJMGOENGACIKNLKCMMMMNF.COBPOEJDOJKNKNPENCNCBJLFPGOIBDIHLEEN.EBMKGLMPHJOFJCALLNLOADCFCNBEHIJPPNKH(6476) + typeof(ClipTeachingMessage).Namespace + FFMGBLPLHCFAIEGJMGOENGACIKNLKCMMMMNF.COBPOEJDOJKNKNPENCNCBJLFPGOIBDIHLEEN.EBMKGLMPHJOFJCALLNLOADCFCNBEHIJPPNKH(6668));
