@@ -225,7 +225,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
             if (sender != null)
             {
                 this._testProcessor.TestChanged += sender.HandleTestChanged;
-                this.JNLHIJJFPBGCKGMHBDHDLBENCPNCJHDGIFMK.FilteredClipReceived += sender.HandleFilteredClipReceived;
+                this._receiverProcessor.FilteredClipReceived += sender.HandleFilteredClipReceived;
                 this.RestMessageReceived += sender.HandleRestMessageReceived;
                 this.ScanReceived += sender.HandleScanReceived;
             }

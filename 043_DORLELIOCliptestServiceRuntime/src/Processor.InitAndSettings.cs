@@ -196,7 +196,7 @@ public partial class Processor : IDisposable
             var wasActive = SuspendBackgroundTasks();
             AEHACFMFKIAEKEALPADKMKGHHNONDENLFNKA.UpdateSettings(_appConfig.PurgeSettings);
             ResumeBackgroundTasks(wasActive);
-            JNLHIJJFPBGCKGMHBDHDLBENCPNCJHDGIFMK?.UpdateSettings(_appConfig.Receivers);
+            _receiverProcessor?.UpdateSettings(_appConfig.Receivers);
             var scannerProcessor = FOKFDDOGGELEIDADBKBDPKCKBBLPHGJBBNOE;
             if (scannerProcessor != null)
             {

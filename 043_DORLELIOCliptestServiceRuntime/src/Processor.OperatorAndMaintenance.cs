@@ -61,7 +61,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
 
 			do
 			{
-				if (JNLHIJJFPBGCKGMHBDHDLBENCPNCJHDGIFMK == null)
+				if (_receiverProcessor == null)
 				{
 					break;
 				}
@@ -79,15 +79,15 @@ namespace DORLELIO.Cliptest.Service.Runtime
 
 				// Handlers are detached before disposal so the disposed receiver no longer reaches
 				// this processor.
-				JNLHIJJFPBGCKGMHBDHDLBENCPNCJHDGIFMK.FilteredClipReceived -= Receiver_ClipChanged;
+				_receiverProcessor.FilteredClipReceived -= Receiver_ClipChanged;
 
 				if (_masterdataProcessor != null)
 				{
-					JNLHIJJFPBGCKGMHBDHDLBENCPNCJHDGIFMK.WriteClipStatus -= _masterdataProcessor._receiverProcessor_WriteClipStatus;
+					_receiverProcessor.WriteClipStatus -= _masterdataProcessor._receiverProcessor_WriteClipStatus;
 				}
 
-				JNLHIJJFPBGCKGMHBDHDLBENCPNCJHDGIFMK.Dispose();
-				JNLHIJJFPBGCKGMHBDHDLBENCPNCJHDGIFMK = null;
+				_receiverProcessor.Dispose();
+				_receiverProcessor = null;
 			} while (false);
 
 			// The event manager is released even when the receiver block was skipped, so repeated
@@ -103,13 +103,13 @@ namespace DORLELIO.Cliptest.Service.Runtime
 			{
 				// Only builds a receiver when none exists, so calling this twice keeps the current
 				// one.
-				if (JNLHIJJFPBGCKGMHBDHDLBENCPNCJHDGIFMK != null)
+				if (_receiverProcessor != null)
 				{
 					break;
 				}
 
-				JNLHIJJFPBGCKGMHBDHDLBENCPNCJHDGIFMK = new ReceiverProcessor();
-				JNLHIJJFPBGCKGMHBDHDLBENCPNCJHDGIFMK.FilteredClipReceived += Receiver_ClipChanged;
+				_receiverProcessor = new ReceiverProcessor();
+				_receiverProcessor.FilteredClipReceived += Receiver_ClipChanged;
 
 				do
 				{
@@ -120,11 +120,11 @@ namespace DORLELIO.Cliptest.Service.Runtime
 
 					// This hook has the same condition as the unhook in SetMaintainanceMode, which
 					// keeps the two paired.
-					JNLHIJJFPBGCKGMHBDHDLBENCPNCJHDGIFMK.WriteClipStatus += _masterdataProcessor._receiverProcessor_WriteClipStatus;
+					_receiverProcessor.WriteClipStatus += _masterdataProcessor._receiverProcessor_WriteClipStatus;
 				} while (false);
 
-				JNLHIJJFPBGCKGMHBDHDLBENCPNCJHDGIFMK?.UpdateSettings(_appConfig.Receivers);
-				JNLHIJJFPBGCKGMHBDHDLBENCPNCJHDGIFMK?.SetNewClipList(GetClipList());
+				_receiverProcessor?.UpdateSettings(_appConfig.Receivers);
+				_receiverProcessor?.SetNewClipList(GetClipList());
 			} while (false);
 
 			do
@@ -164,7 +164,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public ReceiverProcessor GetReceiverProcessor()
 		{
-			return JNLHIJJFPBGCKGMHBDHDLBENCPNCJHDGIFMK;
+			return _receiverProcessor;
 		}
 
 		#endregion Public

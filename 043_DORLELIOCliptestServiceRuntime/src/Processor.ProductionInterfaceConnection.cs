@@ -162,7 +162,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
       }
       // The list is passed on even when empty or null, so listeners are cleared rather than left
       // with stale clips.
-      JNLHIJJFPBGCKGMHBDHDLBENCPNCJHDGIFMK.SetNewClipList(clipList);
+      _receiverProcessor.SetNewClipList(clipList);
 
       // Newly added?
       HandleAddedClients(_masterdataProcessor.GetClientIds());

@@ -191,7 +191,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
 
                         // A clip status sent by a client is passed on with this Processor as
                         // sender. A status that fails to deserialize is dropped.
-                        JNLHIJJFPBGCKGMHBDHDLBENCPNCJHDGIFMK.Clip_received(this, new ClipReceivedEventArgs(cs));
+                        _receiverProcessor.Clip_received(this, new ClipReceivedEventArgs(cs));
                         break;
                     case ProcessActions.ScannerMessage:
                         var scannerMessage = Helper.Deserialize<ScannerMessage>(e.DataContainer.Data);

@@ -23,7 +23,6 @@ public partial class Processor
     private IProductionServer _productionInterface { get => _productionServer; set => _productionServer = value; }
     private AppConfigService _config { get => _appConfig; set => _appConfig = value; }
     private LicenseManager EIKDOGHDHIHHBPLKINKMHGOKDJKDEBHNNICN { get => _licenseManager; set => _licenseManager = value; }
-    private ReceiverProcessor JNLHIJJFPBGCKGMHBDHDLBENCPNCJHDGIFMK { get => _receiverProcessor; set => _receiverProcessor = value; }
     private ReceiverProcessor _receiver { get => _receiverProcessor; set => _receiverProcessor = value; }
     private ScannerProcessor FOKFDDOGGELEIDADBKBDPKCKBBLPHGJBBNOE { get => _scannerProcessor; set => _scannerProcessor = value; }
     private IPrinter GFFJJBENFILCHMDOOHCIKLDKDKPKFGAHPHNP { get => _printer; set => _printer = value; }

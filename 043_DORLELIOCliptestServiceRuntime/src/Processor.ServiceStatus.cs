@@ -151,7 +151,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
                 // StatusMessages must tolerate null items.
                 result.StatusMessages.Add(_masterdataProcessor?.GetStatus());
                 result.StatusMessages.Add(_productionServer?.GetStatus());
-                result.StatusMessages.Add(JNLHIJJFPBGCKGMHBDHDLBENCPNCJHDGIFMK?.GetStatus());
+                result.StatusMessages.Add(_receiverProcessor?.GetStatus());
 
 
                 var statusMessageLog = new StatusMessage(true, "", StatusMessageDescriptions.Errors);

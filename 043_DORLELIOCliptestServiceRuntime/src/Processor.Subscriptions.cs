@@ -28,8 +28,8 @@ namespace DORLELIO.Cliptest.Service.Runtime
             if (_testProcessor != null)
                 _testProcessor.TestChanged -= sender.HandleTestChanged;
 
-            if (JNLHIJJFPBGCKGMHBDHDLBENCPNCJHDGIFMK != null)
-                JNLHIJJFPBGCKGMHBDHDLBENCPNCJHDGIFMK.FilteredClipReceived -= sender.HandleFilteredClipReceived;
+            if (_receiverProcessor != null)
+                _receiverProcessor.FilteredClipReceived -= sender.HandleFilteredClipReceived;
 
             RestMessageReceived -= sender.HandleRestMessageReceived;
             ScanReceived -= sender.HandleScanReceived;

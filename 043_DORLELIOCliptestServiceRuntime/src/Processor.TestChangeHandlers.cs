@@ -298,7 +298,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
 						{
 							_testProcessor.DoClipExchange(item);
 						}
-						JNLHIJJFPBGCKGMHBDHDLBENCPNCJHDGIFMK?.SetNewClipList(BNLDEEJPBHHNKJDGGIKEGKEAEJHGDIFOEIBP());
+						_receiverProcessor?.SetNewClipList(BNLDEEJPBHHNKJDGGIKEGKEAEJHGDIFOEIBP());
 						GOFDNMCMNOPMOOMEJNJCHHOABNGFNDENPLBI = false;
 					}
 					else if (_testProcessor.CountRunningTests() > 0)
@@ -308,7 +308,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
 					}
 					else
 					{
-						JNLHIJJFPBGCKGMHBDHDLBENCPNCJHDGIFMK?.SetNewClipList(BNLDEEJPBHHNKJDGGIKEGKEAEJHGDIFOEIBP());
+						_receiverProcessor?.SetNewClipList(BNLDEEJPBHHNKJDGGIKEGKEAEJHGDIFOEIBP());
 						GOFDNMCMNOPMOOMEJNJCHHOABNGFNDENPLBI = false;
 					}
 				}
