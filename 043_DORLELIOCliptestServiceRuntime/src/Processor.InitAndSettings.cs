@@ -197,7 +197,7 @@ public partial class Processor : IDisposable
             AEHACFMFKIAEKEALPADKMKGHHNONDENLFNKA.UpdateSettings(_appConfig.PurgeSettings);
             ResumeBackgroundTasks(wasActive);
             _receiverProcessor?.UpdateSettings(_appConfig.Receivers);
-            var scannerProcessor = FOKFDDOGGELEIDADBKBDPKCKBBLPHGJBBNOE;
+            var scannerProcessor = _scannerProcessor;
             if (scannerProcessor != null)
             {
                 scannerProcessor.UpdateSettings(_appConfig.Scanners, _appConfig.ScannerMessageConfiguration);
