@@ -103,9 +103,9 @@ namespace DORLELIO.Cliptest.Service.Runtime
 
         public List<string> GetPrinters(string printProcessor)
         {
-            if (GFFJJBENFILCHMDOOHCIKLDKDKPKFGAHPHNP != null)
+            if (_printer != null)
             {
-                return GFFJJBENFILCHMDOOHCIKLDKDKPKFGAHPHNP.GetPrinters(printProcessor).ToList();
+                return _printer.GetPrinters(printProcessor).ToList();
             }
             else
             {
@@ -116,9 +116,9 @@ namespace DORLELIO.Cliptest.Service.Runtime
         }
         public List<string> GetLabels(string printProcessor)
         {
-            if (GFFJJBENFILCHMDOOHCIKLDKDKPKFGAHPHNP != null)
+            if (_printer != null)
             {
-                return GFFJJBENFILCHMDOOHCIKLDKDKPKFGAHPHNP.GetLabels(printProcessor).ToList();
+                return _printer.GetLabels(printProcessor).ToList();
             }
             else
             {
@@ -130,9 +130,9 @@ namespace DORLELIO.Cliptest.Service.Runtime
 
         public PrintProcessorSettings GetConfiguration(string printProcessor)
         {
-            if (GFFJJBENFILCHMDOOHCIKLDKDKPKFGAHPHNP != null)
+            if (_printer != null)
             {
-                return GFFJJBENFILCHMDOOHCIKLDKDKPKFGAHPHNP.GetConfiguration(printProcessor);
+                return _printer.GetConfiguration(printProcessor);
             }
             else
             {
@@ -145,12 +145,12 @@ namespace DORLELIO.Cliptest.Service.Runtime
 
         public ResultMessage Print(PrinterEventing printerEventing, Test test, Test previousTest)
         {
-            if (GFFJJBENFILCHMDOOHCIKLDKDKPKFGAHPHNP != null)
+            if (_printer != null)
             {
                 // The time is stamped in UTC before the call, so it stays set even when printing
                 // fails.
                 test.PrintedTime = DateTime.UtcNow;
-                return GFFJJBENFILCHMDOOHCIKLDKDKPKFGAHPHNP.Print(printerEventing.PrintProcessorAddress, printerEventing, test, previousTest);
+                return _printer.Print(printerEventing.PrintProcessorAddress, printerEventing, test, previousTest);
             }
 
             Logger.Log(LogLevels.Warning,
