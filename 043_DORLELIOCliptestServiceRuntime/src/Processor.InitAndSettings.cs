@@ -208,7 +208,7 @@ public partial class Processor : IDisposable
             EIKDOGHDHIHHBPLKINKMHGOKDJKDEBHNNICN?.UpdateLicenseFromSettings(_appConfig.License);
             if (EIKDOGHDHIHHBPLKINKMHGOKDJKDEBHNNICN != null && EIKDOGHDHIHHBPLKINKMHGOKDJKDEBHNNICN.IsEventingLicensed)
             {
-                BMHADJFJFKPKPFNEPNJOKEOEDKDONPNFFDNE?.UpdateSettings(_appConfig.FeatureProviderConfigurations, _appConfig.EventActionLinkConfigurations);
+                _eventManager?.UpdateSettings(_appConfig.FeatureProviderConfigurations, _appConfig.EventActionLinkConfigurations);
             }
 
             BasicApiManager.CloseAllTestApis();
@@ -217,7 +217,7 @@ public partial class Processor : IDisposable
             if (!CFDJMFLECFHFLNAFMFDLHHPNKNILEPLPOEGE)
             {
                 CFDJMFLECFHFLNAFMFDLHHPNKNILEPLPOEGE = true;
-                BMHADJFJFKPKPFNEPNJOKEOEDKDONPNFFDNE?.ApplicationStartupFinished();
+                _eventManager?.ApplicationStartupFinished();
             }
 
             Logger.Log(LogLevels.Debug, "[ConfigService] All settings are updated.");

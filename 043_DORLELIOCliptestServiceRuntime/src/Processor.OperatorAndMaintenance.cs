@@ -92,8 +92,8 @@ namespace DORLELIO.Cliptest.Service.Runtime
 
 			// The event manager is released even when the receiver block was skipped, so repeated
 			// calls are harmless.
-			BMHADJFJFKPKPFNEPNJOKEOEDKDONPNFFDNE?.Dispose();
-			BMHADJFJFKPKPFNEPNJOKEOEDKDONPNFFDNE = null;
+			_eventManager?.Dispose();
+			_eventManager = null;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -136,13 +136,13 @@ namespace DORLELIO.Cliptest.Service.Runtime
 					break;
 				}
 
-				if (BMHADJFJFKPKPFNEPNJOKEOEDKDONPNFFDNE != null)
+				if (_eventManager != null)
 				{
 					break;
 				}
 
-				BMHADJFJFKPKPFNEPNJOKEOEDKDONPNFFDNE = new EventManager();
-				BMHADJFJFKPKPFNEPNJOKEOEDKDONPNFFDNE?.UpdateSettings(_appConfig.FeatureProviderConfigurations, _appConfig.EventActionLinkConfigurations);
+				_eventManager = new EventManager();
+				_eventManager?.UpdateSettings(_appConfig.FeatureProviderConfigurations, _appConfig.EventActionLinkConfigurations);
 			} while (false);
 
 			// Cleared only after receiving has been rebuilt.

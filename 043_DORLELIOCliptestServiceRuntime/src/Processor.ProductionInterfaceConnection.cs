@@ -176,7 +176,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
       }
 
       // Notify listeners about updated data
-      BMHADJFJFKPKPFNEPNJOKEOEDKDONPNFFDNE?.UpdateMasterdata(_masterdataProcessor.GetMasterData());
+      _eventManager?.UpdateMasterdata(_masterdataProcessor.GetMasterData());
 
       return true;
     }
