@@ -115,7 +115,7 @@ public partial class Processor : IDisposable
     {
         // ToList takes a snapshot, so callers can enumerate it while the underlying values keep
         // changing.
-        return PHKKMMDLJDONCDMCIFCMDOEIBDHBLAALNBOP.Values.ToList();
+        return _boardUsage.Values.ToList();
     }
     
     /// <summary>

@@ -185,13 +185,13 @@ namespace DORLELIO.Cliptest.Service.Runtime
     {
       // With StartWithEmptyList set, the list stays empty after this call and fills only through
       // later usage.
-      PHKKMMDLJDONCDMCIFCMDOEIBDHBLAALNBOP?.Clear(); // Remove all known boards to ensure <n> newest are in this list after applying new configured filter
+      _boardUsage?.Clear(); // Remove all known boards to ensure <n> newest are in this list after applying new configured filter
       if (!_appConfig.BoardFilterConfiguration.StartWithEmptyList)
       {
         // Add all filtered boards to usedBoardList to ensure there is enough to be filtered
         foreach (var item in string.IsNullOrEmpty(_appConfig.BoardFilterConfiguration.BoardTitlePattern) ? titles :
           titles.Where(x => Regex.IsMatch(x, _appConfig.BoardFilterConfiguration.BoardTitlePattern)))
-          PHKKMMDLJDONCDMCIFCMDOEIBDHBLAALNBOP.TryAdd(item, new BoardUsageInfo() { Name = item, LastUsage = DateTime.Now });
+          _boardUsage.TryAdd(item, new BoardUsageInfo() { Name = item, LastUsage = DateTime.Now });
       }
     }
 

@@ -154,9 +154,9 @@ namespace DORLELIO.Cliptest.Service.Runtime
 
                 if (_appConfig.BoardFilterConfiguration.BlackListMinutes > 0)
                 {
-                    var usageMapKeysSet = PHKKMMDLJDONCDMCIFCMDOEIBDHBLAALNBOP.Keys;
+                    var usageMapKeysSet = _boardUsage.Keys;
                     // als List weil boardUsageInfoDictionary threadsicher iterieren und beim Iterieren ändern geht nicht.
-                    List<BoardUsageInfo> workingSetOfBoardsUsageInfo = PHKKMMDLJDONCDMCIFCMDOEIBDHBLAALNBOP.Values.ToList();
+                    List<BoardUsageInfo> workingSetOfBoardsUsageInfo = _boardUsage.Values.ToList();
 
                     // Deferred query. It is evaluated once at the ToList below and again for the
                     // returned clip set. It matches boards whose label is not in the usage map
@@ -189,9 +189,9 @@ namespace DORLELIO.Cliptest.Service.Runtime
 
                         // TryRemove can still fail if another thread removes the key after this
                         // check. That case is only logged.
-                        if (PHKKMMDLJDONCDMCIFCMDOEIBDHBLAALNBOP.ContainsKey(boardNameFileNameStringWithoutExstension))
+                        if (_boardUsage.ContainsKey(boardNameFileNameStringWithoutExstension))
                         {
-                            if (!PHKKMMDLJDONCDMCIFCMDOEIBDHBLAALNBOP.TryRemove(boardNameFileNameStringWithoutExstension, out _))
+                            if (!_boardUsage.TryRemove(boardNameFileNameStringWithoutExstension, out _))
                             {
                                 Logger.Log(LStart.warning, $"Fehler beim Ermitteln der Blacklist von Board " +
                                     $"{boardNameFileNameStringWithoutExstension} wird aus Blackl st entfernt", LogDestination.both);
