@@ -93,7 +93,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
             var testModeNames = _clientProcessors.Where(o => o.ClientId != clientId).Select(o => _masterdataProcessor.GetClientSettings(o.ClientId)?.Processing.TestParameter.TestMode).Distinct().ToList();
             testModeNames.Add(settings.Processing.TestParameter.TestMode);
 
-            var availableTestModes = NHGNIDIIAEAFANIFCPPOMILNENJDKJGLMLMA.Where(m => testModeNames.Contains(m.Name));
+            var availableTestModes = _testModes.Where(m => testModeNames.Contains(m.Name));
             // Clip status logging is switched on when at least one matching test mode records clip
             // status, and off when none match.
             _masterdataProcessor.UpdateClipStatusLogging(availableTestModes.Any(m => m.RecordClipStatus));
@@ -180,7 +180,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
         {
             // Returns null when no test modes are loaded, unlike the printer lists, which fall
             // back to an empty list.
-            return NHGNIDIIAEAFANIFCPPOMILNENJDKJGLMLMA?.ToList();
+            return _testModes?.ToList();
         }
 
         public Test GetTest(string clientId)

@@ -80,7 +80,7 @@ public partial class Processor : IDisposable
         if (sessionProcessor is not null) client.Add(sessionProcessor);
         _clientProcessors.Add(client);
         Logger.Log(LogLevels.Info, $"ClientId '{client.ClientId}' is connected. Number of connected clients: {_clientProcessors.Count}");
-        var enabledTestModes = NHGNIDIIAEAFANIFCPPOMILNENJDKJGLMLMA.Where(_ => _.IsEnabled == true);
+        var enabledTestModes = _testModes.Where(_ => _.IsEnabled == true);
         // This is recomputed on every connect. Logging is on when any enabled test mode is named
         // exactly "CLIP" or starts with "CLIP ", so "CLIP 2" counts but "CLIPX" does not.
         _masterdataProcessor.UpdateClipStatusLogging(enabledTestModes.Any(_ => _.Name == "CLIP" || _.Name is not null && _.Name.StartsWith("CLIP ", StringComparison.CurrentCulture)));
