@@ -194,7 +194,7 @@ public partial class Processor : IDisposable
             // Purge settings change only while background tasks are suspended. The earlier state
             // is passed back, so tasks resume only if they were active before.
             var wasActive = SuspendBackgroundTasks();
-            AEHACFMFKIAEKEALPADKMKGHHNONDENLFNKA.UpdateSettings(_appConfig.PurgeSettings);
+            _purgeManager.UpdateSettings(_appConfig.PurgeSettings);
             ResumeBackgroundTasks(wasActive);
             _receiverProcessor?.UpdateSettings(_appConfig.Receivers);
             var scannerProcessor = _scannerProcessor;
