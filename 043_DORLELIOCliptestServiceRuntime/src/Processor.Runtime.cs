@@ -25,7 +25,6 @@ public partial class Processor
     private LicenseManager EIKDOGHDHIHHBPLKINKMHGOKDJKDEBHNNICN { get => _licenseManager; set => _licenseManager = value; }
     private ReceiverProcessor _receiver { get => _receiverProcessor; set => _receiverProcessor = value; }
     private ConcurrentDictionary<string, BoardUsageInfo> _boardUses { get => _boardUsage; set => _boardUsage = value; }
-    private object IFBHLMDBGPHCEAIHEMFFLEEHOEOILKMDIGMB => _syncRoot;
 
     /// <summary>Text given to clients while the service waits for its configuration.</summary>
     private string LGABDCFJFPKGGBPPBKNDDNCHPAMFIONHDPAM;
