@@ -63,7 +63,7 @@ public partial class Processor : IDisposable
             if (!LoadSettings(out var appConfig, out error))
             {
                 InitComplete = false;
-                LGABDCFJFPKGGBPPBKNDDNCHPAMFIONHDPAM = LanguageHelper.GetString(LanguageKeys.WAITING_FOR_CONFIGURATION);
+                _notInitializedMessage = LanguageHelper.GetString(LanguageKeys.WAITING_FOR_CONFIGURATION);
                 error = LanguageHelper.GetString(LanguageKeys.WAITING_FOR_CONFIGURATION);
                 Logger.Log(LogLevels.Critical, LanguageHelper.GetString(LanguageKeys.WAITING_FOR_CONFIGURATION));
                 return false;
@@ -75,7 +75,7 @@ public partial class Processor : IDisposable
             {
                 var str = "Could not apply the logger configuration: " + error;
                 InitComplete = false;
-                LGABDCFJFPKGGBPPBKNDDNCHPAMFIONHDPAM = str;
+                _notInitializedMessage = str;
                 error = str;
                 Logger.Log(LogLevels.Critical, str);
                 return false;

@@ -27,7 +27,7 @@ public partial class Processor
     private ConcurrentDictionary<string, BoardUsageInfo> _boardUses { get => _boardUsage; set => _boardUsage = value; }
 
     /// <summary>Text given to clients while the service waits for its configuration.</summary>
-    private string LGABDCFJFPKGGBPPBKNDDNCHPAMFIONHDPAM;
+    private string _notInitializedMessage;
 
     /// <summary>Milliseconds a production interface request waits for another one to finish.</summary>
     private int INOEGLEIPDDGLBFMIEPLFHEBMNLEDDPOHAKL = 30000;

@@ -61,7 +61,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
             {
                 error.Code = ResultCode.Error;
                 error.ErrorCode = ErrorCode.NotInitialized;
-                error.Message = LGABDCFJFPKGGBPPBKNDDNCHPAMFIONHDPAM;
+                error.Message = _notInitializedMessage;
                 return null;
             }
 
