@@ -172,7 +172,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
 
 			// The wait is bounded by the configured timeout. On timeout the status is reset with
 			// TestType.Unknown instead of the requested test type.
-			if (!Monitor.TryEnter(this._syncRoot, this.INOEGLEIPDDGLBFMIEPLFHEBMNLEDDPOHAKL))
+			if (!Monitor.TryEnter(this._syncRoot, this._productionRequestTimeout))
 			{
 				Logger.Log(LogLevels.ERROR, $"{ProtectedStrings.Instance.GetString(12290)}{e.Request.ProcessStatus}");
 				this._productionServer?.ResetProcessStatus(e.Request.WorkPlace, TestType.Unknown, board);

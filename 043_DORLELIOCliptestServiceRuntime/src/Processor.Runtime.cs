@@ -30,7 +30,7 @@ public partial class Processor
     private string _notInitializedMessage;
 
     /// <summary>Milliseconds a production interface request waits for another one to finish.</summary>
-    private int INOEGLEIPDDGLBFMIEPLFHEBMNLEDDPOHAKL = 30000;
+    private int _productionRequestTimeout = 30000;
 
     /// <summary>The application-started notice went out.</summary>
     private bool CFDJMFLECFHFLNAFMFDLHHPNKNILEPLPOEGE;
