@@ -214,9 +214,9 @@ public partial class Processor : IDisposable
             BasicApiManager.CloseAllTestApis();
             // The startup-finished notification is sent only once, on the first apply that gets
             // this far.
-            if (!CFDJMFLECFHFLNAFMFDLHHPNKNILEPLPOEGE)
+            if (!_startupFinishedSent)
             {
-                CFDJMFLECFHFLNAFMFDLHHPNKNILEPLPOEGE = true;
+                _startupFinishedSent = true;
                 _eventManager?.ApplicationStartupFinished();
             }
 

@@ -33,7 +33,7 @@ public partial class Processor
     private int _productionRequestTimeout = 30000;
 
     /// <summary>The application-started notice went out.</summary>
-    private bool CFDJMFLECFHFLNAFMFDLHHPNKNILEPLPOEGE;
+    private bool _startupFinishedSent;
 
     /// <summary>A clip list refresh waits for the running tests to end.</summary>
     private bool GOFDNMCMNOPMOOMEJNJCHHOABNGFNDENPLBI;
