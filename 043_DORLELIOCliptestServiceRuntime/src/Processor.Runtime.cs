@@ -36,7 +36,7 @@ public partial class Processor
     private bool _startupFinishedSent;
 
     /// <summary>A clip list refresh waits for the running tests to end.</summary>
-    private bool GOFDNMCMNOPMOOMEJNJCHHOABNGFNDENPLBI;
+    private bool _clipListRefreshPending;
 
     private bool _disposed;
 

@@ -142,7 +142,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
 			{
 				// A clip list refresh deferred while tests ran is done here with an empty list, so
 				// only the list is refreshed. This happens even when the test is null.
-				if (this.GOFDNMCMNOPMOOMEJNJCHHOABNGFNDENPLBI)
+				if (this._clipListRefreshPending)
 				{
 					this.OnClipExchange(new List<ClipTeachingMessage>());
 				}
@@ -299,17 +299,17 @@ namespace DORLELIO.Cliptest.Service.Runtime
 							_testProcessor.DoClipExchange(item);
 						}
 						_receiverProcessor?.SetNewClipList(BNLDEEJPBHHNKJDGGIKEGKEAEJHGDIFOEIBP());
-						GOFDNMCMNOPMOOMEJNJCHHOABNGFNDENPLBI = false;
+						_clipListRefreshPending = false;
 					}
 					else if (_testProcessor.CountRunningTests() > 0)
 					{
-						GOFDNMCMNOPMOOMEJNJCHHOABNGFNDENPLBI = true;
+						_clipListRefreshPending = true;
 						Logger.Log(LogLevels.Warning, FFMGBLPLHCFAIEGJMGOENGACIKNLKCMMMMNF.COBPOEJDOJKNKNPENCNCBJLFPGOIBDIHLEEN.EBMKGLMPHJOFJCALLNLOADCFCNBEHIJPPNKH(6476) + typeof(ClipTeachingMessage).Namespace + FFMGBLPLHCFAIEGJMGOENGACIKNLKCMMMMNF.COBPOEJDOJKNKNPENCNCBJLFPGOIBDIHLEEN.EBMKGLMPHJOFJCALLNLOADCFCNBEHIJPPNKH(6668));
 					}
 					else
 					{
 						_receiverProcessor?.SetNewClipList(BNLDEEJPBHHNKJDGGIKEGKEAEJHGDIFOEIBP());
-						GOFDNMCMNOPMOOMEJNJCHHOABNGFNDENPLBI = false;
+						_clipListRefreshPending = false;
 					}
 				}
 				catch (Exception exception)
