@@ -148,7 +148,6 @@ public partial class Processor
         return _masterdataProcessor?.GetMasterData()?.Boards?.SelectMany(b => b.Clips).ToList() ?? new List<Clip>();
     }
 
-    private List<Clip> BNLDEEJPBHHNKJDGGIKEGKEAEJHGDIFOEIBP() => GetCombinedClipList();
 
     private List<Clip> GetClipList() => GetCombinedClipList();
 

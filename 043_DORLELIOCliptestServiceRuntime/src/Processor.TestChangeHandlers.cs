@@ -298,7 +298,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
 						{
 							_testProcessor.DoClipExchange(item);
 						}
-						_receiverProcessor?.SetNewClipList(BNLDEEJPBHHNKJDGGIKEGKEAEJHGDIFOEIBP());
+						_receiverProcessor?.SetNewClipList(GetCombinedClipList());
 						_clipListRefreshPending = false;
 					}
 					else if (_testProcessor.CountRunningTests() > 0)
@@ -308,7 +308,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
 					}
 					else
 					{
-						_receiverProcessor?.SetNewClipList(BNLDEEJPBHHNKJDGGIKEGKEAEJHGDIFOEIBP());
+						_receiverProcessor?.SetNewClipList(GetCombinedClipList());
 						_clipListRefreshPending = false;
 					}
 				}
