@@ -163,7 +163,6 @@ public partial class Processor
 
     private bool LEPEKJOKBCOMHGGJLJGJIPKFFEIFEOHFILBL(ClientProcessor client) => IsTestRunningForClient(client.ClientId);
 
-    private bool FIFOEBAFLIEFJHOOMAEBDGKCBMGGONDFIIPG(string clientId) => IsTestRunningForClient(clientId);
 
     private bool HaveClientRegistratedVariantsByClientID(string clientId) => IsTestRunningForClient(clientId);
 

@@ -60,7 +60,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
 									// A client failing this check and holding no sessions is
 									// handled at once. Every other client gets a delayed forced
 									// unsubscribe.
-									if (!this.FIFOEBAFLIEFJHOOMAEBDGKCBMGGONDFIIPG(clientProcessor.ClientId) && clientProcessor.SessionCount == 0)
+									if (!this.IsTestRunningForClient(clientProcessor.ClientId) && clientProcessor.SessionCount == 0)
 									{
 										this.PFLAJBELIKPLEACHKLEBHLJLDAPOCPMABJAF(clientProcessor);
 									}
