@@ -166,7 +166,6 @@ public partial class Processor
 
     private bool HaveClientRegistratedVariantsByClientID(string clientId) => IsTestRunningForClient(clientId);
 
-    private void PFLAJBELIKPLEACHKLEBHLJLDAPOCPMABJAF(ClientProcessor client) => RemoveClient(client);
 
     private void ClearClientByClientControlSettings(ClientProcessor client) => RemoveClient(client);
 

@@ -62,7 +62,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
 									// unsubscribe.
 									if (!this.IsTestRunningForClient(clientProcessor.ClientId) && clientProcessor.SessionCount == 0)
 									{
-										this.PFLAJBELIKPLEACHKLEBHLJLDAPOCPMABJAF(clientProcessor);
+										this.RemoveClient(clientProcessor);
 									}
 									else
 									{
