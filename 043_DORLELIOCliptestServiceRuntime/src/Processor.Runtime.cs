@@ -161,7 +161,7 @@ public partial class Processor
 
     private void HFLNFNPLNKJJJNOONHNOLICHPILHBLLANLGF() => CheckViewClientLicenses();
 
-    private bool LEPEKJOKBCOMHGGJLJGJIPKFFEIFEOHFILBL(ClientProcessor client) => IsTestRunningForClient(client.ClientId);
+    private bool IsTestRunningForClient(ClientProcessor client) => IsTestRunningForClient(client.ClientId);
 
 
     private bool HaveClientRegistratedVariantsByClientID(string clientId) => IsTestRunningForClient(clientId);

@@ -50,11 +50,11 @@ namespace DORLELIO.Cliptest.Service.Runtime
 								};
 
 								// Active clients are sorted by the
-								// LEPEKJOKBCOMHGGJLJGJIPKFFEIFEOHFILBL result (true first), then
+								// IsTestRunningForClient result (true first), then
 								// by more sessions first, then by earlier connection first. Taking
 								// Last therefore picks a false-result client with the fewest
 								// sessions that connected most recently.
-								ClientProcessor clientProcessor = _clientProcessors.Where((ClientProcessor client) => client.IsActive).OrderByDescending(new Func<ClientProcessor, bool>(LEPEKJOKBCOMHGGJLJGJIPKFFEIFEOHFILBL)).ThenByDescending((ClientProcessor client) => client.SessionCount).ThenBy((ClientProcessor client) => client.ConnectetTime).Last();
+								ClientProcessor clientProcessor = _clientProcessors.Where((ClientProcessor client) => client.IsActive).OrderByDescending(new Func<ClientProcessor, bool>(IsTestRunningForClient)).ThenByDescending((ClientProcessor client) => client.SessionCount).ThenBy((ClientProcessor client) => client.ConnectetTime).Last();
 								if (clientProcessor != null)
 								{
 									// A client failing this check and holding no sessions is
