@@ -174,7 +174,7 @@ public partial class Processor
     /// <summary>
     /// A test started running: its board counts as used now.
     /// </summary>
-    private void CPJACJDAJAIHILBAKIDABNKICMPGFFNCCBKL(Test test)
+    private void RegisterBoardUsage(Test test)
     {
         var title = test.Board?.Title;
         if (string.IsNullOrEmpty(title))

@@ -344,7 +344,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
 			switch (e.Test.Status)
 			{
 			case TestStatus.Running:
-				this.CPJACJDAJAIHILBAKIDABNKICMPGFFNCCBKL(e.Test);
+				this.RegisterBoardUsage(e.Test);
 				break;
 			case TestStatus.Finished:
 				this.ProcessEndedTest(e.Test);
