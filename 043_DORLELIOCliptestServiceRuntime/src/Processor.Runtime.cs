@@ -305,13 +305,13 @@ public partial class Processor
             client.SendDataToClient(container);
     }
 
-    private sealed class ABHNCNOEHCIEEEAGKIKCHOGGMPPJINDIAAPC
+    private sealed class RestMessageReceivedClosure
     {
-        public Processor gd;
+        public Processor sender;
         public DataContainer data;
         public EventHandler<DataExchangeEventArgs> handler;
 
-        public void GMGFJGCFMMIIIPEGDFKEKBDJIIFCMGMHEEGC(object state) => handler(gd, new DataExchangeEventArgs(data));
+        public void Raise(object state) => handler(sender, new DataExchangeEventArgs(data));
     }
 
     private sealed class OBJHMKGFFLJONPCCAOHEEIJGGIOEKOCCODPJ

@@ -100,14 +100,14 @@ public partial class Processor : IDisposable
     /// </summary>
     private void RaiseRestMessageReceived(DataContainer data)
     {
-        ABHNCNOEHCIEEEAGKIKCHOGGMPPJINDIAAPC closure = new ABHNCNOEHCIEEEAGKIKCHOGGMPPJINDIAAPC();
-        closure.gd = this;
+        RestMessageReceivedClosure closure = new RestMessageReceivedClosure();
+        closure.sender = this;
         closure.data = data;
         closure.handler = RestMessageReceived;
         // With no subscribers, no work item is queued and the data is dropped.
         if (closure.handler != null)
         {
-            ThreadPool.QueueUserWorkItem(closure.GMGFJGCFMMIIIPEGDFKEKBDJIIFCMGMHEEGC);
+            ThreadPool.QueueUserWorkItem(closure.Raise);
         }
     }
 
