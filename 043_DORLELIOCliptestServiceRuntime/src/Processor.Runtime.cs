@@ -314,20 +314,20 @@ public partial class Processor
         public void Raise(object state) => handler(sender, new DataExchangeEventArgs(data));
     }
 
-    private sealed class OBJHMKGFFLJONPCCAOHEEIJGGIOEKOCCODPJ
+    private sealed class ScanReceivedClosure
     {
-        public Processor ge;
+        public Processor sender;
         public EventHandler<ClientMessageEventArgs> handler;
         public string clientId;
         public string workplace;
         public string loginUser;
         public ScannerMessage scannerMessage;
 
-        public void OKDDEAIFDJELABKNBFDJJFLJAOHCHEKGJPDB(object state)
+        public void Raise(object state)
         {
             var message = scannerMessage;
             message.Workplace ??= workplace;
-            handler(ge, new ClientMessageEventArgs(new DataContainer(ProcessActions.ScanReceived, Helper.Serialize(message, false), new ResultMessage(ResultCode.Success))));
+            handler(sender, new ClientMessageEventArgs(new DataContainer(ProcessActions.ScanReceived, Helper.Serialize(message, false), new ResultMessage(ResultCode.Success))));
         }
     }
 }

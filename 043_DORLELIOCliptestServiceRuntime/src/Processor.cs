@@ -119,8 +119,8 @@ public partial class Processor : IDisposable
     /// </summary>
     private void RaiseScanReceived(string clientId, string workplace, string loginUser, ScannerMessage scannerMessage)
     {
-        OBJHMKGFFLJONPCCAOHEEIJGGIOEKOCCODPJ closure = new OBJHMKGFFLJONPCCAOHEEIJGGIOEKOCCODPJ();
-        closure.ge = this;
+        ScanReceivedClosure closure = new ScanReceivedClosure();
+        closure.sender = this;
         closure.handler = ScanReceived;
         closure.clientId = clientId;
         closure.workplace = workplace;
@@ -128,7 +128,7 @@ public partial class Processor : IDisposable
         closure.scannerMessage = scannerMessage;
         if (closure.handler != null)
         {
-            ThreadPool.QueueUserWorkItem(closure.OKDDEAIFDJELABKNBFDJJFLJAOHCHEKGJPDB);
+            ThreadPool.QueueUserWorkItem(closure.Raise);
         }
     }
 
