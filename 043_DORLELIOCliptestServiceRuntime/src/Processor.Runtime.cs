@@ -14,8 +14,8 @@ using DORLELIO.Cliptest.Interfaces;
 namespace DORLELIO.Cliptest.Service.Runtime;
 
 /// <summary>
-/// Constructor, start and the helpers the Processor's partials call. The partials name one field by a readable
-/// and an obfuscated name; the obfuscated names point at the readable fields of Processor.cs.
+/// Constructor, start and the helpers the Processor's partials call. The partials name some fields by a second
+/// name; the second names point at the readable fields of Processor.cs.
 /// </summary>
 public partial class Processor
 {
