@@ -1,4 +1,4 @@
-// The obfuscated build's hidden-string tables (PLAN.md, "Hidden strings"): nothing is decoded here;
+// The obfuscated build's hidden-string tables: nothing is decoded here;
 // each lookup answers a neutral placeholder built from its index.
 namespace AEJAIMBKOPEFNKNKOIAJIBFLPHABCCIOBHPO
 {

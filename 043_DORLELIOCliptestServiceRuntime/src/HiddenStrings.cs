@@ -1,4 +1,4 @@
-// Hidden-string tables of the protected build (PLAN.md): nothing is decoded; each index answers a neutral
+// Hidden-string tables of the protected build: nothing is decoded; each index answers a neutral
 // placeholder, and the obfuscator's bool table answers false.
 namespace FFMGBLPLHCFAIEGJMGOENGACIKNLKCMMMMNF
 {

@@ -47,7 +47,7 @@ public enum LanguageKeys
 }
 
 /// <summary>
-/// Texts of the service. Numbered texts are hidden strings of the protected build: a placeholder (PLAN.md).
+/// Texts of the service. Numbered texts are hidden strings of the protected build: a placeholder.
 /// </summary>
 public static partial class LanguageHelper
 {

@@ -4,7 +4,7 @@ using DORLELIO.Cliptest.Base.DataTypes.Configs.Service;
 namespace DORLELIO.Cliptest.Service.Runtime;
 
 /// <summary>
-/// Hidden log texts of the protected build, by index: a placeholder (PLAN.md).
+/// Hidden log texts of the protected build, by index: a placeholder.
 /// </summary>
 internal static class LogTexts
 {

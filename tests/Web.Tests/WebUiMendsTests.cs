@@ -13,7 +13,7 @@ using StatusPage = DORLELIO.Cliptest.Web.Pages.Index;
 namespace Cliptest.Tests;
 
 /// <summary>
-/// 048's user administration and 047's status page, through their own handlers (issue 18).
+/// 048's user administration and 047's status page, through their own handlers.
 /// </summary>
 public class AdministrationAndStatusTests : IClassFixture<WebFixture>
 {

@@ -1,4 +1,4 @@
-// Hidden-string tables of the protected build (PLAN.md): nothing is decoded; each index answers a neutral placeholder
+// Hidden-string tables of the protected build: nothing is decoded; each index answers a neutral placeholder
 // (the resource names of Resources.5-.8 are hidden this way).
 public static class StringLookup
 {
