@@ -4,7 +4,7 @@ using DORLELIO.Cliptest.Base.DataTypes.Enums;
 
 namespace Cliptest.Tests;
 
-public class StationMendsTests
+public class RefusedStartTests
 {
     // the processor refuses the interface's request (unknown board B2); the interface keeps the station's scans
     [Theory]
