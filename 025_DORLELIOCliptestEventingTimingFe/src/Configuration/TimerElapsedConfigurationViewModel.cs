@@ -34,11 +34,11 @@ public class TimerElapsedConfigurationViewModel : ProviderConfigurationViewModel
             // 90000 ms is 90 s, which gives Seconds and an Interval of 90.
             var sec = value / 1000;
 
-            if (sec >= 86400 && sec % 86400 == 0)
+            if (sec >= (int)TimeUnit.Days && sec % (int)TimeUnit.Days == 0)
                 TimeUnit = TimeUnit.Days;
-            else if (sec >= 3600 && sec % 3600 == 0)
+            else if (sec >= (int)TimeUnit.Hours && sec % (int)TimeUnit.Hours == 0)
                 TimeUnit = TimeUnit.Hours;
-            else if (sec >= 60 && sec % 60 == 0)
+            else if (sec >= (int)TimeUnit.Minutes && sec % (int)TimeUnit.Minutes == 0)
                 TimeUnit = TimeUnit.Minutes;
             else
                 TimeUnit = TimeUnit.Seconds;
