@@ -349,7 +349,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
             // go to the unconfigured row. Groups without a matching row are dropped here.
             foreach (var rowClips in clips.GroupBy(c => c.Y))
             {
-                var key = string.IsNullOrEmpty((string)rowClips.Key) ? (SortableString)UnconfiguredRowKey : rowClips.Key;
+                var key = string.IsNullOrEmpty(rowClips.Key) ? (SortableString)UnconfiguredRowKey : rowClips.Key;
                 var row = Rows.FirstOrDefault(r => r.RowKey.Equals(key));
                 row?.Update(rowClips, CurrentTestType);
             }
