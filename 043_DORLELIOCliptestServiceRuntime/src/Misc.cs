@@ -62,7 +62,7 @@ public static partial class LanguageHelper
 }
 
 /// <summary>
-/// Licence gates of the protected build, by index: none is passed (PLAN.md).
+/// Licence gates of the protected build, by index: none is passed.
 /// </summary>
 public static partial class LicenseHelper
 {

@@ -8,7 +8,7 @@ namespace DORLELIO.Licensing.Core
     /// <summary>
     /// A licence file (*.lic) or licence string: the licences it holds, encrypted with the product's
     /// licence file key (bound to a dongle's hardware id for dongle files). That key is hidden in the
-    /// product (PLAN.md, "Hidden strings") and is not held here: no file or string decrypts
+    /// product as a hidden string and is not held here: no file or string decrypts
     /// (<see cref="CryptoErrorOccurred"/>) and none is written (<see cref="SaveToString"/> gives null).
     /// </summary>
     public class BELTEZALicenseFile
