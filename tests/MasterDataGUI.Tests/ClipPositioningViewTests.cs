@@ -17,8 +17,8 @@ public class ClipPositioningViewTests
     public void ClipPositioningView_BindsThePagesCommands_AndEachBindingNamesAViewModelMember()
     {
         var dir = new DirectoryInfo(AppContext.BaseDirectory);
-        while (!Directory.Exists(Path.Combine(dir.FullName, "039_DORLELIOCliptestMasterDataGUI"))) dir = dir.Parent;
-        var view = XDocument.Load(Path.Combine(dir.FullName, "039_DORLELIOCliptestMasterDataGUI", "src", "Views", "ClipPositioningView.xaml"));
+        while (!Directory.Exists(Path.Combine(dir.FullName, "DORLELIO.Cliptest.MasterData.GUI"))) dir = dir.Parent;
+        var view = XDocument.Load(Path.Combine(dir.FullName, "DORLELIO.Cliptest.MasterData.GUI", "src", "Views", "ClipPositioningView.xaml"));
         XNamespace wpf = "http://schemas.microsoft.com/winfx/2006/xaml/presentation";
 
         var bound = new List<string>();

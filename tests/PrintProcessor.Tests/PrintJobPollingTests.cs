@@ -34,7 +34,7 @@ namespace Cliptest.Tests
         // The service as the SCM starts it, on a database with the given layout script.
         private void StartService(string layoutScript)
         {
-            _sqlServer = new SqlServerStandIn("DORLELIO_PrintProcessor=058_DORLELIOPrintProcessorBase/src/Data/" + layoutScript);
+            _sqlServer = new SqlServerStandIn("DORLELIO_PrintProcessor=DORLELIO.PrintProcessor.Base/src/Data/" + layoutScript);
             Configuration.DbConnectionString = _sqlServer.ConnectionString("DORLELIO_PrintProcessor");
             Configuration.PrintProcessorName = "PP-Line1";
             Configuration.PrintProcessorPollCycleInSec = 1;

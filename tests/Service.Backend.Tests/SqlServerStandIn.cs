@@ -17,7 +17,7 @@ public sealed class SqlServerStandIn : IDisposable
     private readonly Process _process;
     public int Port { get; }
 
-    public SqlServerStandIn() : this("Cliptest=042_DORLELIOCliptestServiceBackend/src/Sql/Cliptest.sql") { }
+    public SqlServerStandIn() : this("Cliptest=DORLELIO.Cliptest.Service.Backend/src/Sql/Cliptest.sql") { }
 
     internal SqlServerStandIn(string load)
     {
