@@ -259,15 +259,17 @@ public class LayoutViewTests : IClassFixture<WebFixture>
         var web = new ClientProcessor("WP-Enter", DORLELIO.Cliptest.Base.ClientSettings.ClientSettings.GetDefaults(), processor, ClientType.Browser);
         ((List<ClientProcessor>)processor.GetClients()).Add(web);
         web.Add(session);
-        var received = new List<ProcessActions>();
-        session.ServiceMessageReceived += (s, e) => received.Add(e.DataContainer.ProcessAction);
+        var received = new System.Collections.Concurrent.ConcurrentQueue<ProcessActions>();
+        session.ServiceMessageReceived += (s, e) => received.Enqueue(e.DataContainer.ProcessAction);
 
         var enter = new Microsoft.AspNetCore.Components.Web.KeyboardEventArgs { Code = "Enter" };
         new GridlayoutView { ScanInput = "GRID-SCAN" }.Enter(enter);
         new DORLELIO.Cliptest.Web.Pages.ImageLayoutView { ScanInput = "IMAGE-SCAN" }.Enter(enter);
         processor.HandleActionExecuteScan("SERVICE-SCAN", null);
 
-        // the service's own scan (no workplace) reaches every client; the pages' scans none
+        // the service's own scan (no workplace) reaches every client; the pages' scans none (the session hands messages on from the thread pool)
+        Assert.True(SpinWait.SpinUntil(() => received.Contains(ProcessActions.ExecuteScan), 5000));
+        Thread.Sleep(200);
         Assert.Single(received, ProcessActions.ExecuteScan);
     }
 }
