@@ -26,6 +26,9 @@ public class ExportAndPatternTests
         Assert.Equal(new[] { "A1", "A2" }, back.ClipsToTest.Clips.Select(c => c.Address));
         Assert.Equal(2, back.ClipsToTest.Clips[0].CliptestTriggerCount);
         Assert.Contains(",WP1,B1,ORDER1,A2,", back.ToCsv());
+        var csv = back.ToCsv().Split(Environment.NewLine, StringSplitOptions.RemoveEmptyEntries).Select(l => l.Split(',')).ToArray();
+        Assert.All(csv.Skip(1), row => Assert.Equal(csv[0].Length, row.Length));
+        Assert.Equal(new[] { "A1", "A2" }, csv.Skip(1).Select(row => row[Array.IndexOf(csv[0], "Address")]));
 
         var exchanged = ExportClipsToTest.GetExportTestDataFromString(back.ClipsToTest.GetExchangeMessage());
         Assert.Equal(2, exchanged.Root!.Elements("Clip").Count());

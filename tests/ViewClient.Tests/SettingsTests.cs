@@ -150,7 +150,7 @@ public sealed class SettingsTests : IDisposable
         Call(main, "OnExportStatisticsToFiles", Helper.Deserialize<ServerMessage>(data));
 
         var csv = File.ReadAllLines(Assert.Single(Directory.GetFiles(Path.Combine(_dir, "csv"), "*.csv")));
-        Assert.StartsWith("Face,Parameter", csv[0]);
+        Assert.StartsWith("Id,Workplace,BoardName,KSKName,Address,", csv[0]);
         Assert.Contains("W1,B1,KSK7,0A1B,", csv[1]);
         var local = finish.ToLocalTime();
         var xml = Assert.Single(Directory.GetFiles(Path.Combine(_dir, "xml")));

@@ -28,7 +28,7 @@ namespace DORLELIO.Cliptest.Base.XMLExport
             StringBuilder sb = new StringBuilder();
 
             // Create the header:
-            string header = "Face,Parameter,WinDuration,WinCount,preWinPrc,winPrc,LED,description,x-axis,y-axis,raw Values";
+            string header = "Id,Workplace,BoardName,KSKName,Address,CurrentStatus,ForceTest,LED,Description,X,Y,Configured,Requested,PreProcessPressed,PreProcessPressTime,PreProcessDuration,PreProcessStatus,CliptestPressed,CliptestPressTime,CliptestDuration,CliptestStatus,StateForTest,TestStartTime,TestFinishTime,PreProcessTriggerCount,CliptestTriggerCount,Type,Result,Aborted,Name";
 
             // Add header-string to string builder:
             sb.AppendLine(header);
