@@ -1,9 +1,11 @@
+using System.Reflection;
 using DORLELIO.Cliptest.Base.ClientSettings;
 using DORLELIO.Cliptest.Base.DataTypes;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
 using DORLELIO.Cliptest.Base.Events;
 using DORLELIO.Cliptest.Base.XMLExport;
 using DORLELIO.Cliptest.Interface.SOLVIVIA;
+using DORLELIO.Cliptest.Interface.SOLVIVIA.SettingsControl;
 using DORLELIO.Library.Settings;
 
 namespace Cliptest.Tests;
@@ -50,5 +52,23 @@ public class SolviviaTests : IDisposable
 
         Assert.Equal(test.Id, ((ExportTest)calls.Received.Single(r => r.Name == "WriteClipLog").Args[0]).Information.Id);
         Assert.Equal(TestType.EmptyTest, starts.Last().Request.ProcessStatus);
+    }
+
+    [Fact]
+    public void SettingsPageShowsTheStoredModuleListFolderAndSavesTheChosenOne()
+    {
+        // The configurator loads the settings into the page (UpdateSettings), the user picks a folder, then it saves them
+        SettingsBase.DefaultFolder = _dir;
+        var file = Path.Combine("DORLELIO.Cliptest", "DORLELIO.Cliptest.Service", "DORLELIO.Cliptest.Interface.Solvivia.settings");
+        SettingsBase.Write(new Settings { PathToModulelist = Path.Combine(_dir, "old") }, file);
+        using var processor = new SolviviaProcessor();
+        processor.UpdateSettings();
+        var page = (SettingsViewModel)typeof(SolviviaProcessor).GetProperty("ViewModel", BindingFlags.NonPublic | BindingFlags.Instance)!.GetValue(processor)!;
+        Assert.Equal(Path.Combine(_dir, "old"), page.ModuleListPath);
+
+        page.ModuleListPath = Path.Combine(_dir, "new");
+        processor.SaveSettings();
+
+        Assert.Equal(Path.Combine(_dir, "new"), SettingsBase.Read<Settings>(file).CurrentSettings!.PathToModulelist);
     }
 }

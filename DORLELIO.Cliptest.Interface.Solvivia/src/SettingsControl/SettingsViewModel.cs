@@ -138,8 +138,9 @@ namespace DORLELIO.Cliptest.Interface.SOLVIVIA.SettingsControl
         /// <returns> The current settings </returns>
         public Settings Save()
         {
-            // Returns the settings last stored by the constructor or Update, not the current
-            // ModuleListPath.
+            // Writes the current ModuleListPath into the settings last stored by the constructor
+            // or Update and returns that same object.
+            this._settings.PathToModulelist = this.ModuleListPath;
             return this._settings;
         }
 
@@ -154,6 +155,7 @@ namespace DORLELIO.Cliptest.Interface.SOLVIVIA.SettingsControl
                 // Null falls back to defaults. If that throws, it is logged and _settings keeps
                 // its previous value.
                 this._settings = settings ?? Settings.GetDefaults();
+                this.ModuleListPath = this._settings.PathToModulelist;
             }
             catch (Exception e)
             {
