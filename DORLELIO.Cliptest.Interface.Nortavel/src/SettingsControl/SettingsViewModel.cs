@@ -375,8 +375,9 @@ namespace DORLELIO.Cliptest.Interface.Nortavel.SettingsControl
                 SelectedConnection = Connections.FirstOrDefault();
 
 
-                // SelectedAction starts at its default, StartProcedure, and its setter ignores
-                // that same value. The editor is therefore filled here directly.
+                // The selection goes back to StartProcedure, whose XML the editor shows. The setter
+                // ignores that same value, so the editor is also filled here directly.
+                SelectedAction = InterfaceActions.StartProcedure;
                 ActionConfiguration = new TextDocument(_settings.StartProcedureSettings.Serialize(false).ToString());
             }
             catch (Exception ex)
