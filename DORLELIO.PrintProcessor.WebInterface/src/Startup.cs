@@ -14,8 +14,8 @@ namespace DORLELIO.PrintProcessor.WebInterface
 
         public void Configure(IApplicationBuilder app, IHostingEnvironment env)
         {
-            // Allow every origin
-            app.UseCors(builder => { builder.SetIsOriginAllowed((host) => true); builder.AllowAnyHeader(); builder.AllowAnyMethod(); });
+            // Allow no foreign origin: the configuration's callers (the configurator, JsonSettingsReciver) are programs, not browser pages
+            app.UseCors(builder => { builder.SetIsOriginAllowed((host) => false); builder.AllowAnyHeader(); builder.AllowAnyMethod(); });
 
             app.UseMvcWithDefaultRoute();
         }

@@ -190,6 +190,35 @@ namespace Cliptest.Tests
         }
 
         [Fact]
+        public void WebConfiguration_AnswersAProgram_ButAllowsNoForeignOrigin()
+        {
+            var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            listener.Start();
+            Configuration.WebInterfaceHttpPort = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            Configuration.WebInterfaceHttp = true;
+            DORLELIO.PrintProcessor.WebInterface.WebHosting.Start();
+            try
+            {
+                using (var client = new System.Net.WebClient())
+                {
+                    client.Headers.Add("Origin", "http://other.example");
+                    string reply = null;
+                    for (int i = 0; i < 100 && reply == null; i++)
+                        try { reply = client.DownloadString($"http://127.0.0.1:{Configuration.WebInterfaceHttpPort}/Configuration/GetConfiguration"); }
+                        catch (System.Net.WebException) { Thread.Sleep(200); }
+
+                    Assert.Contains("DbConnectionString", reply);
+                    Assert.Null(client.ResponseHeaders["Access-Control-Allow-Origin"]);
+                }
+            }
+            finally
+            {
+                DORLELIO.PrintProcessor.WebInterface.WebHosting.Stop();
+            }
+        }
+
+        [Fact]
         public void Start_Unlicensed_RunsInDemoModeAndPollsWithoutDatabase()
         {
             var service = new PrintProcessorServiceClass();
