@@ -3,7 +3,9 @@ using DORLELIO.Cliptest.Base.DataTypes.Enums;
 using DORLELIO.Cliptest.Base.XMLExport;
 using DORLELIO.Cliptest.Interfaces;
 using DORLELIO.Library.Settings;
+using Microsoft.EntityFrameworkCore;
 using SqlSettings = DORLELIO.Cliptest.Service.Backend.Settings;
+using Db = DORLELIO.Cliptest.Service.Backend.Sql.Model;
 
 // Both test classes set the static SettingsBase.DefaultFolder that the backends read their settings from: they run one after the other.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -16,9 +18,11 @@ public class SqlBackendTests : IClassFixture<SqlServerStandIn>, IDisposable
 {
     private const string SettingsFolder = "DORLELIO.Cliptest/DORLELIO.Cliptest.Service";
     private readonly string _folder = Directory.CreateTempSubdirectory("sqlbackend").FullName;
+    private readonly SqlServerStandIn _server;
 
     public SqlBackendTests(SqlServerStandIn server)
     {
+        _server = server;
         SettingsBase.DefaultFolder = _folder;
         SettingsBase.Write(new SqlSettings { ConnectionString = server.ConnectionString() }, $"{SettingsFolder}/DORLELIO.Cliptest.Service.Backend.Sql.settings");
     }
@@ -70,5 +74,25 @@ public class SqlBackendTests : IClassFixture<SqlServerStandIn>, IDisposable
         Assert.Contains(log, l => l.ID == test.Id && l.Board == "SB1");
         var data = await reloaded.GetAdatTestData(null, null, CancellationToken.None, null);
         Assert.Contains(data, d => d.KSK == "KSK1" && d.Board == "SB1");
+    }
+
+    // A module's number and LED are free again once the row is flagged deleted, the second time too; two rows not
+    // deleted still may not share them.
+    [Fact]
+    public void ModulesAreFlaggedDeletedTwiceWithTheSameKey()
+    {
+        using var context = new Db.CliptestContext(new DbContextOptionsBuilder<Db.CliptestContext>().UseSqlServer(_server.ConnectionString()).Options);
+        for (int i = 0; i < 2; i++)
+        {
+            var module = new Db.Module { Id = Guid.NewGuid(), Number = "M1", Led = 7 };
+            context.Add(module);
+            context.SaveChanges();
+            module.Deleted = true;
+            context.SaveChanges();
+        }
+        Assert.Equal(2, context.Modules.Count(m => m.Number == "M1" && m.Deleted));
+
+        context.AddRange(new Db.Module { Id = Guid.NewGuid(), Number = "M1", Led = 7 }, new Db.Module { Id = Guid.NewGuid(), Number = "M1", Led = 7 });
+        Assert.Throws<DbUpdateException>(() => context.SaveChanges());
     }
 }

@@ -11,18 +11,16 @@ namespace DORLELIO.Cliptest.Service.Backend.Entities
         public Guid Id { get; set; }
 
         /// <summary>
-        /// Number, LED and Deleted together are unique, so a deleted module frees its number and
-        /// LED for reuse.
+        /// Number and LED are unique among the modules not deleted (a filtered index, which the
+        /// Initial migration creates in SQL: an index attribute holds no filter), so a deleted
+        /// module frees its number and LED for reuse, as often as it is deleted.
         /// </summary>
-        [Index("IX_Unique", 1, IsUnique = true)]
         [Required, MaxLength(100)]
         public string Number { get; set; }
 
-        [Index("IX_Unique", 2, IsUnique = true)]
         [Required]
         public int LED { get; set; }
 
-        [Index("IX_Unique", 3, IsUnique = true)]
         public bool Deleted { get; set; }
 
         public DateTime? CreateTime { get; set; }

@@ -271,6 +271,8 @@ namespace DORLELIO.Cliptest.Service.Backend.Migrations
                 .Index(t => new { t.Board_Id, t.Image_Id, t.MatrixLayout_Id }, unique: true, name: "IX_Unique");
             
             // SYS_OGC
+            // Number and LED are unique among the rows not deleted, so one pair may be deleted any
+            // number of times. EF6 migrations have no filtered index, so it is created in SQL.
             CreateTable(
                 "SYS_OGC.Modules",
                 c => new
@@ -281,8 +283,8 @@ namespace DORLELIO.Cliptest.Service.Backend.Migrations
                         Deleted = c.Boolean(nullable: false),
                         LastChange = c.DateTime(),
                     })
-                .PrimaryKey(t => t.Id)
-                .Index(t => new { t.Number, t.LED, t.Deleted }, unique: true, name: "IX_Unique");
+                .PrimaryKey(t => t.Id);
+            Sql("CREATE UNIQUE INDEX [IX_Unique] ON [SYS_OGC].[Modules] ([Number], [LED]) WHERE [Deleted] = CAST(0 AS bit)");
         }
         
         /// <summary>

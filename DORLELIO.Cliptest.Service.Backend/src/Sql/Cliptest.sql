@@ -277,7 +277,7 @@ GO
 CREATE UNIQUE INDEX [IX_Unique] ON [SYS_OGC].[KSKTypes] ([Name]);
 GO
 
-CREATE UNIQUE INDEX [IX_Unique] ON [SYS_OGC].[Modules] ([Number], [LED], [Deleted]);
+CREATE UNIQUE INDEX [IX_Unique] ON [SYS_OGC].[Modules] ([Number], [LED]) WHERE [Deleted] = CAST(0 AS bit);
 GO
 
 CREATE UNIQUE INDEX [IX_Unique] ON [SYS_OGC].[VariantParameters] ([Value], [Variant_Id]);

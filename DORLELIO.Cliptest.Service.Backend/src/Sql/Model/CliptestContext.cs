@@ -206,7 +206,7 @@ public partial class CliptestContext : DbContext
         modelBuilder.Entity<Module>(entity =>
         {
             entity.ToTable("Modules", "SYS_OGC");
-            entity.HasIndex(e => new { e.Number, e.Led, e.Deleted }, "IX_Unique").IsUnique();
+            entity.HasIndex(e => new { e.Number, e.Led }, "IX_Unique").IsUnique().HasFilter("[Deleted] = CAST(0 AS bit)");
             entity.Property(e => e.Number).HasMaxLength(100);
             entity.Property(e => e.Led).HasColumnName("LED");
         });
