@@ -76,21 +76,23 @@ public class SqlBackendTests : IClassFixture<SqlServerStandIn>, IDisposable
         Assert.Contains(data, d => d.KSK == "KSK1" && d.Board == "SB1");
     }
 
-    // A module's number and LED are free again once the row is flagged deleted, the second time too; two rows not
-    // deleted still may not share them.
+    // A module's number and LED, and a camera's name and IP, are free again once the row is flagged deleted, the
+    // second time too; two rows not deleted still may not share them.
     [Fact]
-    public void ModulesAreFlaggedDeletedTwiceWithTheSameKey()
+    public void ModulesAndCamerasAreFlaggedDeletedTwiceWithTheSameKey()
     {
         using var context = new Db.CliptestContext(new DbContextOptionsBuilder<Db.CliptestContext>().UseSqlServer(_server.ConnectionString()).Options);
         for (int i = 0; i < 2; i++)
         {
             var module = new Db.Module { Id = Guid.NewGuid(), Number = "M1", Led = 7 };
-            context.Add(module);
+            var camera = new Db.Camera { Id = Guid.NewGuid(), Name = "CAM1", Ip = "10.0.0.1" };
+            context.AddRange(module, camera);
             context.SaveChanges();
-            module.Deleted = true;
+            module.Deleted = camera.Deleted = true;
             context.SaveChanges();
         }
         Assert.Equal(2, context.Modules.Count(m => m.Number == "M1" && m.Deleted));
+        Assert.Equal(2, context.Cameras.Count(c => c.Name == "CAM1" && c.Deleted));
 
         context.AddRange(new Db.Module { Id = Guid.NewGuid(), Number = "M1", Led = 7 }, new Db.Module { Id = Guid.NewGuid(), Number = "M1", Led = 7 });
         Assert.Throws<DbUpdateException>(() => context.SaveChanges());

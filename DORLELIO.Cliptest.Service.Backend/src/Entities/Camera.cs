@@ -5,7 +5,8 @@ using System.ComponentModel.DataAnnotations.Schema;
 namespace DORLELIO.Cliptest.Service.Backend.Entities
 {
     /// <summary>
-    /// Cameras are unique over Name, IP and Deleted together.
+    /// Name and IP are unique among the cameras not deleted (a filtered index, which the Initial
+    /// migration creates in SQL: an index attribute holds no filter).
     /// </summary>
     [Table("Cameras", Schema = "SYS_OGC")]
     public class Camera
@@ -14,17 +15,14 @@ namespace DORLELIO.Cliptest.Service.Backend.Entities
         public Guid Id { get; set; }
         [MaxLength(100)]
         [Required]
-        [Index("IX_Unique", 1, IsUnique = true)]
         public string Name { get; set; }
         [MaxLength(100)]
         [Required]
-        [Index("IX_Unique", 2, IsUnique = true)]
         public string IP { get; set; }
         /// <summary>
-        /// Because Deleted is part of the key, one deleted and one live camera may share a name and
-        /// IP, but two deleted ones with the same pair may not.
+        /// Because the unique index holds only rows not deleted, any number of deleted cameras may
+        /// share a name and IP with each other and with one live camera.
         /// </summary>
-        [Index("IX_Unique", 3, IsUnique = true)]
         public bool Deleted { get; set; }
         public System.Nullable<System.DateTime> CreateTime { get; set; }
     }

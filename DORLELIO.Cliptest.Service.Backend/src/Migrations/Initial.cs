@@ -106,8 +106,8 @@ namespace DORLELIO.Cliptest.Service.Backend.Migrations
                 .PrimaryKey(t => t.Id)
                 .Index(t => t.Name, unique: true, name: "IX_Unique");
             
-            // Deleted is part of the unique key. A name and IP pair can exist once as deleted and
-            // once as not deleted, but a second deleted copy of the same pair is rejected.
+            // Name and IP are unique among the rows not deleted, so a pair may be deleted any number
+            // of times. EF6 migrations have no filtered index, so it is created in SQL.
             CreateTable(
                 "SYS_OGC.Cameras",
                 c => new
@@ -118,8 +118,8 @@ namespace DORLELIO.Cliptest.Service.Backend.Migrations
                         Deleted = c.Boolean(nullable: false),
                         LastChange = c.DateTime(),
                     })
-                .PrimaryKey(t => t.Id)
-                .Index(t => new { t.Name, t.IP, t.Deleted }, unique: true, name: "IX_Unique");
+                .PrimaryKey(t => t.Id);
+            Sql("CREATE UNIQUE INDEX [IX_Unique] ON [SYS_OGC].[Cameras] ([Name], [IP]) WHERE [Deleted] = CAST(0 AS bit)");
             
             // CFG_OGC
             CreateTable(

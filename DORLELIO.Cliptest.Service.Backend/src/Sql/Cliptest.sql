@@ -241,7 +241,7 @@ GO
 CREATE UNIQUE INDEX [IX_Unique] ON [SYS_OGC].[Boards] ([Title]);
 GO
 
-CREATE UNIQUE INDEX [IX_Unique] ON [SYS_OGC].[Cameras] ([Name], [IP], [Deleted]);
+CREATE UNIQUE INDEX [IX_Unique] ON [SYS_OGC].[Cameras] ([Name], [IP]) WHERE [Deleted] = CAST(0 AS bit);
 GO
 
 CREATE UNIQUE INDEX [IX_Unique] ON [SYS_OGC].[ClipGroup] ([Name]);

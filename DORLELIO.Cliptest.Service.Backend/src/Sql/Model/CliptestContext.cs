@@ -91,7 +91,7 @@ public partial class CliptestContext : DbContext
         modelBuilder.Entity<Camera>(entity =>
         {
             entity.ToTable("Cameras", "SYS_OGC");
-            entity.HasIndex(e => new { e.Name, e.Ip, e.Deleted }, "IX_Unique").IsUnique();
+            entity.HasIndex(e => new { e.Name, e.Ip }, "IX_Unique").IsUnique().HasFilter("[Deleted] = CAST(0 AS bit)");
             entity.Property(e => e.Name).IsRequired().HasMaxLength(100);
             entity.Property(e => e.Ip).IsRequired().HasMaxLength(100).HasColumnName("IP");
         });
