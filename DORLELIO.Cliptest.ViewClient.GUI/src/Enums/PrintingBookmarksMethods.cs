@@ -17,8 +17,9 @@ case PrintingBookmarks.TestType:e=test.Type.ToString();break;
 case PrintingBookmarks.ClipsCount:e=$"{test.Clips.Count()}";break;
 case PrintingBookmarks.Date:e=$"{dateTime:yyyy-MM-dd HH:mm:ss}";break;
 case PrintingBookmarks.StartTime:e=test.State.StartTime.ToString(CultureInfo.InvariantCulture);break;
-// Counts clips in None, Prepared or Passed state; clips still testing or ended badly are excluded.
-case PrintingBookmarks.DoneClipsCount:e=$"{test.Clips.Count(c=>(c.TestState is ClipTestState.None||c.TestState is ClipTestState.Prepared||c.TestState is ClipTestState.Ok))}";break;
+// Counts the finished clips: Ok, and the Missing, Canceled or NotTested ends that TestProgress counts; clips still None,
+// Prepared or Testing are not done.
+case PrintingBookmarks.DoneClipsCount:e=$"{test.Clips.Count(c=>(c.TestState is ClipTestState.Ok||c.TestState is ClipTestState.Missing||c.TestState is ClipTestState.Canceled||c.TestState is ClipTestState.NotTested))}";break;
 case PrintingBookmarks.ElapsedTime:e=test.State.ElapsedTime.ToString(@"hh\:mm\:ss");break;
 // Counts clips in Testing, Failed, Canceled or Error state, not a percentage.
 case PrintingBookmarks.TestProgress:e=$"{test.Clips.Count(c=>c.TestState is ClipTestState.Testing||c.TestState is ClipTestState.Missing||c.TestState is ClipTestState.Canceled||c.TestState is ClipTestState.NotTested)}";break;
