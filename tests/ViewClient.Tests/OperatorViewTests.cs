@@ -1,8 +1,10 @@
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using DORLELIO.Cliptest.Base.DataTypes.Enums;
+using DORLELIO.Cliptest.ViewClient.GUI.Events;
 using DORLELIO.Cliptest.Base.GUI.ViewModels.Test;
 using DORLELIO.Cliptest.ViewClient.GUI.Enums;
+using DORLELIO.Cliptest.ViewClient.GUI.ViewModels;
 using Telerik.Windows.Data;
 
 namespace Cliptest.Tests;
@@ -20,5 +22,21 @@ public class OperatorViewTests
             test.Clips.Add(new ClipStatusViewModel { TestState = state });
 
         Assert.Equal("4", PrintingBookmarks.DoneClipsCount.GetValue(test, DateTime.Now));
+    }
+
+    // an operator's login as MainViewModel raises it (HandleUserLogin) reaches both operator headers; the variant lock's
+    // refresh that follows the flag goes through WPF's Application, which does not load here
+    [Theory]
+    [InlineData(typeof(ExtendedOperatorHeaderViewModel), "OnUserLoggedIn")]
+    [InlineData(typeof(OperatorHeaderViewModel), "MainViewModel_UserLoggedIn")]
+    public void OperatorLoginMarksTheHeaderLoggedIn(Type header, string handler)
+    {
+        var vm = RuntimeHelpers.GetUninitializedObject(header);
+        var login = new AuthenticationEventArgs("boss", OperatorGroups.Operator, LoginDialogSources.Login, false);
+
+        var refresh = Assert.Throws<TargetInvocationException>(() => header.GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(vm, new object[] { null, login }));
+
+        Assert.IsType<TypeInitializationException>(refresh.InnerException);
+        Assert.True((bool)header.GetProperty("UserIsLoggedIn")!.GetValue(vm)!);
     }
 }

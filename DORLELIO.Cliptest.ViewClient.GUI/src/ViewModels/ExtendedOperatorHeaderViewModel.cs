@@ -804,11 +804,11 @@ public partial class ExtendedOperatorHeaderViewModel : PageViewModelBase, IOpera
     
     private void OnUserLoggedIn(object sender, AuthenticationEventArgs e)
     {
-        var noAuthentication = e.Source == LoginDialogSources.NoAuthentication;
+        var operatorLogin = e.Source == LoginDialogSources.Login;
         
-        // Only logins from the NoAuthentication source mark the user as logged in here. Logins
-        // from other sources leave UserIsLoggedIn and UserName as they are.
-        if (!noAuthentication)
+        // Only an operator login marks the user as logged in here, as MainViewModel.HandleUserLogin
+        // counts it. Logins from other sources leave UserIsLoggedIn and UserName as they are.
+        if (!operatorLogin)
         {
             return;
         }

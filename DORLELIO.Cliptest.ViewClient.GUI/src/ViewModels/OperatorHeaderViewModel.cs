@@ -439,9 +439,9 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
 
         private void MainViewModel_UserLoggedIn(object sender, AuthenticationEventArgs e)
         {
-            // Only a login from the configuration dialog counts as logged in here; other sources
-            // leave the flag unchanged.
-            if (e.Source == LoginDialogSources.Configuration)
+            // Only an operator login counts as logged in here, as MainViewModel.HandleUserLogin
+            // counts it; other sources leave the flag unchanged.
+            if (e.Source == LoginDialogSources.Login)
             {
                 UserIsLoggedIn = true;
             }
