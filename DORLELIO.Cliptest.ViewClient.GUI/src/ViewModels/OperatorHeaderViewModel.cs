@@ -475,9 +475,9 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
                 if(Variants is not null && _simulatedScannerInputValue is not null)
                 {
                     // Restores the selection after the variant list or login state changed, by
-                    // matching the name of the last simulated scan. If no variant has that name,
-                    // FirstOrDefault yields null, which the SelectedVariant setter ignores, so the
-                    // old selection stays.
+                    // matching the name of the last simulated scan or shown test variant. If no
+                    // variant has that name, FirstOrDefault yields null, which the SelectedVariant
+                    // setter ignores, so the old selection stays.
                     SelectedVariant = Variants.FirstOrDefault(v => v.Name == _simulatedScannerInputValue);
                 }
             });
@@ -523,9 +523,11 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
                     if (Variants is not null)
                     {
                         // The flag is raised around the selection so that showing the order from a
-                        // running test does not fire a simulated scan back into the system.
+                        // running test does not fire a simulated scan back into the system; the shown
+                        // variant is the one SetVariantSelectionIsEnabled restores.
                         SimulateScanDisabled = true;
                         SelectedVariant = Variants.FirstOrDefault(v => v.Name == test.OrderNumber);
+                        _simulatedScannerInputValue = SelectedVariant?.Name;
                         SimulateScanDisabled = false;
                     }
                     UserName = test.Username;
