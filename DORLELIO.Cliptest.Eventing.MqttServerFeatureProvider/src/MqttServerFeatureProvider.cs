@@ -247,6 +247,13 @@ namespace DORLELIO.Cliptest.Eventing.MqttServerFeatureProvider
             {
                 try
                 {
+                    // StopServer unhooks the send actions; a start after a stop hooks them again.
+                    foreach (var send in Capabilities.OfType<ActionSendMessage>())
+                    {
+                        send.SendMessage -= Action_SendMessage;
+                        send.SendMessage += Action_SendMessage;
+                    }
+
                     if (_configuration.AutoStart)
                     {
                         StartServer(this, EventArgs.Empty);

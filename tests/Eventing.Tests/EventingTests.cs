@@ -214,8 +214,10 @@ public class EventingTests : IDisposable
         context.Response.Close();
     }
 
-    [Fact]
-    public async Task MqttPublishIsAnsweredBySendMessage()
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)] // the provider stopped and started again
+    public async Task MqttPublishIsAnsweredBySendMessage(bool restarted)
     {
         Guid mqtt = Guid.NewGuid(), received = Guid.NewGuid(), send = Guid.NewGuid();
         int port = FreePort();
@@ -223,15 +225,27 @@ public class EventingTests : IDisposable
         config.MessageReceivedConfigurations.Add(new() { Id = received, Topic = "cliptest/in" });
         config.SendMessageConfigurations.Add(new() { Id = send, Topic = "cliptest/out", Data = "pong" });
         Save(mqtt, config);
-        Start([(FeatureProviderIdentifiers.MqttServer, mqtt)], Link(mqtt, received, mqtt, send));
+        var manager = Start([(FeatureProviderIdentifiers.MqttServer, mqtt)], Link(mqtt, received, mqtt, send));
 
         using var client = new MqttClientFactory().CreateMqttClient();
         var answer = new TaskCompletionSource<string>();
         client.ApplicationMessageReceivedAsync += e => { answer.TrySetResult(e.ApplicationMessage.ConvertPayloadToString()); return Task.CompletedTask; };
         var options = new MqttClientOptionsBuilder().WithTcpServer("127.0.0.1", port).Build();
-        for (var sw = Stopwatch.StartNew(); !client.IsConnected; await Task.Delay(100))
+        async Task Connect()
         {
-            try { await client.ConnectAsync(options); } catch (Exception) when (sw.ElapsedMilliseconds < 5000) { }
+            for (var sw = Stopwatch.StartNew(); !client.IsConnected; await Task.Delay(100))
+            {
+                try { await client.ConnectAsync(options); } catch (Exception) when (sw.ElapsedMilliseconds < 5000) { }
+            }
+        }
+        await Connect();
+        if (restarted)
+        {
+            await client.DisconnectAsync();
+            var provider = Provider<DORLELIO.Cliptest.Eventing.MqttServerFeatureProvider.MqttServerFeatureProvider>(manager);
+            provider.Stop();
+            provider.Start();
+            await Connect();
         }
         await client.SubscribeAsync("cliptest/out");
         await client.PublishStringAsync("cliptest/in", "ping");
