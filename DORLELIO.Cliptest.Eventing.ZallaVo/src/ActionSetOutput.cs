@@ -162,11 +162,11 @@ public class ActionSetOutput : ActionBase
 
                             foreach (var channel in selectedNode.Channels)
                             {
-                                // A NotOk test drives every channel to the same level as a passed
-                                // clip: Low, or High when the output is inverted.
+                                // A test in error (not ok) drives every channel to the same level
+                                // as a failed clip: High, or Low when the output is inverted.
                                 if (test!.Status == TestStatus.Error)
                                 {
-                                    channelStates.Add(new ChannelInfo(channel.Channel, channel.IsInput, channel.InvertOutput ? ChannelState.High : ChannelState.Low, channel.IsInput));
+                                    channelStates.Add(new ChannelInfo(channel.Channel, channel.IsInput, channel.InvertOutput ? ChannelState.Low : ChannelState.High, channel.IsInput));
                                     continue;
                                 }
 

@@ -355,6 +355,31 @@ public class EventingTests : IDisposable
     }
 
     [Fact]
+    public void ZallaVoSetOutputDrivesTheFailureLevelForATestInError()
+    {
+        Guid zallaVo = Guid.NewGuid(), changed = Guid.NewGuid(), setOutput = Guid.NewGuid();
+        int gatewayPort = FreePort(), hostPort = FreePort();
+        using var gateway = new PcanGateway.Gateway(gatewayPort, hostPort, 4711);
+        gateway.Start();
+        var config = new ZallaVoConfig { Host = "127.0.0.1", Port = gatewayPort, LocalPort = hostPort };
+        config.Nodes.Add(new() { Serialnumber = 4711, Channels = { new(0, false, 1, false, ""), new(1, false, 2, true, "") } });
+        config.SetOutputConfigurations.Add(new() { Id = setOutput });
+        Save(zallaVo, config);
+        var cliptestConfig = SettingsBase.GetDefaults<CliptestConfig>(out _);
+        cliptestConfig.TestChangedConfigurations.Add(new() { Id = changed, TestStatus = EventingTestStatus.All, SecondsExecutionDelay = 0 });
+        Save(_cliptest, cliptestConfig);
+        var manager = Start([(FeatureProviderIdentifiers.Cliptest, _cliptest), (FeatureProviderIdentifiers.PMSret, zallaVo)], Link(_cliptest, changed, zallaVo, setOutput));
+        var cliptest = manager.GetFeatureProviders().Single(p => p.InstanceId == _cliptest);
+
+        // repeated until the gateway's node is known: writes to an unknown node are dropped
+        for (var sw = Stopwatch.StartNew(); gateway.Nodes[4711].Outputs[0] + gateway.Nodes[4711].Outputs[1] == 0 && sw.ElapsedMilliseconds < 5000; Thread.Sleep(200))
+            cliptest.HandleTestChanged(this, new TestChangedEventArgs(new Test { Type = TestType.ClipTest, Status = TestStatus.Error, Workplace = "WP1" }));
+
+        Assert.Equal((int)DORLELIO.Library.DeviceCommunication.Ret.Enums.ChannelState.High, gateway.Nodes[4711].Outputs[0]);
+        Assert.Equal((int)DORLELIO.Library.DeviceCommunication.Ret.Enums.ChannelState.Low, gateway.Nodes[4711].Outputs[1]);
+    }
+
+    [Fact]
     public void ConditionBlocksItsAction()
     {
         Guid started = Guid.NewGuid(), notSkipped = Guid.NewGuid(), log = Guid.NewGuid();
