@@ -183,6 +183,10 @@ namespace DORLELIO.Cliptest.Eventing.OpcUaServerFeatureProvider
             {
                 try
                 {
+                    // Stop unhooks the tag configuration handler; a start after a stop hooks it again.
+                    _configurationViewModel.TagConfigurationChanged -= Model_TagConfigurationChanged;
+                    _configurationViewModel.TagConfigurationChanged += Model_TagConfigurationChanged;
+
                     foreach (var startup in Capabilities.OfType<ActionStart>())
                     {
                         startup.StartServer += StartServer;
