@@ -39,4 +39,15 @@ public class OperatorViewTests
         Assert.IsType<TypeInitializationException>(refresh.InnerException);
         Assert.True((bool)header.GetProperty("UserIsLoggedIn")!.GetValue(vm)!);
     }
+
+    // closing the program disposes each operator window (OperatorWindowManager.Dispose): its own clean-up and the base's run once
+    [Fact]
+    public void OperatorWindowIsDisposedOnClose()
+    {
+        var window = (OperatorWindowViewModel)RuntimeHelpers.GetUninitializedObject(typeof(OperatorWindowViewModel));
+
+        window.Dispose();
+
+        Assert.True((bool)typeof(OperatorWindowViewModel).GetField("_disposed", BindingFlags.Instance | BindingFlags.NonPublic)!.GetValue(window)!);
+    }
 }

@@ -568,12 +568,7 @@ public partial class OperatorWindowViewModel : OperatorWindowViewModelBase
 
     {
 
-        base.Dispose();
-
-
-
-        // base.Dispose runs before this guard, so it is called on every Dispose call, including
-        // repeated ones.
+        // A repeated call does nothing. The base clean-up runs after this view model's own one.
         if (_disposed) return;
 
         if (disposing)
@@ -606,6 +601,8 @@ public partial class OperatorWindowViewModel : OperatorWindowViewModelBase
         }
 
 
+
+        base.Dispose(disposing);
 
         _disposed = true;
     }
