@@ -612,9 +612,10 @@ namespace DORLELIO.Cliptest.Interface.ZALTATEC
 
             var boardInformation = GetBoardInformation(workplaceHandler);
 
-            // In the clip test state with routing enabled, only the LEDs of the ordered routing
-            // module are tested, and scanned modules are ignored.
-            if (_settings.EnableRoutingTransmitters && boardInformation != null && boardInformation.Status == BoardInformationStatus.Cliptest)
+            // In the clip test state with routing enabled and no scanned modules, only the LEDs of
+            // the ordered routing module are tested; with modules they are added further below.
+            if (_settings.EnableRoutingTransmitters && boardInformation != null && boardInformation.Status == BoardInformationStatus.Cliptest
+                && !workplaceHandler.ScanContainer.Modules.Any())
             {
                 return boardInformation.RoutingTransmitters
                     .Where(rt => rt.Module == boardInformation.RoutingModule)

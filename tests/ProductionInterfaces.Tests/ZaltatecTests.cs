@@ -83,6 +83,29 @@ public class ZaltatecTests : IDisposable
     }
 
     [Fact]
+    public void InTheClipTestStateTheRoutingTransmitterIsTestedWithTheClipsOfTheModules()
+    {
+        var modules = Directory.CreateDirectory(Path.Combine(_dir, "modules")).FullName;
+        File.WriteAllLines(Path.Combine(modules, "ORD1"), new[] { "ORD1", "R1", "M1", "M2" });
+        File.WriteAllLines(Path.Combine(_dir, "BoardConfiguration.csv"), new[] { "B1,12,R1,T1" });
+        var settings = NewSettings(modules);
+        settings.EnableRoutingTransmitters = true;
+        var backend = TestBackend.Create().Proxy;
+        backend.Calls["CheckModules"] = a => new List<string>();
+        backend.Calls["GetClipsToTest"] = a => new List<int> { 3, 4 };
+        backend.Calls["GetClipsOnBoard"] = a => new List<Clip> { new("A12", 12) };
+        using var processor = Start(settings, backend);
+
+        // the passed routing transmitter test moves the board on to its clip test
+        Scan(processor, "ORD1", "B1");
+        processor.TestProcessor_TestChangedEvent(new TestChangedEventArgs(new Test { Workplace = "WP1", Type = TestType.ClipTest, Status = TestStatus.Finished, Result = TestResult.IO, Board = new Board("B1") }));
+        Scan(processor, "ORD1", "B1");
+
+        Assert.Equal(2, _starts.Count);
+        Assert.Equal(new[] { 3, 4, 12 }, processor.GetClipsToTest("B1", "ORD1", "WP1", false));
+    }
+
+    [Fact]
     public void PftWorkflowOfTheFirstStationWritesTheStatusFilesAndTheResult()
     {
         var local = Directory.CreateDirectory(Path.Combine(_dir, "local")).FullName;
