@@ -350,6 +350,9 @@ public class Drarivex4WorkplaceHandler : WorkplaceHandler
                     }
                 }
 
+                // last scan that we need to start empty test, read before the reset clears it
+                Scan lastOrderNumber = ScanContainer.OrderNumber;
+
                 // Resets the scans before the result check so a failed update still clears them.
                 ScanContainer.Reset(update.Test.SequenceId);
 
@@ -357,9 +360,6 @@ public class Drarivex4WorkplaceHandler : WorkplaceHandler
                 {
                     return false;
                 }
-
-                // last scan that we need to start empty test
-                Scan lastOrderNumber = ScanContainer.OrderNumber;
 
                 if (update.Test.Type != TestType.Configuration)
                 {

@@ -73,6 +73,25 @@ public class Drarivex4Tests
     }
 
     [Fact]
+    public void APassedConfigurationTestKeepsTheScannedOrderForTheFollowUpFunctionTest()
+    {
+        var url = FreeOpcUrl();
+        using var facility = new Facility();
+        facility.Start(url);
+        var order = new ScannerMessageSetting { MessageType = ScannerMessageType.Order };
+        var client = new ClientSettings();
+        client.Processing.Workplace = "WP1";
+        client.Processing.TestSetting.StartEmptyTestAfterCliptest = true;
+        client.ScannerMessageConfiguration.Required = new List<ScannerMessageSetting> { order, new() { MessageType = ScannerMessageType.Board } };
+        using var handler = new Drarivex4WorkplaceHandler("c1", client, new Settings { ConnectionString = $"{url};operator;secret", CriticalEventsFileSettings = new(), UnconfiguredClipsSettings = new() });
+        handler.ScanContainer.HandleScannerMessage(new ScannerMessage { MessageType = ScannerMessageType.Order, Data = "ORD1", RawData = "ORD1", MessageSettingId = order.Id });
+
+        Assert.True(handler.Update(new ProductionServerUpdate(new Test { Workplace = "WP1", Type = TestType.Configuration, Status = TestStatus.Finished, Result = TestResult.IO, Board = new Board("B1") })));
+
+        Assert.Equal(("ORD1", TestType.FunctionTest), (handler.ScanContainer.OrderNumber?.Data, handler.ScanContainer.TestType));
+    }
+
+    [Fact]
     public void AProcessWithoutABoardCodeStartsNoTest()
     {
         var response = new Response(new XDocument(new XElement(Transaction.Element_Transaction)));
