@@ -297,6 +297,10 @@ namespace DORLELIO.Cliptest.Interface.Ceres
                         }
                     }
 
+                    // The order number is read before clearing so it can be carried into the
+                    // follow-up empty test.
+                    var order = ScanContainer.OrderNumber;
+
                     // The scan container is reset before the result check, so it is cleared even
                     // when reporting failed.
                     ScanContainer.Reset(update.Test.SequenceId, false);
@@ -308,9 +312,6 @@ namespace DORLELIO.Cliptest.Interface.Ceres
                         return false;
                     }
 
-                    // The order number is read before clearing so it can be carried into the
-                    // follow-up empty test.
-                    var order = ScanContainer.OrderNumber;
                     Instance = string.Empty;
                     ItemCode = ItemCode = string.Empty;
                     ProcessId = string.Empty;

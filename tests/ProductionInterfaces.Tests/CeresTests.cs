@@ -49,4 +49,35 @@ public class CeresTests : IDisposable
         Assert.Equal(("ORD1", 0, "op1"), ((string)completed.SelectToken("Item.ItemCode"), (int)completed.SelectToken("Process.ErrorCode"), (string)completed.SelectToken("User.UserName")));
         await server.StopAsync();
     }
+
+    [Fact]
+    public async Task TheOrderScannedForAPassedClipTestIsKeptForTheNextStart()
+    {
+        var options = new CeresServer.CeresOptions { OrdersFile = Path.Combine(_dir, "orders.csv"), ResultsFile = Path.Combine(_dir, "results.jsonl") };
+        File.WriteAllText(options.OrdersFile, "ORD1;B1;cliptest;5,7\n");
+        await using var server = CeresServer.Program.Build(0, options);
+        await server.StartAsync();
+
+        using var processor = new CeresProcessor();
+        processor.Init(new Settings { Host = "127.0.0.1", Port = new Uri(server.Urls.First()).Port, CriticalEventsFileSettings = new(), UnconfiguredClipsSettings = new() }, TestBackend.Create().Backend, out _);
+        var board = new ScannerMessageSetting { MessageType = ScannerMessageType.Board };
+        var client = new ClientSettings();
+        client.Processing.Workplace = "WP1";
+        client.Processing.TestSetting.StartEmptyTestAfterCliptest = true;
+        client.ScannerMessageConfiguration.Required = new List<ScannerMessageSetting> { board };
+        processor.RegisterClient("c1", client);
+        var starts = new List<ProductionInterfaceRequestEventArgs>();
+        processor.TestStart += (_, e) => { lock (starts) starts.Add(e); };
+        var scanBoard = () => Task.Run(() => processor.HandleScanMessage("c1", new ScannerMessage { MessageType = ScannerMessageType.Board, Data = "B1", MessageSettingId = board.Id }, "WP1", false));
+
+        processor.HandleScanMessage("c1", new ScannerMessage { MessageType = ScannerMessageType.Order, Data = "ORD1", MessageSettingId = Guid.NewGuid() }, "WP1", false);
+        await scanBoard();
+        var test = new Test { Workplace = "WP1", Type = TestType.ClipTest, Status = TestStatus.Finished, Result = TestResult.IO, Board = new DORLELIO.Cliptest.Base.DataTypes.Board("B1") };
+        await Task.Run(() => processor.TestProcessor_TestChangedEvent(new TestChangedEventArgs(test)));
+        Assert.True(SpinWait.SpinUntil(() => { lock (starts) return starts.Count == 2; }, 5000));
+        await scanBoard();
+
+        Assert.Equal(new[] { "ORD1", "ORD1" }, starts.Where(s => s.Request.ProcessStatus == TestType.ClipTest).Select(s => s.Request.OrderNumber));
+        await server.StopAsync();
+    }
 }
