@@ -115,19 +115,27 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
                         $"Configuration couldn't be imported, default configuration created for {Id} of type {_configuration.ControlType}");
                 }
 
-                // Brushes are created on the UI thread; an unparsable colour string throws there,
-                // outside this method's catch.
+                // Brushes are created on the UI thread. Empty colours fall back to black background
+                // and white foreground, as in the configuration dialog; an unparsable colour string
+                // is caught and logged there.
                 Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Send, (Action) (() =>
                 {
-                    if (_configuration!.UseStaticBackgroundColor)
+                    try
                     {
-                        BackgroundBrush = new SolidColorBrush((Color) ColorConverter.ConvertFromString(_configuration.Background));
+                        if (_configuration!.UseStaticBackgroundColor)
+                        {
+                            BackgroundBrush = new SolidColorBrush((Color) ColorConverter.ConvertFromString(string.IsNullOrEmpty(_configuration.Background) ? "#000000" : _configuration.Background));
+                        }
+                        else
+                        {
+                            BackgroundBrush = ThemeManager.AccentBrush;
+                        }
+                        ForegroundBrush = new SolidColorBrush((Color) ColorConverter.ConvertFromString(string.IsNullOrEmpty(_configuration.Foreground) ? "#FFFFFF" : _configuration.Foreground));
                     }
-                    else
+                    catch (Exception e)
                     {
-                        BackgroundBrush = ThemeManager.AccentBrush;
+                        Logger.Log(LogLevels.Error, e);
                     }
-                    ForegroundBrush = new SolidColorBrush((Color) ColorConverter.ConvertFromString(_configuration.Foreground));
                 }));
             }
             catch (Exception e)
