@@ -23,15 +23,15 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
     public partial class ChartViewModel : DashboardViewModelBase
     {
         private ChartControlSettings? _configuration;
-        private ChartPlotData Absent;
-        private ChartPlotData Missing;
-        private ChartPlotData Needless;
+        private ChartPlotData Absent = new ChartPlotData();
+        private ChartPlotData Missing = new ChartPlotData();
+        private ChartPlotData Needless = new ChartPlotData();
 
         /// <summary>
         /// Wrapped data source containing data displayed and manipulated with 
         /// </summary>
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private ObservableItemCollection<ChartPlotData>? _chartData;
+        private ObservableItemCollection<ChartPlotData>? _chartData = new ObservableItemCollection<ChartPlotData>();
         public ObservableItemCollection<ChartPlotData> ChartData
         {
             get => _chartData!;
