@@ -187,9 +187,9 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
         SetPicGuiImage();
         Application.Current.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Send, new Action(() =>
         {
-          // A Background string the converter cannot parse throws on the dispatcher, outside the
-          // surrounding try.
-          BackgroundBrush = _imageModel.UseStaticBackgroundColor ? new SolidColorBrush((Color)ColorConverter.ConvertFromString(_imageModel.Background)) : ThemeManager.AccentBrush;
+          // A Background string the converter cannot parse is caught and logged on the dispatcher.
+          try { BackgroundBrush = _imageModel.UseStaticBackgroundColor ? new SolidColorBrush((Color)ColorConverter.ConvertFromString(_imageModel.Background)) : ThemeManager.AccentBrush; }
+          catch (Exception e) { Logger.Log(LogLevels.Error, e); }
         }));
       }
       catch (Exception exception)

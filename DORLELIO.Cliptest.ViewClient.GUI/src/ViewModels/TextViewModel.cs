@@ -326,9 +326,11 @@ public partial class TextViewModel : DashboardViewModelBase
             }
 
             // Not awaited, so exceptions thrown inside the delegate, such as an unparsable colour
-            // string, are not caught by the surrounding try.
+            // string, are caught and logged there.
             System.Windows.Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Send, (Action)(() =>
             {
+              try
+              {
                 var text = Type == DashboardControlType.Counter ? $"{config.Text}{counter}" : config.Text;
                 // The text is set directly on the dispatcher before the brush below is set from the
                 // static colour or the accent brush.
@@ -346,6 +348,11 @@ public partial class TextViewModel : DashboardViewModelBase
 
                 ForegroundBrush = new SolidColorBrush(
                 (Color)System.Windows.Media.ColorConverter.ConvertFromString(config.Foreground));
+              }
+              catch (Exception e)
+              {
+                Logger.Log(LogLevels.Error, e);
+              }
             }));
 
         }

@@ -237,10 +237,11 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
                 // browser is attached.
                 Path = ( _configuration.Path ?? Path);              
                 // Brush creation is posted to the UI thread at Send priority; a Background string
-                // ColorConverter cannot parse throws inside that callback, outside the try below.
+                // ColorConverter cannot parse is caught and logged inside that callback.
                 Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Send, new Action(() =>
                 {               
-                    BackgroundBrush = _configuration.UseStaticBackgroundColor ? new SolidColorBrush((Color)ColorConverter.ConvertFromString(_configuration.Background)) : ThemeManager.AccentBrush;
+                    try { BackgroundBrush = _configuration.UseStaticBackgroundColor ? new SolidColorBrush((Color)ColorConverter.ConvertFromString(_configuration.Background)) : ThemeManager.AccentBrush; }
+                    catch (Exception e) { Logger.Log(LogLevels.Error, e); }
                 }));
                 // This second load runs right after the one triggered by the Path setter and uses
                 // the address with placeholders replaced, so it is the one left showing.
