@@ -76,6 +76,25 @@ public class SqlBackendTests : IClassFixture<SqlServerStandIn>, IDisposable
         Assert.Contains(data, d => d.KSK == "KSK1" && d.Board == "SB1");
     }
 
+    // New master data that the database refuses in a later save (a module listed twice) leaves the old master data
+    // and its clip states as they were.
+    [Fact]
+    public void MasterDataThatFailsToSaveLeavesTheOldMasterData()
+    {
+        var board = new Board("SB2");
+        board.Clips.Add(new Clip("B1", 1) { X = "1", Y = "1" });
+        using var backend = Load();
+        Assert.Equal(ResultCode.Success, backend.SetMasterData(new MasterData { Boards = { board } }).Result);
+
+        var newBoard = new Board("SB3");
+        newBoard.Clips.Add(new Clip("C1", 1) { X = "1", Y = "1" });
+        Assert.Equal(ResultCode.SystemException, backend.SetMasterData(new MasterData { Boards = { newBoard }, Modules = { new Module("M1", 1), new Module("M1", 1) } }).Result);
+
+        Assert.Equal(new[] { "B1" }, backend.GetBoard("SB2")?.Clips.Select(c => c.Address));
+        Assert.Null(backend.GetBoard("SB3"));
+        Assert.Equal(new[] { "B1" }, backend.GetClipStatusList(new List<string> { "B1", "C1" }).Select(cs => cs.Address));
+    }
+
     // A module's number and LED, and a camera's name and IP, are free again once the row is flagged deleted, the
     // second time too; two rows not deleted still may not share them.
     [Fact]

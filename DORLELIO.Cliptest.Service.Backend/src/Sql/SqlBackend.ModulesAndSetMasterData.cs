@@ -10,6 +10,7 @@ using System.ComponentModel.Composition;
 using System.Diagnostics;
 using System.Linq;
 using System.Threading.Tasks;
+using System.Transactions;
 
 namespace DORLELIO.Cliptest.Service.Backend.Sql
 {
@@ -87,6 +88,7 @@ namespace DORLELIO.Cliptest.Service.Backend.Sql
             // Check the duration of the SetMasterData function and log it
             Stopwatch stopWatch = new Stopwatch();
             stopWatch.Start();
+            Dictionary<string, Base.DataTypes.ClipStatus> clipStatusCache = null;
 
             try
             {
@@ -273,7 +275,10 @@ namespace DORLELIO.Cliptest.Service.Backend.Sql
                     }
                 }
 
-                // Clear the database
+                // Clear the database. The delete and the saves below are one transaction, and the
+                // cache is put back if they fail, so a failed save leaves the old master data.
+                clipStatusCache = new Dictionary<string, Base.DataTypes.ClipStatus>(_clipStatusCache);
+                using TransactionScope transaction = new TransactionScope(TransactionScopeOption.Required, new TransactionOptions { IsolationLevel = IsolationLevel.ReadCommitted, Timeout = TransactionManager.MaximumTimeout });
                 ReturnContainer rc = DeleteAllMasterData();
                 // If the delete fails, nothing new is written and the cache is left unchanged.
                 if (rc.Result != ResultCode.Success)
@@ -340,10 +345,12 @@ namespace DORLELIO.Cliptest.Service.Backend.Sql
                     context.SaveChanges();
                 }
 
+                transaction.Complete();
                 return new ReturnContainer(ResultCode.Success);
             }
             catch (Exception err)
             {
+                _clipStatusCache = clipStatusCache ?? _clipStatusCache;
                 Logger.Log(LogLevels.Error, err);
                 return new ReturnContainer(ResultCode.SystemException, err.Message);
             }            
