@@ -107,6 +107,27 @@ public class WebTests : IClassFixture<WebFixture>
     }
 
     [Fact]
+    public async Task Login_RedirectsAndReportsToTheLoginComponentThatStartedIt()
+    {
+        using var client = _web.Client();
+        string reported = null;
+        LoginMiddleware.RedirectTo = "/printing"; // another user's login dialog, opened later on its page
+        try
+        {
+            Guid key = Guid.NewGuid();
+            LoginMiddleware.Logins[key] = new LoginInfo
+            {
+                User = IdentityInitializer.RootUserName, Password = IdentityInitializer.RootDefaultPassword,
+                CallBack = result => reported = "mine", RedirectTo = "/tests"
+            };
+            var ok = await client.GetAsync($"/login?key={key}");
+            Assert.Equal("/tests", ok.Headers.Location?.OriginalString);
+            Assert.Equal("mine", reported);
+        }
+        finally { LoginMiddleware.RedirectTo = null; }
+    }
+
+    [Fact]
     public async Task Pages_RenderTheServiceData_ForTheAdmin()
     {
         using var client = _web.Client();

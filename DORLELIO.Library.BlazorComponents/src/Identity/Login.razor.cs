@@ -20,6 +20,8 @@ public partial class Login
     private string password;
     private string error;
     private bool _busy;
+    private Action<AuthenticationResult> callBack;
+    private string redirectTo;
     [Inject] IdentityService IdentityService { get; set; } = null;
     [Parameter] public string SuperUserName { get; set; }
     private string resetUserName { get; set; }
@@ -78,7 +80,7 @@ public partial class Login
             if (setInitalPassword) { rootSetInitialPassword = true; }
             if (AuthenticationFinished.HasDelegate)
             {
-                LoginMiddleware.CallBack = async (authResult) =>
+                callBack = async (authResult) =>
                 {
                     await InvokeAsync(async() =>
                     {
@@ -86,8 +88,8 @@ public partial class Login
                     });
                 };
             }
-            if (DoNotRedirect) { LoginMiddleware.RedirectTo = NavMgr.Uri; return; }
-            if (!string.IsNullOrEmpty(RedirectTo)) { LoginMiddleware.RedirectTo = RedirectTo; }
+            if (DoNotRedirect) { LoginMiddleware.RedirectTo = redirectTo = NavMgr.Uri; return; }
+            if (!string.IsNullOrEmpty(RedirectTo)) { LoginMiddleware.RedirectTo = redirectTo = RedirectTo; }
         }
         catch (Exception exc) { ShowError($"{exc}"); }
     }
@@ -187,7 +189,7 @@ public partial class Login
             _busy = false;
             if (appUser == null) { ShowError("Login failed"); _ = InvokeAsync(StateHasChanged); return; }
             Guid key = Guid.NewGuid();
-            LoginMiddleware.Logins[key] = new LoginInfo { ApplicationUser = appUser };
+            LoginMiddleware.Logins[key] = new LoginInfo { ApplicationUser = appUser, RedirectTo = redirectTo };
             NavMgr.NavigateTo($"/login?key={key}", true);
             return;
         }
@@ -199,7 +201,7 @@ public partial class Login
             if (result == SignInResult.Success)
             {
                 Guid key = Guid.NewGuid();
-                LoginMiddleware.Logins[key] = new LoginInfo { User = user, Password = password };
+                LoginMiddleware.Logins[key] = new LoginInfo { User = user, Password = password, CallBack = callBack, RedirectTo = redirectTo };
                 NavMgr.NavigateTo($"/login?key={key}", true);
             }
             else { ShowError("Login failed. Check your password."); }

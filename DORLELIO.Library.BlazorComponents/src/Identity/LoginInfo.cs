@@ -14,5 +14,10 @@ namespace DORLELIO.Library.BlazorComponents.Identity
         /// When set, the user is signed in directly with no password check.
         /// </summary>
         public ApplicationUser ApplicationUser { get; set; }
+        /// <summary>
+        /// The callback and the redirect target of the login component that started this login.
+        /// </summary>
+        public System.Action<AuthenticationResult> CallBack { get; set; }
+        public string RedirectTo { get; set; }
     }
 }

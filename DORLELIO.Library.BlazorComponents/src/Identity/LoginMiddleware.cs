@@ -41,7 +41,7 @@ namespace DORLELIO.Library.BlazorComponents.Identity
                         // pre-validated user.
                         Logins.Remove(key);
                         await signInMgr.SignInAsync(info.ApplicationUser, false);
-                        Redirect(context);
+                        Redirect(context, info.RedirectTo);
                     }
                     else
                     {
@@ -54,8 +54,8 @@ namespace DORLELIO.Library.BlazorComponents.Identity
                         if (result.Succeeded)
                         {
                             Logins.Remove(key);
-                            CallBack?.Invoke(new AuthenticationResult { Succeeded = true });
-                            Redirect(context);
+                            info.CallBack?.Invoke(new AuthenticationResult { Succeeded = true });
+                            Redirect(context, info.RedirectTo);
                         }
                         else
                         {
@@ -69,7 +69,7 @@ namespace DORLELIO.Library.BlazorComponents.Identity
                 else if (context.Request.Path == "/logout")
                 {
                     await signInMgr.SignOutAsync();
-                    Redirect(context);
+                    Redirect(context, RedirectTo);
                 }
                 else
                 {
@@ -81,13 +81,13 @@ namespace DORLELIO.Library.BlazorComponents.Identity
                 // Any failure, including a bad key, redirects instead of returning an error page,
                 // unless the response has started: then the redirect would throw, and the error is
                 // passed on.
-                Redirect(context);
+                Redirect(context, RedirectTo);
             }
         }
 
-        private void Redirect(HttpContext context)
+        private void Redirect(HttpContext context, string redirectTo)
         {
-            context.Response.Redirect(string.IsNullOrEmpty(RedirectTo) ? "/" : RedirectTo);
+            context.Response.Redirect(string.IsNullOrEmpty(redirectTo) ? "/" : redirectTo);
         }
     }
 }
