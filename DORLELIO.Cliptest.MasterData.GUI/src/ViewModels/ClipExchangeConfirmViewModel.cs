@@ -229,13 +229,13 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
 
         private void OnResponseReceived(object sender, DataExchangeEventArgs e)
         {
-            Communication.ResponseReceived -= OnResponseReceived;
-            Communication.ExceptionOccured -= OnExceptionOccured;
-            RequestStarted = false;
-            // Responses for other process actions still detach the handlers and end the request
-            // without showing anything.
+            // Responses for other process actions on the shared channel are passed over; only the
+            // clip exchange's reply detaches the handlers and ends the request.
             if (e.DataContainer.ProcessAction == ProcessActions.ClipExchange)
             {
+                Communication.ResponseReceived -= OnResponseReceived;
+                Communication.ExceptionOccured -= OnExceptionOccured;
+                RequestStarted = false;
                 HandleResponse(e.DataContainer);
             }
         }
