@@ -213,16 +213,14 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
 
         private void OnExceptionOccured(object sender, ExceptionOccuredEventArgs e)
         {
-            // Both handlers detach both events, so whichever arrives first ends the request and
-            // the other is no longer delivered to this instance.
-            Communication.ResponseReceived -= OnResponseReceived;
-            Communication.ExceptionOccured -= OnExceptionOccured;
-            RequestStarted = false;
-            // Every exception clears RequestStarted, but only one tagged as a clip exchange is
-            // shown, so errors from other requests on the shared channel re-enable the command
-            // silently.
+            // Only an error tagged as a clip exchange ends the request; errors from other requests
+            // on the shared channel are passed over. Both handlers detach both events, so whichever
+            // arrives first ends the request and the other is no longer delivered to this instance.
             if (e.ProcessAction == ProcessActions.ClipExchange)
             {
+                Communication.ResponseReceived -= OnResponseReceived;
+                Communication.ExceptionOccured -= OnExceptionOccured;
+                RequestStarted = false;
                 HandleException(e.Exception);
             }
         }
