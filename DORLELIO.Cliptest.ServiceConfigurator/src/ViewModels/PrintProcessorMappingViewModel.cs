@@ -260,6 +260,7 @@ public partial class PrintProcessorMappingViewModel : PageViewModelBase
 
     private void DiscoverPrinter()
     {
+        bool settingsChanged = SettingsViewModel.SettingsChanged;
         Stopwatch stopwatch = new();
         stopwatch.Start();
 
@@ -274,9 +275,10 @@ public partial class PrintProcessorMappingViewModel : PageViewModelBase
             // This is null when no component is installed, which keeps the test command disabled.
             _printer = loader.GetAllComponents().FirstOrDefault();
 
-            // Runs only after a successful import. The flag is marshalled back to the UI thread
-            // because discovery runs on a worker.
-            Application.Current.Dispatcher.Invoke(() => SettingsViewModel.SettingsChanged = false);
+            // Runs only after a successful import. Discovery is no edit, so the flag gets back the
+            // value it had when discovery started; it is marshalled back to the UI thread because
+            // discovery runs on a worker.
+            Application.Current.Dispatcher.Invoke(() => SettingsViewModel.SettingsChanged = settingsChanged);
         }
         catch (Exception ex)
         {
