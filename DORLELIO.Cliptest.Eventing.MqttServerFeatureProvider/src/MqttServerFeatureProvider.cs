@@ -422,18 +422,22 @@ namespace DORLELIO.Cliptest.Eventing.MqttServerFeatureProvider
 
                 // Trims the oldest entries by Timestamp before adding. Example: with 1003 stored,
                 // 3 are removed and one is added, leaving 1001. The list therefore peaks at 1001.
-                var maxSavedMessages = LatestReceivedMessages.Count - 1000;
-                if (maxSavedMessages > 0)
+                // Publishes of several clients arrive at once, so the list is changed under a lock.
+                lock (LatestReceivedMessages)
                 {
-                    for(var i = 0; i < maxSavedMessages; i++)
+                    var maxSavedMessages = LatestReceivedMessages.Count - 1000;
+                    if (maxSavedMessages > 0)
                     {
-                        LatestReceivedMessages.Remove(LatestReceivedMessages.OrderBy(le => le.Timestamp).First());
+                        for(var i = 0; i < maxSavedMessages; i++)
+                        {
+                            LatestReceivedMessages.Remove(LatestReceivedMessages.OrderBy(le => le.Timestamp).First());
+                        }
                     }
-                }
 
-                // Stored before the events are raised, so handlers already see the message in the
-                // list.
-                LatestReceivedMessages.Add(new MqttClientMessage(arg.ClientId, arg.ApplicationMessage.Topic, payload, DateTime.Now));
+                    // Stored before the events are raised, so handlers already see the message in the
+                    // list.
+                    LatestReceivedMessages.Add(new MqttClientMessage(arg.ClientId, arg.ApplicationMessage.Topic, payload, DateTime.Now));
+                }
 
                 foreach(var persCapability in Capabilities.OfType<EventMessageReceived>())
                 {

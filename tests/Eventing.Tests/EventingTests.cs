@@ -253,6 +253,31 @@ public class EventingTests : IDisposable
         Assert.Equal("pong", await answer.Task.WaitAsync(TimeSpan.FromSeconds(5)));
     }
 
+    [Fact]
+    public async Task MqttPublishesOfSeveralClientsAtOnceAreAllKept()
+    {
+        Guid mqtt = Guid.NewGuid();
+        int port = FreePort();
+        Save(mqtt, new MqttConfig { Port = port });
+        var provider = Provider<DORLELIO.Cliptest.Eventing.MqttServerFeatureProvider.MqttServerFeatureProvider>(Start([(FeatureProviderIdentifiers.MqttServer, mqtt)]));
+        async Task Publish(int c, int count)
+        {
+            using var client = new MqttClientFactory().CreateMqttClient();
+            for (var sw = Stopwatch.StartNew(); !client.IsConnected; await Task.Delay(100))
+            {
+                try { await client.ConnectAsync(new MqttClientOptionsBuilder().WithTcpServer("127.0.0.1", port).Build()); } catch (Exception) when (sw.ElapsedMilliseconds < 5000) { }
+            }
+            for (var i = 0; i < count; i++)
+                await client.PublishStringAsync("cliptest/in", $"{c}-{i}", MQTTnet.Protocol.MqttQualityOfServiceLevel.AtLeastOnce);
+        }
+
+        await Publish(0, 1000); // the list is full: each further message drops the oldest
+        await Task.WhenAll(Enumerable.Range(1, 8).Select(c => Publish(c, 100)));
+
+        var kept = provider.LatestReceivedMessages.Select(m => m?.Payload).ToHashSet();
+        Assert.Empty(Enumerable.Range(1, 8).SelectMany(c => Enumerable.Range(0, 100).Select(i => $"{c}-{i}")).Where(p => !kept.Contains(p)));
+    }
+
     /// <summary>A socat pseudo-terminal pair: the provider opens Device, the test plays the device on Tool.</summary>
     private sealed class PtyPair : IDisposable
     {
