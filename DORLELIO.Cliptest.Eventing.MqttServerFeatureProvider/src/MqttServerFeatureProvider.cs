@@ -474,13 +474,17 @@ namespace DORLELIO.Cliptest.Eventing.MqttServerFeatureProvider
                         .WithPayload(payload)
                         .Build();
 
-                // Same trimming rule as for received messages. The list peaks at 1001 entries.
-                var maxSavedMessages = _latestSentMessages.Count - 1000;
-                if (maxSavedMessages > 0)
+                // Same trimming rule, and the same lock, as for received messages. The list peaks at
+                // 1001 entries.
+                lock (_latestSentMessages)
                 {
-                    for (var i = 0; i < maxSavedMessages; i++)
+                    var maxSavedMessages = _latestSentMessages.Count - 1000;
+                    if (maxSavedMessages > 0)
                     {
-                        _latestSentMessages.Remove(_latestSentMessages.OrderBy(le => le.Timestamp).First());
+                        for (var i = 0; i < maxSavedMessages; i++)
+                        {
+                            _latestSentMessages.Remove(_latestSentMessages.OrderBy(le => le.Timestamp).First());
+                        }
                     }
                 }
 
@@ -498,7 +502,7 @@ namespace DORLELIO.Cliptest.Eventing.MqttServerFeatureProvider
 
                     // Recorded only after the inject completed. "All" marks a broadcast in the
                     // list.
-                    _latestSentMessages.Add(new MqttClientMessage("All", topic, payload, DateTime.Now));
+                    lock (_latestSentMessages) _latestSentMessages.Add(new MqttClientMessage("All", topic, payload, DateTime.Now));
 
                 }
                 else
@@ -517,7 +521,7 @@ namespace DORLELIO.Cliptest.Eventing.MqttServerFeatureProvider
                         Logger.Log(LogLevels.Info, $"Mqtt Server - Try to send message {payload} with topic {topic} to {client}", LogDestination.LogFile);
                         await sessionStatus.DeliverApplicationMessageAsync(applicationMessage);
                         // Recorded only after delivery was handed to the session without throwing.
-                        _latestSentMessages.Add(new MqttClientMessage(client, topic, payload, DateTime.Now));
+                        lock (_latestSentMessages) _latestSentMessages.Add(new MqttClientMessage(client, topic, payload, DateTime.Now));
                     }
                 }
             }

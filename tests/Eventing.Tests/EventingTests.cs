@@ -278,6 +278,34 @@ public class EventingTests : IDisposable
         Assert.Empty(Enumerable.Range(1, 8).SelectMany(c => Enumerable.Range(0, 100).Select(i => $"{c}-{i}")).Where(p => !kept.Contains(p)));
     }
 
+    [Fact]
+    public async Task MqttAnswersToSeveralClientsAtOnceAreAllSent()
+    {
+        Guid mqtt = Guid.NewGuid(), received = Guid.NewGuid(), send = Guid.NewGuid();
+        int port = FreePort();
+        var config = new MqttConfig { Port = port };
+        config.MessageReceivedConfigurations.Add(new() { Id = received, Topic = "cliptest/in" });
+        config.SendMessageConfigurations.Add(new() { Id = send, Topic = "cliptest/out", Data = "pong" });
+        Save(mqtt, config);
+        var provider = Provider<DORLELIO.Cliptest.Eventing.MqttServerFeatureProvider.MqttServerFeatureProvider>(Start([(FeatureProviderIdentifiers.MqttServer, mqtt)], Link(mqtt, received, mqtt, send)));
+        async Task Publish(int count)
+        {
+            using var client = new MqttClientFactory().CreateMqttClient();
+            for (var sw = Stopwatch.StartNew(); !client.IsConnected; await Task.Delay(100))
+            {
+                try { await client.ConnectAsync(new MqttClientOptionsBuilder().WithTcpServer("127.0.0.1", port).Build()); } catch (Exception) when (sw.ElapsedMilliseconds < 5000) { }
+            }
+            for (var i = 0; i < count; i++)
+                await client.PublishStringAsync("cliptest/in", "ping", MQTTnet.Protocol.MqttQualityOfServiceLevel.AtLeastOnce);
+        }
+
+        await Publish(1000); // the sent list is full: each further answer drops the oldest
+        await Task.WhenAll(Enumerable.Range(1, 8).Select(c => Publish(100)));
+
+        Assert.False(Logged("Failed to send message", 1000));
+        Assert.Equal(1001, provider.GetLatestSentMessages().Count(m => m != null));
+    }
+
     /// <summary>A socat pseudo-terminal pair: the provider opens Device, the test plays the device on Tool.</summary>
     private sealed class PtyPair : IDisposable
     {
