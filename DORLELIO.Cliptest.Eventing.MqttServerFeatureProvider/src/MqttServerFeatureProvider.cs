@@ -416,8 +416,8 @@ namespace DORLELIO.Cliptest.Eventing.MqttServerFeatureProvider
         {
             try
             {
-                // The payload is decoded with the ASCII encoding.
-                var payload = UTF8Encoding.ASCII.GetString(arg.ApplicationMessage.Payload);
+                // The payload is decoded as UTF-8, as MQTT text and the messages sent here are.
+                var payload = UTF8Encoding.UTF8.GetString(arg.ApplicationMessage.Payload);
                 Logger.Log(LogLevels.Info, $"Mqtt - {arg.ClientId} - received message {payload} with topic {arg.ApplicationMessage.Topic}", LogDestination.LogFile);
 
                 // Trims the oldest entries by Timestamp before adding. Example: with 1003 stored,

@@ -254,6 +254,30 @@ public class EventingTests : IDisposable
     }
 
     [Fact]
+    public async Task MqttPublishWithUmlautsMatchesItsData()
+    {
+        Guid mqtt = Guid.NewGuid(), received = Guid.NewGuid(), send = Guid.NewGuid();
+        int port = FreePort();
+        var config = new MqttConfig { Port = port };
+        config.MessageReceivedConfigurations.Add(new() { Id = received, Topic = "cliptest/in", Data = "Tür öffnen" });
+        config.SendMessageConfigurations.Add(new() { Id = send, Topic = "cliptest/out", Data = "pong" });
+        Save(mqtt, config);
+        Start([(FeatureProviderIdentifiers.MqttServer, mqtt)], Link(mqtt, received, mqtt, send));
+
+        using var client = new MqttClientFactory().CreateMqttClient();
+        var answer = new TaskCompletionSource<string>();
+        client.ApplicationMessageReceivedAsync += e => { answer.TrySetResult(e.ApplicationMessage.ConvertPayloadToString()); return Task.CompletedTask; };
+        for (var sw = Stopwatch.StartNew(); !client.IsConnected; await Task.Delay(100))
+        {
+            try { await client.ConnectAsync(new MqttClientOptionsBuilder().WithTcpServer("127.0.0.1", port).Build()); } catch (Exception) when (sw.ElapsedMilliseconds < 5000) { }
+        }
+        await client.SubscribeAsync("cliptest/out");
+        await client.PublishStringAsync("cliptest/in", "Tür öffnen");
+
+        Assert.Equal("pong", await answer.Task.WaitAsync(TimeSpan.FromSeconds(5)));
+    }
+
+    [Fact]
     public async Task MqttPublishesOfSeveralClientsAtOnceAreAllKept()
     {
         Guid mqtt = Guid.NewGuid();
