@@ -894,12 +894,14 @@ namespace DORLELIO.Cliptest.Interface.NonJIT {
         /// _receivedHeadData queue.
         /// </summary>
         private void StartHeadDataHandling() {
+            _tokenSource?.Dispose();
             _tokenSource = new System.Threading.CancellationTokenSource();
+            var token = _tokenSource.Token;
             // LongRunning gives the consumer its own thread, because HandleNewHeadData blocks
-            // inside GetConsumingEnumerable for as long as it runs.
+            // inside GetConsumingEnumerable until the token is cancelled.
             _factory.StartNew(() => {
-                HandleNewHeadData(_receivedHeadData);
-            }, _tokenSource.Token);
+                HandleNewHeadData(_receivedHeadData, token);
+            }, token);
         }
 
         private void StopHeadDataHandling() {
@@ -910,13 +912,13 @@ namespace DORLELIO.Cliptest.Interface.NonJIT {
         /// The HandleNewHeadData
         /// </summary>
         /// <param name="receivedHeadData">The receivedHeadData<see cref="BlockingCollection{ProductionInterfaceRequest}"/></param>
-        private void HandleNewHeadData(BlockingCollection<ProductionInterfaceRequest> receivedHeadData) {
+        private void HandleNewHeadData(BlockingCollection<ProductionInterfaceRequest> receivedHeadData, CancellationToken token) {
             try {
-                // GetConsumingEnumerable blocks until an item arrives and ends only once adding is
-                // marked complete. The outer loop re-enters it after the break below and leaves
-                // once IsAddingCompleted is true.
+                // GetConsumingEnumerable blocks until an item arrives and ends once adding is
+                // marked complete or the token is cancelled. The outer loop re-enters it after the
+                // break below and leaves once IsAddingCompleted is true.
                 while (!receivedHeadData.IsAddingCompleted) {
-                    foreach (var item in receivedHeadData.GetConsumingEnumerable()) {
+                    foreach (var item in receivedHeadData.GetConsumingEnumerable(token)) {
                         try {
                             // Items queued for a workplace whose client has been unregistered
                             // since the poll are logged and dropped here.
@@ -950,7 +952,7 @@ namespace DORLELIO.Cliptest.Interface.NonJIT {
                         }
                     }
                 }
-            } catch (TaskCanceledException) {
+            } catch (OperationCanceledException) {
                 // NOP Expected exception while cancelling
             } catch (Exception ex) {
                 Logger.Log(LogLevels.Fatal, ex, LogDestination.File);

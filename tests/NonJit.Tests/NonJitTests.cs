@@ -80,6 +80,39 @@ public sealed class NonJitTests : IDisposable
         Assert.True(SpinWait.SpinUntil(() => Query("SELECT 1 FROM LEP_HIS.ErrorLog WHERE ErrorTextUser = 'Clip 12 stuck'").Count == 1, 10000));
     }
 
+    [Fact]
+    public void HeadData_AfterPollingIsStoppedAndStartedAgain_IsHandledByOneConsumer()
+    {
+        SettingsBase.DefaultFolder = _folder;
+        var settings = DORLELIO.Cliptest.Interface.NonJIT.Settings.GetDefaults();
+        settings.ConnectionString = _sqlServer.ConnectionString("FAC");
+        SettingsBase.Write(settings, Path.Combine("DORLELIO.Cliptest", "DORLELIO.Cliptest.Service", "DORLELIO.Cliptest.Interface.NonJIT.settings"));
+        using var lepsnj = new DORLELIO.Cliptest.Interface.NonJIT.LepsnjProcessor();
+        Assert.True(lepsnj.Init(null, out var error), error);
+        var clientSettings = ClientSettings.GetDefaults();
+        clientSettings.Processing.Workplace = "WP-NJ";
+        // Each registration and settings reload stops head polling and starts it again.
+        lepsnj.RegisterClient("C-NJ", clientSettings);
+        lepsnj.CheckSettingsChanged(null);
+        lepsnj.CheckSettingsChanged(null);
+        var threads = new System.Collections.Concurrent.ConcurrentQueue<int>();
+        lepsnj.TestStart += (_, _) => threads.Enqueue(Environment.CurrentManagedThreadId);
+        lepsnj.TestInProcess += (_, _) => threads.Enqueue(Environment.CurrentManagedThreadId);
+
+        Query("INSERT INTO COM_FAC.ProcessRequest (NameByFacility, ScanCode, OrderVariant, OrderType, ProcessStatus) VALUES ('WP-NJ', 'SC-1', 'V-1', 'T-1', @p0)",
+            (int)ProductionInterfaceProcessStatus.OrderComing);
+        Query("INSERT INTO COM_FAC.Parameters (NameByFacility, ScanCode, ParameterKey, Value) VALUES ('WP-NJ', 'SC-1', 1, @p0), ('WP-NJ', 'SC-1', 2, 'B-NJ')",
+            nameof(ProductionInterfaceProcessStatus.OrderComing));
+        for (var i = 1; i <= 6; i++)
+        {
+            Assert.True(SpinWait.SpinUntil(() => threads.Count == i, 10000));
+            Query("UPDATE COM_FAC.ProcessRequest SET ProcessStatus = @p0",
+                (int)(i % 2 == 1 ? ProductionInterfaceProcessStatus.ClipStart : ProductionInterfaceProcessStatus.OrderComing));
+        }
+        Assert.True(SpinWait.SpinUntil(() => threads.Count == 7, 10000));
+        Assert.Single(threads.Distinct());
+    }
+
     private sealed class Session : ISessionProcessor
     {
         public string SessionId { get; } = Guid.NewGuid().ToString();
