@@ -521,7 +521,7 @@ public class LEPSNJAccess(Settings settings)
         try
         {
             //Call Database procedure
-            if (!CallProcedure(settings.ConnectionString, settings.SetStatusResultProcedureSettings, workplaceHandler.Workplace, out error, workplaceHandler.ScanCode))
+            if (!CallProcedure(settings.ConnectionString, settings.SetStatusResultProcedureSettings, workplaceHandler.Workplace, out error, workplaceHandler.ScanCode, TestResult.NIO))
             {
                 return false;
             }

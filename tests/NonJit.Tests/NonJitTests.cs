@@ -113,6 +113,31 @@ public sealed class NonJitTests : IDisposable
         Assert.Single(threads.Distinct());
     }
 
+    [Fact]
+    public void QuitHeadRequestNio_ReportsTheRequestAsNotOk()
+    {
+        SettingsBase.DefaultFolder = _folder;
+        var settings = DORLELIO.Cliptest.Interface.NonJIT.Settings.GetDefaults();
+        settings.ConnectionString = _sqlServer.ConnectionString("FAC");
+        SettingsBase.Write(settings, Path.Combine("DORLELIO.Cliptest", "DORLELIO.Cliptest.Service", "DORLELIO.Cliptest.Interface.NonJIT.settings"));
+        using var lepsnj = new DORLELIO.Cliptest.Interface.NonJIT.LepsnjProcessor();
+        Assert.True(lepsnj.Init(null, out var error), error);
+        var clientSettings = ClientSettings.GetDefaults();
+        clientSettings.Processing.Workplace = "WP-NJ";
+        lepsnj.RegisterClient("C-NJ", clientSettings);
+        var started = 0;
+        lepsnj.TestStart += (_, _) => Interlocked.Increment(ref started);
+
+        Query("INSERT INTO COM_FAC.ProcessRequest (NameByFacility, ScanCode, OrderVariant, OrderType, ProcessStatus) VALUES ('WP-NJ', 'SC-1', 'V-1', 'T-1', 0)");
+        Query("INSERT INTO COM_FAC.Parameters (NameByFacility, ScanCode, ParameterKey, Value) VALUES ('WP-NJ', 'SC-1', 1, @p0), ('WP-NJ', 'SC-1', 2, 'B-NJ')",
+            nameof(ProductionInterfaceProcessStatus.OrderComing));
+        Assert.True(SpinWait.SpinUntil(() => started == 1, 10000));
+        lepsnj.QuitHeadRequestNIO("WP-NJ", ProductionInterfaceProcessStatus.pisSKIPPED);
+
+        var finished = Query("SELECT Result FROM COM_FAC.ProcessRequest WHERE Finished IS NOT NULL");
+        Assert.Equal((int)TestResult.NIO, Assert.Single(finished)[0]);
+    }
+
     private sealed class Session : ISessionProcessor
     {
         public string SessionId { get; } = Guid.NewGuid().ToString();
