@@ -151,6 +151,23 @@ public class EventingTests : IDisposable
         Assert.True(Logged("0A1B2C3D"));
     }
 
+    [Fact]
+    public void EmptyTestStartedKeepsItsLinkAfterTheSettingsAreSaved()
+    {
+        Guid started = Guid.NewGuid(), log = Guid.NewGuid();
+        var config = CliptestWithLog(log);
+        config.DefaultConfigurations.Add(new DefaultConfiguration(started, "empty started", nameof(EventEmptytestStarted)));
+        Save(_cliptest, config);
+        var provider = Start([(FeatureProviderIdentifiers.Cliptest, _cliptest)]).GetFeatureProviders().Single();
+        provider.Capabilities.OfType<EventEmptytestStarted>().Single().SaveSettings(provider.Configuration);
+        Save(_cliptest, provider.Configuration);
+        var manager = Start([(FeatureProviderIdentifiers.Cliptest, _cliptest)], Link(_cliptest, started, _cliptest, log));
+
+        manager.GetFeatureProviders().Single().HandleTestChanged(this, new TestChangedEventArgs(new Test { Type = TestType.EmptyTest, Status = TestStatus.Created, Workplace = "WP-empty" }));
+
+        Assert.True(Logged("WP-empty"));
+    }
+
     private sealed class RecordingSession : ISessionProcessor
     {
         public BlockingCollection<DataContainer> Sent { get; } = new();
