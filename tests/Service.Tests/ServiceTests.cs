@@ -6,6 +6,9 @@ using DORLELIO.Cliptest.Base.DataTypes.Messages;
 using DORLELIO.Cliptest.Base.Events;
 using DORLELIO.Cliptest.Base.Interfaces;
 using DORLELIO.Cliptest.Base.Misc;
+using DORLELIO.Cliptest.Eventing;
+using DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Actions;
+using DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Configuration;
 using DORLELIO.Cliptest.Service.Runtime;
 using DORLELIO.Library.Settings;
 using DORLELIO.Licensing.Core;
@@ -121,6 +124,34 @@ public class ServiceTests : IClassFixture<ServiceFixture>
         var read = Processor.GetMasterData();
         Assert.Equal(new[] { "1", "2" }, read.Boards.Single(b => b.Title == "B-Test").Clips.Select(c => c.Address).OrderBy(a => a));
         Assert.Contains(read.Variants, v => v.Name == "V-Test");
+    }
+
+    /// <summary>The import action run once against the service's processor, as the eventing runs it.</summary>
+    private void Import(ImportMasterDataConfiguration configuration)
+    {
+        var runtime = new ServiceRuntime();
+        Assert.True(runtime.Start(_service.Config));
+        try
+        {
+            new ActionImportMasterData(Guid.NewGuid(), "Cliptest", "Cliptest", configuration, Guid.NewGuid(), "import").Execute(new FeatureProviderEventArgs(null));
+        }
+        finally
+        {
+            runtime.Stop("test");
+            StaticProcessor.ReleaseInstance("test");
+        }
+    }
+
+    [Fact]
+    public void ImportMasterData_TakesAndArchivesTheFilesWithTheVariantsHeader()
+    {
+        var folder = Directory.CreateDirectory(Path.Combine(_service.Folder, "Import-" + Guid.NewGuid().ToString("N"))).FullName;
+        File.WriteAllLines(Path.Combine(folder, "line1_variants.csv"), new[] { "#" + DORLELIO.Cliptest.Base.DataTypes.Constants.MasterDataVariantsHeader, "V-Import;K-Import;imported;p1" });
+
+        Import(new ImportMasterDataConfiguration { MasterdataFolder = folder, ImportVariants = true, NumberBackupFiles = 1 });
+
+        Assert.False(File.Exists(Path.Combine(folder, "line1_variants.csv")));
+        Assert.StartsWith("line1_variants.csv_", Path.GetFileName(Assert.Single(Directory.GetFiles(Path.Combine(folder, "archived")))));
     }
 
     [Fact]

@@ -134,7 +134,7 @@ namespace DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Actions
                     if (masterData == null) { masterData = StaticProcessor.GetInstance().GetMasterData(); }
 
                     // Get Variant files
-                    IEnumerable<string> variantFiles = MasterDataReader.GetFiles(_selectedImportMasterDataConfiguration.MasterdataFolder, "*_variants.csv");
+                    IEnumerable<string> variantFiles = MasterDataReader.GetFiles(_selectedImportMasterDataConfiguration.MasterdataFolder, Constants.MasterDataVariantsHeader);
                     // Import Variants
                     List<Variant> variants;
                     List<OrderType> orderTypes;
@@ -175,7 +175,7 @@ namespace DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Actions
                     if (masterData == null) { masterData = StaticProcessor.GetInstance().GetMasterData(); }
 
                     // Get Pin status files
-                    IEnumerable<string> pinStatusFiles = MasterDataReader.GetFiles(_selectedImportMasterDataConfiguration.MasterdataFolder, "*_pin_status.xml");
+                    IEnumerable<string> pinStatusFiles = MasterDataReader.GetFiles(_selectedImportMasterDataConfiguration.MasterdataFolder, Constants.MasterDataPinStatusHeader);
                     // Import boards and clips
                     List<Board> boards;
                     List<Clip> clips;
@@ -214,7 +214,7 @@ namespace DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Actions
                     if (masterData == null) { masterData = StaticProcessor.GetInstance().GetMasterData(); }
 
                     // Get cliplist files
-                    IEnumerable<string> cliplistFiles = MasterDataReader.GetFiles(_selectedImportMasterDataConfiguration.MasterdataFolder, "*_cliplist.csv");
+                    IEnumerable<string> cliplistFiles = MasterDataReader.GetFiles(_selectedImportMasterDataConfiguration.MasterdataFolder, Constants.MasterDataClipListHeader);
                     // Import clips to test
                     List<ClipToTest> clipsToTest;
                     // This uses the Variants and Boards already in master data, including those
@@ -250,7 +250,7 @@ namespace DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Actions
                     if (masterData == null) { masterData = StaticProcessor.GetInstance().GetMasterData(); }
 
                     // Get coordinate files
-                    IEnumerable<string> coordinateFiles = MasterDataReader.GetFiles(_selectedImportMasterDataConfiguration.MasterdataFolder, "*_coordinates.csv");
+                    IEnumerable<string> coordinateFiles = MasterDataReader.GetFiles(_selectedImportMasterDataConfiguration.MasterdataFolder, Constants.MasterDataCoordinatesHeader);
                     // Import coordinates
                     var importInfoCoordinates = MasterDataReader.GetCoordinates(coordinateFiles, masterData.Boards);
                     
@@ -279,7 +279,7 @@ namespace DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Actions
                     if (masterData == null) { masterData = StaticProcessor.GetInstance().GetMasterData(); }
 
                     // Get module files
-                    IEnumerable<string> moduleFiles = MasterDataReader.GetFiles(_selectedImportMasterDataConfiguration.MasterdataFolder, "*_modules.csv");
+                    IEnumerable<string> moduleFiles = MasterDataReader.GetFiles(_selectedImportMasterDataConfiguration.MasterdataFolder, Constants.MasterDataModulesHeader);
                     // Import modules
                     List<Module> modules;
                     var importInfoModules = MasterDataReader.GetModules(moduleFiles, out modules);
