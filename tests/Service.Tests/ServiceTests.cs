@@ -155,6 +155,19 @@ public class ServiceTests : IClassFixture<ServiceFixture>
     }
 
     [Fact]
+    public void ImportMasterData_KeepsOnlyTheNewestArchivedFiles()
+    {
+        var folder = Directory.CreateDirectory(Path.Combine(_service.Folder, "Import-" + Guid.NewGuid().ToString("N"))).FullName;
+        var archived = Directory.CreateDirectory(Path.Combine(folder, "archived")).FullName;
+        foreach (var stamp in new[] { "20240101080000000", "20240102080000000", "20240103080000000" })
+            File.WriteAllLines(Path.Combine(archived, "line1_variants.csv_" + stamp), new[] { "#" + DORLELIO.Cliptest.Base.DataTypes.Constants.MasterDataVariantsHeader, "V-Old;K-Old;old;p1" });
+
+        Import(new ImportMasterDataConfiguration { MasterdataFolder = folder, ImportVariants = true, NumberBackupFiles = 2 });
+
+        Assert.Equal(new[] { "line1_variants.csv_20240102080000000", "line1_variants.csv_20240103080000000" }, Directory.GetFiles(archived).Select(Path.GetFileName).OrderBy(n => n));
+    }
+
+    [Fact]
     public void MaintenanceMode_IsSetAndReset()
     {
         Processor.SetMaintainanceMode();

@@ -163,7 +163,7 @@ namespace DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Actions
                         }
 
                         // Delete old backup files
-                        CleanupBackupFiles(this._selectedImportMasterDataConfiguration.MasterdataFolder, "*_variants.csv", this._selectedImportMasterDataConfiguration.NumberBackupFiles);
+                        CleanupBackupFiles(this._selectedImportMasterDataConfiguration.MasterdataFolder, Constants.MasterDataVariantsHeader, this._selectedImportMasterDataConfiguration.NumberBackupFiles);
                     }
                     #endregion
                 }
@@ -202,7 +202,7 @@ namespace DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Actions
                         }
 
                         // Delete old backup files
-                        CleanupBackupFiles(this._selectedImportMasterDataConfiguration.MasterdataFolder, "*_pin_status.xml", this._selectedImportMasterDataConfiguration.NumberBackupFiles);
+                        CleanupBackupFiles(this._selectedImportMasterDataConfiguration.MasterdataFolder, Constants.MasterDataPinStatusHeader, this._selectedImportMasterDataConfiguration.NumberBackupFiles);
                     }
                     #endregion
                 }
@@ -238,7 +238,7 @@ namespace DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Actions
                         }
 
                         // Delete old backup files
-                        CleanupBackupFiles(this._selectedImportMasterDataConfiguration.MasterdataFolder, "*_cliplist.csv", this._selectedImportMasterDataConfiguration.NumberBackupFiles);
+                        CleanupBackupFiles(this._selectedImportMasterDataConfiguration.MasterdataFolder, Constants.MasterDataClipListHeader, this._selectedImportMasterDataConfiguration.NumberBackupFiles);
                     }
                     #endregion
                 }
@@ -267,7 +267,7 @@ namespace DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Actions
                         }
 
                         // Delete old backup files
-                        CleanupBackupFiles(this._selectedImportMasterDataConfiguration.MasterdataFolder, "*_coordinates.csv", this._selectedImportMasterDataConfiguration.NumberBackupFiles);
+                        CleanupBackupFiles(this._selectedImportMasterDataConfiguration.MasterdataFolder, Constants.MasterDataCoordinatesHeader, this._selectedImportMasterDataConfiguration.NumberBackupFiles);
                     }
                     #endregion
                 }
@@ -300,7 +300,7 @@ namespace DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Actions
                         }
 
                         // Delete old backup files
-                        CleanupBackupFiles(this._selectedImportMasterDataConfiguration.MasterdataFolder, "*_modules.csv", this._selectedImportMasterDataConfiguration.NumberBackupFiles);
+                        CleanupBackupFiles(this._selectedImportMasterDataConfiguration.MasterdataFolder, Constants.MasterDataModulesHeader, this._selectedImportMasterDataConfiguration.NumberBackupFiles);
                     }
                     #endregion
                 }
@@ -367,7 +367,7 @@ namespace DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Actions
         /// Clean up backup files.
         /// </summary>
         /// <param name="folder">Filepath</param>
-        /// <param name="pattern">File type</param>
+        /// <param name="pattern">Header of the file type</param>
         /// <param name="numberKeepFiles">Number of files to keep</param>
         private static void CleanupBackupFiles(string folder, string pattern, int numberKeepFiles = 0)
         {
@@ -382,13 +382,12 @@ namespace DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Actions
                 // Collect old files
                 var matchingFiles = new List<string>();
                 var searchPath = Path.Combine(folder, "archived");
-                // Stray '*' characters are removed and one leading '*' is added, so
-                // "*_variants.csv" stays "*_variants.csv".
-                var searchPattern = "*" + pattern.Replace("*", string.Empty);
-                // Prefixing ";" and splitting gives the header a file must have to count as an
-                // archive. "*_variants.csv" becomes an empty first column followed by
-                // "*_variants.csv".
-                var searchKeepPattern = (";" + pattern).Replace("\"", string.Empty).Split(';');
+                // Archived names end with a timestamp instead of ".csv", so every file is taken and
+                // the header row tells which kind of master data it holds.
+                var searchPattern = "*";
+                // Prefixing the comment token and splitting gives the header a file must have to
+                // count as an archive of this kind.
+                var searchKeepPattern = (Constants.MasterDataCommentToken + pattern).Replace("\"", string.Empty).Split(';');
                 // This also searches subfolders of "archived". A missing "archived" folder throws
                 // here, which the outer catch logs.
                 var fileList = Directory.GetFiles(searchPath, searchPattern, SearchOption.AllDirectories);
@@ -400,9 +399,9 @@ namespace DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Actions
                     {
                         var fileRow = sr.ReadLine();
                         var dataRow = fileRow == null ? null : fileRow.Replace("\"", string.Empty);
-                        // Empty files, and files whose first line does not start with ';' after
-                        // quotes are removed, are skipped and never deleted.
-                        if (string.IsNullOrEmpty(dataRow) || dataRow.StartsWith(";") == false)
+                        // Empty files, and files whose first line does not start with the comment
+                        // token after quotes are removed, are skipped and never deleted.
+                        if (string.IsNullOrEmpty(dataRow) || dataRow.StartsWith(Constants.MasterDataCommentToken) == false)
                         {
                             continue;
                         }
