@@ -238,12 +238,10 @@ namespace DORLELIO.Library.BusCommunication.CAN
                     foreach (CANMessage message in _transportProviderBackend.Receive())
                     {
                         Logger.Log(LogLevels.Debug, $"{this} -> Receiving CAN Message: {message}");
-                        // Nothing in this class takes from this queue, so it grows by one entry
-                        // for every received frame.
                         receivingQueue.Add(message, token);
                         // The handler runs on the receiving thread; a slow handler delays further
                         // reads.
-                        this.OnReceived(new ReceivedEventArgs(message));
+                        this.OnReceived(new ReceivedEventArgs(receivingQueue.Take(token)));
                         Interlocked.Add(ref _inCount, 1);
                     }
                 }

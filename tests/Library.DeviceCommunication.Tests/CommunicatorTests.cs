@@ -76,6 +76,25 @@ public class CommunicatorTests
     }
 
     [Fact]
+    public void ReceivedFramesDoNotStayQueued()
+    {
+        var (gateway, communicator) = Connect(11, 22);
+        using (gateway)
+        using (communicator)
+        {
+            var answers = new CountdownEvent(6);
+            communicator.PingReceived += (s, e) => answers.Signal();
+            for (int i = 0; i < 3; i++) communicator.PingNodes();
+            Assert.True(answers.Wait(5000));
+            // The transport provider's receiving queue, which only its receiving worker reaches.
+            object field(object o, string name) => o.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)!.GetValue(o)!;
+            var queue = (System.Collections.ICollection)field(field(field(communicator, "_manager"), "_transportProvider"), "_receivingQueue");
+            Assert.Empty(queue);
+            communicator.Stop();
+        }
+    }
+
+    [Fact]
     public void TestConnectionFailsWithoutGateway()
     {
         int port = FreePort();
