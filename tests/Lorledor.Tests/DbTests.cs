@@ -47,4 +47,32 @@ public class DbTests
             File.Delete(file);
         }
     }
+
+    [Fact]
+    public void BlobParameterIsWrittenThroughTheSqlProvider()
+    {
+        string script = Path.GetTempFileName();
+        File.WriteAllText(script, "CREATE SCHEMA [LBL];\nGO\nCREATE TABLE [LBL].[Label] ([ID] int NOT NULL, [Data] varbinary(max) NULL);\nGO\n" +
+            "CREATE PROCEDURE [LBL].[Label_write] @DATA varbinary(max), @ID int AS BEGIN INSERT INTO [LBL].[Label] ([ID], [Data]) VALUES (@ID, @DATA); END\nGO\n");
+        string file = Path.Combine(Path.GetDirectoryName(typeof(Command).Assembly.Location), "Connections.sxml");
+        using (var server = new SqlServerStandIn("Labels=" + script))
+        {
+            WriteConnections(file, $"<Connections><Connection Name=\"LABELS\"><Server>127.0.0.1,{server.Port}</Server><Database>Labels</Database>" +
+                $"<Username>sa</Username><Password>{SqlServerStandIn.Password}</Password></Connection></Connections>");
+            try
+            {
+                var command = new Command("LABELS", DataBaseType.SQL, false);
+                var parameters = new SPParameters();
+                parameters.Add("ID", ParameterType.Int32, 7, System.Data.ParameterDirection.Input);
+                parameters.Add("DATA", ParameterType.Blob, new byte[] { 1, 2, 3 }, System.Data.ParameterDirection.Input);
+                command.ExecuteNQ("LBL.Label_write", parameters);
+                Assert.Equal(new byte[] { 1, 2, 3 }, server.Query("Labels", "SELECT [Data] FROM [LBL].[Label] WHERE [ID] = @p0", 7).Single()[0]);
+            }
+            finally
+            {
+                File.Delete(file);
+                File.Delete(script);
+            }
+        }
+    }
 }

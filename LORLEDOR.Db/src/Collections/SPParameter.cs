@@ -276,6 +276,12 @@ namespace LORLEDOR.Db.Collections
                 {
                     case ParameterType.BFile:
                         return SqlDbType.Binary;
+                    case ParameterType.Blob:
+                    case ParameterType.LongRaw:
+                    case ParameterType.Raw:
+                        return SqlDbType.VarBinary;
+                    case ParameterType.Byte:
+                        return SqlDbType.TinyInt;
 
                     case ParameterType.Double:
                     case ParameterType.Single:
@@ -290,6 +296,7 @@ namespace LORLEDOR.Db.Collections
                     case ParameterType.Long:
                         return SqlDbType.BigInt;
 
+                    case ParameterType.NClob:
                     case ParameterType.NVarchar2:
                         return SqlDbType.NVarChar;
 
@@ -297,6 +304,7 @@ namespace LORLEDOR.Db.Collections
                     case ParameterType.TimeStampTZ:
                         return SqlDbType.Timestamp;
 
+                    case ParameterType.Clob:
                     case ParameterType.otString:
                     case ParameterType.Varchar2:
                         return SqlDbType.VarChar;
