@@ -25,16 +25,16 @@ namespace DORLELIO.Library.DeviceCommunication.Ret.Enums
         [Description("DUT")]
         DUT = 0x03,
 
-        [Description("Mode 1")]
+        [Description("LED Mode 1")]
         LEDMode1 = 0x04,
 
-        [Description("LED Mode 1")]
+        [Description("LED Mode 2")]
         LEDMode2 = 0x05,
 
-        [Description("LED Mode 2")]
+        [Description("LED Mode 3")]
         LEDMode3 = 0x06,
 
-        [Description("LED Mode 3")]
+        [Description("LED Mode 4")]
         LEDMode4 = 0x07,
 
         [Description("Unknown 0x8")]
