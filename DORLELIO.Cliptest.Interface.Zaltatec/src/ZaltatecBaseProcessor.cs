@@ -708,11 +708,11 @@ namespace DORLELIO.Cliptest.Interface.ZALTATEC
                     case ReportBookmarks.Shift:
                         if (emptyTest != null)
                         {
-                            retVal = GetShiftInformation(emptyTest.FinishTime.ToLocalTime(), Path.Combine(_settings.PathForReport, ShiftsConfigFileName));
+                            retVal = GetShiftInformation(emptyTest.FinishTime.ToLocalTime(), Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ShiftsConfigFileName));
                         }
                         else
                         {
-                            retVal = GetShiftInformation(cliptest.FinishTime.ToLocalTime(), Path.Combine(_settings.PathForReport, ShiftsConfigFileName));
+                            retVal = GetShiftInformation(cliptest.FinishTime.ToLocalTime(), Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ShiftsConfigFileName));
                         }
                         break;
                     case ReportBookmarks.IdleTime:

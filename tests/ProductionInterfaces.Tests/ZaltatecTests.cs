@@ -83,6 +83,21 @@ public class ZaltatecTests : IDisposable
     }
 
     [Fact]
+    public void TheReportOfAnEmptyTestNamesTheShiftOfTheDefaultShiftFile()
+    {
+        var reports = Directory.CreateDirectory(Path.Combine(_dir, "reports")).FullName;
+        var settings = NewSettings(reports: reports);
+        settings.EnableReporting = true;
+        using var processor = Start(settings);
+        var board = new Board("B1");
+        processor.TestProcessor_TestChangedEvent(new TestChangedEventArgs(new Test { Workplace = "WP1", Type = TestType.ClipTest, Status = TestStatus.Finished, Result = TestResult.IO, KSK = new KSK { Name = "ORD1" }, Board = board }));
+        processor.TestProcessor_TestChangedEvent(new TestChangedEventArgs(new Test { Workplace = "WP1", Type = TestType.EmptyTest, Status = TestStatus.Finished, Result = TestResult.IO, KSK = new KSK { Name = "ORD1" }, Board = board }));
+
+        var shift = Assert.Single(File.ReadAllLines(Assert.Single(Directory.GetFiles(reports, "ORD1_*.txt"))), l => l.StartsWith("Shift="));
+        Assert.NotEqual("Shift=Unknown", shift);
+    }
+
+    [Fact]
     public void InTheClipTestStateTheRoutingTransmitterIsTestedWithTheClipsOfTheModules()
     {
         var modules = Directory.CreateDirectory(Path.Combine(_dir, "modules")).FullName;
