@@ -60,6 +60,20 @@ public class MasterDataReaderTests : IDisposable
     }
 
     [Fact]
+    public void AMissingFileIsSkippedAndTheOtherFilesAreImported()
+    {
+        Write("variants.csv", Constants.MasterDataVariantsHeader, "V1;K1;first;p1");
+        Write("pins.csv", Constants.MasterDataPinStatusHeader, "1;A1;B1;true;K1;clip one;G1");
+        var missing = Path.Combine(_dir, "missing.csv");
+
+        MasterDataReader.GetVariants(new[] { Path.Combine(_dir, "variants.csv"), missing }, Separators, "#", out var variants, out var orderTypes);
+        MasterDataReader.GetBoardsAndClips(new[] { Path.Combine(_dir, "pins.csv"), missing }, Separators, "#", orderTypes, out var boards, out _, out _);
+
+        Assert.Equal("V1", Assert.Single(variants).Name);
+        Assert.Equal("B1", Assert.Single(boards).Title);
+    }
+
+    [Fact]
     public void FilesAreChosenByTheirHeader()
     {
         Write("variants.csv", Constants.MasterDataVariantsHeader, "V1;K1;first;p1");

@@ -23,6 +23,9 @@ public static partial class MasterDataReader
         if ( !File.Exists (path) )
         {
             Logger.Log (LogLevels.Warn, PachingHelpers.Pachings[ 1002 ] + path, LogDestination.Backend);
+            variants = new List<Variant>( );
+            orderTypes = new List<OrderType>( );
+            return importedInfo;
         }
 
         string[] allLines = File.ReadAllLines (path);
@@ -125,6 +128,10 @@ public static partial class MasterDataReader
         if ( !File.Exists (path) )
         {
             Logger.Log( LogLevels.Warn, PachingHelpers.Pachings[ 1002 ] + path, LogDestination.Backend );
+            boards      = new List< Board >( );
+            clipGroups  = new List< ClipGroup >( );
+            orderTypesOut = new List< OrderType >( );
+            return importedInfo;
         }
 
         string[] allLines = File.ReadAllLines( path );
