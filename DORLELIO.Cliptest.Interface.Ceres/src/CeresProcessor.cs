@@ -897,6 +897,7 @@ namespace DORLELIO.Cliptest.Interface.Ceres
 					item.ConnectionEstablishedChanged -= WorkplaceHandler_ConnectionEstablishedChanged;
 					item.RequestAction -= WorkplaceHandler_RequestAction;
 					_workplaceHandlers.Remove(item);
+					item.Dispose();
 				}
 			}
 			finally
