@@ -168,6 +168,18 @@ public class EventingTests : IDisposable
         Assert.True(Logged("WP-empty"));
     }
 
+    [Fact]
+    public void CliptestCapabilitiesKeepTheirIdsAfterTheProviderSavesItsSettings()
+    {
+        static IEnumerable<Guid> Ids(FeatureProviderBase provider) => provider.Capabilities.Where(c => c is ActionStartEmptytest or ActionStartCliptest).Select(c => c.Id).ToList();
+        var provider = Start([(FeatureProviderIdentifiers.Cliptest, _cliptest)]).GetFeatureProviders().Single();
+        var ids = Ids(provider);
+
+        provider.SaveSettings();
+
+        Assert.Equal(ids, Ids(Start([(FeatureProviderIdentifiers.Cliptest, _cliptest)]).GetFeatureProviders().Single()));
+    }
+
     private sealed class RecordingSession : ISessionProcessor
     {
         public BlockingCollection<DataContainer> Sent { get; } = new();

@@ -22,7 +22,7 @@ namespace DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Actions
     public class ActionStartCliptest : ActionBase
     {
         public ActionStartCliptest(Guid instanceId, string instanceName, string providerName, StartClipTestConfiguration configuration, Guid id, string name)
-            : base(instanceId, instanceName, providerName, id, name) => configuration = configuration;
+            : base(instanceId, instanceName, providerName, id, name) => this.configuration = configuration;
 
         private StartClipTestConfiguration configuration;
 

@@ -23,7 +23,7 @@ namespace DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Actions
     public class ActionStartEmptytest : ActionBase
     {
         public ActionStartEmptytest(Guid instanceId, string instanceName, string providerName, StartEmptyTestConfiguration configuration, Guid id, string name)
-            : base(instanceId, instanceName, providerName, id, name) => configuration = configuration;
+            : base(instanceId, instanceName, providerName, id, name) => this.configuration = configuration;
 
         /// <summary>
         /// The configuration
