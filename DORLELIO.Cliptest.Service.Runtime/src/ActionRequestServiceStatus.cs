@@ -74,15 +74,15 @@ namespace DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Actions
                 return;
             }
 
-            // The entry is replaced rather than appended, so each Id has a single "Request" entry.
+            // The entry is replaced rather than appended, so each Id has a single entry.
             DefaultConfiguration existingConfiguration = testEnvironment.DefaultConfigurations.FirstOrDefault(IsCurrentConfiguration);
             if (existingConfiguration != null)
             {
                 testEnvironment.DefaultConfigurations.Remove(existingConfiguration);
             }
-            // Holds only Id, Name and the "Request" tag, because this action has no further
-            // settings.
-            testEnvironment.DefaultConfigurations.Add(new DefaultConfiguration(Id, Name, "Request"));
+            // Holds only Id, Name and the type name the provider creates it by, because this action
+            // has no further settings.
+            testEnvironment.DefaultConfigurations.Add(new DefaultConfiguration(Id, Name, nameof(ActionRequestServiceStatus)));
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         private bool IsCurrentConfiguration(DefaultConfiguration element)

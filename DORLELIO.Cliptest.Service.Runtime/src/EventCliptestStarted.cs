@@ -81,7 +81,7 @@ namespace DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Events
 			{
 				providerConfiguration.DefaultConfigurations.Remove(defaultConfiguration);
 			}
-			providerConfiguration.DefaultConfigurations.Add(new DefaultConfiguration(base.Id, base.Name, "CLIPTEST_START_DEFAULT_MESSAGE"));
+			providerConfiguration.DefaultConfigurations.Add(new DefaultConfiguration(base.Id, base.Name, nameof(EventCliptestStarted)));
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

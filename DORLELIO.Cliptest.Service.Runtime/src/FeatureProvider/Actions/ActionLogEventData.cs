@@ -79,7 +79,7 @@ namespace DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Actions
 			{
 				providerConfiguration.DefaultConfigurations.Remove(defaultConfiguration);
 			}
-			providerConfiguration.DefaultConfigurations.Add(new DefaultConfiguration(base.Id, base.Name, "Default Configuration"));
+			providerConfiguration.DefaultConfigurations.Add(new DefaultConfiguration(base.Id, base.Name, nameof(ActionLogEventData)));
 		}
 	}
 }

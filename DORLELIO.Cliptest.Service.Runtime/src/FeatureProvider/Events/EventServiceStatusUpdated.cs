@@ -83,9 +83,7 @@ public class EventServiceStatusUpdated : EventBase
 		{
 			providerConfiguration.DefaultConfigurations.Remove(defaultConfiguration);
 		}
-		// This text, trailing space included, matches the Description property. Change both
-		// together.
-		providerConfiguration.DefaultConfigurations.Add(new DefaultConfiguration(base.Id, base.Name, "offlineCSE geändert "));
+		providerConfiguration.DefaultConfigurations.Add(new DefaultConfiguration(base.Id, base.Name, nameof(EventServiceStatusUpdated)));
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
