@@ -171,7 +171,7 @@ public class EventingTests : IDisposable
     [Fact]
     public void CliptestCapabilitiesKeepTheirIdsAfterTheProviderSavesItsSettings()
     {
-        static IEnumerable<Guid> Ids(FeatureProviderBase provider) => provider.Capabilities.Where(c => c is EventCliptestStarted or ActionRequestServiceStatus or EventServiceStatusUpdated or ActionLogEventData or ActionStartEmptytest or ActionStartCliptest).Select(c => c.Id).ToList();
+        static IEnumerable<Guid> Ids(FeatureProviderBase provider) => provider.Capabilities.Where(c => c is EventCliptestStarted or ActionRequestServiceStatus or EventServiceStatusUpdated or ActionLogEventData or EventHttpMessageReceived or ActionStartEmptytest or ActionStartCliptest).Select(c => c.Id).ToList();
         var provider = Start([(FeatureProviderIdentifiers.Cliptest, _cliptest)]).GetFeatureProviders().Single();
         var ids = Ids(provider);
 

@@ -13,8 +13,8 @@ using DORLELIO.Library.Settings;
 namespace DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Events;
 
 /// <summary>
-/// Raised for each HTTP message handed to MessageReceived. Its only setting is a default entry
-/// keyed by Id.
+/// Raised for each HTTP message handed to MessageReceived. Its only setting is an HTTP message
+/// entry keyed by Id.
 /// </summary>
 public class EventHttpMessageReceived : EventBase
 {
@@ -77,16 +77,16 @@ public class EventHttpMessageReceived : EventBase
 		}
 		// Removing the first entry with this Id before adding one means repeated saves never grow
 		// the list.
-		DefaultConfiguration defaultConfiguration = providerConfiguration.DefaultConfigurations.FirstOrDefault(IsOwnConfiguration);
+		HttpMessageConfiguration defaultConfiguration = providerConfiguration.HttpMessageConfigurations.FirstOrDefault(IsOwnConfiguration);
 		if (defaultConfiguration != null)
 		{
-			providerConfiguration.DefaultConfigurations.Remove(defaultConfiguration);
+			providerConfiguration.HttpMessageConfigurations.Remove(defaultConfiguration);
 		}
-		providerConfiguration.DefaultConfigurations.Add(new DefaultConfiguration(base.Id, base.Name, "Http-Nachricht empfangen"));
+		providerConfiguration.HttpMessageConfigurations.Add(new HttpMessageConfiguration { Id = base.Id, Name = base.Name, Message = _configuration?.Message });
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	private bool IsOwnConfiguration(DefaultConfiguration b)
+	private bool IsOwnConfiguration(HttpMessageConfiguration b)
 	{
 		return b.Id == base.Id;
 	}
