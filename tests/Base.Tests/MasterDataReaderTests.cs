@@ -64,13 +64,22 @@ public class MasterDataReaderTests : IDisposable
     {
         Write("variants.csv", Constants.MasterDataVariantsHeader, "V1;K1;first;p1");
         Write("pins.csv", Constants.MasterDataPinStatusHeader, "1;A1;B1;true;K1;clip one;G1");
+        Write("cliplist.csv", Constants.MasterDataClipListHeader, "V1;B1;1");
+        Write("coordinates.csv", Constants.MasterDataCoordinatesHeader, "B1;K1;1;10;20");
+        Write("modules.csv", Constants.MasterDataModulesHeader, "M1;1");
         var missing = Path.Combine(_dir, "missing.csv");
 
         MasterDataReader.GetVariants(new[] { Path.Combine(_dir, "variants.csv"), missing }, Separators, "#", out var variants, out var orderTypes);
         MasterDataReader.GetBoardsAndClips(new[] { Path.Combine(_dir, "pins.csv"), missing }, Separators, "#", orderTypes, out var boards, out _, out _);
+        MasterDataReader.GetClipsToTest(new[] { Path.Combine(_dir, "cliplist.csv"), missing }, Separators, "#", variants, boards, out var clipsToTest);
+        MasterDataReader.GetCoordinates(new[] { Path.Combine(_dir, "coordinates.csv"), missing }, Separators, "#", boards);
+        MasterDataReader.GetModules(new[] { Path.Combine(_dir, "modules.csv"), missing }, Separators, "#", out var modules);
 
         Assert.Equal("V1", Assert.Single(variants).Name);
         Assert.Equal("B1", Assert.Single(boards).Title);
+        Assert.Equal("V1", Assert.Single(clipsToTest).Variant.Name);
+        Assert.Equal("10", boards.Single().Clips.Single().X);
+        Assert.Equal("M1", Assert.Single(modules).Number);
     }
 
     [Fact]

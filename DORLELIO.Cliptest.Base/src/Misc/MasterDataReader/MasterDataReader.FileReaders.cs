@@ -14,7 +14,11 @@ namespace DORLELIO.Cliptest.Base.Misc.MasterDataReader
             var importInformation = new ImportedInformation($"File {path} imported", path);
 
             if (!File.Exists(path))
+            {
                 Logger.Log(LogLevels.Warn, $"Clipfile not found: {path}", LogDestination.Backend);
+                result = new List<ClipToTest>();
+                return importInformation;
+            }
             var findings = File.ReadAllLines(path);
 
             result = new List<ClipToTest>();
@@ -95,7 +99,10 @@ namespace DORLELIO.Cliptest.Base.Misc.MasterDataReader
             var infos = new ConcurrentBag<ImportedInformation>();
             var importInformation = new ImportedInformation($"File {path} imported");
             if (!File.Exists(path))
+            {
                 Logger.Log(LogLevels.Warn, $"Clipfile not found: {path}", LogDestination.Backend);
+                return importInformation;
+            }
 
             var findings = File.ReadAllLines(path);
             if (findings.All(x => x.Trim().StartsWith(commentToken) || string.IsNullOrWhiteSpace(x)))
@@ -140,7 +147,11 @@ namespace DORLELIO.Cliptest.Base.Misc.MasterDataReader
             var importInformation = new ImportedInformation("Importing file modules");
 
             if (!File.Exists(path))
+            {
                 Logger.Log(LogLevels.Warn, $"Clipfile not found: {path}", LogDestination.Backend);
+                modules = new List<Module>();
+                return importInformation;
+            }
 
             var findings = File.ReadAllLines(path);
             int currentLine = 0;
