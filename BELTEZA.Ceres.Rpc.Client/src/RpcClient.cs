@@ -98,6 +98,7 @@ public class RpcClient : IDisposable
         GrpcChannelOptions channelOptions = new()
         {
             HttpHandler = httpHandler,
+            DisposeHttpClient = true,
             ServiceConfig = new()
             {
                 MethodConfigs = { new MethodConfig { Names = { MethodName.Default }, RetryPolicy = require } }

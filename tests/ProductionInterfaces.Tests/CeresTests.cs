@@ -80,4 +80,33 @@ public class CeresTests : IDisposable
         Assert.Equal(new[] { "ORD1", "ORD1" }, starts.Where(s => s.Request.ProcessStatus == TestType.ClipTest).Select(s => s.Request.OrderNumber));
         await server.StopAsync();
     }
+
+    [Fact]
+    public async Task AnUnregisteredClientsConnectionToCeresIsClosed()
+    {
+        var options = new CeresServer.CeresOptions { OrdersFile = Path.Combine(_dir, "orders.csv"), ResultsFile = Path.Combine(_dir, "results.jsonl") };
+        File.WriteAllText(options.OrdersFile, "ORD1;B1;cliptest;5,7\n");
+        await using var server = CeresServer.Program.Build(0, options);
+        await server.StartAsync();
+        int port = new Uri(server.Urls.First()).Port;
+        int connections() => System.Net.NetworkInformation.IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpConnections()
+            .Count(c => c.RemoteEndPoint.Port == port && c.State == System.Net.NetworkInformation.TcpState.Established);
+
+        using var processor = new CeresProcessor();
+        processor.Init(new Settings { Host = "127.0.0.1", Port = port, CriticalEventsFileSettings = new(), UnconfiguredClipsSettings = new() }, TestBackend.Create().Backend, out _);
+        var board = new ScannerMessageSetting { MessageType = ScannerMessageType.Board };
+        var client = new ClientSettings();
+        client.Processing.Workplace = "WP1";
+        client.ScannerMessageConfiguration.Required = new List<ScannerMessageSetting> { board };
+        int before = connections();
+        processor.RegisterClient("c1", client);
+        processor.HandleScanMessage("c1", new ScannerMessage { MessageType = ScannerMessageType.Order, Data = "ORD1", MessageSettingId = Guid.NewGuid() }, "WP1", false);
+        await Task.Run(() => processor.HandleScanMessage("c1", new ScannerMessage { MessageType = ScannerMessageType.Board, Data = "B1", MessageSettingId = board.Id }, "WP1", false));
+        Assert.True(connections() > before);
+
+        processor.UnregisterClient("c1");
+
+        Assert.True(SpinWait.SpinUntil(() => connections() == before, 5000));
+        await server.StopAsync();
+    }
 }
