@@ -20,7 +20,9 @@ public class ReceiverTests
 
         public PtyPair()
         {
-            _socat = Process.Start(new ProcessStartInfo("socat", $"pty,raw,echo=0,link={Device} pty,raw,echo=0,link={Tool}") { RedirectStandardError = true })!;
+            _socat = Process.Start(new ProcessStartInfo("socat", $"-d -d pty,raw,echo=0,link={Device} pty,raw,echo=0,link={Tool}") { RedirectStandardError = true })!;
+            // The links can appear before raw mode is set; the pair is ready once socat's transfer loop starts.
+            Task.Run(() => { string? line; while ((line = _socat.StandardError.ReadLine()) != null && !line.Contains("starting data transfer loop")) { } }).Wait(5000);
             var sw = Stopwatch.StartNew();
             while (!(File.Exists(Device) && File.Exists(Tool)) && sw.ElapsedMilliseconds < 5000)
                 Thread.Sleep(20);
