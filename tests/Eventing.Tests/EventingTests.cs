@@ -243,15 +243,26 @@ public class EventingTests : IDisposable
         context.Response.Close();
     }
 
+    /// <summary>Connects the client to the provider's broker on port, retrying while the broker starts.</summary>
+    private static async Task Connect(IMqttClient client, int port)
+    {
+        var options = new MqttClientOptionsBuilder().WithTcpServer("127.0.0.1", port).Build();
+        for (var sw = Stopwatch.StartNew(); !client.IsConnected; await Task.Delay(100))
+        {
+            try { await client.ConnectAsync(options); } catch (Exception) when (sw.ElapsedMilliseconds < 5000) { }
+        }
+    }
+
     [Theory]
-    [InlineData(false)]
-    [InlineData(true)] // the provider stopped and started again
-    public async Task MqttPublishIsAnsweredBySendMessage(bool restarted)
+    [InlineData(false, "ping")]
+    [InlineData(true, "ping")] // the provider stopped and started again
+    [InlineData(false, "Tür öffnen")] // text is UTF-8
+    public async Task MqttPublishIsAnsweredBySendMessage(bool restarted, string message)
     {
         Guid mqtt = Guid.NewGuid(), received = Guid.NewGuid(), send = Guid.NewGuid();
         int port = FreePort();
         var config = new MqttConfig { Port = port };
-        config.MessageReceivedConfigurations.Add(new() { Id = received, Topic = "cliptest/in" });
+        config.MessageReceivedConfigurations.Add(new() { Id = received, Topic = "cliptest/in", Data = message });
         config.SendMessageConfigurations.Add(new() { Id = send, Topic = "cliptest/out", Data = "pong" });
         Save(mqtt, config);
         var manager = Start([(FeatureProviderIdentifiers.MqttServer, mqtt)], Link(mqtt, received, mqtt, send));
@@ -259,49 +270,17 @@ public class EventingTests : IDisposable
         using var client = new MqttClientFactory().CreateMqttClient();
         var answer = new TaskCompletionSource<string>();
         client.ApplicationMessageReceivedAsync += e => { answer.TrySetResult(e.ApplicationMessage.ConvertPayloadToString()); return Task.CompletedTask; };
-        var options = new MqttClientOptionsBuilder().WithTcpServer("127.0.0.1", port).Build();
-        async Task Connect()
-        {
-            for (var sw = Stopwatch.StartNew(); !client.IsConnected; await Task.Delay(100))
-            {
-                try { await client.ConnectAsync(options); } catch (Exception) when (sw.ElapsedMilliseconds < 5000) { }
-            }
-        }
-        await Connect();
+        await Connect(client, port);
         if (restarted)
         {
             await client.DisconnectAsync();
             var provider = Provider<DORLELIO.Cliptest.Eventing.MqttServerFeatureProvider.MqttServerFeatureProvider>(manager);
             provider.Stop();
             provider.Start();
-            await Connect();
+            await Connect(client, port);
         }
         await client.SubscribeAsync("cliptest/out");
-        await client.PublishStringAsync("cliptest/in", "ping");
-
-        Assert.Equal("pong", await answer.Task.WaitAsync(TimeSpan.FromSeconds(5)));
-    }
-
-    [Fact]
-    public async Task MqttPublishWithUmlautsMatchesItsData()
-    {
-        Guid mqtt = Guid.NewGuid(), received = Guid.NewGuid(), send = Guid.NewGuid();
-        int port = FreePort();
-        var config = new MqttConfig { Port = port };
-        config.MessageReceivedConfigurations.Add(new() { Id = received, Topic = "cliptest/in", Data = "Tür öffnen" });
-        config.SendMessageConfigurations.Add(new() { Id = send, Topic = "cliptest/out", Data = "pong" });
-        Save(mqtt, config);
-        Start([(FeatureProviderIdentifiers.MqttServer, mqtt)], Link(mqtt, received, mqtt, send));
-
-        using var client = new MqttClientFactory().CreateMqttClient();
-        var answer = new TaskCompletionSource<string>();
-        client.ApplicationMessageReceivedAsync += e => { answer.TrySetResult(e.ApplicationMessage.ConvertPayloadToString()); return Task.CompletedTask; };
-        for (var sw = Stopwatch.StartNew(); !client.IsConnected; await Task.Delay(100))
-        {
-            try { await client.ConnectAsync(new MqttClientOptionsBuilder().WithTcpServer("127.0.0.1", port).Build()); } catch (Exception) when (sw.ElapsedMilliseconds < 5000) { }
-        }
-        await client.SubscribeAsync("cliptest/out");
-        await client.PublishStringAsync("cliptest/in", "Tür öffnen");
+        await client.PublishStringAsync("cliptest/in", message);
 
         Assert.Equal("pong", await answer.Task.WaitAsync(TimeSpan.FromSeconds(5)));
     }
@@ -316,10 +295,7 @@ public class EventingTests : IDisposable
         async Task Publish(int c, int count)
         {
             using var client = new MqttClientFactory().CreateMqttClient();
-            for (var sw = Stopwatch.StartNew(); !client.IsConnected; await Task.Delay(100))
-            {
-                try { await client.ConnectAsync(new MqttClientOptionsBuilder().WithTcpServer("127.0.0.1", port).Build()); } catch (Exception) when (sw.ElapsedMilliseconds < 5000) { }
-            }
+            await Connect(client, port);
             for (var i = 0; i < count; i++)
                 await client.PublishStringAsync("cliptest/in", $"{c}-{i}", MQTTnet.Protocol.MqttQualityOfServiceLevel.AtLeastOnce);
         }
@@ -344,10 +320,7 @@ public class EventingTests : IDisposable
         async Task Publish(int count)
         {
             using var client = new MqttClientFactory().CreateMqttClient();
-            for (var sw = Stopwatch.StartNew(); !client.IsConnected; await Task.Delay(100))
-            {
-                try { await client.ConnectAsync(new MqttClientOptionsBuilder().WithTcpServer("127.0.0.1", port).Build()); } catch (Exception) when (sw.ElapsedMilliseconds < 5000) { }
-            }
+            await Connect(client, port);
             for (var i = 0; i < count; i++)
                 await client.PublishStringAsync("cliptest/in", "ping", MQTTnet.Protocol.MqttQualityOfServiceLevel.AtLeastOnce);
         }
@@ -432,14 +405,21 @@ public class EventingTests : IDisposable
         Assert.Contains("\u0002STAT\u0003", pty.Exchange("STAT:00\u0003", "\u0003"));
     }
 
+    /// <summary>The PCAN gateway stand-in with node 4711, and ZallaVo settings that reach it.</summary>
+    private static PcanGateway.Gateway ZallaVoGateway(out ZallaVoConfig config)
+    {
+        int gatewayPort = FreePort(), hostPort = FreePort();
+        var gateway = new PcanGateway.Gateway(gatewayPort, hostPort, 4711);
+        gateway.Start();
+        config = new ZallaVoConfig { Host = "127.0.0.1", Port = gatewayPort, LocalPort = hostPort };
+        return gateway;
+    }
+
     [Fact]
     public void ZallaVoSetOutputDrivesTheNodeOutput()
     {
         Guid zallaVo = Guid.NewGuid(), received = Guid.NewGuid(), setOutput = Guid.NewGuid();
-        int gatewayPort = FreePort(), hostPort = FreePort();
-        using var gateway = new PcanGateway.Gateway(gatewayPort, hostPort, 4711);
-        gateway.Start();
-        var config = new ZallaVoConfig { Host = "127.0.0.1", Port = gatewayPort, LocalPort = hostPort };
+        using var gateway = ZallaVoGateway(out var config);
         config.Nodes.Add(new() { Serialnumber = 4711 });
         config.SetOutputConfigurations.Add(new() { Id = setOutput, NodeChannelInfoConfigurations = { new(4711, 5, DORLELIO.Cliptest.Eventing.ZallaVo.Configuration.ActionConfigurations.SetOutputConfiguration.ChannelStates.High) } });
         Save(zallaVo, config);
@@ -464,10 +444,7 @@ public class EventingTests : IDisposable
     public void ZallaVoSetOutputDrivesTheFailureLevelForATestInError()
     {
         Guid zallaVo = Guid.NewGuid(), changed = Guid.NewGuid(), setOutput = Guid.NewGuid();
-        int gatewayPort = FreePort(), hostPort = FreePort();
-        using var gateway = new PcanGateway.Gateway(gatewayPort, hostPort, 4711);
-        gateway.Start();
-        var config = new ZallaVoConfig { Host = "127.0.0.1", Port = gatewayPort, LocalPort = hostPort };
+        using var gateway = ZallaVoGateway(out var config);
         config.Nodes.Add(new() { Serialnumber = 4711, Channels = { new(0, false, 1, false, ""), new(1, false, 2, true, "") } });
         config.SetOutputConfigurations.Add(new() { Id = setOutput });
         Save(zallaVo, config);

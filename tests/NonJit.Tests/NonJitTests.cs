@@ -83,16 +83,8 @@ public sealed class NonJitTests : IDisposable
     [Fact]
     public void HeadData_AfterPollingIsStoppedAndStartedAgain_IsHandledByOneConsumer()
     {
-        SettingsBase.DefaultFolder = _folder;
-        var settings = DORLELIO.Cliptest.Interface.NonJIT.Settings.GetDefaults();
-        settings.ConnectionString = _sqlServer.ConnectionString("FAC");
-        SettingsBase.Write(settings, Path.Combine("DORLELIO.Cliptest", "DORLELIO.Cliptest.Service", "DORLELIO.Cliptest.Interface.NonJIT.settings"));
-        using var lepsnj = new DORLELIO.Cliptest.Interface.NonJIT.LepsnjProcessor();
-        Assert.True(lepsnj.Init(null, out var error), error);
-        var clientSettings = ClientSettings.GetDefaults();
-        clientSettings.Processing.Workplace = "WP-NJ";
         // Each registration and settings reload stops head polling and starts it again.
-        lepsnj.RegisterClient("C-NJ", clientSettings);
+        using var lepsnj = RegisteredLepsnj();
         lepsnj.CheckSettingsChanged(null);
         lepsnj.CheckSettingsChanged(null);
         var threads = new System.Collections.Concurrent.ConcurrentQueue<int>();
@@ -116,15 +108,7 @@ public sealed class NonJitTests : IDisposable
     [Fact]
     public void QuitHeadRequestNio_ReportsTheRequestAsNotOk()
     {
-        SettingsBase.DefaultFolder = _folder;
-        var settings = DORLELIO.Cliptest.Interface.NonJIT.Settings.GetDefaults();
-        settings.ConnectionString = _sqlServer.ConnectionString("FAC");
-        SettingsBase.Write(settings, Path.Combine("DORLELIO.Cliptest", "DORLELIO.Cliptest.Service", "DORLELIO.Cliptest.Interface.NonJIT.settings"));
-        using var lepsnj = new DORLELIO.Cliptest.Interface.NonJIT.LepsnjProcessor();
-        Assert.True(lepsnj.Init(null, out var error), error);
-        var clientSettings = ClientSettings.GetDefaults();
-        clientSettings.Processing.Workplace = "WP-NJ";
-        lepsnj.RegisterClient("C-NJ", clientSettings);
+        using var lepsnj = RegisteredLepsnj();
         var started = 0;
         lepsnj.TestStart += (_, _) => Interlocked.Increment(ref started);
 
@@ -136,6 +120,21 @@ public sealed class NonJitTests : IDisposable
 
         var finished = Query("SELECT Result FROM COM_FAC.ProcessRequest WHERE Finished IS NOT NULL");
         Assert.Equal((int)TestResult.NIO, Assert.Single(finished)[0]);
+    }
+
+    /// <summary>The NonJIT interface on its own, initialised on the facility database, with client C-NJ registered at WP-NJ.</summary>
+    private DORLELIO.Cliptest.Interface.NonJIT.LepsnjProcessor RegisteredLepsnj()
+    {
+        SettingsBase.DefaultFolder = _folder;
+        var settings = DORLELIO.Cliptest.Interface.NonJIT.Settings.GetDefaults();
+        settings.ConnectionString = _sqlServer.ConnectionString("FAC");
+        SettingsBase.Write(settings, Path.Combine("DORLELIO.Cliptest", "DORLELIO.Cliptest.Service", "DORLELIO.Cliptest.Interface.NonJIT.settings"));
+        var lepsnj = new DORLELIO.Cliptest.Interface.NonJIT.LepsnjProcessor();
+        Assert.True(lepsnj.Init(null, out var error), error);
+        var clientSettings = ClientSettings.GetDefaults();
+        clientSettings.Processing.Workplace = "WP-NJ";
+        lepsnj.RegisterClient("C-NJ", clientSettings);
+        return lepsnj;
     }
 
     private sealed class Session : ISessionProcessor

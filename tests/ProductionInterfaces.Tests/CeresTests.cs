@@ -14,13 +14,20 @@ public class CeresTests : IDisposable
 
     public void Dispose() => Directory.Delete(_dir, true);
 
+    /// <summary>The Ceres stand-in on a free port with the given orders; it writes its results to results.jsonl.</summary>
+    private async Task<Microsoft.AspNetCore.Builder.WebApplication> StartCeres(string orders)
+    {
+        var options = new CeresServer.CeresOptions { OrdersFile = Path.Combine(_dir, "orders.csv"), ResultsFile = Path.Combine(_dir, "results.jsonl") };
+        File.WriteAllText(options.OrdersFile, orders);
+        var server = CeresServer.Program.Build(0, options);
+        await server.StartAsync();
+        return server;
+    }
+
     [Fact]
     public async Task ScansStartTheTestCeresAnswersAndTheFinishedTestIsCompletedAtCeres()
     {
-        var options = new CeresServer.CeresOptions { OrdersFile = Path.Combine(_dir, "orders.csv"), ResultsFile = Path.Combine(_dir, "results.jsonl") };
-        File.WriteAllText(options.OrdersFile, "ORD1;B1;cliptest;5,7,x\n");
-        await using var server = CeresServer.Program.Build(0, options);
-        await server.StartAsync();
+        await using var server = await StartCeres("ORD1;B1;cliptest;5,7,x\n");
         int port = new Uri(server.Urls.First()).Port;
 
         using var processor = new CeresProcessor();
@@ -45,7 +52,7 @@ public class CeresTests : IDisposable
         var test = new Test { Workplace = "WP1", Type = TestType.ClipTest, Status = TestStatus.Finished, Result = TestResult.IO, Operator = "op1", Board = new DORLELIO.Cliptest.Base.DataTypes.Board("B1") };
         await Task.Run(() => processor.TestProcessor_TestChangedEvent(new TestChangedEventArgs(test)));
 
-        var completed = JObject.Parse(Assert.Single(File.ReadAllLines(options.ResultsFile)));
+        var completed = JObject.Parse(Assert.Single(File.ReadAllLines(Path.Combine(_dir, "results.jsonl"))));
         Assert.Equal(("ORD1", 0, "op1"), ((string)completed.SelectToken("Item.ItemCode"), (int)completed.SelectToken("Process.ErrorCode"), (string)completed.SelectToken("User.UserName")));
         await server.StopAsync();
     }
@@ -53,10 +60,7 @@ public class CeresTests : IDisposable
     [Fact]
     public async Task TheOrderScannedForAPassedClipTestIsKeptForTheNextStart()
     {
-        var options = new CeresServer.CeresOptions { OrdersFile = Path.Combine(_dir, "orders.csv"), ResultsFile = Path.Combine(_dir, "results.jsonl") };
-        File.WriteAllText(options.OrdersFile, "ORD1;B1;cliptest;5,7\n");
-        await using var server = CeresServer.Program.Build(0, options);
-        await server.StartAsync();
+        await using var server = await StartCeres("ORD1;B1;cliptest;5,7\n");
 
         using var processor = new CeresProcessor();
         processor.Init(new Settings { Host = "127.0.0.1", Port = new Uri(server.Urls.First()).Port, CriticalEventsFileSettings = new(), UnconfiguredClipsSettings = new() }, TestBackend.Create().Backend, out _);
@@ -84,10 +88,7 @@ public class CeresTests : IDisposable
     [Fact]
     public async Task AnUnregisteredClientsConnectionToCeresIsClosed()
     {
-        var options = new CeresServer.CeresOptions { OrdersFile = Path.Combine(_dir, "orders.csv"), ResultsFile = Path.Combine(_dir, "results.jsonl") };
-        File.WriteAllText(options.OrdersFile, "ORD1;B1;cliptest;5,7\n");
-        await using var server = CeresServer.Program.Build(0, options);
-        await server.StartAsync();
+        await using var server = await StartCeres("ORD1;B1;cliptest;5,7\n");
         int port = new Uri(server.Urls.First()).Port;
         int connections() => System.Net.NetworkInformation.IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpConnections()
             .Count(c => c.RemoteEndPoint.Port == port && c.State == System.Net.NetworkInformation.TcpState.Established);
