@@ -25,25 +25,25 @@ public partial class Communication
     // The method is async void, so callers cannot await it and only this catch sees failures.
     try
     {
-      Logger.Log(LogLevels.logDEBUG, LanguageHandler.GetWording(10000), LogDestination.All);
+      Logger.Log(LogLevels.Debug, LanguageHandler.GetWording(10000), LogDestination.All);
 
       if (SignalrClient != null)
       {
         await SignalrClient.InvokeAsync<string>("AttachClientToUpdates", SignalrClient.ConnectionId);
         attached = true;
 
-        Logger.Log(LogLevels.logINFO, LanguageHandler.GetWording(10002), LogDestination.All);
+        Logger.Log(LogLevels.Info, LanguageHandler.GetWording(10002), LogDestination.All);
         OnDataChanged(new DataContainer(ProcessActions.SignalrClientConnect, null, new ResultMessage(ResultCode.OK)));
       }
       else
       {
-        Logger.Log(LogLevels.logDEBUG, LanguageHandler.GetWording(10001), LogDestination.All);
+        Logger.Log(LogLevels.Debug, LanguageHandler.GetWording(10001), LogDestination.All);
       }
     }
     catch (Exception? ex)
     {
       SetProcessAction(ex, procType);
-     Logger.Log(LogLevels.logERROR, procType.ToString(), ex, LogDestination.All);
+     Logger.Log(LogLevels.Error, procType.ToString(), ex, LogDestination.All);
     }
     finally
     {
@@ -77,7 +77,7 @@ public partial class Communication
     DataContainer container = new DataContainer(processType, Helper.Serialize(message));
     try
     {
-      Logger.Log(LogLevels.logDEBUG, $"{Environment.NewLine}{container}", LogDestination.All);
+      Logger.Log(LogLevels.Debug, $"{Environment.NewLine}{container}", LogDestination.All);
 
       // A null client throws here and is recorded through the catch below.
       string result = await SignalrClient!.InvokeAsync<string>("ReceiveMessage", JsonConvert.SerializeObject(container));
@@ -85,14 +85,14 @@ public partial class Communication
       // A JSON null reply gives a null container, which is passed on unchanged.
       DataContainer? response = JsonConvert.DeserializeObject<DataContainer>(result);
 
-      Logger.Log(LogLevels.logDEBUG, $"{Environment.NewLine}{response}", LogDestination.All);
+      Logger.Log(LogLevels.Debug, $"{Environment.NewLine}{response}", LogDestination.All);
 
       OnDataReceived(response);
     }
     catch (Exception? ex)
     {
       SetProcessAction(ex, processType);
-      Logger.Log(LogLevels.logERROR, processType.ToString(), ex, LogDestination.All);
+      Logger.Log(LogLevels.Error, processType.ToString(), ex, LogDestination.All);
     }
   }
 }

@@ -102,7 +102,7 @@ namespace DORLELIO.Cliptest.DataAccess
             }
             catch (Exception ex)
             {
-                Logger.Log(LogLevels.Warning, ex);
+                Logger.Log(LogLevels.Warn, ex);
             }
             AbortClient();
         }

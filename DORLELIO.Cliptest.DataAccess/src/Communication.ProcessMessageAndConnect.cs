@@ -81,11 +81,11 @@ namespace DORLELIO.Cliptest.DataAccess
                     {
                         if (resultMessage.Code == ResultCode.Success)
                         {
-                            Logger.Log(LogLevels.Success, "Login succeeded");
+                            Logger.Log(LogLevels.Info, "Login succeeded");
                         }
                         else
                         {
-                            Logger.Log(LogLevels.Warning, $"Registration failed: {resultMessage.Message}");
+                            Logger.Log(LogLevels.Warn, $"Registration failed: {resultMessage.Message}");
                         }
                     }
                 }

@@ -60,7 +60,7 @@ namespace DORLELIO.Cliptest.DataAccess
                 // Send or parse errors skip OnDataReceived, so no reply is raised for this
                 // command.
                 GenerateException(ex, processAction);
-                Logger.Log(LogLevels.Exception, processAction.ToString(), ex, LogDestination.File);
+                Logger.Log(LogLevels.Error, processAction.ToString(), ex, LogDestination.File);
             }
         }
 
@@ -103,7 +103,7 @@ namespace DORLELIO.Cliptest.DataAccess
                 }
                 catch (Exception ex)
                 {
-                    Logger.Log(LogLevels.Exception, "Failure on subscription: " + ex.Message, LogDestination.File);
+                    Logger.Log(LogLevels.Error, "Failure on subscription: " + ex.Message, LogDestination.File);
                     IsSubscribed = false;
                 }
 
@@ -131,7 +131,7 @@ namespace DORLELIO.Cliptest.DataAccess
             catch (Exception ex)
             {
                 GenerateException(ex, processAction);
-                Logger.Log(LogLevels.Exception, $"{processAction}", ex, LogDestination.File);
+                Logger.Log(LogLevels.Error, $"{processAction}", ex, LogDestination.File);
             }
         }
 
@@ -166,7 +166,7 @@ namespace DORLELIO.Cliptest.DataAccess
                 // A failure to reach the hub is reported and logged but returned as false, so
                 // callers never see the exception.
                 GenerateException(ex, ProcessActions.CheckConnection);
-                Logger.Log(LogLevels.Exception, ProcessActions.CheckConnection.ToString(), ex, LogDestination.File);
+                Logger.Log(LogLevels.Error, ProcessActions.CheckConnection.ToString(), ex, LogDestination.File);
                 return false;
             }
         }

@@ -32,7 +32,7 @@ namespace DORLELIO.Cliptest.DataAccess
                 else
                 {
                     Logger.Log(
-                        LogLevels.Warning,
+                        LogLevels.Warn,
                         @"# #  # ## # # #  # # #  # # #  # ### # #  # # #  # # #  # #
                             AuthenticateMyself_ME555_DataReceived:
                             " + message,
@@ -52,7 +52,7 @@ namespace DORLELIO.Cliptest.DataAccess
             // event have run.
             await Task.Factory.StartNew(() =>
             {
-                Logger.Log(LogLevels.Warning, error, LogDestination.V3Log);
+                Logger.Log(LogLevels.Warn, error, LogDestination.V3Log);
                 Communication.OnConnectionLost();
             });
         }
@@ -61,7 +61,7 @@ namespace DORLELIO.Cliptest.DataAccess
         {
             await Task.Factory.StartNew(() =>
             {
-                Logger.Log(LogLevels.Warning, error, LogDestination.V3Log);
+                Logger.Log(LogLevels.Warn, error, LogDestination.V3Log);
                 Communication.OnReconnected();
             });
         }
@@ -102,7 +102,7 @@ namespace DORLELIO.Cliptest.DataAccess
             catch (Exception ex)
             {
                 Communication.HandleException(ex, processAction);
-                Logger.Log(LogLevels.Warning, processAction.ToString(), ex, LogDestination.V3Log);
+                Logger.Log(LogLevels.Warn, processAction.ToString(), ex, LogDestination.V3Log);
             }
         }
     }

@@ -80,7 +80,7 @@ namespace DORLELIO.Cliptest.Eventing.AudioPlayerFeatureProvider.Configuration
                 }
                 catch (Exception e)
                 {
-                    Logger.Log(LogLevels.WARN, e);
+                    Logger.Log(LogLevels.Warn, e);
                 }
             });
         }
@@ -122,7 +122,7 @@ namespace DORLELIO.Cliptest.Eventing.AudioPlayerFeatureProvider.Configuration
             // A null configuration leaves the current values unchanged.
             if (configuration == null)
             {
-                Logger.Log(LogLevels.WARN, "Could not update TextToSpeechConfigurationViewModel. configuration is null");
+                Logger.Log(LogLevels.Warn, "Could not update TextToSpeechConfigurationViewModel. configuration is null");
                 return;
             }
             try
@@ -135,7 +135,7 @@ namespace DORLELIO.Cliptest.Eventing.AudioPlayerFeatureProvider.Configuration
             }
             catch (Exception e)
             {
-                Logger.Log(LogLevels.WARN, e);
+                Logger.Log(LogLevels.Warn, e);
             }
             // These are applied even when listing the voices failed, so the stored voice may not
             // appear in AvailableVoices.

@@ -110,7 +110,7 @@ namespace DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Configuration
             // place.
             if (configuration == null)
             {
-                Logger.Log(Base.DataTypes.Enums.LogLevels.ERROR, $"Could not update {nameof(ClipReceivedConfigurationViewModel)}. {nameof(configuration)} is null");
+                Logger.Log(Base.DataTypes.Enums.LogLevels.Error, $"Could not update {nameof(ClipReceivedConfigurationViewModel)}. {nameof(configuration)} is null");
                 return;
             }
 

@@ -99,7 +99,7 @@ namespace DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Configuration
             // unchanged.
             if (configuration == null)
             {
-                Logger.Log(LogLevels.ERROR, "Could not update ExecuteScanConfigurationViewModel. configuration is null", LogDestination.FILE);
+                Logger.Log(LogLevels.Error, "Could not update ExecuteScanConfigurationViewModel. configuration is null", LogDestination.FILE);
                 return;
             }
 

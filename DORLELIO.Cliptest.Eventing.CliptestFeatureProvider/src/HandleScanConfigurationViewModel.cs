@@ -48,7 +48,7 @@ namespace DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Configuration
         {
             if (configuration == null)
             {
-                Cliptest.Base.Misc.Logger.Log(LogLevels.Critical, "Could not update HandleScanConfigurationViewModel. configuration is null");
+                Cliptest.Base.Misc.Logger.Log(LogLevels.Fatal, "Could not update HandleScanConfigurationViewModel. configuration is null");
                 return;
             }
 

@@ -77,7 +77,7 @@ namespace DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Configuration
             // A null configuration is logged to file and the view keeps its previous value.
             if (configuration == null)
             {
-                Logger.Log(LogLevels.ERROR, "Could not update HideMessageConfigurationViewModel. configuration is null", LogDestination.FILE);
+                Logger.Log(LogLevels.Error, "Could not update HideMessageConfigurationViewModel. configuration is null", LogDestination.FILE);
                 return;
             }
 

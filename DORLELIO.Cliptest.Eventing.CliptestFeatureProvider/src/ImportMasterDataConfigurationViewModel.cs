@@ -202,7 +202,7 @@ namespace DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Configuration
             // A null configuration is logged to file and all fields keep their current values.
             if (configuration == null)
             {
-                Logger.Log(LogLevels.ERROR, "Could not update ImportMasterDataConfigurationViewModel. configuration is null", LogDestination.FILE);
+                Logger.Log(LogLevels.Error, "Could not update ImportMasterDataConfigurationViewModel. configuration is null", LogDestination.FILE);
                 return;
             }
 

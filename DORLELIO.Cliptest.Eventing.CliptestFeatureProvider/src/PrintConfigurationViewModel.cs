@@ -372,7 +372,7 @@ namespace DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Configuration
             {
                 TestSucceeded = false;
                 Error = ex.Message;
-                Logger.Log(LogLevels.FATAL, ex, LogDestination.ALL);
+                Logger.Log(LogLevels.Fatal, ex, LogDestination.ALL);
             }
         }
         
@@ -457,7 +457,7 @@ namespace DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Configuration
         {
             if (configuration == null)
             {
-                Logger.Log(LogLevels.ERROR, "Could not update PrintConfigurationViewModel. configuration is null", LogDestination.FILE);
+                Logger.Log(LogLevels.Error, "Could not update PrintConfigurationViewModel. configuration is null", LogDestination.FILE);
                 return;
             }
             Workplace = configuration.Workplace;
@@ -496,7 +496,7 @@ namespace DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Configuration
             Uri printerUri;
             if (!Uri.TryCreate(printerEvent.PrintProcessorAddress, UriKind.Absolute, out printerUri))
             {
-                Logger.Log(LogLevels.ERROR, "Invalid print processor address in PrintConfiguration, using default", LogDestination.FILE);
+                Logger.Log(LogLevels.Error, "Invalid print processor address in PrintConfiguration, using default", LogDestination.FILE);
                 printerUri = new Uri($"net.tcp://{Environment.MachineName}:{55002}");
             }
             Host = printerUri.Host;
@@ -581,7 +581,7 @@ namespace DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Configuration
                 TestFailed = true;
                 // The full exception text is shown, not just the message.
                 Error = $"{ex}";
-                Logger.Log(LogLevels.WARN, ex, LogDestination.ALL);
+                Logger.Log(LogLevels.Warn, ex, LogDestination.ALL);
             }
         }
 

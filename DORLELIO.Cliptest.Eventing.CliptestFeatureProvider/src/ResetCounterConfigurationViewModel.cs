@@ -95,7 +95,7 @@ namespace DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Configuration
             // A null configuration is logged to file and the view keeps its current values.
             if (configuration == null)
             {
-                Logger.Log(LogLevels.ERROR, "Could not update ResetCounterConfigurationViewModel. configuration is null", LogDestination.FILE);
+                Logger.Log(LogLevels.Error, "Could not update ResetCounterConfigurationViewModel. configuration is null", LogDestination.FILE);
                 return;
             }
 

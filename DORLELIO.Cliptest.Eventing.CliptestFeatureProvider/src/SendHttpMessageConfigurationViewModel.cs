@@ -242,7 +242,7 @@ namespace DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Configuration
                 TestFailed = true;
                 TestSucceeded = false;
                 TestResult = ex.Message;
-                Logger.Log(LogLevels.Critical, ex, LogDestination.LoggerViewer);
+                Logger.Log(LogLevels.Fatal, ex, LogDestination.LoggerViewer);
                 TestRunning = false;
             }
         }
@@ -328,7 +328,7 @@ namespace DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Configuration
         {
             if (configuration == null)
             {
-                Logger.Log(LogLevels.Critical,
+                Logger.Log(LogLevels.Fatal,
                     "Could not update SendHttpMessageConfigurationViewModel. configuration is null",
                     LogDestination.Both);
                 return;

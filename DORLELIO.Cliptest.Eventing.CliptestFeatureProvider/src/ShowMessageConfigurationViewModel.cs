@@ -85,7 +85,7 @@ namespace DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Configuration
         {
             if (configuration == null)
             {
-                Logger.Log(LogLevels.Critical,
+                Logger.Log(LogLevels.Fatal,
                     "Could not update ShowMessageConfigurationViewModel. configuration is null",
                     LogDestination.Both);
                 return;

@@ -50,7 +50,7 @@ namespace DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Configuration
         {
             if (configuration == null)
             {
-                Logger.Log(LogLevels.Critical,
+                Logger.Log(LogLevels.Fatal,
                     "Could not update StopTestConfigurationViewModel. configuration is null",
                     LogDestination.Both);
                 return;

@@ -473,18 +473,18 @@ public class ProviderConfigurationViewModel : ProviderConfigurationViewModelBase
             // Check if serial port is already receiving data
             if (IsReceiving)
             {
-                Logger.Log(LogLevels.Verbose, $"Skip open {ComPort!.PortName} - port is already receiving", LogDestination.Console);
+                Logger.Log(LogLevels.Trace, $"Skip open {ComPort!.PortName} - port is already receiving", LogDestination.Console);
                 return true;
             }
 
             // Open serial port
-            Logger.Log(LogLevels.Verbose, $"Try to open {ComPort!.PortName}", LogDestination.Console);
+            Logger.Log(LogLevels.Trace, $"Try to open {ComPort!.PortName}", LogDestination.Console);
             _serialPort!.Open();
 
             // Notify modules that device is now receiving data
             IsReceiving = true;
 
-            Logger.Log(LogLevels.Verbose, $"{ComPort!.PortName} opened", LogDestination.Console);
+            Logger.Log(LogLevels.Trace, $"{ComPort!.PortName} opened", LogDestination.Console);
 
             return true;
         }

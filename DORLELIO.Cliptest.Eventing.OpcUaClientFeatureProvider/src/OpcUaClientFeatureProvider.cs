@@ -237,19 +237,19 @@ namespace DORLELIO.Cliptest.Eventing.OpcUaClientFeatureProvider
                 // Check if all is available (e.g. server is running)
                 if (e == null)
                 {
-                    Logger.Log(LogLevels.Warning, "Invalid arguments to write value");
+                    Logger.Log(LogLevels.Warn, "Invalid arguments to write value");
                     return;
                 }
 
                 if (_client == null)
                 {
-                    Logger.Log(LogLevels.Warning, "Device is not available (null)");
+                    Logger.Log(LogLevels.Warn, "Device is not available (null)");
                     return;
                 }
 
                 if (!_client.IsConnected)
                 {
-                    Logger.Log(LogLevels.Warning, "Device is not connected");
+                    Logger.Log(LogLevels.Warn, "Device is not connected");
                     return;
                 }
 
@@ -268,19 +268,19 @@ namespace DORLELIO.Cliptest.Eventing.OpcUaClientFeatureProvider
                 // Check if all is available (e.g. server is running)
                 if (e == null)
                 {
-                    Logger.Log(LogLevels.Warning, "Invalid arguments to read value");
+                    Logger.Log(LogLevels.Warn, "Invalid arguments to read value");
                     return;
                 }
  
                 if (_client == null)
                 {
-                    Logger.Log(LogLevels.Warning, "Device is not available (null)");
+                    Logger.Log(LogLevels.Warn, "Device is not available (null)");
                     return;
                 }
  
                 if (!_client.IsConnected)
                 {
-                    Logger.Log(LogLevels.Warning, "Device is not connected");
+                    Logger.Log(LogLevels.Warn, "Device is not connected");
                     return;
                 }
  
@@ -288,7 +288,7 @@ namespace DORLELIO.Cliptest.Eventing.OpcUaClientFeatureProvider
                 var op = _client.ReadValue(e.Item);
                 if (op.OperationStatus != OperationStatus.Good)
                 {
-                    Logger.Log(LogLevels.Warning, $"Error reading value. Returned status is {op.OperationStatus}");
+                    Logger.Log(LogLevels.Warn, $"Error reading value. Returned status is {op.OperationStatus}");
                     return;
                 }
 

@@ -134,13 +134,13 @@ namespace DORLELIO.Cliptest.Eventing.OpcUaServerFeatureProvider
             {
                 if (e == null)
                 {
-                    Logger.Log(LogLevels.Warning, "Invalid arguments to write value", LogDestination.File);
+                    Logger.Log(LogLevels.Warn, "Invalid arguments to write value", LogDestination.File);
                     return;
                 }
 
                 if (_server == null)
                 {
-                    Logger.Log(LogLevels.Warning, "Device is not available (null)", LogDestination.File);
+                    Logger.Log(LogLevels.Warn, "Device is not available (null)", LogDestination.File);
                     return;
                 }
 
@@ -150,7 +150,7 @@ namespace DORLELIO.Cliptest.Eventing.OpcUaServerFeatureProvider
 
                 if (node == null)
                 {
-                    Logger.Log(LogLevels.Warning, $"Node {e.Item} not found in server nodes.", LogDestination.File);
+                    Logger.Log(LogLevels.Warn, $"Node {e.Item} not found in server nodes.", LogDestination.File);
                     return;
                 }
 
@@ -235,7 +235,7 @@ namespace DORLELIO.Cliptest.Eventing.OpcUaServerFeatureProvider
                         }
                         else
                         {
-                            Logger.Log(LogLevels.Warning, $"Unable to update values - Action input is invalid. Input is {e.Data}", LogDestination.File);
+                            Logger.Log(LogLevels.Warn, $"Unable to update values - Action input is invalid. Input is {e.Data}", LogDestination.File);
                         }
 
                         break;
@@ -248,13 +248,13 @@ namespace DORLELIO.Cliptest.Eventing.OpcUaServerFeatureProvider
                         }
                         else
                         {
-                            Logger.Log(LogLevels.Warning, $"Unable to update values - Action input is invalid. Input is {e.Data}", LogDestination.File);
+                            Logger.Log(LogLevels.Warn, $"Unable to update values - Action input is invalid. Input is {e.Data}", LogDestination.File);
                         }
 
                         break;
                     }
                     default:
-                        Logger.Log(LogLevels.Warning,$"Unable to update values - Action input is invalid. Input is {e?.Data}", LogDestination.File);
+                        Logger.Log(LogLevels.Warn,$"Unable to update values - Action input is invalid. Input is {e?.Data}", LogDestination.File);
                         break;
                 }
             }
@@ -460,7 +460,7 @@ namespace DORLELIO.Cliptest.Eventing.OpcUaServerFeatureProvider
 
                 if (node == null)
                 {
-                    Logger.Log(LogLevels.Warning,
+                    Logger.Log(LogLevels.Warn,
                         $"Value '{e.Tag.Value}' of node '{e.Tag.Name}' changed but node not found in server nodes.",
                         LogDestination.File);
 
@@ -655,7 +655,7 @@ namespace DORLELIO.Cliptest.Eventing.OpcUaServerFeatureProvider
             }
             catch (Exception ex)
             {
-                Logger.Log(LogLevels.FatalError, ex, LogDestination.File);
+                Logger.Log(LogLevels.Fatal, ex, LogDestination.File);
 
                 var result = SettingsBase.GetDefaults<ProviderConfiguration>(out var exception);
 
@@ -664,7 +664,7 @@ namespace DORLELIO.Cliptest.Eventing.OpcUaServerFeatureProvider
 
                 if (exception != null)
                 {
-                    Logger.Log(LogLevels.FatalError, exception, LogDestination.File);
+                    Logger.Log(LogLevels.Fatal, exception, LogDestination.File);
                 }
 
                 return result;

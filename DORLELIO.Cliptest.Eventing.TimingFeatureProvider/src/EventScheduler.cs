@@ -136,7 +136,7 @@ namespace DORLELIO.Cliptest.Eventing.TimingFeatureProvider
             // cancel.
             if (!_configuration.IsEnabled)
             {
-                Logger.Log(LogLevels.Information, $"{Name} of {InstanceName} is disabled.", LogDestination.ErrorList | LogDestination.Log);
+                Logger.Log(LogLevels.Info, $"{Name} of {InstanceName} is disabled.", LogDestination.ErrorList | LogDestination.Log);
                 return;
             }
 
@@ -173,11 +173,11 @@ namespace DORLELIO.Cliptest.Eventing.TimingFeatureProvider
                         // ends before a wait that would pass End, and it does not restart.
                         if (_configuration.End != null && _configuration.End.Value < DateTime.Now + delay)
                         {
-                            Logger.Log(LogLevels.Warning, Name + " of " + InstanceName + " disabled. Reason: " + "configured end date reached.", LogDestination.ErrorList | LogDestination.Log);
+                            Logger.Log(LogLevels.Warn, Name + " of " + InstanceName + " disabled. Reason: " + "configured end date reached.", LogDestination.ErrorList | LogDestination.Log);
                             return;
                         }
                         else
-                            Logger.Log(LogLevels.Information, $"{Name} of {InstanceName} occurs in {delay}.", LogDestination.ErrorList | LogDestination.Log);
+                            Logger.Log(LogLevels.Info, $"{Name} of {InstanceName} occurs in {delay}.", LogDestination.ErrorList | LogDestination.Log);
 
                         await Task.Delay(delay, _cancellationTokenSource.Token);
                         // The payload is the actual UTC firing time, not the computed slot.

@@ -153,7 +153,7 @@ namespace DORLELIO.Cliptest.Interface.DRARIVEX
                         // stays unchanged.
                         if (!Enum.TryParse<ProductionInterfaceProcessStatus>(head.ProcessStatus.ToString(), out var status))
                         {
-                            Logger.Log(LogLevels.Warning, $"Unknown process status = {head.ProcessStatus} will be ignored", LogDestination.File);
+                            Logger.Log(LogLevels.Warn, $"Unknown process status = {head.ProcessStatus} will be ignored", LogDestination.File);
                             continue;
                         }
 
@@ -395,7 +395,7 @@ namespace DORLELIO.Cliptest.Interface.DRARIVEX
                         {
                             var ksk = $"KSK in DRARIVEX {head.Ksk} is not equal to current KSK {update.Test.KSK?.Name}";
                             error = ksk;
-                            Logger.Log(LogLevels.Warning, ksk, LogDestination.File);
+                            Logger.Log(LogLevels.Warn, ksk, LogDestination.File);
                             result = false;
                             head.Ksk = update.Test.KSK?.Name;
                         }
@@ -407,7 +407,7 @@ namespace DORLELIO.Cliptest.Interface.DRARIVEX
                         // If both the KSK and the board differ, the error text keeps only the
                         // board message, since it is assigned last.
                         error = board;
-                        Logger.Log(LogLevels.Warning, board, LogDestination.File);
+                        Logger.Log(LogLevels.Warn, board, LogDestination.File);
                         result = false;
                         head.Board = update.Test.Board.Title;
                     }

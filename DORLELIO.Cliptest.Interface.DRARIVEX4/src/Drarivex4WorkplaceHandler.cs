@@ -100,7 +100,7 @@ public class Drarivex4WorkplaceHandler : WorkplaceHandler
         }
         catch (Exception ex)
         {
-            Logger.Log(LogLevels.Exception, ex);
+            Logger.Log(LogLevels.Error, ex);
         }
 
         return null;
@@ -193,7 +193,7 @@ public class Drarivex4WorkplaceHandler : WorkplaceHandler
             result.Result = ResultCode.NOT_OK;
             result.Message = errorMessage;
             result.Disconnected = true;
-            Logger.Log(LogLevels.Exception, ex);
+            Logger.Log(LogLevels.Error, ex);
         }
 
         return result;
@@ -241,7 +241,7 @@ public class Drarivex4WorkplaceHandler : WorkplaceHandler
         }
         catch (Exception ex)
         {
-            Logger.Log(LogLevels.Exception, ex);
+            Logger.Log(LogLevels.Error, ex);
         }
 
         return null;
@@ -299,7 +299,7 @@ public class Drarivex4WorkplaceHandler : WorkplaceHandler
         }
         catch (Exception ex)
         {
-            Logger.Log(LogLevels.Exception, ex);
+            Logger.Log(LogLevels.Error, ex);
         }
 
         return null;

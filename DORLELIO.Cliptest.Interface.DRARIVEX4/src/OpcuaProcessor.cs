@@ -382,7 +382,7 @@ public class OpcuaProcessor : IProductionServer, IDisposable
         }
         catch (Exception ex)
         {
-            Logger.Log(LogLevels.Exception, ex);
+            Logger.Log(LogLevels.Error, ex);
             return new ReturnContainer(ResultCode.Error, $"{ex}", null);
         }
 
@@ -553,7 +553,7 @@ public class OpcuaProcessor : IProductionServer, IDisposable
                 return false;
             }
 
-            Logger.Log(LogLevels.Information, $"Requesting DRARIVEX to start test for workplace {workplaceHandler.Workplace}");
+            Logger.Log(LogLevels.Info, $"Requesting DRARIVEX to start test for workplace {workplaceHandler.Workplace}");
 
             workplaceHandler.State = ProcessStates.BusyWithTestRequest;
 
@@ -640,7 +640,7 @@ public class OpcuaProcessor : IProductionServer, IDisposable
                 // several workplaces appears once per workplace in this list.
                 if (unconfiguredClips.Any())
                 {
-                    Logger.Log(LogLevels.Warning, $"DRARIVEX answered with {unconfiguredClips.Count()} unconfigured clips: {string.Join(", ", unconfiguredClips)}");
+                    Logger.Log(LogLevels.Warn, $"DRARIVEX answered with {unconfiguredClips.Count()} unconfigured clips: {string.Join(", ", unconfiguredClips)}");
 
                     // there are some unconfigured clips, report to client and abort start testsetn
                     var question =
@@ -756,7 +756,7 @@ public class OpcuaProcessor : IProductionServer, IDisposable
             // An unknown or missing ProcessType is logged and treated as ClipTest.
             if (!Enum.TryParse<TestType>(processType, out var testType))
             {
-                Logger.Log(LogLevels.Warning, $"Error interpreting ProcessType = {processType}.");
+                Logger.Log(LogLevels.Warn, $"Error interpreting ProcessType = {processType}.");
                 testType = TestType.ClipTest;
             }
 
@@ -787,7 +787,7 @@ public class OpcuaProcessor : IProductionServer, IDisposable
                 // of failing the whole response.
                 if (!int.TryParse(drarivexResponse.GetAttribute(clipElement, "Led"), out var led))
                 {
-                    Logger.Log(LogLevels.Warning, $"Ignoring clip - led is not a number. Value found: {drarivexResponse.GetAttribute(clipElement, "Led")}");
+                    Logger.Log(LogLevels.Warn, $"Ignoring clip - led is not a number. Value found: {drarivexResponse.GetAttribute(clipElement, "Led")}");
                     continue;
                 }
 
@@ -1037,7 +1037,7 @@ public class OpcuaProcessor : IProductionServer, IDisposable
     {
         if (exportTest?.Information == null || string.IsNullOrEmpty(exportTest.Information?.Workplace))
         {
-            Logger.Log(LogLevels.Warning, "Unable to write clips to test - invalid argument");
+            Logger.Log(LogLevels.Warn, "Unable to write clips to test - invalid argument");
             return;
         }
 
@@ -1081,7 +1081,7 @@ public class OpcuaProcessor : IProductionServer, IDisposable
         }
         catch (Exception ex)
         {
-            Logger.Log(LogLevels.Exception, ex);
+            Logger.Log(LogLevels.Error, ex);
         }
     }
     private static Settings LoadSettings(out string error)
@@ -1111,12 +1111,12 @@ public class OpcuaProcessor : IProductionServer, IDisposable
         }
         catch (Exception ex)
         {
-            Logger.Log(LogLevels.Exception, ex);
+            Logger.Log(LogLevels.Error, ex);
             // If reading throws, the library defaults are used instead.
             settings = DORLELIO.Library.Settings.SettingsBase.GetDefaults<Settings>(out var exResult);
             if (exResult != null)
             {
-                Logger.Log(LogLevels.Exception, exResult);
+                Logger.Log(LogLevels.Error, exResult);
             }
         }
 
@@ -1133,7 +1133,7 @@ public class OpcuaProcessor : IProductionServer, IDisposable
     {
         if (data == null)
         {
-            Logger.Log(LogLevels.Warning, "Argument data is null");
+            Logger.Log(LogLevels.Warn, "Argument data is null");
             return false;
         }
         
@@ -1187,7 +1187,7 @@ public class OpcuaProcessor : IProductionServer, IDisposable
 
     public void ActionResponseReceived(ProductionInterfaceActionEventArgs response)
     {
-        Logger.Log(LogLevels.Information, $"Received response for action {response.RequestAction} from client {response.ClientId}");
+        Logger.Log(LogLevels.Info, $"Received response for action {response.RequestAction} from client {response.ClientId}");
     
         var workplaceHandler = _workplaceHandlers!.FirstOrDefault(wph => wph.ClientId.Equals(response.ClientId));
         if (workplaceHandler == null)
@@ -1218,7 +1218,7 @@ public class OpcuaProcessor : IProductionServer, IDisposable
 
             if (!Helper.TryDeserialize<DialogMessage>(response?.Data?.Data, out var dialogMessage))
             {
-                Logger.Log(LogLevels.Warning, "Invalid response format from client");
+                Logger.Log(LogLevels.Warn, "Invalid response format from client");
                 return;
             }
 
@@ -1236,7 +1236,7 @@ public class OpcuaProcessor : IProductionServer, IDisposable
             if (dialogMessage?.Result == false)
             {
                 // user decided to start test even with unconfigured clips!
-                Logger.Log(LogLevels.Notice, "Operator aborted - starting test with unconfigured clips");
+                Logger.Log(LogLevels.Info, "Operator aborted - starting test with unconfigured clips");
                 workplaceHandler.UnconfiguredClipsDialogCanceled = true;
             }
 

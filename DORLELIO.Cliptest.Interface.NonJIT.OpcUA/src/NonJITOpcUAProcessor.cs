@@ -759,7 +759,7 @@ namespace DORLELIO.Cliptest.Interface.NonJIT.OpcUA
                     if (parameterDic.Count < 3)
                     {
                         string result = $"Third parameter for workplace={workplaceHandler.Workplace} is missing - process request will be ignored. Option {nameof(this._settings.UseProgramNumber)} is active.";
-                        Logger.Log(LogLevels.Warning, result, LogDestination.ProductionInterface);
+                        Logger.Log(LogLevels.Warn, result, LogDestination.ProductionInterface);
                         return false;
                     }
                     var third = parameterDic.OrderBy(p => p.Key).Skip(2).FirstOrDefault();
@@ -1026,7 +1026,7 @@ namespace DORLELIO.Cliptest.Interface.NonJIT.OpcUA
         {
             if (exportTest?.Information == null || string.IsNullOrEmpty(exportTest.Information?.Workplace))
             {
-                Logger.Log(LogLevels.Warning, "Unable to write clips to test - invalid argument", LogDestination.ProductionInterface);
+                Logger.Log(LogLevels.Warn, "Unable to write clips to test - invalid argument", LogDestination.ProductionInterface);
                 return;
             }
 
@@ -1137,7 +1137,7 @@ namespace DORLELIO.Cliptest.Interface.NonJIT.OpcUA
         {
             if (data == null)
             {
-                Logger.Log(LogLevels.Warning, "Argument data is null", LogDestination.ProductionInterface);
+                Logger.Log(LogLevels.Warn, "Argument data is null", LogDestination.ProductionInterface);
                 return false;
             }
 

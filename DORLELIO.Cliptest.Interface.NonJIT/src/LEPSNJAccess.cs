@@ -31,7 +31,7 @@ public class LEPSNJAccess(Settings settings)
         catch (Exception exception)
         {
             error = exception.ToString();
-            Logger.Log(LogLevels.Critical, exception);
+            Logger.Log(LogLevels.Fatal, exception);
             return false;
         }
     }
@@ -89,12 +89,12 @@ public class LEPSNJAccess(Settings settings)
                             {
                                 var errorMessage = "No parameter for workplace=" + workplaceHandler.Workplace + " - process request will be ignored.";
                                 error = errorMessage;
-                                Logger.Log(LogLevels.Warning, errorMessage);
+                                Logger.Log(LogLevels.Warn, errorMessage);
                                 continue;
                             }
                             foreach (var state in programStates)
                             {
-                                Logger.Log(LogLevels.Verbose, $"Received parameter {state.Key} with value {state.Value}");
+                                Logger.Log(LogLevels.Trace, $"Received parameter {state.Key} with value {state.Value}");
                             }
                             // The value is parsed by enum name or number, for example "10" or the
                             // member name. An integer outside the defined members still parses.
@@ -102,7 +102,7 @@ public class LEPSNJAccess(Settings settings)
                             {
                                 var errorMessage = "First parameter for workplace=" + workplaceHandler.Workplace + " is invalid - process request will be ignored.";
                                 error = errorMessage;
-                                Logger.Log(LogLevels.Warning, errorMessage);
+                                Logger.Log(LogLevels.Warn, errorMessage);
                                 continue;
                             }
                             request.HeadProcessStatus = newProcessStatus;
@@ -139,7 +139,7 @@ public class LEPSNJAccess(Settings settings)
                     }
                     if (!processRequest)
                     {
-                        Logger.Log(LogLevels.Verbose, "No ProcessRequest for workplace " + workplaceHandler.Workplace + " in DRARIVEX");
+                        Logger.Log(LogLevels.Trace, "No ProcessRequest for workplace " + workplaceHandler.Workplace + " in DRARIVEX");
                         continue;
                     }
 
@@ -162,13 +162,13 @@ public class LEPSNJAccess(Settings settings)
                     if (programStates is null || !programStates.Any())
                     {
                         var errorMessage = "No parameter for workplace=" + workplaceHandler.Workplace + " - process request will be ignored.";
-                        Logger.Log(LogLevels.Warning, errorMessage);
+                        Logger.Log(LogLevels.Warn, errorMessage);
                         error = errorMessage;
                         continue;
                     }
                     foreach (var state in programStates)
                     {
-                        Logger.Log(LogLevels.Verbose, $"Received parameter {state.Key} with value {state.Value}");
+                        Logger.Log(LogLevels.Trace, $"Received parameter {state.Key} with value {state.Value}");
                     }
 
                     //First parameter has to be process request (Start=10) for initial start
@@ -176,7 +176,7 @@ public class LEPSNJAccess(Settings settings)
                     {
                         var errorMessage = "First parameter for workplace=" + workplaceHandler.Workplace + " is invalid - process request will be ignored.";
                         error = errorMessage;
-                        Logger.Log(LogLevels.Warning, errorMessage);
+                        Logger.Log(LogLevels.Warn, errorMessage);
                         continue;
                     }
                     request.HeadProcessStatus = processStatus;
@@ -186,7 +186,7 @@ public class LEPSNJAccess(Settings settings)
                     {
                         var errorMessage = "Second parameter (board) for workplace=" + workplaceHandler.Workplace + " is missing - process request will be ignored.";
                         error = errorMessage;
-                        Logger.Log(LogLevels.Warning, errorMessage);
+                        Logger.Log(LogLevels.Warn, errorMessage);
                         continue;
                     }
                     request.Board = programStates.ElementAt(1).Value;
@@ -198,7 +198,7 @@ public class LEPSNJAccess(Settings settings)
                         {
                             var errorMessage = $"Third parameter for workplace={workplaceHandler.Workplace} is missing - process request will be ignored. Option {nameof(settings.UseProgramNumber)} is active.";
                             error = errorMessage;
-                            Logger.Log(LogLevels.Warning, errorMessage);
+                            Logger.Log(LogLevels.Warn, errorMessage);
                             continue;
                         }
                         request.CustomDetails.Add(new(LepsnjProcessor.ThirdParameterIdentifier, programStates.ElementAt(2).Value));
@@ -232,7 +232,7 @@ public class LEPSNJAccess(Settings settings)
         catch (Exception exception)
         {
             disconnected = true;
-            Logger.Log(LogLevels.Critical, exception);
+            Logger.Log(LogLevels.Fatal, exception);
             return null;
         }
     }
@@ -254,14 +254,14 @@ public class LEPSNJAccess(Settings settings)
         {
             Dictionary<long, string> parameters = new();
 
-            Logger.Log(LogLevels.Verbose, "Start " + settings?.Name);
+            Logger.Log(LogLevels.Trace, "Start " + settings?.Name);
 
             //Check file parameter mode
             string dir = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
             string filePath = Path.Combine(dir, "FAC_Programs.csv");
             if (File.Exists(filePath))
             {
-                Logger.Log(LogLevels.Verbose, "Read parameters from " + filePath);
+                Logger.Log(LogLevels.Trace, "Read parameters from " + filePath);
                 string[] lines = File.ReadAllLines(filePath);
                 foreach (var line in lines)
                 {
@@ -271,7 +271,7 @@ public class LEPSNJAccess(Settings settings)
                     var pair = line.Split([';']);
                     if (pair.Length < 2)
                     {
-                        Logger.Log(LogLevels.Warning, "Invalid line in " + filePath + ": " + line);
+                        Logger.Log(LogLevels.Warn, "Invalid line in " + filePath + ": " + line);
                         continue;
                     }
 
@@ -282,14 +282,14 @@ public class LEPSNJAccess(Settings settings)
                         parameters.Add(key, pair[1]);
                     }
                 }
-                Logger.Log(LogLevels.Verbose, $"Read {parameters.Count} parameters from {filePath}");
+                Logger.Log(LogLevels.Trace, $"Read {parameters.Count} parameters from {filePath}");
                 return parameters;
             }
 
             //Normal SQL mode
             if (settings is null)
             {
-                Logger.Log(LogLevels.Warning, "Skip - settings are null");
+                Logger.Log(LogLevels.Warn, "Skip - settings are null");
                 return null;
             }
             // This reads from a table-valued function, so the name is followed by an argument
@@ -350,17 +350,17 @@ public class LEPSNJAccess(Settings settings)
                 }
                 else
                 {
-                    Logger.Log(LogLevels.Warning, $"No data found for workplace {workplace} and scancode {scanCode} in {settings.Name}");
+                    Logger.Log(LogLevels.Warn, $"No data found for workplace {workplace} and scancode {scanCode} in {settings.Name}");
                 }
                 reader.Close();
             }
 
-            Logger.Log(LogLevels.Verbose, $"Received {parameters.Count} parameters for workplace {workplace} and scancode {scanCode}");
+            Logger.Log(LogLevels.Trace, $"Received {parameters.Count} parameters for workplace {workplace} and scancode {scanCode}");
             return parameters;
         }
         catch (Exception exception)
         {
-            Logger.Log(LogLevels.Critical, exception);
+            Logger.Log(LogLevels.Fatal, exception);
             return null;
         }
     }
@@ -376,7 +376,7 @@ public class LEPSNJAccess(Settings settings)
         error = string.Empty;
         try
         {
-            Logger.Log(LogLevels.Verbose, "Start call procedure " + settings.Name);
+            Logger.Log(LogLevels.Trace, "Start call procedure " + settings.Name);
             var b = new SqlConnectionStringBuilder(connectionString);
             using SqlConnection connection = new(b.ToString());
             using SqlCommand command = new(settings.Name, connection) {CommandType = CommandType.StoredProcedure};
@@ -445,7 +445,7 @@ public class LEPSNJAccess(Settings settings)
                 // dereferenced.
                 if (!command.Parameters.Contains(outputParam?.Name))
                 {
-                    Logger.Log(LogLevels.Warning, $"Output parameter {outputParam?.Name} of procedure {settings.Name} not found");
+                    Logger.Log(LogLevels.Warn, $"Output parameter {outputParam?.Name} of procedure {settings.Name} not found");
                     continue;
                 }
                 var execParam = command.Parameters[outputParam?.Name];
@@ -454,7 +454,7 @@ public class LEPSNJAccess(Settings settings)
                 outputParam.Value = execParam.Value?.ToString();
             }
 
-            Logger.Log(LogLevels.Verbose, "Finished call procedure " + settings.Name);
+            Logger.Log(LogLevels.Trace, "Finished call procedure " + settings.Name);
 
             { // own scope: the foreach above names its loop variable param too
             //Check return parameters if call was successful
@@ -500,7 +500,7 @@ public class LEPSNJAccess(Settings settings)
         }
         catch (Exception exception)
         {
-            Logger.Log(LogLevels.Critical, exception);
+            Logger.Log(LogLevels.Fatal, exception);
             return false;
         }
     }
@@ -565,7 +565,7 @@ public class LEPSNJAccess(Settings settings)
         {
             //CHECK PROCESSSTATUS OF WORKPLACEHANDLER
             var startEmptyTestAfterCliptest = workplaceHandler.Settings.Processing.TestSetting.StartEmptyTestAfterCliptest;
-            Logger.Log(LogLevels.Verbose, $"Try update process status with teststatus={update.Test.Status}, currentProcessstatus={workplaceHandler.Request.HeadProcessStatus}, " +
+            Logger.Log(LogLevels.Trace, $"Try update process status with teststatus={update.Test.Status}, currentProcessstatus={workplaceHandler.Request.HeadProcessStatus}, " +
                             $"startEmptyTestAfterCliptest={startEmptyTestAfterCliptest}, testResult={update.Test.Result}");
             switch (update.Test.Status)
             {

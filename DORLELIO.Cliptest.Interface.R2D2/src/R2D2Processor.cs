@@ -345,8 +345,8 @@ namespace DORLELIO.Cliptest.Interface.R2D2
                     if (!countResult)
                     {
                         string taskError = "getLabelETCounter timed out";
-                        Logger.Log(LogLevels.Warning, taskError, LogDestination.File);
-                        OnErrorOccured(new ProductionInterfaceErrorEventArgs(workplaceHandler.ClientId, DateTime.Now, LogLevels.Warning, taskError));
+                        Logger.Log(LogLevels.Warn, taskError, LogDestination.File);
+                        OnErrorOccured(new ProductionInterfaceErrorEventArgs(workplaceHandler.ClientId, DateTime.Now, LogLevels.Warn, taskError));
                         return false;
                     }
 
@@ -358,8 +358,8 @@ namespace DORLELIO.Cliptest.Interface.R2D2
                     if (workplaceHandler.LabelCount >= 3)
                     {
                         string taskError = $"Scan {workplaceHandler.LabelEt} on workplace {workplaceHandler.ClientId} refused. Counter {workplaceHandler.LabelCount} too high.";
-                        Logger.Log(LogLevels.Warning, taskError);
-                        OnErrorOccured(new ProductionInterfaceErrorEventArgs(workplaceHandler.ClientId, DateTime.Now, LogLevels.Warning, taskError));
+                        Logger.Log(LogLevels.Warn, taskError);
+                        OnErrorOccured(new ProductionInterfaceErrorEventArgs(workplaceHandler.ClientId, DateTime.Now, LogLevels.Warn, taskError));
                         return true;
                     }
 
@@ -374,8 +374,8 @@ namespace DORLELIO.Cliptest.Interface.R2D2
                     if (!labelResult)
                     {
                         string taskError = "getLabelPartId timed out";
-                        Logger.Log(LogLevels.Warning, taskError, LogDestination.File);
-                        OnErrorOccured(new ProductionInterfaceErrorEventArgs(workplaceHandler.ClientId, DateTime.Now, LogLevels.Warning, taskError));
+                        Logger.Log(LogLevels.Warn, taskError, LogDestination.File);
+                        OnErrorOccured(new ProductionInterfaceErrorEventArgs(workplaceHandler.ClientId, DateTime.Now, LogLevels.Warn, taskError));
                         return false;
                     }
 
@@ -779,8 +779,8 @@ namespace DORLELIO.Cliptest.Interface.R2D2
             }
 
             var message = "Variant=" + variantName + " not found in backend";
-            Logger.Log(LogLevels.Warning, message);
-            OnErrorOccured(new ProductionInterfaceErrorEventArgs(clientId, DateTime.Now, LogLevels.Warning, message));
+            Logger.Log(LogLevels.Warn, message);
+            OnErrorOccured(new ProductionInterfaceErrorEventArgs(clientId, DateTime.Now, LogLevels.Warn, message));
 
 
             // A missing variant yields an empty Variant, never null, after a warning is raised.
@@ -796,8 +796,8 @@ namespace DORLELIO.Cliptest.Interface.R2D2
                 return variant;
             }
 
-            Logger.Log(LogLevels.Warning, "No Variants available");
-            OnErrorOccured(new ProductionInterfaceErrorEventArgs(clientId, DateTime.Now, LogLevels.Warning, "No Variants available"));
+            Logger.Log(LogLevels.Warn, "No Variants available");
+            OnErrorOccured(new ProductionInterfaceErrorEventArgs(clientId, DateTime.Now, LogLevels.Warn, "No Variants available"));
 
             // Callers may receive null or an empty sequence, after the warning has been raised.
             return variant;

@@ -52,7 +52,7 @@ namespace DORLELIO.Cliptest.Interface.R2D2
                         // The file is written only when a trigger is set and events exist; a
                         // failed write raises an error event but does not stop the label report.
                         if (update.Test.CriticalEventTrigger != CriticalEventTrigger.None && update.Test.CriticalEvents.Any() && !CriticalEvent.WriteCriticalEventsFile(_settings.CriticalEventsFileSettings, update.Test))
-                            this.OnErrorOccured(new ProductionInterfaceErrorEventArgs(update.Test.ClientId, DateTime.Now, LogLevels.Critical, "Failed to create critical events file. Logfile contains details."));
+                            this.OnErrorOccured(new ProductionInterfaceErrorEventArgs(update.Test.ClientId, DateTime.Now, LogLevels.Fatal, "Failed to create critical events file. Logfile contains details."));
 
                         Base.DataTypes.Scan usernameScan = Base.DataTypes.Scan.Empty;
                         // The username scan is the required scanner message whose comment equals

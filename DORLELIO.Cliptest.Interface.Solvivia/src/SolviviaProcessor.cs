@@ -171,7 +171,7 @@ namespace DORLELIO.Cliptest.Interface.SOLVIVIA
                 _settings = ViewModel.Save();
 
                 var result = SettingsBase.Write(_settings, path);
-                Logger.Log(LogLevels.VerboseDebug, $"Saved settings with result {result.Result}");
+                Logger.Log(LogLevels.Trace, $"Saved settings with result {result.Result}");
                 if (result.Exception != null)
                 {
                     Logger.Log(LogLevels.Error, result.Exception);
@@ -193,7 +193,7 @@ namespace DORLELIO.Cliptest.Interface.SOLVIVIA
                 // Load previously saved settings if available
                 // Check if default settings should be used or file only contains custom user values.
                 var result = SettingsBase.Read<Settings>(path);
-                Logger.Log(LogLevels.VerboseDebug, $"Loaded settings with result {result.Result}");
+                Logger.Log(LogLevels.Trace, $"Loaded settings with result {result.Result}");
                 if (result.Exception != null)
                 {
                     Logger.Log(LogLevels.Error, result.Exception);
@@ -260,7 +260,7 @@ namespace DORLELIO.Cliptest.Interface.SOLVIVIA
             finally
             {
                 sw.Stop();
-                Logger.Log(LogLevels.VerboseDebug, $"{nameof(SolviviaProcessor)}.{nameof(TestConnection)} - Duration: {sw.Elapsed}");
+                Logger.Log(LogLevels.Trace, $"{nameof(SolviviaProcessor)}.{nameof(TestConnection)} - Duration: {sw.Elapsed}");
             }
         }
         #endregion
@@ -314,7 +314,7 @@ namespace DORLELIO.Cliptest.Interface.SOLVIVIA
             finally
             {
                 sw.Stop();
-                Logger.Log(LogLevels.VerboseDebug, $"{nameof(SolviviaProcessor)}.{nameof(RegisterClient)} - Duration: {sw.Elapsed}");
+                Logger.Log(LogLevels.Trace, $"{nameof(SolviviaProcessor)}.{nameof(RegisterClient)} - Duration: {sw.Elapsed}");
             }
         }
 
@@ -343,7 +343,7 @@ namespace DORLELIO.Cliptest.Interface.SOLVIVIA
             finally
             {
                 sw.Stop();
-                Logger.Log(LogLevels.VerboseDebug, $"{nameof(SolviviaProcessor)}.{nameof(UnregisterClient)} - Duration: {sw.Elapsed}");
+                Logger.Log(LogLevels.Trace, $"{nameof(SolviviaProcessor)}.{nameof(UnregisterClient)} - Duration: {sw.Elapsed}");
             }
         }
 
@@ -527,7 +527,7 @@ namespace DORLELIO.Cliptest.Interface.SOLVIVIA
             finally
             {
                 sw.Stop();
-                Logger.Log(LogLevels.VerboseDebug, $"{nameof(SolviviaProcessor)}.{nameof(TestProcessor_TestChangedEvent)} - Duration: {sw.Elapsed}");
+                Logger.Log(LogLevels.Trace, $"{nameof(SolviviaProcessor)}.{nameof(TestProcessor_TestChangedEvent)} - Duration: {sw.Elapsed}");
             }
         }
 
@@ -812,7 +812,7 @@ namespace DORLELIO.Cliptest.Interface.SOLVIVIA
             finally
             {
                 sw.Stop();
-                Logger.Log(LogLevels.VerboseDebug, $"{GetType().Name}.{nameof(RegisterSession)} - Duration: {sw.Elapsed}");
+                Logger.Log(LogLevels.Trace, $"{GetType().Name}.{nameof(RegisterSession)} - Duration: {sw.Elapsed}");
             }
         }
 
@@ -826,7 +826,7 @@ namespace DORLELIO.Cliptest.Interface.SOLVIVIA
             finally
             {
                 sw.Stop();
-                Logger.Log(LogLevels.VerboseDebug, $"{GetType().Name}.{nameof(UnregisterSession)} - Duration: {sw.Elapsed}");
+                Logger.Log(LogLevels.Trace, $"{GetType().Name}.{nameof(UnregisterSession)} - Duration: {sw.Elapsed}");
             }
         }
 

@@ -711,8 +711,8 @@ namespace DORLELIO.Cliptest.Interface.Standalone
                 return new Variant();
             }
             var error = $"Variant={variantName} not found in backend";
-            Logger.Log(LogLevels.Warning, error, LogDestination.Default);
-            OnErrorOccured(new ProductionInterfaceErrorEventArgs(clientId, DateTime.Now, LogLevels.Warning, error));
+            Logger.Log(LogLevels.Warn, error, LogDestination.Default);
+            OnErrorOccured(new ProductionInterfaceErrorEventArgs(clientId, DateTime.Now, LogLevels.Warn, error));
             return new Variant();
         }
 
@@ -726,8 +726,8 @@ namespace DORLELIO.Cliptest.Interface.Standalone
             {
                 return variants;
             }
-            Logger.Log(LogLevels.Warning, "No Variants available", LogDestination.Default);
-            OnErrorOccured(new ProductionInterfaceErrorEventArgs(clientId, DateTime.Now, LogLevels.Warning, "No Variants available"));
+            Logger.Log(LogLevels.Warn, "No Variants available", LogDestination.Default);
+            OnErrorOccured(new ProductionInterfaceErrorEventArgs(clientId, DateTime.Now, LogLevels.Warn, "No Variants available"));
             return variants;
         }
 

@@ -269,8 +269,8 @@ namespace DORLELIO.Cliptest.Interface.ZALTATEC
                 if (!Helper.TryDeserialize<DialogMessage>(response.Data.Data, out var data))
                 {
                     var message = $"General data error in action response received with type {response.RequestAction}";
-                    Logger.Log(LogLevels.Warning, message, LogDestination.File);
-                    OnErrorOccured(new ProductionInterfaceErrorEventArgs(ClientId, DateTime.Now, LogLevels.Warning, message));
+                    Logger.Log(LogLevels.Warn, message, LogDestination.File);
+                    OnErrorOccured(new ProductionInterfaceErrorEventArgs(ClientId, DateTime.Now, LogLevels.Warn, message));
                     // Every failure path stops the validation, so later dialog responses go to the
                     // extended workflow instead of here.
                     KitValidator?.Stop();
@@ -281,8 +281,8 @@ namespace DORLELIO.Cliptest.Interface.ZALTATEC
                 if (data?.Result == false)
                 {
                     var message = "Kit scan was canceled";
-                    Logger.Log(LogLevels.Warning, message, LogDestination.File);
-                    OnErrorOccured(new ProductionInterfaceErrorEventArgs(ClientId, DateTime.Now, LogLevels.Warning, message));
+                    Logger.Log(LogLevels.Warn, message, LogDestination.File);
+                    OnErrorOccured(new ProductionInterfaceErrorEventArgs(ClientId, DateTime.Now, LogLevels.Warn, message));
                     KitValidator?.Stop();
                     return;
                 }
@@ -298,9 +298,9 @@ namespace DORLELIO.Cliptest.Interface.ZALTATEC
                 if (kitScan == null)
                 {
                     var message = $"Kit scan value {kitScanValue} is not part of order";
-                    Logger.Log(LogLevels.Warning, message, LogDestination.File);
+                    Logger.Log(LogLevels.Warn, message, LogDestination.File);
                     OnErrorOccured(
-                        new ProductionInterfaceErrorEventArgs(ClientId, DateTime.Now, LogLevels.Warning, message));
+                        new ProductionInterfaceErrorEventArgs(ClientId, DateTime.Now, LogLevels.Warn, message));
                     KitValidator?.Stop();
                     return;
                 }
@@ -312,8 +312,8 @@ namespace DORLELIO.Cliptest.Interface.ZALTATEC
                 if (ValidateScanSequence && kitScan != expectedKitScan)
                 {
                     var message = $"Wrong sequence of KIT scans. Received scan {kitScan.Index} but expected scan {expectedKitScan.Index}";
-                    Logger.Log(LogLevels.Warning, message, LogDestination.File);
-                    OnErrorOccured(new ProductionInterfaceErrorEventArgs(ClientId, DateTime.Now, LogLevels.Warning, message));
+                    Logger.Log(LogLevels.Warn, message, LogDestination.File);
+                    OnErrorOccured(new ProductionInterfaceErrorEventArgs(ClientId, DateTime.Now, LogLevels.Warn, message));
                     KitValidator?.Stop();
                     return;
                 }
@@ -338,7 +338,7 @@ namespace DORLELIO.Cliptest.Interface.ZALTATEC
             }
             catch (Exception exception)
             {
-                Logger.Log(LogLevels.Exception, exception, LogDestination.File);
+                Logger.Log(LogLevels.Error, exception, LogDestination.File);
                 KitValidator?.Stop();
             }
         }
@@ -371,7 +371,7 @@ namespace DORLELIO.Cliptest.Interface.ZALTATEC
             }
             catch (Exception ex)
             {
-                Logger.Log(LogLevels.Exception, ex, LogDestination.File);
+                Logger.Log(LogLevels.Error, ex, LogDestination.File);
             }
         }
 

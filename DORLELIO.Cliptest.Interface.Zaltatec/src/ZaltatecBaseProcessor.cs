@@ -191,7 +191,7 @@ namespace DORLELIO.Cliptest.Interface.ZALTATEC
             finally
             {
                 watch.Stop();
-                Logger.Log(LogLevels.Information, $"{className}.{functionName} - Duration: {watch.Elapsed}");
+                Logger.Log(LogLevels.Info, $"{className}.{functionName} - Duration: {watch.Elapsed}");
             }
         }
 
@@ -235,7 +235,7 @@ namespace DORLELIO.Cliptest.Interface.ZALTATEC
             finally
             {
                 watch.Stop();
-                Logger.Log(LogLevels.Information, $"{className}.{functionName} - Duration: {watch.Elapsed}");
+                Logger.Log(LogLevels.Info, $"{className}.{functionName} - Duration: {watch.Elapsed}");
             }
         }
 
@@ -272,7 +272,7 @@ namespace DORLELIO.Cliptest.Interface.ZALTATEC
             finally
             {
                 watch.Stop();
-                Logger.Log(LogLevels.Information, $"{className}.{functionName} - Duration: {watch.Elapsed}");
+                Logger.Log(LogLevels.Info, $"{className}.{functionName} - Duration: {watch.Elapsed}");
             }
         }
 
@@ -295,7 +295,7 @@ namespace DORLELIO.Cliptest.Interface.ZALTATEC
             ZaltatecWorkplaceHandler workplaceHandler = _workplaceHandlers?.FirstOrDefault(wph => wph.Workplace.Equals(workplace));
             if (workplaceHandler == null)
             {
-                Logger.Log(LogLevels.Warning, "WorkplaceHandler not found for workplace " + workplace);
+                Logger.Log(LogLevels.Warn, "WorkplaceHandler not found for workplace " + workplace);
                 return;
             }
 
@@ -326,7 +326,7 @@ namespace DORLELIO.Cliptest.Interface.ZALTATEC
             {
                 if (e.Test == null)
                 {
-                    Logger.Log(LogLevels.Warning, "Error processing test changes - test argument is null");
+                    Logger.Log(LogLevels.Warn, "Error processing test changes - test argument is null");
                     return;
                 }
 
@@ -334,13 +334,13 @@ namespace DORLELIO.Cliptest.Interface.ZALTATEC
 
                 if (!UpdateProcessStatus(test))
                 {
-                    Logger.Log(LogLevels.Warning, "Error updating process status for workplace=" + test.Workplace);
+                    Logger.Log(LogLevels.Warn, "Error updating process status for workplace=" + test.Workplace);
                 }
             }
             finally
             {
                 watch.Stop();
-                Logger.Log(LogLevels.Information, $"{className}.{functionName} - Duration: {watch.Elapsed}");
+                Logger.Log(LogLevels.Info, $"{className}.{functionName} - Duration: {watch.Elapsed}");
             }
         }
 
@@ -368,7 +368,7 @@ namespace DORLELIO.Cliptest.Interface.ZALTATEC
             }
             catch (Exception e)
             {
-                Logger.Log(LogLevels.Warning, e);
+                Logger.Log(LogLevels.Warn, e);
             }
 
             return retVal;
@@ -425,7 +425,7 @@ namespace DORLELIO.Cliptest.Interface.ZALTATEC
         {
             try
             {
-                Logger.Log(LogLevels.Information, $"Scan received: {scanMessage?.Data} of type {scanMessage?.MessageType}");
+                Logger.Log(LogLevels.Info, $"Scan received: {scanMessage?.Data} of type {scanMessage?.MessageType}");
                 ZaltatecWorkplaceHandler workplaceHandler = _workplaceHandlers.FirstOrDefault(wph => wph.Workplace.Equals(workplace));
                 if (workplaceHandler?.ScanContainer == null)
                 {
@@ -439,7 +439,7 @@ namespace DORLELIO.Cliptest.Interface.ZALTATEC
 
                 if (scanMessage == null)
                 {
-                    Logger.Log(LogLevels.Warning, "Scan message is null.");
+                    Logger.Log(LogLevels.Warn, "Scan message is null.");
                     return new ReturnContainer(ResultCode.NOK, "Scan message is null");
                 }
 
@@ -448,7 +448,7 @@ namespace DORLELIO.Cliptest.Interface.ZALTATEC
                 if (_settings.PftWorkflowSettings.EnablePftWorkflow && workplaceHandler.IsBusy)
                 {
                     string message = "Scan ignored because workplace " + workplace + " is busy";
-                    Logger.Log(LogLevels.Warning, message);
+                    Logger.Log(LogLevels.Warn, message);
                     return new ReturnContainer(ResultCode.NOK, message);
                 }
 
@@ -460,12 +460,12 @@ namespace DORLELIO.Cliptest.Interface.ZALTATEC
                     {
                         workplaceHandler.KitValidator.Stop();
                         string message_ka = "Aborted waiting for kit scans on workplace " + workplace;
-                        Logger.Log(LogLevels.Warning, message_ka);
+                        Logger.Log(LogLevels.Warn, message_ka);
                         return new ReturnContainer(ResultCode.NOK, message_ka);
                     }
 
                     string message2 = "Scan ignored because workplace " + workplace + " is waiting for kit scans";
-                    Logger.Log(LogLevels.Warning, message2);
+                    Logger.Log(LogLevels.Warn, message2);
                     return new ReturnContainer(ResultCode.NOK, message2);
                 }
 
@@ -519,7 +519,7 @@ namespace DORLELIO.Cliptest.Interface.ZALTATEC
             {
                 if (workplaceHandler == null)
                 {
-                    Logger.Log(LogLevels.Warning, "WorkplaceHandler not found for workplace " + test.Workplace + ". Skip creation of report file.");
+                    Logger.Log(LogLevels.Warn, "WorkplaceHandler not found for workplace " + test.Workplace + ". Skip creation of report file.");
                     return false;
                 }
                 Test cliptest = workplaceHandler.LatestClipTest;
@@ -527,7 +527,7 @@ namespace DORLELIO.Cliptest.Interface.ZALTATEC
 
                 if (!File.Exists(templatePath))
                 {
-                    Logger.Log(LogLevels.Warning, "Error generating report file - template not found " + templatePath);
+                    Logger.Log(LogLevels.Warn, "Error generating report file - template not found " + templatePath);
                     return false;
                 }
 
@@ -582,7 +582,7 @@ namespace DORLELIO.Cliptest.Interface.ZALTATEC
             }
             catch (Exception e)
             {
-                Logger.Log(LogLevels.Warning, e);
+                Logger.Log(LogLevels.Warn, e);
                 return false;
             }
         }
@@ -849,7 +849,7 @@ namespace DORLELIO.Cliptest.Interface.ZALTATEC
             }
             catch (Exception e)
             {
-                Logger.Log(LogLevels.Warning, $"Error getting value for bookmark {bookmark}.", e);
+                Logger.Log(LogLevels.Warn, $"Error getting value for bookmark {bookmark}.", e);
             }
 
             return retVal;
@@ -908,7 +908,7 @@ namespace DORLELIO.Cliptest.Interface.ZALTATEC
             }
             catch (Exception e)
             {
-                Logger.Log(LogLevels.Warning, "Error creating file " + path + ".", e);
+                Logger.Log(LogLevels.Warn, "Error creating file " + path + ".", e);
             }
         }
 
@@ -948,7 +948,7 @@ namespace DORLELIO.Cliptest.Interface.ZALTATEC
             }
             catch (Exception e)
             {
-                Logger.Log(LogLevels.Warning, "Error creating file " + path + ".", e);
+                Logger.Log(LogLevels.Warn, "Error creating file " + path + ".", e);
             }
         }
 
@@ -1025,7 +1025,7 @@ namespace DORLELIO.Cliptest.Interface.ZALTATEC
             }
             catch (Exception e)
             {
-                Logger.Log(LogLevels.Warning, "Error retrieving shift information from file " + shiftFilePath + ".", e);
+                Logger.Log(LogLevels.Warn, "Error retrieving shift information from file " + shiftFilePath + ".", e);
                 return "Unknown";
             }
         }
@@ -1191,12 +1191,12 @@ namespace DORLELIO.Cliptest.Interface.ZALTATEC
             }
             catch (Exception e)
             {
-                Logger.Log(LogLevels.Warning, e);
+                Logger.Log(LogLevels.Warn, e);
             }
             finally
             {
                 watch.Stop();
-                Logger.Log(LogLevels.Information, $"{GetType().Name}.{functionName} - Duration: {watch.Elapsed}");
+                Logger.Log(LogLevels.Info, $"{GetType().Name}.{functionName} - Duration: {watch.Elapsed}");
             }
         }
 
@@ -1211,7 +1211,7 @@ namespace DORLELIO.Cliptest.Interface.ZALTATEC
             finally
             {
                 watch.Stop();
-                Logger.Log(LogLevels.Information, $"{GetType().Name}.{functionName} - Duration: {watch.Elapsed}");
+                Logger.Log(LogLevels.Info, $"{GetType().Name}.{functionName} - Duration: {watch.Elapsed}");
             }
         }
 
@@ -1234,7 +1234,7 @@ namespace DORLELIO.Cliptest.Interface.ZALTATEC
             }
             catch (Exception e)
             {
-                Logger.Log(LogLevels.Warning, e);
+                Logger.Log(LogLevels.Warn, e);
             }
         }
 

@@ -187,7 +187,7 @@ namespace DORLELIO.Cliptest.Interface.ZALTATEC
             }
             catch (Exception ex)
             {
-                Logger.Log(LogLevels.Critical, ex);
+                Logger.Log(LogLevels.Fatal, ex);
                 return false;
             }
         }

@@ -519,7 +519,7 @@ namespace DORLELIO.Cliptest.Interface.ZALTATEC
 
                 if (boardInformation.BoardType != boardType)
                 {
-                    Logger.Log(LogLevels.Warning, $"Inconsistent Board Type for board {board} in file {boardConfigurationFile}.", LogDestination.ToFile);
+                    Logger.Log(LogLevels.Warn, $"Inconsistent Board Type for board {board} in file {boardConfigurationFile}.", LogDestination.ToFile);
                 }
 
                 // When a module appears more than once, only its first line is used.
@@ -824,8 +824,8 @@ namespace DORLELIO.Cliptest.Interface.ZALTATEC
             if (!File.Exists(sourceFile))
             {
                 var errorMessage = "File " + sourceFile + " not found.";
-                Logger.Log(LogLevels.Warning, errorMessage, LogDestination.ToFile);
-                OnErrorOccured(new ProductionInterfaceErrorEventArgs(workplaceHandler.ClientId, DateTime.Now, LogLevels.Warning, errorMessage));
+                Logger.Log(LogLevels.Warn, errorMessage, LogDestination.ToFile);
+                OnErrorOccured(new ProductionInterfaceErrorEventArgs(workplaceHandler.ClientId, DateTime.Now, LogLevels.Warn, errorMessage));
                 return false;
             }
 

@@ -202,11 +202,11 @@ namespace DORLELIO.Cliptest.Interface.ZALTATEC
 
         private void ValidateKits(ReadyStartTestEventArgs e)
         {
-            Logger.Log(LogLevels.Information, "Start kit validation", LogDestination.File);
+            Logger.Log(LogLevels.Info, "Start kit validation", LogDestination.File);
 
             if (!File.Exists(_settings.PathToKitMappingFile))
             {
-                OnErrorOccured(new ProductionInterfaceErrorEventArgs(ClientId, DateTime.Now, LogLevels.Warning, $"KIT file {_settings.PathToKitMappingFile} not found."));
+                OnErrorOccured(new ProductionInterfaceErrorEventArgs(ClientId, DateTime.Now, LogLevels.Warn, $"KIT file {_settings.PathToKitMappingFile} not found."));
                 return;
             }
 
@@ -216,13 +216,13 @@ namespace DORLELIO.Cliptest.Interface.ZALTATEC
 
             if (orders.Count > 1)
             {
-                OnErrorOccured(new ProductionInterfaceErrorEventArgs(ClientId, DateTime.Now, LogLevels.Warning, $"KIT file contains multiple lines starting with order {ScanContainer.OrderNumber}."));
+                OnErrorOccured(new ProductionInterfaceErrorEventArgs(ClientId, DateTime.Now, LogLevels.Warn, $"KIT file contains multiple lines starting with order {ScanContainer.OrderNumber}."));
                 return;
             }
 
             if (!orders.Any())
             {
-                Logger.Log(LogLevels.Information, $"Kit validation finished - no kits found for order {ScanContainer.OrderNumber}.", LogDestination.File);
+                Logger.Log(LogLevels.Info, $"Kit validation finished - no kits found for order {ScanContainer.OrderNumber}.", LogDestination.File);
                 CheckStartTest(e, true);
                 return;
             }
@@ -233,7 +233,7 @@ namespace DORLELIO.Cliptest.Interface.ZALTATEC
 
             if(line == null)
             {
-                OnErrorOccured(new ProductionInterfaceErrorEventArgs(ClientId, DateTime.Now, LogLevels.Warning, $"KIT file has wrong format for line with order {ScanContainer.OrderNumber}."));
+                OnErrorOccured(new ProductionInterfaceErrorEventArgs(ClientId, DateTime.Now, LogLevels.Warn, $"KIT file has wrong format for line with order {ScanContainer.OrderNumber}."));
                 return;
             }
 
@@ -241,7 +241,7 @@ namespace DORLELIO.Cliptest.Interface.ZALTATEC
             // goes ahead as if validation had passed.
             if (line.Length < 2)
             {
-                Logger.Log(LogLevels.Information, $"Kit validation finished - no more kits for order {ScanContainer.OrderNumber}.", LogDestination.File);
+                Logger.Log(LogLevels.Info, $"Kit validation finished - no more kits for order {ScanContainer.OrderNumber}.", LogDestination.File);
                 CheckStartTest(e, true);
                 return;
             }
@@ -272,7 +272,7 @@ namespace DORLELIO.Cliptest.Interface.ZALTATEC
             // dialog response once the last kit is scanned.
             KitValidator.Start(e, kits);
 
-            Logger.Log(LogLevels.Information, $"{kits.Count} Kits found for order {ScanContainer.OrderNumber}.", LogDestination.File);
+            Logger.Log(LogLevels.Info, $"{kits.Count} Kits found for order {ScanContainer.OrderNumber}.", LogDestination.File);
 
             RequestKitScan(KitValidator.GetNextKitScan());
         }
@@ -325,7 +325,7 @@ namespace DORLELIO.Cliptest.Interface.ZALTATEC
                 
                 var kitScanValue = msg?.InputValue;
 
-                Logger.Log(LogLevels.Information, $"Received kit scan with value " + kitScanValue, LogDestination.File);
+                Logger.Log(LogLevels.Info, $"Received kit scan with value " + kitScanValue, LogDestination.File);
 
                 // Matching is by value only and takes the first hit, so duplicate values in one
                 // order line always resolve to the lowest remaining entry.
@@ -357,7 +357,7 @@ namespace DORLELIO.Cliptest.Interface.ZALTATEC
 
                 if (KitValidator.Kits.Any())
                 {
-                    Logger.Log(LogLevels.Information, $"{KitValidator.Kits.Count} more kits to scan.", LogDestination.File);
+                    Logger.Log(LogLevels.Info, $"{KitValidator.Kits.Count} more kits to scan.", LogDestination.File);
                     RequestKitScan(KitValidator.GetNextKitScan());
                     return;
                 }
@@ -369,7 +369,7 @@ namespace DORLELIO.Cliptest.Interface.ZALTATEC
             }
             catch (Exception ex)
             {
-                Logger.Log(LogLevels.Exception, ex, LogDestination.File);
+                Logger.Log(LogLevels.Error, ex, LogDestination.File);
                 KitValidator?.Stop();
             }
         }
@@ -398,7 +398,7 @@ namespace DORLELIO.Cliptest.Interface.ZALTATEC
             }
             catch (Exception ex)
             {
-                Logger.Log(LogLevels.Exception, ex, LogDestination.File);
+                Logger.Log(LogLevels.Error, ex, LogDestination.File);
             }
         }
 

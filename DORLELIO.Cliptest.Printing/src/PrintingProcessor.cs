@@ -31,7 +31,7 @@ namespace DORLELIO.Cliptest.Printing {
                 EndpointAddress address = new EndpointAddress(printProcessor);
                 return new ChannelFactory<IClient>(binding, address).CreateChannel();
             } catch (Exception ex) {
-                Logger.Log(LogLevels.ERROR, "getPrintProcessorService failed", ex, LogDestination.FILE);
+                Logger.Log(LogLevels.Error, "getPrintProcessorService failed", ex, LogDestination.FILE);
                 return null;
             }
         }
@@ -53,7 +53,7 @@ namespace DORLELIO.Cliptest.Printing {
         }
 
         private PrinterDataContainer sendDataToPrintProcessor(string printProcessor, PrintProcessActions processAction, XElement message) {
-            Logger.Log(LogLevels.INFO, $"Sending data to {printProcessor} with action {processAction} and content {message}", LogDestination.FILE);
+            Logger.Log(LogLevels.Info, $"Sending data to {printProcessor} with action {processAction} and content {message}", LogDestination.FILE);
 
             PrinterDataContainer result = new PrinterDataContainer(processAction, message, new ResultMessage(ResultCode.SUCCESS));
 
@@ -99,7 +99,7 @@ namespace DORLELIO.Cliptest.Printing {
         }
 
         public ResultMessage Print(string printProcessor, PrinterEventing printerEventing, Test test, Test previousTest) {
-            Logger.Log(LogLevels.INFO, "Start printing on " + printProcessor, LogDestination.FILE);
+            Logger.Log(LogLevels.Info, "Start printing on " + printProcessor, LogDestination.FILE);
 
             if (printerEventing.PrintToFileOnly) {
                 return PrintToFile(printerEventing, test, previousTest);
@@ -118,7 +118,7 @@ namespace DORLELIO.Cliptest.Printing {
         }
 
         private ResultMessage PrintToFile(PrinterEventing printerEventing, Test test, Test previousTest) {
-            Logger.Log(LogLevels.INFO, "Start printing to file", LogDestination.FILE);
+            Logger.Log(LogLevels.Info, "Start printing to file", LogDestination.FILE);
             bool isPdf = false;
 
             PrintData printData = GetPrintData(printerEventing, test, previousTest);
@@ -144,7 +144,7 @@ namespace DORLELIO.Cliptest.Printing {
 
             XElement pfile = printResult.Data.Element("File");
             if (pfile == null || string.IsNullOrEmpty(pfile.Value)) {
-                Logger.Log(LogLevels.WARNING, "No file content received from printer.", LogDestination.NONE);
+                Logger.Log(LogLevels.Warn, "No file content received from printer.", LogDestination.NONE);
 
                 return new ResultMessage(ResultCode.ERROR, "No file content received from printer.");
             }
@@ -177,7 +177,7 @@ namespace DORLELIO.Cliptest.Printing {
                 }
             } catch (Exception ex) {
                 string message = "Error writing file to path " + path;
-                Logger.Log(LogLevels.WARNING, message, ex, LogDestination.NONE);
+                Logger.Log(LogLevels.Warn, message, ex, LogDestination.NONE);
 
                 return new ResultMessage(ResultCode.ERROR, message);
             }
@@ -187,7 +187,7 @@ namespace DORLELIO.Cliptest.Printing {
 
         private static PrintData GetPrintData(PrinterEventing printerEventing, Test test, Test previousTest) {
             try {
-                Logger.Log(LogLevels.INFO, "Get print data for test on workplace " + test?.Workplace, LogDestination.FILE);
+                Logger.Log(LogLevels.Info, "Get print data for test on workplace " + test?.Workplace, LogDestination.FILE);
 
                 PSData pdata = new PSData();
                 pdata.Fill(test, previousTest);
@@ -206,13 +206,13 @@ namespace DORLELIO.Cliptest.Printing {
 
                 return dataContainer;
             } catch (Exception ex) {
-                Logger.Log(LogLevels.ERROR, ex, LogDestination.NONE);
+                Logger.Log(LogLevels.Error, ex, LogDestination.NONE);
                 return null;
             }
         }
 
         public IEnumerable<string> GetPrinters(string instance) {
-            Logger.Log(LogLevels.INFO, "Get printers from " + instance, LogDestination.FILE);
+            Logger.Log(LogLevels.Info, "Get printers from " + instance, LogDestination.FILE);
             List<string> printerNames = new List<string>();
 
             PrinterNames emptyRequest = new PrinterNames();
@@ -220,22 +220,22 @@ namespace DORLELIO.Cliptest.Printing {
             PrinterDataContainer printerListResult = sendDataToPrintProcessor(instance, PrintProcessActions.GetListOfAllAvialablePrinter, Helper.Serialize<PrinterNames>(emptyRequest, false));
 
             if (printerListResult == null) {
-                Logger.Log(LogLevels.ERROR, "Failed to get printers - result is null", LogDestination.FILE);
+                Logger.Log(LogLevels.Error, "Failed to get printers - result is null", LogDestination.FILE);
                 return printerNames;
             }
 
             if (printerListResult.Result.Code != ResultCode.SUCCESS) {
-                Logger.Log(LogLevels.ERROR, $"Failed to get printers with error code {printerListResult.Result.ErrorCode} and message {printerListResult.Result.Message}", LogDestination.FILE);
+                Logger.Log(LogLevels.Error, $"Failed to get printers with error code {printerListResult.Result.ErrorCode} and message {printerListResult.Result.Message}", LogDestination.FILE);
             }
 
             if (printerListResult.Data == null) {
-                Logger.Log(LogLevels.ERROR, "Missing data from PrintProcessorService", LogDestination.FILE);
+                Logger.Log(LogLevels.Error, "Missing data from PrintProcessorService", LogDestination.FILE);
                 return printerNames;
             }
 
             PrinterNames names = Helper.Deserialize<PrinterNames>(printerListResult.Data);
             if (names == null) {
-                Logger.Log(LogLevels.ERROR, "Wrong format of message from PrintProcessorService", LogDestination.FILE);
+                Logger.Log(LogLevels.Error, "Wrong format of message from PrintProcessorService", LogDestination.FILE);
                 return printerNames;
             }
 
@@ -243,7 +243,7 @@ namespace DORLELIO.Cliptest.Printing {
         }
 
         public IEnumerable<string> GetLabels(string instance) {
-            Logger.Log(LogLevels.INFO, "Get labels from " + instance, LogDestination.FILE);
+            Logger.Log(LogLevels.Info, "Get labels from " + instance, LogDestination.FILE);
             List<string> labelNames = new List<string>();
 
             LabelNames emptyRequest = new LabelNames();
@@ -251,22 +251,22 @@ namespace DORLELIO.Cliptest.Printing {
             PrinterDataContainer printerListResult = sendDataToPrintProcessor(instance, PrintProcessActions.GetListOfAllAvialableLabels, Helper.Serialize<LabelNames>(emptyRequest, false));
 
             if (printerListResult == null) {
-                Logger.Log(LogLevels.ERROR, "Failed to get labels - result is null", LogDestination.FILE);
+                Logger.Log(LogLevels.Error, "Failed to get labels - result is null", LogDestination.FILE);
                 return labelNames;
             }
 
             if (printerListResult.Result.Code != ResultCode.SUCCESS) {
-                Logger.Log(LogLevels.ERROR, $"Failed to get labels with error code {printerListResult.Result.ErrorCode} and message {printerListResult.Result.Message}", LogDestination.FILE);
+                Logger.Log(LogLevels.Error, $"Failed to get labels with error code {printerListResult.Result.ErrorCode} and message {printerListResult.Result.Message}", LogDestination.FILE);
             }
 
             if (printerListResult.Data == null) {
-                Logger.Log(LogLevels.ERROR, "Missing data from PrintProcessorService", LogDestination.FILE);
+                Logger.Log(LogLevels.Error, "Missing data from PrintProcessorService", LogDestination.FILE);
                 return labelNames;
             }
 
             LabelNames names = Helper.Deserialize<LabelNames>(printerListResult.Data);
             if (names == null) {
-                Logger.Log(LogLevels.ERROR, "Wrong format of message from PrintProcessorService", LogDestination.FILE);
+                Logger.Log(LogLevels.Error, "Wrong format of message from PrintProcessorService", LogDestination.FILE);
                 return labelNames;
             }
 
@@ -274,24 +274,24 @@ namespace DORLELIO.Cliptest.Printing {
         }
 
         public PrintProcessorSettings GetConfiguration(string instance) {
-            Logger.Log(LogLevels.INFO, "Get configuration from " + instance, LogDestination.FILE);
+            Logger.Log(LogLevels.Info, "Get configuration from " + instance, LogDestination.FILE);
 
             ApplicationSettings emptyRequest = new ApplicationSettings();
 
             PrinterDataContainer printerListResult = sendDataToPrintProcessor(instance, PrintProcessActions.GetApplicationSettings, Helper.Serialize<ApplicationSettings>(emptyRequest, false));
 
             if (printerListResult == null) {
-                Logger.Log(LogLevels.ERROR, "Failed to get configuration - result is null", LogDestination.FILE);
+                Logger.Log(LogLevels.Error, "Failed to get configuration - result is null", LogDestination.FILE);
                 return null;
             }
 
             if (printerListResult.Result.Code != ResultCode.SUCCESS) {
-                Logger.Log(LogLevels.ERROR, $"Failed to get configuration with error code {printerListResult.Result.ErrorCode} and message {printerListResult.Result.Message}", LogDestination.FILE);
+                Logger.Log(LogLevels.Error, $"Failed to get configuration with error code {printerListResult.Result.ErrorCode} and message {printerListResult.Result.Message}", LogDestination.FILE);
                 return null;
             }
 
             if (printerListResult?.Data == null) {
-                Logger.Log(LogLevels.ERROR, "Missing data from DORLELIO.PrintProcessor.Service", LogDestination.FILE);
+                Logger.Log(LogLevels.Error, "Missing data from DORLELIO.PrintProcessor.Service", LogDestination.FILE);
                 return null;
             }
 
@@ -313,7 +313,7 @@ namespace DORLELIO.Cliptest.Printing {
                     WithoutPrinter = emptyRequest.WithoutPrinter
                 };
             } else {
-                Logger.Log(LogLevels.ERROR, "Wrong format of message from DORLELIO.PrintProcessor.Service", LogDestination.FILE);
+                Logger.Log(LogLevels.Error, "Wrong format of message from DORLELIO.PrintProcessor.Service", LogDestination.FILE);
                 return null;
             }
         }

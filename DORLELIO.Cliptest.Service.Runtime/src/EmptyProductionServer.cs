@@ -76,7 +76,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
 		private void RaiseNoServerError()
 		{
 			// With no handler attached the warning is dropped silently.
-			ErrorOccured?.Invoke(this, new ProductionInterfaceErrorEventArgs(string.Empty, DateTime.UtcNow, LogLevels.ERROR, "Invalid operation for " + this.Name + ". Set a server in Settings."));
+			ErrorOccured?.Invoke(this, new ProductionInterfaceErrorEventArgs(string.Empty, DateTime.UtcNow, LogLevels.Error, "Invalid operation for " + this.Name + ". Set a server in Settings."));
 		}
 
 		public void ActionResponseReceived(ProductionInterfaceActionEventArgs response)
@@ -122,7 +122,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
 			{
 				// Logs only to file and still returns the element, possibly with only some
 				// children added.
-				Logger.Log(LogLevels.ERROR, e, LogDestination.FILE);
+				Logger.Log(LogLevels.Error, e, LogDestination.FILE);
 			}
 			return xElement;
 		}

@@ -71,7 +71,7 @@ namespace DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Events
 			// unchanged.
 			if (providerConfiguration == null)
 			{
-				DORLELIO.Cliptest.Base.Misc.Logger.Log(DORLELIO.Cliptest.Base.DataTypes.Enums.LogLevels.ERROR, "CLIPTEST_SAVE_SETTINGS_NULL_ERROR", DORLELIO.Cliptest.Base.DataTypes.Enums.LogDestination.Both);
+				DORLELIO.Cliptest.Base.Misc.Logger.Log(DORLELIO.Cliptest.Base.DataTypes.Enums.LogLevels.Error, "CLIPTEST_SAVE_SETTINGS_NULL_ERROR", DORLELIO.Cliptest.Base.DataTypes.Enums.LogDestination.Both);
 				return;
 			}
 			// Removing the first entry with this event's Id before adding replaces it, so repeated

@@ -112,7 +112,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
                 // On failure, _backends keeps its previous value, which is null on the first call.
                 if (!loader.DoImport(out var error))
                 {
-                    Logger.Log(LogLevels.Critical,
+                    Logger.Log(LogLevels.Fatal,
                         LocalizableResources.Res.Message_LoadBackendsError + error, LogDestination.All);
                     return;
                 }
@@ -145,14 +145,14 @@ namespace DORLELIO.Cliptest.Service.Runtime
                     var backend = _backends.FirstOrDefault(p => p.Name.Equals(backendName));
                     if (backend == null)
                     {
-                        Logger.Log(LogLevels.Critical, "Backend '" + backendName + "' not found!");
+                        Logger.Log(LogLevels.Fatal, "Backend '" + backendName + "' not found!");
                         return;
                     }
                     Logger.Log(LogLevels.Info, $"Backends found: {_backends.Count()}, using Backend {backend.Name}");
 
                     if (!backend.Init(true, true))
                     {
-                        Logger.Log(LogLevels.Critical,
+                        Logger.Log(LogLevels.Fatal,
                             $"Could not init Backend '{backend.Name}'!");
                         return;
                     }
@@ -174,7 +174,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
                     }
                     else
                     {
-                        Logger.Log(LogLevels.Critical,
+                        Logger.Log(LogLevels.Fatal,
                             "Init of board statuses not possible, some data in database is corrupt");
                     }
                     
@@ -182,7 +182,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
             }
             catch (Exception ex)
             {
-                Logger.Log(LogLevels.Critical, ex);
+                Logger.Log(LogLevels.Fatal, ex);
             }
         }
 
@@ -482,7 +482,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
 			{
 				// An exception stops processing of the remaining clips in this batch. It is only
 				// logged and is not passed to the sender.
-				Logger.Log(LogLevels.Critical, ex);
+				Logger.Log(LogLevels.Fatal, ex);
 			}
 		}
 
@@ -779,7 +779,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
 			{
 				// Only the message is logged, and the caller receives null just as in the
 				// no-change case.
-				Logger.Log(LogLevels.Critical, ex.Message);
+				Logger.Log(LogLevels.Fatal, ex.Message);
 				return null;
 			}
 		}

@@ -42,7 +42,7 @@ namespace DORLELIO.Cliptest.Service.Runtime {
                             return new ResultMessage(ResultCode.NotOk, "", ErrorCode.BoardNotFound);
                         }
 
-                        Logger.Log(LogLevels.Notice, "InitializeBoard: ", board.Title);
+                        Logger.Log(LogLevels.Info, "InitializeBoard: ", board.Title);
 
                         var boardClips = _masterdataProcessor.InitializeBoard(board);
                         if (boardClips == null) {
@@ -67,7 +67,7 @@ namespace DORLELIO.Cliptest.Service.Runtime {
                         // Runs on the early config-error return too, so "done" is still logged for
                         // that board; a missing board never logs it.
                         if (board != null) {
-                            Logger.Log(LogLevels.Notice, "InitializeBoard: done: ", board.Title);
+                            Logger.Log(LogLevels.Info, "InitializeBoard: done: ", board.Title);
                         }
                     }
                 }

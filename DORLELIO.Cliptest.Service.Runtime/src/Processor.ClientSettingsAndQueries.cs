@@ -109,7 +109,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
             }
             else
             {
-                Logger.Log(LogLevels.Warning,
+                Logger.Log(LogLevels.Warn,
                     $"Printer reference in Service aspect of the service is not initialized. Cannot read printerlist from printer {printProcessor}.");
                 return new List<string>();
             }
@@ -122,7 +122,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
             }
             else
             {
-                Logger.Log(LogLevels.Warning,
+                Logger.Log(LogLevels.Warn,
                     $"Printer reference in Service aspect of the service is not initialized. Cannot read printerlist from printer {printProcessor}.");
                 return new List<string>();
             }
@@ -136,7 +136,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
             }
             else
             {
-                Logger.Log(LogLevels.Warning,
+                Logger.Log(LogLevels.Warn,
                     $"Printer reference in Service aspect of the service is not initialized. Cannot read configuration from printer {printProcessor}.");
                 // Returns null rather than default settings, so callers must check.
                 return null;
@@ -153,7 +153,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
                 return _printer.Print(printerEventing.PrintProcessorAddress, printerEventing, test, previousTest);
             }
 
-            Logger.Log(LogLevels.Warning,
+            Logger.Log(LogLevels.Warn,
                 $"Printer reference in Service aspect of the service is not initialized. Cannot print with printer {printerEventing.PrintProcessorAddress}.");
             // Callers get null rather than a ResultMessage when no printer reference exists.
             // printerEventing is still dereferenced for the log, so it must not be null.

@@ -56,7 +56,7 @@ public partial class Processor : IDisposable
 
                 if (!xok)
                 {
-                    Logger.Log(LogLevels.Critical, "Fehlgeschlagen" + errorMessage);
+                    Logger.Log(LogLevels.Fatal, "Fehlgeschlagen" + errorMessage);
                 }
                 else
                 {

@@ -42,7 +42,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
                     {
                         text = text + FFMGBLPLHCFAIEGJMGOENGACIKNLKCMMMMNF.COBPOEJDOJKNKNPENCNCBJLFPGOIBDIHLEEN.EBMKGLMPHJOFJCALLNLOADCFCNBEHIJPPNKH(19442) + workplace;
                     }
-                    Logger.Log(LogLevels.LOG_LEVEL_WARNING, text, LogDestination.Default);
+                    Logger.Log(LogLevels.Warn, text, LogDestination.Default);
                     return;
                 }
                 foreach (ClientProcessor client in clientProcessorAlias)
@@ -89,7 +89,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
                         // are neither reset nor sent counters.
                         default:
                             {
-                                Logger.Log(LogLevels.LOG_LEVEL_ERROR, FFMGBLPLHCFAIEGJMGOENGACIKNLKCMMMMNF.COBPOEJDOJKNKNPENCNCBJLFPGOIBDIHLEEN.EBMKGLMPHJOFJCALLNLOADCFCNBEHIJPPNKH(19476) + counterType + FFMGBLPLHCFAIEGJMGOENGACIKNLKCMMMMNF.COBPOEJDOJKNKNPENCNCBJLFPGOIBDIHLEEN.EBMKGLMPHJOFJCALLNLOADCFCNBEHIJPPNKH(6354), LogDestination.Default);
+                                Logger.Log(LogLevels.Error, FFMGBLPLHCFAIEGJMGOENGACIKNLKCMMMMNF.COBPOEJDOJKNKNPENCNCBJLFPGOIBDIHLEEN.EBMKGLMPHJOFJCALLNLOADCFCNBEHIJPPNKH(19476) + counterType + FFMGBLPLHCFAIEGJMGOENGACIKNLKCMMMMNF.COBPOEJDOJKNKNPENCNCBJLFPGOIBDIHLEEN.EBMKGLMPHJOFJCALLNLOADCFCNBEHIJPPNKH(6354), LogDestination.Default);
                                 return;
                             }
                     }
@@ -100,7 +100,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
             }
             catch (Exception ex)
             {
-                Logger.Log(LogLevels.LOG_LEVEL_REGULAR, ex, LogDestination.Default);
+                Logger.Log(LogLevels.Info, ex, LogDestination.Default);
             }
         }
 
@@ -113,7 +113,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
                 HandleActionPrint(test, setting);
                 return;
             }
-            Logger.Log(LogLevels.LOG_LEVEL_ERROR, FFMGBLPLHCFAIEGJMGOENGACIKNLKCMMMMNF.COBPOEJDOJKNKNPENCNCBJLFPGOIBDIHLEEN.EBMKGLMPHJOFJCALLNLOADCFCNBEHIJPPNKH(19572) + workplace + FFMGBLPLHCFAIEGJMGOENGACIKNLKCMMMMNF.COBPOEJDOJKNKNPENCNCBJLFPGOIBDIHLEEN.EBMKGLMPHJOFJCALLNLOADCFCNBEHIJPPNKH(4724), LogDestination.Default);
+            Logger.Log(LogLevels.Error, FFMGBLPLHCFAIEGJMGOENGACIKNLKCMMMMNF.COBPOEJDOJKNKNPENCNCBJLFPGOIBDIHLEEN.EBMKGLMPHJOFJCALLNLOADCFCNBEHIJPPNKH(19572) + workplace + FFMGBLPLHCFAIEGJMGOENGACIKNLKCMMMMNF.COBPOEJDOJKNKNPENCNCBJLFPGOIBDIHLEEN.EBMKGLMPHJOFJCALLNLOADCFCNBEHIJPPNKH(4724), LogDestination.Default);
             // With no test for the workplace, an empty test is printed instead, so a print still
             // goes out.
             HandleActionPrint(DORLELIO.Cliptest.Base.DataTypes.Test.CreateEmpty(), setting);
@@ -124,14 +124,14 @@ namespace DORLELIO.Cliptest.Service.Runtime
         {
             if (test == null)
             {
-                Logger.Log(LogLevels.LOG_LEVEL_REGULAR, FFMGBLPLHCFAIEGJMGOENGACIKNLKCMMMMNF.COBPOEJDOJKNKNPENCNCBJLFPGOIBDIHLEEN.EBMKGLMPHJOFJCALLNLOADCFCNBEHIJPPNKH(19632), LogDestination.None);
+                Logger.Log(LogLevels.Info, FFMGBLPLHCFAIEGJMGOENGACIKNLKCMMMMNF.COBPOEJDOJKNKNPENCNCBJLFPGOIBDIHLEEN.EBMKGLMPHJOFJCALLNLOADCFCNBEHIJPPNKH(19632), LogDestination.None);
                 return;
             }
             PrinterEventing printerEventing;
             // An empty setting or one that fails to deserialize stops the call without printing.
             if (string.IsNullOrEmpty(setting) || !Helper.TryDeserialize<PrinterEventing>(XElement.Parse(setting), out printerEventing))
             {
-                Logger.Log(LogLevels.LOG_LEVEL_REGULAR, FFMGBLPLHCFAIEGJMGOENGACIKNLKCMMMMNF.COBPOEJDOJKNKNPENCNCBJLFPGOIBDIHLEEN.EBMKGLMPHJOFJCALLNLOADCFCNBEHIJPPNKH(19704), LogDestination.Default);
+                Logger.Log(LogLevels.Info, FFMGBLPLHCFAIEGJMGOENGACIKNLKCMMMMNF.COBPOEJDOJKNKNPENCNCBJLFPGOIBDIHLEEN.EBMKGLMPHJOFJCALLNLOADCFCNBEHIJPPNKH(19704), LogDestination.Default);
                 return;
             }
             Test last = null;
@@ -142,7 +142,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
                 // Combined printing needs at least one history entry other than this test, else the call stops.
                 if (!source.Any())
                 {
-                    Logger.Log(LogLevels.LOG_LEVEL_WARNING, FFMGBLPLHCFAIEGJMGOENGACIKNLKCMMMMNF.COBPOEJDOJKNKNPENCNCBJLFPGOIBDIHLEEN.EBMKGLMPHJOFJCALLNLOADCFCNBEHIJPPNKH(19774), LogDestination.Default);
+                    Logger.Log(LogLevels.Warn, FFMGBLPLHCFAIEGJMGOENGACIKNLKCMMMMNF.COBPOEJDOJKNKNPENCNCBJLFPGOIBDIHLEEN.EBMKGLMPHJOFJCALLNLOADCFCNBEHIJPPNKH(19774), LogDestination.Default);
                     return;
                 }
                 // Picks the newest history entry other than the test being printed, as the
@@ -152,7 +152,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
                 // types match, nothing is printed.
                 if (last.Type == test.Type)
                 {
-                    Logger.Log(LogLevels.LOG_LEVEL_WARNING, FFMGBLPLHCFAIEGJMGOENGACIKNLKCMMMMNF.COBPOEJDOJKNKNPENCNCBJLFPGOIBDIHLEEN.EBMKGLMPHJOFJCALLNLOADCFCNBEHIJPPNKH(19866), LogDestination.Default);
+                    Logger.Log(LogLevels.Warn, FFMGBLPLHCFAIEGJMGOENGACIKNLKCMMMMNF.COBPOEJDOJKNKNPENCNCBJLFPGOIBDIHLEEN.EBMKGLMPHJOFJCALLNLOADCFCNBEHIJPPNKH(19866), LogDestination.Default);
                     return;
                 }
             }
@@ -160,10 +160,10 @@ namespace DORLELIO.Cliptest.Service.Runtime
             // A null result counts as a failure, and its message is then logged as empty.
             if (rm != null && rm.Code == ResultCode.Ok)
             {
-                Logger.Log(LogLevels.LOG_LEVEL_INFO, FFMGBLPLHCFAIEGJMGOENGACIKNLKCMMMMNF.COBPOEJDOJKNKNPENCNCBJLFPGOIBDIHLEEN.EBMKGLMPHJOFJCALLNLOADCFCNBEHIJPPNKH(254), LogDestination.None);
+                Logger.Log(LogLevels.Info, FFMGBLPLHCFAIEGJMGOENGACIKNLKCMMMMNF.COBPOEJDOJKNKNPENCNCBJLFPGOIBDIHLEEN.EBMKGLMPHJOFJCALLNLOADCFCNBEHIJPPNKH(254), LogDestination.None);
                 return;
             }
-            Logger.Log(LogLevels.LOG_LEVEL_ERROR, FFMGBLPLHCFAIEGJMGOENGACIKNLKCMMMMNF.COBPOEJDOJKNKNPENCNCBJLFPGOIBDIHLEEN.EBMKGLMPHJOFJCALLNLOADCFCNBEHIJPPNKH(20104) + rm?.Message, LogDestination.None);
+            Logger.Log(LogLevels.Error, FFMGBLPLHCFAIEGJMGOENGACIKNLKCMMMMNF.COBPOEJDOJKNKNPENCNCBJLFPGOIBDIHLEEN.EBMKGLMPHJOFJCALLNLOADCFCNBEHIJPPNKH(20104) + rm?.Message, LogDestination.None);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -178,7 +178,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
                     ClientProcessor client = this._clientProcessors.FirstOrDefault(clientProcessor => clientProcessor.Operator == workplace);
                     if (client == null)
                     {
-                        Logger.Log(LogLevels.LOG_LEVEL_ERROR, FFMGBLPLHCFAIEGJMGOENGACIKNLKCMMMMNF.COBPOEJDOJKNKNPENCNCBJLFPGOIBDIHLEEN.EBMKGLMPHJOFJCALLNLOADCFCNBEHIJPPNKH(20158) + workplace + FFMGBLPLHCFAIEGJMGOENGACIKNLKCMMMMNF.COBPOEJDOJKNKNPENCNCBJLFPGOIBDIHLEEN.EBMKGLMPHJOFJCALLNLOADCFCNBEHIJPPNKH(20204), LogDestination.Default);
+                        Logger.Log(LogLevels.Error, FFMGBLPLHCFAIEGJMGOENGACIKNLKCMMMMNF.COBPOEJDOJKNKNPENCNCBJLFPGOIBDIHLEEN.EBMKGLMPHJOFJCALLNLOADCFCNBEHIJPPNKH(20158) + workplace + FFMGBLPLHCFAIEGJMGOENGACIKNLKCMMMMNF.COBPOEJDOJKNKNPENCNCBJLFPGOIBDIHLEEN.EBMKGLMPHJOFJCALLNLOADCFCNBEHIJPPNKH(20204), LogDestination.Default);
                         return;
                     }
                     ScannerSetting scannerSetting = client.ClientSettings.Scanners.FirstOrDefault();
@@ -206,7 +206,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
             }
             catch (Exception ex)
             {
-                Logger.Log(LogLevels.LOG_LEVEL_REGULAR, ex, LogDestination.Default);
+                Logger.Log(LogLevels.Info, ex, LogDestination.Default);
             }
         }
 

@@ -24,7 +24,7 @@ public partial class Processor : IDisposable
         var loader = new PrinterLoader();
         if (!loader.DoImport(out var error))
         {
-            Logger.Log(LogLevels.Warning, LanguageHelper.GetString(LanguageKeys.ERROR_COULD_NOT_LOAD_COMPONENT1) + error);
+            Logger.Log(LogLevels.Warn, LanguageHelper.GetString(LanguageKeys.ERROR_COULD_NOT_LOAD_COMPONENT1) + error);
             // A failed import is logged as a warning and yields an empty list, so the service
             // keeps running with no printer plug-ins instead of failing startup.
             return new List<IPrinter>();
@@ -39,7 +39,7 @@ public partial class Processor : IDisposable
         var loader = new TestModesLoader();
         if (!loader.DoImport(out var error))
         {
-            Logger.Log(LogLevels.Warning, LanguageHelper.GetString(LanguageKeys.ERROR_COULD_NOT_LOAD_COMPONENT1) + error);
+            Logger.Log(LogLevels.Warn, LanguageHelper.GetString(LanguageKeys.ERROR_COULD_NOT_LOAD_COMPONENT1) + error);
             // Same as for printers: a failed import leaves the service without test modes rather
             // than stopping it.
             return new List<ITestMode>();
@@ -65,7 +65,7 @@ public partial class Processor : IDisposable
                 InitComplete = false;
                 _notInitializedMessage = LanguageHelper.GetString(LanguageKeys.WAITING_FOR_CONFIGURATION);
                 error = LanguageHelper.GetString(LanguageKeys.WAITING_FOR_CONFIGURATION);
-                Logger.Log(LogLevels.Critical, LanguageHelper.GetString(LanguageKeys.WAITING_FOR_CONFIGURATION));
+                Logger.Log(LogLevels.Fatal, LanguageHelper.GetString(LanguageKeys.WAITING_FOR_CONFIGURATION));
                 return false;
             }
 
@@ -77,7 +77,7 @@ public partial class Processor : IDisposable
                 InitComplete = false;
                 _notInitializedMessage = str;
                 error = str;
-                Logger.Log(LogLevels.Critical, str);
+                Logger.Log(LogLevels.Fatal, str);
                 return false;
             }
 
@@ -88,7 +88,7 @@ public partial class Processor : IDisposable
             // Any exception becomes a false result with the full exception text, so callers never
             // see an exception from this method.
             error = ex.ToString();
-            Logger.Log(LogLevels.Critical, ex);
+            Logger.Log(LogLevels.Fatal, ex);
             return false;
         }
     }
@@ -136,7 +136,7 @@ public partial class Processor : IDisposable
             if (num1 > 0)
             {
                 var str = $"[ConfigService] Configuration message was not processed because there are running tests: {num1}.";
-                Logger.Log(LogLevels.Warning, str);
+                Logger.Log(LogLevels.Warn, str);
                 resultMessage.Code = ResultCode.Error;
                 resultMessage.Message = str;
                 return resultMessage;
@@ -227,7 +227,7 @@ public partial class Processor : IDisposable
         {
             // Exceptions are logged as critical and returned as an Error result with the exception
             // text instead of being rethrown.
-            Logger.Log(LogLevels.Critical, ex);
+            Logger.Log(LogLevels.Fatal, ex);
             resultMessage.Code = ResultCode.Error;
             resultMessage.Message = ex.ToString();
             return resultMessage;

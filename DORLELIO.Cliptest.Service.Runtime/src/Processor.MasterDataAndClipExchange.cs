@@ -28,13 +28,13 @@ namespace DORLELIO.Cliptest.Service.Runtime
             string msg = null;
             try
             {
-                Logger.Log(LogLevels.logDEBUG, $"Processor in {_CALLER}.", LogDestination.Local);
+                Logger.Log(LogLevels.Debug, $"Processor in {_CALLER}.", LogDestination.Local);
                 if (this.isTestRunning())
                 {
                     if (_testProcessor.CountRunningTests() > 0)
                     {
                         msg = "Master data cannot be changed since a test is in progress.";
-                        Logger.Log(LogLevels.logWARN, msg, LogDestination.Local);
+                        Logger.Log(LogLevels.Warn, msg, LogDestination.Local);
                         return new ReturnContainer(ResultCode.Fail, msg);
                     }
 
@@ -51,7 +51,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
                         if (ts.TotalSeconds < 5)
                         {
                             msg = $"{_CALLER}: {ts.TotalSeconds:F1} sec since last test did finish - master data not saved.";
-                            Logger.Log(LogLevels.logWARN, msg, LogDestination.Local);
+                            Logger.Log(LogLevels.Warn, msg, LogDestination.Local);
                             return new ReturnContainer(ResultCode.Fail, msg);
                         }
                     }
@@ -74,12 +74,12 @@ namespace DORLELIO.Cliptest.Service.Runtime
                     }
                     _receiver.SetNewClipList(this.getClipList());
                 }
-                Logger.Log(LogLevels.logDEBUG, $"Leaving {_CALLER}", LogDestination.Local);
+                Logger.Log(LogLevels.Debug, $"Leaving {_CALLER}", LogDestination.Local);
 
             }
             catch (Exception exc)
             {
-                const LogLevels _LL = LogLevels.logERROR;
+                const LogLevels _LL = LogLevels.Error;
                 const LogDestination _LD = LogDestination.Local;
                 var s = "";
                 Logger.Log(_LL, s, exc, _LD);
@@ -163,7 +163,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
             // If _testProcessor is null, the comparison is false and the purge still runs.
             if (_testProcessor?.CountRunningTests() > 0)
             {
-                Logger.Log(LogLevels.logINFO, "Test processor running test during purge.", LogDestination.Local);
+                Logger.Log(LogLevels.Info, "Test processor running test during purge.", LogDestination.Local);
                 return;
             }
             _masterdataProcessor?.PurgeDatabase(configuration);

@@ -74,7 +74,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
 					}
 
 					// This only warns; running tests do not stop maintenance mode.
-					Logger.Log(LogLevels.logWARN, "Setting maintainance mode while tests are running! This can result in unexpected behavior!");
+					Logger.Log(LogLevels.Warn, "Setting maintainance mode while tests are running! This can result in unexpected behavior!");
 				} while (false);
 
 				// Handlers are detached before disposal so the disposed receiver no longer reaches
@@ -176,7 +176,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
 		{
 			try
 			{
-				Logger.Log(LogLevels.logINFO, $"NotifyAllClients: Sending service notification to {_clientProcessors.Count} connected clients.");
+				Logger.Log(LogLevels.Info, $"NotifyAllClients: Sending service notification to {_clientProcessors.Count} connected clients.");
 
 				// An exception stops the loop, so later clients get no notice; it is logged, not
 				// rethrown.
@@ -187,7 +187,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
 			}
 			catch (Exception ex)
 			{
-				Logger.Log(LogLevels.logERROR, ex);
+				Logger.Log(LogLevels.Error, ex);
 			}
 		}
 
@@ -196,7 +196,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
 		{
 			if (_clientProcessors.FirstOrDefault(cli => cli.ClientId.Equals(clientId)) == null)
 			{
-				Logger.Log(LogLevels.logERROR, "InvokeSkipTest: Can't skip unknown client: " + clientId);
+				Logger.Log(LogLevels.Error, "InvokeSkipTest: Can't skip unknown client: " + clientId);
 				return false;
 			}
 
@@ -207,7 +207,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
 
 				if (test == null)
 				{
-					Logger.Log(LogLevels.logWARN, "InvokeSkipTest: No test found for " + clientId);
+					Logger.Log(LogLevels.Warn, "InvokeSkipTest: No test found for " + clientId);
 					return false;
 				}
 
@@ -222,7 +222,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
 				_productionServer.QuitHeadRequestNIO(replacementCode, ProductionInterfaceProcessStatus.pisSKIPPED);
 			}
 
-			Logger.Log(LogLevels.logWARN, "InvokeSkipTest: Counted skip for " + clientId + " without a running test!");
+			Logger.Log(LogLevels.Warn, "InvokeSkipTest: Counted skip for " + clientId + " without a running test!");
 
 			return false;
 		}

@@ -39,7 +39,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
         {
           // Leaving here keeps the previously attached interface and its event handlers active, so
           // a misconfigured name does not drop a working connection.
-          Logger.Log(LogLevels.Warning, $"Configured server interface '{_appConfig.ProductionServerInterface}' could not be found");
+          Logger.Log(LogLevels.Warn, $"Configured server interface '{_appConfig.ProductionServerInterface}' could not be found");
           return;
         }
 
@@ -72,7 +72,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
         {
           // On failed Init the new interface stays attached with its handlers; the next call sees
           // a matching name and takes the reuse path.
-          Logger.Log(LogLevels.Warning, "Init of server connection failed: " + message);
+          Logger.Log(LogLevels.Warn, "Init of server connection failed: " + message);
           return;
         }
 
@@ -158,7 +158,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
       var clipList = GetCombinedClipList();
       if (clipList == null || !clipList.Any())
       {
-        Logger.Log(LogLevels.Information, "Combined clip list is empty");
+        Logger.Log(LogLevels.Info, "Combined clip list is empty");
       }
       // The list is passed on even when empty or null, so listeners are cleared rather than left
       // with stale clips.
@@ -210,14 +210,14 @@ namespace DORLELIO.Cliptest.Service.Runtime
           // Do not add new clients if license is not valid!
           if (_clientProcessors.Count(c => c.IsOnline) >= EIKDOGHDHIHHBPLKINKMHGOKDJKDEBHNNICN.ViewClientLicenseCount)
           {
-            Logger.Log(LogLevels.Information, $"Client '{clientId}' cannot be handled due to license restrictions!");
+            Logger.Log(LogLevels.Info, $"Client '{clientId}' cannot be handled due to license restrictions!");
             continue;
           }
           // Add clients which are not configured in service settings
           client = AddClient(clientId, ClientType.View, null);
           if (client == null)
           {
-            Logger.Log(LogLevels.Warning, $"Client '{clientId}' could not be added!");
+            Logger.Log(LogLevels.Warn, $"Client '{clientId}' could not be added!");
             continue;
           }
           // Set default workplace name if not available
@@ -227,7 +227,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
 
         if (!HandleAddClient(client.ClientId, client.ClientType, client.ClientSettings, out string message))
         {
-          Logger.Log(LogLevels.Information, message);
+          Logger.Log(LogLevels.Info, message);
           RemoveClient(client);
         }
       }
@@ -246,7 +246,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
         var importer = new ProductionInterfaceLoader();
         if (importer.DoImport(out string message) == false)
         {
-          Logger.Log(LogLevels.Warning, "Registration of production interfaces failed: " + message, LogDestination.EventLog);
+          Logger.Log(LogLevels.Warn, "Registration of production interfaces failed: " + message, LogDestination.EventLog);
           return new List<IProductionServer>();
         }
 

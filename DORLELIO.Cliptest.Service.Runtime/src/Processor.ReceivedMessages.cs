@@ -110,7 +110,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
             }
             catch (Exception ex)
             {
-                Logger.Log(LogLevels.Exception, $"error bei Verarbeitung von Scanner Meldung {clientId}", ex);
+                Logger.Log(LogLevels.Error, $"error bei Verarbeitung von Scanner Meldung {clientId}", ex);
             }
         }
 

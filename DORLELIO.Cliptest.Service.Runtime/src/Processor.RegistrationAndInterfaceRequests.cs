@@ -29,7 +29,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
 			{
 				string registrationWithoutConfigurationMessage = ProtectedStrings.Instance.GetString(11230);
 				message = registrationWithoutConfigurationMessage;
-				Logger.Log(LogLevels.ERROR, registrationWithoutConfigurationMessage);
+				Logger.Log(LogLevels.Error, registrationWithoutConfigurationMessage);
 				return false;
 			}
 
@@ -40,7 +40,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
 			{
 				string unknownClientMessage = ProtectedStrings.Instance.GetString(11286) + clientId + ProtectedStrings.Instance.GetString(11324);
 				message = unknownClientMessage;
-				Logger.Log(LogLevels.ERROR, unknownClientMessage);
+				Logger.Log(LogLevels.Error, unknownClientMessage);
 				return false;
 			}
 
@@ -55,7 +55,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
 				if (!InitComplete)
 				{
 					message = clientProcessorAlreadyRegistredMessage;
-					Logger.Log(LogLevels.WARNING, clientProcessorAlreadyRegistredMessage);
+					Logger.Log(LogLevels.Warn, clientProcessorAlreadyRegistredMessage);
 					return false;
 				}
 				// After initialisation, the workplace holder is evicted only if it has no sessions
@@ -63,14 +63,14 @@ namespace DORLELIO.Cliptest.Service.Runtime
 				// Otherwise the request is rejected with an extra note.
 				if (registeredProcessor.SessionCount == 0 && !this.HaveClientRegistratedVariantsByClientID(registeredProcessor.ClientId))
 				{
-					Logger.Log(LogLevels.DEBUG, $"{ProtectedStrings.Instance.GetString(11452)}{registeredProcessor.ClientId}{ProtectedStrings.Instance.GetString(11484)}{clientSettings.Processing.Workplace}{ProtectedStrings.Instance.GetString(11526)}{clientId}");
+					Logger.Log(LogLevels.Debug, $"{ProtectedStrings.Instance.GetString(11452)}{registeredProcessor.ClientId}{ProtectedStrings.Instance.GetString(11484)}{clientSettings.Processing.Workplace}{ProtectedStrings.Instance.GetString(11526)}{clientId}");
 					this.ClearClientByClientControlSettings(registeredProcessor);
 				}
 				else
 				{
 					clientProcessorAlreadyRegistredMessage = clientProcessorAlreadyRegistredMessage + ProtectedStrings.Instance.GetString(11576);
 					message = clientProcessorAlreadyRegistredMessage;
-					Logger.Log(LogLevels.WARNING, clientProcessorAlreadyRegistredMessage);
+					Logger.Log(LogLevels.Warn, clientProcessorAlreadyRegistredMessage);
 					return false;
 				}
 			}
@@ -107,7 +107,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
 		{
 			if (e == null)
 			{
-				Logger.Log(LogLevels.ERROR, ProtectedStrings.Instance.GetString(11738));
+				Logger.Log(LogLevels.Error, ProtectedStrings.Instance.GetString(11738));
 				return;
 			}
 
@@ -121,7 +121,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
 			ClientProcessor clientProcessor = this._clientProcessors.FirstOrDefault(clientProcessor1 => clientProcessor1.ClientId == e.ClientId);
 			if (clientProcessor == null)
 			{
-				Logger.Log(LogLevels.ERROR, ProtectedStrings.Instance.GetString(11870) + e.ClientId + ProtectedStrings.Instance.GetString(12008));
+				Logger.Log(LogLevels.Error, ProtectedStrings.Instance.GetString(11870) + e.ClientId + ProtectedStrings.Instance.GetString(12008));
 				return;
 			}
 			clientProcessor.SendClientMessage(ResultCode.ERROR, e.Message, ProcessActions.PC_INTERFACE_ERROR_RECEIVED);
@@ -137,7 +137,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
 		{
 			if (e?.Request == null)
 			{
-				Logger.Log(LogLevels.ERROR, ProtectedStrings.Instance.GetString(11738));
+				Logger.Log(LogLevels.Error, ProtectedStrings.Instance.GetString(11738));
 				return;
 			}
 
@@ -166,7 +166,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
 				// The status is reset even for an unknown client, so the interface is not left
 				// waiting on a request nobody handles.
 				this._productionServer?.ResetProcessStatus(e.Request.WorkPlace, product, board);
-				Logger.Log(LogLevels.ERROR, ProtectedStrings.Instance.GetString(12024) + e.Request.WorkPlace + ProtectedStrings.Instance.GetString(12008));
+				Logger.Log(LogLevels.Error, ProtectedStrings.Instance.GetString(12024) + e.Request.WorkPlace + ProtectedStrings.Instance.GetString(12008));
 				return;
 			}
 
@@ -174,7 +174,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
 			// TestType.Unknown instead of the requested test type.
 			if (!Monitor.TryEnter(this._syncRoot, this._productionRequestTimeout))
 			{
-				Logger.Log(LogLevels.ERROR, $"{ProtectedStrings.Instance.GetString(12290)}{e.Request.ProcessStatus}");
+				Logger.Log(LogLevels.Error, $"{ProtectedStrings.Instance.GetString(12290)}{e.Request.ProcessStatus}");
 				this._productionServer?.ResetProcessStatus(e.Request.WorkPlace, TestType.Unknown, board);
 				return;
 			}
@@ -187,7 +187,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
 				// the interface can ask again.
 				if (this.HaveClientRegistratedVariantsByClientID(clientProcessor.ClientId))
 				{
-					Logger.Log(LogLevels.WARNING, ProtectedStrings.Instance.GetString(12214) + clientProcessor.ClientId + ProtectedStrings.Instance.GetString(12232));
+					Logger.Log(LogLevels.Warn, ProtectedStrings.Instance.GetString(12214) + clientProcessor.ClientId + ProtectedStrings.Instance.GetString(12232));
 					this._productionServer?.ResetProcessStatus(e.Request.WorkPlace, product, board);
 					return;
 				}
@@ -211,11 +211,11 @@ namespace DORLELIO.Cliptest.Service.Runtime
 				// On success nothing is reset and the client gets no message.
 				if (container.Result == ResultCode.OK)
 				{
-					Logger.Log(LogLevels.INFO, ProtectedStrings.Instance.GetString(12162) + clientProcessor.ClientId);
+					Logger.Log(LogLevels.Info, ProtectedStrings.Instance.GetString(12162) + clientProcessor.ClientId);
 					return;
 				}
 
-				Logger.Log(LogLevels.ERROR, container.Message);
+				Logger.Log(LogLevels.Error, container.Message);
 				clientProcessor.SendClientMessage(container.Result, container.Message, ProcessActions.PC_INTERFACE_REQUEST);
 				this._productionServer?.ResetProcessStatus(e.Request.WorkPlace, product, board);
 			}

@@ -66,7 +66,7 @@ public partial class Processor
                 _isInitializing = true;
                 _appConfig = config;
                 if (!TryConfigureLog(config, out error))
-                    Logger.Log(LogLevels.Warning, error);
+                    Logger.Log(LogLevels.Warn, error);
 
                 _licenseManager = new LicenseManager(config.License);
                 _licenseManager.LicenseChanged += OnLicenseChanged;
@@ -111,7 +111,7 @@ public partial class Processor
             {
                 error = ex.ToString();
                 InitComplete = false;
-                Logger.Log(LogLevels.Critical, ex);
+                Logger.Log(LogLevels.Fatal, ex);
                 return false;
             }
             finally

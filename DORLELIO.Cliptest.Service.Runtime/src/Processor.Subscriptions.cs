@@ -103,7 +103,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
                             return null;
                         }
 
-                        Logger.Log(LogLevels.logInfo, "Client " + idleClient.ClientId + " replaced by " + clientId);
+                        Logger.Log(LogLevels.Info, "Client " + idleClient.ClientId + " replaced by " + clientId);
                         RemoveClient(idleClient);
                     }
 
@@ -129,7 +129,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
                         error.Code = ResultCode.Error;
                         error.ErrorCode = ErrorCode.IdAlreadyExist;
                         error.Message = "OnlyOneSessionAllowed";
-                        Logger.Log(LogLevels.logError, "OnlyOneSessionAllowed");
+                        Logger.Log(LogLevels.Error, "OnlyOneSessionAllowed");
                         return null;
                     }
 
@@ -181,7 +181,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
             {
                 // Client can still be null here if the failure came before it was assigned.
                 client?.Remove(session);
-                Logger.Log(LogLevels.logException, ex);
+                Logger.Log(LogLevels.Error, ex);
                 error.Code = ResultCode.Error;
                 error.ErrorCode = ErrorCode.GeneralError;
                 // The caller receives the full exception text as the message.
@@ -247,7 +247,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
             {
                 try
                 {
-                    Logger.Log(LogLevels.logInfo, $"Sending shutdown command to {_clientProcessors.Count} clients due to: {reason}");
+                    Logger.Log(LogLevels.Info, $"Sending shutdown command to {_clientProcessors.Count} clients due to: {reason}");
                     // One failing send ends the loop, and the remaining clients are not told.
                     foreach (ClientProcessor c in _clientProcessors)
                     {
@@ -256,7 +256,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
                 }
                 catch (Exception ex)
                 {
-                    Logger.Log(LogLevels.logError, ex);
+                    Logger.Log(LogLevels.Error, ex);
                 }
             }
         }
@@ -269,13 +269,13 @@ namespace DORLELIO.Cliptest.Service.Runtime
             
             try
             {
-                Logger.Log(LogLevels.logInfo, $"Notifying {_clientProcessors.Count} clients of connection change to port {newPort}");
+                Logger.Log(LogLevels.Info, $"Notifying {_clientProcessors.Count} clients of connection change to port {newPort}");
                 foreach (var client in _clientProcessors)
                     client.SendClientMessage(ResultCode.Ok, $"{newPort}", ProcessActions.serviceConnectionChanged);
             }
             catch (Exception ex)
             {
-                Logger.Log(LogLevels.logError, ex);
+                Logger.Log(LogLevels.Error, ex);
             }
         }
     }

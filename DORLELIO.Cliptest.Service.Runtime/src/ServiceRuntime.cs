@@ -37,7 +37,7 @@ public class ServiceRuntime : IServiceRuntime, IDisposable
             return success;
         }
 
-        Logger.Log(LogLevels.Information, Name + FFMGBLPLHCFAIEGJMGOENGACIKNLKCMMMMNF.COBPOEJDOJKNKNPENCNCBJLFPGOIBDIHLEEN.EBMKGLMPHJOFJCALLNLOADCFCNBEHIJPPNKH(23530));
+        Logger.Log(LogLevels.Info, Name + FFMGBLPLHCFAIEGJMGOENGACIKNLKCMMMMNF.COBPOEJDOJKNKNPENCNCBJLFPGOIBDIHLEEN.EBMKGLMPHJOFJCALLNLOADCFCNBEHIJPPNKH(23530));
 
         StaticProcessor.GetInstance().BasicConfigurationChanged += OnProcessorBasicConfigurationChanged;
 
@@ -54,7 +54,7 @@ public class ServiceRuntime : IServiceRuntime, IDisposable
 
     public void Stop(string reason)
     {
-        Logger.Log(LogLevels.Information, Name + FFMGBLPLHCFAIEGJMGOENGACIKNLKCMMMMNF.COBPOEJDOJKNKNPENCNCBJLFPGOIBDIHLEEN.EBMKGLMPHJOFJCALLNLOADCFCNBEHIJPPNKH(23556) + reason);
+        Logger.Log(LogLevels.Info, Name + FFMGBLPLHCFAIEGJMGOENGACIKNLKCMMMMNF.COBPOEJDOJKNKNPENCNCBJLFPGOIBDIHLEEN.EBMKGLMPHJOFJCALLNLOADCFCNBEHIJPPNKH(23556) + reason);
         Dispose();
     }
 

@@ -91,22 +91,22 @@ namespace DORLELIO.Cliptest.Service.Runtime
                 if (data == null)
                 {
                     string noDataMessage = "[SendDataToServer] No data received.";
-                    Logger.Log(LogLevels.logWARN, noDataMessage, LogDestination.File);
+                    Logger.Log(LogLevels.Warn, noDataMessage, LogDestination.File);
                     retDataContainer.Result = new ResultMessage(ResultCode.FAILED, noDataMessage);
                     returnMessage = Helper.Serialize(retDataContainer, false);
                     return returnMessage;
                 }
 
-                Logger.Log(LogLevels.logDEBUG, $"[SendDataToServer] Client '{_clientProcessor.ClientId}' sent message: {data}.", LogDestination.File);
+                Logger.Log(LogLevels.Debug, $"[SendDataToServer] Client '{_clientProcessor.ClientId}' sent message: {data}.", LogDestination.File);
 
                 DataContainer inputContainer = Helper.Deserialize<DataContainer>(data);
                 if (inputContainer?.Data == null)
                 {
                     string faultyDataMessage = $"Faulty data received:'{data}'.";
-                    Logger.Log(LogLevels.logWARN, faultyDataMessage, LogDestination.File);
+                    Logger.Log(LogLevels.Warn, faultyDataMessage, LogDestination.File);
                     retDataContainer.Result = new ResultMessage(ResultCode.FAILED, faultyDataMessage);
                     returnMessage = Helper.Serialize(retDataContainer, false);
-                    Logger.Log(LogLevels.logDEBUG, $"[SendDataToServer] Client '{_clientProcessor.ClientId}' sent message: {returnMessage}.", LogDestination.File);
+                    Logger.Log(LogLevels.Debug, $"[SendDataToServer] Client '{_clientProcessor.ClientId}' sent message: {returnMessage}.", LogDestination.File);
                     return returnMessage;
                 }
 
@@ -125,28 +125,28 @@ namespace DORLELIO.Cliptest.Service.Runtime
 
                         // assuming it works for now
                         returnMessage = Helper.Serialize(retDataContainer, false);
-                        Logger.Log(LogLevels.logDEBUG, $"[SendDataToServer] Client '{_clientProcessor.ClientId}' sent message: {returnMessage}.", LogDestination.File);
+                        Logger.Log(LogLevels.Debug, $"[SendDataToServer] Client '{_clientProcessor.ClientId}' sent message: {returnMessage}.", LogDestination.File);
                         break;
 
                     case ProcessActions.KEEP_ALIVE:
                         KeepAlive(this, new KeepAliveEventArgs(_clientProcessor.GetKeepAliveMessage()));
                         returnMessage = Helper.Serialize(retDataContainer, false);
-                        Logger.Log(LogLevels.logDEBUG, $"[SendDataToServer] Client '{_clientProcessor.ClientId}' sent message: {returnMessage}.", LogDestination.File);
+                        Logger.Log(LogLevels.Debug, $"[SendDataToServer] Client '{_clientProcessor.ClientId}' sent message: {returnMessage}.", LogDestination.File);
                         break;
 
                     case ProcessActions.GET_LICENSING_INFORMATION:
                         returnMessage = Helper.Serialize(GetLicensingInformation(inputContainer.ProcessAction), false);
-                        Logger.Log(LogLevels.logDEBUG, $"[SendDataToServer] Client '{_clientProcessor.ClientId}' sent message: {returnMessage}.", LogDestination.File);
+                        Logger.Log(LogLevels.Debug, $"[SendDataToServer] Client '{_clientProcessor.ClientId}' sent message: {returnMessage}.", LogDestination.File);
                         break;
 
                     case ProcessActions.GET_SERVICE_INFORMATION:
                         returnMessage = Helper.Serialize(GetServiceInformation(inputContainer.ProcessAction), false);
-                        Logger.Log(LogLevels.logDEBUG, $"[SendDataToServer] Client '{_clientProcessor.ClientId}' sent message: {returnMessage}.", LogDestination.File);
+                        Logger.Log(LogLevels.Debug, $"[SendDataToServer] Client '{_clientProcessor.ClientId}' sent message: {returnMessage}.", LogDestination.File);
                         break;
 
                     case ProcessActions.GET_INFORMATION:
                         returnMessage = Helper.Serialize(HandleClientMessage(inputContainer.ProcessAction, Helper.Deserialize<ClientMessage>(inputContainer.Data)), false);
-                        Logger.Log(LogLevels.logDEBUG, $"[SendDataToServer] Client '{_clientProcessor.ClientId}' sent message: {returnMessage}.", LogDestination.File);
+                        Logger.Log(LogLevels.Debug, $"[SendDataToServer] Client '{_clientProcessor.ClientId}' sent message: {returnMessage}.", LogDestination.File);
                         break;
 
                     case ProcessActions.PRINT_CONFIRM:
@@ -156,39 +156,39 @@ namespace DORLELIO.Cliptest.Service.Runtime
 
                         // assuming it works for now
                         returnMessage = Helper.Serialize(retDataContainer, false);
-                        Logger.Log(LogLevels.logDEBUG, $"[SendDataToServer] Client '{_clientProcessor.ClientId}' sent message: {returnMessage}.", LogDestination.File);
+                        Logger.Log(LogLevels.Debug, $"[SendDataToServer] Client '{_clientProcessor.ClientId}' sent message: {returnMessage}.", LogDestination.File);
                         break;
 
                     case ProcessActions.BOARD_INITIALIZE:
                         returnMessage = Helper.Serialize(HandleInitializeBoardAction(inputContainer.ProcessAction, Helper.Deserialize<InitializeBoardMessage>(inputContainer.Data)), false);
-                        Logger.Log(LogLevels.logDEBUG, $"[SendDataToServer] Client '{_clientProcessor.ClientId}' sent message: {returnMessage}.", LogDestination.File);
+                        Logger.Log(LogLevels.Debug, $"[SendDataToServer] Client '{_clientProcessor.ClientId}' sent message: {returnMessage}.", LogDestination.File);
                         break;
 
                     case ProcessActions.BOARD_GET_MATRIX_CONFIGURATION:
                     case ProcessActions.BOARD_SET_MATRIX_CONFIGURATION:
                         returnMessage = Helper.Serialize(HandleMatrixConfigurationAction(inputContainer.ProcessAction, Helper.Deserialize<MatrixConfigurationMessage>(inputContainer.Data)), false);
-                        Logger.Log(LogLevels.logDEBUG, $"[SendDataToServer] Client '{_clientProcessor.ClientId}' sent message: {returnMessage}.", LogDestination.File);
+                        Logger.Log(LogLevels.Debug, $"[SendDataToServer] Client '{_clientProcessor.ClientId}' sent message: {returnMessage}.", LogDestination.File);
                         break;
 
                     case ProcessActions.BOARD_START_POSITIONING:
                     case ProcessActions.BOARD_STOP_POSITIONING:
                         returnMessage = Helper.Serialize(HandleBoardPositioningAction(inputContainer.ProcessAction, Helper.Deserialize<BoardPositioningMessage>(inputContainer.Data)), false);
-                        Logger.Log(LogLevels.logDEBUG, $"[SendDataToServer] Client '{_clientProcessor.ClientId}' sent message: {returnMessage}.", LogDestination.File);
+                        Logger.Log(LogLevels.Debug, $"[SendDataToServer] Client '{_clientProcessor.ClientId}' sent message: {returnMessage}.", LogDestination.File);
                         break;
 
                     case ProcessActions.BOARD_TEACH_CLIP:
                         returnMessage = Helper.Serialize(HandleTeachingAction(inputContainer.ProcessAction, Helper.Deserialize<ClipTeachingMessage>(inputContainer.Data)), false);
-                        Logger.Log(LogLevels.logDEBUG, $"[SendDataToServer] Client '{_clientProcessor.ClientId}' sent message: {returnMessage}.", LogDestination.File);
+                        Logger.Log(LogLevels.Debug, $"[SendDataToServer] Client '{_clientProcessor.ClientId}' sent message: {returnMessage}.", LogDestination.File);
                         break;
 
                     case ProcessActions.BOARD_TEACH_BOARD:
                         returnMessage = Helper.Serialize(HandleTeachingAction(inputContainer.ProcessAction, Helper.Deserialize<BoardTeachingMessage>(inputContainer.Data)), false);
-                        Logger.Log(LogLevels.logDEBUG, $"[SendDataToServer] Client '{_clientProcessor.ClientId}' sent message: {returnMessage}.", LogDestination.File);
+                        Logger.Log(LogLevels.Debug, $"[SendDataToServer] Client '{_clientProcessor.ClientId}' sent message: {returnMessage}.", LogDestination.File);
                         break;
 
                     case ProcessActions.PRINT_REPRINT:
                         returnMessage = Helper.Serialize(_clientProcessor.HandleReprintRequest(Helper.Deserialize<ConfirmPrintingMessage>(inputContainer.Data)), false);
-                        Logger.Log(LogLevels.logDEBUG, $"[SendDataToServer] Client '{_clientProcessor.ClientId}' sent message: {returnMessage}.", LogDestination.File);
+                        Logger.Log(LogLevels.Debug, $"[SendDataToServer] Client '{_clientProcessor.ClientId}' sent message: {returnMessage}.", LogDestination.File);
                         break;
 
                     case ProcessActions.MASTERDATA_GET:
@@ -202,12 +202,12 @@ namespace DORLELIO.Cliptest.Service.Runtime
 
                         // assuming it works for now
                         returnMessage = Helper.Serialize(retDataContainer, false);
-                        Logger.Log(LogLevels.logDEBUG, $"[SendDataToServer] Client '{_clientProcessor.ClientId}' sent message: {returnMessage}.", LogDestination.File);
+                        Logger.Log(LogLevels.Debug, $"[SendDataToServer] Client '{_clientProcessor.ClientId}' sent message: {returnMessage}.", LogDestination.File);
                         break;
 
                     case ProcessActions.TEST_MODES:
                         returnMessage = Helper.Serialize(_clientProcessor.HandleTestModesRequest(inputContainer.ProcessAction, Helper.Deserialize<TestModesMessage>(inputContainer.Data)), false);
-                        Logger.Log(LogLevels.logDEBUG, $"[SendDataToServer] Client '{_clientProcessor.ClientId}' sent message: {returnMessage}.", LogDestination.File);
+                        Logger.Log(LogLevels.Debug, $"[SendDataToServer] Client '{_clientProcessor.ClientId}' sent message: {returnMessage}.", LogDestination.File);
                         break;
 
                     case ProcessActions.MODULE_GET:
@@ -220,55 +220,55 @@ namespace DORLELIO.Cliptest.Service.Runtime
 
                         // assuming it works for now
                         returnMessage = Helper.Serialize(retDataContainer, false);
-                        Logger.Log(LogLevels.logDEBUG, $"[SendDataToServer] Client '{_clientProcessor.ClientId}' sent message: {returnMessage}.", LogDestination.File);
+                        Logger.Log(LogLevels.Debug, $"[SendDataToServer] Client '{_clientProcessor.ClientId}' sent message: {returnMessage}.", LogDestination.File);
                         break;
 
                     case ProcessActions.SERVICE_SETTINGS_GET:
                     case ProcessActions.SERVICE_SETTINGS_SET:
                         returnMessage = Helper.Serialize(HandleServiceSettingsAction(inputContainer.ProcessAction, Helper.Deserialize<ServiceSettingsMessage>(inputContainer.Data)), false);
-                        Logger.Log(LogLevels.logDEBUG, $"[SendDataToServer] Client '{_clientProcessor.ClientId}' sent message: {returnMessage}.", LogDestination.File);
+                        Logger.Log(LogLevels.Debug, $"[SendDataToServer] Client '{_clientProcessor.ClientId}' sent message: {returnMessage}.", LogDestination.File);
                         break;
 
                     case ProcessActions.PRINT_PROCESSORS:
                         returnMessage = Helper.Serialize(_clientProcessor.HandlePrintProcessorsRequest(inputContainer.ProcessAction, Helper.Deserialize<PrintProcessorsMessage>(inputContainer.Data)), false);
-                        Logger.Log(LogLevels.logDEBUG, $"[SendDataToServer] Client '{_clientProcessor.ClientId}' sent message: {returnMessage}.", LogDestination.File);
+                        Logger.Log(LogLevels.Debug, $"[SendDataToServer] Client '{_clientProcessor.ClientId}' sent message: {returnMessage}.", LogDestination.File);
                         break;
 
                     case ProcessActions.SETTINGS_GET:
                     case ProcessActions.SETTINGS_SET:
                     case ProcessActions.SETTINGS_DELETE:
                         returnMessage = Helper.Serialize(HandleClientSettingsAction(inputContainer.ProcessAction, Helper.Deserialize<SettingsMessage>(inputContainer.Data)), false);
-                        Logger.Log(LogLevels.logDEBUG, $"[SendDataToServer] Client '{_clientProcessor.ClientId}' sent message: {returnMessage}.", LogDestination.File);
+                        Logger.Log(LogLevels.Debug, $"[SendDataToServer] Client '{_clientProcessor.ClientId}' sent message: {returnMessage}.", LogDestination.File);
                         break;
 
                     case ProcessActions.SYNC_TEST:
                         returnMessage = Helper.Serialize(retDataContainer, false);
                         SendSyncTest();
-                        Logger.Log(LogLevels.logDEBUG, $"[SendDataToServer] Client '{_clientProcessor.ClientId}' sent message: {returnMessage}.", LogDestination.File);
+                        Logger.Log(LogLevels.Debug, $"[SendDataToServer] Client '{_clientProcessor.ClientId}' sent message: {returnMessage}.", LogDestination.File);
                         break;
 
                     case ProcessActions.CLIENT_REQUEST_PERMISSION_TO_LEAVE_THE_BUILDING:
                         returnMessage = Helper.Serialize(retDataContainer, false);
-                        Logger.Log(LogLevels.logDEBUG, $"[SendDataToServer] Client '{_clientProcessor.ClientId}' sent message: {returnMessage}.", LogDestination.File);
+                        Logger.Log(LogLevels.Debug, $"[SendDataToServer] Client '{_clientProcessor.ClientId}' sent message: {returnMessage}.", LogDestination.File);
                         break;
 
                     default:
                         string unhandledMessage = $"Received unhandled ProcessAction '{inputContainer.ProcessAction}'";
-                        Logger.Log(LogLevels.logWARN, unhandledMessage, LogDestination.Both);
+                        Logger.Log(LogLevels.Warn, unhandledMessage, LogDestination.Both);
                         retDataContainer.Result = new ResultMessage(ResultCode.FAILED, unhandledMessage);
                         returnMessage = Helper.Serialize(retDataContainer, false);
-                        Logger.Log(LogLevels.logDEBUG, $"[SendDataToServer] Client '{_clientProcessor.ClientId}' sent message: {returnMessage}.", LogDestination.File);
+                        Logger.Log(LogLevels.Debug, $"[SendDataToServer] Client '{_clientProcessor.ClientId}' sent message: {returnMessage}.", LogDestination.File);
                         break;
                 }
             }
             catch (Exception e)
             {
-                Logger.Log(LogLevels.logFATAL, e, LogDestination.File);
+                Logger.Log(LogLevels.Fatal, e, LogDestination.File);
 
                 retDataContainer.Result = new ResultMessage(ResultCode.FAILED, $"Error sending data to Session '{SessionId}' for process action '{retDataContainer.ProcessAction}'.", ErrorCode.MASTERDATA_ACCESS_FAILED);
 
                 returnMessage = Helper.Serialize(retDataContainer, false);
-                Logger.Log(LogLevels.logDEBUG, $"[SendDataToServer] Client '{_clientProcessor.ClientId}' sent message: {returnMessage}.", LogDestination.File);
+                Logger.Log(LogLevels.Debug, $"[SendDataToServer] Client '{_clientProcessor.ClientId}' sent message: {returnMessage}.", LogDestination.File);
             }
 
             return returnMessage;
@@ -307,7 +307,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
                         break;
                     }
 
-                    Logger.Log(LogLevels.logINFO, "Operator '" + c.Message + "' logged in at client " + _clientProcessor.ClientId, LogDestination.File);
+                    Logger.Log(LogLevels.Info, "Operator '" + c.Message + "' logged in at client " + _clientProcessor.ClientId, LogDestination.File);
                     _clientProcessor.Operator = c.Message;
                     break;
 
@@ -318,7 +318,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
                         break;
                     }
 
-                    Logger.Log(LogLevels.logINFO, "Operator '" + c.Message + "' logged out at client " + _clientProcessor.ClientId, LogDestination.File);
+                    Logger.Log(LogLevels.Info, "Operator '" + c.Message + "' logged out at client " + _clientProcessor.ClientId, LogDestination.File);
                     _clientProcessor.Operator = c.Message;
                     break;
 
@@ -383,7 +383,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
                     if (clientSettings == null)
                     {                        
                         string msg = $"Failed to get settings for client id '{c.ClientId}'";
-                        Logger.Log(LogLevels.logERROR, msg, LogDestination.File);
+                        Logger.Log(LogLevels.Error, msg, LogDestination.File);
                         
                         settingsMessage = new SettingsMessage(c.ClientId, ClientSettings.GetDefaults());
                     }
@@ -400,7 +400,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
                     {
                         string msg = $"Settings for client id '{c.ClientId}' belong to another client and are not overwritten.";
 
-                        Logger.Log(LogLevels.logWARN, msg, LogDestination.File);
+                        Logger.Log(LogLevels.Warn, msg, LogDestination.File);
 
                         ret.Result = new ResultMessage(ResultCode.FAILED, msg, ErrorCode.MISSING_MASTERDATA);
                         return ret;
@@ -608,7 +608,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
             }
             catch (Exception e)
             {
-                Logger.Log(LogLevels.logERROR, e, LogDestination.File);
+                Logger.Log(LogLevels.Error, e, LogDestination.File);
                 
                 return new DataContainer
                 {
@@ -630,7 +630,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
             }
             catch (Exception e)
             {
-                Logger.Log(LogLevels.logERROR, e, LogDestination.File);
+                Logger.Log(LogLevels.Error, e, LogDestination.File);
 
                 return new DataContainer
                 {
@@ -654,7 +654,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
             }
             catch (Exception e)
             {
-                Logger.Log(LogLevels.logERROR, e, LogDestination.File);
+                Logger.Log(LogLevels.Error, e, LogDestination.File);
 
                 return new DataContainer()
                 {
@@ -672,7 +672,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
             }
             catch (Exception e)
             {
-                Logger.Log(LogLevels.logERROR, e, LogDestination.File);
+                Logger.Log(LogLevels.Error, e, LogDestination.File);
             }
         }
 
@@ -696,7 +696,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
             }
             catch (Exception e)
             {
-                Logger.Log(LogLevels.logERROR, e, LogDestination.File);
+                Logger.Log(LogLevels.Error, e, LogDestination.File);
                 retDataContainer = new DataContainer() { ProcessAction = b, Result = new ResultMessage(ResultCode.FAILED, e.ToString()) };
             }
 
@@ -727,19 +727,19 @@ namespace DORLELIO.Cliptest.Service.Runtime
             {
                 message = Helper.Serialize(e.DataContainer, false);
 
-                Logger.Log(LogLevels.logDEBUG, string.Concat("[SendDataToClient] Client '", client.ClientId, "' was sent message: ", message), LogDestination.File);
+                Logger.Log(LogLevels.Debug, string.Concat("[SendDataToClient] Client '", client.ClientId, "' was sent message: ", message), LogDestination.File);
 
                 _callBack.SendDataToClient(message);
             }
             catch (TimeoutException)
             {
-                Logger.Log(LogLevels.logDEBUG, $"[SendDataToClient] Connection to Client for Session {SessionId} timed out, disconnecting.", LogDestination.File);
+                Logger.Log(LogLevels.Debug, $"[SendDataToClient] Connection to Client for Session {SessionId} timed out, disconnecting.", LogDestination.File);
 
                 DisconnectClient();
             }
             catch (Exception ex)
             {
-                Logger.Log(LogLevels.logFATAL, ex, LogDestination.File);
+                Logger.Log(LogLevels.Fatal, ex, LogDestination.File);
 
                 DisconnectClient();
             }
@@ -762,17 +762,17 @@ namespace DORLELIO.Cliptest.Service.Runtime
                 if (data == null)
                 {
                     retDataContainer.Result = new ResultMessage(ResultCode.FAILED, $"Faulty data received:'{data}'.", ErrorCode.INVALID_MESSAGE_CONTENT);
-                    Logger.Log(LogLevels.logERROR, retDataContainer.Result.Message, LogDestination.File);
+                    Logger.Log(LogLevels.Error, retDataContainer.Result.Message, LogDestination.File);
                     return Helper.Serialize(retDataContainer, false);
                 }
 
-                Logger.Log(LogLevels.logDEBUG, $"[Subscribe] Received data '{data}'.", LogDestination.File);
+                Logger.Log(LogLevels.Debug, $"[Subscribe] Received data '{data}'.", LogDestination.File);
 
                 DataContainer inputContainer = Helper.Deserialize<DataContainer>(data);
                 if (inputContainer == null)
                 {
                     retDataContainer.Result = new ResultMessage(ResultCode.FAILED, $"Faulty data received:'{data}'.", ErrorCode.INVALID_MESSAGE_CONTENT);
-                    Logger.Log(LogLevels.logERROR, retDataContainer.Result.Message, LogDestination.File);
+                    Logger.Log(LogLevels.Error, retDataContainer.Result.Message, LogDestination.File);
                     return Helper.Serialize(retDataContainer, false);
                 }
 
@@ -785,7 +785,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
                         retDataContainer.Result = new ResultMessage(ResultCode.FAILED,
                             $"Received unhandled ProcessAction '{inputContainer.ProcessAction}'", ErrorCode.SERVICE_SUBSCRIBE_ACTION_WRONG);
 
-                        Logger.Log(LogLevels.logERROR, retDataContainer.Result.Message, LogDestination.File);
+                        Logger.Log(LogLevels.Error, retDataContainer.Result.Message, LogDestination.File);
 
                         return Helper.Serialize(retDataContainer, false);
                     }
@@ -794,7 +794,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
                     if (subscribeInformation == null)
                     {
                         retDataContainer.Result = new ResultMessage(ResultCode.FAILED, $"Faulty data received for SUBSCRIBE '{inputContainer.Data}'.", ErrorCode.INVALID_MESSAGE_CONTENT);
-                        Logger.Log(LogLevels.logERROR, retDataContainer.Result.Message, LogDestination.File);
+                        Logger.Log(LogLevels.Error, retDataContainer.Result.Message, LogDestination.File);
                         return Helper.Serialize(retDataContainer, false);
                     }
 
@@ -803,7 +803,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
                     if (!Version.TryParse(subscribeInformation.ClientVersion, out clientVersion))
                     {
                         ResultMessage wrongClientVersionResult = new ResultMessage(ResultCode.FAILED, $"Wrong client version from client id '{subscribeInformation.ClientId}', client version '{subscribeInformation.ClientVersion}', service version '{version}'.");
-                        Logger.Log(LogLevels.logERROR, wrongClientVersionResult.Message, LogDestination.File);
+                        Logger.Log(LogLevels.Error, wrongClientVersionResult.Message, LogDestination.File);
 
                         throw new FaultException<SubscribeFault>(new SubscribeFault(wrongClientVersionResult), wrongClientVersionResult.Message);
                     }
@@ -812,7 +812,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
                             $"{version.Major}{version.Minor}{version.Build}", StringComparison.Ordinal) != 0)
                     {
                         ResultMessage resultMessage = new ResultMessage(ResultCode.FAILED, $"Client id '{subscribeInformation.ClientId}' with client version '{clientVersion}' does not match service vcersion '{version}'.");
-                        Logger.Log(LogLevels.logERROR, resultMessage.Message, LogDestination.File);
+                        Logger.Log(LogLevels.Error, resultMessage.Message, LogDestination.File);
                         throw new FaultException<SubscribeFault>(new SubscribeFault(resultMessage), resultMessage.Message);
                     }
 
@@ -823,22 +823,22 @@ namespace DORLELIO.Cliptest.Service.Runtime
                     _clientProcessor = StaticProcessor.Subscribe(subscribeInformation.ClientId, subscribeInformation.ClientType, this, out ResultMessage subscribeResult);
                     if (_clientProcessor == null)
                     {
-                        Logger.Log(LogLevels.logERROR, subscribeResult.Message, LogDestination.File);
+                        Logger.Log(LogLevels.Error, subscribeResult.Message, LogDestination.File);
 
                         throw new FaultException<SubscribeFault>(new SubscribeFault(subscribeResult), subscribeResult.Message);
                     }
 
-                    Logger.Log(LogLevels.logINFO, $"[Subscribe] Client '{subscribeInformation.ClientId}' connected. Remote IP is '{_remoteAddress}'. Assigning SessionId '{SessionId}'.", LogDestination.File);
+                    Logger.Log(LogLevels.Info, $"[Subscribe] Client '{subscribeInformation.ClientId}' connected. Remote IP is '{_remoteAddress}'. Assigning SessionId '{SessionId}'.", LogDestination.File);
 
                     XElement returnMessage = Helper.Serialize(retDataContainer, false);
 
-                    Logger.Log(LogLevels.logDEBUG, $"[Subscribe] Sending data to client '{returnMessage}'", LogDestination.File);
+                    Logger.Log(LogLevels.Debug, $"[Subscribe] Sending data to client '{returnMessage}'", LogDestination.File);
 
                     return returnMessage;
                 }
 
                 retDataContainer.Result = new ResultMessage(ResultCode.SUCCESS);
-                Logger.Log(LogLevels.logDEBUG, "Client sent permission to leave the building.", LogDestination.File);
+                Logger.Log(LogLevels.Debug, "Client sent permission to leave the building.", LogDestination.File);
                 return Helper.Serialize(retDataContainer, false);
             }
             catch (FaultException<SubscribeFault>)
@@ -849,11 +849,11 @@ namespace DORLELIO.Cliptest.Service.Runtime
             {
                 DisconnectClient();
                 retDataContainer.Result = new ResultMessage(ResultCode.FAILED, "Error subscribing. Information not available to client, serverside error.", ErrorCode.MASTERDATA_ACCESS_FAILED);
-                Logger.Log(LogLevels.logFATAL, retDataContainer.Result.Message, e, LogDestination.File);
+                Logger.Log(LogLevels.Fatal, retDataContainer.Result.Message, e, LogDestination.File);
 
                 XElement returnMessage = Helper.Serialize(retDataContainer, false);
 
-                Logger.Log(LogLevels.logDEBUG, $"[Subscribe] Sending data to client '{returnMessage}'", LogDestination.File);
+                Logger.Log(LogLevels.Debug, $"[Subscribe] Sending data to client '{returnMessage}'", LogDestination.File);
 
                 return returnMessage;
             }
@@ -875,7 +875,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
             }
             catch (Exception ex)
             {
-                Logger.Log(LogLevels.logERROR, "Failed to UnSubscribe session, see exception for more details.", ex, LogDestination.File);
+                Logger.Log(LogLevels.Error, "Failed to UnSubscribe session, see exception for more details.", ex, LogDestination.File);
                 return String.Empty;
             }
         }
@@ -888,7 +888,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
             }
             catch (Exception ex)
             {
-                Logger.Log(LogLevels.logERROR, "Failed to get host name for '" + address, ex, LogDestination.File);
+                Logger.Log(LogLevels.Error, "Failed to get host name for '" + address, ex, LogDestination.File);
                 return "N/A";
             }
         }
@@ -899,11 +899,11 @@ namespace DORLELIO.Cliptest.Service.Runtime
             {
                 DisconnectClient();
 
-                Logger.Log(LogLevels.logINFO, "Client '" + (_clientProcessor?.ClientId ?? string.Empty) + "' disconnected. Removing Session '" + SessionId + "'.", LogDestination.File);
+                Logger.Log(LogLevels.Info, "Client '" + (_clientProcessor?.ClientId ?? string.Empty) + "' disconnected. Removing Session '" + SessionId + "'.", LogDestination.File);
             }
             catch (Exception e)
             {
-                Logger.Log(LogLevels.logFATAL, "[Subscribe] Error subscribing Client '" + (_clientProcessor != null ? _clientProcessor.ClientId : string.Empty), e, LogDestination.File);
+                Logger.Log(LogLevels.Fatal, "[Subscribe] Error subscribing Client '" + (_clientProcessor != null ? _clientProcessor.ClientId : string.Empty), e, LogDestination.File);
             }
         }
 
@@ -911,12 +911,12 @@ namespace DORLELIO.Cliptest.Service.Runtime
         {
             if (_clientProcessor == null)
             {
-                Logger.Log(LogLevels.logERROR, "[Disconnect] Session '" + SessionId + "' has no client assigned.", LogDestination.File);
+                Logger.Log(LogLevels.Error, "[Disconnect] Session '" + SessionId + "' has no client assigned.", LogDestination.File);
 
                 if (clientProcessor != null)
                 {
                     _clientProcessor = clientProcessor;
-                    Logger.Log(LogLevels.logERROR, $"Faster disconnect called than possible, hold on something is wrong in the execution of the code.", LogDestination.File);
+                    Logger.Log(LogLevels.Error, $"Faster disconnect called than possible, hold on something is wrong in the execution of the code.", LogDestination.File);
                 }
             }
 
@@ -925,7 +925,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
 
         private void DisconnectClient()
         {
-            Logger.Log(LogLevels.logDEBUG, $"[Disconnect] Disconnecting client '{_clientProcessor?.ClientId}' with session '{SessionId}.", LogDestination.File);
+            Logger.Log(LogLevels.Debug, $"[Disconnect] Disconnecting client '{_clientProcessor?.ClientId}' with session '{SessionId}.", LogDestination.File);
 
             _manualResetEvent.Set();
 
@@ -953,7 +953,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
             }
             catch (Exception e)
             {
-                Logger.Log(LogLevels.logFATAL, "Error calling [UnSubscribe] on session.", e, LogDestination.File);
+                Logger.Log(LogLevels.Fatal, "Error calling [UnSubscribe] on session.", e, LogDestination.File);
 
                 _manualResetEvent.Reset();
             }
@@ -963,25 +963,25 @@ namespace DORLELIO.Cliptest.Service.Runtime
         {
             if (_callBack == null)
             {
-                Logger.Log(LogLevels.logERROR, "[KeepAlive] No callback channel available, disconnecting client.", LogDestination.File);
+                Logger.Log(LogLevels.Error, "[KeepAlive] No callback channel available, disconnecting client.", LogDestination.File);
                 DisconnectClient(sender as ClientProcessor);
                 return;
             }
 
             try
             {
-                Logger.Log(LogLevels.logDEBUG, $"Sending KEEP_ALIVE data to Client, Session '{SessionId}'", LogDestination.File);
+                Logger.Log(LogLevels.Debug, $"Sending KEEP_ALIVE data to Client, Session '{SessionId}'", LogDestination.File);
                 XElement values = Helper.Serialize(e.Message, false);
                 _clientProcessor.SendDataToClient(ProcessActions.KEEP_ALIVE, values);
             }
             catch (TimeoutException)
             {
-                Logger.Log(LogLevels.logDEBUG, $"[SendDataToClient] Connection to Client for Session '{SessionId}' timed out, disconnecting.", LogDestination.File);
+                Logger.Log(LogLevels.Debug, $"[SendDataToClient] Connection to Client for Session '{SessionId}' timed out, disconnecting.", LogDestination.File);
                 DisconnectClient(sender as ClientProcessor);
             }
             catch (Exception ex)
             {
-                Logger.Log(LogLevels.logFATAL, ex, LogDestination.File);
+                Logger.Log(LogLevels.Fatal, ex, LogDestination.File);
                 DisconnectClient(sender as ClientProcessor);
             }
         }
@@ -993,7 +993,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
             
             if (disposing)
             {
-                Logger.Log(LogLevels.logDEBUG, "[Dispose] WcfSessionProcessor.Dispose for Session ID '" + SessionId + "', this client has now disconnected from the service.", LogDestination.Both);
+                Logger.Log(LogLevels.Debug, "[Dispose] WcfSessionProcessor.Dispose for Session ID '" + SessionId + "', this client has now disconnected from the service.", LogDestination.Both);
             }
 
             _disposed = true;
@@ -1014,7 +1014,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
                 string param = string.Empty;
 
                 string remoteAdress = GetRemoteAddress();
-                Logger.Log(LogLevels.logDEBUG,
+                Logger.Log(LogLevels.Debug,
                     $"[GetInfo] Received command '{command}' from HostName '{GetClientName(remoteAdress)}' with IP address '{remoteAdress}'.",
                     LogDestination.Both);
 
@@ -1038,7 +1038,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
                     {
                         string msg = $"Invalid command '{command}'. Available commands are '{string.Join(", ", Enum.GetNames(typeof(InfoCommands)))}'";
 
-                        Logger.Log(LogLevels.logVERBOSE, msg,
+                        Logger.Log(LogLevels.Trace, msg,
                             LogDestination.Both);
 
                         if (WebOperationContext.Current != null)
@@ -1048,7 +1048,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
                     }
                     catch (Exception e)
                     {
-                        Logger.Log(LogLevels.logWARN, e, LogDestination.Both);
+                        Logger.Log(LogLevels.Warn, e, LogDestination.Both);
                         return new MemoryStream(1);
                     }
 
@@ -1066,7 +1066,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
                         {
                             string msg = $"Could not find file '{path}'";
 
-                            Logger.Log(LogLevels.logVERBOSE, msg,
+                            Logger.Log(LogLevels.Trace, msg,
                                 LogDestination.Both);
                             content = $"<html><body>{msg}</body></html>";
 
@@ -1077,7 +1077,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
                         }
                         catch (Exception e)
                         {
-                            Logger.Log(LogLevels.logWARN, e, LogDestination.Both);
+                            Logger.Log(LogLevels.Warn, e, LogDestination.Both);
                             return new MemoryStream(1);
                         }
 
@@ -1098,11 +1098,11 @@ namespace DORLELIO.Cliptest.Service.Runtime
                 {
                     FileInfo[] fileInfos = new DirectoryInfo(folder).GetFiles("*.xsl");
 
-                    Logger.Log(LogLevels.logDEBUG, $"Found {fileInfos.Length} xsl file(s) to apply on client info. Folder '{new DirectoryInfo(folder).FullName}'", LogDestination.Both);
+                    Logger.Log(LogLevels.Debug, $"Found {fileInfos.Length} xsl file(s) to apply on client info. Folder '{new DirectoryInfo(folder).FullName}'", LogDestination.Both);
 
                     FileInfo xslFile = fileInfos.FirstOrDefault(f => f.Name.ToLower().Contains(command.ToLower()));
 
-                    Logger.Log(LogLevels.logDEBUG, $"Found xsl file '{xslFile?.Name}'", LogDestination.Both);
+                    Logger.Log(LogLevels.Debug, $"Found xsl file '{xslFile?.Name}'", LogDestination.Both);
 
                     if (xslFile != null)
                     {
@@ -1143,7 +1143,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
             {
                 try
                 {
-                    Logger.Log(LogLevels.logERROR, e, LogDestination.Both);
+                    Logger.Log(LogLevels.Error, e, LogDestination.Both);
 
                     if (WebOperationContext.Current != null)
                         WebOperationContext.Current.OutgoingResponse.ContentType = "text/plain";
@@ -1153,7 +1153,7 @@ namespace DORLELIO.Cliptest.Service.Runtime
                 }
                 catch (Exception ex)
                 {
-                    Logger.Log(LogLevels.logERROR, ex, LogDestination.Both);
+                    Logger.Log(LogLevels.Error, ex, LogDestination.Both);
                     return new MemoryStream(1);
                 }
             }

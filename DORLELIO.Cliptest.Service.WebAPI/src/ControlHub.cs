@@ -25,7 +25,7 @@ namespace DORLELIO.Cliptest.Service.WebAPI
 
         public override System.Threading.Tasks.Task OnReconnected()
         {
-            Logger.Log(LogLevels.DEBUG, "Client reconnected with id " + Context.ConnectionId + " from address " + GetIpAddress());
+            Logger.Log(LogLevels.Debug, "Client reconnected with id " + Context.ConnectionId + " from address " + GetIpAddress());
             return base.OnReconnected();
         }
 
@@ -39,7 +39,7 @@ namespace DORLELIO.Cliptest.Service.WebAPI
             }
             catch (Exception ex)
             {
-                Logger.Log(LogLevels.ERROR, ex);
+                Logger.Log(LogLevels.Error, ex);
                 return string.Empty;
             }
         }
@@ -63,7 +63,7 @@ namespace DORLELIO.Cliptest.Service.WebAPI
             }
             catch (Exception ex)
             {
-                Logger.Log(LogLevels.ERROR, ex);
+                Logger.Log(LogLevels.Error, ex);
             }
         }
 
@@ -76,9 +76,9 @@ namespace DORLELIO.Cliptest.Service.WebAPI
                 if (sessionProc == null)
                 {
                     var container = new DataContainer();
-                    Logger.Log(LogLevels.ERROR, "sessionProc not found");
+                    Logger.Log(LogLevels.Error, "sessionProc not found");
                     container.Result = new ResultMessage(ResultCode.ERROR, $"Error processing data from session {Context.ConnectionId} in ProcessAction {container.ProcessAction}", ErrorCode.DATAPROCESSREQUESTPROCESSING);
-                    Logger.Log(LogLevels.DEBUGLogging, $"[{Context.ConnectionId}] Sending message: {container}", LogDestination.File);
+                    Logger.Log(LogLevels.Debug, $"[{Context.ConnectionId}] Sending message: {container}", LogDestination.File);
                     return JsonConvert.SerializeObject(container);
                 }
 
@@ -104,9 +104,9 @@ namespace DORLELIO.Cliptest.Service.WebAPI
             catch (Exception ex)
             {
                 var container = new DataContainer();
-                Logger.Log(LogLevels.ERROR, ex);
+                Logger.Log(LogLevels.Error, ex);
                 container.Result = new ResultMessage(ResultCode.ERROR, $"Error processing data from session {Context.ConnectionId} in ProcessAction {container.ProcessAction}", ErrorCode.DATAPROCESSREQUESTPROCESSING);
-                Logger.Log(LogLevels.DEBUGLogging, $"[{Context.ConnectionId}] Sending message: {container}", LogDestination.File);
+                Logger.Log(LogLevels.Debug, $"[{Context.ConnectionId}] Sending message: {container}", LogDestination.File);
                 return JsonConvert.SerializeObject(container);
             }
         }
@@ -136,7 +136,7 @@ namespace DORLELIO.Cliptest.Service.WebAPI
             }
             catch(Exception ex)
             {
-                Logger.Log(LogLevels.ERROR, ex);
+                Logger.Log(LogLevels.Error, ex);
             }
         }
 
@@ -159,10 +159,10 @@ namespace DORLELIO.Cliptest.Service.WebAPI
             }
             catch(Exception ex)
             {
-                Logger.Log(LogLevels.ERROR, ex);
+                Logger.Log(LogLevels.Error, ex);
                 var container = new DataContainer();
                 container.Result = new ResultMessage(ResultCode.ERROR, $"Error processing data from session {Context.ConnectionId} in ProcessAction {container.ProcessAction}", ErrorCode.DATAPROCESSREQUESTPROCESSING);
-                Logger.Log(LogLevels.DEBUGLogging, $"[{Context.ConnectionId}] Sending message: {container}", LogDestination.File);
+                Logger.Log(LogLevels.Debug, $"[{Context.ConnectionId}] Sending message: {container}", LogDestination.File);
                 return JsonConvert.SerializeObject(container);
             }
         }        

@@ -46,7 +46,7 @@ namespace DORLELIO.Cliptest.Service.WebAPI
             _connectionClosing = new ManualResetEventSlim();
             _clientAddress = ip;
 
-            DORLELIO.Cliptest.Base.Misc.Logger.Log(LogLevels.Verbose, $"SessionProcessor ({SessionId}) constructed.");
+            DORLELIO.Cliptest.Base.Misc.Logger.Log(LogLevels.Trace, $"SessionProcessor ({SessionId}) constructed.");
         }
 
         public XElement SendDataToServer(XElement data)
@@ -60,22 +60,22 @@ namespace DORLELIO.Cliptest.Service.WebAPI
                 if (data == null)
                 {
                     string msg = "Input is null in SendData(Input)";
-                    DORLELIO.Cliptest.Base.Misc.Logger.Log(LogLevels.Exception, msg, LogDestination.Communication);
+                    DORLELIO.Cliptest.Base.Misc.Logger.Log(LogLevels.Error, msg, LogDestination.Communication);
                     outputContainer.Result = new ResultMessage(ResultCode.Error, msg);
                     return outputContainer.Serialize();
                 }
 
-                DORLELIO.Cliptest.Base.Misc.Logger.Log(LogLevels.Verbose, $"[{_client.ClientId}] Received message: {data}", LogDestination.Communication);
+                DORLELIO.Cliptest.Base.Misc.Logger.Log(LogLevels.Trace, $"[{_client.ClientId}] Received message: {data}", LogDestination.Communication);
 
                 inputContainer = data.Deserialize<DataContainer>();
 
                 if (inputContainer?.Data == null)
                 {
                     string msg = string.Format("Invalid input data: {0}", data.ToString());
-                    DORLELIO.Cliptest.Base.Misc.Logger.Log(LogLevels.Exception, msg, LogDestination.Communication);
+                    DORLELIO.Cliptest.Base.Misc.Logger.Log(LogLevels.Error, msg, LogDestination.Communication);
                     outputContainer.Result = new ResultMessage(ResultCode.Error, msg);
                     ret = outputContainer.Serialize();
-                    DORLELIO.Cliptest.Base.Misc.Logger.Log(LogLevels.Verbose, $"[{_client.ClientId}] Sending message: {ret}", LogDestination.Communication);
+                    DORLELIO.Cliptest.Base.Misc.Logger.Log(LogLevels.Trace, $"[{_client.ClientId}] Sending message: {ret}", LogDestination.Communication);
                     return ret;
                 }
 
@@ -95,30 +95,30 @@ namespace DORLELIO.Cliptest.Service.WebAPI
                         t1.Start();
 
                         ret = outputContainer.Serialize();
-                        DORLELIO.Cliptest.Base.Misc.Logger.Log(LogLevels.Verbose, $"[{_client.ClientId}] Sending message: {ret}", LogDestination.Communication);
+                        DORLELIO.Cliptest.Base.Misc.Logger.Log(LogLevels.Trace, $"[{_client.ClientId}] Sending message: {ret}", LogDestination.Communication);
                         return ret;
 
                     case ProcessActions.ReadSettings:
                     case ProcessActions.WriteSettings:
                     case ProcessActions.ExistsSettings:
                         ret = HandleSettingsMessage(inputContainer.ProcessAction, inputContainer.Data.Deserialize<SettingsMessage>()).Serialize();
-                        DORLELIO.Cliptest.Base.Misc.Logger.Log(LogLevels.Verbose, $"[{_client.ClientId}] Sending message: {ret}", LogDestination.Communication);
+                        DORLELIO.Cliptest.Base.Misc.Logger.Log(LogLevels.Trace, $"[{_client.ClientId}] Sending message: {ret}", LogDestination.Communication);
                         return ret;
 
                     case ProcessActions.GetServiceSettings:
                     case ProcessActions.SetServiceSettings:
                         ret = HandleServiceSettingsMessage(inputContainer.ProcessAction, inputContainer.Data.Deserialize<ServiceSettingsMessage>()).Serialize();
-                        DORLELIO.Cliptest.Base.Misc.Logger.Log(LogLevels.Verbose, $"[{_client.ClientId}] Sending message: {ret}", LogDestination.Communication);
+                        DORLELIO.Cliptest.Base.Misc.Logger.Log(LogLevels.Trace, $"[{_client.ClientId}] Sending message: {ret}", LogDestination.Communication);
                         return ret;
 
                     case ProcessActions.ClipExchange:
                         ret = HandleClipExchangeMessage(inputContainer.ProcessAction, inputContainer.Data.Deserialize<BoardTeachingMessage>()).Serialize();
-                        DORLELIO.Cliptest.Base.Misc.Logger.Log(LogLevels.Verbose, $"[{_client.ClientId}] Sending message: {ret}", LogDestination.Communication);
+                        DORLELIO.Cliptest.Base.Misc.Logger.Log(LogLevels.Trace, $"[{_client.ClientId}] Sending message: {ret}", LogDestination.Communication);
                         return ret;
 
                     case ProcessActions.ClipExchangeSingleSocket:
                         ret = HandleClipExchangeMessage(inputContainer.ProcessAction, inputContainer.Data.Deserialize<ClipTeachingMessage>()).Serialize();
-                        DORLELIO.Cliptest.Base.Misc.Logger.Log(LogLevels.Verbose, $"[{_client.ClientId}] Sending message: {ret}", LogDestination.Communication);
+                        DORLELIO.Cliptest.Base.Misc.Logger.Log(LogLevels.Trace, $"[{_client.ClientId}] Sending message: {ret}", LogDestination.Communication);
                         return ret;
 
                     case ProcessActions.Login:
@@ -126,50 +126,50 @@ namespace DORLELIO.Cliptest.Service.WebAPI
                     case ProcessActions.Test:
                         OnClientMessageReceived(new ClientMessageEventArgs(inputContainer));
                         ret = outputContainer.Serialize();
-                        DORLELIO.Cliptest.Base.Misc.Logger.Log(LogLevels.Verbose, $"[{_client.ClientId}] Sending message: {ret}", LogDestination.Communication);
+                        DORLELIO.Cliptest.Base.Misc.Logger.Log(LogLevels.Trace, $"[{_client.ClientId}] Sending message: {ret}", LogDestination.Communication);
                         return ret;
 
                     case ProcessActions.OperatorChanged:
                         ret = HandleOperatorChangedMessage(inputContainer.ProcessAction, inputContainer.Data.Deserialize<ClientMessage>()).Serialize();
-                        DORLELIO.Cliptest.Base.Misc.Logger.Log(LogLevels.Verbose, $"[{_client.ClientId}] Sending message: {ret}", LogDestination.Communication);
+                        DORLELIO.Cliptest.Base.Misc.Logger.Log(LogLevels.Trace, $"[{_client.ClientId}] Sending message: {ret}", LogDestination.Communication);
                         return ret;
 
                     case ProcessActions.RequestLicenseInformation:
                         ret = HandleLicenceRequest(inputContainer.ProcessAction).Serialize();
-                        DORLELIO.Cliptest.Base.Misc.Logger.Log(LogLevels.Verbose, $"[{_client.ClientId}] Sending message: {ret}", LogDestination.Communication);
+                        DORLELIO.Cliptest.Base.Misc.Logger.Log(LogLevels.Trace, $"[{_client.ClientId}] Sending message: {ret}", LogDestination.Communication);
                         return ret;
 
                     case ProcessActions.GetPrintProcessors:
                         ret = _client.HandlePrintProcessorsRequest(inputContainer.ProcessAction, inputContainer.Data.Deserialize<PrintProcessorsMessage>()).Serialize();
-                        DORLELIO.Cliptest.Base.Misc.Logger.Log(LogLevels.Verbose, $"[{_client.ClientId}] Sending message: {ret}", LogDestination.Communication);
+                        DORLELIO.Cliptest.Base.Misc.Logger.Log(LogLevels.Trace, $"[{_client.ClientId}] Sending message: {ret}", LogDestination.Communication);
                         return ret;
 
                     case ProcessActions.Reprint:
                         ret = _client.HandleReprintRequest(inputContainer.Data.Deserialize<ConfirmPrintingMessage>()).Serialize();
-                        DORLELIO.Cliptest.Base.Misc.Logger.Log(LogLevels.Verbose, $"[{_client.ClientId}] Sending message: {ret}", LogDestination.Communication);
+                        DORLELIO.Cliptest.Base.Misc.Logger.Log(LogLevels.Trace, $"[{_client.ClientId}] Sending message: {ret}", LogDestination.Communication);
                         return ret;
 
                     case ProcessActions.GetTestModes:
                         ret = _client.HandleTestModesRequest(inputContainer.ProcessAction, inputContainer.Data.Deserialize<TestModesMessage>()).Serialize();
-                        DORLELIO.Cliptest.Base.Misc.Logger.Log(LogLevels.Verbose, $"[{_client.ClientId}] Sending message: {ret}", LogDestination.Communication);
+                        DORLELIO.Cliptest.Base.Misc.Logger.Log(LogLevels.Trace, $"[{_client.ClientId}] Sending message: {ret}", LogDestination.Communication);
                         return ret;
 
                     case ProcessActions.ConnectionTest:
                         ret = outputContainer.Serialize();
-                        DORLELIO.Cliptest.Base.Misc.Logger.Log(LogLevels.Verbose, $"[{_client.ClientId}] Sending message: {ret}", LogDestination.Communication);
+                        DORLELIO.Cliptest.Base.Misc.Logger.Log(LogLevels.Trace, $"[{_client.ClientId}] Sending message: {ret}", LogDestination.Communication);
                         return ret;
 
 
                     case ProcessActions.SetBoard:
                     case ProcessActions.GetBoard:
                         ret = HandleDesignerPositioningMessage(inputContainer.ProcessAction, inputContainer.Data.Deserialize<BoardPositioningMessage>()).Serialize();
-                        DORLELIO.Cliptest.Base.Misc.Logger.Log(LogLevels.Verbose, $"[{_client.ClientId}] Sending message: {ret}", LogDestination.Communication);
+                        DORLELIO.Cliptest.Base.Misc.Logger.Log(LogLevels.Trace, $"[{_client.ClientId}] Sending message: {ret}", LogDestination.Communication);
                         return ret;
 
                     case ProcessActions.SetBoardMatrix:
                     case ProcessActions.GetBoardMatrix:
                         ret = HandleMatrixConfigurationMessage(inputContainer.ProcessAction, inputContainer.Data.Deserialize<MatrixConfigurationMessage>()).Serialize();
-                        DORLELIO.Cliptest.Base.Misc.Logger.Log(LogLevels.Verbose, $"[{_client.ClientId}] Sending message: {ret}", LogDestination.Communication);
+                        DORLELIO.Cliptest.Base.Misc.Logger.Log(LogLevels.Trace, $"[{_client.ClientId}] Sending message: {ret}", LogDestination.Communication);
                         return ret;
 
                     case ProcessActions.SetModules:
@@ -182,19 +182,19 @@ namespace DORLELIO.Cliptest.Service.WebAPI
                         t2.Start();
 
                         ret = outputContainer.Serialize();
-                        DORLELIO.Cliptest.Base.Misc.Logger.Log(LogLevels.Verbose, $"[{_client.ClientId}] Sending message: {ret}", LogDestination.Communication);
+                        DORLELIO.Cliptest.Base.Misc.Logger.Log(LogLevels.Trace, $"[{_client.ClientId}] Sending message: {ret}", LogDestination.Communication);
                         return ret;
 
                     case ProcessActions.InitializeBoard:
                         ret = HandleInitializeBoardMessage(inputContainer.ProcessAction, inputContainer.Data.Deserialize<InitializeBoardMessage>()).Serialize();
-                        DORLELIO.Cliptest.Base.Misc.Logger.Log(LogLevels.Verbose, $"[{_client.ClientId}] Sending message: {ret}", LogDestination.Communication);
+                        DORLELIO.Cliptest.Base.Misc.Logger.Log(LogLevels.Trace, $"[{_client.ClientId}] Sending message: {ret}", LogDestination.Communication);
                         return ret;
 
                     case ProcessActions.Keepalive:
                         KeepAlive(this, new KeepAliveEventArgs(_client.GetKeepAliveMessage()));
 
                         ret = outputContainer.Serialize();
-                        DORLELIO.Cliptest.Base.Misc.Logger.Log(LogLevels.Verbose, $"[{_client.ClientId}] Sending message: {ret}", LogDestination.Communication);
+                        DORLELIO.Cliptest.Base.Misc.Logger.Log(LogLevels.Trace, $"[{_client.ClientId}] Sending message: {ret}", LogDestination.Communication);
                         return ret;
 
                     case ProcessActions.Backup:
@@ -207,26 +207,26 @@ namespace DORLELIO.Cliptest.Service.WebAPI
                         t3.Start();
 
                         ret = outputContainer.Serialize();
-                        DORLELIO.Cliptest.Base.Misc.Logger.Log(LogLevels.Verbose, $"[{_client.ClientId}] Sending message: {ret}", LogDestination.Communication);
+                        DORLELIO.Cliptest.Base.Misc.Logger.Log(LogLevels.Trace, $"[{_client.ClientId}] Sending message: {ret}", LogDestination.Communication);
                         return ret;
 
                     case ProcessActions.GetServiceStatus:
                         ret = HandleServiceStatusRequest(inputContainer.ProcessAction).Serialize();
-                        DORLELIO.Cliptest.Base.Misc.Logger.Log(LogLevels.Verbose, $"[{_client.ClientId}] Sending message: {ret}", LogDestination.Communication);
+                        DORLELIO.Cliptest.Base.Misc.Logger.Log(LogLevels.Trace, $"[{_client.ClientId}] Sending message: {ret}", LogDestination.Communication);
                         return ret;
 
                     case ProcessActions.DoSyncSequence:
                         ret = outputContainer.Serialize();
                         HandleTestSyncRequest();
-                        DORLELIO.Cliptest.Base.Misc.Logger.Log(LogLevels.Verbose, $"[{_client.ClientId}] Sending message: {ret}", LogDestination.Communication);
+                        DORLELIO.Cliptest.Base.Misc.Logger.Log(LogLevels.Trace, $"[{_client.ClientId}] Sending message: {ret}", LogDestination.Communication);
                         return ret;
 
                     default:
                         string sMsg = $"Unknown process action {inputContainer.ProcessAction}";
-                        DORLELIO.Cliptest.Base.Misc.Logger.Log(LogLevels.Exception, sMsg);
+                        DORLELIO.Cliptest.Base.Misc.Logger.Log(LogLevels.Error, sMsg);
                         outputContainer.Result = new ResultMessage(ResultCode.Error, sMsg);
                         ret = outputContainer.Serialize();
-                        DORLELIO.Cliptest.Base.Misc.Logger.Log(LogLevels.Verbose, $"[{_client.ClientId}] Sending message: {ret}", LogDestination.Communication);
+                        DORLELIO.Cliptest.Base.Misc.Logger.Log(LogLevels.Trace, $"[{_client.ClientId}] Sending message: {ret}", LogDestination.Communication);
                         return ret;
                 }
             }
@@ -235,7 +235,7 @@ namespace DORLELIO.Cliptest.Service.WebAPI
                 DORLELIO.Cliptest.Base.Misc.Logger.Log(LogLevels.Fatal, e, LogDestination.Communication);
                 outputContainer.Result = new ResultMessage(ResultCode.Error, $"Error processing data from session {SessionId} in ProcessAction {outputContainer.ProcessAction}", ErrorCode.Unknown_error);
                 ret = outputContainer.Serialize();
-                DORLELIO.Cliptest.Base.Misc.Logger.Log(LogLevels.Verbose, $"[{_client.ClientId}] Sending message: {ret}", LogDestination.Communication);
+                DORLELIO.Cliptest.Base.Misc.Logger.Log(LogLevels.Trace, $"[{_client.ClientId}] Sending message: {ret}", LogDestination.Communication);
                 return ret;
             }
         }
@@ -407,7 +407,7 @@ namespace DORLELIO.Cliptest.Service.WebAPI
                     if (s == null)
                     {
                         string msg = "Settings for clientId=" + settingsMsg.ClientId + " not found in database";
-                        DORLELIO.Cliptest.Base.Misc.Logger.Log(LogLevels.Exception, msg);
+                        DORLELIO.Cliptest.Base.Misc.Logger.Log(LogLevels.Error, msg);
                         dataContainer.Result = new ResultMessage(ResultCode.Error, msg, ErrorCode.Settings_not_found_in_db);
                         return dataContainer;
                     }
@@ -420,7 +420,7 @@ namespace DORLELIO.Cliptest.Service.WebAPI
                     if (!_client.ClientId.Equals(settingsMsg.ClientId) && _client.ClientSettingsExistsInDatabase(settingsMsg.ClientId))
                     {
                         string msg = "Settings for clientId=" + settingsMsg.ClientId + " already exist";
-                        DORLELIO.Cliptest.Base.Misc.Logger.Log(LogLevels.Exception, msg);
+                        DORLELIO.Cliptest.Base.Misc.Logger.Log(LogLevels.Error, msg);
                         dataContainer.Result = new ResultMessage(ResultCode.Error, msg, ErrorCode.Settings_already_exist_in_db);
                         return dataContainer;
                     }
@@ -432,7 +432,7 @@ namespace DORLELIO.Cliptest.Service.WebAPI
                     if (!_client.ClientSettingsExistsInDatabase(settingsMsg.ClientId))
                     {
                         string msg = "Settings for clientId=" + settingsMsg.ClientId + " not found in database";
-                        DORLELIO.Cliptest.Base.Misc.Logger.Log(LogLevels.Verbose, msg);
+                        DORLELIO.Cliptest.Base.Misc.Logger.Log(LogLevels.Trace, msg);
                         dataContainer.Result = new ResultMessage(ResultCode.Error, msg, ErrorCode.Settings_not_found_in_db);
                     }
                     break;
@@ -718,12 +718,12 @@ namespace DORLELIO.Cliptest.Service.WebAPI
 
             try
             {
-                DORLELIO.Cliptest.Base.Misc.Logger.Log(LogLevels.Verbose, $"[{cl.ClientId}] Sending message: {e.DataContainer.Serialize()}", LogDestination.Communication);
+                DORLELIO.Cliptest.Base.Misc.Logger.Log(LogLevels.Trace, $"[{cl.ClientId}] Sending message: {e.DataContainer.Serialize()}", LogDestination.Communication);
                 _signalrHub.SendDataToClient(SessionId, e.DataContainer);
             }
             catch (TimeoutException)
             {
-                DORLELIO.Cliptest.Base.Misc.Logger.Log(LogLevels.Verbose, "Timeout reached for session=" + SessionId);
+                DORLELIO.Cliptest.Base.Misc.Logger.Log(LogLevels.Trace, "Timeout reached for session=" + SessionId);
                 CloseSession(true);
             }
             catch (Exception ex)
@@ -752,7 +752,7 @@ namespace DORLELIO.Cliptest.Service.WebAPI
                     return output.Serialize();
                 }
 
-                DORLELIO.Cliptest.Base.Misc.Logger.Log(LogLevels.Verbose, $"Received message: {data}", LogDestination.Communication);
+                DORLELIO.Cliptest.Base.Misc.Logger.Log(LogLevels.Trace, $"Received message: {data}", LogDestination.Communication);
 
                 DataContainer dataContainer = data.Deserialize<DataContainer>();
                 if (dataContainer == null)
@@ -768,7 +768,7 @@ namespace DORLELIO.Cliptest.Service.WebAPI
                 if (dataContainer.ProcessAction == ProcessActions.ConnectionTest)
                 {
                     string msg = "Connection test successful";
-                    DORLELIO.Cliptest.Base.Misc.Logger.Log(LogLevels.Verbose, msg, LogDestination.Communication);
+                    DORLELIO.Cliptest.Base.Misc.Logger.Log(LogLevels.Trace, msg, LogDestination.Communication);
                     output.Result = new ResultMessage(ResultCode.Success);
                     return output.Serialize();
                 }
@@ -802,7 +802,7 @@ namespace DORLELIO.Cliptest.Service.WebAPI
                 DORLELIO.Cliptest.Base.Misc.Logger.Log(LogLevels.Info, string.Format("Client \"{0}\" from \"{2}\" subscribed with session Id: \"{1}\"", subscribeMessage.ClientId, SessionId, _clientAddress), LogDestination.Communication);
 
                 XElement cbMessage = output.Serialize();
-                DORLELIO.Cliptest.Base.Misc.Logger.Log(LogLevels.Verbose, $"Sending message: {cbMessage}", LogDestination.Communication);
+                DORLELIO.Cliptest.Base.Misc.Logger.Log(LogLevels.Trace, $"Sending message: {cbMessage}", LogDestination.Communication);
                 return cbMessage;
             }
             catch (Exception e)
@@ -819,7 +819,7 @@ namespace DORLELIO.Cliptest.Service.WebAPI
 
                 output.Result = new ResultMessage(ResultCode.Error, errorMsg, ErrorCode.Unknown_error);
                 XElement ret = output.Serialize();
-                DORLELIO.Cliptest.Base.Misc.Logger.Log(LogLevels.Verbose, $"Sending message: {ret}", LogDestination.Communication);
+                DORLELIO.Cliptest.Base.Misc.Logger.Log(LogLevels.Trace, $"Sending message: {ret}", LogDestination.Communication);
                 return ret;
             }
         }
@@ -912,7 +912,7 @@ namespace DORLELIO.Cliptest.Service.WebAPI
 
         private void CloseSession(bool emitSignalrClose)
         {
-            DORLELIO.Cliptest.Base.Misc.Logger.Log(logLevel: LogLevels.Verbose, msg: "Try closing session");
+            DORLELIO.Cliptest.Base.Misc.Logger.Log(logLevel: LogLevels.Trace, msg: "Try closing session");
             _connectionClosing.Set();
 
             try
@@ -955,14 +955,14 @@ namespace DORLELIO.Cliptest.Service.WebAPI
             }
             try
             {
-                DORLELIO.Cliptest.Base.Misc.Logger.Log(logLevel: LogLevels.Verbose,
+                DORLELIO.Cliptest.Base.Misc.Logger.Log(logLevel: LogLevels.Trace,
                     msg: "Sending keepalive message to session=" + SessionId);
                 XElement data = e.Message.Serialize();
                 _client.SendDataToClient(ProcessActions.Keepalive, data);
             }
             catch (TimeoutException)
             {
-                DORLELIO.Cliptest.Base.Misc.Logger.Log(logLevel: LogLevels.Verbose,
+                DORLELIO.Cliptest.Base.Misc.Logger.Log(logLevel: LogLevels.Trace,
                     msg: "Timeout reached for session=" + SessionId);
                 CloseSession(sender as ClientProcessor);
             }
@@ -985,7 +985,7 @@ namespace DORLELIO.Cliptest.Service.WebAPI
             {
                 if (disposing)
                 {
-                    DORLELIO.Cliptest.Base.Misc.Logger.Log(LogLevels.Verbose, $"SessionProcessor ({SessionId}) disposed.");
+                    DORLELIO.Cliptest.Base.Misc.Logger.Log(LogLevels.Trace, $"SessionProcessor ({SessionId}) disposed.");
                 }
 
                 _disposed = true;

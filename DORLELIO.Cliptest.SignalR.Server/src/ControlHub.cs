@@ -61,7 +61,7 @@ namespace DORLELIO.Cliptest.SignalR.Server
             }
             else
             {
-                Logger.Log(LogLevels.Warning, "Couldn´t aquire lock on _sessions in OnConnectedAsync", LogDestination.FileAndEventLog);
+                Logger.Log(LogLevels.Warn, "Couldn´t aquire lock on _sessions in OnConnectedAsync", LogDestination.FileAndEventLog);
             }
 
             return base.OnConnectedAsync();
@@ -209,7 +209,7 @@ namespace DORLELIO.Cliptest.SignalR.Server
             }
             else
             {
-                Logger.Log(LogLevels.Warning, "Couldn´t aquire lock on _sessions in Unsubscribe", LogDestination.FileAndEventLog);
+                Logger.Log(LogLevels.Warn, "Couldn´t aquire lock on _sessions in Unsubscribe", LogDestination.FileAndEventLog);
             }
         }
 
@@ -258,7 +258,7 @@ namespace DORLELIO.Cliptest.SignalR.Server
             else
             {
                 string str = "Couldn´t aquire lock on _sessions in Subscribe";
-                Logger.Log(LogLevels.Warning, str, LogDestination.FileAndEventLog);
+                Logger.Log(LogLevels.Warn, str, LogDestination.FileAndEventLog);
                 
                 // On lock timeout the client still gets a well-formed error result, with the
                 // warning text as the message.

@@ -47,7 +47,7 @@ namespace DORLELIO.Cliptest.SignalR.Server
         public SignalrSessionProcessor(ControlHub hubRef, string connectionId, string ip, IClientProxy callerRef)
         {
             SessionId = connectionId;
-            Logger.Log(LogLevels.logDEBUG, "SessionProcessor (" + SessionId + ") constructed.");
+            Logger.Log(LogLevels.Debug, "SessionProcessor (" + SessionId + ") constructed.");
             _signalrHub = hubRef;
             CreationTimestamp = DateTime.UtcNow;
             _connectionClosing = new ManualResetEventSlim();
@@ -71,21 +71,21 @@ namespace DORLELIO.Cliptest.SignalR.Server
                 if (data == null)
                 {
                     string errMsg = "Input is null in SendData(Input)";
-                    Logger.Log(LogLevels.logWARNING, errMsg, LogDestination.ErrorLogFile);
+                    Logger.Log(LogLevels.Warn, errMsg, LogDestination.ErrorLogFile);
                     answer.Result = new ResultMessage(ResultCode.ERROR, errMsg);
                     return Helper.Serialize(answer);
                 }
 
-                Logger.Log(LogLevels.logDEBUG, $"[{_client.ClientId}] Received message: {data}", LogDestination.ErrorLogFile);
+                Logger.Log(LogLevels.Debug, $"[{_client.ClientId}] Received message: {data}", LogDestination.ErrorLogFile);
 
                 inputContainer = Helper.Deserialize<DataContainer>(data);
                 if (inputContainer?.Data == null)
                 {
                     string errMsg = $"Invalid input data: {data}";
-                    Logger.Log(LogLevels.logWARNING, errMsg, LogDestination.ErrorLogFile);
+                    Logger.Log(LogLevels.Warn, errMsg, LogDestination.ErrorLogFile);
                     answer.Result = new ResultMessage(ResultCode.ERROR, errMsg);
                     returnXml = Helper.Serialize(answer);
-                    Logger.Log(LogLevels.logDEBUG, $"[{_client.ClientId}] Sending message: {returnXml}", LogDestination.ErrorLogFile);
+                    Logger.Log(LogLevels.Debug, $"[{_client.ClientId}] Sending message: {returnXml}", LogDestination.ErrorLogFile);
                     return returnXml;
                 }
 
@@ -105,7 +105,7 @@ namespace DORLELIO.Cliptest.SignalR.Server
                             }).Start();
 
                             returnXml = Helper.Serialize(answer);
-                            Logger.Log(LogLevels.logDEBUG, $"[{_client.ClientId}] Sending message: {returnXml}", LogDestination.ErrorLogFile);
+                            Logger.Log(LogLevels.Debug, $"[{_client.ClientId}] Sending message: {returnXml}", LogDestination.ErrorLogFile);
                             return returnXml;
                         }
                     case ProcessActions.GetSettings:
@@ -114,7 +114,7 @@ namespace DORLELIO.Cliptest.SignalR.Server
                         {
                             returnXml = Helper.Serialize(HandleSettingsMessage(inputContainer.ProcessAction, Helper.Deserialize<SettingsMessage>(inputContainer.Data)));
 
-                            Logger.Log(LogLevels.logDEBUG, $"[{_client.ClientId}] Sending message: {returnXml}", LogDestination.ErrorLogFile);
+                            Logger.Log(LogLevels.Debug, $"[{_client.ClientId}] Sending message: {returnXml}", LogDestination.ErrorLogFile);
                             return returnXml;
                         }
                     case ProcessActions.GetServiceSettings:
@@ -122,21 +122,21 @@ namespace DORLELIO.Cliptest.SignalR.Server
                         {
                             returnXml = Helper.Serialize(HandleServiceSettingsMessage(inputContainer.ProcessAction, Helper.Deserialize<ServiceSettingsMessage>(inputContainer.Data)));
 
-                            Logger.Log(LogLevels.logDEBUG, $"[{_client.ClientId}] Sending message: {returnXml}", LogDestination.ErrorLogFile);
+                            Logger.Log(LogLevels.Debug, $"[{_client.ClientId}] Sending message: {returnXml}", LogDestination.ErrorLogFile);
                             return returnXml;
                         }
                     case ProcessActions.StartClipExchangeTeach:
                         {
                             returnXml = Helper.Serialize(HandleClipExchangeMessage(inputContainer.ProcessAction, Helper.Deserialize<BoardTeachingMessage>(inputContainer.Data)));
 
-                            Logger.Log(LogLevels.logDEBUG, $"[{_client.ClientId}] Sending message: {returnXml}", LogDestination.ErrorLogFile);
+                            Logger.Log(LogLevels.Debug, $"[{_client.ClientId}] Sending message: {returnXml}", LogDestination.ErrorLogFile);
                             return returnXml;
                         }
                     case ProcessActions.ClipExchangeTeach:
                         {
                             returnXml = Helper.Serialize(HandleClipExchangeMessage(inputContainer.ProcessAction, Helper.Deserialize<ClipTeachingMessage>(inputContainer.Data)));
 
-                            Logger.Log(LogLevels.logDEBUG, $"[{_client.ClientId}] Sending message: {returnXml}", LogDestination.ErrorLogFile);
+                            Logger.Log(LogLevels.Debug, $"[{_client.ClientId}] Sending message: {returnXml}", LogDestination.ErrorLogFile);
                             return returnXml;
                         }
 
@@ -150,7 +150,7 @@ namespace DORLELIO.Cliptest.SignalR.Server
                             OnClientMessageReceived(new ClientMessageEventArgs(inputContainer));
 
                             returnXml = Helper.Serialize(answer);
-                            Logger.Log(LogLevels.logDEBUG, $"[{_client.ClientId}] Sending message: {returnXml}", LogDestination.ErrorLogFile);
+                            Logger.Log(LogLevels.Debug, $"[{_client.ClientId}] Sending message: {returnXml}", LogDestination.ErrorLogFile);
 
                             return returnXml;
                         }
@@ -158,14 +158,14 @@ namespace DORLELIO.Cliptest.SignalR.Server
                         {
                             returnXml = Helper.Serialize(HandleOperatorChangedMessage(inputContainer.ProcessAction, Helper.Deserialize<ClientMessage>(inputContainer.Data)));
 
-                            Logger.Log(LogLevels.logDEBUG, $"[{_client.ClientId}] Sending message: {returnXml}", LogDestination.ErrorLogFile);
+                            Logger.Log(LogLevels.Debug, $"[{_client.ClientId}] Sending message: {returnXml}", LogDestination.ErrorLogFile);
                             return returnXml;
                         }
                     case ProcessActions.GetLicence:
                         {
                             returnXml = Helper.Serialize(HandleLicenceRequest(inputContainer.ProcessAction));
 
-                            Logger.Log(LogLevels.logDEBUG, $"[{_client.ClientId}] Sending message: {returnXml}", LogDestination.ErrorLogFile);
+                            Logger.Log(LogLevels.Debug, $"[{_client.ClientId}] Sending message: {returnXml}", LogDestination.ErrorLogFile);
                             return returnXml;
                         }
 
@@ -173,7 +173,7 @@ namespace DORLELIO.Cliptest.SignalR.Server
                         {
                             returnXml = Helper.Serialize(_client.HandlePrintProcessorsRequest(inputContainer.ProcessAction, Helper.Deserialize<PrintProcessorsMessage>(inputContainer.Data)));
 
-                            Logger.Log(LogLevels.logDEBUG, $"[{_client.ClientId}] Sending message: {returnXml}", LogDestination.ErrorLogFile);
+                            Logger.Log(LogLevels.Debug, $"[{_client.ClientId}] Sending message: {returnXml}", LogDestination.ErrorLogFile);
                             return returnXml;
                         }
 
@@ -181,14 +181,14 @@ namespace DORLELIO.Cliptest.SignalR.Server
                         {
                             returnXml = Helper.Serialize(_client.HandleReprintRequest(Helper.Deserialize<ConfirmPrintingMessage>(inputContainer.Data)));
 
-                            Logger.Log(LogLevels.logDEBUG, $"[{_client.ClientId}] Sending message: {returnXml}", LogDestination.ErrorLogFile);
+                            Logger.Log(LogLevels.Debug, $"[{_client.ClientId}] Sending message: {returnXml}", LogDestination.ErrorLogFile);
                             return returnXml;
                         }
                     case ProcessActions.RequestTestModes:
                         {
                             returnXml = Helper.Serialize(_client.HandleTestModesRequest(inputContainer.ProcessAction, Helper.Deserialize<TestModesMessage>(inputContainer.Data)));
 
-                            Logger.Log(LogLevels.logDEBUG, $"[{_client.ClientId}] Sending message: {returnXml}", LogDestination.ErrorLogFile);
+                            Logger.Log(LogLevels.Debug, $"[{_client.ClientId}] Sending message: {returnXml}", LogDestination.ErrorLogFile);
                             return returnXml;
                         }
 
@@ -196,7 +196,7 @@ namespace DORLELIO.Cliptest.SignalR.Server
                         {
                             returnXml = Helper.Serialize(answer);
 
-                            Logger.Log(LogLevels.logDEBUG, $"[{_client.ClientId}] Sending message: {returnXml}", LogDestination.ErrorLogFile);
+                            Logger.Log(LogLevels.Debug, $"[{_client.ClientId}] Sending message: {returnXml}", LogDestination.ErrorLogFile);
                             return returnXml;
                         }
 
@@ -206,7 +206,7 @@ namespace DORLELIO.Cliptest.SignalR.Server
 
                             _client.SetMaintainanceMode();
 
-                            Logger.Log(LogLevels.logDEBUG, $"[{_client.ClientId}] Sending message: {returnXml}", LogDestination.ErrorLogFile);
+                            Logger.Log(LogLevels.Debug, $"[{_client.ClientId}] Sending message: {returnXml}", LogDestination.ErrorLogFile);
                             return returnXml;
                         }
 
@@ -216,7 +216,7 @@ namespace DORLELIO.Cliptest.SignalR.Server
 
                             _client.ResetMaintainanceMode();
 
-                            Logger.Log(LogLevels.logDEBUG, $"[{_client.ClientId}] Sending message: {returnXml}", LogDestination.ErrorLogFile);
+                            Logger.Log(LogLevels.Debug, $"[{_client.ClientId}] Sending message: {returnXml}", LogDestination.ErrorLogFile);
                             return returnXml;
                         }
 
@@ -225,7 +225,7 @@ namespace DORLELIO.Cliptest.SignalR.Server
                         {
                             returnXml = Helper.Serialize(HandleDesignerPositioningMessage(inputContainer.ProcessAction, Helper.Deserialize<BoardPositioningMessage>(inputContainer.Data)));
 
-                            Logger.Log(LogLevels.logDEBUG, $"[{_client.ClientId}] Sending message: {returnXml}", LogDestination.ErrorLogFile);
+                            Logger.Log(LogLevels.Debug, $"[{_client.ClientId}] Sending message: {returnXml}", LogDestination.ErrorLogFile);
                             return returnXml;
                         }
                     case ProcessActions.GetMatrixConfiguration:
@@ -233,7 +233,7 @@ namespace DORLELIO.Cliptest.SignalR.Server
                         {
                             returnXml = Helper.Serialize(HandleMatrixConfigurationMessage(inputContainer.ProcessAction, Helper.Deserialize<MatrixConfigurationMessage>(inputContainer.Data)));
 
-                            Logger.Log(LogLevels.logDEBUG, $"[{_client.ClientId}] Sending message: {returnXml}", LogDestination.ErrorLogFile);
+                            Logger.Log(LogLevels.Debug, $"[{_client.ClientId}] Sending message: {returnXml}", LogDestination.ErrorLogFile);
                             return returnXml;
                         }
                     case ProcessActions.GetModules:
@@ -246,14 +246,14 @@ namespace DORLELIO.Cliptest.SignalR.Server
                             }).Start();
 
                             returnXml = Helper.Serialize(answer);
-                            Logger.Log(LogLevels.logDEBUG, $"[{_client.ClientId}] Sending message: {returnXml}", LogDestination.ErrorLogFile);
+                            Logger.Log(LogLevels.Debug, $"[{_client.ClientId}] Sending message: {returnXml}", LogDestination.ErrorLogFile);
                             return returnXml;
                         }
                     case ProcessActions.InitializeBoard:
                         {
                             returnXml = Helper.Serialize(HandleInitializeBoardMessage(inputContainer.ProcessAction, Helper.Deserialize<InitializeBoardMessage>(inputContainer.Data)));
 
-                            Logger.Log(LogLevels.logDEBUG, $"[{_client.ClientId}] Sending message: {returnXml}", LogDestination.ErrorLogFile);
+                            Logger.Log(LogLevels.Debug, $"[{_client.ClientId}] Sending message: {returnXml}", LogDestination.ErrorLogFile);
                             return returnXml;
                         }
                     case ProcessActions.CreateBackup:
@@ -266,7 +266,7 @@ namespace DORLELIO.Cliptest.SignalR.Server
                             }).Start();
 
                             returnXml = Helper.Serialize(answer);
-                            Logger.Log(LogLevels.logDEBUG, $"[{_client.ClientId}] Sending message: {returnXml}", LogDestination.ErrorLogFile);
+                            Logger.Log(LogLevels.Debug, $"[{_client.ClientId}] Sending message: {returnXml}", LogDestination.ErrorLogFile);
                             return returnXml;
                         }
 
@@ -274,7 +274,7 @@ namespace DORLELIO.Cliptest.SignalR.Server
                         {
                             returnXml = Helper.Serialize(HandleServiceStatusRequest(inputContainer.ProcessAction));
 
-                            Logger.Log(LogLevels.logDEBUG, $"[{_client.ClientId}] Sending message: {returnXml}", LogDestination.ErrorLogFile);
+                            Logger.Log(LogLevels.Debug, $"[{_client.ClientId}] Sending message: {returnXml}", LogDestination.ErrorLogFile);
                             return returnXml;
                         }
 
@@ -282,16 +282,16 @@ namespace DORLELIO.Cliptest.SignalR.Server
                         {
                             returnXml = Helper.Serialize(answer);
                             HandleTestSyncRequest();
-                            Logger.Log(LogLevels.logDEBUG, $"[{_client.ClientId}] Sending message: {returnXml}", LogDestination.ErrorLogFile);
+                            Logger.Log(LogLevels.Debug, $"[{_client.ClientId}] Sending message: {returnXml}", LogDestination.ErrorLogFile);
                             return returnXml;
                         }
                     default:
                         {
                             string errMsg = $"Unknown process action {inputContainer.ProcessAction}";
-                            Logger.Log(LogLevels.logWARNING, errMsg);
+                            Logger.Log(LogLevels.Warn, errMsg);
                             answer.Result = new ResultMessage(ResultCode.ERROR, errMsg);
                             returnXml = Helper.Serialize(answer);
-                            Logger.Log(LogLevels.logDEBUG, $"[{_client.ClientId}] Sending message: {returnXml}", LogDestination.ErrorLogFile);
+                            Logger.Log(LogLevels.Debug, $"[{_client.ClientId}] Sending message: {returnXml}", LogDestination.ErrorLogFile);
                             return returnXml;
                         }
                 }
@@ -299,10 +299,10 @@ namespace DORLELIO.Cliptest.SignalR.Server
             }
             catch (Exception e)
             {
-                Logger.Log(LogLevels.logFATAL, e, LogDestination.ErrorLogFile);
+                Logger.Log(LogLevels.Fatal, e, LogDestination.ErrorLogFile);
                 answer.Result = new ResultMessage(ResultCode.ERROR, $"Error processing data from session {SessionId} in ProcessAction {answer.ProcessAction}", ErrorCode.UnknownError);
                 XElement result = Helper.Serialize(answer);
-                Logger.Log(LogLevels.logDEBUG, $"[{_client.ClientId}] Sending message: {result}", LogDestination.ErrorLogFile);
+                Logger.Log(LogLevels.Debug, $"[{_client.ClientId}] Sending message: {result}", LogDestination.ErrorLogFile);
                 return result;
             }
         }
@@ -348,7 +348,7 @@ namespace DORLELIO.Cliptest.SignalR.Server
             }
             catch (Exception e)
             {
-                Logger.Log(LogLevels.logERROR, e, LogDestination.ErrorLogFile);
+                Logger.Log(LogLevels.Error, e, LogDestination.ErrorLogFile);
 
                 return new DataContainer()
                 {
@@ -366,7 +366,7 @@ namespace DORLELIO.Cliptest.SignalR.Server
             }
             catch (Exception e)
             {
-                Logger.Log(LogLevels.logERROR, e, LogDestination.ErrorLogFile);
+                Logger.Log(LogLevels.Error, e, LogDestination.ErrorLogFile);
             }
         }
 
@@ -495,7 +495,7 @@ namespace DORLELIO.Cliptest.SignalR.Server
                         if (settings == null)
                         {
                             string errMsg = "Settings for clientId=" + settingsMsg.ClientId + " not found in database";
-                            Logger.Log(LogLevels.logWARNING, errMsg);
+                            Logger.Log(LogLevels.Warn, errMsg);
                             container.Result = new ResultMessage(ResultCode.ERROR, errMsg, ErrorCode.ClientSettingsNotFound);
                             return container;
                         }
@@ -512,7 +512,7 @@ namespace DORLELIO.Cliptest.SignalR.Server
                             && _client.ClientSettingsExistsInDatabase(settingsMsg.ClientId))
                         {
                             string errMsg = "Settings for clientId=" + settingsMsg.ClientId + " already exist";
-                            Logger.Log(LogLevels.logWARNING, errMsg);
+                            Logger.Log(LogLevels.Warn, errMsg);
                             container.Result = new ResultMessage(ResultCode.ERROR, errMsg, ErrorCode.ClientSettingsAlreadyExist);
                             return container;
                         }
@@ -743,7 +743,7 @@ namespace DORLELIO.Cliptest.SignalR.Server
             }
             catch (Exception e)
             {
-                Logger.Log(LogLevels.logERROR, e);
+                Logger.Log(LogLevels.Error, e);
                 return new DataContainer
                 {
                     ProcessAction = processAction,
@@ -768,7 +768,7 @@ namespace DORLELIO.Cliptest.SignalR.Server
             }
             catch (Exception e)
             {
-                Logger.Log(LogLevels.logERROR, e);
+                Logger.Log(LogLevels.Error, e);
                 return new DataContainer
                 {
                     ProcessAction = processAction,
@@ -802,7 +802,7 @@ namespace DORLELIO.Cliptest.SignalR.Server
             }
             catch (Exception e)
             {
-                Logger.Log(LogLevels.logERROR, e);
+                Logger.Log(LogLevels.Error, e);
                 return new DataContainer
                 {
                     ProcessAction = processAction,
@@ -839,18 +839,18 @@ namespace DORLELIO.Cliptest.SignalR.Server
 
             try
             {
-                Logger.Log(LogLevels.logDEBUG, $"[{client.ClientId}] Sending message: {Helper.Serialize(e.DataContainer)}", LogDestination.ErrorLogFile);
+                Logger.Log(LogLevels.Debug, $"[{client.ClientId}] Sending message: {Helper.Serialize(e.DataContainer)}", LogDestination.ErrorLogFile);
 
                 _signalrHub.SendDataToClient(SessionId, e.DataContainer, _callerRef);
             }
             catch (TimeoutException)
             {
-                Logger.Log(LogLevels.logDEBUG, "Timeout reached for session=" + SessionId);
+                Logger.Log(LogLevels.Debug, "Timeout reached for session=" + SessionId);
                 CloseSession(true);
             }
             catch (Exception ex)
             {
-                Logger.Log(LogLevels.logFATAL, ex);
+                Logger.Log(LogLevels.Fatal, ex);
                 CloseSession(true);
             }
         }
@@ -869,18 +869,18 @@ namespace DORLELIO.Cliptest.SignalR.Server
                 if (data == null)
                 {
                     string errMsg = "Argument is null in Subscribe";
-                    Logger.Log(LogLevels.logERROR, errMsg, LogDestination.ErrorLogFile);
+                    Logger.Log(LogLevels.Error, errMsg, LogDestination.ErrorLogFile);
                     answer.Result = new ResultMessage(ResultCode.ERROR, errMsg, ErrorCode.InputNull);
                     return Helper.Serialize(answer);
                 }
 
-                Logger.Log(LogLevels.logDEBUG, $"Received message: {data}", LogDestination.ErrorLogFile);
+                Logger.Log(LogLevels.Debug, $"Received message: {data}", LogDestination.ErrorLogFile);
 
                 DataContainer container = Helper.Deserialize<DataContainer>(data);
                 if (container == null)
                 {
                     string errMsg = $"Invalid input data: {data}";
-                    Logger.Log(LogLevels.logERROR, errMsg, LogDestination.ErrorLogFile);
+                    Logger.Log(LogLevels.Error, errMsg, LogDestination.ErrorLogFile);
                     answer.Result = new ResultMessage(ResultCode.ERROR, errMsg, ErrorCode.InputNull);
                     return Helper.Serialize(answer);
                 }
@@ -889,7 +889,7 @@ namespace DORLELIO.Cliptest.SignalR.Server
                 if (container.ProcessAction == ProcessActions.TestConnection)
                 {
                     string infoMsg = "Connection test successful";
-                    Logger.Log(LogLevels.logDEBUG, infoMsg, LogDestination.ErrorLogFile);
+                    Logger.Log(LogLevels.Debug, infoMsg, LogDestination.ErrorLogFile);
                     answer.Result = new ResultMessage(ResultCode.SUCCESS);
                     return Helper.Serialize(answer);
                 }
@@ -897,7 +897,7 @@ namespace DORLELIO.Cliptest.SignalR.Server
                 if (container.ProcessAction != ProcessActions.Subscribe)
                 {
                     string errMsg = $"Invalid process action: {container.ProcessAction}";
-                    Logger.Log(LogLevels.logERROR, errMsg, LogDestination.ErrorLogFile);
+                    Logger.Log(LogLevels.Error, errMsg, LogDestination.ErrorLogFile);
                     answer.Result = new ResultMessage(ResultCode.ERROR, errMsg, ErrorCode.InvalidProcessAction);
                     return Helper.Serialize(answer);
                 }
@@ -906,7 +906,7 @@ namespace DORLELIO.Cliptest.SignalR.Server
                 if (subscribeMessage == null)
                 {
                     string errMsg = $"Invalid input data: {container.Data}";
-                    Logger.Log(LogLevels.logERROR, errMsg, LogDestination.ErrorLogFile);
+                    Logger.Log(LogLevels.Error, errMsg, LogDestination.ErrorLogFile);
                     answer.Result = new ResultMessage(ResultCode.ERROR, errMsg, ErrorCode.InputNull);
                     return Helper.Serialize(answer);
                 }
@@ -915,25 +915,25 @@ namespace DORLELIO.Cliptest.SignalR.Server
 
                 if (_client == null)
                 {
-                    Logger.Log(LogLevels.logERROR, subscribeResult.Message);
+                    Logger.Log(LogLevels.Error, subscribeResult.Message);
                     answer.Result = subscribeResult;
                     return Helper.Serialize(answer);
                 }
 
-                Logger.Log(LogLevels.logINFO, string.Format("Client \"{0}\" from \"{2}\" subscribed with session Id: \"{1}\"", subscribeMessage.ClientId, SessionId, _clientAddress), LogDestination.ErrorLogFile);
+                Logger.Log(LogLevels.Info, string.Format("Client \"{0}\" from \"{2}\" subscribed with session Id: \"{1}\"", subscribeMessage.ClientId, SessionId, _clientAddress), LogDestination.ErrorLogFile);
                 XElement returnXml = Helper.Serialize(answer);
                 
-                Logger.Log(LogLevels.logDEBUG, $"Sending message: {returnXml}", LogDestination.ErrorLogFile);
+                Logger.Log(LogLevels.Debug, $"Sending message: {returnXml}", LogDestination.ErrorLogFile);
                 return returnXml;
             }
             catch (Exception e)
             {
                 CloseSession(true);
                 string errMsg = "Error subscribing client";
-                Logger.Log(LogLevels.logFATAL, errMsg, e, LogDestination.ErrorLogFile);
+                Logger.Log(LogLevels.Fatal, errMsg, e, LogDestination.ErrorLogFile);
                 answer.Result = new ResultMessage(ResultCode.ERROR, errMsg, ErrorCode.UnknownError);
                 XElement result = Helper.Serialize(answer);
-                Logger.Log(LogLevels.logDEBUG, $"Sending message: {result}", LogDestination.ErrorLogFile);
+                Logger.Log(LogLevels.Debug, $"Sending message: {result}", LogDestination.ErrorLogFile);
                 return result;
             }
         }
@@ -946,7 +946,7 @@ namespace DORLELIO.Cliptest.SignalR.Server
             }
             catch (Exception e)
             {
-                Logger.Log(LogLevels.logERROR, "Error getting ip address", e);
+                Logger.Log(LogLevels.Error, "Error getting ip address", e);
                 return string.Empty;
             }
         }
@@ -959,7 +959,7 @@ namespace DORLELIO.Cliptest.SignalR.Server
             }
             catch (Exception e)
             {
-                Logger.Log(LogLevels.logERROR, "Error getting machine name for address " + ip, e);
+                Logger.Log(LogLevels.Error, "Error getting machine name for address " + ip, e);
                 return "Unknown";
             }
         }
@@ -969,11 +969,11 @@ namespace DORLELIO.Cliptest.SignalR.Server
             try
             {
                 CloseSession(true);
-                Logger.Log(LogLevels.logINFO, $"Client \"{(_client != null ? _client.ClientId : string.Empty)}\" unsubscribed with session Id: \"{SessionId}\"", LogDestination.ErrorLogFile);
+                Logger.Log(LogLevels.Info, $"Client \"{(_client != null ? _client.ClientId : string.Empty)}\" unsubscribed with session Id: \"{SessionId}\"", LogDestination.ErrorLogFile);
             }
             catch (Exception e)
             {
-                Logger.Log(LogLevels.logFATAL, "Error unsubscribing client=" + (_client != null ? _client.ClientId : string.Empty), e, LogDestination.ErrorLogFile);
+                Logger.Log(LogLevels.Fatal, "Error unsubscribing client=" + (_client != null ? _client.ClientId : string.Empty), e, LogDestination.ErrorLogFile);
             }
         }
 
@@ -982,11 +982,11 @@ namespace DORLELIO.Cliptest.SignalR.Server
             try
             {
                 CloseSession(emitSignalrClose);
-                Logger.Log(LogLevels.logINFO, $"Client \"{(_client != null ? _client.ClientId : string.Empty)}\" unsubscribed with session Id: \"{SessionId}\"", LogDestination.ErrorLogFile);
+                Logger.Log(LogLevels.Info, $"Client \"{(_client != null ? _client.ClientId : string.Empty)}\" unsubscribed with session Id: \"{SessionId}\"", LogDestination.ErrorLogFile);
             }
             catch (Exception e)
             {
-                Logger.Log(LogLevels.logFATAL, "Error unsubscribing client=" + (_client != null ? _client.ClientId : string.Empty), e, LogDestination.ErrorLogFile);
+                Logger.Log(LogLevels.Fatal, "Error unsubscribing client=" + (_client != null ? _client.ClientId : string.Empty), e, LogDestination.ErrorLogFile);
             }
         }
 
@@ -995,11 +995,11 @@ namespace DORLELIO.Cliptest.SignalR.Server
         {
             if (_client == null)
             {
-                Logger.Log(LogLevels.logERROR, "Client reference in session=" + SessionId + " is null - try to recover");
+                Logger.Log(LogLevels.Error, "Client reference in session=" + SessionId + " is null - try to recover");
                 if (client != null)
                 {
                     _client = client;
-                    Logger.Log(LogLevels.logERROR, "Regained client reference");
+                    Logger.Log(LogLevels.Error, "Regained client reference");
                 }
             }
 
@@ -1008,7 +1008,7 @@ namespace DORLELIO.Cliptest.SignalR.Server
 
         private void CloseSession(bool emitSignalrClose)
         {
-            Logger.Log(LogLevels.logDEBUG, "Try closing session");
+            Logger.Log(LogLevels.Debug, "Try closing session");
             _connectionClosing.Set();
             try
             {
@@ -1022,7 +1022,7 @@ namespace DORLELIO.Cliptest.SignalR.Server
             }
             catch (Exception e)
             {
-                Logger.Log(LogLevels.logFATAL, "Error closing session", e);
+                Logger.Log(LogLevels.Fatal, "Error closing session", e);
                 _connectionClosing.Reset();
             }
         }
@@ -1034,7 +1034,7 @@ namespace DORLELIO.Cliptest.SignalR.Server
             {
                 if (disposing)
                 {
-                    Logger.Log(LogLevels.logDEBUG, "SessionProcessor (" + SessionId + ") disposed.");
+                    Logger.Log(LogLevels.Debug, "SessionProcessor (" + SessionId + ") disposed.");
                 }
                 _disposed = true;
             }

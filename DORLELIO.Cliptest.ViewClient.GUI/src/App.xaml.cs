@@ -24,7 +24,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI
         // handlers of the second App fragment (DORLELIO/Cliptest/ViewClient/App.xaml.cs), wired in App.xaml
         private void OnDispatcherUnhandledException(object sender, System.Windows.Threading.DispatcherUnhandledExceptionEventArgs e)
         {
-            Base.Misc.Logger.Log(Base.DataTypes.Enums.LogLevels.Critical, e.Exception, Base.DataTypes.Enums.LogDestination.Both);
+            Base.Misc.Logger.Log(Base.DataTypes.Enums.LogLevels.Fatal, e.Exception, Base.DataTypes.Enums.LogDestination.Both);
             e.Handled = true;
         }
 

@@ -59,7 +59,7 @@ public class BlazorManager : IDisposable
             // A failed load is logged as critical but does not stop the server from starting.
             if (!DORLELIO.Library.BlazorComponents.Identity.EncryptedXmlFile.StaticStorage.Load(System.IO.Path.Combine(Constants.ConfigurationFolder, "storage"), out Exception ex))
             {
-                Logger.Log(LogLevels.Critical, ex, default(LogDestination));
+                Logger.Log(LogLevels.Fatal, ex, default(LogDestination));
             }
         }
 

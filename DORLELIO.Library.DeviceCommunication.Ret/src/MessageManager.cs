@@ -164,7 +164,7 @@ namespace DORLELIO.Library.DeviceCommunication.Ret
             // warning, and the message is still sent.
             if (rootNode != null && !rootNode.NoAwaitingAck.WaitOne(0))
             {
-                Logger.Log(LogLevels.Warning, $"Root-Node '{rootNode}' of Node '{node}' has still an awaiting NACK. But there was no response => reset.");
+                Logger.Log(LogLevels.Warn, $"Root-Node '{rootNode}' of Node '{node}' has still an awaiting NACK. But there was no response => reset.");
             }
 
             Logger.Log(LogLevels.Debug, string.Format("Sending Message: {0}", e.Message));
@@ -386,7 +386,7 @@ namespace DORLELIO.Library.DeviceCommunication.Ret
             }
             catch (Exception e)
             {
-                Logger.Log(LogLevels.Exception, "Exception in JoinChannelStates", e);
+                Logger.Log(LogLevels.Error, "Exception in JoinChannelStates", e);
                 // On failure the reply is returned as received, without merging in the
                 // configuration.
                 return states;
@@ -472,7 +472,7 @@ namespace DORLELIO.Library.DeviceCommunication.Ret
             var node = Nodes.FirstOrDefault(x => x.SerialNumber == serialNumber);
             if (node == null)
             {
-                Logger.Log(LogLevels.Warning, string.Format("Node with serialnumber {0} not found", serialNumber));
+                Logger.Log(LogLevels.Warn, string.Format("Node with serialnumber {0} not found", serialNumber));
                 // An unknown serial number yields an empty list, while a timeout yields null, so
                 // callers must handle both.
                 return new List<ChannelInfo>();
@@ -501,7 +501,7 @@ namespace DORLELIO.Library.DeviceCommunication.Ret
             if (result)
                 return node.IoConfiguration;
 
-            Logger.Log(LogLevels.Warning, $"ReadChannelConfiguration timed out");
+            Logger.Log(LogLevels.Warn, $"ReadChannelConfiguration timed out");
             return null;
         }
 
@@ -538,7 +538,7 @@ namespace DORLELIO.Library.DeviceCommunication.Ret
             var node = Nodes.FirstOrDefault(x => x.SerialNumber == serialNumber);
             if (node == null)
             {
-                Logger.Log(LogLevels.Warning, string.Format("Node with serialnumber {0} not found", serialNumber));
+                Logger.Log(LogLevels.Warn, string.Format("Node with serialnumber {0} not found", serialNumber));
                 // "Unknown" is returned both for an unknown node and for a timeout.
                 return "Unknown";
             }
@@ -554,7 +554,7 @@ namespace DORLELIO.Library.DeviceCommunication.Ret
             if (result)
                 return $"{node.FirmwareVersion}";
 
-            Logger.Log(LogLevels.Warning, $"GetFirmwareVersion timed out");
+            Logger.Log(LogLevels.Warn, $"GetFirmwareVersion timed out");
             return "Unknown";
         }
 
@@ -564,7 +564,7 @@ namespace DORLELIO.Library.DeviceCommunication.Ret
             var node = Nodes.FirstOrDefault(x => x.Address.Base == address);
             if (node == null)
             {
-                Logger.Log(LogLevels.Warning, string.Format("Node with serialnumber {0} not found", address));
+                Logger.Log(LogLevels.Warn, string.Format("Node with serialnumber {0} not found", address));
                 return "Unknown";
             }
 
@@ -579,7 +579,7 @@ namespace DORLELIO.Library.DeviceCommunication.Ret
             if (result)
                 return $"{node.SerialNumber}";
 
-            Logger.Log(LogLevels.Warning, $"GetSerialNumber timed out");
+            Logger.Log(LogLevels.Warn, $"GetSerialNumber timed out");
             return "Unknown";
         }
 
@@ -588,7 +588,7 @@ namespace DORLELIO.Library.DeviceCommunication.Ret
             var node = Nodes.FirstOrDefault(x => x.SerialNumber == serialNumber);
             if (node == null)
             {
-                Logger.Log(LogLevels.Warning, string.Format("Node with serialnumber {0} not found", serialNumber));
+                Logger.Log(LogLevels.Warn, string.Format("Node with serialnumber {0} not found", serialNumber));
                 return new List<ChannelInfo>();
             }
 
@@ -603,7 +603,7 @@ namespace DORLELIO.Library.DeviceCommunication.Ret
             if (result)
                 return node.InputChannelStates;
 
-            Logger.Log(LogLevels.Warning, $"ReadInputChannels timed out");
+            Logger.Log(LogLevels.Warn, $"ReadInputChannels timed out");
             return null;
         }
 
@@ -612,7 +612,7 @@ namespace DORLELIO.Library.DeviceCommunication.Ret
             var node = Nodes.FirstOrDefault(x => x.SerialNumber == serialNumber);
             if (node == null)
             {
-                Logger.Log(LogLevels.Warning, string.Format("Node with serialnumber {0} not found", serialNumber));
+                Logger.Log(LogLevels.Warn, string.Format("Node with serialnumber {0} not found", serialNumber));
                 return new List<ChannelInfo>();
             }
 
@@ -627,7 +627,7 @@ namespace DORLELIO.Library.DeviceCommunication.Ret
             if (result)
                 return node.OutputChannelStates;
 
-            Logger.Log(LogLevels.Warning, $"ReadOutputChannels timed out");
+            Logger.Log(LogLevels.Warn, $"ReadOutputChannels timed out");
             return null;
         }
         #endregion

@@ -20,7 +20,7 @@ public class LoggerTests
             Logger.SetLogPath(dir);
             Logger.SetLogLevel(LogLevels.Warn);
             Logger.Log(LogLevels.Info, "not written", LogDestination.Backend);
-            Logger.Log(LogLevels.ERROR, "written {0}", "once", LogDestination.Database);
+            Logger.Log(LogLevels.Error, "written {0}", "once", LogDestination.Database);
             Logger.Log(exception: new InvalidOperationException("boom"), logDestination: LogDestination.File);
 
             var backendLog = File.ReadAllText(Path.Combine(dir, "Backend.log"));

@@ -90,6 +90,14 @@ public class ServiceTests : IClassFixture<ServiceFixture>
     }
 
     [Fact]
+    public void ServiceStatus_NamesTheLevelOfTheLatestErrors()
+    {
+        Logger.Log(LogLevels.Error, "latest error of the status test");
+        var errors = Processor.GetServiceStatus().StatusMessages.Single(m => m?.Description == StatusMessageDescriptions.Errors);
+        Assert.Contains(errors.StatusDetails, d => d.Key == StatusDetailKeys.ServiceLatestErrors && d.Value == "Error: latest error of the status test");
+    }
+
+    [Fact]
     public void Subscribe_Unlicensed_IsAnsweredNotLicensed_AndMasterClientGetsUnlicensedStatus()
     {
         Assert.Null(Processor.Subscribe("WP1", ClientType.ViewClient, new Session(), out var error));

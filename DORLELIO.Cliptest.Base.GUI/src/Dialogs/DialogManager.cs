@@ -122,7 +122,7 @@ namespace DORLELIO.Cliptest.Base.GUI.Dialogs
                             break;
 
                         default:
-                            Logger.Log(LogLevels.Warning, new NotImplementedException($"{nameof(DialogResult)} [{content.Result}] not handled in {nameof(content.ContinueAction)}"));
+                            Logger.Log(LogLevels.Warn, new NotImplementedException($"{nameof(DialogResult)} [{content.Result}] not handled in {nameof(content.ContinueAction)}"));
                             break;
                     }
                 }
@@ -198,7 +198,7 @@ namespace DORLELIO.Cliptest.Base.GUI.Dialogs
                             break;
 
                         default:
-                            Logger.Log(LogLevels.Warning, new NotImplementedException($"{nameof(DialogResult)} [{content.Result}] not handled in {nameof(content.ContinueAction)}"));
+                            Logger.Log(LogLevels.Warn, new NotImplementedException($"{nameof(DialogResult)} [{content.Result}] not handled in {nameof(content.ContinueAction)}"));
                             break;
                     }
                 }

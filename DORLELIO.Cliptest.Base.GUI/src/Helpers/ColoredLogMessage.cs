@@ -27,7 +27,7 @@ namespace DORLELIO.Cliptest.Base.GUI.Helpers
 				case LogLevels.Info:
 					Color = Colors.Green.ToString();
 					return;
-				case LogLevels.Warning:
+				case LogLevels.Warn:
 					Color = Colors.Yellow.ToString();
 					break;
 				case LogLevels.Error:

@@ -327,7 +327,7 @@ namespace DORLELIO.Cliptest.Interface.DRARIVEX.SettingsControl
 			}
 			catch (Exception e)
 			{
-				Logger.Log(LogLevels.Warning, e);
+				Logger.Log(LogLevels.Warn, e);
 			}
 
 		}
@@ -400,7 +400,7 @@ namespace DORLELIO.Cliptest.Interface.DRARIVEX.SettingsControl
 			}
 			catch (Exception e)
 			{
-				Logger.Log(LogLevels.Warning, e);
+				Logger.Log(LogLevels.Warn, e);
 			}
 		}
 

@@ -397,7 +397,7 @@ namespace DORLELIO.Cliptest.Interface.NonJIT.SettingsControl
 
                 if (!conOk)
                 {
-                    Logger.Log(LogLevels.Warning, "Failed to parse connection string", LogDestination.File);
+                    Logger.Log(LogLevels.Warn, "Failed to parse connection string", LogDestination.File);
                 }
                 else
                 {

@@ -159,7 +159,7 @@ namespace DORLELIO.Cliptest.Interface.SOLVIVIA.SettingsControl
             }
             catch (Exception e)
             {
-                Logger.Log(LogLevels.FATAL, e);
+                Logger.Log(LogLevels.Fatal, e);
             }
         }
 

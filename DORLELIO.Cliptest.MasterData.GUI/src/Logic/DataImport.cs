@@ -223,7 +223,7 @@ namespace DORLELIO.Cliptest.MasterData.GUI.Logic
             {
                 // Errors are shown to the user as a popup instead of being rethrown, so callers
                 // awaiting the task cannot tell a failed import from a completed one.
-                Logger.Log(LogLevels.ERROR, exception, LogDestination.POPUP);
+                Logger.Log(LogLevels.Error, exception, LogDestination.POPUP);
             }
         }
         #endregion ImportFromCsvFiles

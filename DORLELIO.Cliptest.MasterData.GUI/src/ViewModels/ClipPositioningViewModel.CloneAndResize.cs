@@ -113,7 +113,7 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
                         // position and the rest stay untouched, which is why a warning is logged.
                         if (clipCopy.Count() > 1)
                         {
-                            Logger.Log(Base.DataTypes.Enums.LogLevels.Warning,
+                            Logger.Log(Base.DataTypes.Enums.LogLevels.Warn,
                                 string.Format(Resources.ClipPositioningViewModel_ClipOrderSavingHelperMethod_PositioningOfSelectedClipFailed,
                                 this.SelectedBoard.Title, board.Title, clp.LED), Base.DataTypes.Enums.LogDestination.File);
                         }

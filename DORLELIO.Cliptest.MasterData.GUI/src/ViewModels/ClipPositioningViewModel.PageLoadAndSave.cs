@@ -64,7 +64,7 @@ public partial class ClipPositioningViewModel : PageViewModelBase
       }
       else
       {
-         Logger.Log(LogLevels.ERROR, $"ERROR IN DATACONTAINER:<{dataContainer.Result.Message}>");
+         Logger.Log(LogLevels.Error, $"ERROR IN DATACONTAINER:<{dataContainer.Result.Message}>");
          await CloseCurrentProgressDialog();
       }
    }
@@ -77,7 +77,7 @@ public partial class ClipPositioningViewModel : PageViewModelBase
 
       if (ResultCode.ERROR == dataContainer.Result.Code)
       {
-         Logger.Log(LogLevels.ERROR, $"ERROR IN DATACONTAINER:<{dataContainer.Result.Message}>");
+         Logger.Log(LogLevels.Error, $"ERROR IN DATACONTAINER:<{dataContainer.Result.Message}>");
       }
       else
       {
@@ -90,7 +90,7 @@ public partial class ClipPositioningViewModel : PageViewModelBase
    private async void OnCommunicationExceptionAsync(Exception ex)
    {
       await CloseCurrentProgressDialog();
-      Logger.Log(LogLevels.ERROR, ex.Message, ex);
+      Logger.Log(LogLevels.Error, ex.Message, ex);
       ShowMessageDialog(Resources.CommunicationExceptionTitle, ex.Message);
    }
 

@@ -245,7 +245,7 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
 			}
 			catch (Exception e)
 			{
-				Logger.Log(LogLevels.ErrorLine, e, LogDestination.MainLog);
+				Logger.Log(LogLevels.Error, e, LogDestination.MainLog);
 			}
 		}
 

@@ -339,7 +339,7 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
             // Log the result if stopping did not succeed.
             if (response.Result.Code != ResultCode.Success)
             {
-                Logger.Log(LogLevels.Warning, response.Result.Message, LogDestination.LogFileAndDebug);
+                Logger.Log(LogLevels.Warn, response.Result.Message, LogDestination.LogFileAndDebug);
             }
 
             // Disconnect from events.

@@ -254,7 +254,7 @@ namespace DORLELIO.Cliptest.MasterData.GUI.ViewModels
 
             // Logged at verbose level with a message-box destination, once for every endpoint
             // found.
-            Logger.Log(LogLevels.Verbose, j, LogDestination.MESSAGEBOX);
+            Logger.Log(LogLevels.Trace, j, LogDestination.MESSAGEBOX);
 
             // Each progress report adds a row; nothing removes duplicates when the same endpoint
             // is announced twice.

@@ -89,7 +89,7 @@ namespace DORLELIO.Cliptest.Service.Backend.Base
                     }
                     catch (Exception ex)
                     {
-                        Logger.Log(LogLevels.Critical, ex, LogDestination.File);
+                        Logger.Log(LogLevels.Fatal, ex, LogDestination.File);
                     }
                     finally
                     {
@@ -97,7 +97,7 @@ namespace DORLELIO.Cliptest.Service.Backend.Base
                     }
                 }
                 else
-                    Logger.Log(LogLevels.Warning, "Couldn´t aquire lock on ClipStatus in ExchangeClipAddress");
+                    Logger.Log(LogLevels.Warn, "Couldn´t aquire lock on ClipStatus in ExchangeClipAddress");
 
                 return new ReturnContainer(ResultCode.Ok);
 
@@ -232,7 +232,7 @@ namespace DORLELIO.Cliptest.Service.Backend.Base
                 // whatever the other files added.
                 if (cancellationToken.IsCancellationRequested)
                 {
-                    Logger.Log(LogLevels.Warning, "Reading of files was cancelled", LogDestination.File);
+                    Logger.Log(LogLevels.Warn, "Reading of files was cancelled", LogDestination.File);
                     return;
                 }
 

@@ -295,7 +295,7 @@ namespace DORLELIO.Cliptest.Service.Backend.Base
                 }
                 else
                 {
-                    Logger.Log(LogLevels.Warning, $"Couldn´t aquire lock on ClipStatus in {nameof(SetMasterData)}");
+                    Logger.Log(LogLevels.Warn, $"Couldn´t aquire lock on ClipStatus in {nameof(SetMasterData)}");
                 }
 
                 Boards.AddRange(boardList);
@@ -322,7 +322,7 @@ namespace DORLELIO.Cliptest.Service.Backend.Base
                 }
                 else
                 {
-                    Logger.Log(LogLevels.Warning, $"Couldn´t aquire lock on ClipStatusLogs in {nameof(SetMasterData)}");
+                    Logger.Log(LogLevels.Warn, $"Couldn´t aquire lock on ClipStatusLogs in {nameof(SetMasterData)}");
                 }
 
                 Modules.AddRange(moduleList);

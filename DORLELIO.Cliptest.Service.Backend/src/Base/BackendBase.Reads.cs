@@ -50,7 +50,7 @@ public abstract partial class BackendBase : IBackend, IDisposable
         }
         catch(Exception ex)
         {
-            Logger.Log(LogLevels.Warning, ex, LogDestination.AppLog);
+            Logger.Log(LogLevels.Warn, ex, LogDestination.AppLog);
             return -1;
         }
     }
@@ -146,7 +146,7 @@ public abstract partial class BackendBase : IBackend, IDisposable
                 {
                     // An error inside the lock is logged and null is returned, while the finally
                     // block still releases the lock.
-                    Logger.Log(LogLevels.Exception, e, LogDestination.AppLog);
+                    Logger.Log(LogLevels.Error, e, LogDestination.AppLog);
                 }
                 finally
                 {
@@ -155,7 +155,7 @@ public abstract partial class BackendBase : IBackend, IDisposable
             }
             else
             {
-                Logger.Log(LogLevels.Warning, "Couldn´t aquire lock on ClipStatus in GetClipStatusList", LogDestination.AppLog);
+                Logger.Log(LogLevels.Warn, "Couldn´t aquire lock on ClipStatus in GetClipStatusList", LogDestination.AppLog);
             }
 
             return clipStatus;
@@ -200,7 +200,7 @@ public abstract partial class BackendBase : IBackend, IDisposable
 
             if(testboard == null)
             {
-                Logger.Log(LogLevels.Warning, "Board " + board + " not found in masterdata", LogDestination.AppLog);
+                Logger.Log(LogLevels.Warn, "Board " + board + " not found in masterdata", LogDestination.AppLog);
                 return new List<int>();
             }
 
@@ -284,7 +284,7 @@ public abstract partial class BackendBase : IBackend, IDisposable
                 if(!clipStatusLogs.Any())
                 {
                     // cannot test clip without status log information!
-                    Logger.Log(LogLevels.Critical , "No cliplog information for clip=" + clip.Address, LogDestination.AppLog);
+                    Logger.Log(LogLevels.Fatal , "No cliplog information for clip=" + clip.Address, LogDestination.AppLog);
                     continue;
                 }
 
@@ -332,7 +332,7 @@ public abstract partial class BackendBase : IBackend, IDisposable
             {
                 return ReadImage(imageId);
             }
-            Logger.Log(LogLevels.Warning, $"Image with id {imageId} not found in {BackendImagesFolderPath}", LogDestination.AppLog);
+            Logger.Log(LogLevels.Warn, $"Image with id {imageId} not found in {BackendImagesFolderPath}", LogDestination.AppLog);
             return string.Empty;
         }
         catch(Exception ex)

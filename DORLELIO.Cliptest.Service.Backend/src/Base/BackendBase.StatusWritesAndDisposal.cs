@@ -38,7 +38,7 @@ namespace DORLELIO.Cliptest.Service.Backend.Base
 				if (resultBoard == null)
 				{
 					var msg = $"Board={board} not found in Masterdata";
-					Logger.Log(LogLevels.Warning, msg, LogDestination.File);
+					Logger.Log(LogLevels.Warn, msg, LogDestination.File);
 					return;
 				}
 
@@ -134,7 +134,7 @@ namespace DORLELIO.Cliptest.Service.Backend.Base
 					}
 					catch (Exception ex)
 					{
-						Logger.Log(LogLevels.Critical, ex, LogDestination.File);
+						Logger.Log(LogLevels.Fatal, ex, LogDestination.File);
 					}
 					finally
 					{
@@ -143,7 +143,7 @@ namespace DORLELIO.Cliptest.Service.Backend.Base
 				}
 				else
 				{
-					Logger.Log(LogLevels.Warning, "Couldn´t aquire lock on ClipStatus in WriteClipStatus", LogDestination.File);
+					Logger.Log(LogLevels.Warn, "Couldn´t aquire lock on ClipStatus in WriteClipStatus", LogDestination.File);
 				}
 
 				// If ClipStatusLog isn´t enabled, there´s nothing more left to do
@@ -163,7 +163,7 @@ namespace DORLELIO.Cliptest.Service.Backend.Base
 						// in one call.
 						if (count > this._maximumClipStatusLogEntries)
 						{
-							Logger.Log(LogLevels.Warning, $"Too much entries for ClipStatusLog. Deleting {count} entries.", LogDestination.File);
+							Logger.Log(LogLevels.Warn, $"Too much entries for ClipStatusLog. Deleting {count} entries.", LogDestination.File);
 							ClipStatusLogs.Clear();
 						}
 
@@ -183,7 +183,7 @@ namespace DORLELIO.Cliptest.Service.Backend.Base
 					}
 					catch (Exception ex)
 					{
-						Logger.Log(LogLevels.Critical, ex, LogDestination.File);
+						Logger.Log(LogLevels.Fatal, ex, LogDestination.File);
 					}
 					finally
 					{
@@ -192,7 +192,7 @@ namespace DORLELIO.Cliptest.Service.Backend.Base
 				}
 				else
 				{
-					Logger.Log(LogLevels.Warning, "Couldn´t aquire lock on ClipStatusLogs in WriteClipStatus", LogDestination.File);
+					Logger.Log(LogLevels.Warn, "Couldn´t aquire lock on ClipStatusLogs in WriteClipStatus", LogDestination.File);
 				}
 
 			}

@@ -154,7 +154,7 @@ namespace DORLELIO.Cliptest.Service.Backend.Base
                     if (RuntimeDataChanged)
                     {
                         SaveRuntimeData();
-                        Logger.Log(LogLevels.DebugMajor, "Save runtime data done.");
+                        Logger.Log(LogLevels.Debug, "Save runtime data done.");
                     }
                 }
             }
@@ -281,7 +281,7 @@ namespace DORLELIO.Cliptest.Service.Backend.Base
             }
             else
             {
-                Logger.Log(LogLevels.Warning, $"Couldn´t aquire lock on {nameof(ClipStatusLogs)} in {nameof(CleanClipStatusLog)}");
+                Logger.Log(LogLevels.Warn, $"Couldn´t aquire lock on {nameof(ClipStatusLogs)} in {nameof(CleanClipStatusLog)}");
             }
         }
 

@@ -304,7 +304,7 @@ public abstract partial class BackendBase : IBackend, IDisposable
         {
             // Delete errors are logged and swallowed, so callers cannot tell whether the file is
             // gone.
-            Logger.Log(LogLevels.ERROR, "Could not delete file " + fileName, ex);
+            Logger.Log(LogLevels.Error, "Could not delete file " + fileName, ex);
         }
     }
 
@@ -326,12 +326,12 @@ public abstract partial class BackendBase : IBackend, IDisposable
                                        CultureInfo.InvariantCulture,
                                        DateTimeStyles.None,
                                        out var fileDateTime)) return fileDateTime;
-            Logger.Log(LogLevels.TRACE, "Could not parse date time from file name " + fileInfo.FullName);
+            Logger.Log(LogLevels.Trace, "Could not parse date time from file name " + fileInfo.FullName);
             return null;
         }
         catch(Exception ex)
         {
-            Logger.Log(LogLevels.TRACE, ex);
+            Logger.Log(LogLevels.Trace, ex);
             return null;
         }
     }
@@ -349,7 +349,7 @@ public abstract partial class BackendBase : IBackend, IDisposable
         }
         catch (Exception ex)
         {
-            Logger.Log(LogLevels.WARN, ex);
+            Logger.Log(LogLevels.Warn, ex);
             return 0;
         }
     }
@@ -373,7 +373,7 @@ public abstract partial class BackendBase : IBackend, IDisposable
                 //no clip status log entries available
                 if (!clipStatusLogs.Any())
                 {
-                    Logger.Log(LogLevels.TRACE, "No cliplog information for clip=" + clip.Address);
+                    Logger.Log(LogLevels.Trace, "No cliplog information for clip=" + clip.Address);
                     // With no log entries the summary is set to null rather than left at an empty
                     // info, so callers must handle a missing summary.
                     clip.ClipStatusLogInfoPre = null;
@@ -440,7 +440,7 @@ public abstract partial class BackendBase : IBackend, IDisposable
         {
             // One failing clip aborts the remaining clips in this call; clips already processed
             // keep their new summary, the rest keep their previous one.
-            Logger.Log(LogLevels.ERROR, ex.Message, ex);
+            Logger.Log(LogLevels.Error, ex.Message, ex);
         }
     }
 
@@ -465,7 +465,7 @@ public abstract partial class BackendBase : IBackend, IDisposable
                 //no clip status log entries available
                 if (!clipStatusLogs.Any())
                 {
-                    Logger.Log(LogLevels.TRACE, "No cliplog information for clip=" + clip.Address);
+                    Logger.Log(LogLevels.Trace, "No cliplog information for clip=" + clip.Address);
                     clip.ClipStatusLogInfo = null;
                     continue;
                 }
@@ -520,7 +520,7 @@ public abstract partial class BackendBase : IBackend, IDisposable
         }
         catch (Exception ex)
         {
-            Logger.Log(LogLevels.ERROR, ex.Message, ex);
+            Logger.Log(LogLevels.Error, ex.Message, ex);
         }
     }
 
@@ -538,7 +538,7 @@ public abstract partial class BackendBase : IBackend, IDisposable
         }
         catch (Exception ex)
         {
-            Logger.Log(LogLevels.FATAL, ex);
+            Logger.Log(LogLevels.Fatal, ex);
             // A missing or unreadable image yields an empty string instead of an exception.
             return string.Empty;
         }
@@ -565,7 +565,7 @@ public abstract partial class BackendBase : IBackend, IDisposable
         }
         catch (Exception ex)
         {
-            Logger.Log(LogLevels.FATAL, ex);
+            Logger.Log(LogLevels.Fatal, ex);
             return new List<Guid>();
         }
     }
@@ -626,7 +626,7 @@ public abstract partial class BackendBase : IBackend, IDisposable
             {
                 var orderType = OrderTypes.FirstOrDefault(t => t.Name.Equals(clip.KSKTypeName, StringComparison.InvariantCultureIgnoreCase));
                 if (orderType != null) { clip.KSKType = orderType; continue; }
-                Logger.Log(LogLevels.WARN, "OrderType " + clip.KSKTypeName + " not found in MasterData - added to masterdata");
+                Logger.Log(LogLevels.Warn, "OrderType " + clip.KSKTypeName + " not found in MasterData - added to masterdata");
                 // Unknown names create a new key type and add it to OrderTypes, so the next clip
                 // with the same name finds it by the lookup above instead of adding a second one.
                 var orderTypeNew = new OrderType(clip.KSKTypeName);
@@ -636,7 +636,7 @@ public abstract partial class BackendBase : IBackend, IDisposable
         }
         catch (Exception ex)
         {
-            Logger.Log(LogLevels.ERROR, ex, LogDestination.All);
+            Logger.Log(LogLevels.Error, ex, LogDestination.All);
         }
     }
 

@@ -179,7 +179,7 @@ namespace DORLELIO.Cliptest.Service.Backend.Sql
             }
             catch (Exception e)
             {
-                Logger.Log(LogLevels.Warning, e, LogDestination.Database);
+                Logger.Log(LogLevels.Warn, e, LogDestination.Database);
                 return -1;
             }
         }

@@ -195,7 +195,7 @@ namespace DORLELIO.Cliptest.Service.Backend.Sql
                     return settings;
                 }
 
-                Logger.Log(LogLevels.Information, "ClientSettings updated from previous version");
+                Logger.Log(LogLevels.Info, "ClientSettings updated from previous version");
                 // The result of the write-back is not checked, so the migrated settings are
                 // returned even if saving them fails.
                 SetClientSetting(clientId, settings);

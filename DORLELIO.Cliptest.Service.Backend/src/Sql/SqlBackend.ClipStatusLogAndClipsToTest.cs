@@ -265,7 +265,7 @@ namespace DORLELIO.Cliptest.Service.Backend.Sql
                     : db.Boards.FirstOrDefault(b => b.Title == board);
                 if (b == null)
                 {
-                    Logger.Log(LogLevels.Warning, "Board " + board + " not found in masterdata");
+                    Logger.Log(LogLevels.Warn, "Board " + board + " not found in masterdata");
                     return new List<int>();
                 }
 

@@ -128,7 +128,7 @@ namespace DORLELIO.Cliptest.Service.Backend.Sql
 			finally
 			{
 				stopwatch.Stop();
-				Logger.Log(LogLevels.Duration, $"{nameof(GetMasterData)} - Duration: {stopwatch.Elapsed}");
+				Logger.Log(LogLevels.Debug, $"{nameof(GetMasterData)} - Duration: {stopwatch.Elapsed}");
 			}
 		}
 
@@ -185,7 +185,7 @@ namespace DORLELIO.Cliptest.Service.Backend.Sql
 			finally
 			{
 				stopwatch.Stop();
-				Logger.Log(LogLevels.Duration, $"{nameof(SetClipPositions)} - Duration: {stopwatch.Elapsed}");
+				Logger.Log(LogLevels.Debug, $"{nameof(SetClipPositions)} - Duration: {stopwatch.Elapsed}");
 			}
 		}
 
@@ -218,7 +218,7 @@ namespace DORLELIO.Cliptest.Service.Backend.Sql
 			finally
 			{
 				stopwatch.Stop();
-				Logger.Log(LogLevels.Duration, $"{nameof(GetImage)} - Duration: {stopwatch.Elapsed}");
+				Logger.Log(LogLevels.Debug, $"{nameof(GetImage)} - Duration: {stopwatch.Elapsed}");
 			}
 		}
 
@@ -290,7 +290,7 @@ namespace DORLELIO.Cliptest.Service.Backend.Sql
 			finally
 			{
 				stopwatch.Stop();
-				Logger.Log(LogLevels.Duration, $"{nameof(SetImage)} - Duration: {stopwatch.Elapsed}");
+				Logger.Log(LogLevels.Debug, $"{nameof(SetImage)} - Duration: {stopwatch.Elapsed}");
 			}
 		}
 
@@ -324,7 +324,7 @@ namespace DORLELIO.Cliptest.Service.Backend.Sql
 			finally
 			{
 				stopwatch.Stop();
-				Logger.Log(LogLevels.Duration, $"{nameof(GetMatrixLayout)} - Duration: {stopwatch.Elapsed}");
+				Logger.Log(LogLevels.Debug, $"{nameof(GetMatrixLayout)} - Duration: {stopwatch.Elapsed}");
 			}
 		}
 
@@ -392,7 +392,7 @@ namespace DORLELIO.Cliptest.Service.Backend.Sql
 			finally
 			{
 				stopwatch.Stop();
-				Logger.Log(LogLevels.Duration, $"{nameof(SetMatrixLayout)} - Duration: {stopwatch.Elapsed}");
+				Logger.Log(LogLevels.Debug, $"{nameof(SetMatrixLayout)} - Duration: {stopwatch.Elapsed}");
 			}
 		}
 	}

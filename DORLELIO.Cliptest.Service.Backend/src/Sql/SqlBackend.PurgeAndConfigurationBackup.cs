@@ -77,7 +77,7 @@ namespace DORLELIO.Cliptest.Service.Backend.Sql
                                         // Each type is saved on its own, so an exception in a
                                         // later type leaves earlier deletes committed.
                                         db.SaveChanges();
-                                        Logger.Log(LogLevels.logINFO, $"ADAT_TestData: {n} elements purged.", LogDestination.File);
+                                        Logger.Log(LogLevels.Info, $"ADAT_TestData: {n} elements purged.", LogDestination.File);
                                     }
                                     break;
                                 }
@@ -89,7 +89,7 @@ namespace DORLELIO.Cliptest.Service.Backend.Sql
                                     {
                                         db.ClipLogs.RemoveRange(qClipLogEntries);
                                         db.SaveChanges();
-                                        Logger.Log(LogLevels.logINFO, $"ClipLog: {n} elements purged", LogDestination.File);
+                                        Logger.Log(LogLevels.Info, $"ClipLog: {n} elements purged", LogDestination.File);
                                     }
                                     break;
                                 }
@@ -101,7 +101,7 @@ namespace DORLELIO.Cliptest.Service.Backend.Sql
                                     {
                                         db.ClipsToTests.RemoveRange(qCtt);
                                         db.SaveChanges();
-                                        Logger.Log(LogLevels.logINFO, $"ClipsToTest: {n} elements purged", LogDestination.File);
+                                        Logger.Log(LogLevels.Info, $"ClipsToTest: {n} elements purged", LogDestination.File);
                                     }
                                     break;
                                 }
@@ -126,7 +126,7 @@ namespace DORLELIO.Cliptest.Service.Backend.Sql
                                     db.VariantParameters.RemoveRange(queryVariantParameter);
                                     db.Variants.RemoveRange(queryVariants);
                                     db.SaveChanges();
-                                    Logger.Log(LogLevels.logINFO, $"Variants: {n} Variants, {nVp} Variant Parameters purged", LogDestination.File);
+                                    Logger.Log(LogLevels.Info, $"Variants: {n} Variants, {nVp} Variant Parameters purged", LogDestination.File);
                                 }
                                 // Types are checked against the variants left after the delete
                                 // above, so types freed by it are removed in the same pass.
@@ -141,7 +141,7 @@ namespace DORLELIO.Cliptest.Service.Backend.Sql
                                     {
                                         db.Ksktypes.RemoveRange(queryKskTypes);
                                         db.SaveChanges();
-                                        Logger.Log(LogLevels.logINFO, $"Variants: {n} KSKTypes purged", LogDestination.File);
+                                        Logger.Log(LogLevels.Info, $"Variants: {n} KSKTypes purged", LogDestination.File);
                                     }
                                     break;
                                 }
@@ -151,12 +151,12 @@ namespace DORLELIO.Cliptest.Service.Backend.Sql
             }
             catch (Exception e)
             {
-                Logger.Log(LogLevels.logERROR, e.Message, e, LogDestination.File);
+                Logger.Log(LogLevels.Error, e.Message, e, LogDestination.File);
             }
             finally
             {
                 stopwatch.Stop();
-                Logger.Log(LogLevels.logDEBUG, $"{nameof(PurgeDatabase)} - Duration: {stopwatch.Elapsed}", LogDestination.Trace);
+                Logger.Log(LogLevels.Debug, $"{nameof(PurgeDatabase)} - Duration: {stopwatch.Elapsed}", LogDestination.Trace);
             }
         }
 
@@ -223,7 +223,7 @@ namespace DORLELIO.Cliptest.Service.Backend.Sql
             finally
             {
                 stopwatch.Stop();
-                Logger.Log(LogLevels.logDEBUG, $"{nameof(CreateConfigurationBackup)} - Duration: {stopwatch.Elapsed}", LogDestination.Trace);
+                Logger.Log(LogLevels.Debug, $"{nameof(CreateConfigurationBackup)} - Duration: {stopwatch.Elapsed}", LogDestination.Trace);
             }       
         }
     }

@@ -126,7 +126,7 @@ namespace DORLELIO.Cliptest.Service.Backend.Sql
                     if ( brd == null )
                     {
                         var msg = $"Board={board} not found in Masterdata";
-                        Logger.Log( LogLevels.Warning, msg, LogDestination.All );
+                        Logger.Log( LogLevels.Warn, msg, LogDestination.All );
                     }
                     else
                     {
@@ -170,7 +170,7 @@ namespace DORLELIO.Cliptest.Service.Backend.Sql
                     if ( brd == null )
                     {
                         var msg = $"Board={board} not found in Masterdata";
-                        Logger.Log( LogLevels.Warning, msg, LogDestination.All );
+                        Logger.Log( LogLevels.Warn, msg, LogDestination.All );
                         // Unknown doubles as the result for "not found" and for any database
                         // error, so callers cannot tell the two apart.
                         return BoardStatus.Unknown;

@@ -35,14 +35,14 @@ public partial class SqlBackend : IBackend , IDisposable
 			// Check for invalid boards
 			if (masterData.Boards.Any(b => b.Title == null))
 			{
-				Logger.Log(LogLevels.ERR ,"One or more Boards are invalid.", LogDestination.LOG_AND_UI);
+				Logger.Log(LogLevels.Error ,"One or more Boards are invalid.", LogDestination.LOG_AND_UI);
 				return false;
 			}
 
 			// Check multiplicity of boards
 			if (masterData.Boards.Count != masterData.Boards.GroupBy(b => b.Title).Select(g => g.First()).Count())
 			{
-				Logger.Log(LogLevels.ERR ,"Boards are not unique.", LogDestination.LOG_AND_UI);
+				Logger.Log(LogLevels.Error ,"Boards are not unique.", LogDestination.LOG_AND_UI);
 				return false;
 			}
 
@@ -52,14 +52,14 @@ public partial class SqlBackend : IBackend , IDisposable
 				// Check for invalid clips
 				if (board.Clips.Any(c => c.Address == null))
 				{
-					Logger.Log(LogLevels.ERR ,"One or more Clips are invalid.", LogDestination.LOG_AND_UI);
+					Logger.Log(LogLevels.Error ,"One or more Clips are invalid.", LogDestination.LOG_AND_UI);
 					return false;
 				}
 
 				// Check multiplicity of clips
 				if (board.Clips.Count != board.Clips.GroupBy(c => new { c.Address, c.LED, c.KSKType }).Select(g => g.First()).Count())
 				{
-					Logger.Log(LogLevels.ERR ,"Clips are not unique.", LogDestination.LOG_AND_UI);
+					Logger.Log(LogLevels.Error ,"Clips are not unique.", LogDestination.LOG_AND_UI);
 					return false;
 				}
 
@@ -71,7 +71,7 @@ public partial class SqlBackend : IBackend , IDisposable
 					if (board.Clips.GroupBy(c => new { c.Address }).Select(g => g.First()).Count() != board.Clips.Count)
 					{
 						var message = "Multiple clips have same address. Check backend option for unique clip addresses.";
-						Logger.Log(LogLevels.ERR, message, LogDestination.LOG_AND_UI);
+						Logger.Log(LogLevels.Error, message, LogDestination.LOG_AND_UI);
 						return false;
 					}
 				}
@@ -80,35 +80,35 @@ public partial class SqlBackend : IBackend , IDisposable
 			// Check multiplicity of ClipsToTest
 			if (masterData.ClipsToTest.Count != masterData.ClipsToTest.GroupBy(ctt => new { ctt.ClipId, ctt.VariantId }).Select(g => g.First()).Count())
 			{
-				Logger.Log(LogLevels.ERR ,"ClipsToTest are not unique.", LogDestination.LOG_AND_UI);
+				Logger.Log(LogLevels.Error ,"ClipsToTest are not unique.", LogDestination.LOG_AND_UI);
 				return false;
 			}
 
 			// Check for invalid KSKs
 			if (masterData.KSKTypes.Any(ksk => ksk.Name == null))
 			{
-				Logger.Log(LogLevels.ERR ,"One or more KSKTypes are invalid.", LogDestination.LOG_AND_UI);
+				Logger.Log(LogLevels.Error ,"One or more KSKTypes are invalid.", LogDestination.LOG_AND_UI);
 				return false;
 			}
 			 
 			// Check multiplicity of KSKs
 			if (masterData.KSKTypes.Count != masterData.KSKTypes.GroupBy(ksk => ksk.Name).Select(g => g.First()).Count())
 			{
-				Logger.Log(LogLevels.ERR ,"KSKTypes are not unique.", LogDestination.LOG_AND_UI);
+				Logger.Log(LogLevels.Error ,"KSKTypes are not unique.", LogDestination.LOG_AND_UI);
 				return false;
 			}
 
 			// Check for invalid variants
 			if (masterData.Variants.Any(va => va.Name == null || va.KSKType == null))
 			{
-				Logger.Log(LogLevels.ERR ,"One or more Variants are invalid.", LogDestination.LOG_AND_UI);
+				Logger.Log(LogLevels.Error ,"One or more Variants are invalid.", LogDestination.LOG_AND_UI);
 				return false;
 			}
 
 			// Check multiplicity of variants
 			if (masterData.Variants.Count != masterData.Variants.GroupBy(va => va.Name).Select(g => g.First()).Count())
 			{
-				Logger.Log(LogLevels.ERR ,"Variants are not unique.", LogDestination.LOG_AND_UI);
+				Logger.Log(LogLevels.Error ,"Variants are not unique.", LogDestination.LOG_AND_UI);
 				return false;
 			}
 
@@ -116,13 +116,13 @@ public partial class SqlBackend : IBackend , IDisposable
 		}
 		catch (Exception ex)
 		{
-			Logger.Log(LogLevels.ERR , ex, LogDestination.LOG_AND_UI);
+			Logger.Log(LogLevels.Error , ex, LogDestination.LOG_AND_UI);
 			return false;
 		}
 		finally
 		{
 			stopwatch.Stop();
-			Logger.Log(LogLevels.MONITOR, $"{nameof(ValidateMasterData)} - Duration: {stopwatch.Elapsed}", LogDestination.LOG_AND_UI);
+			Logger.Log(LogLevels.Debug, $"{nameof(ValidateMasterData)} - Duration: {stopwatch.Elapsed}", LogDestination.LOG_AND_UI);
 		}
 	}
 
@@ -137,7 +137,7 @@ public partial class SqlBackend : IBackend , IDisposable
 			// block.
 			if (exportTest is null)
 			{
-				Logger.Log(LogLevels.ERR ,"Error writing cliplog - test is null", LogDestination.LOG_AND_UI);
+				Logger.Log(LogLevels.Error ,"Error writing cliplog - test is null", LogDestination.LOG_AND_UI);
 				return;
 			}
 
@@ -173,12 +173,12 @@ public partial class SqlBackend : IBackend , IDisposable
 		}
 		catch (Exception ex)
 		{
-			Logger.Log(LogLevels.ERR , ex.Message, ex, LogDestination.LOG_AND_UI);
+			Logger.Log(LogLevels.Error , ex.Message, ex, LogDestination.LOG_AND_UI);
 		}
 		finally
 		{
 			stopwatch.Stop();
-			Logger.Log(LogLevels.MONITOR, $"{nameof(WriteClipLog)} - Duration: {stopwatch.Elapsed}", LogDestination.LOG_AND_UI);
+			Logger.Log(LogLevels.Debug, $"{nameof(WriteClipLog)} - Duration: {stopwatch.Elapsed}", LogDestination.LOG_AND_UI);
 		}
 	}
 
@@ -192,7 +192,7 @@ public partial class SqlBackend : IBackend , IDisposable
 		{
 			if (exportTest is null)
 			{
-				Logger.Log(LogLevels.ERR ,"Error writing ClipsToTest - exportTest is null", LogDestination.LOG_AND_UI);
+				Logger.Log(LogLevels.Error ,"Error writing ClipsToTest - exportTest is null", LogDestination.LOG_AND_UI);
 				return;
 			}
 
@@ -233,12 +233,12 @@ public partial class SqlBackend : IBackend , IDisposable
 		}
 		catch (Exception ex)
 		{
-			Logger.Log(LogLevels.ERR , ex.Message, ex, LogDestination.LOG_AND_UI);
+			Logger.Log(LogLevels.Error , ex.Message, ex, LogDestination.LOG_AND_UI);
 		}
 		finally
 		{
 			stopwatch.Stop();
-			Logger.Log(LogLevels.MONITOR, $"{nameof(WriteClipsToTest)} - Duration: {stopwatch.Elapsed}", LogDestination.LOG_AND_UI);
+			Logger.Log(LogLevels.Debug, $"{nameof(WriteClipsToTest)} - Duration: {stopwatch.Elapsed}", LogDestination.LOG_AND_UI);
 		}
 	}
 }

@@ -269,7 +269,7 @@ namespace DORLELIO.Cliptest.Service.Backend.Sql
             finally
             {
                 cs.Stop();
-                Logger.Log(LogLevels.TimeStamp, $"{nameof(RefreshClip)} - Duration: {cs.Elapsed}", LogDestination.Window);
+                Logger.Log(LogLevels.Debug, $"{nameof(RefreshClip)} - Duration: {cs.Elapsed}", LogDestination.Window);
             }
         }
 
@@ -320,7 +320,7 @@ namespace DORLELIO.Cliptest.Service.Backend.Sql
                 finally
                 {
                     cs.Stop();
-                    Logger.Log(LogLevels.TimeStamp, $"{nameof(TestConnection)} - Duration: {cs.Elapsed}", LogDestination.Window);
+                    Logger.Log(LogLevels.Debug, $"{nameof(TestConnection)} - Duration: {cs.Elapsed}", LogDestination.Window);
                 }
             }
         }
@@ -388,7 +388,7 @@ namespace DORLELIO.Cliptest.Service.Backend.Sql
             finally
             {
                 cs.Stop();
-                Logger.Log(LogLevels.TimeStamp, $"{nameof(WriteClipStatusToDb)} - Duration: {cs.Elapsed}", LogDestination.Window);
+                Logger.Log(LogLevels.Debug, $"{nameof(WriteClipStatusToDb)} - Duration: {cs.Elapsed}", LogDestination.Window);
             }
         }
 
@@ -415,7 +415,7 @@ namespace DORLELIO.Cliptest.Service.Backend.Sql
             finally
             {
                 cs.Stop();
-                Logger.Log(LogLevels.TimeStamp, $"{nameof(WriteClipStatus)} for single clip - Duration: {cs.Elapsed}", LogDestination.Window);
+                Logger.Log(LogLevels.Debug, $"{nameof(WriteClipStatus)} for single clip - Duration: {cs.Elapsed}", LogDestination.Window);
             }
         }
 
@@ -446,7 +446,7 @@ namespace DORLELIO.Cliptest.Service.Backend.Sql
             finally
             {
                 cs.Stop();
-                Logger.Log(LogLevels.TimeStamp, $"{nameof(WriteClipStatus)} for list of clips - Duration: {cs.Elapsed}", LogDestination.Window);
+                Logger.Log(LogLevels.Debug, $"{nameof(WriteClipStatus)} for list of clips - Duration: {cs.Elapsed}", LogDestination.Window);
             }
         }
 
@@ -474,7 +474,7 @@ namespace DORLELIO.Cliptest.Service.Backend.Sql
             finally
             {
                 cs.Stop();
-                Logger.Log(LogLevels.TimeStamp, $"{nameof(GetAllClipStatus)} - Duration: {cs.Elapsed}", LogDestination.Window);
+                Logger.Log(LogLevels.Debug, $"{nameof(GetAllClipStatus)} - Duration: {cs.Elapsed}", LogDestination.Window);
             }
         }
 
@@ -552,7 +552,7 @@ namespace DORLELIO.Cliptest.Service.Backend.Sql
             finally
             {
                 cs.Stop();
-                Logger.Log(LogLevels.TimeStamp, $"{nameof(CleanClipStatusLog)} - Duration: {cs.Elapsed}", LogDestination.Window);
+                Logger.Log(LogLevels.Debug, $"{nameof(CleanClipStatusLog)} - Duration: {cs.Elapsed}", LogDestination.Window);
             }
         }
 
@@ -577,7 +577,7 @@ namespace DORLELIO.Cliptest.Service.Backend.Sql
             finally
             {
                 cs.Stop();
-                Logger.Log(LogLevels.TimeStamp, $"{nameof(GetClipList)} - Duration: {cs.Elapsed}", LogDestination.Window);
+                Logger.Log(LogLevels.Debug, $"{nameof(GetClipList)} - Duration: {cs.Elapsed}", LogDestination.Window);
             }
         }
 
@@ -623,7 +623,7 @@ namespace DORLELIO.Cliptest.Service.Backend.Sql
             finally
             {
                 cs.Stop();
-                Logger.Log(LogLevels.TimeStamp, $"{nameof(DeleteAllMasterData)} - Duration: {cs.Elapsed}", LogDestination.Window);
+                Logger.Log(LogLevels.Debug, $"{nameof(DeleteAllMasterData)} - Duration: {cs.Elapsed}", LogDestination.Window);
             }
         }
 
@@ -679,7 +679,7 @@ namespace DORLELIO.Cliptest.Service.Backend.Sql
             finally
             {
                 cs.Stop();
-                Logger.Log(LogLevels.TimeStamp, $"{nameof(ExchangeClips)} - Duration: {cs.Elapsed}", LogDestination.Window);
+                Logger.Log(LogLevels.Debug, $"{nameof(ExchangeClips)} - Duration: {cs.Elapsed}", LogDestination.Window);
             }
         }
         #endregion

@@ -156,7 +156,7 @@ namespace DORLELIO.Cliptest.Service.Runtime.FeatureProvider
             }
             catch (Exception e)
             {                
-                Logger.Log(LogLevels.L_ERROR, e);
+                Logger.Log(LogLevels.Error, e);
                 return null;
             }
         }
@@ -195,7 +195,7 @@ namespace DORLELIO.Cliptest.Service.Runtime.FeatureProvider
             }
             catch (Exception exception)
             {
-                Logger.Log(LogLevels.L_ERROR, exception);
+                Logger.Log(LogLevels.Error, exception);
             }
         }
 
@@ -220,7 +220,7 @@ namespace DORLELIO.Cliptest.Service.Runtime.FeatureProvider
             }
             catch (Exception exception)
             {
-                Logger.Log(LogLevels.L_ERROR, exception);
+                Logger.Log(LogLevels.Error, exception);
             }
         }
 
@@ -282,7 +282,7 @@ namespace DORLELIO.Cliptest.Service.Runtime.FeatureProvider
             }
             catch (Exception exception)
             {
-                Logger.Log(LogLevels.L_ERROR, exception);
+                Logger.Log(LogLevels.Error, exception);
             }
         }
 
@@ -303,7 +303,7 @@ namespace DORLELIO.Cliptest.Service.Runtime.FeatureProvider
             }
             catch (Exception exception)
             {
-                Logger.Log(LogLevels.L_ERROR, exception);
+                Logger.Log(LogLevels.Error, exception);
             }
         }       
 
@@ -349,11 +349,11 @@ namespace DORLELIO.Cliptest.Service.Runtime.FeatureProvider
                 // A null or empty path falls back to this instance's settings path.
                 var result = SettingsBase.Read<ProviderConfiguration>(string.IsNullOrEmpty(path) ? this.GetSettingsPath() : path);
 
-                Logger.Log(LogLevels.L_DEBUG, String.Format("Loading a {0} with id {1} returned {2}", this.InstanceName, this.Name, result.Result));
+                Logger.Log(LogLevels.Debug, String.Format("Loading a {0} with id {1} returned {2}", this.InstanceName, this.Name, result.Result));
 
                 if (result.Exception != null)
                 {
-                    Logger.Log(LogLevels.L_ERROR, result.Exception);
+                    Logger.Log(LogLevels.Error, result.Exception);
                 }
 
                 // A failed read that still produced defaults returns them instead of null.
@@ -363,12 +363,12 @@ namespace DORLELIO.Cliptest.Service.Runtime.FeatureProvider
             {
                 // This point is reached only if Read itself throws. The exception is logged as a
                 // warning and built-in defaults are used instead.
-                Logger.Log(LogLevels.L_WARN, exception);
+                Logger.Log(LogLevels.Warn, exception);
 
                 var defaults = SettingsBase.GetDefaults<ProviderConfiguration>(out var defaultsException);
                 if (defaultsException != null)
                 {
-                    Logger.Log(LogLevels.L_WARN, defaultsException);
+                    Logger.Log(LogLevels.Warn, defaultsException);
                 }
 
                 return defaults;
@@ -382,11 +382,11 @@ namespace DORLELIO.Cliptest.Service.Runtime.FeatureProvider
             // reaches the caller.
             var result = SettingsBase.Import<ProviderConfiguration>(settings);
 
-            Logger.Log(LogLevels.L_DEBUG, String.Format("Importing a {0} with id {1} returned {2}", this.InstanceName, this.Name, result.Result));
+            Logger.Log(LogLevels.Debug, String.Format("Importing a {0} with id {1} returned {2}", this.InstanceName, this.Name, result.Result));
 
             if (result.Exception != null)
             {
-                Logger.Log(LogLevels.L_ERROR, result.Exception);
+                Logger.Log(LogLevels.Error, result.Exception);
             }
 
             return result.CurrentSettings ?? result.DefaultSettings;

@@ -176,7 +176,7 @@ namespace DORLELIO.Cliptest.Service.GUI.ViewModels
 			var all = SettingsBase.GetDefaults<LogDebugSettings>(out Exception ex);
 			if (ex != null)
 			{
-				Logger.Log(LogLevels.Warning, ex);
+				Logger.Log(LogLevels.Warn, ex);
 			}
 
 			return new LogDebugSettingsViewModel(all);

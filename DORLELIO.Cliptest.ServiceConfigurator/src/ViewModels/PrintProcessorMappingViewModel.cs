@@ -233,7 +233,7 @@ public partial class PrintProcessorMappingViewModel : PageViewModelBase
             TestFailed = true;
             Error = $"{ex}";
 
-            Logger.Log(LogLevels.Warning, ex);
+            Logger.Log(LogLevels.Warn, ex);
         }
     }
 

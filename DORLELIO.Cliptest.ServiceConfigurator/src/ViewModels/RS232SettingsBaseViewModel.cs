@@ -193,7 +193,7 @@ namespace DORLELIO.Cliptest.Service.GUI.ViewModels
         }
         catch (Exception ex)
         {
-          Logger.Log(LogLevels.ERROR, ex);
+          Logger.Log(LogLevels.Error, ex);
         }
         finally
         {

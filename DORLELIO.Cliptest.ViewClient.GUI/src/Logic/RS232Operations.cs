@@ -179,7 +179,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.Logic
 				catch (Exception ex)
 				{
 					// Any other failure is logged and the loop goes on with the next scan.
-					Logger.Log(LogLevels.LOGLEV_ERROR, ex.Message, ex);
+					Logger.Log(LogLevels.Error, ex.Message, ex);
 				}
 
 				// The token is also checked after each delivered message, so a cancel between
@@ -277,7 +277,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.Logic
 
 					Communication.SendData(data);
 
-					Logger.Log(LogLevels.LOGLEV_TRACE, $"Scanner message was sent (MsgId: {data})");
+					Logger.Log(LogLevels.Trace, $"Scanner message was sent (MsgId: {data})");
 				}
 				catch (OperationCanceledException)
 				{
@@ -285,7 +285,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.Logic
 				}
 				catch (Exception ex)
 				{
-					Logger.Log(LogLevels.LOGLEV_ERROR, ex.Message, ex);
+					Logger.Log(LogLevels.Error, ex.Message, ex);
 				}
 
 				isCancellationRequested = _receiverCTS.IsCancellationRequested;
@@ -326,7 +326,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.Logic
 			}
 			catch (Exception ex)
 			{
-				Logger.Log(DORLELIO.Cliptest.Base.DataTypes.Enums.LogLevels.LOGLEV_FATAL, ex);
+				Logger.Log(DORLELIO.Cliptest.Base.DataTypes.Enums.LogLevels.Fatal, ex);
 				// The flag is cleared even after a failure, so a later start is not blocked by the
 				// early return.
 				_isRunning = false;

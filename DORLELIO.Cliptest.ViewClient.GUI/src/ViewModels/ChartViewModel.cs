@@ -111,7 +111,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
                 if (_configuration == null)
                 {
                     _configuration = new ChartControlSettings(DashboardControlType.Chart) {Id = Id};
-                    Logger.Log(LogLevels.Warning,
+                    Logger.Log(LogLevels.Warn,
                         $"Configuration couldn't be imported, default configuration created for {Id} of type {_configuration.ControlType}");
                 }
 
@@ -140,7 +140,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
             }
             catch (Exception e)
             {
-                Logger.Log(LogLevels.Exception, e);
+                Logger.Log(LogLevels.Error, e);
             }
         }
 

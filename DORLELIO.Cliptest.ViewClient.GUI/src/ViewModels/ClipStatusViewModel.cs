@@ -321,7 +321,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
                 }
                 else
                 {
-                    Logger.Log(LogLevels.Firefighting, "Clip was null in ClipStatusViewModel constructor", LogDestination.File);
+                    Logger.Log(LogLevels.Fatal, "Clip was null in ClipStatusViewModel constructor", LogDestination.File);
                 }
             }
             catch (Exception exc)

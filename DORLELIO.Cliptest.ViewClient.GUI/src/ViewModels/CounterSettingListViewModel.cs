@@ -183,7 +183,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
 
             // The trace entry is written after every item has been converted, so it is skipped if
             // any Save call throws.
-            Logger.Log(LogLevels.TRACE, $"Saving SerialPortsSettings", LogDestination.ALL);
+            Logger.Log(LogLevels.Trace, $"Saving SerialPortsSettings", LogDestination.ALL);
 
             return settings;
         }
@@ -206,7 +206,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
             }
 
             // The trace entry is written only after every entry has been added.
-            Logger.Log(LogLevels.TRACE, $"Updating SerialPortsSettings", LogDestination.ALL);
+            Logger.Log(LogLevels.Trace, $"Updating SerialPortsSettings", LogDestination.ALL);
         }
     }
 }

@@ -127,7 +127,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
             }
             catch (Exception ex)
             {
-                Logger.Log(LogLevels.Critical, ex);
+                Logger.Log(LogLevels.Fatal, ex);
 
                 // The layout is refreshed even after a failure so a partially built panel does not
                 // leave the layout stale.
@@ -264,7 +264,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
             }
             catch (Exception ex)
             {
-                Logger.Log(LogLevels.Critical, ex);
+                Logger.Log(LogLevels.Fatal, ex);
             }
 
             return null;
@@ -381,7 +381,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
             }
             catch (Exception ex)
             {
-                Logger.Log(LogLevels.Critical, ex);
+                Logger.Log(LogLevels.Fatal, ex);
             }
         }
 
@@ -403,7 +403,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
             }
             catch (Exception ex)
             {
-                Logger.Log(LogLevels.Critical, ex);
+                Logger.Log(LogLevels.Fatal, ex);
             }
         }
 
@@ -436,7 +436,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
             }
             catch (Exception ex)
             {
-                Logger.Log(LogLevels.Critical, ex);
+                Logger.Log(LogLevels.Fatal, ex);
             }
         }
     }

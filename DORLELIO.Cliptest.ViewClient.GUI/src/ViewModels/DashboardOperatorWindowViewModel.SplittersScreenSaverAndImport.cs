@@ -61,7 +61,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
 
                 ranges.Add(min, max);
             
-                Logger.Log(LogLevels.Verbose, $"Max-value: {max}, Range added: {min} - {max}");
+                Logger.Log(LogLevels.Trace, $"Max-value: {max}, Range added: {min} - {max}");
             }
 
             // Every element in a range receives the rounded upper end. In the example, the
@@ -76,14 +76,14 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
                     var indexElement = el.Attribute("sequenceindex");
                     if (indexElement == null)
                     {
-                        Logger.Log(LogLevels.Warning, $"Beautify Grid-Splitters: No sequence index found for element, {el}");
+                        Logger.Log(LogLevels.Warn, $"Beautify Grid-Splitters: No sequence index found for element, {el}");
                     }
                     else
                     {
                         // AwayFromZero makes a value such as 102.5 become 103 rather than banker's
                         // 102.
                         var newValue = $"{Math.Round(range.Value.GetValueOrDefault(), 0, MidpointRounding.AwayFromZero)}";
-                        Logger.Log(LogLevels.Verbose,
+                        Logger.Log(LogLevels.Trace,
                             $"Setting position {indexElement.Value} to {newValue} at element {el}");
                         indexElement.Value = newValue;
                     }
@@ -172,7 +172,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
 
                 if (settings == null)
                 {
-                    Logger.Log(LogLevels.Warning, $"Deserialization with type {nameof(DashboardLayoutSettings)} failed.");
+                    Logger.Log(LogLevels.Warn, $"Deserialization with type {nameof(DashboardLayoutSettings)} failed.");
                     return;
                 }
 

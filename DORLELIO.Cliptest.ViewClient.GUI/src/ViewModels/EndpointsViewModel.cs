@@ -225,7 +225,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
                           string.Join("|", e.EndpointDiscoveryMetadata.ContractTypeNames.Select(ctn => ctn.Namespace)) +
                           "." +
                           string.Join("|", e.EndpointDiscoveryMetadata.ContractTypeNames.Select(ctn => ctn.Name));
-            Logger.Log(LogLevels.Information, message);
+            Logger.Log(LogLevels.Info, message);
 
             // Every announcement is added as it arrives, with no check for duplicates.
             Items.Add(new EndpointItemViewModel(e.EndpointDiscoveryMetadata));

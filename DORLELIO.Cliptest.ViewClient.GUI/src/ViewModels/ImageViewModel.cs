@@ -106,7 +106,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
         // Each call rebuilds Source from the stored Path template, so placeholders filled by an
         // earlier test or scan never leak into the next one.
         Source = ReplaceBookmarks(Path, _currentTest, _scannerMessage);
-        Logger.Log(LogLevels.Verbose, "Replace Image Source: " + Source, LogDestination.File);
+        Logger.Log(LogLevels.Trace, "Replace Image Source: " + Source, LogDestination.File);
       }
       catch (Exception exception)
       {
@@ -178,7 +178,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
           // The fallback keeps the tile's Id so a later Save still returns settings tied to this
           // tile.
           _imageModel = new ImageControlSettings(DashboardControlType.Image, string.Empty) { Id = this.Id };
-          Logger.Log(LogLevels.Warning, $"CliptestViewClient: Widget Image: ClientSettings is empty or invalid: Id={Id}");
+          Logger.Log(LogLevels.Warn, $"CliptestViewClient: Widget Image: ClientSettings is empty or invalid: Id={Id}");
         }
 
         // Source starts as the unfilled Path; a logo tile keeps it that way.

@@ -137,7 +137,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
             }
             catch (Exception e)
             {
-                Logger.Log(LogLevels.Warning, "Cannot load gridview settings! Use gridview default settings!", e);
+                Logger.Log(LogLevels.Warn, "Cannot load gridview settings! Use gridview default settings!", e);
             }
             // Applied after the stored layout is loaded so the current filtering setting always
             // overrides whatever the saved layout contained.
@@ -181,7 +181,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
             }
             catch (Exception e)
             {
-                Logger.Log(LogLevels.Warning, "Cannot save gridview settings!", e);
+                Logger.Log(LogLevels.Warn, "Cannot save gridview settings!", e);
             }
         }
 

@@ -153,7 +153,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
             {
                 // Failures while opening operator windows are only logged, so the main screen
                 // stays usable.
-                Logger.Log(LogLevels.ERROR, e);
+                Logger.Log(LogLevels.Error, e);
             }
         }
 
@@ -290,7 +290,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
 
         private void F12Handler_ExecuteHandler(object parameter)
         {
-            Logger.Log(LogLevels.INFORMATION, "Abort and butt-joint vanished clips via Shutdown.");
+            Logger.Log(LogLevels.Info, "Abort and butt-joint vanished clips via Shutdown.");
             var missingClips = CurrentTest.Clips.Where(
                     x => x.TestState != ClipTestState.Ok).OrderBy(x => x.Address).Take(5).ToList();
             // Only the first five clips not yet Ok are taken, ordered by their address.

@@ -101,7 +101,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
       }
       catch (Exception ex)
       {
-        Logger.Log(LogLevels.Exception, ex, LogDestination.Default);
+        Logger.Log(LogLevels.Error, ex, LogDestination.Default);
       }
     }
   }

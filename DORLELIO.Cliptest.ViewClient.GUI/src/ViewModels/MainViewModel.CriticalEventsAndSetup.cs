@@ -83,7 +83,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
             }
             catch (Exception ex)
             {
-                Logger.Log(LogLevels.FATAL, ex);
+                Logger.Log(LogLevels.Fatal, ex);
                 DialogManager.DialogInCreation = false;
             }
         }
@@ -148,7 +148,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
             }
             catch (Exception ex)
             {
-                Logger.Log(LogLevels.FATAL, ex);
+                Logger.Log(LogLevels.Fatal, ex);
             }
         }
 

@@ -41,7 +41,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
 
             // Unknown scan types are logged as warnings and all others at trace level. Unknown
             // scans are still processed below.
-            Logger.Log(message.MessageType == ScannerMessageType.Unknown ? LogLevels.Warning : LogLevels.Trace,
+            Logger.Log(message.MessageType == ScannerMessageType.Unknown ? LogLevels.Warn : LogLevels.Trace,
                 $"Received message from scanner\r\nData: {message.Data}\r\nType: {message.MessageType}\r\nPrefix: {message.Prefix}");
 
             var isAllowedToBeAliasOfScan = ClientSettings.Display.ShowScanReceivedInformation;
@@ -67,7 +67,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
             {
                 if (!ClientSettings.OperatorsSettings.EnableAuthentication)
                 {
-                    Logger.Log(LogLevels.Warning, "Operator login scan ignored, authentication is disabled");
+                    Logger.Log(LogLevels.Warn, "Operator login scan ignored, authentication is disabled");
                     return;
                 }
 
@@ -84,7 +84,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
             {
                 if (!ClientSettings.OperatorsSettings.EnableAuthentication)
                 {
-                    Logger.Log(LogLevels.Warning, "Operator logout scan ignored, authentication is disabled");
+                    Logger.Log(LogLevels.Warn, "Operator logout scan ignored, authentication is disabled");
                     return;
                 }
 
@@ -226,7 +226,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
                 }
                 else
                 {
-                    Logger.Log(LogLevels.Warning, "Dialog action enter timeout");
+                    Logger.Log(LogLevels.Warn, "Dialog action enter timeout");
                 }
             }
             catch (Exception exception)

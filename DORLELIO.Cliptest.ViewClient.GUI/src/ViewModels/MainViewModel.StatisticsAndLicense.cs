@@ -43,7 +43,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
 					{
 						if (!Directory.Exists(ClientSettings.Processing.StatisticData.CSVExportDirectory))
 						{
-							Logger.Log(LogLevels.DEBUG, @"Export statistics to file CSV: Directory " + ClientSettings.Processing.StatisticData.CSVExportDirectory + @" not found.", LogDestination.None);
+							Logger.Log(LogLevels.Debug, @"Export statistics to file CSV: Directory " + ClientSettings.Processing.StatisticData.CSVExportDirectory + @" not found.", LogDestination.None);
 							Directory.CreateDirectory(ClientSettings.Processing.StatisticData.CSVExportDirectory);
 						}
 						string fileName = $@"{DateTime.Now:yyyyMMdd}_{DateTime.Now:HHmmss}.csv";
@@ -52,7 +52,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
 					}
 					catch (Exception ex)
 					{
-						Logger.Log(LogLevels.ERROR, ex, LogDestination.None);
+						Logger.Log(LogLevels.Error, ex, LogDestination.None);
 					}
 				}
 
@@ -62,7 +62,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
 					{
 						if (!Directory.Exists(ClientSettings.Processing.StatisticData.XMLExportDirectory))
 						{
-							Logger.Log(LogLevels.DEBUG, @"Export statistics to file XML: Directory " + ClientSettings.Processing.StatisticData.XMLExportDirectory + @" not found.", LogDestination.None);
+							Logger.Log(LogLevels.Debug, @"Export statistics to file XML: Directory " + ClientSettings.Processing.StatisticData.XMLExportDirectory + @" not found.", LogDestination.None);
 							Directory.CreateDirectory(ClientSettings.Processing.StatisticData.XMLExportDirectory);
 						}
 						// The XML name uses the test's finish time, KSKName and Result; the CSV
@@ -74,20 +74,20 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
 					}
 					catch (Exception ex)
 					{
-						Logger.Log(LogLevels.ERROR, ex, LogDestination.None);
+						Logger.Log(LogLevels.Error, ex, LogDestination.None);
 					}
 				}
 			}
 			catch (Exception e)
 			{
-				Logger.Log(LogLevels.ERROR, e);
+				Logger.Log(LogLevels.Error, e);
 			}
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void OnGetTestResults(ServerMessage d)
 		{
-			Logger.Log(LogLevels.DEBUG, d.Message);
+			Logger.Log(LogLevels.Debug, d.Message);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -104,7 +104,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
 			}
 			else
 			{
-				Logger.Log(LogLevels.WARNING, $"Can't get service status{Environment.NewLine}{d.Result?.Message}");
+				Logger.Log(LogLevels.Warn, $"Can't get service status{Environment.NewLine}{d.Result?.Message}");
 			}
 		}
 
@@ -127,7 +127,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
 			}
 			else
 			{
-				Logger.Log(LogLevels.WARNING, $"Can't get license{Environment.NewLine}{i.Result!.Message}");
+				Logger.Log(LogLevels.Warn, $"Can't get license{Environment.NewLine}{i.Result!.Message}");
 			}
 		}
 		#endregion
@@ -177,7 +177,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
 			// they are so the pending timer keeps running.
 			if (needToRecall)
 			{
-				Logger.Log(LogLevels.ERROR, string.Join(Environment.NewLine, msg));
+				Logger.Log(LogLevels.Error, string.Join(Environment.NewLine, msg));
 				return;
 			}
 

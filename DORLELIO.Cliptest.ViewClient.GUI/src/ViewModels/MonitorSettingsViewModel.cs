@@ -318,7 +318,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
                         monitor.Number));
                 }
 
-                Logger.Log(LogLevels.Information, "Monitor Settings saved.");
+                Logger.Log(LogLevels.Info, "Monitor Settings saved.");
             }
             catch (Exception e)
             {
@@ -427,7 +427,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
                 }
             }
 
-            Logger.Log(LogLevels.Information, "Options UI Settings loaded.");
+            Logger.Log(LogLevels.Info, "Options UI Settings loaded.");
         }
 
         #endregion //private methods

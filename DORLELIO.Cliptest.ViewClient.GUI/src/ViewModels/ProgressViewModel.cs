@@ -97,7 +97,7 @@ public partial class ProgressViewModel : DashboardViewModelBase
         {
             // The method is async void, so an exception that escaped here would not reach the
             // caller. Catching it keeps a failed refresh from ending in an unhandled exception.
-            Logger.Log(LogLevels.Critical, e);
+            Logger.Log(LogLevels.Fatal, e);
         }
     }
     
@@ -127,7 +127,7 @@ public partial class ProgressViewModel : DashboardViewModelBase
                 // A default keeps the Id, so Save still returns settings that belong to this
                 // element.
                 _configuration = new ProgressControlSettings {Id = Id};
-                Logger.Log(LogLevels.Verbose, $"Update ProgressViewControl: configuration is null ({Id})");
+                Logger.Log(LogLevels.Trace, $"Update ProgressViewControl: configuration is null ({Id})");
             }
             #endregion
 

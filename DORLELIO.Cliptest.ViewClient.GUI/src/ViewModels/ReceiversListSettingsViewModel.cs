@@ -173,7 +173,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
             }
 
             // * Logging
-            Logger.Log(LogLevels.Verbose, String.Format(@"Calling {0}.", nameof(ReceiversListSettingsViewModel.Save)));
+            Logger.Log(LogLevels.Trace, String.Format(@"Calling {0}.", nameof(ReceiversListSettingsViewModel.Save)));
 
             return list;
         }
@@ -217,7 +217,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
             this.SelectedElement = this.Elements.FirstOrDefault();
 
             // * Logging
-            Logger.Log(LogLevels.Verbose, String.Format(@"Calling {0}.", nameof(ReceiversListSettingsViewModel.Update)));
+            Logger.Log(LogLevels.Trace, String.Format(@"Calling {0}.", nameof(ReceiversListSettingsViewModel.Update)));
         }
         #endregion
     }

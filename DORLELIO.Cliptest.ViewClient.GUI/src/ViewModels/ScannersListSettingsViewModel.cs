@@ -117,7 +117,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
             foreach (var element in Elements)
                 scanner.Add(element.Save());
 
-            Logger.Log(LogLevels.INF, string.Format("Succesfully saved CivaScannersListSettingsViewModel"));
+            Logger.Log(LogLevels.Info, string.Format("Succesfully saved CivaScannersListSettingsViewModel"));
 
             return scanner;
         }
@@ -150,7 +150,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
             // With an empty input the selection becomes null.
             SelectedElement = Elements.FirstOrDefault();
 
-            Logger.Log(LogLevels.INF, string.Format("Succesfully updated CivaScannersListSettingsViewModel"));
+            Logger.Log(LogLevels.Info, string.Format("Succesfully updated CivaScannersListSettingsViewModel"));
         }
 
         /// <summary>

@@ -363,7 +363,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
                 {
                     // A failure to create the folder is logged as critical but does not stop
                     // loading. The path is kept even though the folder may not exist.
-                    Logger.Log(LogLevels.Critical, ex);
+                    Logger.Log(LogLevels.Fatal, ex);
                 }
             }
 
@@ -386,7 +386,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels
                 }
                 catch (Exception ex)
                 {
-                    Logger.Log(LogLevels.Critical, ex);
+                    Logger.Log(LogLevels.Fatal, ex);
                 }
             }
         }

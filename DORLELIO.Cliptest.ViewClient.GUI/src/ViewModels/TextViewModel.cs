@@ -319,7 +319,7 @@ public partial class TextViewModel : DashboardViewModelBase
 
             if (config == null)
             {
-                Logger.Log(LogLevels.Warning,$"Configuration for control={Id} is null");
+                Logger.Log(LogLevels.Warn,$"Configuration for control={Id} is null");
                 // Fallback keeps later handlers from dereferencing a null config; the tile then
                 // shows empty text.
                 config = new TextControlSettings(DashboardControlType.Text, string.Empty){Id = Id};

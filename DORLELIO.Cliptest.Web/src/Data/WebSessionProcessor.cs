@@ -120,7 +120,7 @@ namespace DORLELIO.Cliptest.Web.Data
             }
             catch (Exception ex)
             {
-                Logger.Log(LogLevels.Exception, ex);
+                Logger.Log(LogLevels.Error, ex);
                 CloseSession();
             }
         }
@@ -138,7 +138,7 @@ namespace DORLELIO.Cliptest.Web.Data
                 if (data == null)
                 {
                     string message = "Input is null in SendData(Input)";
-                    Logger.Log(LogLevels.Warning, message, LogDestination.AuditTrail);
+                    Logger.Log(LogLevels.Warn, message, LogDestination.AuditTrail);
                     result.Result = new ResultMessage(ResultCode.Failed, message);
                     return result.Serialize(false);
                 }
@@ -151,7 +151,7 @@ namespace DORLELIO.Cliptest.Web.Data
                 if (inputContainer?.Data == null)
                 {
                     string message = $"Invalid input data: {data}";
-                    Logger.Log(LogLevels.Warning, message, LogDestination.AuditTrail);
+                    Logger.Log(LogLevels.Warn, message, LogDestination.AuditTrail);
                     result.Result = new ResultMessage(ResultCode.Failed, message);
                     data = result.Serialize(false);
                     Logger.Log(LogLevels.Trace, $"[{_client.ClientId}] Sending message: {data}", LogDestination.AuditTrail);
@@ -265,7 +265,7 @@ namespace DORLELIO.Cliptest.Web.Data
                     // Unrecognised actions get Failed, with the action value in the message.
                     default:
                         string ms = $"Unknown process action {inputContainer.ProcessAction}";
-                        Logger.Log(LogLevels.Warning, ms);
+                        Logger.Log(LogLevels.Warn, ms);
                         result.Result = new ResultMessage(ResultCode.Failed, ms);
                         data = result.Serialize(false);
                         Logger.Log(LogLevels.Trace, $"[{_client.ClientId}] Sending message: {data}", LogDestination.AuditTrail);
@@ -274,7 +274,7 @@ namespace DORLELIO.Cliptest.Web.Data
             }
             catch (Exception ex)
             {
-                Logger.Log(LogLevels.Exception, ex, LogDestination.AuditTrail);
+                Logger.Log(LogLevels.Error, ex, LogDestination.AuditTrail);
                 // ProcessAction still has its default value if the failure happened before the
                 // input was read.
                 result.Result = new ResultMessage(ResultCode.Failed, $"Error processing data from session {SessionId} in ProcessAction {result.ProcessAction}", ErrorCode.ProcessRequestFailed);
@@ -367,7 +367,7 @@ namespace DORLELIO.Cliptest.Web.Data
                 // This only unsubscribes if _client was already assigned before the failure.
                 CloseSession();
                 string message = "Error subscribing client";
-                Logger.Log(LogLevels.Exception, message, ex, LogDestination.AuditTrail);
+                Logger.Log(LogLevels.Error, message, ex, LogDestination.AuditTrail);
                 result.Result = new ResultMessage(ResultCode.Failed, message, ErrorCode.ProcessRequestFailed);
                 XElement output = result.Serialize(false);
 
@@ -389,7 +389,7 @@ namespace DORLELIO.Cliptest.Web.Data
             }
             catch (Exception ex)
             {
-                Logger.Log(LogLevels.Exception, "Error unsubscribing client=" + (_client != null ? _client.ClientId : string.Empty), ex, LogDestination.AuditTrail);
+                Logger.Log(LogLevels.Error, "Error unsubscribing client=" + (_client != null ? _client.ClientId : string.Empty), ex, LogDestination.AuditTrail);
             }
         }
 
@@ -446,7 +446,7 @@ namespace DORLELIO.Cliptest.Web.Data
             }
             catch (Exception ex)
             {
-                Logger.Log(LogLevels.Exception, "Error closing session", ex);
+                Logger.Log(LogLevels.Error, "Error closing session", ex);
             }
         }
 

@@ -287,7 +287,7 @@ public partial class GridlayoutView : ComponentBase, IDisposable
                 if (result?.Result is { Code: ResultCode.success })
                 {
                     MainLayout?.ShowInfo("Client is subscribed");
-                    Logger.Log(LogLevels.Information, "Client is subscribed");
+                    Logger.Log(LogLevels.Info, "Client is subscribed");
                     _isSubscribed = true;
                     // The handler is attached only after success, and Dispose detaches it only
                     // while _isSubscribed is true. The two flags must stay in step.

@@ -186,7 +186,7 @@ public partial class ImageLayoutView : ComponentBase, IDisposable
                 if (result?.Result != null && result.Result.Code == ResultCode.Ok)
                 {
                     MainLayout?.ShowInfo("Client is subscribed");
-                    Logger.Log(LogLevels.INFO, "Client is subscribed", LogDestination.File);
+                    Logger.Log(LogLevels.Info, "Client is subscribed", LogDestination.File);
 
                     _isSubscribed = true;
                     // The message handler is attached only after an Ok reply; Dispose detaches it
@@ -244,7 +244,7 @@ public partial class ImageLayoutView : ComponentBase, IDisposable
                 {
                     string info = $"Client is not subscribed - {result.Result.Message}";
                     MainLayout?.ShowError(info);
-                    Logger.Log(LogLevels.ERROR, info, LogDestination.File);
+                    Logger.Log(LogLevels.Error, info, LogDestination.File);
                     _isSubscribed = false;
                     ErrorText = info;
                 }
@@ -417,7 +417,7 @@ public partial class ImageLayoutView : ComponentBase, IDisposable
         }
         catch (Exception exception)
         {
-            Logger.Log(LogLevels.ERROR, exception);
+            Logger.Log(LogLevels.Error, exception);
             MainLayout?.ShowError(exception.ToString());
         }
     }
@@ -451,7 +451,7 @@ public partial class ImageLayoutView : ComponentBase, IDisposable
         }
         catch (Exception exception)
         {
-            Logger.Log(LogLevels.ERROR, exception);
+            Logger.Log(LogLevels.Error, exception);
             MainLayout?.ShowError(exception.ToString());
         }
     }
@@ -526,7 +526,7 @@ public partial class ImageLayoutView : ComponentBase, IDisposable
         catch (Exception e)
         {
             // Failures during disposal are only logged.
-            Logger.Log(LogLevels.ERROR, e);
+            Logger.Log(LogLevels.Error, e);
         }
     }
 }

@@ -166,7 +166,7 @@ public class Logs : ComponentBase
                 // Keeps only levels above Information, i.e. warnings and worse, given the enum's
                 // ascending order.
                 LatestErrorLogs.AddRange(StaticProcessor.GetInstance().LatestLogs
-                                             .Where((l)=> l.LogMessage.LogLevel > Cliptest.Base.DataTypes.Enums.LogLevels.Information)
+                                             .Where((l)=> l.LogMessage.LogLevel > Cliptest.Base.DataTypes.Enums.LogLevels.Info)
                                              .Select((e)=> LogMessageToLogEntry(e.LogMessage)));
                 break;
             }
@@ -229,16 +229,16 @@ public class Logs : ComponentBase
             case Cliptest.Base.DataTypes.Enums.LogLevels.Debug:
                 entry.LogLevel = LogLevel.Debug;
                 break;
-            case Cliptest.Base.DataTypes.Enums.LogLevels.Information:
+            case Cliptest.Base.DataTypes.Enums.LogLevels.Info:
                 entry.LogLevel = LogLevel.Information;
                 break;
-            case Cliptest.Base.DataTypes.Enums.LogLevels.Warning:
+            case Cliptest.Base.DataTypes.Enums.LogLevels.Warn:
                 entry.LogLevel = LogLevel.Warning;
                 break;
             case Cliptest.Base.DataTypes.Enums.LogLevels.Error:
                 entry.LogLevel = LogLevel.Error;
                 break;
-            case Cliptest.Base.DataTypes.Enums.LogLevels.Critical:
+            case Cliptest.Base.DataTypes.Enums.LogLevels.Fatal:
                 entry.LogLevel = LogLevel.Critical;
                 break;
         }

@@ -398,7 +398,7 @@ namespace DORLELIO.Cliptest.Web.Pages
             }
             catch (Exception ex)
             {
-                Logger.Log(LogLevels.Exception, ex);
+                Logger.Log(LogLevels.Error, ex);
             }
         }
 #line default

@@ -33,10 +33,6 @@ namespace DORLELIO.Library.BusCommunication.CAN.Logging
         /// Lowest in order is Trace; Off sits above Fatal.
         /// </summary>
         [Description("Off")]
-        Off,
-
-        Information = Info,
-        Warning = Warn,
-        Exception = Error
+        Off
     }
 }

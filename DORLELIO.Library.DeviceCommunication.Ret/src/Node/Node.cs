@@ -204,7 +204,7 @@ namespace DORLELIO.Library.DeviceCommunication.Ret.Node
             // logged either.
             if (StatusChanged == null) return;
 
-            Logger.Log(LogLevels.Information, $"Status of Node '{SerialNumber}' changed to -> {_status}");
+            Logger.Log(LogLevels.Info, $"Status of Node '{SerialNumber}' changed to -> {_status}");
             StatusChanged(this, System.EventArgs.Empty);
         }
 

@@ -136,7 +136,7 @@ namespace DORLELIO.Cliptest.Base.GUI.Controls.UnconfiguredClipsConfiguration
                 // A null or empty parameter is logged, and no dialog is opened.
                 if (string.IsNullOrEmpty(commandParameter))
                 {
-                    Logger.Log(LogLevels.ERROR, "Empty parameter for SelectPathCommand", LogDestination.LogFile);
+                    Logger.Log(LogLevels.Error, "Empty parameter for SelectPathCommand", LogDestination.LogFile);
 
                     return;
                 }
@@ -147,7 +147,7 @@ namespace DORLELIO.Cliptest.Base.GUI.Controls.UnconfiguredClipsConfiguration
 
                 if (property == null)
                 {
-                    Logger.Log(LogLevels.ERROR, "Invalid parameter for SelectPathCommand", LogDestination.LogFile);
+                    Logger.Log(LogLevels.Error, "Invalid parameter for SelectPathCommand", LogDestination.LogFile);
 
                     return;
                 }
@@ -171,7 +171,7 @@ namespace DORLELIO.Cliptest.Base.GUI.Controls.UnconfiguredClipsConfiguration
             {
                 // Any exception from reflection or the dialog is logged here and not passed on to
                 // the caller.
-                Logger.Log(LogLevels.FATAL, exception, LogDestination.LogFile);
+                Logger.Log(LogLevels.Fatal, exception, LogDestination.LogFile);
             }
         }
 

@@ -322,7 +322,7 @@ namespace DORLELIO.Cliptest.Base.GUI.ViewModels.Test
             }
             else
             {
-                Logger.Log(LogLevels.Warning, $"DebugMode clip not possible. Parameter invalid.", LogDestination.File);
+                Logger.Log(LogLevels.Warn, $"DebugMode clip not possible. Parameter invalid.", LogDestination.File);
             }
         }
 

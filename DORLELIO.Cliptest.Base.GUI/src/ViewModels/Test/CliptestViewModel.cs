@@ -421,7 +421,7 @@ namespace DORLELIO.Cliptest.Base.GUI.ViewModels.Test
                         // 10:00:00, a sync stamp of 10:00:45 and a timeout of 120 give 45 seconds
                         // elapsed and 75 seconds remaining.
                         StartTest(test, (int)(syncMessage.SyncTimestamp-test.StartTime).TotalSeconds);
-                        Logger.Log(LogLevels.Information,
+                        Logger.Log(LogLevels.Info,
                             $"SyncStart {test.Type} at {test.StartTime} with Board: {test.Board.Title} Variant: {test.KSK?.Variant?.Name}");
                         break;
                     }
@@ -439,7 +439,7 @@ namespace DORLELIO.Cliptest.Base.GUI.ViewModels.Test
                         // countdown reached.
                         State.ElapsedTime = test.FinishTime - test.StartTime;
                         FinishTest(test);
-                        Logger.Log(LogLevels.Information,
+                        Logger.Log(LogLevels.Info,
                             $"SyncFinish {test.Type} started at {test.StartTime} with Result {test.Result}");
                         break;
                     }
@@ -473,7 +473,7 @@ namespace DORLELIO.Cliptest.Base.GUI.ViewModels.Test
                                     {
                                         var test = Helper.Deserialize<Test>(message.Data);
                                         StartTest(test);
-                                        Logger.Log(LogLevels.Researching,
+                                        Logger.Log(LogLevels.Trace,
                                             $"Start {test.Type} at {test.StartTime} with Board: {test.Board.Title} Ordernumber: {test.KSK?.Name} Id: {test.Id}");
                                         break;
                                     }
@@ -487,7 +487,7 @@ namespace DORLELIO.Cliptest.Base.GUI.ViewModels.Test
                                     {
                                         var test = Helper.Deserialize<Test>(message.Data);
                                         FinishTest(test);
-                                        Logger.Log(LogLevels.Researching,
+                                        Logger.Log(LogLevels.Trace,
                                             $"Finish {test.Type} started at: {test.StartTime} with Result: {test.Result} and Id: {test.Id}");
                                         break;
                                     }
@@ -512,7 +512,7 @@ namespace DORLELIO.Cliptest.Base.GUI.ViewModels.Test
                         }
                     }
 
-                    Logger.Log(LogLevels.Information, $"Processed {count} messages from buffer with {_testMessages.Count} messages");
+                    Logger.Log(LogLevels.Info, $"Processed {count} messages from buffer with {_testMessages.Count} messages");
                 }
             }
             catch (Exception ex)
@@ -548,7 +548,7 @@ namespace DORLELIO.Cliptest.Base.GUI.ViewModels.Test
             {
                 if (test == null)
                 {
-                    Logger.Log(LogLevels.Warning, "Error starting test - Argument test is null");
+                    Logger.Log(LogLevels.Warn, "Error starting test - Argument test is null");
                     return;
                 }
                 Id = test.Id;
@@ -596,7 +596,7 @@ namespace DORLELIO.Cliptest.Base.GUI.ViewModels.Test
                 onTestStarted();
                 string msg =
                     $"Starting {Helper.GetEnumDescription(test.Type)} on board '{test.Board.Title}'";
-                Logger.Log(LogLevels.Researching, msg);
+                Logger.Log(LogLevels.Trace, msg);
             }
             catch (Exception ex)
             {
@@ -605,7 +605,7 @@ namespace DORLELIO.Cliptest.Base.GUI.ViewModels.Test
             finally
             {
                 sw.Stop();
-                Logger.Log(LogLevels.Information, $"{nameof(StartTest)} - Duration: {sw.Elapsed}");
+                Logger.Log(LogLevels.Info, $"{nameof(StartTest)} - Duration: {sw.Elapsed}");
             }
         }
 
@@ -629,7 +629,7 @@ namespace DORLELIO.Cliptest.Base.GUI.ViewModels.Test
             finally
             {
                 sw.Stop();
-                Logger.Log(LogLevels.Information, $"{nameof(UpdateTest)} - Duration: {sw.Elapsed}");
+                Logger.Log(LogLevels.Info, $"{nameof(UpdateTest)} - Duration: {sw.Elapsed}");
             }
         }
 
@@ -677,11 +677,11 @@ namespace DORLELIO.Cliptest.Base.GUI.ViewModels.Test
                     UpdateChangedClips(test.Board.Clips, test.Status, test.Id);
                 }
                 
-                Logger.Log(LogLevels.Information, $"Test with {Clips.Count} clips finished!");
+                Logger.Log(LogLevels.Info, $"Test with {Clips.Count} clips finished!");
                 onTestFinished();
 
                 string msg = $"Finishing {Helper.GetEnumDescription(test.Type)} on board '{test.Board.Title}' with result '{Helper.GetEnumDescription(test.Result)}'";
-                Logger.Log(LogLevels.Researching, msg);
+                Logger.Log(LogLevels.Trace, msg);
             }
             catch (Exception ex)
             {
@@ -690,7 +690,7 @@ namespace DORLELIO.Cliptest.Base.GUI.ViewModels.Test
             finally
             {
                 sw.Stop();
-                Logger.Log(LogLevels.Information, $"{nameof(FinishTest)} - Duration: {sw.Elapsed}");
+                Logger.Log(LogLevels.Info, $"{nameof(FinishTest)} - Duration: {sw.Elapsed}");
             }
         }
 
@@ -804,7 +804,7 @@ namespace DORLELIO.Cliptest.Base.GUI.ViewModels.Test
                 }
                 catch (Exception ex)
                 {
-                    Logger.Log(LogLevels.Warning, ex);
+                    Logger.Log(LogLevels.Warn, ex);
                 }
                 finally
                 {
@@ -813,7 +813,7 @@ namespace DORLELIO.Cliptest.Base.GUI.ViewModels.Test
             }
             else
             {
-                Logger.Log(LogLevels.Warning, "Lock timeout in UpdateAllClips");
+                Logger.Log(LogLevels.Warn, "Lock timeout in UpdateAllClips");
             }
         }
 
@@ -840,7 +840,7 @@ namespace DORLELIO.Cliptest.Base.GUI.ViewModels.Test
             }
             catch (Exception ex)
             {
-                Logger.Log(LogLevels.Warning, ex);
+                Logger.Log(LogLevels.Warn, ex);
             }
         }
         /// <summary>
@@ -1004,7 +1004,7 @@ namespace DORLELIO.Cliptest.Base.GUI.ViewModels.Test
             }
             else
             {
-                Logger.Log(LogLevels.Warning, $"Lock timeout in UpdateClips for test id {testId}");
+                Logger.Log(LogLevels.Warn, $"Lock timeout in UpdateClips for test id {testId}");
             }
         }
 
@@ -1045,7 +1045,7 @@ namespace DORLELIO.Cliptest.Base.GUI.ViewModels.Test
                 }
                 else
                 {
-                    Logger.Log(LogLevels.Warning, "Lock timeout in Notify");
+                    Logger.Log(LogLevels.Warn, "Lock timeout in Notify");
                 }
             }
         }

@@ -299,7 +299,7 @@ namespace DORLELIO.Cliptest.Eventing.OpcUaClientFeatureProvider.Configuration.Op
             }
             catch (Exception ex)
             {
-                Logger.Log(LogLevels.Warning, ex);
+                Logger.Log(LogLevels.Warn, ex);
             }
         }
 
@@ -307,11 +307,11 @@ namespace DORLELIO.Cliptest.Eventing.OpcUaClientFeatureProvider.Configuration.Op
         {
             try
             {
-                Logger.Log(LogLevels.Information, $"Client {Endpoint} changed status to {e.State}");
+                Logger.Log(LogLevels.Info, $"Client {Endpoint} changed status to {e.State}");
             }
             catch (Exception ex)
             {
-                Logger.Log(LogLevels.Warning, ex);
+                Logger.Log(LogLevels.Warn, ex);
             }
         }
 

@@ -295,7 +295,7 @@ namespace DORLELIO.Cliptest.Service.Backend.Sql.SettingsControl
             }
             catch (Exception ex)
             {
-                Logger.Log(LogLevels.LOGLEVEL_ERROR, ex);
+                Logger.Log(LogLevels.Error, ex);
             }
         }
 
@@ -316,7 +316,7 @@ namespace DORLELIO.Cliptest.Service.Backend.Sql.SettingsControl
                 }
                 catch (Exception ex)
                 {
-                    Logger.Log(LogLevels.LOGLEVEL_ERROR, ex);
+                    Logger.Log(LogLevels.Error, ex);
                 }
         }
 
@@ -381,7 +381,7 @@ namespace DORLELIO.Cliptest.Service.Backend.Sql.SettingsControl
                 // values. A later Save then writes those old values into the new object.
                 if (!Helper.ParseConnectionString(_settings.ConnectionString, out string servername, out string database, out bool useIntegratedSecurity, out string username, out string password))
                 {
-                    Logger.Log(LogLevels.LOGLEVEL_WARN, "Failed to parse connection string", LogDestination.File | LogDestination.EventLog);
+                    Logger.Log(LogLevels.Warn, "Failed to parse connection string", LogDestination.File | LogDestination.EventLog);
                     return;
                 }
 
@@ -396,7 +396,7 @@ namespace DORLELIO.Cliptest.Service.Backend.Sql.SettingsControl
             }
             catch (Exception ex)
             {
-                Logger.Log(LogLevels.LOGLEVEL_ERROR, ex);
+                Logger.Log(LogLevels.Error, ex);
             }
         }
 
@@ -530,7 +530,7 @@ namespace DORLELIO.Cliptest.Service.Backend.Sql.SettingsControl
                     }
                     catch (Exception ex)
                     {
-                        Logger.Log(LogLevels.LOGLEVEL_ERROR, ex);
+                        Logger.Log(LogLevels.Error, ex);
                         Error = "Create database failed" + Environment.NewLine + ex.Message;
                         TestOrCreateFailed = true;
                         TestOrCreateSucceeded = false;

@@ -94,7 +94,7 @@ namespace DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Actions
 					{
 						// A "Test" payload that fails to deserialize is logged and still leads to
 						// a print, using the configured workplace.
-						Logger.Log(LogLevels.Warning, string.Format("Deserialize {0} is wrong", args.Data), LogDestination.File);
+						Logger.Log(LogLevels.Warn, string.Format("Deserialize {0} is wrong", args.Data), LogDestination.File);
 						StaticProcessor.GetInstance().HandleActionPrint(this._configuration.Workplace, this._configuration.PrinterEvent);
 						result = new ActionResult(base.Id);
 					}

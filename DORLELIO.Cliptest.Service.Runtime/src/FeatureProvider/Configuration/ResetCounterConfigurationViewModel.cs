@@ -65,7 +65,7 @@ namespace DORLELIO.Cliptest.Service.Runtime.FeatureProvider.Configuration
             {
                 // A missing configuration only logs a warning. The fields keep whatever values
                 // they held before, so the view still shows those.
-                Logger.Log(LogLevels.Warning, "Can't load FeatureProvider without saved configuration. Property values might be wrong.");
+                Logger.Log(LogLevels.Warn, "Can't load FeatureProvider without saved configuration. Property values might be wrong.");
                 return;
             }
             Workplace = configuration.Workplace;

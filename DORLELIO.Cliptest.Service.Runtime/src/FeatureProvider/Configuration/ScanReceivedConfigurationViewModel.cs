@@ -97,7 +97,7 @@ namespace DORLELIO.Cliptest.Service.Runtime.FeatureProvider.Configuration
         {
             if (configuration == null)
             {
-                Logger.Log(LogLevels.Warning, "No scan received configuration to update from.", LogDestination.File);
+                Logger.Log(LogLevels.Warn, "No scan received configuration to update from.", LogDestination.File);
                 return;
             }
             Workplace = configuration.Workplace;

@@ -63,7 +63,7 @@ namespace DORLELIO.Cliptest.Service.Runtime.FeatureProvider.Configuration
             {
                 // A null configuration leaves Message and Workplace unchanged after the warning,
                 // so they may still hold earlier or unset values.
-                Logger.Log(LogLevels.Warning, "Can't load FeatureProvider without saved configuration. Property values might be wrong.");
+                Logger.Log(LogLevels.Warn, "Can't load FeatureProvider without saved configuration. Property values might be wrong.");
                 return;
             }
             Message = configuration.Message;

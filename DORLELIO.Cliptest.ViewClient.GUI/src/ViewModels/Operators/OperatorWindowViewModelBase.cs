@@ -255,7 +255,7 @@ public abstract partial class OperatorWindowViewModelBase : PageViewModelBase
 
 	private void OnSyncSettingsRequested(object _)
 	{
-		Logger.Log(LogLevels.Information, Resources.Create_Sync_Settings);
+		Logger.Log(LogLevels.Info, Resources.Create_Sync_Settings);
 		// The settings sync request is sent as a serialized empty SyncMessage under the CGnRequest
 		// action.
 		Communication.SendData(new DataContainer(ProcessActions.CGnRequest, Helper.Serialize(new SyncMessage(), false)));
@@ -267,7 +267,7 @@ public abstract partial class OperatorWindowViewModelBase : PageViewModelBase
 
 	private void OnEnsureClipOrderRequested(object _)
 	{
-		Logger.Log(LogLevels.Information, Resources.Clip_Order_Ensure_St_Lb);
+		Logger.Log(LogLevels.Info, Resources.Clip_Order_Ensure_St_Lb);
 		// Only clips that failed, were aborted, need checking or were skipped are taken, lowest
 		// LED first, at most five.
 		var data = CurrentTest!.Clips

@@ -15,7 +15,7 @@ namespace DORLELIO.Cliptest.MasterData
 
         private void App_DispatcherUnhandledException(object sender, System.Windows.Threading.DispatcherUnhandledExceptionEventArgs e)
         {
-            Logger.Log(LogLevels.LogLevel_Fatal, e.Exception);
+            Logger.Log(LogLevels.Fatal, e.Exception);
             // Marking it handled keeps the application running after a fatal-logged UI error
             // instead of letting WPF terminate the process.
             e.Handled = true;

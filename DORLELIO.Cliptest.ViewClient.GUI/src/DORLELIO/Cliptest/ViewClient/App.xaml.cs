@@ -22,7 +22,7 @@ namespace DORLELIO.Cliptest.ViewClient
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void OnDispatcherUnhandledException(object sender, System.Windows.Threading.DispatcherUnhandledExceptionEventArgs e)
         {
-            Misc.Logger.Log(LogLevels.Critical, e.Exception, LogDestination.Both);
+            Misc.Logger.Log(LogLevels.Fatal, e.Exception, LogDestination.Both);
             // Marking the exception handled keeps the dispatcher running, so the application
             // survives any UI error after it has been logged.
             e.Handled = true;

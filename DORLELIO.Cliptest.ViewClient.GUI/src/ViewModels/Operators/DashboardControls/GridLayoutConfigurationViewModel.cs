@@ -467,7 +467,7 @@ namespace DORLELIO.Cliptest.ViewClient.GUI.ViewModels.Operators.DashboardControl
             }
             catch (Exception ex)
             {
-                Logger.Log(LogLevels.Warning, ex, LogDestination.NextStartupDump);
+                Logger.Log(LogLevels.Warn, ex, LogDestination.NextStartupDump);
             }
         }
 

@@ -359,11 +359,11 @@ namespace DORLELIO.Cliptest.Eventing.CliptestFeatureProvider
             {
                 // A failure inside Read itself is only a warning, because defaults are returned in
                 // its place; the constructor then always has a configuration to work with.
-                Logger.Log(LogLevels.Warning, ex, LogDestination.Console);
+                Logger.Log(LogLevels.Warn, ex, LogDestination.Console);
                 var defaultSettings = SettingsBase.GetDefaults<ProviderConfiguration>(out var defaultEx);
                 if (defaultEx != null)
                 {
-                    Logger.Log(LogLevels.Warning, defaultEx, LogDestination.Console);
+                    Logger.Log(LogLevels.Warn, defaultEx, LogDestination.Console);
                 }
 
                 return defaultSettings;

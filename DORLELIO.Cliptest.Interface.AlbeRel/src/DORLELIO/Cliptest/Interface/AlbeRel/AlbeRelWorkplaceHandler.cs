@@ -510,7 +510,7 @@ namespace DORLELIO.Cliptest.Interface.AlbeRel
         /// </summary>
         private void Factory_Faulted(object? sender, EventArgs e)
         {
-            Logger.Log(LogLevels.Warning, $"Reconnect client for workplace {Workplace} because connection to MES is faulted", LogDestination.File);
+            Logger.Log(LogLevels.Warn, $"Reconnect client for workplace {Workplace} because connection to MES is faulted", LogDestination.File);
             this.ReInitClient();
         }
 
@@ -782,7 +782,7 @@ namespace DORLELIO.Cliptest.Interface.AlbeRel
             try
             {
                 Logger.Log(LogLevels.Debug, $"Start {nameof(MESPrintLabelAsync)} with idProductionCapacity: '{idProductionCapacity}' and idProductionLine: '{idProductionLine}'", LogDestination.File);
-                Logger.Log(LogLevels.DebugAll, $"Print parameters are Serialnumber: {serialNumber}, PrintProcessor: '{printProcessor}', Printer: '{printer}', Label: '{label}', PrintData: '{printData}'", LogDestination.File);
+                Logger.Log(LogLevels.Trace, $"Print parameters are Serialnumber: {serialNumber}, PrintProcessor: '{printProcessor}', Printer: '{printer}', Label: '{label}', PrintData: '{printData}'", LogDestination.File);
                 if (client == null)
                 {
                     Logger.Log(LogLevels.Error, $"MESPrintLabelAsync - Client not available", LogDestination.File);
@@ -846,7 +846,7 @@ namespace DORLELIO.Cliptest.Interface.AlbeRel
                 var machineData = Helper.Deserialize<MESQueryProductionXMLDataResponse.XMLData>(XElement.Parse(response.XMLdata));
                 if (!String.IsNullOrEmpty(response.XMLdata))
                 {
-                    Logger.Log(LogLevels.DebugAll, $"Received xml data from MES: " + response.XMLdata, LogDestination.File);
+                    Logger.Log(LogLevels.Trace, $"Received xml data from MES: " + response.XMLdata, LogDestination.File);
                 }
 
                 if (machineData == null)
@@ -1271,7 +1271,7 @@ namespace DORLELIO.Cliptest.Interface.AlbeRel
                                 }
                                 else
                                 {
-                                    Logger.Log(LogLevels.DebugAll, $"MES Print skipped by configuration", LogDestination.File);
+                                    Logger.Log(LogLevels.Trace, $"MES Print skipped by configuration", LogDestination.File);
                                 }
 
                                 return reportProductionResult.DrarivexReturncode == Returncodes.OK_Queried_Action_Is_Permitted;
@@ -1282,7 +1282,7 @@ namespace DORLELIO.Cliptest.Interface.AlbeRel
                                 // with an empty test is not possible given the condition above.
                                 // Pausing the state and dropping the cached query data for this
                                 // serial number happen before the empty test starts.
-                                Logger.Log(LogLevels.DebugAll, $"MES Report Production skipped for serialnumber: '{update.Test.KSK.Name}' and type: '{update.Test.Type}' and combined-option: '{_settings.CombineTestResultForMESReport}'", LogDestination.File);
+                                Logger.Log(LogLevels.Trace, $"MES Report Production skipped for serialnumber: '{update.Test.KSK.Name}' and type: '{update.Test.Type}' and combined-option: '{_settings.CombineTestResultForMESReport}'", LogDestination.File);
                                 MESReportStateChange(OperationMode.Paused);
                                 this.RemoveDataFromRequest(update.Test.KSK.Name);
 

@@ -52,7 +52,7 @@ namespace DORLELIO.Cliptest.Interface.AlbeRel
             // not be null.
             if (ex != null)
             {
-                Logger.Log(LogLevels.Panic, ex);
+                Logger.Log(LogLevels.Fatal, ex);
             }
             
             // The seeding happens only on an empty list, so a user who deletes some mappings keeps

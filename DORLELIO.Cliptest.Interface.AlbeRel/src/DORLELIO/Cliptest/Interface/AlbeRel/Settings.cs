@@ -36,7 +36,7 @@ namespace DORLELIO.Cliptest.Interface.AlbeRel
             // A load failure is logged only; the defaults below are still applied.
             if (ex != null)
             {
-                Logger.Log(LogLevels.Panic, ex);
+                Logger.Log(LogLevels.Fatal, ex);
             }
 
             // Flags are combined with bitwise OR, so printing applies in any of these three cases.

@@ -67,7 +67,7 @@ namespace DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Actions
             // result for this action.
             if (args?.Source is EventScanReceived eventScanReceived)
             {
-                Logger.Log(LogLevels.Warning,
+                Logger.Log(LogLevels.Warn,
                     $"{ProviderName}: Event {eventScanReceived.Name}({eventScanReceived.InstanceName}) not allowed for action {Name}({InstanceName})");
                 return new ActionResult(Id);
             }
@@ -83,7 +83,7 @@ namespace DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Actions
                             StaticProcessor.GetInstance()
                                 .HandleActionHandleScan(serverMessage.Message, _configuration.Workplace);
                         else
-                            Logger.Log(LogLevels.Warning,
+                            Logger.Log(LogLevels.Warn,
                                 $"Unable to handle scan - Action input is invalid. Input is {args.Data}");
                         break;
                     case "ScannerInput":
@@ -93,11 +93,11 @@ namespace DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Actions
                             StaticProcessor.GetInstance()
                                 .HandleActionHandleScan(scannerMessage.Data, _configuration.Workplace);
                         else
-                            Logger.Log(LogLevels.Warning,
+                            Logger.Log(LogLevels.Warn,
                                 $"Unable to handle scan - Action input is invalid. Input is {args.Data}");
                         break;
                     default:
-                        Logger.Log(LogLevels.Warning,
+                        Logger.Log(LogLevels.Warn,
                             $"Unable to handle scan - Action input is invalid. Input is {args.Data}");
                         break;
                 }
@@ -107,7 +107,7 @@ namespace DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Actions
             }
             catch (Exception exception)
             {
-                Logger.Log(LogLevels.Critical, exception);
+                Logger.Log(LogLevels.Fatal, exception);
                 return new ActionResult(Id);
             }
         }
@@ -134,7 +134,7 @@ namespace DORLELIO.Cliptest.Eventing.CliptestFeatureProvider.Actions
                 _configuration = newConfiguration;
             }
             else
-                Logger.Log(LogLevels.Critical,
+                Logger.Log(LogLevels.Fatal,
                     "Could not save configuration of ActionHandleScan (invalid configuration type).", LogDestination.None);
         }
     }

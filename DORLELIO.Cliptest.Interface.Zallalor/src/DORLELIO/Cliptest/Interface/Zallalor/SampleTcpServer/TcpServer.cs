@@ -181,18 +181,18 @@ namespace DORLELIO.Cliptest.Interface.Zallalor.SampleTcpServer
 			{
 				if (_client == null)
 				{
-					Log(LogLevels.Warning, "Client is null");
+					Log(LogLevels.Warn, "Client is null");
 					return;
 				}
 				if (_client.Connected == false)
 				{
-					Log(LogLevels.Warning, "Client is not connected!");
+					Log(LogLevels.Warn, "Client is not connected!");
 					return;
 				}
 				var stream = _client.GetStream();
 				if (stream.CanWrite == false)
 				{
-					Log(LogLevels.Warning, "Can't write to stream!");
+					Log(LogLevels.Warn, "Can't write to stream!");
 					return;
 				}
 				// When the file is missing, the reply is an error text rather than nothing, so the
